@@ -1,0 +1,12 @@
+using DravaRia.ZallenixCommunication;
+
+namespace DravaRia
+{
+  public interface IZallenixContainerViewer
+  {
+    /// <summary>
+    /// Displays a container's blocks.
+    /// </summary>
+    void Show(ZallenixContainer container);
+  }
+}

@@ -1,0 +1,18 @@
+namespace DravaRia.ZallenixCommunication
+{
+  /// <summary>
+  /// Determined by the strength and quality of connection between the laptop and the cards
+  /// </summary>
+  public enum ConnectionQualityEnum
+  {
+    /// <summary>
+    /// Good Bandwidth
+    /// </summary>
+    FullConnectivity,
+
+    /// <summary>
+    /// Poor Bandwidth -> when increasing UART Baud remove data bits
+    /// </summary>
+    LimitedConnectivity
+  }
+}

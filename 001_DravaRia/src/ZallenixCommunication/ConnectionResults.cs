@@ -1,0 +1,15 @@
+using CommonDeviceInterface.DeviceFunctions;
+
+namespace DravaRia.ZallenixCommunication
+{
+  /// <summary>
+  /// Overall outcome of a connection attempt.
+  /// </summary>
+  public enum ConnectionResults
+  {
+    UNKNOWN,
+    CONNECTED,
+    NOT_CONNECTED,
+    ERROR
+  }
+}

@@ -1,0 +1,36 @@
+using CommonDeviceInterface.DeviceFunctions;
+
+namespace DravaRia.ZallenixCommunication
+{
+  /// <summary>
+  /// Fallback strategy that never signs in: every attempt reports not authenticated.
+  /// </summary>
+  public class DefaultAuthentificationStrategy : IAuthenticateStrategy
+  {
+    public void Init(IZallenixComInterface comInterface)
+    {
+    }
+
+    public void CleanUp()
+    {
+    }
+
+    public UserAuthenticationResult ForceAuthentication(ICredentials credentials = null)
+    {
+      return new UserAuthenticationResult(AuthenticationAttemptResult.NotAuthenticated);
+    }
+
+    /// <summary>
+    /// False means this strategy never claims any card.
+    /// </summary>
+    public bool CanAuthenticate(AbstractBlock cardInfoBlock)
+    {
+      return false;
+    }
+
+    public void HandleCanceledLogin(IZallenixComInterface comInterface)
+    {
+      return;
+    }
+  }
+}

@@ -1,0 +1,19 @@
+using CommonDeviceInterface.DeviceFunctions;
+
+namespace DravaRia.ZallenixCommunication
+{
+  /// <summary>
+  /// Pluggable sign-in: Init before use, CleanUp when done.
+  /// </summary>
+  public interface IAuthenticateStrategy
+  {
+    void Init(IZallenixComInterface comInterface);
+    UserAuthenticationResult ForceAuthentication(ICredentials credentials = null);
+    void CleanUp();
+    /// <summary>
+    /// Decides from the card info block whether this strategy applies.
+    /// </summary>
+    bool CanAuthenticate(AbstractBlock cardInfoBlock);
+    void HandleCanceledLogin(IZallenixComInterface comInterface);
+  }
+}

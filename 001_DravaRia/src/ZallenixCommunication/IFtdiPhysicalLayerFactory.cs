@@ -1,0 +1,11 @@
+namespace DravaRia.ZallenixCommunication
+{
+  public interface IFtdiPhysicalLayerFactory
+  {
+    /// <summary>
+    /// Opens a USB link identified by the adapter serial number.
+    /// </summary>
+    IPhysicalLayer Create(string serialNumber);
+    bool IsFtdiPhysicalLayer(IPhysicalLayer physicalLayer);
+  }
+}

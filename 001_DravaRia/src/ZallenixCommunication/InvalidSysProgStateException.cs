@@ -1,0 +1,13 @@
+using System;
+
+namespace DravaRia.ZallenixCommunication
+{
+  /// <summary>
+  /// Represents the INVALID_SYSTEM_PROGRAM_STATE result as an exception.
+  /// </summary>
+  public class InvalidSysProgStateException : Exception
+  {
+    public InvalidSysProgStateException() { }
+    public InvalidSysProgStateException(string message) : base(message) { }
+  }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Windows;
+using PelraVia;
+using PelraVia.DefaultDataDescriptions;
+using PelraVia.GeneratedCode;
+using ZalmevanBaseInterface;
+using BsonParser;
+using CommonDeviceInterfaces.Device;
+using WendyBaseInterface;
+using System.ComponentModel.Composition;
+using DravaRia.AtgCommunication;
+using DravaRia;
+using ZalmevanMonitorModule;
+using BsonParser.Decode;
+
+/// <summary>
+/// Zalmevan2HW8MonitorDeviceに関係するクラス群を定義します
+/// </summary>
+namespace Zalmevan2MonitorModule
+{
+    /// <summary>
+    /// Zalmevan2HW8MonitorDeviceType Device
+    /// </summary>
+    public class Zalmevan2HW8MonitorDevice : Zalmevan2MonitorDevice
+    {
+
+        /// <summary>
+        /// Gets Configuration version
+        /// </summary>
+        public override DeviceTypeVersionPriority RunningConfigVersion { get { return DeviceTypeVersionPriority.V300; } }
+
+        /// <summary>
+        /// Zalmevan2HW8MonitorDeviceコンストラクタ
+        /// </summary>
+        public Zalmevan2HW8MonitorDevice()
+        {
+            // デバイスタイプをセット
+            base.DeviceType = new Zalmevan2HW8MonitorDeviceType();
+        }
+
+        //-------------------------------------------------------------------------------------------------
+
+        /// <summary>
+        /// Create virtual clone of object
+        /// </summary>
+        /// <returns>Virtual clone of object</returns>
+        public override IDevice CreateVirtualClone()
+        {
+            // Clone starts from a fresh device, so its constructor sets the HW8 device type; only
+            // the key and the running configuration are carried over.
+            Zalmevan2HW8MonitorDevice virtualClone = new Zalmevan2HW8MonitorDevice();
+
+            // The clone gets a new key built from the module type and subtype of XmlKey, not the
+            // live Key object, so the clone does not share this device's key instance.
+            virtualClone.Key = new AtgDeviceKey(this.XmlKey.Modultype, this.XmlKey.Subtype);
+            // A device that has no running configuration yet gives a clone with none, rather than
+            // failing on Clone().
+            if (this.RunningConfigGen != null)
+            {
+                // The configuration is cloned rather than assigned, so edits on the virtual copy
+                // do not reach this device.
+                virtualClone.RunningConfigGen = this.RunningConfigGen.Clone();
+            }
+            return (IDevice)virtualClone;
+        }
+
+        /// <summary>
+        /// Checks whether an object that is being dragged accepts a drop
+        /// </summary>
+        /// <param name="dropObjPreview">The drop preview object.</param>
+        /// <param name="dropType">Drag source drop type.</param>
+        /// <param name="effects">Drag source drop effect.</param>
+        /// <returns>True if Zalmevan2HW8MonitorDevice accepts the drop, false otherwise.</returns>
+        public override bool AcceptsDrop(object dropObjPreview, Type dropType, DragDropEffects effects)
+        {
+            // No drop rules of its own; drops follow the base monitor device.
+            return base.AcceptsDrop(dropObjPreview, dropType, effects);
+        }
+
+        /// <summary>
+        /// Adds dynamic status flags of Zalmevan2HW8MonitorDevice to the Bson-document.
+        /// </summary>
+        /// <param name="StatusMetaData">Statuses of Zalmevan2HW8MonitorDevice.</param>
+        public override void AddDebugStatusFlags(BsonDocument StatusMetaData)
+        {
+            // Debug status fields are added only when ShowDebugStatus is set; otherwise the
+            // document is left unchanged.
+            if (ShowDebugStatus == true)
+            {
+                // デバッグフラグを追加
+                // vibdyn
+                Zalmevan2MonitorStatusData.AddStatusDataVibDynCh1AndCh2(StatusMetaData, "");
+                // DIST
+                Zalmevan2MonitorStatusData.AddStatusDataDistStatCh1AndCh2(StatusMetaData, "");
+                // PeakVue
+                Zalmevan2MonitorStatusData.AddStatusDataPeakVueCh1AndCh2(StatusMetaData, "");
+                // Comb DIST
+                Zalmevan2MonitorStatusData.AddStatusDataCombDistStatCh(StatusMetaData, "");
+                // Comb 
+                Zalmevan2MonitorStatusData.AddStatusDataCombCh(StatusMetaData, "");
+                // Speed
+                Zalmevan2MonitorStatusData.AddSpeedStatusDataCh1AndCh2(StatusMetaData, "");
+                // System
+                Zalmevan2MonitorStatusData.AddSystemStatusData(StatusMetaData, "");
+                // Time
+                Zalmevan2MonitorStatusData.AddTimeData(StatusMetaData, "");
+            }
+        }
+
+        /// <summary>
+        /// Check interface version
+        /// </summary>
+        /// <param name="major">The major part of the version</param>
+        /// <param name="minor">The minor part of the version</param>
+        /// <param name="build">The build part of the version</param>
+        /// <param name="revision">The revision part of the version</param>
+        /// <returns>True if interface is correct, false if interface is not correct</returns>
+        public override bool CheckInterfaceVersion(short major, ushort minor, ushort build, ushort revision)
+        {
+            return (major == 1 && minor == 2 && build == 0 && revision == 0);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Reflection;
+using System.Resources;
+using System.Windows;
+using CommonUIInterface;
+using PelraVia;
+using PelraVia.Converters;
+
+namespace PelraVia.GeneratedCode
+{
+    using ByteSerializer;
+    using DravaRia.AtgCommunication;
+    using CommonDAVFramework.Attributes;
+    /// <summary>
+    /// This is a fixed payload of 8192 bytes. The array length is part of the stream layout.
+    /// </summary>
+    [I18NAttribute("PelraVia")]
+    [BlockType(60)]
+    public class MetaData8k : AbstractBlock, ByteSerializable{
+    
+        [IncludeInStream]
+        public byte[] _bsonBytes8K;
+        
+        /// <summary>
+        /// initVars allocates the buffer before the optional InitCustomCode hook runs, so the hook
+        /// can write into it.
+        /// </summary>
+        public MetaData8k() { 
+            initVars();
+            MethodInfo customCodeOnInitMethode = GetType().GetMethod("InitCustomCode", new Type[0]);
+            if (customCodeOnInitMethode != null) {
+                customCodeOnInitMethode.Invoke(this, null);
+            }
+        }
+    
+        private void initVars() { 
+            _bsonBytes8K = CommonDAVFramework.Helper.ArrayHelper.InitArray<byte>(8192);
+        }
+    
+        protected void CheckMarks() { 
+        }
+        
+        /// <summary>
+        /// The setter does not check length. A replacement array of a different size changes what
+        /// is streamed.
+        /// </summary>
+        public byte[] Bsonbytes8k   {
+            get {
+                return _bsonBytes8K;
+            }
+            set {
+                _bsonBytes8K = value;
+            }
+        }
+    }
+}

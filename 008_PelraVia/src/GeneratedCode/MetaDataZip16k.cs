@@ -1,0 +1,79 @@
+using System;
+using System.Reflection;
+using System.Resources;
+using System.Windows;
+using CommonUIInterface;
+using PelraVia;
+using PelraVia.Converters;
+
+namespace PelraVia.GeneratedCode
+{
+    using ByteSerializer;
+    using DravaRia.AtgCommunication;
+    using CommonDAVFramework.Attributes;
+    /// <summary>
+    /// The two uint length words come before the data in the stream. The data array is shortened by
+    /// their 8 bytes, so 4 + 4 + 16376 = 16384.
+    /// </summary>
+    [I18NAttribute("PelraVia")]
+    [BlockType(86)]
+    public class MetaDataZip16k : AbstractBlock, ByteSerializable{
+    
+        /// <summary>
+        /// Both length fields are stored as given. Nothing here checks them against the array size.
+        /// </summary>
+        [IncludeInStream]
+        public uint _ziplen;
+        [IncludeInStream]
+        public uint _unziplen;
+        [IncludeInStream]
+        public byte[] _bsonBytesZip16K;
+        
+        public MetaDataZip16k() { 
+            initVars();
+            MethodInfo customCodeOnInitMethode = GetType().GetMethod("InitCustomCode", new Type[0]);
+            if (customCodeOnInitMethode != null) {
+                customCodeOnInitMethode.Invoke(this, null);
+            }
+        }
+    
+        private void initVars() { 
+            // 16376 is 16384 minus the 8 header bytes. Change this only together with the header
+            // fields.
+            _bsonBytesZip16K = CommonDAVFramework.Helper.ArrayHelper.InitArray<byte>(16376);
+        }
+    
+        protected void CheckMarks() { 
+        }
+        
+        public uint Ziplen   {
+            get {
+                return _ziplen;
+            }
+            set {
+                _ziplen = value;
+            }
+        }
+
+        public uint Unziplen   {
+            get {
+                return _unziplen;
+            }
+            set {
+                _unziplen = value;
+            }
+        }
+
+        /// <summary>
+        /// The setter does not check length. A different array size changes the block size.
+        /// </summary>
+        public byte[] Bsonbyteszip16k   {
+            get {
+                return _bsonBytesZip16K;
+            }
+            set {
+                _bsonBytesZip16K = value;
+            }
+        }
+    }
+}

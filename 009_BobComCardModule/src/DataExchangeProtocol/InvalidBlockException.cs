@@ -1,0 +1,27 @@
+using System;
+
+namespace BobComCardModule.DataExchangeProtocol
+{
+    /// <summary>
+    /// Thrown data carries the component id and index of the block the card rejected.
+    /// </summary>
+    public class InvalidBlockException : DataExchangeException
+    {
+        private const String ErrorFormat = "Block (c:{0} i:{1}) is invalid";
+        /// <summary>
+        /// The message embeds both values, e.g. component 20 and index 1 give "Block (c:20 i:1) is
+        /// invalid".
+        /// </summary>
+        public InvalidBlockException(byte coponentId, byte index, Exception innerException = null) : base(string.Format(ErrorFormat, coponentId, index), innerException)
+        {
+            _coponentId = coponentId;
+            _index = index;
+        }
+
+        private byte _coponentId;
+        public byte CoponentId { get { return _coponentId; } }
+
+        private byte _index;
+        public byte Index { get { return _index; } }
+    }
+}

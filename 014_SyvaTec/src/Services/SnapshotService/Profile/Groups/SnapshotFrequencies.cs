@@ -1,0 +1,22 @@
+using CommonDAVFramework.Attributes;
+
+namespace SyvaTec.Services.SnapshotService.Profile.Groups;
+
+/// <summary>
+/// Each value is a frequency in hertz; its label key also names a second number, for example F3k
+/// uses a label naming 1172 and 3000.
+/// </summary>
+[EnumItemDisplayName(SnapshotFrequencies.F3k, "lbl1172_3000")]
+[EnumItemDisplayName(SnapshotFrequencies.F6k, "lbl2344_6000")]
+[EnumItemDisplayName(SnapshotFrequencies.F12k, "lbl4688_12000")]
+[EnumItemDisplayName(SnapshotFrequencies.F24k, "lbl9375_24000")]
+[EnumItemDisplayName(SnapshotFrequencies.F48k, "lbl18750_48000")]
+[EnumItemDisplayName(SnapshotFrequencies.F96k, "lbl37500_96000")]
+public enum SnapshotFrequencies {
+    F3k = 3000,
+    F6k = 6000,
+    F12k = 12000,
+    F24k = 24000,
+    F48k = 48000,
+    F96k = 96000
+}

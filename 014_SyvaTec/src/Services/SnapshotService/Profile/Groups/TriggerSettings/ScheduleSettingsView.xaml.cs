@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SyvaTec.Services.SnapshotService.Profile.Groups.TriggerSettings
+{
+    /// <summary>
+    /// Interaction logic for ScheduleSettingsView.xaml
+    /// </summary>
+    public partial class ScheduleSettingsView : UserControl
+    {
+        public ScheduleSettingsView()
+        {
+            InitializeComponent();
+        }
+
+        private void ToggleButton_Checked(object sender, RoutedEventArgs e)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CommonAdministrativeInterface.Reporting
+{
+    /// <summary>
+    /// Minimal user view for reports.
+    /// </summary>
+    public interface ISimpleUser
+    {
+        string UserName { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace CommonDeviceInterface.Device
+{
+    public enum ConfigDropOption
+    {
+        /// <summary>
+        /// Choice made when a configuration is dropped onto a device.
+        /// </summary>
+        Send,
+        PasteAndEdit,
+        Paste,
+        Cancel
+    }
+}

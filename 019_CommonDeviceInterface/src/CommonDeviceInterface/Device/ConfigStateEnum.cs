@@ -1,0 +1,34 @@
+using CommonDAVFramework.Attributes;
+
+namespace CommonDeviceInterface.Device
+{
+    /// <summary>
+    /// This enum should contain all possible values for the device configstates property
+    /// </summary>
+    [EnumItemDisplayName(ConfigStateEnum.NotAvailable, "lblNotAvailable")]
+    [EnumItemDisplayName(ConfigStateEnum.NotConfigured, "lblNotConfigured")]
+    [EnumItemDisplayName(ConfigStateEnum.Configured, "lblConfigured")]
+    [EnumItemDisplayName(ConfigStateEnum.NotInSync, "lblNotInSync")]
+    [EnumItemDisplayName(ConfigStateEnum.NeedMaintenance, "lblNeedsMaintenance")]
+    public enum ConfigStateEnum
+    {
+        /// <summary>
+        /// Each value carries the LED icon key shown for it. NotConfigured uses the conflict-error
+        /// icon and NotInSync the conflict-warning icon.
+        /// </summary>
+        [LedColor("icoConfigStateNotAvailable")]
+        NotAvailable = 0x00,
+
+        [LedColor("icoConfigStateConflictError")]
+        NotConfigured = 0x01,
+
+        [LedColor("icoConfigStateInSync")]
+        Configured = 0x02,
+
+        [LedColor("icoConfigStateConflictWaring")]
+        NotInSync = 0x03,
+
+        [LedColor("icoConfigStateMaintenance")]
+        NeedMaintenance = 0x04
+    }
+}

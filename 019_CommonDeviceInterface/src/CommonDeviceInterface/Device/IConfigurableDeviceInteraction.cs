@@ -1,0 +1,12 @@
+using CommonDeviceInterfaces.Device;
+
+namespace CommonDeviceInterface.Device
+{
+    public interface IConfigurableDeviceInteraction : IConfigurableDevice
+    {
+        /// <summary>
+        /// Obtains the interaction service instance.
+        /// </summary>
+        IUserInteraction GetInteraction();
+    }
+}

@@ -1,0 +1,67 @@
+namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
+{
+    public class AbsoluteBearingVibrationVelAcq : ZalmevanAbstractVibDynAcquisitionSetting
+    {
+        /// <summary>
+        /// 1 Hz stays below the 5 Hz lower measuring limit.
+        /// </summary>
+        protected override float CutOffFrequencyDcRemoval => 1f; // Umstellung auf 1 Hz, da die Geschwindigkeitsmessung (Bode Plot) im Bereich unter 10Hz einen geringen Fehler (Bias) aufweisen.
+
+        #region AC Filter
+
+        // filter calculated from reports and sample .mf4
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override short FilterOrderAC => 3;
+        protected override short FilterRippleAC => 0;
+        protected override short FilterDampingAC => 0;
+        protected override float LowerCutOffFrequencyAC => 0;
+        /// <summary>
+        /// AC cut-off and measuring maximum are both 3000 Hz.
+        /// </summary>
+        protected override float UpperCutOffFrequencyAC => 3000; // 2 * 2 ^ 14 = 32768 * 2 = 65536 / 8000 = 8.192 * 800 = 6553.6
+                                                                 // 65536 -> 8 Hz Auflösung @ 8 kHz
+                                                                 // from Maker: 750000 / (LDG) = 3*128*2^(LRP)
+                                                                 // setting: LDG: 100, LRP: 3 -> 750000 / 300 = 2500 -> spectral points 
+                                                                 // 312,5 Hz @ 8 kHz  = 250 Hz @ 6,4 kHz
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Eighty;
+        #endregion
+
+        #region DC
+
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override short FilterOrderDC => 0;
+        protected override short FilterRippleDC => 0;
+        protected override short FilterDampingDC => 0;
+        protected override float LowerCutOffFrequencyDC => 0;
+        protected override float UpperCutOffFrequencyDC => 1;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Divider;
+
+        #endregion
+
+        #region Input Gain
+        protected override short InputGainAc => 1;
+        protected override short InputOffsetAc => 0;
+        protected override short InputGainDc => 1;
+        protected override short InputOffsetDc => 0;
+
+        #endregion
+
+        /// <summary>
+        /// Same block length as the displacement setting.
+        /// </summary>
+        public override ushort BlockLen => 16000; //s.o.
+
+        public override float MeasureFreqRangeMin => 5.0f; // Hz
+        public override float MeasureFreqRangeMax => 3000; // Hz
+
+        #region Measurement Filter
+
+        // Evaluation Filter ISO10816
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override short MeasurementFilterOrder => 3;
+        protected override short MeasurementFilterRipple => 0;
+        protected override short MeasurementFilterDamping => 0;
+
+        #endregion
+    }
+}

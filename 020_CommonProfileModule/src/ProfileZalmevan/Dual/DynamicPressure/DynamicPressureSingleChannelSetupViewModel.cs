@@ -1,0 +1,34 @@
+using System;
+using CommonDeviceInterface.ComponentsDatabase;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using CommonProfileModule.Profile.Dual;
+
+namespace CommonProfileModule.ProfileZalmevan.Dual.DynamicPressure
+{
+    public class DynamicPressureSingleChannelSetupViewModel : AbstractVibrationSingleChannelSetupViewModel
+    {
+
+        public DynamicPressureSingleChannelSetupViewModel(DynamicPressureSingleChannelPart part) : base(part)
+        {
+        }
+
+        /// <summary>
+        /// Requires a component database; nothing here checks it for null.
+        /// </summary>
+        protected override void SetPreselection()
+        {
+            SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricPressureSensor;
+        }
+
+        protected override Func<SensorComponent, bool> SensorFilter
+        {
+            get
+            {
+                // Voltage inputs pass this filter without the mbar-unit check that the part's
+                // sensor input applies.
+                return x => x is PiezoElectricICPSensor || x is VoltageInputComponent || x is StaticPressureSensor;
+            }
+        }
+    }
+}

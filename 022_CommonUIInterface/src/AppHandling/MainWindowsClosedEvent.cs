@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace CommonUIInterface.AppHandling
+{
+    /// <summary>
+    /// Untyped object payload, like MainWindowsOpenedEvent.
+    /// </summary>
+    public class MainWindowsClosedEvent : PubSubEvent<object>
+    {
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+namespace CommonUIInterface.Comparer
+{
+    public class ExpressionEqualityComparer<T> : IEqualityComparer<T>
+    {
+        private readonly Func<T, object> selector;
+
+        public ExpressionEqualityComparer(Func<T, object> selector)
+        {
+            this.selector = selector;
+        }
+
+        public bool Equals(T x, T y)
+        {
+            // object.Equals makes two null keys equal without calling a method on null.
+            return object.Equals(selector(x), selector(y));
+        }
+
+        public int GetHashCode(T obj)
+        {
+            // Throws when the selector returns null, although Equals accepts null keys.
+            return selector(obj).GetHashCode();
+        }
+    }
+}

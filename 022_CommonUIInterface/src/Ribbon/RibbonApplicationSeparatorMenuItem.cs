@@ -1,0 +1,9 @@
+namespace CommonUIInterface.Ribbon
+{
+    /// <summary>
+    /// Trennlinie für das Ribbon-Menü
+    /// </summary>
+    public class RibbonApplicationSeparatorMenuItem : RibbonApplicationMenuItem
+    {
+    }
+}

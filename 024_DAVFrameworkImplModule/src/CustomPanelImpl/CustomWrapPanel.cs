@@ -1,0 +1,219 @@
+using CommonUIInterface.CustomPanels;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DAVFrameworkImplModule.CustomPanelImpl
+{
+    /// <summary>
+    /// Lays out children in weighted columns. The column count is chosen from the available width,
+    /// then reduced to the count that leaves the fewest empty cells.
+    /// </summary>
+    public class CustomWrapPanel : ILayoutManager
+    {
+        object _layoutParam;
+        public CustomWrapPanel()
+        {
+
+        }
+
+        /// <summary>
+        /// LayoutParam is read as a string holding the minimum column width. A missing or
+        /// unparsable value gives 0.
+        /// </summary>
+        public double MinChildWidth
+        {
+            get
+            {
+                double ret = 0;
+                double.TryParse(LayoutParam as string, out ret);
+                return ret;
+            }
+        }
+
+        public Size MeasureOverride(Size constraint, UIElementCollection internalChildren)
+        {
+            UIElementCollection _items = internalChildren;
+            // first use the viewsizelimits constraint as the basis
+            var width = constraint.Width;
+            // The sum of weights caps the column count, so one row never has more columns than all
+            // children together need.
+            var weigths = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
+
+            var columnCnt = GetColumnCount(constraint, weigths);
+
+            columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
+            Size childConstrains = new Size();
+            // Each child gets one column's width minus 0.5 so that rounding cannot push a full row
+            // past the panel width.
+            childConstrains.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
+            childConstrains.Height = constraint.Height;
+            double x = 0;
+            double accY = 0;
+            int rowWidth = 0;
+            // measure all children
+            for (int i = 0; i < _items.Count; i++)
+            {
+                var child = _items[i];
+                child.Measure(childConstrains);
+                // multiple items can occopy the same row, so we calculate the positions to determin the maxWidth
+                if (rowWidth + CustomPanel.GetColumnWeight(child) > columnCnt)
+                {
+                    accY += x + 0;
+                    x = 0;
+                    rowWidth = 0;
+                }
+                rowWidth += CustomPanel.GetColumnWeight(child);
+                x = Math.Max(x, child.DesiredSize.Height);
+            }
+            accY += x;
+            return new Size() { Height = accY, Width = Math.Max(constraint.Width, MinChildWidth) };
+        }
+
+        /// <summary>
+        /// Scores a column count by its empty cells, counting 2 per cell and including the unfilled
+        /// part of the last row. Lower is better. A count below the largest weight cannot place
+        /// that child and scores int.MaxValue.
+        /// </summary>
+        private int CalcQuality(IEnumerable<int> weights, int maxColCnt, int colCnt)
+        {
+            // need more colums than we have 
+            if (weights.Max() > colCnt) return int.MaxValue;
+            int Qual = 0;
+            int curColCnt = 0;
+            foreach (var w in weights)
+            {
+                if (curColCnt + w > colCnt)
+                {
+                    // need a new row
+                    Qual += (int)((colCnt - curColCnt) * 2);
+                    curColCnt = 0;
+                }
+                curColCnt += w;
+            }
+            Qual += (int)((colCnt - curColCnt) * 2);
+            return Qual;
+        }
+
+        private int CalcOptColCnt(IEnumerable<int> weights, int maxColCnt)
+        {
+            int bestQual = int.MaxValue;
+            int bestColCnt = maxColCnt;
+            for (int colCnt = 1; colCnt <= maxColCnt; colCnt++)
+            {
+                int qual = CalcQuality(weights, maxColCnt, colCnt);
+                // Because of <=, a tie goes to the higher column count. Example: weights 1,1 with
+                // max 2 score 2 for one column and 0 for two, so the result is 2.
+                if (qual <= bestQual)
+                {
+                    bestQual = qual;
+                    bestColCnt = colCnt;
+                }
+            }
+            return bestColCnt;
+        }
+
+
+        public Size ArrangeOverride(Size constraint, UIElementCollection internalChildren)
+        {
+            UIElementCollection _items = internalChildren;
+            // first use the viewsizelimits constraint as the basis
+            var width = constraint.Width;
+
+
+            var weigths = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
+            var columnCnt = GetColumnCount(constraint, weigths);
+            columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
+
+            // Measure and arrange use different widths: arrange subtracts 0.1 and ignores
+            // MinChildWidth, while measure subtracts 0.5.
+            double baseColumnWidth = constraint.Width / columnCnt - 0.1;
+
+            Size childConstrains = new Size();
+            childConstrains.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
+            childConstrains.Height = constraint.Height;
+            double x = 0;
+            double y = 0;
+            int rowWidth = 0;
+            int start = 0;
+            for (int i = 0; i < _items.Count; i++)
+            {
+                var child = _items[i];
+                // multiple items can occopy the same row, so we calculate the positions to determin the maxWidth
+                if (rowWidth + CustomPanel.GetColumnWeight(child) > columnCnt)
+                {
+                    // The row is arranged before y advances, so it is placed at the top of the
+                    // row. The height of the row's tallest child is added afterwards.
+                    arrangeRow(y, baseColumnWidth, start, i, constraint, internalChildren);
+                    start = i;
+                    y += x;
+                    x = 0;
+                    rowWidth = 0;
+                }
+                rowWidth += CustomPanel.GetColumnWeight(child);
+                x = Math.Max(x, child.DesiredSize.Height);
+            }
+            arrangeRow(y, baseColumnWidth, start, _items.Count, constraint, internalChildren);
+            return constraint;
+        }
+
+        /// <summary>
+        /// Every child in the row gets the row's tallest height and a width of baseColumnWidth
+        /// times its weight, placed from left to right.
+        /// </summary>
+        private void arrangeRow(double accumulatedHeight, double baseColumnWidth, int start, int end, Size arrangeBounds, UIElementCollection internalChildren)
+        {
+            double x = 0;
+            UIElementCollection _items = internalChildren;
+            var maxCrossSize = 0.0;
+            UIElement child;
+            // get maxHight
+            for (int i = start; i < end; i++)
+            {
+                child = _items[i];
+                maxCrossSize = Math.Max(maxCrossSize, child.DesiredSize.Height);
+            }
+            for (int i = start; i < end; i++)
+            {
+                child = _items[i];
+
+                Size childDesiredSize = child.DesiredSize;
+                {
+                    childDesiredSize.Width = baseColumnWidth * CustomPanel.GetColumnWeight(child);
+                    child.Arrange(new Rect(x, accumulatedHeight, childDesiredSize.Width, maxCrossSize));
+
+                    // update the accumulated offset panelingOffset *for the next item*
+                    x += childDesiredSize.Width;
+                }
+            }
+
+        }
+
+
+        private int GetColumnCount(Size arrangeBounds, int elementsCount)
+        {
+            // With MinChildWidth at 0 the division gives infinity or NaN, and the int cast then
+            // yields an undefined large value.
+            int cnt = (int)(arrangeBounds.Width / MinChildWidth);
+            // Example: width 600, MinChildWidth 200, weights totalling 2 gives min(3, 2) = 2
+            // columns.
+            cnt = Math.Min(cnt <= 0 ? 1 : cnt, elementsCount);
+            return cnt;
+        }
+
+        public object LayoutParam
+        {
+            get
+            {
+                return _layoutParam;
+            }
+            set
+            {
+                _layoutParam = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using CommonDeviceInterface.Device;
+using VelneriaBaseInterface;
+
+
+namespace BraroTo
+	{
+	/// <summary>
+	/// The monitor card config class
+	/// </summary>
+	public class Velneria2MonitorCardDeviceType : VelneriaDeviceType
+		{
+		/// <summary>
+		/// Both card variants share type number 114 and subtype 0, so the model name passed here is
+		/// what tells them apart.
+		/// </summary>
+		public Velneria2MonitorCardDeviceType() :
+			base( "A6500-UM-D2", "lblATG_UM_VELNERIA2", "lblUniversalMeasurementCard_A6500_UM_D" )
+			{
+			TypeNo = 114;
+			SubTypeNo = 0;
+			}
+
+
+		public override decimal UIOrder
+			{
+			// Sorts directly before the HW8 variant, which uses 1200004.
+			get { return (decimal) 1200003; }
+			}
+
+		public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType
+			{
+			get { return BaseDeviceTypeEnum.deviceTypeDiagnosticMonitorCard; }
+			}
+		}
+	}

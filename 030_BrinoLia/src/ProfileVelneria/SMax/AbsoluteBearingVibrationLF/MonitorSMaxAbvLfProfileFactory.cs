@@ -1,0 +1,44 @@
+using System.ComponentModel.Composition;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using VelneriaBaseInterface;
+using VelneriaProfileModule.ProfileVelneria;
+using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+using Prism.Events;
+using BraroTo;
+
+namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+{
+    /// <summary>
+    /// Exported under both factory types, so it appears among plain profiles and in the two-channel
+    /// chooser.
+    /// </summary>
+    [Export(typeof(AbstractConfigProfileFactory))]
+    [Export(typeof(AbstractCombinedConfigProfileFactory))]
+
+    public class MonitorSMaxAbvLfProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF.MonitorSMaxAbvLfProfileFactory
+    {
+        [ImportingConstructor]
+        public MonitorSMaxAbvLfProfileFactory(IEventAggregator eventAggregator)
+            : base(eventAggregator)
+        {
+        }
+
+        /// <summary>
+        /// Limited to the 2 family, in its standard and HW8 variants; a null device yields false.
+        /// </summary>
+        public override bool SupportsDevice(IDevice device)
+        {
+            var type1 = new Velneria2MonitorCardDeviceType();
+            var type2 = new Velneria2MonitorCardHW8DeviceType();
+
+            return type1.DeviceTypeEqual(device?.DeviceType) ||
+                   type2.DeviceTypeEqual(device?.DeviceType);
+        }
+
+        public override AbstractConfigProfile CreateNew()
+        {
+            return new MonitorSMaxAbvLfProfile();
+        }
+    }
+}

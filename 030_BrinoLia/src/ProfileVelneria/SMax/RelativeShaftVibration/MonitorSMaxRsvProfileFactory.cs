@@ -1,0 +1,46 @@
+using System.ComponentModel.Composition;
+
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using VelneriaBaseInterface;
+using VelneriaProfileModule.ProfileVelneria;
+using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration;
+using Prism.Events;
+using BraroTo;
+
+namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibration
+{
+    /// <summary>
+    /// Exported under both factory types, so it appears among plain profiles and in the two-channel
+    /// chooser.
+    /// </summary>
+    [Export(typeof(AbstractConfigProfileFactory))]
+    [Export(typeof(AbstractCombinedConfigProfileFactory))]
+
+    public class MonitorSMaxRsvProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration.MonitorSMaxRsvProfileFactory
+    {
+        [ImportingConstructor]
+        public MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator)
+            : base(eventAggregator)
+        {
+        }
+
+        /// <summary>
+        /// Limited to the 2 family, in its standard and HW8 variants; the 4 and 5 cards are not
+        /// accepted here.
+        /// </summary>
+        public override bool SupportsDevice(IDevice device)
+        {
+            var type1 = new Velneria2MonitorCardDeviceType();
+            var type2 = new Velneria2MonitorCardHW8DeviceType();
+
+            return type1.DeviceTypeEqual(device?.DeviceType) ||
+                   type2.DeviceTypeEqual(device?.DeviceType);
+        }
+
+        public override AbstractConfigProfile CreateNew()
+        {
+            return new MonitorSMaxRsvProfile();
+        }
+    }
+}

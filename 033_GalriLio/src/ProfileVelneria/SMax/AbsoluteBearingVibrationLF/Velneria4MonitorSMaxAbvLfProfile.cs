@@ -1,0 +1,60 @@
+using CommonDAVFramework.Attributes;
+using VelneriaProfileModule.Interfaces;
+using VelneriaProfileModule.ProfileVelneria;
+using VelneriaProfileModule.ProfileVelneria.SMax;
+using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+
+namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+{
+  /// <summary>
+  /// Texts are resolved through the dictionary that the module registered under ModuleKey.
+  /// </summary>
+  [I18N(GalriLio.ModuleKey)]
+  public class Velneria4MonitorSMaxAbvLfProfile : MonitorSMaxAbvLfProfile
+  {
+    /// <summary>
+    /// The profile name
+    /// </summary>
+    public new const string PROFILE_NAME = "Velneria4AbsoluteBearingVibrationSmaxLf";
+    /// <summary>
+    /// The profile version
+    /// </summary>
+    public new const string PROFILE_VERSION = "0.0";
+
+    /// <summary>
+    /// Get the profile name
+    /// </summary>
+    public override string ProfileName => PROFILE_NAME;
+
+    /// <summary>
+    /// Get the profile version
+    /// </summary>
+    public override string ProfileVersion => PROFILE_VERSION;
+
+    protected override bool IsValidProfileVersion(string version)
+    {
+      return IsValidProfileVersionStatic(version);
+    }
+
+    /// <summary>
+    /// The check is an exact match with "0.0": null, an empty string or any other spelling is
+    /// rejected; the factory relies on this same rule.
+    /// </summary>
+    public static new bool IsValidProfileVersionStatic(string version)
+    {
+      if (version == PROFILE_VERSION)
+      {
+        return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Supplies this card's LF view model, so its own status-bit mask is the one used.
+    /// </summary>
+    protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
+    {
+      return new Velneria4SmaxAbvLfMeasurementViewModel(input1, input2);
+    }
+  }
+}

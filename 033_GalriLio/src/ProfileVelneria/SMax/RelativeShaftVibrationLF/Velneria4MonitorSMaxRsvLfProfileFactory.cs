@@ -1,0 +1,87 @@
+using System.ComponentModel.Composition;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using Velneria4BaseInterface;
+using VelneriaBaseInterface;
+using VelneriaProfileModule.Interfaces;
+using VelneriaProfileModule.ProfileVelneria;
+using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using Prism.Events;
+using WendyBaseInterface.Config;
+
+namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
+{
+  /// <summary>
+  /// Exported under both factory contracts, so the profile is found both by single-profile lookups
+  /// and by combined-profile lookups.
+  /// </summary>
+  [Export(typeof(AbstractConfigProfileFactory))]
+  [Export(typeof(AbstractCombinedConfigProfileFactory))]
+  public class Velneria4MonitorSMaxRsvLfProfileFactory : MonitorSMaxRsvLfProfileFactory
+  {
+    /// <summary>
+    /// With a priority of 7 this factory is preferred over its base factory when both match the
+    /// same stored configuration.
+    /// </summary>
+    public override uint ProfileVersionPriority => 7;
+
+
+    [ImportingConstructor]
+    public Velneria4MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+    {
+    }
+
+    /// <summary>
+    /// Returns null unless the config is a Wendy config whose basis block holds this exact LF
+    /// profile name and a version that passes the check; a null result lets the caller try another
+    /// factory.
+    /// </summary>
+    public override AbstractConfigProfile CreateFromConfig(CommonDeviceInterfaces.Device.IDeviceConfig config)
+    {
+      Velneria4MonitorSMaxRsvLfProfile profile = null;
+      var wendy = config as AbstractWendyConfig;
+      if (wendy != null)
+      {
+        // Block 10, instance 1 holds the profile name and version; when that block is missing, the
+        // result is null.
+        var basisInfo = wendy.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(10, 1);
+        if (basisInfo != null)
+        {
+          // Both paths are checked first so that a partial header never reaches GetValue.
+          if (basisInfo.PathExist("Profile.Name") && basisInfo.PathExist("Profile.Version"))
+          {
+            // The match is an exact, case-sensitive string comparison against the LF name constant
+            // that this derived class declares.
+            if (basisInfo.GetValue<string>("Profile.Name") == Velneria4MonitorSMaxRsvLfProfile.PROFILE_NAME)
+            {
+              if (Velneria4MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
+              {
+                profile = new Velneria4MonitorSMaxRsvLfProfile();
+                // The container is read only after the name and version have matched.
+                profile.ReadFromContainer(wendy);
+              }
+            }
+          }
+        }
+      }
+      return profile;
+    }
+
+    public override bool SupportsDevice(IDevice device)
+    {
+      // Accepts both card hardware variants; a null device gives a null device type, which is
+      // passed on to DeviceTypeEqual.
+      return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+             new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+    }
+
+    /// <summary>
+    /// Create a new Profile
+    /// </summary>
+    /// <returns>AbstractConfigProfile</returns>
+    public override AbstractConfigProfile CreateNew()
+    {
+      return new Velneria4MonitorSMaxRsvLfProfile();
+    }
+  }
+}

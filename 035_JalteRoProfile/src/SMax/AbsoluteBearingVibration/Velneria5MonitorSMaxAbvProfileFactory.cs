@@ -1,0 +1,72 @@
+using System.ComponentModel.Composition;
+using DravaRia.AtgCommunication;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using ObriVex;
+using GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using VelneriaProfileModule.ProfileVelneria;
+using Prism.Events;
+using WendyBaseInterface.Config;
+
+namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
+{
+    /// <summary>
+    /// Exported under both factory base types so both profile lookups can find it through MEF.
+    /// </summary>
+    [Export(typeof(AbstractConfigProfileFactory))]
+    [Export(typeof(AbstractCombinedConfigProfileFactory))]
+    public class Velneria5MonitorSMaxAbvProfileFactory : Velneria4MonitorSMaxAbvProfileFactory
+    {
+        /// <summary>
+        /// Priority 8, the same as the other factories here.
+        /// </summary>
+        public override uint ProfileVersionPriority => 8;
+
+        [ImportingConstructor]
+        public Velneria5MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        {
+        }
+
+        /// <summary>
+        /// Returns null unless the config is a Wendy config whose info block has exactly this
+        /// profile's name and an accepted version; a match is then read from it.
+        /// </summary>
+        public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
+        {
+            Velneria5MonitorSMaxAbvProfile ret = null;
+            if (config is AbstractWendyConfig wc)
+            {
+                // Block 10, sub 1 holds the profile name and version; if it is absent nothing
+                // matches.
+                BasisInfo bi = wc.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+
+                if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
+                {
+                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxAbvProfile.PROFILE_NAME && 
+                        Velneria5MonitorSMaxAbvProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    {
+                        ret = new Velneria5MonitorSMaxAbvProfile();
+
+                        ret.ReadFromContainer(wc);
+                    }
+                }
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Offered for the standard and HW8 card types only.
+        /// </summary>
+        public override bool SupportsDevice(IDevice device)
+        {
+            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+        }
+
+        public override AbstractConfigProfile CreateNew()
+        {
+            return new Velneria5MonitorSMaxAbvProfile();
+        }
+    }
+}

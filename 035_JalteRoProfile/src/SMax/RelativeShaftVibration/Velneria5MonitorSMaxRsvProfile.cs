@@ -1,0 +1,90 @@
+using CommonDAVFramework.Attributes;
+using CommonDeviceInterface.ComponentsDatabase;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using GalriLio.ProfileVelneria.SMax.RelativeShaftVibration;
+using VelneriaProfileModule.ProfileVelneria;
+
+namespace JalteRo.Profile.SMax.RelativeShaftVibration
+{
+    /// <summary>
+    /// Relative shaft vibration profile for the newer card; it keeps the base behaviour but has its
+    /// own name and version, so saved configs are told apart.
+    /// </summary>
+    [I18N(nameof(JalteRo))]
+    public class Velneria5MonitorSMaxRsvProfile : Velneria4MonitorSMaxRsvProfile
+    {
+        /// <summary>
+        /// Stored in saved configs and matched exactly by the factory; renaming it stops older
+        /// configs from being recognised.
+        /// </summary>
+        public const string PROFILE_NAME = "Velneria5RelativeShaftVibrationSmax";
+        public const string PROFILE_VERSION = "0.0";
+
+        public override string ProfileName => PROFILE_NAME;
+
+        public override string ProfileVersion => PROFILE_VERSION;
+
+        protected override bool IsValidProfileVersion(string version)
+        {
+            return IsValidProfileVersionStatic(version);
+        }
+
+        /// <summary>
+        /// Only an exact match with PROFILE_VERSION counts, so any other version string, null
+        /// included, is rejected.
+        /// </summary>
+        public static bool IsValidProfileVersionStatic(string version)
+        {
+            if (version == PROFILE_VERSION)
+                return true;
+
+            return false;
+        }
+
+        /// <summary>
+        /// Channel 1 accepts eddy-current sensors or custom voltage-input components and preselects
+        /// the database defaults.
+        /// </summary>
+        protected override SensorInputViewModel CreateSensorInput1()
+        {
+            BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
+            Velneria5SensorInputViewModel si = new Velneria5SensorInputViewModel(1, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel, 
+                                                                           x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent),
+                                                                           null, null)
+            {
+                SelectedSensor     = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
+                SelectedConverter  = _componentDatabase.DefaultComponent.DefaultConverter,
+                SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection
+            };
+
+            // Takes the preselected defaults as the original state, so the new profile does not
+            // start out as changed.
+            si.SetOriginals();
+
+            return si;
+        }
+
+        /// <summary>
+        /// Channel 2 is built after channel 1 and follows it; the defaults set here are replaced
+        /// only when channel 1 next raises a change.
+        /// </summary>
+        protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
+        {
+            BypassAffectsCokViewModel                 bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
+            Velneria5SensorInputSecondSensorViewModel si = new Velneria5SensorInputSecondSensorViewModel(2, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel,
+                                                                                                   x => x is AbstractEddyCurrentSensor || 
+                                                                                                        (x.IsCustomComponent && x is VoltageInputComponent), firstChannel, null, null)
+            {
+                SelectedSensor       = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
+                SelectedConverter    = _componentDatabase.DefaultComponent.DefaultConverter,
+                SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection
+            };
+
+            // Taken after the defaults are set, as on channel 1.
+            si.SetOriginals();
+
+            return si;
+        }
+    }
+}

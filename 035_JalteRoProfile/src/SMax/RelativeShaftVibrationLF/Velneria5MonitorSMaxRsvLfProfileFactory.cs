@@ -1,0 +1,72 @@
+using System.ComponentModel.Composition;
+using DravaRia.AtgCommunication;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using ObriVex;
+using GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using VelneriaProfileModule.ProfileVelneria;
+using Prism.Events;
+using WendyBaseInterface.Config;
+
+namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
+{
+    /// <summary>
+    /// Exported under both factory base types so both profile lookups can find it through MEF.
+    /// </summary>
+    [Export(typeof(AbstractConfigProfileFactory))]
+    [Export(typeof(AbstractCombinedConfigProfileFactory))]
+    public class Velneria5MonitorSMaxRsvLfProfileFactory : Velneria4MonitorSMaxRsvLfProfileFactory
+    {
+        /// <summary>
+        /// Priority 8, the same as the other factories here.
+        /// </summary>
+        public override uint ProfileVersionPriority => 8;
+
+        [ImportingConstructor]
+        public Velneria5MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        {
+        }
+
+        /// <summary>
+        /// Returns null unless the config is a Wendy config whose info block holds this LF
+        /// profile's name and an accepted version; a match is then read from the container.
+        /// </summary>
+        public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
+        {
+            Velneria5MonitorSMaxRsvLfProfile ret = null;
+            if (config is AbstractWendyConfig wc)
+            {
+                // Block 10, sub 1 holds the profile name and version; a missing block leaves the
+                // result null.
+                BasisInfo bi = wc.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+
+                if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
+                {
+                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxRsvLfProfile.PROFILE_NAME && 
+                        Velneria5MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    {
+                        ret = new Velneria5MonitorSMaxRsvLfProfile();
+
+                        ret.ReadFromContainer(wc);
+                    }
+                }
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Standard and HW8 card types only; a null device is handled by the null-conditional.
+        /// </summary>
+        public override bool SupportsDevice(IDevice device)
+        {
+            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+        }
+
+        public override AbstractConfigProfile CreateNew()
+        {
+            return new Velneria5MonitorSMaxRsvLfProfile();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.ComponentModel.Composition;
+using WendyBaseInterface.Modbus;
+
+namespace DixonProfileModule.Modbus
+{
+    /// <summary>
+    /// Register layout is inherited from the abstract base; only the type code and the channel 1
+    /// offset differ.
+    /// </summary>
+    [Export(typeof(IWendyAnalyseModbusParser))]
+    public class EnergyInBandByOrdersAnalyseSingleModbusParser : AbstractEnergyInBandByOrdersAnalyseModbusParser
+    {
+        public const ushort AnalyseTypeConst = 17;
+        public override ushort AnalyseType => AnalyseTypeConst;
+
+        /// <summary>
+        /// Channel 1 registers start at 80 here, against 100 for the combined variant.
+        /// </summary>
+        public override ushort Channel1Offset => 80;
+    }
+}

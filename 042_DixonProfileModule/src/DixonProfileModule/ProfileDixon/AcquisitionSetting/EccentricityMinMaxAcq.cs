@@ -1,0 +1,50 @@
+using PelraVia.GeneratedCode;
+
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
+{
+    /// <summary>
+    /// Eccentricity min/max setting: DC low-pass order 3 at 100 Hz with Decimation20000 and
+    /// 1000-sample blocks; it differs from the peak-peak setting only in the 100 Hz DC cutoff.
+    /// </summary>
+    public class EccentricityMinMaxAcq : AbstractDistStatAcquisitionSetting
+    {
+        /// <summary>
+        /// DC-removal cutoff of 5000, far above the 0 to 10 Hz measurement range.
+        /// </summary>
+        protected override float CutOffFrequencyDcRemoval => 5000;
+
+        protected override FilterType FilterTypeDC => FilterType.Lowpass;
+
+        protected override short FilterOrderDC => 3;
+
+        protected override short FilterRippleDC => 0;
+
+        protected override short FilterDampingDC => 0;
+
+        protected override float LowerCutOffFrequencyDC => 0f;
+
+        protected override float UpperCutOffFrequencyDC => 100f;
+
+        protected override Decimation DecimationrateDC => Decimation.Decimation20000;
+
+        protected override short InputGainDc => 1;
+
+        protected override short InputOffsetDc => 0;
+
+        public override ushort BlockLen => 1000;
+
+        public override float MeasureFreqRangeMin => 0.0f;
+
+        public override float MeasureFreqRangeMax => 10.0f;
+
+        protected override FilterType MeasurementFilterType => FilterType.Highpass;
+
+        protected override short MeasurementFilterOrder => 4;
+
+        protected override short MeasurementFilterRipple => 0;
+
+        protected override short MeasurementFilterDamping => 0;
+
+    }
+
+}

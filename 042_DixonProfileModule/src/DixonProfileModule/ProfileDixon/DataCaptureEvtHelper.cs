@@ -1,0 +1,12 @@
+namespace DixonProfileModule.ProfileDixon
+{
+    /// <summary>
+    /// Holds no state or members beyond an empty constructor.
+    /// </summary>
+    internal class DataCaptureEvtHelper
+    {
+        public DataCaptureEvtHelper()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using DravaRia.AtgCommunication;
+using CommonDAVFramework;
+using DixonProfileModule.ProfileDixon.PeakVue;
+using DixonProfileModule.ProfileDixon.StatMax;
+using WendyProfileModule.Interfaces;
+
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
+{
+    /// <summary>
+    /// Exposes the per-channel subparts of a two-channel measurement, one set for each channel.
+    /// </summary>
+    public interface ITandemMeasurementWithChannelSubparts
+    {
+        TandemMeasurementChannelSpecificSubpart Channel1Parts { get; }
+        TandemMeasurementChannelSpecificSubpart Channel2Parts { get; }
+    }
+}

@@ -1,0 +1,33 @@
+using DravaRia.StateMaschine;
+using WendyBaseInterface.StateMachine;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineStates;
+
+namespace GalveTo.StateMachine
+{
+    /// <summary>
+    /// Holds the device until the link drops (to OfflineState) or a connection comes back, which
+    /// restarts at the version check.
+    /// </summary>
+    public class WaitDisconnectState : VelneriaTempProcBaseState
+    {
+        public WaitDisconnectState()
+        {
+        }
+
+        public AbstractState OnDisconnection(OnDisconnectionEvent evt)
+        {
+            return new OfflineState();
+        }
+
+        public AbstractState OnConnection(OnConnectionEvent evt)
+        {
+            return new CheckVersionState();
+        }
+
+        public override void EnterState()
+        {
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.WaitDisconnect;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Windows;
+using GenericUIModule.ViewModels;
+
+namespace GenericUIModule.Views.Widgets;
+
+/// <summary>
+/// This interface query the widget for it's supported uiKeyTypes.
+/// It ask for the DataTemplate for the presentation in horizontal and vertical direction.
+/// The widget has to offer a XmlTemplateNode derived from IUIKeyType that derived from common class GenericUiNumericTypeElement.
+/// </summary>
+public interface IWidgetWithHorizontalDataTemplate : IWidget
+{
+    /// <summary>
+    /// Template used when the widget is laid out horizontally.
+    /// </summary>
+    DataTemplate HorizontalDataTemplate { get; }
+}
+
+/// <summary>
+/// This interface query the widget for it's supported uiKeyTypes.
+/// It ask for the DataTemplate for the presentation in horizontal and vertical direction.
+/// The widget has to offer a XmlTemplateNode derived from IUIKeyType that derived from common class GenericUiNumericTypeElement.
+/// </summary>
+public interface IWidgetWithVerticalDataTemplate : IWidget
+{
+    /// <summary>
+    /// Template used when the widget is laid out vertically.
+    /// </summary>
+    DataTemplate VerticalDataTemplate { get; }
+}

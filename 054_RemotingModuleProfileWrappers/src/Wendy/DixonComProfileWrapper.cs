@@ -1,0 +1,16 @@
+using ValdeVia.Profile;
+using RemotingModule.ProfileWrappers.Abstracts;
+
+namespace RemotingModule.ProfileWrappers.Wendy
+{
+    /// <summary>
+    /// Adds no parameters of its own; it inherits those of the com card base.
+    /// </summary>
+    public class DixonComProfileWrapper : AbstractComProfileWrapper<DixonComCardProfile>
+    {
+        public DixonComProfileWrapper(DixonComCardProfile profile) : base(profile, IxveRa.WendyComCardDevice.ServiceName)
+        {
+
+        }
+    }
+}

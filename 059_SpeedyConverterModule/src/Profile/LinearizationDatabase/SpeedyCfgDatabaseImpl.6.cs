@@ -1,0 +1,8 @@
+using SpeedyBaseInterface.Linearization;
+
+namespace SpeedyConverterModule.Profile.LinearizationDatabase
+{
+  public partial class SpeedyCfgDatabaseImpl : ISpeedyCfgDatabase
+  {
+  }
+}

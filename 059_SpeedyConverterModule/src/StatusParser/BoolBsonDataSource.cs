@@ -1,0 +1,18 @@
+using BsonParser;
+using GenericUIModule.ViewModels;
+
+namespace SpeedyConverterModule.StatusParser
+{
+    /// <summary>
+    /// Boolean source for the value at pathToValue, built by BsonStatusParser for the "B" type.
+    /// </summary>
+    public class BoolBsonDataSource : IBooleanDataSource
+    {
+        private string pathToValue;
+
+        public BoolBsonDataSource(string pathToValue)
+        {
+            this.pathToValue = pathToValue;
+        }
+    }
+}

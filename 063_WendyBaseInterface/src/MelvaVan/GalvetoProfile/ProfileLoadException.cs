@@ -1,0 +1,15 @@
+using System;
+
+namespace MelvaVan.GalvetoProfile
+{
+    public class ProfileLoadException : Exception
+    {
+        /// <summary>
+        /// Base type for all profile loading failures; catching it also catches
+        /// ProfileConstandException.
+        /// </summary>
+        public ProfileLoadException(string msg) : base(msg)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using DravaRia;
+using PelraVia.BobParser;
+using CommonDeviceInterface.CommonDevice;
+
+namespace WendyBaseInterface.WendySystem
+{
+    /// <summary>
+    /// Whether the device's program is locked; Unknown until determined.
+    /// </summary>
+    public enum SystemProgramState
+    {
+        Unknown,
+        Locked,
+        Unlocked
+    }
+}

@@ -1,0 +1,24 @@
+using DravaRia.StateMaschine;
+using CommonDeviceInterface.Device;
+using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using SeldaRen.View;
+
+namespace SeldaRen.StateMachine
+{
+    /// <summary>
+    /// Every other connected state returns here on disconnection; only a new connection leaves it,
+    /// starting the version check.
+    /// </summary>
+    public class OfflineState : GalvetoSystemBaseState
+    {
+        public AbstractState OnConnection(OnConnectionEvent evt)
+        {
+            return new CheckVersionState();
+        }
+
+        public override void EnterState()
+        {
+            SystemDevice.OnlineState = OnlineStateEnum.OFFLINE;
+        }
+    }
+}
