@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,12 +1,12 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 
 namespace DravaRia
 {
-  public interface IZallenixContainerViewer
+  public interface IAtgContainerViewer
   {
     /// <summary>
     /// Displays a container's blocks.
     /// </summary>
-    void Show(ZallenixContainer container);
+    void Show(AtgContainer container);
   }
 }

@@ -14,7 +14,7 @@ namespace DravaRia
     /// Identifies a device by module type, subtype and serial number; equality and hash code use
     /// all three, so two keys match only when every part matches.
     /// </summary>
-    public class ZallenixDeviceKey : BindableBase, IDeviceKey, IXmlSerializable
+    public class AtgDeviceKey : BindableBase, IDeviceKey, IXmlSerializable
     {
         private byte _modultype;
         public byte Modultype
@@ -57,7 +57,7 @@ namespace DravaRia
             }
         }
 
-        public ZallenixDeviceKey()
+        public AtgDeviceKey()
         {
 
         }
@@ -65,7 +65,7 @@ namespace DravaRia
         /// <summary>
         /// Fields are set directly here, so no change notifications are raised during construction.
         /// </summary>
-        public ZallenixDeviceKey(byte modultype, byte subtype, string serNo)
+        public AtgDeviceKey(byte modultype, byte subtype, string serNo)
         {
             _modultype = modultype;
             _subtype = subtype;
@@ -77,7 +77,7 @@ namespace DravaRia
         /// </summary>
         /// <param name="modultype">Modultype</param>
         /// <param name="subtype">Subtype</param>
-        public ZallenixDeviceKey(byte modultype, byte subtype)
+        public AtgDeviceKey(byte modultype, byte subtype)
         {
             _modultype = modultype;
             _subtype = subtype;
@@ -139,7 +139,7 @@ namespace DravaRia
 
         public bool Equals(IDeviceKey key)
         {
-            ZallenixDeviceKey wdk_key = key as ZallenixDeviceKey;
+            AtgDeviceKey wdk_key = key as AtgDeviceKey;
             return wdk_key != null && wdk_key._serialNumber == _serialNumber && wdk_key._modultype == _modultype && wdk_key._subtype == _subtype;
         }
 

@@ -34,9 +34,10 @@ namespace PelraVia
         public void OnInitialized(IContainerProvider containerProvider)
         {
             // Both this assembly and the one holding BasisInfo are scanned; a type id used in both
-            // makes the second call throw.
+            // makes the second call throw. Where both are one assembly it is scanned once.
             _blockManager.RegisterBlocks(typeof(PelraVia).Assembly);
-            _blockManager.RegisterBlocks(typeof(BasisInfo).Assembly);
+            if (typeof(BasisInfo).Assembly != typeof(PelraVia).Assembly)
+                _blockManager.RegisterBlocks(typeof(BasisInfo).Assembly);
         }
 
         /// <summary>

@@ -70,16 +70,16 @@ namespace BsonParser
         public override IEnumerable<byte> GetBytes(ref int pos, int Alignment)
         {
             // The type id is overwritten from ScrDataType on every write, so an id set earlier by
-            // reading is not kept; e.g. Bits32 always writes the selector layout with a four-byte
-            // mask.
+            // reading is not kept; e.g. a bit mask (0x08) always writes the selector layout with a
+            // four-byte mask.
             switch (Value.ScrDataType)
             {
-                case (byte)BsonDataTypes.BInt32:
-                case (byte)BsonDataTypes.BUint32:
-                case (byte)BsonDataTypes.Float:
+                case BSONDataTypes.INT32:
+                case BSONDataTypes.UINT32:
+                case BSONDataTypes.FLOAT:
                     BsonTypeId = (byte)BsonTypeIds.DataBlockSourceRestricted;
                     break;
-                case (byte)BsonDataTypes.Bits32:
+                case BSONDataTypes.BOOL:
                     BsonTypeId = (byte)BsonTypeIds.DataSelectorBlockDataSource;
                     break;
                 default:

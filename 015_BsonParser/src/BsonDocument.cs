@@ -32,8 +32,8 @@ namespace BsonParser
 		Timestamp = 140,
 
 		BlockDataSource = 136,
-		BlockDataSourceEncodeable = 137,
-		BlockDataSourceList = 138,
+		DataBlockSourceRestricted = 137,
+		DataSelectorBlockDataSource = 138,
 	}
 
 	public class BsonDocument
@@ -428,7 +428,7 @@ namespace BsonParser
 		{
 			SetElement(path, new BsonBoolElement { Value = value });
 		}
-		public void SetElement(string path, System.Net.IPAddress value)
+		public void SetElement(string path, IPAddress value)
 		{
 			SetElement(path, new BsonIpV4AddressElement { Value = value });
 		}

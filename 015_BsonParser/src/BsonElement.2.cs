@@ -152,8 +152,8 @@ namespace BsonParser
 
 				// BlockDataSource Types
 				case BsonTypeIds.BlockDataSource:
-				case BsonTypeIds.BlockDataSourceEncodeable:
-				case BsonTypeIds.BlockDataSourceList:
+				case BsonTypeIds.DataBlockSourceRestricted:
+				case BsonTypeIds.DataSelectorBlockDataSource:
 					element = new BsonBlockDataSourceElement();
 					element.BsonTypeId = b;
 					break;

@@ -126,8 +126,6 @@ namespace CalculationModule
             var tt = time;
 
             if (tt.Count > 4096) tt = Resample(tt, 4096);
-            // Only reached when the count is already at most 4096, so this test never matches.
-            if (tt.Count == 8192) tt = Resample(tt,16384);
                 if (!IsPowerOf2(tt.Count))
             {
                 int po = 1;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Common;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
 using CommonUIInterface.GlobalResources;
-using CommonUIInterfaces.Colors;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
 using ComponentsDatabaseModule.View;
@@ -95,7 +93,7 @@ namespace ComponentsDatabaseModule
       }
       grm.SetTheme(userSelection);
 
-      var res = MsgProvider.ShowModalMsg(string.Format("{0}: {1}", Resources["titleSelectComponent"] as string, preSelectedItem?.ComponentTypeName??string.Empty) , userSelection, ButtonSetEnum.Ok_Cancel, ErrorLevelEnum.Message);
+      var res = MsgProvider.ShowModalMsg<T>(string.Format("{0}: {1}", Resources["titleSelectComponent"] as string, preSelectedItem?.ComponentTypeName??string.Empty) , userSelection, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info);
       if (res.Item1 != ResultEnum.Ok)
         return null;
 

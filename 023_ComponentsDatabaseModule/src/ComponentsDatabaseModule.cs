@@ -1,12 +1,9 @@
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
-using CommonAdministrativeInterface.GeneralProperties;
 using CommonAdministrativeInterface.Settings;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonUIInterface.Colors;
 using CommonUIInterfaces.I18n;
-using CommonUIInterfaces.UiFramework;
 using ComponentsDatabaseModule.View;
 using ComponentsDatabaseModule.ViewModel;
 using Prism.Ioc;

@@ -1,8 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using CommonAdministrativeInterface.GeneralProperties;
-using CommonUIInterfaces.Colors;
 using CommonUIInterfaces.I18n;
 using ComponentsDatabaseModule.View;
 using ComponentsDatabaseModule.ViewModel;

@@ -300,6 +300,17 @@ namespace ComponentsDatabaseModule
             }
         }
 
+        public T ReadFromBson<T>(BsonDocument bson, string path) where T : BaseComponent
+        {
+            IComponentReaderWritter reader =
+            _componentReaderWritterList.FirstOrDefault(x => x.CanRead(bson, path));
+            if (null != reader)
+            {
+                return reader.Read(bson, path) as T;
+            }
+            return null;
+        }
+
         public IDefaultComponents DefaultComponent => latestDefaultComponent;
 
         public bool IsObsolete(Guid guid)
@@ -379,17 +390,17 @@ namespace ComponentsDatabaseModule
                     ("lblAddToCustomComponents", "lblReplaceComponentBtn", "", "lblCancel", _i18nManager, null);
                     var erg = _msgProvider.Value.ShowModalMsg(
                                                   _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblHandleObsoleteComponent"] as string,
-                                                  _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblBodyAddAndSelectCustom"] as string, ButtonSetEnum.RetryCancel, ErrorLevelEnum.Information,
+                                                  _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblBodyAddAndSelectCustom"] as string, ButtonSetEnum.YesNoCancel, ErrorLevelEnum.Info,
                                                   buttonStrings);
 
-                    // Ignore leads to adding the component and Retry to choosing a replacement,
+                    // Yes leads to adding the component and No to choosing a replacement,
                     // matching the first and second button labels.
-                    if (erg == ResultEnum.Ignore)
+                    if (erg == ResultEnum.Yes)
                     {
                         comp = AddToCustomComponents(component);
                         return false;
                     }
-                    if (erg == ResultEnum.Retry)
+                    if (erg == ResultEnum.No)
                     {
                         var viewReplaceComponent = new ReplaceComponentView();
                         viewReplaceComponent.DataContext = new ReplaceComponentViewModel(GetObsoleteComponent(component.ID));
@@ -418,15 +429,15 @@ namespace ComponentsDatabaseModule
                         ("lblSelectCustomComponent", "lblReplaceComponentBtn", "", "lblCancel", _i18nManager, null);
                         var erg = _msgProvider.Value.ShowModalMsg(
                                                       _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblHandleObsoleteComponent"] as string,
-                                                      _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblBodySelectCustom"] as string, ButtonSetEnum.RetryCancel, ErrorLevelEnum.Information,
+                                                      _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblBodySelectCustom"] as string, ButtonSetEnum.YesNoCancel, ErrorLevelEnum.Info,
                                                       buttonStrings);
 
-                        if (erg == ResultEnum.Ignore)
+                        if (erg == ResultEnum.Yes)
                         {
                             comp = this.GetComponent<BaseComponent>(component.ID, "");
                             return false;
                         }
-                        if (erg == ResultEnum.Retry)
+                        if (erg == ResultEnum.No)
                         {
                             var viewReplaceComponent = new ReplaceComponentView();
                             viewReplaceComponent.DataContext = new ReplaceComponentViewModel(
@@ -455,15 +466,15 @@ namespace ComponentsDatabaseModule
                 ("lblAddToCustomComponents", "lblDontAddBtn", "", "lblCancel", _i18nManager, null);
                 ResultEnum result = _msgProvider.Value.ShowModalMsg(
                       _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblUnkownComponent"] as string,
-                      _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["msgUnkownComponentIsUsed"] as string, ButtonSetEnum.RetryCancel, ErrorLevelEnum.Information,
+                      _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["msgUnkownComponentIsUsed"] as string, ButtonSetEnum.YesNoCancel, ErrorLevelEnum.Info,
                       buttonStrings);
 
-                if (result == ResultEnum.Ignore)
+                if (result == ResultEnum.Yes)
                 {
                     comp = AddToCustomComponents(component);
                     return false;
                 }
-                if (result == ResultEnum.Retry)
+                if (result == ResultEnum.No)
                 {
                     // "Don't add" keeps the unknown component unchanged, while cancel returns
                     // false with comp null.
@@ -493,7 +504,7 @@ namespace ComponentsDatabaseModule
                 $"{_i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblCustomComponentPrefix"] as string}_{component.NameNew}";
             var res = _msgProvider.Value.ShowModalMsg(
                                            _i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSetComponentName"] as string,
-                                           this.changeNameDialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Information);
+                                           this.changeNameDialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info);
 
             if (res != ResultEnum.OK)
             {

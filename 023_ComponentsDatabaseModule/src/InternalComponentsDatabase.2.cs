@@ -3,10 +3,10 @@ using System.ComponentModel.Composition;
 #if TESTSET_IMPL
 using CommonAdministrativeUnitTest;
 #else
-using CommonAdministrativeInterface.Log;
 #endif
 using CommonDeviceInterface.ComponentsDatabase.UpdateSet;
 using CommonDeviceInterfaces;
+using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterface.Parameter;
 using log4net;
@@ -233,7 +233,7 @@ namespace ComponentsDatabaseModule
                 Sensitivity = 22.0f, 
                 Impedance = 3242,
                 CurrentOffset = 0,
-                PreferredMountingDirection = MountingDirection.None,
+                PreferredMountingDirection = MountingDirection.Omnidirectional,
                 UnitId = "unit_mV_per_mm_per_second",
                 ID = new Guid("ec99db26-c22d-467f-a87a-15f7c3cb0f94")
             });
@@ -246,7 +246,7 @@ namespace ComponentsDatabaseModule
                 Sensitivity = 17.5f, 
                 Impedance = 1723,
                 CurrentOffset = 0,
-                PreferredMountingDirection = MountingDirection.None,
+                PreferredMountingDirection = MountingDirection.Omnidirectional,
                 UnitId = "unit_mV_per_mm_per_second",
                 ID = new Guid("be50a92e-707f-450a-a064-7c55dce3da88")
             });

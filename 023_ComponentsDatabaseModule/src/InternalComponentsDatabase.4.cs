@@ -157,7 +157,7 @@ namespace ComponentsDatabaseModule
                 LowerVoltageLimit = 2,
                 UpperVoltageLimit = 18,
                 SupplyVoltage = 24,
-                WorkMode = IconConverterMode.LargeVoltage,
+                WorkMode = IconConverterMode.DYNAMIC_VOLTAGE,
                 SensitivityFactor = 0.1f,
                 TransmissionRatio = 4,
                 ID = Guid.Parse("641e0ed8-33f4-4ad6-a392-24b5cabb012d")
@@ -173,7 +173,7 @@ namespace ComponentsDatabaseModule
                 LowerVoltageLimit = 2,
                 UpperVoltageLimit = 18,
                 SupplyVoltage = 24,
-                WorkMode = IconConverterMode.LowVoltage,
+                WorkMode = IconConverterMode.FIX_VOLTAGE_2_18,
                 SensitivityFactor = 0.1f,
                 TransmissionRatio = 4,
                 ID = Guid.Parse("116296bc-75e7-44f6-a17a-74459cec70ed")

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
-using CommonDeviceInterface.ComponentsDatabase.Components;
 using CommonDeviceInterface.ComponentsDatabase.UpdateSet;
 
 namespace ComponentsDatabaseModule

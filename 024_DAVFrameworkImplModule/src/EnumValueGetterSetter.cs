@@ -1,7 +1,5 @@
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Exceptions;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Model;
 using CommonDAVFramework.ViewModel;
 using CommonUIInterface.I18n;
 using CommonUIInterface.UiTaskHandler;

@@ -1,6 +1,5 @@
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Services;
 using CommonDAVFramework.ViewModel;
 using Prism.Commands;
 using Prism.Events;

@@ -51,7 +51,7 @@ namespace DAVFrameworkImplModule
         /// </summary>
         public ValueListVM()
         {
-            _resourceDictionary.Source = new Uri("/DAVFrameworkImplModule;component/DN_V_U_R.xaml", UriKind.RelativeOrAbsolute);
+            _resourceDictionary.Source = new Uri("/DeviceUtility;component/024_DAVFrameworkImplModule/src/DN_V_U_R.xaml", UriKind.RelativeOrAbsolute);
             i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
             _eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
             // subscribe to events..

@@ -1,4 +1,5 @@
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using CommonServiceLocator;
 using GenericUIModule.ViewModels;
 using GenericUIModule.Views.Helper;

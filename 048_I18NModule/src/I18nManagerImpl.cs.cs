@@ -60,7 +60,7 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
             // Setting the unit saves settings at once. The saved values were already read into
             // i18SettingsParameters, so the culture is still available below.
             CurrentUnit = i18SettingsParameters == null || string.IsNullOrEmpty(i18SettingsParameters.SelectedUnit) ? "si" : i18SettingsParameters.SelectedUnit;
-            if (i18SettingsParameters != null && !string.IsNullOrEmpty(i18SettingsParameters.SelectedUnit))
+            if (i18SettingsParameters != null && !string.IsNullOrEmpty(i18SettingsParameters.SelectedCulture))
                 CurrentCulture = i18SettingsParameters.SelectedCulture;
         }
 

@@ -13,7 +13,6 @@ using Common.Library;
 using CommonAdministrativeInterface.Settings;
 using CommonServiceLocator;
 using CommonUIInterface.AppHandling;
-using CommonUIInterface.Extension;
 using CommonUIInterface.I18n;
 using CommonUIInterface.Logging;
 using CommonUIInterface.Parameter;
@@ -148,7 +147,7 @@ namespace DeviceUtility
             // earlier, so each IModule type found is added to the catalog.
             var types = AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(assembly => assembly.GetTypes())
-                .Where(x => typeof(IModule).IsAssignableFrom(x));
+                .Where(x => typeof(IModule).IsAssignableFrom(x) && x.IsClass && !x.IsAbstract);
             foreach (var missingType in types)
             {
                 moduleCatalog.AddModule(missingType);

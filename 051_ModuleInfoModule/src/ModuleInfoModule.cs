@@ -158,6 +158,8 @@ namespace ModuleInfoModule
 
                 // Write the credits to a temporary text file
                 string tempCreditsFilePath = Path.Combine(ServiceLocator.Current.GetInstance<IAppFolder>().TemporaryFolder, "credits.txt");
+                // The app folder does not create its temporary folder.
+                Directory.CreateDirectory(Path.GetDirectoryName(tempCreditsFilePath));
                 // Every call overwrites the same credits.txt in the temporary folder, so opening
                 // one set of credits replaces the previous one on disk.
                 File.WriteAllText(tempCreditsFilePath, credits);

@@ -61,8 +61,8 @@ namespace SettingsModule
             {
                 switch (result)
                 {
-                    case ResultEnum.ok:
-                    case ResultEnum.yes:
+                    case ResultEnum.Ok:
+                    case ResultEnum.Yes:
                         page.AcceptChanges();
                         break;
                     default:
@@ -353,7 +353,7 @@ namespace SettingsModule
             // Unknown or null page IDs fall back to the first page.
             _view.ViewModel.SelectedPage = availablePages.FirstOrDefault(x => x.ConfigPageID == configPageID) ?? availablePages.FirstOrDefault();
 
-            var showModalMsg = _msgProvider.Value.ShowModalMsg<ResultEnum>(i18nManager.Value.GetResourceDictionary(SettingsModule.ModuleKey)["lblSettings"] as string, _view, ButtonSetEnum.Standard, ErrorLevelEnum.Info, null);
+            var showModalMsg = _msgProvider.Value.ShowModalMsg<ResultEnum>(i18nManager.Value.GetResourceDictionary(SettingsModule.ModuleKey)["lblSettings"] as string, _view, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info, null);
             // The modal call blocks until closed; its result decides whether pages accept or
             // reject changes.
             _view.OnCloseDialog(showModalMsg.Item1);

@@ -310,11 +310,11 @@ namespace UIMessageModule
                         return iconWarning;
                     case ErrorLevelEnum.Error:
                         return iconError;
-                    case ErrorLevelEnum.Fatal:
+                    case ErrorLevelEnum.FatalError:
                         return iconFatal;
                     case ErrorLevelEnum.Question:
                         return iconQuestion;
-                    case ErrorLevelEnum.White:
+                    case ErrorLevelEnum.None:
                         return iconWhite;
                     default:
                         // Any unlisted level falls back to the warning icon.

@@ -91,14 +91,14 @@ namespace UIMessageModule
         {
             get
             {
-                // Critical and Error share the danger brush; any level not listed falls back to
+                // FatalError and Error share the danger brush; any level not listed falls back to
                 // black.
                 switch (ErrorLevel)
                 {
-                    case ErrorLevelEnum.Critical: return grd["StatusDangerBrush"] as Brush;
+                    case ErrorLevelEnum.FatalError: return grd["StatusDangerBrush"] as Brush;
                     case ErrorLevelEnum.Error: return grd["StatusDangerBrush"] as Brush;
                     case ErrorLevelEnum.None: return Brushes.LightGray;
-                    case ErrorLevelEnum.Warn: return grd["StatusAlertBrush"] as Brush;
+                    case ErrorLevelEnum.Warning: return grd["StatusAlertBrush"] as Brush;
                 }
 
                 return Brushes.Black;

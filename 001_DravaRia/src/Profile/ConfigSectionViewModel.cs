@@ -74,7 +74,7 @@ namespace DravaRia.Profile
             RaisePropertyChanged(nameof(HasChanges));
         }
 
-        public void ReadFromContainer(ZallenixCommunication.ZallenixContainer container)
+        public void ReadFromContainer(AtgCommunication.AtgContainer container)
         {
             foreach (IConfigViewModel child in Children)
             {
@@ -82,7 +82,7 @@ namespace DravaRia.Profile
             }
         }
 
-        public void WriteToContainer(ZallenixCommunication.ZallenixContainer container)
+        public void WriteToContainer(AtgCommunication.AtgContainer container)
         {
             foreach (IConfigViewModel child in Children)
             {

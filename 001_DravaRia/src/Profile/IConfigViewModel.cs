@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,10 +14,10 @@ namespace DravaRia.Profile
     bool HasChanges { get; }
     IEnumerable<ProfileConfigGroup> ConfigGroups { get; }
 
-    void ReadFromContainer(ZallenixContainer container);
+    void ReadFromContainer(AtgContainer container);
     /// <summary>
     /// Writes only into the blocks this page owns.
     /// </summary>
-    void WriteToContainer(ZallenixContainer container);
+    void WriteToContainer(AtgContainer container);
   }
 }

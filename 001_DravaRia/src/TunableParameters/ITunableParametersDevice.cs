@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonDeviceInterfaces.Device;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
     /// <summary>
     /// This class is the abstract superclass of all implemented blocks.

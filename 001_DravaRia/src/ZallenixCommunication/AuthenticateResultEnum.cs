@@ -1,4 +1,4 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Sign-in results as reported by the device; the values are wire codes.

@@ -7,7 +7,7 @@ using System.IO;
 using System.IO.Compression;
 using log4net;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
     /// <summary>
     /// Block type id 10; the block body is a fixed 2048 bytes holding a BSON document.

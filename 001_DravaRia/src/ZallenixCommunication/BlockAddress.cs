@@ -1,4 +1,4 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   public class BlockAddress<T> : BlockAddress where T : AbstractBlock
   {

@@ -1,7 +1,7 @@
 using ByteSerializer;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Serialized field order sets the wire layout: component, index, revision, block type, then

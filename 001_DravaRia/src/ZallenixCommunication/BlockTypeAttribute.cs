@@ -1,6 +1,6 @@
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Maps a block class to the numeric type id written in its header.

@@ -1,4 +1,4 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Determined by the strength and quality of connection between the laptop and the cards

@@ -1,6 +1,6 @@
 using CommonDeviceInterface.DeviceFunctions;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Overall outcome of a connection attempt.

@@ -1,4 +1,4 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Link state only; it says nothing about whether sign-in succeeded.

@@ -1,7 +1,7 @@
 using ByteSerializer;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Serialized fields in order: index, a reserved word, and the total byte count of all blocks

@@ -1,13 +1,13 @@
 using CommonDeviceInterface.DeviceFunctions;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Fallback strategy that never signs in: every attempt reports not authenticated.
   /// </summary>
   public class DefaultAuthentificationStrategy : IAuthenticateStrategy
   {
-    public void Init(IZallenixComInterface comInterface)
+    public void Init(IAtgComInterface comInterface)
     {
     }
 
@@ -28,7 +28,7 @@ namespace DravaRia.ZallenixCommunication
       return false;
     }
 
-    public void HandleCanceledLogin(IZallenixComInterface comInterface)
+    public void HandleCanceledLogin(IAtgComInterface comInterface)
     {
       return;
     }

@@ -1,4 +1,4 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Result codes for enhanced commands; the values are not contiguous, so keep each as given.

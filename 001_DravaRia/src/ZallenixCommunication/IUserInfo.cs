@@ -1,7 +1,7 @@
 using CommonDeviceInterface.Device;
 using System.ComponentModel;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   public interface IUserInfo : INotifyPropertyChanged
   {

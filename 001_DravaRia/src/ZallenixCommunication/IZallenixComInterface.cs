@@ -2,23 +2,23 @@ using CommonDeviceInterface;
 using CommonDeviceInterface.DeviceFunctions;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// a physical layer, which handles the low level communication to cards behind the concentrator
   /// </summary>
-  public interface IZallenixComInterface
+  public interface IAtgComInterface
   {
     /// <summary>
     /// establishes a virtual socket to a card behind the concentrator
     /// </summary>
     /// <param name="addr">address of card: 8bit for rack no + 8bit for slot no</param>
     /// <returns>virtual socket to a card behind the concentrator</returns>
-    IZallenixSocket GetCardConnection(ushort addr);
+    IAtgSocket GetCardConnection(ushort addr);
     /// <summary>
     /// Same as the ushort overload, with rack in the high byte and slot in the low byte.
     /// </summary>
-    IZallenixSocket GetCardConnection(byte rackNo, byte slotNo);
+    IAtgSocket GetCardConnection(byte rackNo, byte slotNo);
     void CardDisconnection(ushort addr);
     void CardDisconnection(byte rackNo, byte slotNo);
     /// <summary>
@@ -37,7 +37,7 @@ namespace DravaRia.ZallenixCommunication
     /// <summary>
     /// Check run against the remote end; returning false rejects the partner.
     /// </summary>
-    Func<IZallenixComInterface, bool> VerifyCommunicationPartner { get; set; }
+    Func<IAtgComInterface, bool> VerifyCommunicationPartner { get; set; }
     /// <summary>
     /// Informs if a connection has been established and that we are communicating with a device
     /// This does not inform if an authentication was successful

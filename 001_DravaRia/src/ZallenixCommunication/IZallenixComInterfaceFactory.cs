@@ -1,14 +1,14 @@
 using CommonDeviceInterface.DeviceFunctions;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
-  public interface IZallenixComInterfaceFactory
+  public interface IAtgComInterfaceFactory
   {
     /// <summary>
     /// The verifier is optional; null leaves the partner unchecked.
     /// </summary>
-    IZallenixComInterface Create(IPhysicalLayer physicalLayer, Func<IZallenixComInterface, bool> verifyCommunicationPartner = null);
+    IAtgComInterface Create(IPhysicalLayer physicalLayer, Func<IAtgComInterface, bool> verifyCommunicationPartner = null);
     void ConnectDevice(IPhysicalLayer physicalLayer, ICredentials credentials = null);
   }
 }

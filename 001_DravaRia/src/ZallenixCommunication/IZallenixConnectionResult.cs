@@ -1,11 +1,11 @@
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// When the result is ERROR, Exception carries the cause.
   /// </summary>
-  public interface IZallenixConnectionResult
+  public interface IAtgConnectionResult
   {
     ConnectionResults ConnectionResult { get; }
-    ZallenixConnectionException Exception { get; }
+    AtgConnectionException Exception { get; }
   }
 }

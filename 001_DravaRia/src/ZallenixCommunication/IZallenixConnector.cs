@@ -1,12 +1,12 @@
 using CommonDeviceInterface.DeviceFunctions;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
-  public interface IZallenixConnector
+  public interface IAtgConnector
   {
     /// <summary>
     /// Connects and signs in, reporting failure through the result instead of throwing.
     /// </summary>
-    IZallenixConnectionResult Connect(IZallenixComInterface comInterface, ICredentials credentials = null);
+    IAtgConnectionResult Connect(IAtgComInterface comInterface, ICredentials credentials = null);
   }
 }

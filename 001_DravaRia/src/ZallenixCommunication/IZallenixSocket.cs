@@ -1,12 +1,12 @@
 using CommonDeviceInterface.DeviceFunctions;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Virtual channel to one card, multiplexing packets by protocol id.
   /// </summary>
-  public interface IZallenixSocket
+  public interface IAtgSocket
   {
     ushort ConnectedAddr { get; }
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Represents the INVALID_DATA_DIODE_STATE result as an exception.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Represents the INVALID_SYSTEM_PROGRAM_STATE result as an exception.

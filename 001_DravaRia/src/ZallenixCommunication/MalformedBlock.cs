@@ -1,7 +1,7 @@
 using ByteSerializer;
 using System.Linq;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Holds a block that failed to parse, keeping its raw payload and type so it can be written back

@@ -1,7 +1,7 @@
 using ByteSerializer;
 using System.Linq;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Carries a block whose type id has no registered class, so its payload passes through as is.

@@ -1,6 +1,6 @@
 using CommonDeviceInterface.DeviceFunctions;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Outcome of a sign-in attempt; User may be null, for example on failure.

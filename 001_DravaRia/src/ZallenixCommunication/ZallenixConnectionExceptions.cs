@@ -2,16 +2,16 @@ using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
     /// <summary>
     /// Base of connection errors whose message is used as a key into the shared resource dictionary
     /// and falls back to the raw text when no entry exists.
     /// </summary>
-    public abstract class ZallenixConnectionException : Exception
+    public abstract class AtgConnectionException : Exception
     {
         protected Ii18nManager i18nManager;
-        public ZallenixConnectionException(string msg) : base(msg)
+        public AtgConnectionException(string msg) : base(msg)
         {
             // The service locator must be set up before any of these exceptions is constructed.
             i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
@@ -30,34 +30,34 @@ namespace DravaRia.ZallenixCommunication
         }
     }
 
-    public class ZallenixTooManyConnectionsException : ZallenixConnectionException
+    public class AtgTooManyConnectionsException : AtgConnectionException
     {
-        public ZallenixTooManyConnectionsException() : base("Too Many Connections") { }
+        public AtgTooManyConnectionsException() : base("Too Many Connections") { }
     }
 
-    public class ZallenixPhysicalLayerConnectionException : ZallenixConnectionException
+    public class AtgPhysicalLayerConnectionException : AtgConnectionException
     {
-        public ZallenixPhysicalLayerConnectionException() : base("Cant connect PhysicalLayer") { }
+        public AtgPhysicalLayerConnectionException() : base("Cant connect PhysicalLayer") { }
     }
 
-    public class ZallenixWrongDeviceException : ZallenixConnectionException
+    public class AtgWrongDeviceException : AtgConnectionException
     {
-        public ZallenixWrongDeviceException() : base("Verify Communication Partner failed") { }
+        public AtgWrongDeviceException() : base("Verify Communication Partner failed") { }
     }
 
-    public class ZallenixConnectionOtherException : ZallenixConnectionException
+    public class AtgConnectionOtherException : AtgConnectionException
     {
-        public ZallenixConnectionOtherException(string msg) : base(msg) { }
-        public ZallenixConnectionOtherException() : base("Error during Connection ") { }
+        public AtgConnectionOtherException(string msg) : base(msg) { }
+        public AtgConnectionOtherException() : base("Error during Connection ") { }
     }
 
-    public class ZallenixDeviceisNewerException : ZallenixConnectionException
+    public class AtgDeviceisNewerException : AtgConnectionException
     {
-        public ZallenixDeviceisNewerException() : base("msgDeviceIsNewer") { }
+        public AtgDeviceisNewerException() : base("msgDeviceIsNewer") { }
     }
 
-    public class ZallenixDeviceisDeprecatedException : ZallenixConnectionException
+    public class AtgDeviceisDeprecatedException : AtgConnectionException
     {
-        public ZallenixDeviceisDeprecatedException() : base("msgDeviceIsDeprecated") { }
+        public AtgDeviceisDeprecatedException() : base("msgDeviceIsDeprecated") { }
     }
 }

@@ -1,8 +1,8 @@
 using System;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
-    public class ZallenixConnectionResult : IZallenixConnectionResult
+    public class AtgConnectionResult : IAtgConnectionResult
     {
         private ConnectionResults _connectionResult;
         public ConnectionResults ConnectionResult
@@ -11,20 +11,20 @@ namespace DravaRia.ZallenixCommunication
             private set { _connectionResult = value; }
         }
 
-        private ZallenixConnectionException _exception;
-        public ZallenixConnectionException Exception
+        private AtgConnectionException _exception;
+        public AtgConnectionException Exception
         {
             get { return _exception; }
             private set { _exception = value; }
         }
 
-        public ZallenixConnectionResult() : this(ConnectionResults.UNKNOWN, null) { }
-        public ZallenixConnectionResult(ConnectionResults _conRes)
+        public AtgConnectionResult() : this(ConnectionResults.UNKNOWN, null) { }
+        public AtgConnectionResult(ConnectionResults _conRes)
         {
             this.ConnectionResult = _conRes;
             this.Exception = null;
         }
-        public ZallenixConnectionResult(ConnectionResults _conRes, ZallenixConnectionException e) : this(_conRes)
+        public AtgConnectionResult(ConnectionResults _conRes, AtgConnectionException e) : this(_conRes)
         {
             this.Exception = e;
         }

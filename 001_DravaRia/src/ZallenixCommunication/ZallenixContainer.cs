@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace DravaRia.ZallenixCommunication
+namespace DravaRia.AtgCommunication
 {
   /// <summary>
   /// Holds blocks keyed by a 16-bit address, component in the high byte and index in the low byte.
   /// </summary>
-  public class ZallenixContainer : ICloneable
+  public class AtgContainer : ICloneable
   {
     private readonly ContainerHeader header = new ContainerHeader();
     private readonly Dictionary<short, AbstractBlock> _blocks = new Dictionary<short, AbstractBlock>();
@@ -97,9 +97,9 @@ namespace DravaRia.ZallenixCommunication
     /// The buffer must be at least one container header long, or the rest array length turns
     /// negative and throws.
     /// </summary>
-    public static ZallenixContainer FromBytes(byte[] buffer)
+    public static AtgContainer FromBytes(byte[] buffer)
     {
-      ZallenixContainer ret = new ZallenixContainer();
+      AtgContainer ret = new AtgContainer();
 
       byte[] header = new byte[ByteSerializer.ByteSerializer.ByteLength(ret.header)];
       byte[] rest = new byte[buffer.Length - ByteSerializer.ByteSerializer.ByteLength(ret.header)];
@@ -159,7 +159,7 @@ namespace DravaRia.ZallenixCommunication
     /// Copies revisions from this container into the blocks of the given container at matching
     /// addresses; this container itself is not changed.
     /// </summary>
-    public void MergeBlockRevision(ZallenixContainer container)
+    public void MergeBlockRevision(AtgContainer container)
     {
       foreach (var cont in container.AllBlocks)
       {
@@ -181,7 +181,7 @@ namespace DravaRia.ZallenixCommunication
     /// </summary>
     public object Clone()
     {
-      return ZallenixContainer.FromBytes(this.GetBytes());
+      return AtgContainer.FromBytes(this.GetBytes());
     }
   }
 }

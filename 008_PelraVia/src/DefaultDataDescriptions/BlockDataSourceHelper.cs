@@ -4,7 +4,7 @@ namespace PelraVia.DefaultDataDescriptions
     using System.Linq.Expressions;
     using BsonParser;
     using ByteSerializer;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     public static class BlockDataSourceHelper
     {
         /// <summary>
@@ -38,12 +38,12 @@ namespace PelraVia.DefaultDataDescriptions
             };
         }
 
-        public static BlockDataSource CreateBlockDataSource<Tin, Tout>(BlockAddress ba, Expression<Func<Tin, Tout>> exp, UInt16? len = null, uint? bitMask = null)
+        public static BlockDataSource CreateBlockDataSource<Tin, Tout>(this BlockAddress ba, Expression<Func<Tin, Tout>> exp, UInt16? len = null, uint? bitMask = null)
         where Tin : ByteSerializable
         {
             // The offset comes from the field selected by exp. The cast to UInt16 is unchecked, so
             // an offset above 65535 wraps.
-            var p = ByteSerializer.ByteSerializer.GetPositionInfo(exp);
+            var p = global::ByteSerializer.ByteSerializer.GetPositionInfo(exp);
             var a = new BlockDataSource();
             a.Component = ba.Component;
             a.Index = ba.Index;
@@ -133,6 +133,16 @@ namespace PelraVia.DefaultDataDescriptions
             }
 
             return a;
+        }
+
+        /// <summary>
+        /// Bit-mask source under the names the status descriptions pass: postBitsLength is the
+        /// byte length of the field, postBits the mask.
+        /// </summary>
+        public static BlockDataSource CreateBlockDataSource<Tin, Tout>(BlockAddress ba, Expression<Func<Tin, Tout>> exp, UInt16 postBitsLength, uint postBits)
+        where Tin : ByteSerializable
+        {
+            return CreateBlockDataSource(ba, exp, (UInt16?)postBitsLength, (uint?)postBits);
         }
         public static BlockDataSource CreateBlockDataSource<Tin, Tout>(BlockAddress<Tin> blockAddress, Expression<Func<Tin, Tout>> exp, ushort? len = null, uint? bitMask = null)
             where Tin : AbstractBlock

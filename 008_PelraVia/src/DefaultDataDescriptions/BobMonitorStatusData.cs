@@ -1,5 +1,4 @@
 using System;
-using DravaRia.CommonUtility;
 using DravaRia.AtgCommunication;
 using BsonParser;
 namespace PelraVia.DefaultDataDescriptions

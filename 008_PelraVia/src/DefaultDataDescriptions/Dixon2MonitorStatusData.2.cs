@@ -1,24 +1,15 @@
 using System;
 using System.Linq.Expressions;
 
-using DravaRia.ModelInterface.DataModel.BlockData.Datafield;
-using DravaRia.ModelInterface.DataModel.BlockArray;
-using DravaRia.ModelInterface.DataModel.BlockData;
-using DravaRia.ModelInterface.DataModel.Datafield;
-using DravaRia.ModelInterface.DataModel.BlockDataSource;
-using DravaRia.ModelInterface.DataModel.Element;
-using DravaRia.ModelInterface.DataModel.Datafield.SubDataField;
-using DravaRia.ZallenixCommunication;
-using DravaRia.ModelInterface.DataModel.BlockData.PersonalizedBlockData.EntryData;
+using DravaRia.AtgCommunication;
 using BsonParser;
-using BobModule.DataProtocols;
 
 using PelraVia.GeneratedCode;
 
-using DravaRia.Util.LogManager;
 
 namespace PelraVia.DefaultDataDescriptions
 {
+    using PelraVia = global::PelraVia;
     public partial class Dixon2MonitorStatusData
     {
 	/// <summary>

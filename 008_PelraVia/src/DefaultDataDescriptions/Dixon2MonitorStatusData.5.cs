@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 
 namespace PelraVia.DefaultDataDescriptions
 {
+    using PelraVia = global::PelraVia;
     public partial class Dixon2MonitorStatusData
     {
         /// <summary>
@@ -96,7 +97,7 @@ namespace PelraVia.DefaultDataDescriptions
         {
             // All system status paths read from one block address. Every path registered below is
             // a field or bit of this single status block.
-            var ba_SystemState = new BlockAddress(25, 1, 0);
+            var ba_SystemState = new BlockAddress<PelraVia.GeneratedCode.SystemStatusExt>(25, 1, 0);
             // Paths from the loops are built from prefix, while the direct entries above the loops
             // spell the same prefix out in full. Both forms must give the same string, e.g.
             // pathPrefix "Dev." gives "Dev.Developer.Status.System.CurrentOut.1.DS".
@@ -108,10 +109,10 @@ namespace PelraVia.DefaultDataDescriptions
             doc.SetElement(pathPrefix + @"Developer.Status.System.CurrentOut.2.DS",
                         BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, (blk) => blk._CurrentOut[1]));
             AddSystemStatusCurrentOutData(doc, pathPrefix + @"Developer.Status.System.CurrentOutState.1.", ba_SystemState, (blk) => blk._CurrentOutStatus[0]);
-            // Unlike CurrentOutState.1, which reads _CurrentOutStatus[0], this path reads
-            // _CurrentOutStatus[2], so index 1 is skipped. Keep the path suffix and the array
+            // As CurrentOutState.1 reads _CurrentOutStatus[0], this path reads
+            // _CurrentOutStatus[1]. Keep the path suffix and the array
             // index in step with the status block layout when editing.
-            AddSystemStatusCurrentOutData(doc, pathPrefix + @"Developer.Status.System.CurrentOutState.2.", ba_SystemState, (blk) => blk._CurrentOutStatus[2]);
+            AddSystemStatusCurrentOutData(doc, pathPrefix + @"Developer.Status.System.CurrentOutState.2.", ba_SystemState, (blk) => blk._CurrentOutStatus[1]);
             // Each lambda captures the loop variable blockNr, which is declared in the for header.
             // In C# that variable is shared across iterations. The lambdas still bind to the right
             // element here because each helper builds its data source during its own iteration,

@@ -2,19 +2,15 @@ using System;
 using System.CodeDom.Compiler;
 using System.Windows;
 using DravaRia.AtgCommunication;
-using PeakVueAcqRecord = PelraVia.GeneratedCode.AcqRecordPeakVue;
 using PeakVueStatus = PelraVia.GeneratedCode.StatusDataPeakVue;
 using BsonParser;
-using static PelraVia.CommonConst;
-using CommonValues;
 using PelraVia.GeneratedCode;
-using msr.BlockConfigDataDescription;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
 
 namespace PelraVia.DefaultDataDescriptions
 {
-	public class Dixon2MonitorStatusData
+	public partial class Dixon2MonitorStatusData
 	{
 		/// <summary>
 		/// Adds six data-source entries, three per channel, keyed by the prefix followed by a

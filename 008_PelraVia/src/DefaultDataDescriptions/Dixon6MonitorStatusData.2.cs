@@ -1,6 +1,5 @@
 using System;
 
-using DryIoc.Attributes;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -10,22 +9,11 @@ using log4net;
 using DravaRia;
 using DravaRia.AtgCommunication;
 
-using CommonDAV.Common;
-using CommonDAV.Common.DataSources;
-using CommonDAV.Common.DataDescriptions;
-using CommonDAV.Common.Services;
-using CommonDAV.Common.Services.BlockAccessorService;
-using CommonDavController.Interfaces;
 
 using BsonParser;
 
-using PelraVia.Attributes;
-using PelraVia.Helper;
-using PelraVia.Interfaces;
-using PelraVia.BlockController;
 using PelraVia.GeneratedCode;
 
-using SettingsHelper = PelraVia.Helper.SettingsHelper;
 
 namespace PelraVia.DefaultDataDescriptions {
   public static partial class Dixon6MonitorStatusData {

@@ -1,7 +1,5 @@
 using DravaRia.AtgCommunication;
-using DravaRia.Constants;
 using PelraVia.GeneratedCode;
-using PelraVia.Services.DataSource;
 using BsonParser;
 using System;
 

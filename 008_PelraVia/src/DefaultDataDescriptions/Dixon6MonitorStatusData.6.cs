@@ -1,6 +1,4 @@
 using DravaRia.AtgCommunication;
-using DravaRia.BlockData;
-using DravaRia.Common;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using System;

@@ -1,4 +1,3 @@
-using AtgBaseDatabase.Block;
 using BsonParser;
 using System;
 using System.Linq.Expressions;
@@ -31,7 +30,7 @@ namespace PelraVia.DefaultDataDescriptions
                 BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._CurrentOut[1]));
 
             AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.1.", ba_SystemState, blk => blk._CurrentOutStatus[0]);
-            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.2.", ba_SystemState, blk => blk._CurrentOutStatus[2]);
+            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.2.", ba_SystemState, blk => blk._CurrentOutStatus[1]);
 
             // Path numbers are 1-based and array indices are 0-based. For example,
             // "DigitalInStatus.3." reads _DigitalInStatus[2]. Each loop's upper bound sets how

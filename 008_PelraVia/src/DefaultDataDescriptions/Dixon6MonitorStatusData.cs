@@ -6,7 +6,7 @@ namespace PelraVia.DefaultDataDescriptions
     /// Registers the fixed set of status data sources for both measurement channels; each entry
     /// name is the prefix followed by a dotted path ending in ".DS".
     /// </summary>
-    public static class Dixon6MonitorStatusData
+    public static partial class Dixon6MonitorStatusData
     {
         /// <summary>
         /// An empty prefix places the entries at the document's top-level names.

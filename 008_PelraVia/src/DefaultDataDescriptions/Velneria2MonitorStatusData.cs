@@ -2,14 +2,13 @@ using System;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using BsonParser;
-using CommonDAVFramework.ByteSerializer;
 
 namespace PelraVia.DefaultDataDescriptions
 {
     /// <summary>
     /// G1 data with development status data.
     /// </summary>
-    public partial class Velneria2MonitorStatusData
+    public partial class Dixon2MonitorStatusData
     {
         /// <summary>
         /// Registers every field of one temperature processing channel's status block under

@@ -1,8 +1,6 @@
 using DravaRia.AtgCommunication;
-using DravaRia.Interfaces;
 using PelraVia.GeneratedCode;
 using BsonParser;
-using BsonParser.ExportModels;
 using ByteSerializer;
 using System;
 

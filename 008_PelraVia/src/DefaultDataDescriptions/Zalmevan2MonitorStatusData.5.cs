@@ -2,8 +2,6 @@ using System;
 using System.Linq.Expressions;
 using DravaRia;
 using DravaRia.AtgCommunication;
-using AtgBaseBlock;
-using DravaRia.APersistence.ADataSourceLib;
 using BsonParser;
 using PelraVia.GeneratedCode;
 

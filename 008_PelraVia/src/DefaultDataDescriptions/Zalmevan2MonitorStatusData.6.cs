@@ -1,6 +1,5 @@
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using PelraVia.Meta;
 using BsonParser;
 using System;
 using System.Linq.Expressions;
@@ -28,23 +27,23 @@ namespace PelraVia.DefaultDataDescriptions
 
       // valid over alle outputs, eigene Stati können noch verfielfacht werden
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_0_20MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_0_20MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_4_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_4_20MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_4_20MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_20_0MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_20_0MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_4MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_20_4MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_20_4MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_21MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_0_21MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_0_21MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_21_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_21_0MA));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_MODE_21_0MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESS_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_SUPPRESS_ON));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_SUPPRESS_ON));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESSED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_SUPPRESSED));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_SUPPRESSED));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_BREAKPOINT.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
-        currentOutBlockExp, bitOffset: 2, bitmask: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_BREAKPOINT));
+        currentOutBlockExp, postBitsLength: 2, postBits: (uint)currentOutStatusOBJ.STATUS_CURR_OUT_BREAKPOINT));
     }
 
     /// <summary>
@@ -57,17 +56,17 @@ namespace PelraVia.DefaultDataDescriptions
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState,
         digitalOutBlockExp));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_ON));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_ON));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_INVERT_ENABLED));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_INVERT_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_INVERT_ACTIVE));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_INVERT_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_BYPASS_ENABLED));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_BYPASS_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_BYPASS_ACTIVE));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_BYPASS_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_LOGIC_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp,
-        bitOffset: 2, bitmask: digitalOutStatusOBJ._STATUS_DIG_OUT_LOGIC_ON));
+        postBitsLength: 2, postBits: digitalOutStatusOBJ._STATUS_DIG_OUT_LOGIC_ON));
     }
     /// <summary>
     /// Maps one logic status word: bit 15 holds the overall status and bits 0 to 7 hold inputs 1 to
@@ -79,23 +78,23 @@ namespace PelraVia.DefaultDataDescriptions
         logicDataBlockExp));
       // 1 << 15 is 0x8000, the top bit of the ushort field.
       doc.SetElement(pathPrefix + "STATUS.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 15));
+        postBitsLength: 2, postBits: 1 << 15));
       doc.SetElement(pathPrefix + "INPUT.1.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 0));
+        postBitsLength: 2, postBits: 1 << 0));
       doc.SetElement(pathPrefix + "INPUT.2.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 1));
+        postBitsLength: 2, postBits: 1 << 1));
       doc.SetElement(pathPrefix + "INPUT.3.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 2));
+        postBitsLength: 2, postBits: 1 << 2));
       doc.SetElement(pathPrefix + "INPUT.4.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 3));
+        postBitsLength: 2, postBits: 1 << 3));
       doc.SetElement(pathPrefix + "INPUT.5.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 4));
+        postBitsLength: 2, postBits: 1 << 4));
       doc.SetElement(pathPrefix + "INPUT.6.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 5));
+        postBitsLength: 2, postBits: 1 << 5));
       doc.SetElement(pathPrefix + "INPUT.7.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 6));
+        postBitsLength: 2, postBits: 1 << 6));
       doc.SetElement(pathPrefix + "INPUT.8.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, logicDataBlockExp,
-        bitOffset: 2, bitmask: 1 << 7));
+        postBitsLength: 2, postBits: 1 << 7));
     }
 
     /// <summary>
@@ -122,7 +121,7 @@ namespace PelraVia.DefaultDataDescriptions
       AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.1.", ba_SystemState,
         blk => blk._CurrentOutStatus[0]);
       AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.2.", ba_SystemState,
-        blk => blk._CurrentOutStatus[2]);
+        blk => blk._CurrentOutStatus[1]);
 
       // Path numbers run from 1 while the field arrays are 0-based, so DigitalInStatus.1 reads
       // _DigitalInStatus[0]. Each upper bound must not exceed the length of the matching array in
@@ -205,12 +204,12 @@ namespace PelraVia.DefaultDataDescriptions
 
 
       // Time1
-      doc.SetElement(pathPrefix + "Developer.Status.TimeData.1.DS", BlockDataSourceHelper.CreateTimeDataBlockDataSource(ba_Time1, offset: 2068));
+      doc.SetElement(pathPrefix + "Developer.Status.TimeData.1.DS", BlockDataSourceHelper.CreateTimeDataBlockDataSource(ba_Time1, 2068));
       // Each time-data entry has an OA flag set to true next to its DS entry, and the two are
       // added as a pair.
       doc.SetElement(pathPrefix + "Developer.Status.TimeData.1.OA", true);
       // Time2
-      doc.SetElement(pathPrefix + "Developer.Status.TimeData.2.DS", BlockDataSourceHelper.CreateTimeDataBlockDataSource(ba_Time2, offset: 2068));
+      doc.SetElement(pathPrefix + "Developer.Status.TimeData.2.DS", BlockDataSourceHelper.CreateTimeDataBlockDataSource(ba_Time2, 2068));
       doc.SetElement(pathPrefix + "Developer.Status.TimeData.2.OA", true);
     }
   }

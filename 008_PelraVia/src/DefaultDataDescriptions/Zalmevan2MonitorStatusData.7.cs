@@ -1,9 +1,7 @@
 using DravaRia.AtgCommunication;
-using DravaRia.VarianIO;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using ByteSerializer;
-using DavInfrastructureLib;
 using System;
 using System.Linq.Expressions;
 

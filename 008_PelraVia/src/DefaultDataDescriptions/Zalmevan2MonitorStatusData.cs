@@ -4,7 +4,7 @@ using BsonParser;
 
 namespace PelraVia.DefaultDataDescriptions
 {
-   public class Zalmevan2MonitorStatusData
+   public partial class Zalmevan2MonitorStatusData
    {
       /// <summary>
       /// Keys are built by plain concatenation, so a non-empty pathPrefix must end with its own

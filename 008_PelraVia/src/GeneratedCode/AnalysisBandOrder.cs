@@ -6,7 +6,6 @@ using ByteSerializer;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using DravaRia.AtgCommunication;
-using DravaRia.Utils.BRIPCService.Models;
 
 namespace PelraVia.GeneratedCode
 {
@@ -58,7 +57,7 @@ namespace PelraVia.GeneratedCode
 	_DataSource = new BlockAddress();
 	// By default the analysis evaluates 32768 FFT samples with a Hanning window.
 	_BlockSize = 32768;
-	_WindowType = WindowTypes.Hanning;
+	_WindowType = WindowTypes.HANNING;
 	// The speed may drift 2 percent from its first sampled value. With a first value of 1000,
 	// readings from 980 to 1020 stay valid.
 	_MaxSpeedDeviation = 2;

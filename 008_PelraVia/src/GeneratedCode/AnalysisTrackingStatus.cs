@@ -5,7 +5,6 @@ using ByteSerializer;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using DravaRia.AtgCommunication;
-using DravaRia.Utils.BRIPCService.Models;
 
 namespace PelraVia.GeneratedCode
 {

@@ -5,7 +5,6 @@ using ByteSerializer;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using DravaRia.AtgCommunication;
-using DravaRia.Utils.BRIPCService.Models;
 
 namespace PelraVia.GeneratedCode
 {
@@ -43,7 +42,7 @@ namespace PelraVia.GeneratedCode
 	_DataSource1 = new BlockAddress();
 	_DataSource2 = new BlockAddress();
 	// New blocks default to subtraction.
-	_Mode = ArithmeticModes.Subtraction;
+	_Mode = ArithmeticModes.SUB;
 
 		}
 

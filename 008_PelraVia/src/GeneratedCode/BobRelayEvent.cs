@@ -1,6 +1,4 @@
-using CommonDAVFramework.Instance;
 using CommonDAVFramework.Helper;
-using DravaRia.Views;
 using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Commands;
@@ -8,12 +6,6 @@ using System;
 using System.ComponentModel;
 using ByteSerializer;
 using DravaRia.AtgCommunication;
-using CommonDAVFramework.DataAccessLayer;
-using CommonDAVFramework.DynamicColumns;
-using CommonDAVFramework.Parser;
-using CommonDAVFramework.ExceptionSystem;
-using CommonDAVFramework.Resources;
-using CommonDAVFramework.ViewManagement;
 using CommonDAVFramework.Attributes;
 
 namespace PelraVia.GeneratedCode

@@ -1,8 +1,6 @@
 using ByteSerializer;
-using ByteSerializer.Interfaces;
 using CommonDAVFramework.Helper;
 using CommonUIInterface;
-using DryIocAttributes;
 using Prism.Mvvm;
 using System;
 using System.ComponentModel;

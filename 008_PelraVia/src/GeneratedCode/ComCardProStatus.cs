@@ -4,9 +4,7 @@ using System.Reflection;
 
 using ByteSerializer;
 using DravaRia.AtgCommunication;
-using DravaRia.Communication;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Helper.Trafo;
 using CommonDAVFramework.Helper;
 
 

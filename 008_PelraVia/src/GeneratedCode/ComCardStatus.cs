@@ -5,11 +5,8 @@ using System.ComponentModel;
 
 using ByteSerializer;
 using DravaRia.AtgCommunication;
-using DravaRia.Communication;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Helper.Trafo;
 using Description = System.ComponentModel.DescriptionAttribute;
-using Id = CommonDAVFramework.Attributes.MultiuseAttribute;
 using CommonDAVFramework.Helper;
 
 namespace PelraVia.GeneratedCode

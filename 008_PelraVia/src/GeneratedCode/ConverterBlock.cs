@@ -6,10 +6,7 @@ using System.ComponentModel;
 using ByteSerializer;
 using DravaRia.AtgCommunication;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Helper.Trafo;
 using BlockAddress = DravaRia.AtgCommunication.BlockAddress;
-using Description = System.ComponentModel.DescriptionAttribute;
-using Id = CommonDAVFramework.Attributes.MultiuseAttribute;
 using CommonDAVFramework.Helper;
 
 

@@ -6,14 +6,11 @@ using System.ComponentModel;
 
 using ByteSerializer;
 using DravaRia.AtgCommunication;
-using DravaRia.Communication;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Helper.Trafo;
 using UInt8 = System.Byte;
 using Int8 = System.SByte;
 using BlockAddress = DravaRia.AtgCommunication.BlockAddress;
 using CommonDAVFramework.Helper;
-using Description = System.ComponentModel.DescriptionAttribute;
 
 
 // Liefert den Stromausgang eines korrigierten Messwertes

@@ -4,11 +4,8 @@ namespace PelraVia.GeneratedCode {
     using System.Resources;
     using System.Xml.Schema;
     using System.Xml.Serialization;
-    using DravaRia.DataIdentification;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using CommonDAVFramework.GeneratedCode;
-    using DravaRia.Helper;
     
     
     /// <summary>

@@ -7,14 +7,10 @@ namespace PelraVia.GeneratedCode {
     using System.Resources;
     using System.Xml.Schema;
     using System.Xml.Serialization;
-    using DravaRia.DataIdentification;
     using ByteSerializer;
     using DravaRia.AtgCommunication;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework;
-    using CommonDAVFramework.GeneratedCode;
-    using DravaRia.Helper;
-    using DravaRia.Log;
     
     
     /// <summary>

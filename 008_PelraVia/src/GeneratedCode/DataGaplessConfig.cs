@@ -5,12 +5,10 @@ namespace PelraVia.GeneratedCode {
     using System.Reflection;
     using DravaRia.AtgCommunication;
     using CommonDAVFramework.Attributes;
-    using CommonDAVFramework.DynamicUI;
     using CommonDAVFramework.Helper;
     using Prism.Mvvm;
     using ByteSerializer;
     using System.Windows.Threading;
-    using CommonUIInterface.DAVResult;
     using CommonDAVFramework;
 
     [I18NAttribute("PelraVia")]

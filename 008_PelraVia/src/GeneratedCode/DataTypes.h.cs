@@ -1,10 +1,5 @@
 using System;
-using BlockDeviceController.DataAccessor;
-using AC_Bob_modul.DataAccessor.DataTransfer;
 using CommonDAVFramework.Attributes;
-using AC_Bob_modul.Displayables.Conditions;
-using AC_Bob_modul.BlockLogic;
-using AC_Bob_modul.Controls;
 using System.Windows;
 
 namespace PelraVia.GeneratedCode

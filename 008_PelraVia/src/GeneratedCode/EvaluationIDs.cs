@@ -22,6 +22,11 @@ namespace PelraVia.GeneratedCode
     public enum EvaluationIDs : short
     {
         /// <summary>
+        /// Eval-Mode 0 (acqu. Para): the default of MeasureStaticExt when nothing else is set.
+        /// </summary>
+        EVID_SPEED = 0,
+
+        /// <summary>
         /// = "lblDistance"
         /// </summary>
         DISTANCE = 1,

@@ -42,7 +42,7 @@ namespace PelraVia.GeneratedCode
         {
             // Only the window type gets an explicit default; the other fields start at 0, which
             // lies below the 1 to 100 averages range.
-            _WindowType = WindowTypes.RECTANGULAR;
+            _WindowType = WindowTypes.RECTANGLE;
         }
 
         protected void CheckMarks()

@@ -42,7 +42,7 @@ namespace PelraVia.GeneratedCode
         {
             // The averages field starts at 0, outside the 1 to 100 range that the validator
             // enforces.
-            _WindowType = WindowTypes.RECTANGULAR;
+            _WindowType = WindowTypes.RECTANGLE;
         }
 
         protected void CheckMarks()

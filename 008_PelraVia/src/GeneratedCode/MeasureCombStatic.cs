@@ -2,7 +2,6 @@ using DravaRia.AtgCommunication;
 using ByteSerializer;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonUIInterface.Widgets;
 using System;
 using System.ComponentModel;
 using System.Text;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using CommonDAVFramework.Attributes;
 using log4net;
 using System.Reflection;
-using PelraVia.Control;
 using CommonDAVFramework.Helper;
 
 namespace PelraVia.GeneratedCode

@@ -4,7 +4,6 @@ using System.Resources;
 using System.Windows;
 using CommonUIInterface;
 using PelraVia;
-using PelraVia.Converters;
 
 namespace PelraVia.GeneratedCode
 {

@@ -8,12 +8,8 @@ namespace PelraVia.GeneratedCode
     using ByteSerializer;
     using DryIoc;
     using FluentValidation;
-    using UiHelper;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
-    using CommonService.CentralISTBS;
-    using CommonService.FluentValidation;
-    using CommonUIInterface.Dialog.BaseDialog;
 
     /// <summary>
     /// Block type 1427. The address fields are raw byte arrays with fixed lengths, not strings.

@@ -8,12 +8,8 @@ namespace PelraVia.GeneratedCode
     using DryIoc;
     using Prism.Mvvm;
     using FluentValidation;
-    using UiHelper;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
-    using CommonService.CentralISTBS;
-    using CommonService.FluentValidation;
-    using CommonUIInterface.Dialog.BaseDialog;
 
     /// <summary>
     /// Holds five magnitude and phase results.

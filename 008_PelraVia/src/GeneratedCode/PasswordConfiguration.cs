@@ -9,12 +9,8 @@ namespace PelraVia.GeneratedCode
     using DryIoc;
     using Prism.Mvvm;
     using FluentValidation;
-    using UiHelper;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
-    using CommonService.CentralISTBS;
-    using CommonService.FluentValidation;
-    using CommonUIInterface.Dialog.BaseDialog;
 
     /// <summary>
     /// Both passwords are fixed 20-character fields in the stream, so longer input cannot be

@@ -7,12 +7,8 @@ namespace PelraVia.GeneratedCode
     using ByteSerializer;
     using DryIoc;
     using FluentValidation;
-    using UiHelper;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
-    using CommonService.CentralISTBS;
-    using CommonService.FluentValidation;
-    using CommonUIInterface.Dialog.BaseDialog;
 
     /// <summary>
     /// Block type 1108. The layout is a rack number followed by a rack type enum.

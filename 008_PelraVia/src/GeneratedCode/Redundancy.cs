@@ -8,12 +8,8 @@ namespace PelraVia.GeneratedCode
     using ByteSerializer;
     using DryIoc;
     using FluentValidation;
-    using UiHelper;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
-    using CommonService.CentralISTBS;
-    using CommonService.FluentValidation;
-    using CommonUIInterface.Dialog.BaseDialog;
 
     /// <summary>
     /// Block type 63. It selects between a main and a redundant data source, with a separate source

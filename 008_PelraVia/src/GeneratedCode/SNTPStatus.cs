@@ -4,7 +4,7 @@ namespace PelraVia.GeneratedCode
     using System.ComponentModel;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
 
@@ -17,7 +17,7 @@ namespace PelraVia.GeneratedCode
     {
         // Start members definition
         [IncludeInStream]
-        public PelraVia.GeneratedCode.Time _LatestServerTime;
+        public global::PelraVia.GeneratedCode.Time _LatestServerTime;
         [IncludeInStream]
         public System.UInt16 _StatusFlags;
         [IncludeInStream]

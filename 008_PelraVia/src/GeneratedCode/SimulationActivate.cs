@@ -7,9 +7,7 @@ using Prism.Mvvm;
 using CommonDAVFramework.Attributes;
 using DravaRia.AtgCommunication;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Units;
 using System.Windows;
-using CommonDAVFramework.Services.Extensions;
 namespace PelraVia.GeneratedCode
 {
   /// <summary>

@@ -9,7 +9,6 @@ using CommonDAVFramework.Helper;
 using Prism.Mvvm;
 using Prism.Commands;
 using Prism.Logging;
-using CommonDAVFramework.Structures;
 
 namespace PelraVia.GeneratedCode
 {

@@ -8,7 +8,6 @@ using CommonDAVFramework.Helper;
 using Prism.Mvvm;
 using Prism.Commands;
 using Prism.Logging;
-using CommonDAVFramework.Structures;
 
 namespace PelraVia.GeneratedCode
 {

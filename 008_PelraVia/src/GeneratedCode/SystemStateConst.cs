@@ -1,11 +1,7 @@
-using CommonUIInterface.Factories;
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Mvvm;
 using Prism.Regions;
-using AtgCommonUiInterface;
-using CommonUIInterface.Factories.Interface;
-using PelraVia.Resources;
 
 
 namespace PelraVia.GeneratedCode

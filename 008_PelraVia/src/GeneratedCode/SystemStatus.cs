@@ -1,17 +1,11 @@
 using System;
 using System.ComponentModel;
 using ByteSerializer;
-using DryIocAttributes;
-using PelraVia.Resources;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Helper.Enum;
-using CommonUIInterface.Factories;
 using System.Windows;
 using Prism.Commands;
 using Prism.Regions;
-using AtgCommonUiInterface;
-using CommonUIInterface.Factories.Interface;
 using DravaRia;
 using DravaRia.AtgCommunication;
 

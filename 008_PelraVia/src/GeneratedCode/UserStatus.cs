@@ -50,11 +50,11 @@ namespace PelraVia.GeneratedCode {
         }
         
         /// <summary>
-        /// New users default to the SERVICE role, and the reserved area is always 12 bytes so the
+        /// New users default to the OBSERVER role, and the reserved area is always 12 bytes so the
         /// record size stays fixed.
         /// </summary>
         private void initVars() {
-            this._Role = UserRoleType.SERVICE;
+            this._Role = UserRoleType.OBSERVER;
             this._Reserved = CommonDAVFramework.Helper.ArrayHelper.InitArray<byte>(12);
         }
         

@@ -1,8 +1,6 @@
 namespace PelraVia.GeneratedCode {
     using DravaRia.AtgCommunication;
-    using DravaRia.AtgCommunications.BlockParameter;
-    using PelraVia;
-    using PelraVia.Parameter;
+    using global::PelraVia;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
     using CommonUIInterface;

@@ -4,7 +4,7 @@ namespace PelraVia.GeneratedCode
     using Prism.Mvvm;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
 

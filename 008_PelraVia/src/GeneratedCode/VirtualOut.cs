@@ -2,7 +2,7 @@ namespace PelraVia.GeneratedCode
 {
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
 
@@ -16,7 +16,7 @@ namespace PelraVia.GeneratedCode
         [IncludeInStream]
         public System.UInt16 _Reserved;
         [IncludeInStream]
-        public DravaRia.ZallenixCommunication.BlockAddress[] _DataSource;
+        public DravaRia.AtgCommunication.BlockAddress[] _DataSource;
         // End members definition
         public VirtualOut()
         {

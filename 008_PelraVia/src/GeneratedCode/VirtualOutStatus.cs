@@ -2,7 +2,7 @@ namespace PelraVia.GeneratedCode
 {
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
 

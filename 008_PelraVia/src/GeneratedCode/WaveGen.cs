@@ -4,7 +4,7 @@ namespace PelraVia.GeneratedCode
     using System.ComponentModel;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
 
@@ -25,7 +25,7 @@ namespace PelraVia.GeneratedCode
         [IncludeInStream]
         public float _VoltDC;
         [IncludeInStream]
-        public PelraVia.GeneratedCode.Waveform[] _Entry;
+        public global::PelraVia.GeneratedCode.Waveform[] _Entry;
         // End members definition
         public WaveGen()
         {

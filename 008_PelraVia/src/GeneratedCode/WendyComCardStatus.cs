@@ -4,9 +4,10 @@ namespace PelraVia.GeneratedCode
     using Prism.Mvvm;
     using ByteSerializer;
     using CommonDAVFramework.Attributes;
-    using DravaRia.ZallenixCommunication;
+    using DravaRia.AtgCommunication;
     using System.Reflection;
     using CommonDAVFramework.Helper;
+    using PelraVia = global::PelraVia;
 
     /// <summary>
     /// Block 0x045D. It nests one Time, seven ServiceInfo and four InterfaceInfo records, and its

@@ -1,4 +1,3 @@
-using CommonAdministrativeInterface.Configuration.Models;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using System;

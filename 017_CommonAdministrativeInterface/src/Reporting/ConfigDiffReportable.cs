@@ -157,8 +157,8 @@ namespace CommonAdministrativeInterface.Reporting
                                 : itemInstalled.PropsOrder,
                     StringValue1 = itemInstalled == null ? "" : itemInstalled.StringValue,
                     StringValue2 = itemDeclared == null ? "" : itemDeclared.StringValue,
-                    NumericValue1 = itemInstalled == null ? double.NaN : itemInstalled.NumericValue,
-                    NumericValue2 = itemDeclared == null ? double.NaN : itemDeclared.NumericValue,
+                    NumericValue1 = itemInstalled == null ? double.NaN : itemInstalled.NumericValue ?? double.NaN,
+                    NumericValue2 = itemDeclared == null ? double.NaN : itemDeclared.NumericValue ?? double.NaN,
                     Unit1 = itemInstalled == null ? "" : itemInstalled.Unit,
                     Unit2 = itemDeclared == null ? "" : itemDeclared.Unit,
                 };

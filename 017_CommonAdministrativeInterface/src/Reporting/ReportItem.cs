@@ -38,7 +38,7 @@ namespace CommonAdministrativeInterface.Reporting
         public int PropsOrder { get; set; }
         public string Description { get; set; }
         public string StringValue { get; set; }
-        public double NumericValue { get; set; }
+        public double? NumericValue { get; set; }
         public string Unit { get; set; }
         public CustomImageSource Image { get; set; }
 

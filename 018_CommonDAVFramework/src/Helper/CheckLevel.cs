@@ -10,6 +10,10 @@ namespace CommonDAVFramework.Helper
         /// </summary>
         [LedColor("icoNA")] Ok,
         [LedColor("icoWarning")] Warn,
-        [LedColor("icoAlarm")] Error
+        [LedColor("icoAlarm")] Error,
+        /// <summary>
+        /// Not checked yet; GetWorst counts it as Ok.
+        /// </summary>
+        [LedColor("icoNA")] Unknown
     }
 }

@@ -44,7 +44,7 @@ namespace CommonDAVFramework.Helper
         /// Non-zero becomes true for bool targets; other targets use ChangeType with the current
         /// culture.
         /// </summary>
-        public static Tout Convert<Tout>(byte value)
+        public static Tout Convert<Tout>(this byte value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -53,7 +53,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(short value)
+        public static Tout Convert<Tout>(this short value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -62,7 +62,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(ushort value)
+        public static Tout Convert<Tout>(this ushort value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -75,7 +75,7 @@ namespace CommonDAVFramework.Helper
         /// Besides bool, int targets DateTime as seconds since 1970-01-01; the DateTime has
         /// unspecified kind, not UTC.
         /// </summary>
-        public static Tout Convert<Tout>(int value)
+        public static Tout Convert<Tout>(this int value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -89,13 +89,13 @@ namespace CommonDAVFramework.Helper
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
         //Needed ParameterType for Configured getter/setter
-        public static Tout Convert<Tout>(DateTime value)
+        public static Tout Convert<Tout>(this DateTime value)
         {
             // Inverse of the int-to-DateTime mapping; dates beyond the int range of seconds
             // overflow the cast.
             return Convert<Tout>((int)value.Subtract(new DateTime(1970, 1, 1)).TotalSeconds);
         }
-        public static Tout Convert<Tout>(uint value)
+        public static Tout Convert<Tout>(this uint value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -104,7 +104,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(long value)
+        public static Tout Convert<Tout>(this long value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -113,7 +113,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(ulong value)
+        public static Tout Convert<Tout>(this ulong value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -122,7 +122,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(float value)
+        public static Tout Convert<Tout>(this float value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -131,7 +131,7 @@ namespace CommonDAVFramework.Helper
             }
             return (Tout)System.Convert.ChangeType(retval, typeof(Tout));
         }
-        public static Tout Convert<Tout>(double value)
+        public static Tout Convert<Tout>(this double value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(bool))
@@ -144,7 +144,7 @@ namespace CommonDAVFramework.Helper
         /// Maps true and false to 1 and 0 in the numeric target type; any other target goes
         /// straight to ChangeType.
         /// </summary>
-        public static Tout Convert<Tout>(bool value)
+        public static Tout Convert<Tout>(this bool value)
         {
             object retval = value;
             if (typeof(Tout) == typeof(byte))

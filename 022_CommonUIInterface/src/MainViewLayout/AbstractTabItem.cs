@@ -6,6 +6,7 @@ using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
 using Prism.Events;
 using CommonUIInterface.I18n;
+using CommonUIInterface.AppHandling;
 
 namespace CommonUIInterface.MainViewLayout
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonDeviceInterfaces.DataModel;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 
@@ -80,14 +79,14 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
 
                 switch (cl)
                 {
-                    // Both levels enable Next. NOT_SAVEABLE, UNKNOWN and any other value disable
+                    // Both levels enable Next. Error, Unknown and any other value disable
                     // it.
-                    case CheckLevel.SAVEABLE:
-                    case CheckLevel.CORE_ACCEPTABLE:
+                    case CheckLevel.Ok:
+                    case CheckLevel.Warn:
                         NextIsActive = true;
                         return;
-                    case CheckLevel.NOT_SAVEABLE:
-                    case CheckLevel.UNKNOWN:
+                    case CheckLevel.Error:
+                    case CheckLevel.Unknown:
                     default:
                         NextIsActive = false;
                         return;

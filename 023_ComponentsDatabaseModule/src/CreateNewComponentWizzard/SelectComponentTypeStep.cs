@@ -1,6 +1,5 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonDeviceInterfaces.DataModel;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using ComponentsDatabaseModule.ViewModel;

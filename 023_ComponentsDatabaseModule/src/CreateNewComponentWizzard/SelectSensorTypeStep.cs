@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonDeviceInterfaces.DataModel;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using ComponentsDatabaseModule.CreateNewComponentWizzard.InfoTexte;
@@ -89,9 +88,9 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
             };
 
             // Lade Sensoren über Assembly.Load und Interface „SensorComponent“
-            foreach (var entry in Assembly.GetExecutingAssembly().GetReferencedAssemblies())
+            foreach (var entry in Assembly.GetExecutingAssembly().GetReferencedAssemblies().Append(Assembly.GetExecutingAssembly().GetName()))
             {
-                // Only assemblies referenced by this one are scanned. Each matching type needs a
+                // This assembly and the ones it references are scanned. Each matching type needs a
                 // public parameterless constructor, or Activator.CreateInstance throws.
                 var assembly = Assembly.Load(entry.ToString());
                 AllSensorTypes.AddRange(assembly.GetTypes()

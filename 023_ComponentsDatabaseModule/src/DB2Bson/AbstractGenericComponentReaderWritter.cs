@@ -66,5 +66,17 @@ namespace ComponentsDatabaseModule.DB2Bson
             // Derived types of T also pass this check.
             return component is T;
         }
+
+        public override void Write(BsonDocument bson, string path, BaseComponent component)
+        {
+            // The shared fields under the keys Read takes them from, then the subclass adds its own.
+            bson.SetElement(path + BASE_COMPONENT_NAME, component.NameNew);
+            bson.SetElement(path + BASE_COMPONENT_VERSION, component.VersionNo);
+            bson.SetElement(path + BASE_COMPONENT_READONLY, component.IsReadOnly);
+            bson.SetElement(path + BASE_COMPONENT_COMPTYPENAME, this.TypeName);
+            bson.SetElement(path + BASE_COMPONENT_GUID, component.ID.ToString());
+
+            this.Write(bson, path, (T)component);
+        }
     }
 }

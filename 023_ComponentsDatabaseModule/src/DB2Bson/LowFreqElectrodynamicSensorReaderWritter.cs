@@ -29,7 +29,7 @@ namespace ComponentsDatabaseModule.DB2Bson
                     result.PreferredMountingDirection = MountingDirection.Vertical;
                     break;
                 case "Angle45":
-                    result.PreferredMountingDirection = MountingDirection.Angle45;
+                    result.PreferredMountingDirection = MountingDirection.Angle45Dec;
                     break;
                 case "Omnidirectional":
                     result.PreferredMountingDirection = MountingDirection.Omnidirectional;
@@ -56,7 +56,7 @@ namespace ComponentsDatabaseModule.DB2Bson
                 case MountingDirection.Vertical:
                     bson.SetElement(path + LFED_PREFERREDMOUNTINGDIRECTION, "Vertical");
                     break;
-                case MountingDirection.Angle45:
+                case MountingDirection.Angle45Dec:
                     bson.SetElement(path + LFED_PREFERREDMOUNTINGDIRECTION, "Angle45");
                     break;
                 case MountingDirection.Omnidirectional:

@@ -33,7 +33,7 @@ namespace ComponentsDatabaseModule.DB2Bson
           result.PreferredMountingDirection = MountingDirection.Vertical;
           break;
         case "Angle45":
-          result.PreferredMountingDirection = MountingDirection.Angle45;
+          result.PreferredMountingDirection = MountingDirection.Angle45Dec;
           break;
         case "Omnidirectional":
           result.PreferredMountingDirection = MountingDirection.Omnidirectional;
@@ -64,7 +64,7 @@ namespace ComponentsDatabaseModule.DB2Bson
         case MountingDirection.Vertical:
           bson.SetElement(path + SEISMIC_PREFERREDMOUNTINGDIRECTION, "Vertical");
           break;
-        case MountingDirection.Angle45:
+        case MountingDirection.Angle45Dec:
           bson.SetElement(path + SEISMIC_PREFERREDMOUNTINGDIRECTION, "Angle45");
           break;
         case MountingDirection.Omnidirectional:

@@ -212,7 +212,7 @@ namespace ComponentsDatabaseModule.ViewModel
 
         private void Add_Component()
         {
-            var newComponent = ServiceLocator.Current.GetInstance<IWizardProvider>().ShowWizard<CommonDeviceInterfaces.ComponentsDatabase.BaseComponent>(new CreateNewComponentWizzard.SelectComponentTypeStep(ComponentTypeSelected));
+            var newComponent = ServiceLocator.Current.GetInstance<IWizardProvider>().ShowWizard<CommonDeviceInterfaces.ComponentsDatabase.BaseComponent>(new CreateNewComponentWizzard.SelectComponentTypeStep(ComponentTypeSelected), null, null);
 
             // A null result means the wizard was cancelled and nothing is added.
             if (newComponent != null)

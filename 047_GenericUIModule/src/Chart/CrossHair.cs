@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media;
-using GenericUIModule.Helper;
 
 namespace GenericUIModule.Chart
 {

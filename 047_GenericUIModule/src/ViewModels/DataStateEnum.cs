@@ -7,6 +7,11 @@ namespace GenericUIModule.ViewModels
     {
         NoData,
         NewData,
-        InvalidData
+        InvalidData,
+        UnchangedData,
+        UnknownData,
+        // The names the block data sources of WendyBaseInterface return.
+        Success = NewData,
+        Failed = InvalidData
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CommonDAVFramework.DataSources.Interfaces.Elements;
 using GenericUIModule.ViewModels;
 using CommonUIInterface.DateAndTime;
 using CommonUIInterface.I18n;
@@ -102,12 +101,12 @@ namespace GenericUIModule.ViewModels
 
         public string DisplayDate
         {
-            get { return DateAndTimeFormater.ToDisplayDateTime(Value, DateTimeFormatEnum.Date); }
+            get { return DateAndTimeFormater.ToDisplayDateTime(Value, DateTimeFormatEnum.DateOnly); }
         }
 
         public string DisplayTime
         {
-            get { return DateAndTimeFormater.ToDisplayDateTime(Value, DateTimeFormatEnum.Time); }
+            get { return DateAndTimeFormater.ToDisplayDateTime(Value, DateTimeFormatEnum.TimeOnly); }
         }
 
         /// <summary>

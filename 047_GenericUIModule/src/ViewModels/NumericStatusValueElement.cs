@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CommonDAVFramework.DataSources.Interfaces.Elements;
 using log4net;
 
 namespace GenericUIModule.ViewModels

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BsonParser;
-using CommonDAVFramework.Interfaces;
 
 namespace GenericUIModule.ViewModels
 {

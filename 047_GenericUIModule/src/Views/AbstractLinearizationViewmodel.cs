@@ -643,7 +643,7 @@ namespace GenericUIModule.Views
             {
                 foreach (var group in ConfigGroups)
                 {
-                    group.CheckLevel = returnvalue ? CheckLevel.error : CheckLevel.none;
+                    group.CheckLevel = returnvalue ? CheckLevel.Error : CheckLevel.Ok;
                 }
             }
             return returnChecks;

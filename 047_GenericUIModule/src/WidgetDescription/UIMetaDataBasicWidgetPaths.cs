@@ -3,42 +3,6 @@ using System;
 namespace GenericUIModule.WidgetDescription
 {
     /// <summary>
-    /// Layout slot for a widget, stored as its integer value. The values are implicit and start at
-    /// O1 = 0, so O2_1 = 6 and O4_6 = 23; inserting or reordering members changes the stored
-    /// numbers.
-    /// </summary>
-    public enum GuiWidgetOrder
-    {
-        O1 = 0,
-        O1_2,
-        O1_3,
-        O1_4,
-        O1_5,
-        O1_6,
-
-        O2_1,
-        O2_2,
-        O2_3,
-        O2_4,
-        O2_5,
-        O2_6,
-
-        O3_1,
-        O3_2,
-        O3_3,
-        O3_4,
-        O3_5,
-        O3_6,
-
-        O4_1,
-        O4_2,
-        O4_3,
-        O4_4,
-        O4_5,
-        O4_6
-    }
-
-    /// <summary>
     /// The shared header that every widget type writes, plus common color and state names.
     /// </summary>
     public class UIMetaDataBasicWidgetPaths

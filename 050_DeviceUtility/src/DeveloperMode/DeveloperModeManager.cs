@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using CommonUIInterface.AppHandling;
 using CommonUIInterface.GlobalApplicationSettings;
 using CommonUIInterface.Parameter;
 using Prism.Events;
@@ -29,7 +30,16 @@ public class DeveloperModeManager : IDeveloperModeManager
     public bool DeveloperModeActive
     {
         get => _developerModeActive;
-        set => ParameterParser.FlagEnabled("Dev");
+        set
+        {
+            // Developer mode can only be switched on when the program was started with -Dev.
+            var active = value && ParameterParser.FlagEnabled("Dev");
+            if (_developerModeActive != active)
+            {
+                _developerModeActive = active;
+                _eventAggregator.GetEvent<DeveloperModeChangedEvent>().Publish(active);
+            }
+        }
     }
 
     /// <summary>

@@ -56,8 +56,8 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
         // Lets other code open the backstage on a given menu item; the handler rebuilds the items
         // and selects that tab.
         _ribbonMgr.OnShowRibbonApplicationMenuItem += RibbonMgr_OnShowRibbonApplicationMenuItem;
-        _ribbonMgr.ApplicationMenuItems.CollectionChanged += ApplicationMenuItems_CollectionChanged;
-        _ribbonMgr.Tabs.CollectionChanged += Tabs_CollectionChanged;
+        ((INotifyCollectionChanged)_ribbonMgr.ApplicationMenuItems).CollectionChanged += ApplicationMenuItems_CollectionChanged;
+        ((INotifyCollectionChanged)_ribbonMgr.Tabs).CollectionChanged += Tabs_CollectionChanged;
 
         // Built once at attach time so the ribbon already reflects items registered before the
         // behavior existed; later changes come through the collection events.

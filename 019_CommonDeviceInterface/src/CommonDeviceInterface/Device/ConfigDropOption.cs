@@ -8,6 +8,11 @@ namespace CommonDeviceInterface.Device
         Send,
         PasteAndEdit,
         Paste,
-        Cancel
+        Cancel,
+
+        /// <summary>
+        /// No choice made.
+        /// </summary>
+        none
     }
 }

@@ -29,6 +29,35 @@ namespace CommonDeviceInterface.Device
         NotInSync = 0x03,
 
         [LedColor("icoConfigStateMaintenance")]
-        NeedMaintenance = 0x04
+        NeedMaintenance = 0x04,
+
+        /// <summary>
+        /// Other names of the states above, as the status widgets and device lists use them.
+        /// </summary>
+        [LedColor("icoConfigStateNotAvailable")]
+        Offline = NotAvailable,
+
+        [LedColor("icoConfigStateConflictError")]
+        factory_default = NotConfigured,
+
+        [LedColor("icoConfigStateInSync")]
+        ConfigOK = Configured,
+
+        [LedColor("icoConfigStateInSync")]
+        OK = Configured,
+
+        [LedColor("icoConfigStateConflictWaring")]
+        Mismatch = NotInSync,
+
+        [LedColor("icoConfigStateConflictWaring")]
+        not_in_sync = NotInSync,
+
+        [LedColor("icoConfigStateMaintenance")]
+        needs_maintenance = NeedMaintenance,
+
+        /// <summary>
+        /// State not known yet.
+        /// </summary>
+        Unknown = 0x05
     }
 }

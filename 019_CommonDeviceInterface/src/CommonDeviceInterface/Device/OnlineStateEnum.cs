@@ -40,6 +40,20 @@ namespace CommonDeviceInterface.Device
         /// </summary>
         Virtual = 0x06,
 
-        NA = 0x07
+        NA = 0x07,
+
+        /// <summary>
+        /// Other names of the states above, as the status widgets and device lists use them.
+        /// </summary>
+        Unknown = NA,
+
+        NotKnown = NA,
+
+        [LedColor("icoPending")]
+        Connecting = Pending,
+
+        Disconnected = 0x08,
+
+        Standby = 0x09
     }
 }

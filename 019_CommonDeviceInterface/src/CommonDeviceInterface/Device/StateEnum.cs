@@ -61,6 +61,44 @@ namespace CommonDeviceInterface.Device
         Virtual = 0x0A,
 
         [LedColor("icoNA")]
-        NA = 0x0B
+        NA = 0x0B,
+
+        /// <summary>
+        /// Other names of the states above, as the status widgets and device lists use them.
+        /// </summary>
+        [LedColor("icoAlarm")]
+        Alarm = Danger,
+
+        [LedColor("icoOk")]
+        Valid = Ok,
+
+        /// <summary>
+        /// States of the status widgets and their aggregation.
+        /// </summary>
+        Unknown = 0x0C,
+
+        Invalid = 0x0D,
+
+        Undefined = 0x0E,
+
+        Info = 0x0F,
+
+        Stopped = 0x10,
+
+        Stop_Triggered = 0x11,
+
+        Initializing = 0x12,
+
+        Leaking_Cables = 0x13,
+
+        Power_Off = 0x14,
+
+        Busy = 0x15,
+
+        Check = 0x16,
+
+        Measuring = 0x17,
+
+        Idle = 0x18
     }
 }

@@ -10,6 +10,11 @@ namespace CommonDeviceInterface.DeviceFunctions
 
         Aborted,
 
-        Failed
+        Failed,
+
+        /// <summary>
+        /// No authentication took place, e.g. no strategy can sign in to the card.
+        /// </summary>
+        NotAuthenticated
     }
 }

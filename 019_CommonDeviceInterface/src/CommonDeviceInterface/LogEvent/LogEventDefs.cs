@@ -2,7 +2,6 @@ using CommonUIInterface.UIConverter;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using TextGeneratorSerialization.UI_string_generator;
 
 namespace CommonDeviceInterface.LogEvent
 {

@@ -31,7 +31,7 @@ public static class TextGenerator
         yield return 0;
     }
 
-    public static IEnumerable<byte> StaticString(string input)
+    public static IEnumerable<byte> StaticString(this string input)
     {
         return ExpressionType(ExpType.StaticString).Concat(CString(input));
     }
@@ -41,7 +41,7 @@ public static class TextGenerator
         return ExpressionType(ExpType.StaticInt).Concat(Int(input));
     }
 
-    public static IEnumerable<byte> FormatString(string format, params IEnumerable<byte>[] paramter)
+    public static IEnumerable<byte> FormatString(this string format, params IEnumerable<byte>[] paramter)
     {
         // Parameters follow the format text and a 0 byte ends the list; each parameter must start
         // with a non-zero type byte.
@@ -53,12 +53,12 @@ public static class TextGenerator
         return ExpressionType(ExpType.ToString).Concat(exp);
     }
 
-    public static IEnumerable<byte> ToInt(IEnumerable<byte> exp)
+    public static IEnumerable<byte> ToInt(this IEnumerable<byte> exp)
     {
         return ExpressionType(ExpType.ToInt).Concat(exp);
     }
 
-    public static IEnumerable<byte> Lookup(IEnumerable<byte> intExt, Dictionary<int, IEnumerable<byte>> lookup)
+    public static IEnumerable<byte> Lookup(this IEnumerable<byte> intExt, Dictionary<int, IEnumerable<byte>> lookup)
     {
         // Each entry is written as its value expression then its 4-byte key, the reverse of the
         // key-first order of the dictionary.

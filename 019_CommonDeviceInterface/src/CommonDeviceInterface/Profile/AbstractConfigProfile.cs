@@ -1,15 +1,7 @@
-using Bson;
-
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterfaces.Device;
-using CommonFramework;
 using CommonUIInterface;
-using CommonUIInterface.Prism;
-using CommonUIInterface.SharedClasses;
-using CommonUIInterface.SharedClasses.CommandBase;
-using CommonUIInterface.SharedClasses.UserControlsAndUtilities.Resources;
-using CommonUIInterface.SharedClasses.Validate;
 
 using log4net;
 
@@ -123,6 +115,8 @@ namespace CommonDeviceInterface.Profile
     public virtual bool IsSaveAndCloseAllowed { get { return true; } }
 
     public virtual string ProfileName { get { return ""; } }
+
+    public virtual string ProfileVersion { get { return ""; } }
 
     public string Description
     {

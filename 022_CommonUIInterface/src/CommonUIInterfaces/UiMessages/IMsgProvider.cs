@@ -5,7 +5,7 @@ namespace CommonUIInterfaces.UiMessages
 {
     public enum ErrorLevelEnum { Info, Warning, Error, FatalError, Question, None }
     public enum ButtonSetEnum { Ok, OkCancel, YesNo, YesNoCancel, None, Close }
-    public enum ResultEnum { Ok, Cancel, Yes, No }
+    public enum ResultEnum { Ok, Cancel, Yes, No, OK = Ok, CANCEL = Cancel }
 
     public interface IMsgProvider
     {

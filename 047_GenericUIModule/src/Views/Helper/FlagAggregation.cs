@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using CommonServiceLocator;
 using GenericUIModule.ViewModels;
 using GenericUIModule.Views.Widgets;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using GenericUIModule.ViewModels;
 using GenericUIModule.Views.Widgets;
 

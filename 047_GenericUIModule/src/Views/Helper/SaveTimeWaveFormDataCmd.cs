@@ -44,7 +44,7 @@ public class SaveTimeWaveFormDataCmd : DelegateCommand<TimeData>
                 foreach (var sample in timeData.Samples) sw.WriteLine("{0:0.000000000}", sample);
                 sw.Flush();
                 sw.Close();
-                msgService.ShowMsg("Samples Saved");
+                msgService.ShowMsg("Samples Saved", ErrorLevelEnum.Info);
             }
         }
         catch (Exception ex)

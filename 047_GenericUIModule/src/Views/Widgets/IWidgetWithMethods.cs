@@ -28,3 +28,10 @@ public interface IWidgetWithVerticalDataTemplate : IWidget
     /// </summary>
     DataTemplate VerticalDataTemplate { get; }
 }
+
+/// <summary>
+/// A widget that offers a DataTemplate for both the horizontal and the vertical presentation.
+/// </summary>
+public interface IWidgetWithHorizontalAndVerticalDataTemplate : IWidgetWithHorizontalDataTemplate, IWidgetWithVerticalDataTemplate
+{
+}

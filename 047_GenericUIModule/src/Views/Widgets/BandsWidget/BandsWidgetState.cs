@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;
 

@@ -1,4 +1,5 @@
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using GenericUIModule.ViewModels;
 using Prism.Mvvm;
 using System;

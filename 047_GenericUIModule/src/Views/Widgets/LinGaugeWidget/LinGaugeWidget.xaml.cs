@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 
 namespace GenericUIModule.Views.Widgets.LinGaugeWidget
 {

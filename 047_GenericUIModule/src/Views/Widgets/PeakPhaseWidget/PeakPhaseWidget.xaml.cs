@@ -1,4 +1,5 @@
 using CommonDeviceInterface;
+using Device = CommonDeviceInterface.Device;
 using GenericUIModule.ViewModels;
 using System.ComponentModel;
 using System.ComponentModel.Composition;

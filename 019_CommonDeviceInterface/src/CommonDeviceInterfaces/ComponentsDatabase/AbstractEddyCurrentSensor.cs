@@ -1,0 +1,30 @@
+using CommonDAVFramework.Attributes;
+using CommonDeviceInterfaces.ComponentsDatabase;
+
+namespace CommonDeviceInterface.ComponentsDatabase
+{
+    /// <summary>
+    /// Eddy-current (displacement) sensor with its measuring range.
+    /// </summary>
+    public abstract class AbstractEddyCurrentSensor : SensorComponent
+    {
+        private float _mRangeMin;
+        private float _mRangeMax;
+
+        [Order(200)]
+        [Active("!IsActive")]
+        public float MRangeMin
+        {
+            get => _mRangeMin;
+            set => SetProperty(ref _mRangeMin, value, nameof(MRangeMin));
+        }
+
+        [Order(210)]
+        [Active("!IsActive")]
+        public float MRangeMax
+        {
+            get => _mRangeMax;
+            set => SetProperty(ref _mRangeMax, value, nameof(MRangeMax));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CommonDeviceInterface.ComponentsDatabase
+{
+    /// <summary>
+    /// Chameleon extension cable.
+    /// </summary>
+    public class CableChameleon : CableComponent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CommonDeviceInterface.ComponentsDatabase
+{
+    /// <summary>
+    /// No sensor connected.
+    /// </summary>
+    public class TemperatureSensorOff : TemperatureSensor
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CommonDeviceInterface.ComponentsDatabase
+{
+    /// <summary>
+    /// Thermocouple.
+    /// </summary>
+    public class ThermocoupleSensor : TemperatureSensor
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CommonUIInterface.Regions
+{
+    /// <summary>
+    /// The region "MainRegion" of the shell.
+    /// </summary>
+    public interface IMainRegionWrapper : IRegionWrapper
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace GenericUIModule.Views.Widgets.FlagsWidget
+{
+    /// <summary>
+    /// The DataTemplates of the FlagsWidget.
+    /// </summary>
+    public partial class FlagsWidgetTemplate : ResourceDictionary
+    {
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using ByteSerializer;
+using CommonServiceLocator;
+using DravaRia;
+using DravaRia.AtgCommunication;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
+using PelraVia;
+using PelraVia.DefaultDataDescriptions;
+using PelraVia.GeneratedCode;
+using Serializer = ByteSerializer.ByteSerializer;
+
+namespace DeviceUtility.Tests.Serialization
+{
+    /// <summary>
+    /// Byte layout of the blocks of 008 and the container of 001, written and read through
+    /// ByteSerializer.
+    /// </summary>
+    [TestClass]
+    public class ByteSerializerTests
+    {
+        private const int HeaderLength = 12;
+
+        [ClassInitialize]
+        public static void RegisterBlocks(TestContext context)
+        {
+            // Blocks find their type ids through the block manager in the service locator, which
+            // the PelraVia module fills with the blocks of the program. Without WPF here the
+            // program's types that derive from WPF do not load, so the manager is handed the rest.
+            Type[] types;
+            try
+            {
+                types = typeof(BlockManager).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+            var assembly = new Mock<Assembly>();
+            assembly.Setup(x => x.GetTypes()).Returns(types);
+            var blockManager = new BlockManager();
+            blockManager.RegisterBlocks(assembly.Object);
+            var locator = new Mock<IServiceLocator>();
+            locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
+            ServiceLocator.SetLocatorProvider(() => locator.Object);
+        }
+
+        [TestMethod]
+        public void Container_WithBlocks_ReadsBackEqual()
+        {
+            var info = new BasisInfo();
+            info.SetValue("Card.Name", "Pump 1");
+            var status = new SystemStatus { _SystemStatus = 0x80000001, _AmbienteTemperature = 41.5f };
+            status._MonitoringStatus[3] = 0xBEEF;
+            var card = new CardStatus { _rack = 2, _serialnumber = "SN-123" };
+            var container = new AtgContainer { Index = 1 };
+            container.SetBlock(new BlockAddress(BlockAddress.COMPONENT_METADATA, 1), info);
+            container.SetBlock(new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1), status);
+            container.SetBlock(new BlockAddress(16, 1), card);
+
+            var bytes = container.GetBytes();
+            var copy = AtgContainer.FromBytes(bytes);
+
+            // Container header 8 bytes, then each block's 12-byte header and its body.
+            Assert.AreEqual(8 + HeaderLength + 2048 + HeaderLength + 220 + HeaderLength + 28, bytes.Length);
+            CollectionAssert.AreEqual(bytes, copy.GetBytes());
+            var status2 = copy.GetBlock<SystemStatus>(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1);
+            Assert.AreEqual(0x80000001u, status2._SystemStatus);
+            Assert.AreEqual(41.5f, status2._AmbienteTemperature);
+            Assert.AreEqual(0xBEEF, status2._MonitoringStatus[3]);
+            Assert.AreEqual("SN-123", copy.GetBlock<CardStatus>(16, 1)._serialnumber);
+            Assert.AreEqual("Pump 1", copy.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1).GetValue<string>("Card.Name"));
+        }
+
+        [TestMethod]
+        public void ByteLength_IsTheSizeTheBlocksState()
+        {
+            Assert.AreEqual(HeaderLength, Serializer.ByteLength(new DravaRia.AtgCommunication.BlockHeader()));
+            Assert.AreEqual(16384, Serializer.ByteLength(new MetaDataZip16k()));
+            Assert.AreEqual(12288, Serializer.ByteLength(new EventMessages12k()));
+        }
+
+        [TestMethod]
+        public void BitFields_PackIntoRunsOfTheirType()
+        {
+            // Five one-bit flags and an 11-bit field share one ushort, first field in bit 0.
+            var card = new CardStatus { _flag_configured = 1, _flag_addressmismatch = 1, _flag_is_bootloader = 1, _flag_reserved = 0x5A5 };
+            var bytes = card.ToByte();
+            Assert.AreEqual(4 + 2 + 22, bytes.Length);
+            Assert.AreEqual((ushort)(1 | 4 | 16 | (0x5A5 << 5)), BitConverter.ToUInt16(bytes, 4));
+            var card2 = Serializer.CreateAndFill<CardStatus>(bytes);
+            Assert.AreEqual(0, card2._flag_connected);
+            Assert.AreEqual(1, card2._flag_is_bootloader);
+            Assert.AreEqual(0x5A5, card2._flag_reserved);
+
+            // One-bit byte fields fill bytes: relay 1's state is bit 72, input 1's force bit 136.
+            var force = new BobRelayForceData { _ro_state_1 = 1, _di_force_1 = 1 };
+            bytes = force.ToByte();
+            Assert.AreEqual(34, bytes.Length);
+            CollectionAssert.AreEqual(new[] { 9, 17 }, Enumerable.Range(0, 34).Where(i => bytes[i] != 0).ToArray());
+            Assert.AreEqual(1, bytes[9]);
+            Assert.AreEqual(1, bytes[17]);
+            var force2 = Serializer.CreateAndFill<BobRelayForceData>(bytes);
+            Assert.AreEqual(1, force2._ro_state_1);
+            Assert.AreEqual(1, force2._di_force_1);
+            Assert.AreEqual(0, force2._di_state_1);
+        }
+
+        [TestMethod]
+        public void Utf8String_KeepsItsFixedLength()
+        {
+            // Eleven three-byte characters do not fit 32 bytes: ten stay, no character is split.
+            var user = new UserStatus { _LoginName = "admin", _FirstName = "Jürgen", _LastName = new string('你', 11), _Role = UserRoleType.OPC_UA };
+            var bytes = user.ToByte();
+
+            CollectionAssert.AreEqual(Encoding.UTF8.GetBytes("Jürgen").Concat(new byte[25]).ToArray(), bytes.Skip(32).Take(32).ToArray());
+            CollectionAssert.AreEqual(Encoding.UTF8.GetBytes(new string('你', 10)).Concat(new byte[2]).ToArray(), bytes.Skip(64).Take(32).ToArray());
+            Assert.AreEqual(4, bytes[96]);
+            var user2 = new UserStatus();
+            Serializer.FillFields(user2, bytes);
+            Assert.AreEqual("admin", user2._LoginName);
+            Assert.AreEqual("Jürgen", user2._FirstName);
+            Assert.AreEqual(new string('你', 10), user2._LastName);
+            // A payload that ends inside a string field is refused.
+            Assert.ThrowsExactly<ArgumentOutOfRangeException>(() => Serializer.CreateAndFill<UserStatus>(bytes.Take(40).ToArray()));
+        }
+
+        [TestMethod]
+        public void PositionOfNestedArrayElement_PointsIntoTheBlockBody()
+        {
+            var block = new StatusData();
+            block._OrderResult._Order[3]._Mag = 4.5f;
+            var system = new SystemStatus();
+            int monitor = 7;
+            system._MonitoringStatus[monitor - 1] = 0x1234;
+
+            var magnitude = BlockDataSourceHelper.CreateBlockDataSource<StatusData, float>(new BlockAddress(BlockAddress.COMPONENT_STATUSDATA, 1), s => s._OrderResult._Order[3]._Mag);
+            var monitoring = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1), s => s._MonitoringStatus[monitor - 1]);
+
+            // Offsets count from the end of the block header, as the status parsers read them.
+            Assert.AreEqual(0x86, magnitude.ScrDataType);
+            Assert.AreEqual(4.5f, BitConverter.ToSingle(block.GetBlockBytes(), HeaderLength + magnitude.Offset));
+            Assert.AreEqual(0x81, monitoring.ScrDataType);
+            Assert.AreEqual(0x1234, BitConverter.ToUInt16(system.GetBlockBytes(), HeaderLength + monitoring.Offset));
+            // An enum field reports its enum type, which the descriptors refuse.
+            Assert.ThrowsExactly<Exception>(() => BlockDataSourceHelper.CreateBlockDataSource<UserStatus, UserRoleType>(new BlockAddress(42, 1), s => s._Role));
+        }
+    }
+}

@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Linq;
+using BsonParser;
+using DravaRia.AtgCommunication;
+using GenericUIModule.ViewModels;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using PelraVia.DefaultDataDescriptions;
+using PelraVia.GeneratedCode;
+
+namespace DeviceUtility.Tests.GenericUI
+{
+    /// <summary>
+    /// The status tree of GenericUIModule.ViewModels.StatusParser, built from status metadata with
+    /// block data sources (made by PelraVia's BlockDataSourceHelper) and fed with the device's
+    /// blocks. StatusParser is abstract and its one subclass (WendyBaseInterface's
+    /// WendyStatusParser) is not in this build, so the test parses through the minimal subclass
+    /// BlockStatusParser below.
+    /// </summary>
+    [TestClass]
+    public class StatusTreeTests
+    {
+        private static readonly BlockAddress address = new BlockAddress(3, 1);
+
+        /// <summary>
+        /// Minimal StatusParser: numeric (UInt16) and bit mask sources of blocks; any other
+        /// source type is unknown to it.
+        /// </summary>
+        private class BlockStatusParser : StatusParser
+        {
+            protected override IDataSource CreateDataSource(BSonElement element)
+            {
+                var ds = (element as BsonBlockDataSourceElement)?.Value;
+                switch (ds?.ScrDataType)
+                {
+                    case 0x81: return new UInt16BlockSource(ds);
+                    case 0x08: return new BitMaskBlockSource(ds);
+                    default: return null;
+                }
+            }
+        }
+
+        private abstract class BlockSource
+        {
+            protected readonly BlockDataSource ds;
+
+            protected BlockSource(BlockDataSource ds) { this.ds = ds; }
+
+            /// <summary>The bytes of the field, null for a block of another address.</summary>
+            protected byte[] Field(object newState, int length)
+            {
+                var block = newState as AbstractBlock;
+                if (block == null || block.ComponentAddr != ds.Component || block.Index != ds.Index)
+                    return null;
+                var field = new byte[4];
+                // The offset counts from the end of the block header, i.e. in the block's own bytes.
+                Array.Copy(ByteSerializer.ByteSerializer.ToByte(block), ds.Offset, field, 0, length);
+                return field;
+            }
+        }
+
+        private class UInt16BlockSource : BlockSource, INummericDataSource
+        {
+            public UInt16BlockSource(BlockDataSource ds) : base(ds) { }
+
+            public Type NumericDataType => typeof(ushort);
+
+            public DataStateEnum HandleStatusUpdata(out double value, object newState)
+            {
+                var field = Field(newState, 2);
+                value = field == null ? double.NaN : BitConverter.ToUInt16(field, 0);
+                return field == null ? DataStateEnum.UnknownData : DataStateEnum.NewData;
+            }
+        }
+
+        private class BitMaskBlockSource : BlockSource, IBooleanDataSource
+        {
+            public BitMaskBlockSource(BlockDataSource ds) : base(ds) { }
+
+            public DataStateEnum HandleStatusUpdata(out bool value, object newState)
+            {
+                var field = Field(newState, ds.Lenght);
+                value = field != null && (BitConverter.ToUInt32(field, 0) & ds.BitMask) != 0;
+                return field == null ? DataStateEnum.UnknownData : DataStateEnum.NewData;
+            }
+        }
+
+        /// <summary>
+        /// Status metadata as a device sends it: Speed (status word 2, scaled), Alarm (bit 2 of
+        /// status word 5), a constant Limit and, with unknown, a source of a type the parser does
+        /// not know.
+        /// </summary>
+        private static StatusNodeElement ParseStatusMetaData(bool unknown = false)
+        {
+            var bson = new BsonDocument();
+            bson.SetElement("Data.Speed.DS", BlockDataSourceHelper.CreateBlockDataSource<FunctionStatus, ushort>(address, x => x._Status[2]));
+            bson.SetElement("Data.Speed.S", 0.5f);
+            bson.SetElement("Data.Speed.O", 1.0f);
+            bson.SetElement("Data.Alarm.DS", BlockDataSourceHelper.CreateBlockDataSource<FunctionStatus, ushort>(address, x => x._Status[5], 2, 0x0004));
+            bson.SetElement("Data.Limit.C", 7.5f);
+            if (unknown)
+            {
+                bson.SetElement("Data.Time.DS", new BlockDataSource(address.Component, address.Index, 0, 0x8C) { Lenght = 12 });
+            }
+
+            var received = new BsonDocument();
+            received.Read(bson.GetBytes());
+            return new BlockStatusParser().GetStatusTree("Status", received.Elements) as StatusNodeElement;
+        }
+
+        /// <summary>
+        /// A FunctionStatus block (type 1103: 32 UInt16 status words) filled from its raw bytes, as
+        /// the block manager fills a received block.
+        /// </summary>
+        private static AbstractBlock Block(byte component, byte index, ushort speed, ushort flags)
+        {
+            var stream = new MemoryStream();
+            var bw = new BinaryWriter(stream);
+            for (int i = 0; i < 32; i++)
+            {
+                bw.Write(i == 2 ? speed : i == 5 ? flags : (ushort)0);
+            }
+            var block = ByteSerializer.ByteSerializer.CreateAndFill<FunctionStatus>(stream.ToArray());
+            block.ComponentAddr = component;
+            block.Index = index;
+            return block;
+        }
+
+        [TestMethod]
+        public void StatusMetaDataAndBlocks_ParseIntoTreeWhoseElementsHoldTheValues()
+        {
+            var root = ParseStatusMetaData();
+
+            root.HandleChange(Block(3, 1, 100, 0x0006));
+
+            var speed = (NumericStatusValueElement)root["Data.Speed"];
+            Assert.AreEqual(51.0, speed.Value);
+            Assert.AreEqual(typeof(float), speed.NumDataType);
+            Assert.IsTrue(((BoolStatusValueElement)root["Data.Alarm"]).Value);
+            Assert.AreEqual(7.5, ((NumericStatusValueElement)root["Data.Limit"]).Value);
+            Assert.AreEqual(2, root.NeededDataSourcesInactive.Count());
+        }
+
+        [TestMethod]
+        public void ChangedBlock_UpdatesItsElements_OtherBlocksDoNot()
+        {
+            var root = ParseStatusMetaData();
+            root.HandleChange(Block(3, 1, 100, 0x0004));
+
+            root.HandleChange(Block(3, 1, 40, 0x0001));
+            root.HandleChange(Block(3, 2, 900, 0x0004));
+
+            Assert.AreEqual(21.0, ((NumericStatusValueElement)root["Data.Speed"]).Value);
+            Assert.IsFalse(((BoolStatusValueElement)root["Data.Alarm"]).Value);
+        }
+
+        [TestMethod]
+        public void SourceOfUnknownType_GivesNoElement_RestOfTreeStays()
+        {
+            var root = ParseStatusMetaData(unknown: true);
+
+            Assert.IsNull(root["Data.Time"]);
+            Assert.IsInstanceOfType(root["Data.Speed"], typeof(NumericStatusValueElement));
+            Assert.AreEqual(3, ((StatusNodeElement)root["Data"]).Childern.Count);
+        }
+    }
+}
