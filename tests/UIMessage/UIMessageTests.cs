@@ -64,19 +64,23 @@ namespace DeviceUtility.Tests.UIMessage
             var debugView = new SecondView { RibbonContext = "DebugContext" };
             var plainView = new SecondView();
 
-            manager.ShowView(debugView);
-            Assert.AreEqual("DebugContext", ribbon.CurrentRibbonContext);
-            Assert.IsTrue(region.ActiveViews.Contains(debugView));
-
             manager.ShowView(plainView);
             Assert.AreEqual("RibbonDefaultContext", ribbon.CurrentRibbonContext);
-            CollectionAssert.AreEqual(new object[] { plainView }, region.Views.ToList());
+            Assert.IsTrue(region.ActiveViews.Contains(plainView));
 
+            manager.ShowView(debugView);
+            Assert.AreEqual("DebugContext", ribbon.CurrentRibbonContext);
+            CollectionAssert.AreEqual(new object[] { debugView }, region.Views.ToList());
+
+            // The replaced view closing later no longer touches the shown one.
             plainView.Close();
+            Assert.AreSame(debugView, manager.CurrentView);
+            Assert.AreEqual("DebugContext", ribbon.CurrentRibbonContext);
+
+            debugView.Close();
             Assert.IsNull(manager.CurrentView);
             Assert.AreEqual(0, region.Views.Count());
-            debugView.Close();
-            Assert.AreEqual(0, region.Views.Count());
+            Assert.AreEqual("RibbonDefaultContext", ribbon.CurrentRibbonContext);
         }
 
         /// <summary>
