@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security;
 using System.Threading;
+using CommonDeviceInterface.Device;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.BusyIndicator;
 using CommonUIInterface.GlobalApplicationSettings;
@@ -13,6 +14,8 @@ using DeviceUtility.Verification;
 using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Prism.Events;
+using Prism.Mvvm;
+using Prism.Regions;
 
 namespace DeviceUtility.Tests.Start
 {
@@ -136,6 +139,40 @@ namespace DeviceUtility.Tests.Start
             {
                 File.Delete(notAnAssembly);
             }
+        }
+
+        private class Selection : BindableBase, ISelectedDevice
+        {
+            private object _selectedObject;
+
+            public object SelectedObject
+            {
+                get => _selectedObject;
+                set => SetProperty(ref _selectedObject, value);
+            }
+        }
+
+        /// <summary>
+        /// The focused object follows the selection of the focused region's active view; focus outside
+        /// the regions keeps it.
+        /// </summary>
+        [TestMethod]
+        public void ObjectFocus_FollowsTheSelectionOfTheFocusedRegion()
+        {
+            var container = AppContainer.Create();
+            var focus = container.Resolve<IObjectFocusManager>();
+            var regionChanged = container.Resolve<IEventAggregator>().GetEvent<FocusedRegionChangedEvent>();
+            var tree = new Selection { SelectedObject = "device 1" };
+            var treeRegion = new Region();
+            treeRegion.Add(tree);
+            treeRegion.Activate(tree);
+
+            regionChanged.Publish(treeRegion);
+            Assert.AreEqual("device 1", focus.FocusedObject);
+            tree.SelectedObject = "device 2";
+            Assert.AreEqual("device 2", focus.FocusedObject);
+            regionChanged.Publish(null);
+            Assert.AreEqual("device 2", focus.FocusedObject);
         }
     }
 }
