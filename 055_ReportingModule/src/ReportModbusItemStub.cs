@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonAdministrativeInterface.Reporting;
-using CommonAdministrativeInterface.Report;
 
 namespace ReportingModule
 {

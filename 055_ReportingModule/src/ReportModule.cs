@@ -7,7 +7,6 @@ using DevExpress.Xpf.Core;
 using CommonUIInterfaces.I18n;
 using CommonDeviceInterface.Service;
 using CommonAdministrativeInterface;
-using CommonAdministrativeInterface.Report;
 using CommonAdministrativeInterface.Reporting;
 
 namespace ReportingModule

@@ -12,7 +12,6 @@ using CommonUIInterface.GlobalResources;
 using CommonUIInterfaces.I18n;
 using System.Windows.Ink;
 using DevExpress.XtraCharts;
-using DevExpress.XtraPrintingLinks;
 
 namespace ReportingModule.Reports.CaliVeri
 {
@@ -549,7 +548,7 @@ namespace ReportingModule.Reports.CaliVeri
         /// </summary>
         public override ImageSource Icon
         {
-            get { return grd["ico_report_"] as ImageSource; }
+            get { return grd["ico_report_modbus"] as ImageSource; }
         }
     }
 }

@@ -41,7 +41,7 @@ namespace ReportingModule.Reports.Relay
             );
             var report = new DevExRelayReport { DataSource = mainData.Item1 };
 
-            XRSubreport customImageSubReport = (report.Bands[BandKind.ReportHeader].FindControl("xrSubreportPageHeader", true) as XRSubreport);
+            XRSubreport customImageSubReport = (report.Bands[BandKind.PageHeader].FindControl("xrSubreportPageHeader", true) as XRSubreport);
             customImageSubReport.ReportSource.DataSource = mainData.Item3;
 
             // The default image and a custom logo use different labels, so the draft mark is set
@@ -73,9 +73,9 @@ namespace ReportingModule.Reports.Relay
             report.Bands["GroupHeader1"].Controls["xrLabelCreatedOn"].Text = languageItem.CreatedOn;
             report.Bands["GroupHeader1"].Controls["xrLabel5"].Text = reportSource.InvokingUser;
 
-            // The footer subreport sits in the top margin band and is found there without
+            // The footer subreport sits in the report footer band and is found there without
             // searching nested controls.
-            XRSubreport subReportFooter = report.Bands.GetBandByType(typeof(TopMarginBand)).FindControl("xrSubreportFooter", false) as XRSubreport;
+            XRSubreport subReportFooter = report.Bands.GetBandByType(typeof(ReportFooterBand)).FindControl("xrSubreportFooter", false) as XRSubreport;
             subReportFooter.ReportSource.FindControl("xrLabelRemarks", false).Text = (languageItem.Remarks);
             subReportFooter.ReportSource.FindControl("xrLabelDate", false).Text = (languageItem.Date);
             subReportFooter.ReportSource.FindControl("xrLabelSignature", false).Text = (languageItem.Signature);

@@ -115,7 +115,7 @@ namespace ReportingModule.Reports.SystemInventory
             if (i18nManager.CurrentCulture == "de")
             {
                 report.Bands[BandKind.PageHeader].FindControl("xrLabelRuntime", true).Text = i18nString["lblTotal"] as string;
-                report.Bands[BandKind.PageHeader].FindControl("xrLabelRuntime", true).TextAlignment = TextAlignment.MiddleRight;
+                report.Bands[BandKind.PageHeader].FindControl("xrLabelRuntime", true).TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
             }
             else
             {
