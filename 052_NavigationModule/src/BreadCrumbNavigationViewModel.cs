@@ -1,7 +1,10 @@
+using CommonServiceLocator;
 using CommonUIInterface.AppHandling;
+using CommonUIInterface.I18n;
 using CommonUIInterface.Navigation;
 using CommonUIInterface.Regions;
 using CommonUIInterfaces.Regions;
+using Prism.Events;
 using Prism.Mvvm;
 using System;
 using System.Collections.ObjectModel;
@@ -20,6 +23,15 @@ namespace NavigationModule
         private string _headline;
 
         protected INavigationManager NavigationManager => _navigationManager.Value;
+
+        public BreadCrumbNavigationViewModel()
+        {
+            _navigationManager = new Lazy<INavigationManager>(() => ServiceLocator.Current.GetInstance<INavigationManager>());
+            _navigationPath = new ObservableCollection<NavigationPathItem>();
+            _main = ServiceLocator.Current.GetInstance<Prism.Regions.IRegionManager>().Regions["MainRegion"];
+            _main.ActiveViews.CollectionChanged += ActiveViews_CollectionChanged;
+            ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<CurrentCultureChangedEvent>().Subscribe(OnCurrentCultureChanged);
+        }
 
 
         private void OnCurrentCultureChanged(string culture)

@@ -34,6 +34,7 @@ namespace NavigationModule
         public TreeView()
         {
             InitializeComponent();
+            DataContext = new TreeViewModel();
         }
 
         private TreeViewModel Model { get { return DataContext as TreeViewModel; } }

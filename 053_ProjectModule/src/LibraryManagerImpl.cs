@@ -234,7 +234,7 @@ namespace ProjectModule
 
                             // Device list changes in the library trigger UpdateCfg, which saves
                             // all running configs again.
-                            this._libraryDevices = new ProjectDeviceContainer(this.DeviceList, null);
+                            this._libraryDevices = new ProjectDeviceContainer(this.DeviceList, (x) => { return x.Key.IsVirtual; });
 
                             this._libraryDevices.DeviceListChanged += LibraryDevices_DeviceListChanged;
 

@@ -335,8 +335,8 @@ namespace ProjectModule
                             {
                                 if (_package.PartExists(loadedPart.Uri))
                                 {
-                                    Stream partStream = _package.GetPart(loadedPart.Uri).GetStream();
-                                    Stream loadedPartStream = loadedPart.GetStream();
+                                    using Stream partStream = _package.GetPart(loadedPart.Uri).GetStream();
+                                    using Stream loadedPartStream = loadedPart.GetStream();
 
                                     if (CompareStreams(partStream, loadedPartStream))
                                         continue;
@@ -786,7 +786,7 @@ namespace ProjectModule
             .ShowModalMsg<IDevice>(
             _i18nManager.GetResourceDictionary("ProjectModule")["titleSelectDevice"] as string,
             devs,
-            ButtonSetEnum.OkCancelButton
+            ButtonSetEnum.OkCancel
             );
 
             if (res.Item1 == ResultEnum.Ok)

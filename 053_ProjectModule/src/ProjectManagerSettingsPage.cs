@@ -50,14 +50,14 @@ namespace ProjectModule
 			if (ReportingSettings.PathLeft == null)
 			{
 				ReportingSettings.PathLeft = new ReportLogo();
-				ReportingSettings.PathLeft.Position = (int)LogoTypeEnum.CalmevioReportLogoLeft;
+				ReportingSettings.PathLeft.Position = ReportLogo.REPORTLOGO_LEFT;
 				_settingsManager.SaveSettings<ReportingSettings>("ReportingSettingsKey", ReportingSettings);
 			}
 
 			if (ReportingSettings.PathRight == null)
 			{
 				ReportingSettings.PathRight = new ReportLogo();
-				ReportingSettings.PathRight.Position = (int)LogoTypeEnum.CalmevioReportLogoRight;
+				ReportingSettings.PathRight.Position = ReportLogo.REPORTLOGO_RIGHT;
 				_settingsManager.SaveSettings<ReportingSettings>("ReportingSettingsKey", ReportingSettings);
 			}
 		}
@@ -173,8 +173,8 @@ namespace ProjectModule
 			// stays unchanged.
 			if (File.Exists(filePath))
 			{
-				if (iconPos == "Left") ReportingSettings.PathLeft = new ReportLogo(filePath, (int)LogoTypeEnum.CalmevioReportLogoLeft);
-				else ReportingSettings.PathRight = new ReportLogo(filePath, (int)LogoTypeEnum.CalmevioReportLogoRight);
+				if (iconPos == "Left") ReportingSettings.PathLeft = new ReportLogo(filePath, ReportLogo.REPORTLOGO_LEFT);
+				else ReportingSettings.PathRight = new ReportLogo(filePath, ReportLogo.REPORTLOGO_RIGHT);
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 using CommonAdministrativeInterface.Settings;
-using CommonAdministrativeInterface.Users;
 using CommonDeviceInterface.IPConnect;
 using CommonProjectInterface.Project;
 using CommonUIInterface.AppHandling;

@@ -1,4 +1,3 @@
-using CommonDAVFramework.GenericUI.DataObjects;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterfaces.Device;

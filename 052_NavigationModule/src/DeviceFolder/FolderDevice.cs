@@ -14,7 +14,7 @@ namespace NavigationModule.DeviceFolder
     /// A virtual device that holds other devices. Changes to its contents are reported through
     /// DeviceListChanged.
     /// </summary>
-    class FolderDevice : BindableBase , IDeviceContainer, ICleanUp
+    class FolderDevice : BindableBase , IDevice, IDeviceContainer, ICleanUp
     {
         public event EventHandler DeviceListChanged;
 
