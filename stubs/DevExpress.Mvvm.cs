@@ -20,47 +20,26 @@ namespace DevExpress.Mvvm
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
 
         public DelegateCommand(Action<T> execute)
-            : this(execute, null)
-        {
-        }
-
-        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute)
         {
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(T parameter)
+        public event EventHandler CanExecuteChanged
         {
-            return _canExecute == null || _canExecute(parameter);
-        }
-
-        public void Execute(T parameter)
-        {
-            if (CanExecute(parameter))
-            {
-                _execute(parameter);
-            }
+            add { }
+            remove { }
         }
 
         bool ICommand.CanExecute(object parameter)
         {
-            return CanExecute(parameter == null ? default : (T)parameter);
+            return true;
         }
 
         void ICommand.Execute(object parameter)
         {
-            Execute(parameter == null ? default : (T)parameter);
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _execute(parameter == null ? default : (T)parameter);
         }
     }
 }

@@ -372,6 +372,9 @@ namespace DevExpress.XtraReports.UI
     public class ReportPrintOptions
     {
         public int DetailCountAtDesignTime { get; set; }
+
+        /// <summary>How often the detail band prints, with no row, when the data source yields none.</summary>
+        public int DetailCountOnEmptyDataSource { get; set; } = 1;
     }
 
     public abstract class Band : XRControl
@@ -665,7 +668,7 @@ namespace DevExpress.XtraReports.UI
             return members;
         }
 
-        /// <summary>The report's text: margins, headers, each group and row, footers. With no data source the detail prints once.</summary>
+        /// <summary>The report's text: margins, headers, each group and row, footers. With no data source the detail prints once; with no rows, DetailCountOnEmptyDataSource times.</summary>
         internal List<string> PrintLines()
         {
             var lines = new List<string>();
@@ -702,7 +705,22 @@ namespace DevExpress.XtraReports.UI
                     sorted = ordered.ToList();
                 }
 
-                PrintGroups(sorted.ToList(), headers, 0, lines);
+                if (DataSource != null && rows.Count == 0)
+                {
+                    // No rows: the detail prints on its own (no groups), as often as the options say.
+                    CurrentRow = null;
+                    for (int i = 0; i < ReportPrintOptions.DetailCountOnEmptyDataSource; i++)
+                    {
+                        foreach (var detail in Bands.Where(b => b.BandKind == BandKind.Detail))
+                        {
+                            lines.AddRange(detail.PrintBand(new ReportPrinter(this, null)));
+                        }
+                    }
+                }
+                else
+                {
+                    PrintGroups(sorted.ToList(), headers, 0, lines);
+                }
 
                 foreach (var kind in new[] { BandKind.ReportFooter, BandKind.PageFooter, BandKind.BottomMargin })
                 {

@@ -152,8 +152,6 @@ namespace DryIoc
 
         internal CompositionContainer Composition => _composition;
 
-        internal ServiceHub Hub => _hub;
-
         public object Resolve(Type serviceType, IfUnresolved ifUnresolved = IfUnresolved.Throw)
         {
             return Resolve(serviceType, null, ifUnresolved);
@@ -222,7 +220,6 @@ namespace DryIoc
         {
             _hub.Add(new Registration(this, serviceType, serviceKey, implementationType, singleton, null));
         }
-
 
         /// <summary>Adds the exported parts of the given types (MefAttributedModel.RegisterExports).</summary>
         internal void AddParts(IEnumerable<Type> types)
@@ -765,6 +762,13 @@ namespace DryIoc
         public static void RegisterInstance<T>(this IRegistrator registrator, T instance, object serviceKey = null)
         {
             registrator.RegisterInstance(typeof(T), instance, serviceKey);
+        }
+
+        /// <summary>Registers TImplementation under TService; without a reuse each resolve creates a new one.</summary>
+        public static void Register<TService, TImplementation>(this IRegistrator registrator, object serviceKey = null)
+            where TImplementation : TService
+        {
+            registrator.Register(typeof(TService), typeof(TImplementation), false, serviceKey);
         }
     }
 }

@@ -4,13 +4,9 @@ namespace FTD2XX_NET
 {
     public class FTDI
     {
+        /// <summary>One device the driver lists; the program only passes it on.</summary>
         public class FT_DEVICE_INFO_NODE
         {
-            public uint Flags;
-            public uint ID;
-            public uint LocId;
-            public string SerialNumber;
-            public string Description;
         }
     }
 }

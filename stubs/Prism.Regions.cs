@@ -36,8 +36,6 @@ namespace Prism.Regions
 
         void Activate(object view);
 
-        void Deactivate(object view);
-
     }
 
     public interface IRegionCollection : IEnumerable<IRegion>, INotifyCollectionChanged
@@ -221,15 +219,6 @@ namespace Prism.Regions
             _activeViews.Add(view);
         }
 
-        public void Deactivate(object view)
-        {
-            if (Activation == RegionActivation.AllActive)
-            {
-                throw new InvalidOperationException("Views of the region " + Name + " are always active.");
-            }
-
-            _activeViews.Remove(view);
-        }
 
     }
 

@@ -36,11 +36,11 @@ namespace CommonTest.Services.Telteren.Events
 
 			List<EventDef> defNamesToTest = new List<EventDef>()
 			{
-				LogEventDefs.CC_ZALLENIX_SERVICE_CONNECTED,
+				LogEventDefs.CC_ATG_SERVICE_CONNECTED,
 				LogEventDefs.CC_BUS_ERROR,
 				LogEventDefs.CC_MEMORY_ERROR,
 				LogEventDefs.CC_MOBILE_APP_CONNECTED,
-				LogEventDefs.CC_ZALLENIX_SERVICE_INTERFACE_ACTIVATED,
+				LogEventDefs.CC_ATG_SERVICE_INTERFACE_ACTIVATED,
 				LogEventDefs.CC_CARD_REBOOT_PLANNED,
 				LogEventDefs.CC_CARD_STARTED_UP,
 				LogEventDefs.CC_CARD_EVENTS_LOST,
