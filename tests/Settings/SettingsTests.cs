@@ -27,13 +27,15 @@ namespace DeviceUtility.Tests.Settings
         }
 
         /// <summary>
-        /// A start with -clean removes the user folder and the global one (machine-wide).
+        /// Removes the test's own global setting only: the global folder is machine-wide and also
+        /// holds the program's data (a -clean start would delete it).
         /// </summary>
         [TestCleanup]
         public void Cleanup()
         {
-            ParameterParser.Parse(new[] { "-settings_path", _dir, "-clean" });
-            new AppFolder();
+            var globalSettingsFolder = new AppFolder().GetPluginGlobalDataFolder("settings");
+            if (globalSettingsFolder != null)
+                File.Delete(globalSettingsFolder + @"\SettingsTests"); // joined as the settings manager joins it
             ParameterParser.Parse(new string[0]);
             if (Directory.Exists(_dir))
                 Directory.Delete(_dir, true);
@@ -62,7 +64,7 @@ namespace DeviceUtility.Tests.Settings
         }
 
         [TestMethod]
-        public void GlobalAndUserSettings_AreKeptApart_AndACleanStartDropsBoth()
+        public void GlobalAndUserSettings_AreKeptApart()
         {
             var settings = NewStart().Resolve<ISettingsManager>();
             settings.SaveSettings("SettingsTests", new I18nSettings { SelectedUnit = "user" });
@@ -71,11 +73,6 @@ namespace DeviceUtility.Tests.Settings
             var next = NewStart().Resolve<ISettingsManager>();
             Assert.AreEqual("user", next.GetSettings<I18nSettings>("SettingsTests").SelectedUnit);
             Assert.AreEqual("global", next.GetGlobalSettings<I18nSettings>("SettingsTests").SelectedUnit);
-
-            ParameterParser.Parse(new[] { "-settings_path", _dir, "-clean" });
-            var cleaned = NewStart().Resolve<ISettingsManager>();
-            Assert.IsNull(cleaned.GetSettings<I18nSettings>("SettingsTests").SelectedUnit);
-            Assert.IsNull(cleaned.GetGlobalSettings<I18nSettings>("SettingsTests").SelectedUnit);
         }
 
         [TestMethod]
