@@ -419,9 +419,8 @@ namespace ProjectModule
             DeviceConfigWrapper deviceConfigWrapper = null;
 
             Uri partUri;
-            // The key is escaped with EscapeUriString here, while SetRunningConfig uses
-            // EscapeDataString, so the two match only when both escape the key the same way.
-            if (Uri.TryCreate("/Config/" + Uri.EscapeUriString(key.ToString()) + "/CurrentConfig.xml", UriKind.Relative, out partUri))
+            // The key is escaped with EscapeDataString, as SetRunningConfig writes it.
+            if (Uri.TryCreate("/Config/" + Uri.EscapeDataString(key.ToString()) + "/CurrentConfig.xml", UriKind.Relative, out partUri))
             {
                 deviceConfigWrapper = Deserialize<DeviceConfigWrapper>(partUri);
                 if (deviceConfigWrapper != null)
@@ -559,8 +558,8 @@ namespace ProjectModule
             {
                 IEnumerable<IDeviceKey> keys = GetAllKeys();
 
-                // Group 1 is the escaped key folder; it is compared with the plain key.ToString(),
-                // so keys that escaping changes never match and are deleted.
+                // Group 1 is the escaped key folder; it is compared with the key escaped the same
+                // way.
                 Regex reg = new Regex(@"^/Config/([^/]*)/(.*)$");
 
                 foreach (var itm in _package.GetParts()
@@ -572,7 +571,7 @@ namespace ProjectModule
                         return Tuple.Create(reg.Match(part.Uri.ToString()).Groups[1].Value, part);
                     }).ToList())
                 {
-                    if (!keys.Any((x) => { return x.ToString() == itm.Item1; }))
+                    if (!keys.Any((x) => { return Uri.EscapeDataString(x.ToString()) == itm.Item1; }))
                     {
                         _package.DeletePart(itm.Item2.Uri);
                     }

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using CommonDeviceInterface.Device;
 using CommonDeviceInterface.LogEvent;
 using CommonDeviceInterfaces.Device;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using TestDevice = DeviceUtility.Tests.Project.ProjectTests.TestDevice;
 
 namespace DeviceUtility.Tests.DeviceInterface
 {
@@ -89,30 +88,6 @@ namespace DeviceUtility.Tests.DeviceInterface
             public DeviceList Content { get; set; } = new DeviceList();
 
             public string After { get; set; }
-        }
-
-        public class TestDevice : IDevice
-        {
-            public string Name { get; set; }
-
-            public VirtualDeviceKey Key4Xml { get; set; }
-
-            [XmlIgnore]
-            public IDeviceKey Key => Key4Xml;
-
-            event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged { add { } remove { } }
-            StateEnum IDevice.State => StateEnum.Ok;
-            int IDevice.StateCardinality => 1;
-            OnlineStateEnum IDevice.OnlineState => OnlineStateEnum.Virtual;
-            ConfigStateEnum IDevice.ConfigState => ConfigStateEnum.NotAvailable;
-            IDeviceType IDevice.DeviceType => null;
-            string IDevice.DisplayName => Name;
-            object IDevice.View => null;
-            object IDevice.PreView => null;
-            void IDevice.Peak() { }
-            bool IDevice.CanCreateVirtualClone() => false;
-            IDevice IDevice.CreateVirtualClone() => null;
-            bool IDevice.IsUserAllowedToChangeFirmware() => false;
         }
     }
 }

@@ -130,6 +130,12 @@ namespace DeviceUtility.Tests.Project
             project.DeleteNamedConfig(device.Key, name);
             Assert.AreEqual(0, project.GetConfigNames(device.Key).Count);
             Assert.IsNull(project.GetNamedConfig(device.Key, name));
+
+            // a key with characters that URIs reserve is read from where it was written
+            var slotKey = new Mock<IDeviceKey>();
+            slotKey.Setup(k => k.ToString()).Returns("Rack 1/Slot 2");
+            project.SetRunningConfig(slotKey.Object, new TestConfig { Value = "slot" });
+            Assert.AreEqual("slot", ((TestConfig)project.GetRunningConfig(slotKey.Object))?.Value);
         }
 
         [TestMethod]
