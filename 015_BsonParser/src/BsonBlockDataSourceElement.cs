@@ -77,6 +77,8 @@ namespace BsonParser
                 case BSONDataTypes.INT32:
                 case BSONDataTypes.UINT32:
                 case BSONDataTypes.FLOAT:
+                // A text source is read at its length (TextBlockDataSource), so it keeps it.
+                case BSONDataTypes.STRING:
                     BsonTypeId = (byte)BsonTypeIds.DataBlockSourceRestricted;
                     break;
                 case BSONDataTypes.BOOL:

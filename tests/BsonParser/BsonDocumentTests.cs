@@ -93,22 +93,24 @@ namespace DeviceUtility.Tests.Bson
         [TestMethod]
         public void BlockDataSource_WritesTheLayoutOfItsSourceType()
         {
-            // A plain source has 5 value bytes, a 32-bit one adds its length, a bit mask length
-            // and mask.
+            // A plain source has 5 value bytes, a 32-bit or text one adds its length, a bit mask
+            // length and mask.
             var doc = new BsonDocument();
             doc.SetElement("p", new BlockDataSource(3, 1, 2, BSONDataTypes.UINT16));
             doc.SetElement("r", new BlockDataSource(3, 1, 4, BSONDataTypes.INT32) { Lenght = 4 });
             doc.SetElement("m", new BlockDataSource(3, 1, 8, BSONDataTypes.BOOL) { Lenght = 2, BitMask = 0x8000 });
+            doc.SetElement("s", new BlockDataSource(3, 1, 12, BSONDataTypes.STRING) { Lenght = 22 });
             var bytes = doc.GetBytes();
 
             Assert.AreEqual(136, bytes[0]);
             Assert.AreEqual(137, bytes[8]);
             Assert.AreEqual(138, bytes[18]);
-            Assert.AreEqual(8 + 10 + 14 + 1, bytes.Length);
+            Assert.AreEqual(8 + 10 + 14 + 10 + 1, bytes.Length);
             var copy = new BsonDocument();
             copy.Read(bytes);
             Assert.AreEqual((uint)0x8000, copy.GetElementValue<BlockDataSource>("m").BitMask);
             Assert.AreEqual((ushort)4, copy.GetElementValue<BlockDataSource>("r").Lenght);
+            Assert.AreEqual((ushort)22, copy.GetElementValue<BlockDataSource>("s").Lenght);
             Assert.AreEqual((ushort)0, copy.GetElementValue<BlockDataSource>("p").Lenght);
         }
 

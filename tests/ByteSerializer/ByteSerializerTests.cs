@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using ByteSerializer;
 using CommonServiceLocator;
@@ -8,7 +7,6 @@ using DravaRia;
 using DravaRia.AtgCommunication;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
-using PelraVia;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using Serializer = ByteSerializer.ByteSerializer;
@@ -28,21 +26,8 @@ namespace DeviceUtility.Tests.Serialization
         public static void RegisterBlocks(TestContext context)
         {
             // Blocks find their type ids through the block manager in the service locator, which
-            // the PelraVia module fills with the blocks of the program. Without WPF here the
-            // program's types that derive from WPF do not load, so the manager is handed the rest.
-            Type[] types;
-            try
-            {
-                types = typeof(BlockManager).Assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException e)
-            {
-                types = e.Types.Where(t => t != null).ToArray();
-            }
-            var assembly = new Mock<Assembly>();
-            assembly.Setup(x => x.GetTypes()).Returns(types);
-            var blockManager = new BlockManager();
-            blockManager.RegisterBlocks(assembly.Object);
+            // the PelraVia module fills with the blocks of the program.
+            var blockManager = Blocks.PelraViaTests.RegisteredManager();
             var locator = new Mock<IServiceLocator>();
             locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
             ServiceLocator.SetLocatorProvider(() => locator.Object);

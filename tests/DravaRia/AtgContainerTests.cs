@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Serialization;
 using BsonParser;
 using CommonServiceLocator;
@@ -10,7 +9,6 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
-using PelraVia;
 using Serializer = ByteSerializer.ByteSerializer;
 
 namespace DeviceUtility.Tests.Communication
@@ -29,35 +27,10 @@ namespace DeviceUtility.Tests.Communication
         {
             // Blocks find their type ids through the block manager in the service locator, which
             // the PelraVia module fills with the blocks of the program.
-            // The program assembly also holds WPF types, which do not load here: only the types
-            // that load are handed to the block manager.
-            var blockManager = new BlockManager();
-            blockManager.RegisterBlocks(new LoadableTypes(typeof(BlockManager).Assembly));
+            var blockManager = Blocks.PelraViaTests.RegisteredManager();
             var locator = new Mock<IServiceLocator>();
             locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
             ServiceLocator.SetLocatorProvider(() => locator.Object);
-        }
-
-        private class LoadableTypes : Assembly
-        {
-            private readonly Type[] _types;
-
-            public LoadableTypes(Assembly assembly)
-            {
-                try
-                {
-                    _types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    _types = e.Types.Where(t => t != null).ToArray();
-                }
-            }
-
-            public override Type[] GetTypes()
-            {
-                return _types;
-            }
         }
 
         private static AtgContainer CreateContainer()

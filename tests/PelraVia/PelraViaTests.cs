@@ -45,7 +45,7 @@ namespace DeviceUtility.Tests.Blocks
         /// The blocks of the program assembly. It also holds WPF types, which do not load here, so
         /// only the types that load are handed to the block manager.
         /// </summary>
-        private static BlockManager RegisteredManager()
+        internal static BlockManager RegisteredManager()
         {
             var blockManager = new BlockManager();
             blockManager.RegisterBlocks(Types.LoadableOf(typeof(BlockManager).Assembly));

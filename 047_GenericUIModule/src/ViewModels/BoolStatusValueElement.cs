@@ -20,7 +20,7 @@ namespace GenericUIModule.ViewModels
         private readonly byte logicFunction;
         private readonly bool invert;
 
-        public BoolStatusValueElement(string name, ushort? uid, bool constant)
+        public BoolStatusValueElement(string name, ushort? uid = null, bool constant = false)
             : base(name, uid, constant)
         {
         }

@@ -3,7 +3,7 @@ using CommonDeviceInterface.ComponentsDatabase;
 namespace CommonDeviceInterfaces.ComponentsDatabase
 {
     /// <summary>
-    /// Bently Nevada eddy-current sensor.
+    /// Bently eddy-current sensor.
     /// </summary>
     public class BentlyEddyCurrentSensor : EZ1000Sensor
     {

@@ -3,7 +3,7 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 namespace CommonDeviceInterface.ComponentsDatabase
 {
     /// <summary>
-    /// A Bently Nevada eddy-current sensor with its fixed cable.
+    /// A Bently eddy-current sensor with its fixed cable.
     /// </summary>
     public class BentlyEddyCurrentSensor_Cable : EddyCurrentSensor_Cable
     {

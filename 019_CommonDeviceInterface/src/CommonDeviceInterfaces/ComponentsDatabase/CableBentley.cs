@@ -1,7 +1,7 @@
 namespace CommonDeviceInterface.ComponentsDatabase
 {
     /// <summary>
-    /// Bently Nevada extension cable.
+    /// Bently extension cable.
     /// </summary>
     public class CableBentley : CableComponent
     {
