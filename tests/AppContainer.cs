@@ -1,8 +1,13 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using CommonServiceLocator;
 using Common.Library;
 using CommonUIInterface.Logging;
 using DryIoc;
 using DryIoc.MefAttributedModel;
+using DravaRia;
+using PelraVia;
 using Prism.DryIoc;
 using Prism.Events;
 
@@ -25,7 +30,41 @@ namespace DeviceUtility.Tests
             ServiceLocator.SetLocatorProvider(() => mefAdapter);
 
             container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            // At start the PelraVia module registers the program's blocks with the block manager
+            // (AbstractBlock keeps the first manager it is given).
+            container.Resolve<IBlockManager>().RegisterBlocks(LoadableTypes.Of(typeof(BlockManager).Assembly));
             return container;
+        }
+    }
+
+    /// <summary>
+    /// An assembly that holds the given types only. The program assembly also holds WPF types,
+    /// which do not load here, so only the types that load are handed on.
+    /// </summary>
+    public class LoadableTypes : Assembly
+    {
+        private readonly Type[] _types;
+
+        public LoadableTypes(params Type[] types)
+        {
+            _types = types;
+        }
+
+        public static LoadableTypes Of(Assembly assembly)
+        {
+            try
+            {
+                return new LoadableTypes(assembly.GetTypes());
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return new LoadableTypes(e.Types.Where(t => t != null).ToArray());
+            }
+        }
+
+        public override Type[] GetTypes()
+        {
+            return _types;
         }
     }
 }

@@ -42,44 +42,13 @@ namespace DeviceUtility.Tests.Blocks
         }
 
         /// <summary>
-        /// The blocks of the program assembly. It also holds WPF types, which do not load here, so
-        /// only the types that load are handed to the block manager.
+        /// The blocks of the program assembly, as the module registers them at start.
         /// </summary>
         internal static BlockManager RegisteredManager()
         {
             var blockManager = new BlockManager();
-            blockManager.RegisterBlocks(Types.LoadableOf(typeof(BlockManager).Assembly));
+            blockManager.RegisterBlocks(LoadableTypes.Of(typeof(BlockManager).Assembly));
             return blockManager;
-        }
-
-        /// <summary>
-        /// An assembly that holds the given types only.
-        /// </summary>
-        private class Types : Assembly
-        {
-            private readonly Type[] _types;
-
-            public Types(params Type[] types)
-            {
-                _types = types;
-            }
-
-            public static Types LoadableOf(Assembly assembly)
-            {
-                try
-                {
-                    return new Types(assembly.GetTypes());
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    return new Types(e.Types.Where(t => t != null).ToArray());
-                }
-            }
-
-            public override Type[] GetTypes()
-            {
-                return _types;
-            }
         }
 
         [TestMethod]
@@ -89,7 +58,7 @@ namespace DeviceUtility.Tests.Blocks
             // DravaRia are one assembly here: a second scan of it would throw.
             var blockManager = new Mock<IBlockManager>();
             var container = new Container().WithMefAttributedModel();
-            container.RegisterExports(new Assembly[] { new Types(typeof(PelraViaModule)) });
+            container.RegisterExports(new Assembly[] { new LoadableTypes(typeof(PelraViaModule)) });
             container.RegisterInstance(blockManager.Object);
 
             container.Resolve<PelraViaModule>().OnInitialized(null);

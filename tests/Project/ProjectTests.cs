@@ -91,6 +91,7 @@ namespace DeviceUtility.Tests.Project
             project.SaveAs(path);
             Assert.AreEqual(path, project.ProjectPath);
             Assert.IsFalse(project.HasChanges);
+            // A second comparison opens the saved parts again.
             Assert.IsFalse(project.HasChanges);
 
             var opened = Open(path);
