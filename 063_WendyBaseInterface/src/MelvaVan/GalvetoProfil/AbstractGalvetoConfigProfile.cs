@@ -23,12 +23,12 @@ using log4net;
 using CommonUIInterface.Wizard.Commands;
 using GenericUIModule.Views.Converter;
 
-namespace MelvaVan.GalvetoProfil
+namespace WendyBaseInterface.WendyProfil
 {
     /// <summary>
     /// Abstract factory for creation of configuration (profile) entrys in the Taskbar
     /// </summary>
-    public abstract class AbstractGalvetoConfigProfile : AbstractConfigProfile
+    public abstract class AbstractWendyConfigProfile : AbstractConfigProfile
     {
 
 
@@ -40,7 +40,7 @@ namespace MelvaVan.GalvetoProfil
         private ProfileConfigGroup _selectedGroup;
         private DelegateCommand<ProfileConfigGroup> _gotoGroupCmd;
 
-        protected AbstractGalvetoConfigProfile()
+        protected AbstractWendyConfigProfile()
             : base()
         {
             // Navigation command: selecting a group through it only changes SelectedGroup.
@@ -167,7 +167,7 @@ namespace MelvaVan.GalvetoProfil
         /// <returns>get in version format X.Y.Z.A</returns>
         protected virtual string GetHardwareVersion(IConfigurableDevice device)
         {
-            GalvetoBaseDevice galvetoDevice = device as GalvetoBaseDevice;
+            WendyBaseDevice galvetoDevice = device as WendyBaseDevice;
             // Returns null rather than "-" when there is no card status, so the caller leaves out
             // the report row.
             if (galvetoDevice != null && (galvetoDevice.StatusRoot is StatusNodeElement))
@@ -186,7 +186,7 @@ namespace MelvaVan.GalvetoProfil
         /// <returns>get in version format X.Y.Z.A</returns>
         protected virtual string GetFirmwareVersion(IConfigurableDevice device)
         {
-            GalvetoBaseDevice galvetoDevice = device as GalvetoBaseDevice;
+            WendyBaseDevice galvetoDevice = device as WendyBaseDevice;
             if (galvetoDevice != null && (galvetoDevice.StatusRoot is StatusNodeElement))
             {
                 StatusNodeElement statusNodeElement = (StatusNodeElement)galvetoDevice.StatusRoot;
@@ -203,7 +203,7 @@ namespace MelvaVan.GalvetoProfil
         /// <returns></returns>
         protected virtual string GetSerialnumber(IConfigurableDevice device)
         {
-            GalvetoBaseDevice galvetoDevice = device as GalvetoBaseDevice;
+            WendyBaseDevice galvetoDevice = device as WendyBaseDevice;
             if (galvetoDevice != null)
             {
                 // Only devices with an AtgDeviceKey have a serial number; others give null.

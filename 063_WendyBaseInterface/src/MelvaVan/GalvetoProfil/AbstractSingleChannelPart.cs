@@ -12,7 +12,7 @@ using log4net;
 using CommonUIInterfaces.I18n;
 using System.Runtime.CompilerServices;
 
-namespace MelvaVan.GalvetoProfil
+namespace WendyBaseInterface.WendyProfil
 {
     /// <summary>
     /// Base for a profile part that configures one channel. Config groups and the setup page are

@@ -13,7 +13,7 @@ using CommonDeviceInterfaces.Communication;
 using CommonUIInterface.Wizard.Commands;
 using CommonUIInterfaces.I18n;
 
-namespace MelvaVan.GalvetoProfil
+namespace WendyBaseInterface.WendyProfil
 {
     /// <summary>
     /// Base for factories that probe whether a part type fits a channel's configuration or a device
@@ -60,9 +60,9 @@ namespace MelvaVan.GalvetoProfil
         /// <summary>
         /// Probing, if this part matches to the given device.
         /// </summary>
-        /// <param name="device">IGalvetoDevice to probe new part against</param>
+        /// <param name="device">IWendyDevice to probe new part against</param>
         /// <returns></returns>
-        public abstract bool SupportsDevice(IGalvetoDevice device);
+        public abstract bool SupportsDevice(IWendyDevice device);
 
         public string ProfilePartName
         {

@@ -9,7 +9,7 @@ using Prism.Mvvm;
 using ByteSerializer;
 using System.Diagnostics.CodeAnalysis;
 
-namespace MelvaVan.GalvetoProfile
+namespace WendyBaseInterface.WendyProfile
 {
     /// <summary>
     /// Describes an Evaluation: its Evaluation ID, its localized DisplayName and its unit id.

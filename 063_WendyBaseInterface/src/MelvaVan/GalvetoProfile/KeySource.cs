@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using CommonUIInterface.Controls;
 using DravaRia.AtgCommunication;
 
-namespace MelvaVan.GalvetoProfile
+namespace WendyBaseInterface.WendyProfile
 {
     public class KeySource
     {

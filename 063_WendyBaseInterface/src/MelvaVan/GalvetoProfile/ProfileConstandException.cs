@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 
 
-namespace MelvaVan.GalvetoProfile
+namespace WendyBaseInterface.WendyProfile
 {
     public class ProfileConstandException : ProfileLoadException
     {

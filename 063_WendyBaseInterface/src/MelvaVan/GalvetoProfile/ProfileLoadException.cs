@@ -1,6 +1,6 @@
 using System;
 
-namespace MelvaVan.GalvetoProfile
+namespace WendyBaseInterface.WendyProfile
 {
     public class ProfileLoadException : Exception
     {

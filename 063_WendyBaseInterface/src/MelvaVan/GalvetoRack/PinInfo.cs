@@ -1,4 +1,4 @@
-namespace MelvaVan.GalvetoRack
+namespace WendyBaseInterface.WendyRack
 {
     public class PinInfo : IPinInfo
     {

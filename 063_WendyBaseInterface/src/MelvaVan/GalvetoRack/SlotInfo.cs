@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MelvaVan.GalvetoRack
+namespace WendyBaseInterface.WendyRack
 {
     /// <summary>
     /// A slot is the list of its pins, in the order they were added.

@@ -1,6 +1,6 @@
 using CommonDeviceInterfaces.Device;
 
-namespace MelvaVan.GalvetoServices
+namespace WendyBaseInterface.WendyServices
 {
     /// <summary>
     /// Description for PseudoKey.

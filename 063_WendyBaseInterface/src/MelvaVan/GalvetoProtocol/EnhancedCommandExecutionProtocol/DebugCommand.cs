@@ -1,9 +1,9 @@
 using ByteSerializer;
 using System.Linq;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedCommandExecutionProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol
 {
-    public class DebugCommand : IGalvetoCommand, CustomByteSerializable
+    public class DebugCommand : IWendyCommand, CustomByteSerializable
     {
         #region Fields
         private ushort _cmdId;

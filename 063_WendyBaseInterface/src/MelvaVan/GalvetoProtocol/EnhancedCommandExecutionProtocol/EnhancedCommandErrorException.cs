@@ -1,6 +1,6 @@
 using System;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedCommandExecutionProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol
 {
     #region Exceptions
     public class EnhancedCommandErrorException : Exception

@@ -1,9 +1,9 @@
 using ByteSerializer;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedCommandExecutionProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol
 {
     #region ...
-    public class ResetToFactoryDefaultCommand : IGalvetoCommand
+    public class ResetToFactoryDefaultCommand : IWendyCommand
     {
         public ushort GetCmdId()
         {

@@ -1,7 +1,7 @@
 using ByteSerializer;
 
 
-namespace MelvaVan.GalvetoProtocol.EnhancedDataExechangeProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol
 {
     /// <summary>
     /// The fields are read from the stream in declaration order, so reordering them changes the

@@ -1,6 +1,6 @@
 using System;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedDataExechangeProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol
 {
     public class EnhancedInvalidContainerException : EnhancedDataExchangeException
     {

@@ -1,7 +1,7 @@
 using System;
 using ByteSerializer;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedDataExechangeProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol
 {
     public class ListFilesException : EnhancedDataExchangeException
     {

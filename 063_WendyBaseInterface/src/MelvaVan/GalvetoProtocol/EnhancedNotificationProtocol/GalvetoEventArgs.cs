@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace MelvaVan.GalvetoProtocol.EnhancedNotificationProtocol
+namespace WendyBaseInterface.WendyProtocol.EnhancedNotificationProtocol
 {
     #region EventArgs
     /// <summary>
@@ -75,7 +75,7 @@ namespace MelvaVan.GalvetoProtocol.EnhancedNotificationProtocol
     /// <summary>
     /// Wraps all Event attributes of a card event from telegram 0.0 subtype.
     /// </summary>
-    public class GalvetoCardEvent : EventArgs
+    public class WendyCardEvent : EventArgs
     {
         #region Fields
         private DateTime _timeStamp;
@@ -112,7 +112,7 @@ namespace MelvaVan.GalvetoProtocol.EnhancedNotificationProtocol
     /// <summary>
     /// Holds the attributes of a log event
     /// </summary>
-    public class GalvetoEvent : EventArgs
+    public class WendyEvent : EventArgs
     {
         #region Fields
         private DateTime _time;
@@ -174,7 +174,7 @@ namespace MelvaVan.GalvetoProtocol.EnhancedNotificationProtocol
     /// <summary>
     /// Holds all attribtes of a log event from telegram 6.0
     /// </summary>
-    public class GalvetoLogEvent
+    public class WendyLogEvent
     {
         /// <summary>
         /// Cache for TimeOnly; it is filled on first read and is not reset when Time changes later.
