@@ -52,6 +52,7 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
         _languageResourceDictionary = new Dictionary<string, Dictionary<string, ResourceDictionary>>();
         _sharedDictionaries = new Dictionary<string, List<string>>();
         _unitDictionary = new ResourceDictionary();
+        RegisterUnitResourceDictionary(new Uri("/DeviceUtility;component/048_I18NModule/src/Units.xaml", UriKind.RelativeOrAbsolute));
         settingsManager = _settingsManager;
 
         if (settingsManager != null)
