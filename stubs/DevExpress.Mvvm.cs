@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.Mvvm (DevExpress MVVM library, not served here): BindableBase (raises
-// PropertyChanged) and DelegateCommand<T>. No WPF (ICommand lives in System.ObjectModel).
+// PropertyChanged), DelegateCommand<T> and DelegateCommand (its CanExecuteChanged follows WPF's
+// CommandManager, as DevExpress's does by default).
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -40,6 +41,37 @@ namespace DevExpress.Mvvm
         void ICommand.Execute(object parameter)
         {
             _execute(parameter == null ? default : (T)parameter);
+        }
+    }
+
+    public class DelegateCommand : ICommand
+    {
+        private readonly Action _execute;
+        private readonly Func<bool> _canExecute;
+
+        public DelegateCommand(Action execute, Func<bool> canExecute = null)
+        {
+            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            _canExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return _canExecute == null || _canExecute();
+        }
+
+        public void Execute(object parameter)
+        {
+            if (CanExecute(parameter))
+            {
+                _execute();
+            }
         }
     }
 }

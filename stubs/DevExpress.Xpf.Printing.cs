@@ -37,6 +37,7 @@ namespace DevExpress.Xpf.Printing
         public DocumentPreviewControl()
         {
             ExportCommand = new ExportFormatCommand(this);
+            PrintCommand = new PrintDocumentCommand(this);
             Loaded += OnLoaded;
         }
 
@@ -54,6 +55,9 @@ namespace DevExpress.Xpf.Printing
 
         /// <summary>Exports to the format given as the command parameter.</summary>
         public ICommand ExportCommand { get; }
+
+        /// <summary>Prints through the print dialog.</summary>
+        public ICommand PrintCommand { get; }
 
         private static void OnDocumentSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -170,6 +174,32 @@ namespace DevExpress.Xpf.Printing
             public void Execute(object parameter)
             {
                 _owner.Export(parameter as ExportFormat?);
+            }
+        }
+
+        private sealed class PrintDocumentCommand : ICommand
+        {
+            private readonly DocumentPreviewControl _owner;
+
+            public PrintDocumentCommand(DocumentPreviewControl owner)
+            {
+                _owner = owner;
+            }
+
+            public event EventHandler CanExecuteChanged
+            {
+                add { }
+                remove { }
+            }
+
+            public bool CanExecute(object parameter)
+            {
+                return true;
+            }
+
+            public void Execute(object parameter)
+            {
+                _owner.Print();
             }
         }
     }

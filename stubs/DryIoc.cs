@@ -2,8 +2,8 @@
 // ContainerException and the Resolve/Register calls the program makes. The container hands the
 // attributed parts on to System.ComponentModel.Composition (see DryIoc.MefAttributedModel.cs): a MEF
 // CompositionContainer over one export provider that answers from the registered assemblies' catalogs,
-// the explicitly registered instances and types, and DryIoc's wrappers (IEnumerable<T> of every export,
-// of Lazy<T> items, of Tuple<T, TMetadata> items).
+// the explicitly registered instances and types, and DryIoc's wrappers (IEnumerable<T> or T[] of every
+// export, of Lazy<T> items, of Tuple<T, TMetadata> items).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -168,7 +168,7 @@ namespace DryIoc
             {
                 if (serviceKey == null && ServiceHub.TryGetCollectionItemType(serviceType, out var itemType))
                 {
-                    return _hub.CreateCollection(itemType);
+                    return _hub.CreateCollection(itemType, serviceType.IsArray);
                 }
 
                 if (serviceKey == null && serviceType.IsGenericType && serviceType.GetGenericTypeDefinition() == typeof(Lazy<>))
@@ -525,7 +525,7 @@ namespace DryIoc
                 {
                     { CompositionConstants.ExportTypeIdentityMetadataName, AttributedModelServices.GetTypeIdentity(importType) }
                 });
-                return new[] { new Export(exportDefinition, () => CreateCollection(itemType)) };
+                return new[] { new Export(exportDefinition, () => CreateCollection(itemType, importType.IsArray)) };
             }
 
             var found = FromSources(definition, atomicComposition);
@@ -648,15 +648,27 @@ namespace DryIoc
             {
                 itemType = type.GetGenericArguments()[0];
             }
+            else if (type.IsArray && type.GetArrayRank() == 1)
+            {
+                itemType = type.GetElementType();
+            }
 
             return itemType != null;
         }
 
-        /// <summary>Every export of the item's service, as the item type asks: T, Lazy&lt;T&gt;, Lazy&lt;T, TMetadata&gt;, Tuple&lt;T or Lazy&lt;T&gt;, TMetadata&gt;.</summary>
-        public object CreateCollection(Type itemType)
+        /// <summary>Every export of the item's service, as the item type asks: T, Lazy&lt;T&gt;, Lazy&lt;T, TMetadata&gt;, Tuple&lt;T or Lazy&lt;T&gt;, TMetadata&gt;; as a list or an array.</summary>
+        public object CreateCollection(Type itemType, bool asArray = false)
         {
             var method = typeof(ServiceHub).GetMethod(nameof(CreateCollectionOf), BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(itemType);
-            return method.Invoke(this, null);
+            var items = (System.Collections.IList)method.Invoke(this, null);
+            if (!asArray)
+            {
+                return items;
+            }
+
+            var array = Array.CreateInstance(itemType, items.Count);
+            items.CopyTo(array, 0);
+            return array;
         }
 
         private List<TItem> CreateCollectionOf<TItem>()

@@ -22,7 +22,7 @@ namespace ZalmevanBaseInterface
 
         public override BaseDeviceTypeEnum BaseType
         {
-            get { return BaseDeviceTypeEnum.CommunicationCard; }
+            get { return BaseDeviceTypeEnum.DEVICETYPE_CC; }
         }
     }
 }

@@ -22,7 +22,7 @@ namespace ZalmevanBaseInterface
 
         public override BaseDeviceTypeEnum BaseType
         {
-            get { return BaseDeviceTypeEnum.UniversalMonitor; }
+            get { return BaseDeviceTypeEnum.DEVICETYPE_UM; }
         }
     }
 }

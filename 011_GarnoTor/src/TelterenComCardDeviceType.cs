@@ -16,7 +16,7 @@ namespace GarnoTor
         /// </summary>
         public override decimal UIOrder => new decimal(4100000);
 
-        public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType => CommonDeviceInterface.Device.BaseDeviceTypeEnum.ComCard;
+        public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType => CommonDeviceInterface.Device.BaseDeviceTypeEnum.DEVICETYPE_CP;
 
     }
 }

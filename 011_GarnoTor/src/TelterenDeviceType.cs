@@ -84,7 +84,7 @@ namespace GarnoTor
             /// </summary>
             public override decimal UIOrder => new decimal(5000001);
 
-            public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.ATG;
+            public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.NO_CARD_DEVICETYPE;
         }
     }
 }

@@ -445,6 +445,37 @@ namespace BsonParser
 			SetElement(path, new BsonDateTimeElement { Value = value });
 		}
 
+		/// <summary>
+		/// Writes a value under a path like SetElement, with the element type taken from the value's
+		/// runtime type (meta["A.B.C"] = 1f writes a float element).
+		/// </summary>
+		public object this[string path]
+		{
+			set
+			{
+				switch (value)
+				{
+					case BSonElement v: SetElement(path, v); break;
+					case sbyte v: SetElement(path, v); break;
+					case byte v: SetElement(path, v); break;
+					case short v: SetElement(path, v); break;
+					case ushort v: SetElement(path, v); break;
+					case int v: SetElement(path, v); break;
+					case uint v: SetElement(path, v); break;
+					case long v: SetElement(path, v); break;
+					case ulong v: SetElement(path, v); break;
+					case float v: SetElement(path, v); break;
+					case double v: SetElement(path, v); break;
+					case string v: SetElement(path, v); break;
+					case bool v: SetElement(path, v); break;
+					case IPAddress v: SetElement(path, v); break;
+					case BlockDataSource v: SetElement(path, v); break;
+					case DateTime v: SetElement(path, v); break;
+					default: throw new ArgumentException("No BSON element for " + (value == null ? "null" : value.GetType().Name), "value");
+				}
+			}
+		}
+
 		public BSonElement GetElement(string path)
 		{
 			var parent = elements;

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using DeviceUtilityConfigureModule.Helper;
-using DeviceUtilityConfigureModule.ParamAndInits;
 using System;
 
 using log4net;
@@ -104,10 +103,10 @@ namespace DeviceUtilityConfigureModule
 						case ConfigDropOption.Send:
 							SendConfig(targetDevice, config, false);
 							break;
-						case ConfigDropOption.Save:
+						case ConfigDropOption.Paste:
 							SetAsNewestDraftConfig(targetDevice, config);
 							break;
-						case ConfigDropOption.OpenSave:
+						case ConfigDropOption.PasteAndEdit:
 							// The draft is stored before the editor opens, so the editor shows a
 							// config already saved under "Draft".
 							SetAsNewestDraftConfig(targetDevice, config);

@@ -107,7 +107,7 @@ namespace DeviceUtilityConfigureModule
                 RaisePropertyChanged(nameof(CurrentConfig));
                 ConfigName = _currentConfig == null
                     ? ""
-                    : DateAndTimeFormater.ToDisplayDateTime(_currentConfig.LastChangeDate, DateTimeFormatEnum.DisplayLong);
+                    : DateAndTimeFormater.ToDisplayDateTime(_currentConfig.LastChangeDate, DateTimeFormatEnum.DateAndTime);
             }
         }
 
@@ -566,9 +566,9 @@ namespace DeviceUtilityConfigureModule
             {
                 // A profile with check errors cannot be saved, so closing offers only discard or
                 // stay. The dialog returns either way without saving.
-                if (Profile.CheckLevel == CheckLevel.Err)
+                if (Profile.CheckLevel == CheckLevel.Error)
                 {
-                    if (this._msgProvider.ShowModalMsg(_i18nResources["lblWarning"] as string, _i18nResources["msgCloseWarningCheckFail"] as string, ButtonSetEnum.YesNo, ErrorLevelEnum.Warning, new ButtonStrings("lblCloseBtn", "lblDontCloseBtn", null, null, _i18nManager)) == ResultEnum.YES)
+                    if (this._msgProvider.ShowModalMsg(_i18nResources["lblWarning"] as string, _i18nResources["msgCloseWarningCheckFail"] as string, ButtonSetEnum.YesNo, ErrorLevelEnum.Warning, new ButtonStrings("lblCloseBtn", "lblDontCloseBtn", null, null, _i18nManager)) == ResultEnum.Yes)
                     {
                         RaiseOnClosingEvent();
                         RaiseDeviceConfigListChanged(DeviceContext.Key);
@@ -711,7 +711,7 @@ namespace DeviceUtilityConfigureModule
                     ConfigType != ConfigTypeEnum.Running &&
                     !ShowHistoryDrafts &&
                     DeviceContext.OnlineState == OnlineStateEnum.Configurable &&
-                    Profile != null && Profile.CheckLevel != CheckLevel.Err && Profile is UnknownConfigProfile == false &&
+                    Profile != null && Profile.CheckLevel != CheckLevel.Error && Profile is UnknownConfigProfile == false &&
                     Profile.IsSaveAndCloseAllowed;
             }
         }
@@ -726,7 +726,7 @@ namespace DeviceUtilityConfigureModule
                 var config = Profile.CreateNewDefaultConfig();
                 var context = new ReadWriteContextImpl
                 {
-                    Type = WriteContextType.SendToDevice
+                    Type = WriteContextType.SEND_FROM_EDITOR
                 };
 
                 Profile.WriteToContainerSpecial(config, context);
@@ -838,7 +838,7 @@ namespace DeviceUtilityConfigureModule
             return
                 DeviceContext != null &&
                 Profile != null &&
-                Profile.CheckLevel != CheckLevel.Err &&
+                Profile.CheckLevel != CheckLevel.Error &&
                 Profile is UnknownConfigProfile == false &&
                 (Profile.HasChanges || !IsSaved);
         }
@@ -886,7 +886,7 @@ namespace DeviceUtilityConfigureModule
             if (bWithMsg)
             {
                 _msgProvider.ShowMsg(
-                                string.Format(_i18nResources["msgSavedAs"] as string, DateAndTimeFormater.ToDisplayDateTime(CurrentConfig.LastChangeDate, DateTimeFormatEnum.DisplayLong)),
+                                string.Format(_i18nResources["msgSavedAs"] as string, DateAndTimeFormater.ToDisplayDateTime(CurrentConfig.LastChangeDate, DateTimeFormatEnum.DateAndTime)),
                                 ErrorLevelEnum.Info,
                                 1000);
             }
@@ -1219,7 +1219,7 @@ namespace DeviceUtilityConfigureModule
             var deviceConfig = Profile.CreateNewDefaultConfig();
             var context = new ReadWriteContextImpl
             {
-                Type = WriteContextType.ExportConfig
+                Type = WriteContextType.EXPORT_TO_FILE
             };
             Profile.WriteToContainerSpecial(deviceConfig, context);
 

@@ -1,5 +1,5 @@
 using CommonDeviceInterface.Device;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 
 
 namespace BraroTo
@@ -7,13 +7,13 @@ namespace BraroTo
 	/// <summary>
 	/// The monitor card config class
 	/// </summary>
-	public class Velneria2MonitorCardDeviceType : VelneriaDeviceType
+	public class Dixon2MonitorCardDeviceType : DixonDeviceType
 		{
 		/// <summary>
 		/// Both card variants share type number 114 and subtype 0, so the model name passed here is
 		/// what tells them apart.
 		/// </summary>
-		public Velneria2MonitorCardDeviceType() :
+		public Dixon2MonitorCardDeviceType() :
 			base( "A6500-UM-D2", "lblATG_UM_VELNERIA2", "lblUniversalMeasurementCard_A6500_UM_D" )
 			{
 			TypeNo = 114;
@@ -29,7 +29,7 @@ namespace BraroTo
 
 		public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType
 			{
-			get { return BaseDeviceTypeEnum.deviceTypeDiagnosticMonitorCard; }
+			get { return BaseDeviceTypeEnum.DEVICETYPE_UM; }
 			}
 		}
 	}

@@ -1,5 +1,5 @@
 using CommonDeviceInterface.Device;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 
 
 
@@ -8,13 +8,13 @@ namespace BraroTo
 	/// <summary>
 	/// The monitor card HW8 config class
 	/// </summary>
-	public class Velneria2MonitorCardHW8DeviceType : VelneriaDeviceType
+	public class Dixon2MonitorCardHW8DeviceType : DixonDeviceType
 		{
 		/// <summary>
 		/// Same type and subtype numbers as the plain D2 card; only the model name and label key
 		/// differ.
 		/// </summary>
-		public Velneria2MonitorCardHW8DeviceType() :
+		public Dixon2MonitorCardHW8DeviceType() :
 			base( "A6500-UM-D2-HW8", "lblATG_UM_VELNERIA2_HW8", "lblUniversalMeasurementCard_A6500_UM_D" )
 			{
 			TypeNo = 114;
@@ -31,7 +31,7 @@ namespace BraroTo
 
 		public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType
 			{
-			get { return BaseDeviceTypeEnum.deviceTypeDiagnosticMonitorCard; }
+			get { return BaseDeviceTypeEnum.DEVICETYPE_UM; }
 			}
 		}
 	}

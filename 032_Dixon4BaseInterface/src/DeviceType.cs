@@ -18,7 +18,7 @@ namespace Dixon4BaseInterface
 
         public override decimal UIOrder => 1200003;
 
-        public override Device.BaseDeviceTypeEnum BaseType => Device.BaseDeviceTypeEnum.TankMonitor;
+        public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType => CommonDeviceInterface.Device.BaseDeviceTypeEnum.DEVICETYPE_UM;
     }
 
     public class Dixon4MonitorCardHW8DeviceType : DixonDeviceType
@@ -38,6 +38,6 @@ namespace Dixon4BaseInterface
         /// </summary>
         public override decimal UIOrder => 1200005;
 
-        public override Device.BaseDeviceTypeEnum BaseType => Device.BaseDeviceTypeEnum.TankMonitor;
+        public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType => CommonDeviceInterface.Device.BaseDeviceTypeEnum.DEVICETYPE_UM;
     }
 }

@@ -24,6 +24,6 @@ namespace Dixon6BaseInterface
             }
         }
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.Acquisition;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_UM;
     }
 }

@@ -17,6 +17,6 @@ namespace DixonBaseInterface
         /// </summary>
         public override decimal UIOrder => 4000001;
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.CommunicationsCard;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_CC;
     }
 }

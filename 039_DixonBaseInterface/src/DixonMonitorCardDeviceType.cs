@@ -16,6 +16,6 @@ namespace DixonBaseInterface
         /// </summary>
         public override decimal UIOrder => 1200001;
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.UniversalMeasurementCard;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_UM;
     }
 }

@@ -20,6 +20,6 @@ namespace DixonBaseInterface
         /// </summary>
         public override decimal UIOrder => 1200002;
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.UniversalMeasurementCard;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_UM;
     }
 }

@@ -16,6 +16,6 @@ namespace DixonBaseInterface
         /// </summary>
         public override decimal UIOrder => 3000001;
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.LogicalControlCard;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_RC;
     }
 }

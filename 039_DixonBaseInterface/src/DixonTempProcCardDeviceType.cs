@@ -16,6 +16,6 @@ namespace DixonBaseInterface
         /// </summary>
         public override decimal UIOrder => 2000001;
 
-        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.TemperatureProcessingCard;
+        public override BaseDeviceTypeEnum BaseType => BaseDeviceTypeEnum.DEVICETYPE_TP;
     }
 }

@@ -4,7 +4,7 @@ using GenericUIModule.ViewModels;
 using System.ComponentModel;
 using System.Collections.Generic;
 
-namespace SpeedyConverterModule
+namespace GenericUIModule.ViewModels
 {
     public partial class StatusRootObserver
     {
@@ -37,6 +37,12 @@ namespace SpeedyConverterModule
             {
                 _updateCallback = updateCallback;
                 _pathToNode = pathToNode;
+            }
+
+            public override void UpdateStatusRoot(StatusNodeElement rootNode)
+            {
+                // A missing element or one of another type gives a null binding.
+                BoundNode = rootNode != null ? rootNode[_pathToNode] as TNode : null;
             }
 
             private TNode BoundNode

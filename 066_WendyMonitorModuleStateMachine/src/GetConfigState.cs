@@ -103,15 +103,15 @@ namespace WendyMonitorModule.StateMachine
                 ((IDebugStatusSource)this.Device)?.AddDebugStatusFlags(bsonDocument);
 
                 VersionInfo.AddVersionInfo(bsonDocument, "");
-                bsonDocument.SetElement("GUI.Online.C", (object)true);
+                bsonDocument.SetElement("GUI.Online.C", true);
                 bsonDocument.SetElement("GUI.ConfigState.C", (int)this.Device.ConfigState);
                 // An unconfigured card gets a notification entry so the tree shows the
                 // unconfigured message.
                 if (this.Device.ConfigState == ConfigStateEnum.Unconfigured)
                 {
                     string prefix = string.Format("GUI.Notification.Config.{0}.State.{1}.State", (object)"Configuration", (object)1);
-                    bsonDocument.SetElement(prefix + ".C", (object)true);
-                    bsonDocument.SetElement(string.Format("GUI.Notification.Config.{0}.Text", (object)"Configuration") + ".TT", (object)"lblUnconfiguredMessage");
+                    bsonDocument.SetElement(prefix + ".C", true);
+                    bsonDocument.SetElement(string.Format("GUI.Notification.Config.{0}.Text", (object)"Configuration") + ".TT", "lblUnconfiguredMessage");
                 }
                 GenericUIModule.ViewModels.StatusParser statusParser = (GenericUIModule.ViewModels.StatusParser)new WendyStatusParser();
                 this.Device.StatusRoot = statusParser.GetStatusTree("root", (System.Collections.Generic.IEnumerable<BSonElement>)bsonDocument.Elements);

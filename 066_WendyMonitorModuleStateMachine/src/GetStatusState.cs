@@ -1,6 +1,7 @@
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using BsonParser;
+using CommonDeviceInterface.Device;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,7 +85,7 @@ namespace WendyMonitorModule.StateMachine
                     Index = _neededStatusBlocks[currentStep].Index
                 }));
                 currentStep++;
-                Context.OnStateMachineEvent(new OnBlockChangedRegisteredEvent());
+                Context.OnStateMachineEvent(new OnBlockRecvEvent(null));
                 ErrorCnt = 0;
                 return this;
             }

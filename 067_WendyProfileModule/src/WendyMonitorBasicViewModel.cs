@@ -5,7 +5,6 @@ using CommonAdministrativeInterface.UserAuthorisation;
 using System.Collections;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.I18N;
 using CommonDeviceInterface.Profile;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.BasicMetaData;
@@ -272,7 +271,7 @@ namespace WendyProfileModule
             // A missing LastChange falls back to the current UTC time, so a container without that
             // entry shows the read moment as its last change.
             var changed = basisInfo.GetValueOrFallback("Info.LastChange", DateTime.UtcNow);
-            LastChange = changed.ToDisplayDateTime();
+            LastChange = DateAndTimeFormater.ToDisplayDateTime(changed);
             // The values just loaded become the new baseline, so HasChanges reflects only edits
             // made after reading, not the load itself.
             ChangeDetector.SetOriginals();

@@ -56,7 +56,7 @@ namespace WendyProfileModule
 
             var boardOverview = new I18nProfileConfigGroup("WendyProfileModule", "lblOverview",
                 x => new WendyMonitorProfileOverview() { DataContext = x },
-                this, new WendyGroupSummary(new List<SimpleSummaryProp>()) { Column = OverviewColumn.None, Type = GroupType.WendyOverview });
+                this, new WendyGroupSummary(new List<SimpleSummaryProp>()) { Column = OverviewColumn.None, Type = GroupType.Overview });
             configGroups.Add(boardOverview);
             
             return configGroups;
@@ -126,16 +126,16 @@ namespace WendyProfileModule
             IEnumerable<ProfileConfigGroup> groupList = Profile.ConfigGroups.Where(
                 groupOverview =>
                     groupOverview.GroupSummary != null &&
-                    (groupOverview.GroupSummary is WendyGroupSummary) && ((WendyGroupSummary)groupOverview.GroupSummary).Type != GroupType.WendyOverview);
+                    (groupOverview.GroupSummary is WendyGroupSummary) && ((WendyGroupSummary)groupOverview.GroupSummary).Type != GroupType.Overview);
 
             // create a list for all the sublists
             List<BobOverviewSubModel> subList = new List<BobOverviewSubModel>();
 
             // if there is any of group summary with channel 0 then we show common info
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.None))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Common))
             {
                 var proModel = new BobOverviewSubModel(
-                    ChannelEnum.None,
+                    ChannelEnum.Common,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblCommonInfo"
@@ -144,18 +144,18 @@ namespace WendyProfileModule
             }
 
             // if there is any of group summary with channel 100 then we have a combined output channel as well
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Combined))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.ChannelComb))
             {
                 // find the measure name
                 string measureName = groupList.Where(item => item.GroupSummary != null && item.GroupSummary is WendyGroupSummary)
                        .Select(item => (WendyGroupSummary)item.GroupSummary)
-                       .Where(grp => grp.Type == GroupType.Output && !string.IsNullOrEmpty(grp.MeasureName))
-                       .Where(grp => grp.Channel == ChannelEnum.Combined)
+                       .Where(grp => grp.Type == GroupType.Measuring && !string.IsNullOrEmpty(grp.MeasureName))
+                       .Where(grp => grp.Channel == ChannelEnum.ChannelComb)
                        .Select(grp => grp.MeasureName)
                        .FirstOrDefault();
 
                 var proModel = new BobOverviewSubModel(
-                    ChannelEnum.Combined,
+                    ChannelEnum.ChannelComb,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblChannelCombined",
@@ -165,18 +165,18 @@ namespace WendyProfileModule
             }
 
             // if there is any of group summary with channel 1 then we have channel one as well
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.TachoOne))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Channel1))
             {
                 // find the measure name
                 string measureName = groupList.Where(item => item.GroupSummary != null && item.GroupSummary is WendyGroupSummary)
                        .Select(item => (WendyGroupSummary)item.GroupSummary)
-                       .Where(grp => grp.Type == GroupType.Output && !string.IsNullOrEmpty(grp.MeasureName))
-                       .Where(grp => grp.Channel == ChannelEnum.TachoOne)
+                       .Where(grp => grp.Type == GroupType.Measuring && !string.IsNullOrEmpty(grp.MeasureName))
+                       .Where(grp => grp.Channel == ChannelEnum.Channel1)
                        .Select(grp => grp.MeasureName)
                        .FirstOrDefault();
 
                 var proModelCh1 = new BobOverviewSubModel(
-                    ChannelEnum.TachoOne,
+                    ChannelEnum.Channel1,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblChannel1",
@@ -186,18 +186,18 @@ namespace WendyProfileModule
             }
 
             // if there is any of group summary with channel 2 then we have channel two as well
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.TachoTwo))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Channel2))
             {
                 // find the measure name
                 string measureName = groupList.Where(item => item.GroupSummary != null && item.GroupSummary is WendyGroupSummary)
                        .Select(item => (WendyGroupSummary)item.GroupSummary)
-                       .Where(grp => grp.Type == GroupType.Output && !string.IsNullOrEmpty(grp.MeasureName))
-                       .Where(grp => grp.Channel == ChannelEnum.TachoTwo)
+                       .Where(grp => grp.Type == GroupType.Measuring && !string.IsNullOrEmpty(grp.MeasureName))
+                       .Where(grp => grp.Channel == ChannelEnum.Channel2)
                        .Select(grp => grp.MeasureName)
                        .FirstOrDefault();
 
                 var proModelCh2 = new BobOverviewSubModel(
-                    ChannelEnum.TachoTwo,
+                    ChannelEnum.Channel2,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblChannel2",
@@ -207,18 +207,18 @@ namespace WendyProfileModule
             }
 
             // if there is any of group summary with channel 3 then we have channel three as well
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.VideoCh1))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Channel3))
             {
                 // find the measure name
                 string measureName = groupList.Where(item => item.GroupSummary != null && item.GroupSummary is WendyGroupSummary)
                        .Select(item => (WendyGroupSummary)item.GroupSummary)
-                       .Where(grp => grp.Type == GroupType.Output && !string.IsNullOrEmpty(grp.MeasureName))
-                       .Where(grp => grp.Channel == ChannelEnum.VideoCh1)
+                       .Where(grp => grp.Type == GroupType.Measuring && !string.IsNullOrEmpty(grp.MeasureName))
+                       .Where(grp => grp.Channel == ChannelEnum.Channel3)
                        .Select(grp => grp.MeasureName)
                        .FirstOrDefault();
 
                 var proModelCh2 = new BobOverviewSubModel(
-                    ChannelEnum.VideoCh1,
+                    ChannelEnum.Channel3,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblChannel3",
@@ -228,18 +228,18 @@ namespace WendyProfileModule
             }
 
             // if there is any of group summary with channel 4 then we have channel four as well
-            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.VideoCh2))
+            if (groupList.Any(x => x.GroupSummary.Channel == ChannelEnum.Channel4))
             {
                 // find the measure name
                 string measureName = groupList.Where(item => item.GroupSummary != null && item.GroupSummary is WendyGroupSummary)
                        .Select(item => (WendyGroupSummary)item.GroupSummary)
-                       .Where(grp => grp.Type == GroupType.Output && !string.IsNullOrEmpty(grp.MeasureName))
-                       .Where(grp => grp.Channel == ChannelEnum.VideoCh2)
+                       .Where(grp => grp.Type == GroupType.Measuring && !string.IsNullOrEmpty(grp.MeasureName))
+                       .Where(grp => grp.Channel == ChannelEnum.Channel4)
                        .Select(grp => grp.MeasureName)
                        .FirstOrDefault();
 
                 var proModelCh2 = new BobOverviewSubModel(
-                    ChannelEnum.VideoCh2,
+                    ChannelEnum.Channel4,
                     groupList,
                     "SharedDictionaries_Widgets",
                     "lblChannel4",
@@ -306,7 +306,7 @@ namespace WendyProfileModule
             _inputConfigGroups = configGroups.Where(grp => grp.GroupSummary.Channel == ch).Where(grp => grp.GroupSummary.Column == OverviewColumn.Input);
             // Groups with no column (OverviewColumn.None) are shown in the process column, so no
             // group of this channel is left out.
-            _processConfigGroups = configGroups.Where(grp => grp.GroupSummary.Channel == ch).Where(grp => grp.GroupSummary.Column == OverviewColumn.Process || grp.GroupSummary.Column == OverviewColumn.None);
+            _processConfigGroups = configGroups.Where(grp => grp.GroupSummary.Channel == ch).Where(grp => grp.GroupSummary.Column == OverviewColumn.Processing || grp.GroupSummary.Column == OverviewColumn.None);
             _outputConfigGroups = configGroups.Where(grp => grp.GroupSummary.Channel == ch).Where(grp => grp.GroupSummary.Column == OverviewColumn.Output);
 
             _i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();

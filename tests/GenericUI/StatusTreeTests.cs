@@ -7,82 +7,25 @@ using GenericUIModule.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
+using WendyBaseInterface.StatusParser;
 
 namespace DeviceUtility.Tests.GenericUI
 {
     /// <summary>
-    /// The status tree of GenericUIModule.ViewModels.StatusParser, built from status metadata with
-    /// block data sources (made by PelraVia's BlockDataSourceHelper) and fed with the device's
-    /// blocks. StatusParser is abstract and its one subclass (WendyBaseInterface's
-    /// WendyStatusParser) is not in this build, so the test parses through the minimal subclass
-    /// BlockStatusParser below.
+    /// The status tree of GenericUIModule.ViewModels.StatusParser, built by its subclass
+    /// WendyStatusParser (063) from status metadata with block data sources (made by PelraVia's
+    /// BlockDataSourceHelper) and fed with the device's blocks.
     /// </summary>
     [TestClass]
     public class StatusTreeTests
     {
         private static readonly BlockAddress address = new BlockAddress(3, 1);
 
-        /// <summary>
-        /// Minimal StatusParser: numeric (UInt16) and bit mask sources of blocks; any other
-        /// source type is unknown to it.
-        /// </summary>
-        private class BlockStatusParser : StatusParser
+        [ClassInitialize]
+        public static void CreateContainer(TestContext context)
         {
-            protected override IDataSource CreateDataSource(BSonElement element)
-            {
-                var ds = (element as BsonBlockDataSourceElement)?.Value;
-                switch (ds?.ScrDataType)
-                {
-                    case 0x81: return new UInt16BlockSource(ds);
-                    case 0x08: return new BitMaskBlockSource(ds);
-                    default: return null;
-                }
-            }
-        }
-
-        private abstract class BlockSource
-        {
-            protected readonly BlockDataSource ds;
-
-            protected BlockSource(BlockDataSource ds) { this.ds = ds; }
-
-            /// <summary>The bytes of the field, null for a block of another address.</summary>
-            protected byte[] Field(object newState, int length)
-            {
-                var block = newState as AbstractBlock;
-                if (block == null || block.ComponentAddr != ds.Component || block.Index != ds.Index)
-                    return null;
-                var field = new byte[4];
-                // The offset counts from the end of the block header, i.e. in the block's own bytes.
-                Array.Copy(ByteSerializer.ByteSerializer.ToByte(block), ds.Offset, field, 0, length);
-                return field;
-            }
-        }
-
-        private class UInt16BlockSource : BlockSource, INummericDataSource
-        {
-            public UInt16BlockSource(BlockDataSource ds) : base(ds) { }
-
-            public Type NumericDataType => typeof(ushort);
-
-            public DataStateEnum HandleStatusUpdata(out double value, object newState)
-            {
-                var field = Field(newState, 2);
-                value = field == null ? double.NaN : BitConverter.ToUInt16(field, 0);
-                return field == null ? DataStateEnum.UnknownData : DataStateEnum.NewData;
-            }
-        }
-
-        private class BitMaskBlockSource : BlockSource, IBooleanDataSource
-        {
-            public BitMaskBlockSource(BlockDataSource ds) : base(ds) { }
-
-            public DataStateEnum HandleStatusUpdata(out bool value, object newState)
-            {
-                var field = Field(newState, ds.Lenght);
-                value = field != null && (BitConverter.ToUInt32(field, 0) & ds.BitMask) != 0;
-                return field == null ? DataStateEnum.UnknownData : DataStateEnum.NewData;
-            }
+            // The block data sources read a block's bytes through the block manager.
+            AppContainer.Create();
         }
 
         /// <summary>
@@ -100,12 +43,12 @@ namespace DeviceUtility.Tests.GenericUI
             bson.SetElement("Data.Limit.C", 7.5f);
             if (unknown)
             {
-                bson.SetElement("Data.Time.DS", new BlockDataSource(address.Component, address.Index, 0, 0x8C) { Lenght = 12 });
+                bson.SetElement("Data.Time.DS", new BlockDataSource(address.Component, address.Index, 0, 0x03) { Lenght = 12 });
             }
 
             var received = new BsonDocument();
             received.Read(bson.GetBytes());
-            return new BlockStatusParser().GetStatusTree("Status", received.Elements) as StatusNodeElement;
+            return new WendyStatusParser().GetStatusTree("Status", received.Elements) as StatusNodeElement;
         }
 
         /// <summary>

@@ -291,9 +291,9 @@ namespace DravaRia.AtgCommunication
 
         /// <summary>
         /// This returns a new address, so the component and index are shared but this instance
-        /// stays unchanged.
+        /// stays unchanged. Without an argument it addresses value 1, the block's output value.
         /// </summary>
-        public BlockAddress GetValueAddr(short value_ID)
+        public BlockAddress GetValueAddr(short value_ID = 1)
         {
             return new BlockAddress(Component, Index, value_ID);
         }

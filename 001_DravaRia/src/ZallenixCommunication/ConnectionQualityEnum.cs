@@ -13,6 +13,13 @@ namespace DravaRia.AtgCommunication
     /// <summary>
     /// Poor Bandwidth -> when increasing UART Baud remove data bits
     /// </summary>
-    LimitedConnectivity
+    LimitedConnectivity,
+
+    /// <summary>
+    /// Names under which the Wendy monitor card states (066) read the qualities above.
+    /// </summary>
+    OK = FullConnectivity,
+
+    Bad = LimitedConnectivity
   }
 }

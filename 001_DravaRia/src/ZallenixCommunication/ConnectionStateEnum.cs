@@ -5,11 +5,11 @@ namespace DravaRia.AtgCommunication
   /// </summary>
   public enum ConnectionStateEnum
   {
-    Disconnected,
-    InitialConnecting,
-    Connecting,
-    Connected,
-    Reconnecting,
-    Disconnecting
+    DISCONNECTED,
+    CONNECTING_PHYSICAL,
+    CONNECTING_BASIC,
+    UP_AND_RUNNING,
+    RECONNECTING,
+    DISCONNECT_REQUESTED
   }
 }

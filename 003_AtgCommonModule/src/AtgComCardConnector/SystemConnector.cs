@@ -56,7 +56,7 @@ namespace AtgCommonModule.AtgComCardConnector
                 {
                     if (wendyDevice.Connect(comInterface))
                     {
-                        return new AtgConnectionResult(ConnectionResults.Successful);
+                        return new AtgConnectionResult(ConnectionResults.CONNECTED);
                     }
                 }
 
@@ -72,12 +72,12 @@ namespace AtgCommonModule.AtgComCardConnector
                                                           _mainRegionWrapper.Region.ShowView(
                                                               newWendySystem.View);
                                                       });
-                        return new AtgConnectionResult(ConnectionResults.Successful);
+                        return new AtgConnectionResult(ConnectionResults.CONNECTED);
                     }
                 }
             }
 
-            return new AtgConnectionResult(ConnectionResults.Timeout);
+            return new AtgConnectionResult(ConnectionResults.NOT_CONNECTED);
         }
     }
 }

@@ -71,6 +71,13 @@ namespace AtgCommonModule.AtgComInterface
         public event EventHandler OnDisconnected;
         //##############################
 
+        public AtgComInterface(IPhysicalLayer physicalLayer)
+        {
+            _physicalLayer = physicalLayer;
+            // the default strategy signs in to nothing, until a connector sets the one the card needs
+            AuthenticateStrategy = new DefaultAuthentificationStrategy();
+        }
+
         public IAuthenticateStrategy AuthenticateStrategy { get; private set; }
 
         public void UpdateAuthenticateStrategy(IAuthenticateStrategy authenticateStrategy)
@@ -313,12 +320,10 @@ namespace AtgCommonModule.AtgComInterface
 
                     if (rxThread.IsAlive) // all ended good OR Timeout!
                     {
-                        rxThread.Abort();
                         Thread.Sleep(1000);
                     }
                     if (txThread.IsAlive) // all ended good OR Timeout!
                     {
-                        txThread.Abort();
                         Thread.Sleep(1000);
                     }
                 }
@@ -689,7 +694,7 @@ namespace AtgCommonModule.AtgComInterface
                         UiTaskHandler.DoInGUISync(() =>
                         {
                             var ResultButton = ShowCertificateValidationErrorModal(physical);
-                            physical.IgnoreServerCertificate = ResultButton == ResultEnum.LBL_BTN_YES;
+                            physical.IgnoreServerCertificate = ResultButton == ResultEnum.Ok;
 
                             if (physical.IgnoreServerCertificate)
                             {
@@ -715,8 +720,8 @@ namespace AtgCommonModule.AtgComInterface
                 return MsgProvider.ShowModalMsg(
                             Resources[    "lblCertificateValidation"  ]   as string
                             , Resources["lblIgnoreInvalidCertificate"]   as string
-                            , ButtonSetEnum.DEFAULT
-                            , ErrorLevelEnum.ERROR
+                            , ButtonSetEnum.OkCancel
+                            , ErrorLevelEnum.Error
                             , new ButtonStrings(null, null, "lblConnect", "lblCancel", null, null)
                         );
             }
@@ -725,14 +730,14 @@ namespace AtgCommonModule.AtgComInterface
                 return MsgProvider.ShowModalMsg(
                            Resources["lblCertificateValidation"]    as string
                             , Resources["lblIgnoreInvalidTimestamp"] as string
-                            , ButtonSetEnum.DEFAULT
-                            , ErrorLevelEnum.ERROR
+                            , ButtonSetEnum.OkCancel
+                            , ErrorLevelEnum.Error
                             , new ButtonStrings(null, null, "lblConnect", "lblCancel", null, null)
                     );
             }
             else
             {
-                return ResultEnum.LBL_BTN_YES;
+                return ResultEnum.Ok;
             }
 
         }
@@ -743,7 +748,6 @@ namespace AtgCommonModule.AtgComInterface
             connectionThread?.Join(1000);
             if (connectionThread?.IsAlive ?? false)
             {
-                connectionThread?.Abort();
                 Thread.Sleep(1000);
             }
             OnDisconnected?.Invoke(this, EventArgs.Empty);
@@ -755,11 +759,11 @@ namespace AtgCommonModule.AtgComInterface
             var result = AuthenticateStrategy.ForceAuthentication(credentials);
             switch (result.AuthenticationAttemptResult)
             {
-                case AuthenticationAttemptResult.SUCCESSFUL:
+                case AuthenticationAttemptResult.Success:
                     CurrentUser = result.User;
                     break;
 
-                case AuthenticationAttemptResult.LOGIN_CANCELED:
+                case AuthenticationAttemptResult.Aborted:
                     AuthenticateStrategy.HandleCanceledLogin(this);
                     break;
 

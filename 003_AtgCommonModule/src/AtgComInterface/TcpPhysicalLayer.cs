@@ -371,7 +371,7 @@ namespace AtgCommonModule.AtgComInterface
 
         public ConnectionQualityEnum ConnectionQuality
         {
-            get { return ConnectionQualityEnum.High; }
+            get { return ConnectionQualityEnum.FullConnectivity; }
         }
     }
 

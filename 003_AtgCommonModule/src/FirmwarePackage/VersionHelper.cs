@@ -23,7 +23,7 @@ namespace AtgCommonModule.FirmwarePackage
                 return semanticVersion;
             }
 
-            return new SystemVersion(0, 0, 0, 0, showRevision: true);
+            return new SystemVersion(0, 0, 0, 0, isBeta: true);
         }
 
         /// <summary>

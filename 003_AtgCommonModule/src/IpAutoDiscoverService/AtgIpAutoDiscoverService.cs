@@ -66,13 +66,10 @@ public class AtgIpAutoDiscoverService : IIpAutoDiscoverService
         if (rxThread != null)
         {
             // The client is closed before the join so that a blocking Receive throws and the loop
-            // ends through its catch. If the thread still has not ended after 2 s, it is aborted.
+            // ends through its catch.
             udpClient?.Close();
             shouldRun = false;
-            if (!rxThread.Join(2000))
-            {
-                rxThread.Abort();
-            }
+            rxThread.Join(2000);
             rxThread = null;
             udpClient = null;
         }

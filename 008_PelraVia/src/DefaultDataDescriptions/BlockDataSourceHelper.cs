@@ -144,6 +144,15 @@ namespace PelraVia.DefaultDataDescriptions
         {
             return CreateBlockDataSource(ba, exp, (UInt16?)postBitsLength, (uint?)postBits);
         }
+        /// <summary>
+        /// The bit-mask form for a typed address, so that a typed address with a length and a mask
+        /// picks one overload.
+        /// </summary>
+        public static BlockDataSource CreateBlockDataSource<Tin, Tout>(BlockAddress<Tin> blockAddress, Expression<Func<Tin, Tout>> exp, ushort len, uint bitMask)
+            where Tin : AbstractBlock
+        {
+            return CreateBlockDataSource((BlockAddress)blockAddress, exp, (ushort?)len, (uint?)bitMask);
+        }
         public static BlockDataSource CreateBlockDataSource<Tin, Tout>(BlockAddress<Tin> blockAddress, Expression<Func<Tin, Tout>> exp, ushort? len = null, uint? bitMask = null)
             where Tin : AbstractBlock
         {

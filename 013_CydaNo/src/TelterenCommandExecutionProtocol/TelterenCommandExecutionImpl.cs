@@ -58,6 +58,7 @@ namespace CydaNo.TelterenCommandExecutionProtocol
 
             if (Log.IsDebugEnabled) Log.DebugFormat("Send(cmd), cmd.ComdId: {0}", cmd.GetCmdId());
             var cmdHandle = Send(cmd);
+            if (cmdHandle == null) throw new IOException("Socket is null!");
             if (Log.IsDebugEnabled) Log.DebugFormat("...after Send(cmd), cmdHandle.ComdId: {0}", cmdHandle.CmdId);
 
             // The timeout is split into 250 ms slices and rounded down, so 0 gives the 5000 ms
@@ -135,6 +136,7 @@ namespace CydaNo.TelterenCommandExecutionProtocol
 
             if (Log.IsDebugEnabled) Log.DebugFormat("Send(cmd), cmd.ComdId: {0}", cmd.GetCmdId());
             var cmdHandle = Send(cmd);
+            if (cmdHandle == null) return default(T);
             if (Log.IsDebugEnabled) Log.DebugFormat("...after Send(cmd), cmdHandle.ComdId: {0}", cmdHandle.CmdId);
 
             // This uses the same 250 ms slicing and 5000 ms default as the method without response

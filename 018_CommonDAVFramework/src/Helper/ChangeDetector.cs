@@ -127,7 +127,7 @@ namespace CommonDAVFramework.Helper
         /// Used to add a member which should be monitored
         /// </summary>
         /// <param name="exp"></param>
-        public void Add(Expression<Func<T, object>> exp)
+        public ChangeDetector<T> Add(Expression<Func<T, object>> exp)
         {
             // Accepts x => x.Prop. When a value-type property is boxed to object, the body is a
             // Convert node wrapping the member access.
@@ -143,6 +143,7 @@ namespace CommonDAVFramework.Helper
             {
                 this.cache[pInfo.Name] = new ChangeDetectorCacheItem { Pinfo = pInfo, OriginalValue = null, HasChanges = true };
             }
+            return this;
         }
 
         /// <summary>
@@ -150,7 +151,7 @@ namespace CommonDAVFramework.Helper
         /// </summary>
         /// <typeparam name="TDerived"></typeparam>
         /// <param name="exp">Name of a function which returns the relevant member of the derived class</param>
-        public void Add<TDerived>(Expression<Func<TDerived, object>> exp) where TDerived : T
+        public ChangeDetector<T> Add<TDerived>(Expression<Func<TDerived, object>> exp) where TDerived : T
         {
             MemberExpression memberExpr = exp.Body as MemberExpression;
             if (memberExpr == null)
@@ -162,6 +163,7 @@ namespace CommonDAVFramework.Helper
             {
                 this.cache[pInfo.Name] = new ChangeDetectorCacheItem { Pinfo = pInfo, OriginalValue = null, HasChanges = true };
             }
+            return this;
         }
         #endregion Methods
     }

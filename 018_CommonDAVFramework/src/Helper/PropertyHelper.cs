@@ -195,6 +195,14 @@ namespace CommonDAVFramework.Helper
             scrProp((short)(valueToSet + 1));
             scrProp(valueToSet);
         }
+        /// <summary>
+        /// The same with the value type named by the caller (ForcePropertyChange<int>(...)).
+        /// </summary>
+        public static void ForcePropertyChange<T>(Action<T> scrProp, T valueToSet)
+        {
+            scrProp((T)Convert.ChangeType(Convert.ToDouble(valueToSet) + 1, typeof(T)));
+            scrProp(valueToSet);
+        }
         public static void ForcePropertyChange(Action<uint> scrProp, uint valueToSet)
         {
             scrProp(valueToSet + 1);

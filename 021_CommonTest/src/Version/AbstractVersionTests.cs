@@ -1,4 +1,4 @@
-using ZallenixCommonModule.Helper;
+using AtgCommonModule.Helper;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace CommonTest.Version

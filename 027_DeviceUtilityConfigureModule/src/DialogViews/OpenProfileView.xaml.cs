@@ -35,5 +35,16 @@ namespace DeviceUtilityConfigureModule.DialogViews
                     (DataContext as IRibbonApplicationMenuItemContent).CloseMenu = value;
             }
         }
+
+        /// <summary>
+        /// A tree's selection cannot be bound, so the project tab learns its selected element here.
+        /// </summary>
+        private void ProjectTree_SelectedItemChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<object> e)
+        {
+            if ((sender as System.Windows.FrameworkElement)?.DataContext is FromProjectProfileSubViewModel source)
+            {
+                source.SelectSource = e.NewValue as ProjectTreeItem;
+            }
+        }
     }
 }

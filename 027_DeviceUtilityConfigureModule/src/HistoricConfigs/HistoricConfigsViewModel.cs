@@ -5,6 +5,7 @@ using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterface.DateAndTime;
 using CommonUIInterface.UiTaskHandler;
+using DeviceUtilityConfigureModule.DeviceUtilityManager;
 using Prism.Events;
 using Prism.Mvvm;
 using System;
@@ -94,7 +95,7 @@ namespace DeviceUtilityConfigureModule.HistoricConfigs
                     // An unconfigured running config is not shown as an entry.
                     if (runningConfig!=null && !runningConfig.IsUnconfigured)
                     {
-                        var newCurrentConfig = new ConfigListItem("RunningConfig-Current", runningConfig, ConfigTypeEnum.RunningConfig);
+                        var newCurrentConfig = new ConfigListItem("RunningConfig-Current", runningConfig, ConfigTypeEnum.Running);
                         NamedConfigList.Add(newCurrentConfig);
                     }
                     
@@ -106,8 +107,8 @@ namespace DeviceUtilityConfigureModule.HistoricConfigs
                         if (runningConfig == null || (!config.IsUnconfigured && (runningConfig.IsUnconfigured || runningConfig.LastChangeDate != config.LastChangeDate)))
                         {
                             NamedConfigList.Add(new ConfigListItem(
-                              "RunningConfig-" + config.LastChangeDate.ToDisplayDateTime(DateTimeFormatEnum.Short),
-                              config, ConfigTypeEnum.HistoryConfig));
+                              "RunningConfig-" + DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.DateAndTime),
+                              config, ConfigTypeEnum.HistoricRunning));
                         }
                     }
 

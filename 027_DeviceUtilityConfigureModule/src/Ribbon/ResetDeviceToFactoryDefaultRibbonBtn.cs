@@ -45,6 +45,8 @@ namespace DeviceUtilityConfigureModule.Ribbon
         private readonly Prism.Commands.DelegateCommand cmd;
         private readonly Lazy<IMsgProvider> _msgProvider = new Lazy<IMsgProvider>(() => ServiceLocator.Current.GetInstance<IMsgProvider>());
         private readonly Lazy<IBusyIndicator> _busyIndicator = new Lazy<IBusyIndicator>(() => ServiceLocator.Current.GetInstance<IBusyIndicator>());
+        private readonly Lazy<Prism.Events.IEventAggregator> _eventAggregator = new Lazy<Prism.Events.IEventAggregator>(() => ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>());
+        private readonly Lazy<CommonUIInterfaces.I18n.Ii18nManager> _i18nManager = new Lazy<CommonUIInterfaces.I18n.Ii18nManager>(() => ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>());
 
         protected override void OnConfigurableDeviceChanged()
         {
@@ -75,7 +77,7 @@ namespace DeviceUtilityConfigureModule.Ribbon
         private void UpdateButtonVisibility()
         {
             //INFO: make button visible only in service mode for all IConfigObjects and only for devices in normal  mode
-            Visibility = _serviceModeManager.Value.ServiceModeActive && !(this.ConfigurableDevice is IService) ? Visibility.Visible : Visibility.Collapsed;
+            Visibility = _serviceModeManager.Value.ServiceModeActive && !(this.ConfigurableDevice is WendyBaseInterface.WendyServices.IWendyService) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private readonly GlobalResourceDictionary grd = new GlobalResourceDictionary();
@@ -124,7 +126,7 @@ namespace DeviceUtilityConfigureModule.Ribbon
             catch(EnhancedCommandErrorException ecee)
             {
                 // A locked program state gets its own modal message in addition to the log entry.
-                if(EnhancedCommandErrorResponse.ProductError.SystemProgramStateLocked == ecee.ErrorCode)
+                if(26u == ecee.ErrorCode)
                     CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
                 Log.Error("Error while reset device to factory default", ecee);
             }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace DeviceUtilityConfigureModule.Ribbons
 {
-    [RibbonExport(typeof(RibbonGroup), key: "EditorRibbonEditorTab", order: 70)]
+    [RibbonExport(typeof(RibbonGroup), parentName: "EditorRibbonEditorTab", order: 70)]
     public class ReviewRibbonGroup : I18nRibbonGroup
     {
         [ImportingConstructor]

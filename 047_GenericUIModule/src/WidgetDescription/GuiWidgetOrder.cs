@@ -34,6 +34,7 @@ namespace GenericUIModule.WidgetDescription
         STATUS_VALUES = 950,            // Other values like scalar values for example
         DELTA_RPM_VALUES = 1000,        // Shift value of input speed received by COM
 
+        CardHealth = 10,                // global card health widget of the cards
         GLOBAL_FLAGS = 2200,
         DIGITAL_OUTPUT_FLAGS = 2300,
 

@@ -44,7 +44,7 @@ using WendyBaseInterface.WendySystem;
 namespace WendyBaseInterface
 {
   public abstract class WendyBaseDevice : BindableBase, IWendyDevice, IMainRegionViewModel, IConfigurableDevice,
-      IReportable, IClipboard, IDragable, IDropable, ILoggedInUser, ICleanUp
+      IReportable, IClipboard, IDragable, IDropable, ILoggedInUser, ICleanUp, IStatusRoot, ICommandable, IRackMountedDevice
   {
     private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     private readonly List<CallbackNodeBase> _callbackNodeList = new List<CallbackNodeBase>();
@@ -350,12 +350,12 @@ namespace WendyBaseInterface
             BoolStatusValueElement node = statusRoot["GUI.Online"] as BoolStatusValueElement;
             if (node != null)
             {
-              node.Value = value == OnlineStateEnum.ONLINE;
+              node.Value = value == OnlineStateEnum.Online;
             }
             else
             {
               BoolStatusValueElement newNode = new BoolStatusValueElement("Online", null,
-                  _onlineState == OnlineStateEnum.ONLINE);
+                  _onlineState == OnlineStateEnum.Online);
               StatusNodeElement.SetElementByPath(statusRoot, "GUI.Online", newNode);
             }
           }
@@ -370,7 +370,7 @@ namespace WendyBaseInterface
     }
 
 
-    private StateEnum innerState = StateEnum.ST_UNDEF;
+    private StateEnum innerState = StateEnum.Undefined;
 
     [XmlIgnore]
     protected StateEnum InnerState
@@ -397,13 +397,13 @@ namespace WendyBaseInterface
         // own state. Only an ONLINE device reports InnerState. Unknown values map to ST_OFFLINE.
         switch (OnlineState)
         {
-          case OnlineStateEnum.OFFLINE: return StateEnum.ST_OFFLINE;
-          case OnlineStateEnum.LOST: return StateEnum.ST_LOST;
-          case OnlineStateEnum.WAIT_ONLINE: return StateEnum.ST_WAIT_ONLINE;
-          case OnlineStateEnum.RECONNECTING: return StateEnum.ST_CONNECTING;
-          case OnlineStateEnum.WAITDISCONNECTTING: return StateEnum.ST_WAITDISCONNECTTING;
-          case OnlineStateEnum.ONLINE: return InnerState;
-          default: return StateEnum.ST_OFFLINE;
+          case OnlineStateEnum.Offline: return StateEnum.Offline;
+          case OnlineStateEnum.Disconnected: return StateEnum.Offline;
+          case OnlineStateEnum.Authenticating: return StateEnum.Pending;
+          case OnlineStateEnum.Connecting: return StateEnum.Pending;
+          case OnlineStateEnum.WaitDisconnect: return StateEnum.Pending;
+          case OnlineStateEnum.Online: return InnerState;
+          default: return StateEnum.Offline;
         }
       }
     }
@@ -736,7 +736,7 @@ namespace WendyBaseInterface
       }
     }
 
-    private PositionQualityEnum _positionQuality = PositionQualityEnum.UNDEFINED;
+    private PositionQualityEnum _positionQuality = PositionQualityEnum.Unknown;
 
     public PositionQualityEnum PositionQuality
     {
@@ -771,8 +771,8 @@ namespace WendyBaseInterface
     {
       // Deletion is only allowed while the device is not actively connected: LOST, RECONNECTING or
       // OFFLINE.
-      return OnlineState == OnlineStateEnum.LOST || OnlineState == OnlineStateEnum.RECONNECTING ||
-          OnlineState == OnlineStateEnum.OFFLINE;
+      return OnlineState == OnlineStateEnum.Disconnected || OnlineState == OnlineStateEnum.Connecting ||
+          OnlineState == OnlineStateEnum.Offline;
     }
 
     [XmlIgnore]
@@ -801,7 +801,7 @@ namespace WendyBaseInterface
     public bool HasConfirmedDeleteConfiguration()
     {
       return MsgProvider.ShowModalMsg(I18nResources["lblConfirm"] as string, I18nResources[
-          "msgAreYouSureToDeleteConfig"], ButtonSetEnum.YesNo, ErrorLevelEnum.WARNING,
+          "msgAreYouSureToDeleteConfig"], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning,
           new ButtonStrings("lblDeleteBtn", "lblDontDeleteBtn", null, null, I18nMgr))
           == ResultEnum.Yes;
     }
@@ -809,7 +809,7 @@ namespace WendyBaseInterface
     public virtual bool HasConfirmedResetDeviceToFactoryDefault()
     {
       return _msgProvider.ShowModalMsg(I18nResources["lblConfirm"] as string, I18nResources[
-          "msgAreYouSureToResetToFactoryDefault"], ButtonSetEnum.YesNo, ErrorLevelEnum.WARNING,
+          "msgAreYouSureToResetToFactoryDefault"], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning,
           new ButtonStrings("lblResetBtn", "lblDontResetBtn", null, null, I18nMgr))
           == ResultEnum.Yes;
     }
@@ -844,7 +844,7 @@ namespace WendyBaseInterface
     /// </summary>
     public virtual DeviceTypeVersionPriority RunningConfigVersion
     {
-      get { return DeviceTypeVersionPriority.CURRENT; }
+      get { return DeviceTypeVersionPriority.Wendy; }
     }
 
     /// <summary>
@@ -872,7 +872,7 @@ namespace WendyBaseInterface
     /// <param name="config">a <see cref="CommonDeviceInterfaces.Device.IDeviceConfig"/> instance of the device's configuration</param>
     public abstract bool AcceptsConfig(IDeviceConfig config);
 
-    private ConfigStateEnum _configState = ConfigStateEnum.UNCONFIGURED;
+    private ConfigStateEnum _configState = ConfigStateEnum.NotConfigured;
 
     /// <summary>
     /// Checks the configuration of the device offline. Therefore it updates <see cref="ConfigState">
@@ -902,9 +902,9 @@ namespace WendyBaseInterface
       {
         // A transition from an equal state to INDIFFERENT marks the device, so the user notices
         // the deviation. Peak clears the mark again when the view becomes active.
-        if (_configState == ConfigStateEnum.EQUAL || _configState == ConfigStateEnum.EQUALWITHSTANDARDS)
+        if (_configState == ConfigStateEnum.Configured || _configState == ConfigStateEnum.ConfigOK)
         {
-          if (value == ConfigStateEnum.INDIFFERENT)
+          if (value == ConfigStateEnum.NotInSync)
           {
             IsMarked = true;
           }
@@ -998,7 +998,7 @@ namespace WendyBaseInterface
       {
         if (ex == null)
         {
-          MsgProvider.ShowMsg("Container " + conId + " received", ErrorLevelEnum.INFO, 5);
+          MsgProvider.ShowMsg("Container " + conId + " received", ErrorLevelEnum.Info, 5);
         }
         else
         {
@@ -1006,7 +1006,7 @@ namespace WendyBaseInterface
           // there is one.
           string err = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
           MsgProvider.ShowMsg("Error while receiving container " + conId + ": " + err,
-              ErrorLevelEnum.ERROR, 5);
+              ErrorLevelEnum.Error, 5);
           Log.Debug("Error while receiving container " + conId + ": " + ex?.InnerException?.Message);
         }
       };
@@ -1044,7 +1044,7 @@ namespace WendyBaseInterface
       }
       catch (Exception ex)
       {
-        MsgProvider.ShowMsg("Error while saving container " + conIdStr + ": " + ex.Message, ErrorLevelEnum.ERROR, 5);
+        MsgProvider.ShowMsg("Error while saving container " + conIdStr + ": " + ex.Message, ErrorLevelEnum.Error, 5);
       }
     }
 
@@ -1066,7 +1066,7 @@ namespace WendyBaseInterface
       }
       catch (Exception ex)
       {
-        MsgProvider.ShowMsg("Error while loading container " + conIdStr + ": " + ex.Message, ErrorLevelEnum.ERROR, 5);
+        MsgProvider.ShowMsg("Error while loading container " + conIdStr + ": " + ex.Message, ErrorLevelEnum.Error, 5);
       }
     }
 
@@ -1096,11 +1096,11 @@ namespace WendyBaseInterface
         // exceptions.
         if (erg == null)
         {
-          MsgProvider.ShowMsg("container " + conId + " was send", ErrorLevelEnum.INFO, 5);
+          MsgProvider.ShowMsg("container " + conId + " was send", ErrorLevelEnum.Info, 5);
         }
         else
         {
-          MsgProvider.ShowMsg("Error while sending container " + conId + ": " + erg, ErrorLevelEnum.ERROR, 5);
+          MsgProvider.ShowMsg("Error while sending container " + conId + ": " + erg, ErrorLevelEnum.Error, 5);
         }
       };
 
@@ -1567,11 +1567,11 @@ namespace WendyBaseInterface
       // needs CONTROL.
       if (cmdIds.Count() == 1 && cmdIds.First() == 8)
       {
-        return SystemUserHasRight(UserRights.RESET);
+        return SystemUserHasRight(UserRights.ResetToFactoryDefaultCP_KeySwitch);
       }
       else
       {
-        return SystemUserHasRight(UserRights.CONTROL);
+        return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
       }
     }
 
@@ -1582,7 +1582,7 @@ namespace WendyBaseInterface
     /// <returns>True, if user is allowed, false otherwise.</returns>
     public virtual bool IsUserAllowedToChangeFirmware()
     {
-      return SystemUserHasRight(UserRights.FIRMWARE);
+      return SystemUserHasRight(UserRights.FirmwareUpdates_KeySwitch);
     }
 
     /// <summary>
@@ -1710,7 +1710,7 @@ namespace WendyBaseInterface
 
     private DravaRia.AtgDeviceKey _key = null;
 
-    private CommonDeviceInterface.Device.OnlineStateEnum _onlineState = CommonDeviceInterface.Device.OnlineStateEnum.OFFLINE;
+    private CommonDeviceInterface.Device.OnlineStateEnum _onlineState = CommonDeviceInterface.Device.OnlineStateEnum.Offline;
 
     #endregion IWendyDevice Members
 

@@ -1,10 +1,8 @@
-using PelraVia.Device;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterfaces.Device;
 using System.Xml.Serialization;
 using WendyBaseInterface.StateMachine;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StateMachine.StateMachines;
 
 namespace WendyBaseInterface
 {

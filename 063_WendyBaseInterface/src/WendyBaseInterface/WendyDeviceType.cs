@@ -27,7 +27,7 @@ namespace WendyBaseInterface
             SubTypeNo = 0;
         }
         public override decimal UIOrder { get { return new decimal(4000000); } }
-        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.ComCard; } }
+        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.DEVICETYPE_CC; } }
     }
 
     public class WendyMonitorDeviceType : WendyDeviceType
@@ -38,7 +38,7 @@ namespace WendyBaseInterface
             SubTypeNo = 0;
         }
         public override decimal UIOrder { get { return new decimal(1000000); } }
-        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.MonitorCard; } }
+        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.DEVICETYPE_UM; } }
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ namespace WendyBaseInterface
             SubTypeNo = 0;
         }
         public override decimal UIOrder { get { return new decimal(3000000); } }
-        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.RelayCard; } }
+        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.DEVICETYPE_RC; } }
     }
 
     public class WendyTempProcDeviceType : WendyDeviceType
@@ -85,7 +85,7 @@ namespace WendyBaseInterface
             SubTypeNo = 0;
         }
         public override decimal UIOrder { get { return new decimal(2000000); } }
-        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.TempProcCard; } }
+        public override BaseDeviceTypeEnum BaseType { get { return BaseDeviceTypeEnum.DEVICETYPE_TP; } }
     }
 
     public class WendySystemType : WendyDeviceType
@@ -169,7 +169,7 @@ namespace WendyBaseInterface
         {
             get
             {
-                return BaseDeviceTypeEnum.Unknown;
+                return BaseDeviceTypeEnum.NO_CARD_DEVICETYPE;
             }
         }
     }

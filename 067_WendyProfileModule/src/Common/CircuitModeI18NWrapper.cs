@@ -25,7 +25,7 @@ namespace WendyProfileModule.Common
             var i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
             // The translation key is the enum item's display-name attribute; DisplayName stays
             // null until the manager pushes a value.
-            i18nManager.RegisterPropertyUpdate(this, moduleKey, EnumEntry.GetEnumItemDisplayName(), x => x.DisplayName);
+            i18nManager.RegisterPropertyUpdate(this, moduleKey, PropertyHelper.GetEnumItemDisplayName(EnumEntry), x => x.DisplayName);
         }
 
         public string Name { get { return System.Enum.GetName(typeof(CircuitMode), EnumEntry); } }

@@ -7,15 +7,15 @@ namespace WendyProfileModule.Common
 	public class DataLogReqHelper
 	{
 		/// <summary>
-		/// Writes the fixed logging setup: RIS sampling, high resolution, 32 kHz, 1024 samples,
+		/// Writes the fixed logging setup: tacho log, single mode, 32 bit unsigned, 1024 samples,
 		/// from the given source.
 		/// </summary>
 		public static void SetDataLogReq(DataLogReq dataLogReq, BlockAddress dataSource)
 		{
 			dataLogReq.Datasource = dataSource;
-			dataLogReq.Type = DataLogType.RIS_SAMPLING;
-			dataLogReq.Mode = DataLogMode.High_Resolution;
-			dataLogReq.Resolution = DataLogResolution._32kHz;
+			dataLogReq.Type = DataLogType.TACH;
+			dataLogReq.Mode = DataLogMode.SINGLE;
+			dataLogReq.Resolution = DataLogResolution.U32;
 			dataLogReq.Nofsamples = 1024U;
 		}
 
@@ -32,15 +32,15 @@ namespace WendyProfileModule.Common
 			{
 				throw new ProfileConstandException("DataLogReq.Datasource", "d:\\AzureAgent\\1\\s\\src\\WendyProfileModule\\Common\\DataLogReqHelper.cs", "CheckDataLogReq", 27);
 			}
-			if (dataLogReq.Type != DataLogType.RIS_SAMPLING)
+			if (dataLogReq.Type != DataLogType.TACH)
 			{
 				throw new ProfileConstandException("DataLogReq.Type", "d:\\AzureAgent\\1\\s\\src\\WendyProfileModule\\Common\\DataLogReqHelper.cs", "CheckDataLogReq", 28);
 			}
-			if (dataLogReq.Mode != DataLogMode.High_Resolution)
+			if (dataLogReq.Mode != DataLogMode.SINGLE)
 			{
 				throw new ProfileConstandException("DataLogReq.Mode", "d:\\AzureAgent\\1\\s\\src\\WendyProfileModule\\Common\\DataLogReqHelper.cs", "CheckDataLogReq", 29);
 			}
-			if (dataLogReq.Resolution != DataLogResolution._32kHz)
+			if (dataLogReq.Resolution != DataLogResolution.U32)
 			{
 				throw new ProfileConstandException("DataLogReq.Resolution", "d:\\AzureAgent\\1\\s\\src\\WendyProfileModule\\Common\\DataLogReqHelper.cs", "CheckDataLogReq", 30);
 			}

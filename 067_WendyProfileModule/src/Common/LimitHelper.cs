@@ -25,9 +25,9 @@ namespace WendyProfileModule.Common
             string strPath = UIMetaDataPaths.LimitFlagsWidgetPath(guiPath, strChanNumber);
             string label;
 
-            // The label carries the channel number only for the selected channel and numbers 1 to
-            // 4; anything else falls back to level 0.
-            if (measureChannel == ChannelEnum.SELECTED_CHANNEL)
+            // The label carries the channel number only for a combined-channel measurement and
+            // numbers 1 to 4; anything else falls back to level 0.
+            if (measureChannel == ChannelEnum.ChannelComb)
             {
                 switch (channelNumber)
                 {
@@ -52,7 +52,7 @@ namespace WendyProfileModule.Common
 
             UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strPath,
                 1,
-                GuiWidgetOrder.SelectBack,
+                GuiWidgetOrder.LIMIT,
                 label,
                 null, null, null, null);
 
@@ -70,8 +70,8 @@ namespace WendyProfileModule.Common
 
             FunctionStateConst constState = new FunctionStateConst();
             BlockDataSource ds = BlockDataSourceHelper.CreateBlockDataSource(
-                new BlockAddress("SystemStatus"),
-                (SystemStatus blk) => blk.FunctionStatus[nReferenceIndex],
+                new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1),
+                (SystemStatus blk) => blk._FunctionStatus[nReferenceIndex],
                 2,
                 constState.STATUS_FUNC_ACTIVE);
 
@@ -121,8 +121,8 @@ namespace WendyProfileModule.Common
 
             MonitorStateConst state = new MonitorStateConst();
             BlockDataSource ds = BlockDataSourceHelper.CreateBlockDataSource(
-                new BlockAddress("SystemStatus"),
-                (SystemStatus blk) => blk.MonitoringStatus[nReferenceIndex],
+                new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1),
+                (SystemStatus blk) => blk._MonitoringStatus[nReferenceIndex],
                 2,
                 state._STATUS_MON_SUPPR_ACTIVE);
 

@@ -52,7 +52,7 @@ namespace WendyProfileModule.Common
             speedSetting.Tachselect = szeroBlk;
             speedSetting.Timeout = SPEED_SETTING_TIMEOUT;
 
-            speedSetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES;
+            speedSetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
             speedSetting.Speedstarttriggermodedefault.Triggersourcevalue = blockLen;
             speedSetting.Speedstarttriggermodedefault.Speedvalue = 0;
 
@@ -60,7 +60,7 @@ namespace WendyProfileModule.Common
             // over the same 5.
             for (int idx = 0; idx < 5; idx++)
             {
-                speedSetting.Speedstarttriggermode[idx].Triggersourceselect = TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES;
+                speedSetting.Speedstarttriggermode[idx].Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
                 speedSetting.Speedstarttriggermode[idx].Triggersourcevalue = blockLen;
                 speedSetting.Speedstarttriggermode[idx].Speedvalue = int.MaxValue;
             }
@@ -164,14 +164,14 @@ namespace WendyProfileModule.Common
             // SetSpeedsettingWithTachAndTimeoutCalc derives it from endSpeed.
             int blockLenEnd = GetBlockLenEnd(blockLen, overSpeed, decimationRateDc);
 
-            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenStart, 0);
+            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLenStart, 0);
             // Slot order is fixed: 0 sub-speed, 1 lower nominal edge, 2 upper nominal edge, 3
             // over-speed, 4 terminal int.MaxValue. Checks index the same slots.
-            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleInstationary, (int)subspeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenEnd, (int)overSpeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleInstationary, (int)subspeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLenEnd, (int)overSpeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         /// <summary>
@@ -184,13 +184,13 @@ namespace WendyProfileModule.Common
             speedSetting.Tachselect = tachSource;
             speedSetting.Timeout = SPEED_SETTING_TIMEOUT;
 
-            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, 0);
+            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLen, 0);
 
-            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)subspeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)overSpeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)subspeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)overSpeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         /// <summary>
@@ -205,13 +205,13 @@ namespace WendyProfileModule.Common
             int blockLenStart = GetBlockLenStart(blockLen, speedSetting.Timeout, decimationRateDc);
             int blockLenEnd = GetBlockLenEnd(blockLen, endSpeed, decimationRateDc);
 
-            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenStart, 0);
+            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLenStart, 0);
 
-            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)startspeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenEnd, (int)endSpeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)startspeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.FIXBLOCKLEN, blockLenEnd, (int)endSpeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace WendyProfileModule.Common
             if (speedSetting.Timeout != SPEED_SETTING_TIMEOUT)
                 throw new ProfileConstandException("SpeedSetting.Timeout");
 
-            if (speedSetting.Speedstarttriggermodedefault.Triggersourceselect != TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES)
+            if (speedSetting.Speedstarttriggermodedefault.Triggersourceselect != TriggerModeTypes.FIXBLOCKLEN)
                 throw new ProfileConstandException("SpeedSetting.Speedstarttriggermodedefault.Triggersourceselect");
             if (speedSetting.Speedstarttriggermodedefault.Triggersourcevalue != blockLen)
                 throw new ProfileConstandException("SpeedSetting.Speedstarttriggermodedefault.Triggersourcevalue");
@@ -294,7 +294,7 @@ namespace WendyProfileModule.Common
 
             for (int idx = 0; idx < 5; idx++)
             {
-                if (speedSetting.Speedstarttriggermode[idx].Triggersourceselect != TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES)
+                if (speedSetting.Speedstarttriggermode[idx].Triggersourceselect != TriggerModeTypes.FIXBLOCKLEN)
                     throw new ProfileConstandException("SpeedSetting.Speedstarttriggermode[" + idx + "].Triggersourceselect");
                 if (speedSetting.Speedstarttriggermode[idx].Triggersourcevalue != blockLen)
                     throw new ProfileConstandException("SpeedSetting.Speedstarttriggermode[" + idx + "].Triggersourcevalue");
@@ -368,13 +368,13 @@ namespace WendyProfileModule.Common
             if (speedSetting.Timeout != SPEED_SETTING_TIMEOUT)
                 throw new ProfileConstandException("SpeedSetting.Timeout");
 
-            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, 0);
+            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLen, 0);
 
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)subspeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)overSpeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)subspeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)overSpeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         /// <summary>
@@ -394,15 +394,15 @@ namespace WendyProfileModule.Common
             int blockLenStart = GetBlockLenStart(blockLen, speedSetting.Timeout, decimationRateDc);
             int blockLenEnd = GetBlockLenEnd(blockLen, endSpeed, decimationRateDc);
 
-            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenStart, 0);
+            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLenStart, 0);
 
             // Values are truncated with (int), as in the setter, so fractional speeds compare
             // equal after truncation.
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, rotationsPerCycleInstationary, (int)startSpeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenEnd, (int)endSpeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, rotationsPerCycleInstationary, (int)startSpeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.FIXBLOCKLEN, blockLenEnd, (int)endSpeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         public static void CheckSpeedsettingWithTachAndDefaultsAndTimeoutCalc(SpeedSetting speedSetting, BlockAddress tachSource,
@@ -440,12 +440,12 @@ namespace WendyProfileModule.Common
             int blockLenStart = GetBlockLenStart(blockLen, speedSetting.Timeout, decimationRateDc);
             int blockLenEnd = GetBlockLenEnd(blockLen, overSpeed, decimationRateDc);
 
-            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenStart, 0);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleInstationary, (int)subspeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_STARTS, defaultRotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLenEnd, (int)overSpeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLenStart, 0);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleInstationary, (int)subspeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleStationary, (int)(nominalSpeed - speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.KEYTRIGGER_NX, defaultRotationsPerCycleInstationary, (int)(nominalSpeed + speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLenEnd, (int)overSpeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
 
         /// <summary>
@@ -457,13 +457,13 @@ namespace WendyProfileModule.Common
             speedSetting.Tachselect = szeroBlk;
             speedSetting.Timeout = SPEED_SETTING_TIMEOUT;
 
-            speedSetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES;
+            speedSetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
             speedSetting.Speedstarttriggermodedefault.Triggersourcevalue = blockLen;
             speedSetting.Speedstarttriggermodedefault.Speedvalue = 0;
 
             for (int idx = 0; idx < 5; idx++)
             {
-                speedSetting.Speedstarttriggermode[idx].Triggersourceselect = TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES;
+                speedSetting.Speedstarttriggermode[idx].Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
                 speedSetting.Speedstarttriggermode[idx].Triggersourcevalue = blockLen;
                 speedSetting.Speedstarttriggermode[idx].Speedvalue = int.MaxValue;
             }
@@ -482,7 +482,7 @@ namespace WendyProfileModule.Common
             if (speedSetting.Timeout != SPEED_SETTING_TIMEOUT)
                 throw new ProfileConstandException("SpeedSetting.Timeout");
 
-            if (speedSetting.Speedstarttriggermodedefault.Triggersourceselect != TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES)
+            if (speedSetting.Speedstarttriggermodedefault.Triggersourceselect != TriggerModeTypes.FIXBLOCKLEN)
                 throw new ProfileConstandException("SpeedSetting.Speedstarttriggermodedefault.Triggersourceselect");
             if (speedSetting.Speedstarttriggermodedefault.Triggersourcevalue != blockLen)
                 throw new ProfileConstandException("SpeedSetting.Speedstarttriggermodedefault.Triggersourcevalue");
@@ -491,7 +491,7 @@ namespace WendyProfileModule.Common
 
             for (int idx = 0; idx < 5; idx++)
             {
-                if (speedSetting.Speedstarttriggermode[idx].Triggersourceselect != TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES)
+                if (speedSetting.Speedstarttriggermode[idx].Triggersourceselect != TriggerModeTypes.FIXBLOCKLEN)
                     throw new ProfileConstandException("SpeedSetting.Speedstarttriggermode[" + idx + "].Triggersourceselect");
                 if (speedSetting.Speedstarttriggermode[idx].Triggersourcevalue != blockLen)
                     throw new ProfileConstandException("SpeedSetting.Speedstarttriggermode[" + idx + "].Triggersourcevalue");
@@ -509,12 +509,12 @@ namespace WendyProfileModule.Common
             speedSetting.Tachselect = tachSource;
             speedSetting.Timeout = SPEED_SETTING_TIMEOUT;
 
-            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, 0);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)subspeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)(nominalSpeed - speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)(nominalSpeed + speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)overSpeed);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLen, 0);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)subspeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)(nominalSpeed - speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)(nominalSpeed + speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)overSpeed);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
         /// <summary>
         /// Expects every slot to be a sample-count trigger of blockLen, so tach settings made by a
@@ -530,12 +530,12 @@ namespace WendyProfileModule.Common
             if (speedSetting.Timeout != SPEED_SETTING_TIMEOUT)
                 throw new ProfileConstandException("SpeedSetting.Timeout");
 
-            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, 0);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)subspeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)(nominalSpeed - speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)(nominalSpeed + speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, (int)overSpeed);
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.triggerAFTER_NUMBER_OF_SAMPLES, blockLen, int.MaxValue);
+            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypes.FIXBLOCKLEN, blockLen, 0);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)subspeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)(nominalSpeed - speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)(nominalSpeed + speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypes.FIXBLOCKLEN, blockLen, (int)overSpeed);
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypes.FIXBLOCKLEN, blockLen, int.MaxValue);
         }
         public static void SetStaticSpeedsettingWithTach(SpeedSetting speedSetting, BlockAddress tachSource, double nominalSpeed, int blockLen)
         {

@@ -13,6 +13,7 @@ using WendyProfileModule.BasicMetaData;
 using GenericUIModule;
 using GenericUIModule.WidgetDescription;
 using static GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths;
+using WidgetDescription = GenericUIModule.WidgetDescription;
 
 namespace WendyProfileModule.Common
 {
@@ -98,7 +99,7 @@ namespace WendyProfileModule.Common
       };
 
       basePath = "GUI.Global.DigitalOuts";
-      WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, basePath, 1, GuiWidgetOrder.TabGlobalDetailsDigOut, "lblDigitalOutputs");
+      WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, basePath, 1, GuiWidgetOrder.DIGITAL_OUTPUT_FLAGS, "lblDigitalOutputs");
       foreach (var v in DOutNames)
       {
         var iStr = v.Item1.ToString();
@@ -273,7 +274,7 @@ namespace WendyProfileModule.Common
         );
 
       basePath = "GUI.Global.GlobalFlags";
-      WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, basePath, 1, GuiWidgetOrder.TabGlobalDetailsSys, "lblGlobal");
+      WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, basePath, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblGlobal");
       bson.SetElement($"{basePath}{FLAG_NAME("1")}.TT", "lblBypass");
       bson.SetElement($"{basePath}{FLAG_TRUE_COLOR("1")}.C", "Blue");
       bson.SetElement($"{basePath}{FLAG_FALSE_COLOR("1")}.C", "Gray");

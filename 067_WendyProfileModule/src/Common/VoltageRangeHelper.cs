@@ -11,9 +11,15 @@ namespace WendyProfileModule.Common
     public static class VoltageRangeHelper
     {
         /// <summary>
+        /// Check method of a valid input voltage range: a voltage below the minimum (no signal) or
+        /// above the maximum (overload) is out of range.
+        /// </summary>
+        public const CheckMethod MIN_AMPLITUDE_OVERLOAD = CheckMethod.WINDOW_OUTSIDE;
+
+        /// <summary>
         /// Writes all four settings without validation, so a min above max is stored as given.
         /// </summary>
-        public static void SetVoltageRange(VoltageRange voltageRange, float min, float max, float hysteresis = 0, CheckMethod checkMethod = CheckMethod.InnerRangeOff)
+        public static void SetVoltageRange(VoltageRange voltageRange, float min, float max, float hysteresis = 0, CheckMethod checkMethod = CheckMethod.WINDOW_OUTSIDE)
         {
             voltageRange.Checkmethod = checkMethod;
             voltageRange.Hysteresis = hysteresis;
@@ -26,7 +32,7 @@ namespace WendyProfileModule.Common
         /// ProfileConstandException naming the first field that differs. Checks run in order: check
         /// method, hysteresis, min, max.
         /// </summary>
-        public static void CheckVoltageRange(VoltageRange voltageRange, float min, float max, float hysteresis = 0, CheckMethod checkMethod = CheckMethod.InnerRangeOff)
+        public static void CheckVoltageRange(VoltageRange voltageRange, float min, float max, float hysteresis = 0, CheckMethod checkMethod = CheckMethod.WINDOW_OUTSIDE)
         {
             // When profile checking is inactive, no field is compared and nothing is thrown.
             if (ProfileHelper.checkInactive())

@@ -121,8 +121,8 @@ namespace WendyProfileModule.Interfaces
         {
             var group = new I18nProfileConfigGroup(nameof(WendyProfileModule), "lblDigitalInputs", CreateView(), new DavGroupSummary(this, ".*")
             {
-                Column = OverviewColumn.Col1,
-                Type = GroupType.Misc
+                Column = OverviewColumn.Input,
+                Type = GroupType.DigitalInput
             }, GetReportItems);
             return new List<ProfileConfigGroup> { group };
         }
@@ -190,9 +190,9 @@ namespace WendyProfileModule.Interfaces
             // otherwise the stored ids are not checked.
             if (!ProfileHelper.checkInactive())
             {
-                // FunctionId.None and CommandId 0 are accepted as empty blocks; any other mismatch
+                // FunctionId.OFF and CommandId 0 are accepted as empty blocks; any other mismatch
                 // means the block belongs to a different function and the read is aborted.
-                if (container.Funcid != fct.FunctionId && container.Funcid != FunctionId.None)
+                if (container.Funcid != fct.FunctionId && container.Funcid != FunctionId.OFF)
                 {
                     throw new ProfileConstandException("Function.Funcid");
                 }

@@ -6,6 +6,7 @@ using BsonParser;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using GenericUIModule;
+using WidgetDescription = GenericUIModule.WidgetDescription;
 using System;
 
 namespace WendyProfileModule.Interfaces

@@ -18,7 +18,6 @@ using CommonUIInterfaces;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using PelraVia.GeneratedCode;
-using CommonDAVFramework.Interfaces;
 
 namespace WendyProfileModule.Output
 {
@@ -129,7 +128,7 @@ namespace WendyProfileModule.Output
         protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
-            currentOutConfigGroup = new WendyDavConfigGroup(this, "^Output$", "^Output_O$", "WendyProfileModule", DisplayNameStringId_Key, OverviewColumn.Source, MeasureChannel, GroupType.Measuring);
+            currentOutConfigGroup = new WendyDavConfigGroup(this, "^Output$", "^Output_O$", "WendyProfileModule", DisplayNameStringId_Key, OverviewColumn.Output, MeasureChannel, GroupType.Measuring);
             configGroups.Add(currentOutConfigGroup);
 
             return configGroups;
@@ -181,13 +180,13 @@ namespace WendyProfileModule.Output
                 // Suppression flags are added when suppression is on, or, without custom settings,
                 // whenever a 4–20 or 20–4 mA range is used, matching what WriteToContainer stores
                 // in that case. The && binds tighter than ||.
-                if (SuppressionEnabled || !GetCustomSettings("^Output$") && (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4 || SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20))
+                if (SuppressionEnabled || !GetCustomSettings("^Output$") && (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA))
                 {
                     pathSummaryStatusFlags = GetWidgetPath(SelectedFeeder);
                     SetWidgetHeader(SelectedFeeder, metaData);
-                    // Current-out channels have fixed flag names for outputs 1 and 2 only; outputs
+                    // Common (channel-less) feeders have fixed flag names for outputs 1 and 2 only; outputs
                     // 3 and 4 of such a feeder get no suppression flag here.
-                    if (SelectedFeeder.MeasureChannel == ChannelEnum.CurrentOut)
+                    if (SelectedFeeder.MeasureChannel == ChannelEnum.Common)
                     {
                         // set current suppression widget
                         if (this.CurrentOutNumber == 1)
@@ -353,7 +352,7 @@ namespace WendyProfileModule.Output
         /// <param name="bson">The Bson document.</param>
         protected virtual void SetCurrentOutWidgetHeader(IScalarMeasurement _selectedFeeder, string prefix, BsonDocument bson)
         {
-            if (_selectedFeeder.MeasureChannel == ChannelEnum.CurrentOut)
+            if (_selectedFeeder.MeasureChannel == ChannelEnum.Common)
             {
                 bson.SetElement(prefix + ".Name.TT", "lblAnalogOutput_0");
                 bson.SetElement(prefix + ".Name.TTP0", this.CurrentOutNumber.ToString());
@@ -421,8 +420,8 @@ namespace WendyProfileModule.Output
                 else
                 {
                     outContainerBlock.Delaytime = 0;
-                    outContainerBlock.Suppressionenabled = (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4)
-                        || (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20);
+                    outContainerBlock.Suppressionenabled = (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA)
+                        || (SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA);
                     outContainerBlock.Measrangemin = (float)this.SelectedSource.RangeMin;
                     outContainerBlock.Measrangemax = (float)this.SelectedSource.RangeMax;
                     outContainerBlock.Breakpoint.Bendpointisactive = false;
@@ -505,8 +504,8 @@ namespace WendyProfileModule.Output
                         throw new ProfileConstandException("CurrentOut.Delaytime");
                     }
 
-                    if (outContainerBlock.Suppressionenabled != (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4 ||
-                      SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20))
+                    if (outContainerBlock.Suppressionenabled != (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA ||
+                      SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA))
                     {
                         throw new ProfileConstandException("CurrentOut.Suppressionenabled");
                     }
@@ -531,19 +530,19 @@ namespace WendyProfileModule.Output
         {
             if (groupName == "^Output$")
             {
-                PropertyHelper.ForcePropertyChange<float>(v => this.CurrentDelay = v, 0);
+                PropertyHelper.ForcePropertyChange((float v) => this.CurrentDelay = v, 0);
                 if (SelectedSource != null)
                 {
-                    PropertyHelper.ForcePropertyChange<float>(v => this.InputRangeMin = v, (float)SelectedSource.RangeMin);
-                    PropertyHelper.ForcePropertyChange<float>(v => this.InputRangeMax = v, (float)SelectedSource.RangeMax);
+                    PropertyHelper.ForcePropertyChange((float v) => this.InputRangeMin = v, (float)SelectedSource.RangeMin);
+                    PropertyHelper.ForcePropertyChange((float v) => this.InputRangeMax = v, (float)SelectedSource.RangeMax);
                 }
-                this.SuppressionEnabled = this.SelectedCurrentRange != null && (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20 || SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4);
+                this.SuppressionEnabled = this.SelectedCurrentRange != null && (SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA);
 
                 BreakPointEnabled = false;
-                PropertyHelper.ForcePropertyChange<int>(v => this.BreakPointScale1 = v, 0x19);
-                PropertyHelper.ForcePropertyChange<int>(v => this.BreakPointScale2 = v, 0x4b);
-                PropertyHelper.ForcePropertyChange<int>(v => this.BreakPointValue1 = v, 0x19);
-                PropertyHelper.ForcePropertyChange<int>(v => this.BreakPointValue2 = v, 0x4b);
+                PropertyHelper.ForcePropertyChange((int v) => this.BreakPointScale1 = v, 0x19);
+                PropertyHelper.ForcePropertyChange((int v) => this.BreakPointScale2 = v, 0x4b);
+                PropertyHelper.ForcePropertyChange((int v) => this.BreakPointValue1 = v, 0x19);
+                PropertyHelper.ForcePropertyChange((int v) => this.BreakPointValue2 = v, 0x4b);
             }
         }
 
@@ -577,11 +576,11 @@ namespace WendyProfileModule.Output
 
         private void InitCurrentRanges()
         {
-            this._availableCurrentRanges.Add(new CurrentRange("0 - 20 mA", "0 - 20 mA", CurrentOutMode.RangeFrom0to20));
-            this._availableCurrentRanges.Add(new CurrentRange("4 - 20 mA", "4 - 20 mA", CurrentOutMode.RangeFrom4to20));
-            this._availableCurrentRanges.Add(new CurrentRange("20 - 4 mA", "20 - 4 mA", CurrentOutMode.RangeFrom20to4));
-            this._availableCurrentRanges.Add(new CurrentRange("20 - 0 mA", "20 - 0 mA", CurrentOutMode.RangeFrom20to0));
-            SelectedCurrentRange = this._availableCurrentRanges.Find(x => x.Value == CurrentOutMode.RangeFrom4to20);
+            this._availableCurrentRanges.Add(new CurrentRange("0 - 20 mA", "0 - 20 mA", CurrentOutMode.MODE_0_20MA));
+            this._availableCurrentRanges.Add(new CurrentRange("4 - 20 mA", "4 - 20 mA", CurrentOutMode.MODE_4_20MA));
+            this._availableCurrentRanges.Add(new CurrentRange("20 - 4 mA", "20 - 4 mA", CurrentOutMode.MODE_20_4MA));
+            this._availableCurrentRanges.Add(new CurrentRange("20 - 0 mA", "20 - 0 mA", CurrentOutMode.MODE_20_0MA));
+            SelectedCurrentRange = this._availableCurrentRanges.Find(x => x.Value == CurrentOutMode.MODE_4_20MA);
         }
 
         private IScalarMeasurement[] _availableFeeder;
@@ -625,7 +624,7 @@ namespace WendyProfileModule.Output
                 RaisePropertyChanged("AvailableSources");
                 RaisePropertyChanged("MeasureChannel");
                 if (currentOutConfigGroup != null)
-                    currentOutConfigGroup.GroupSummary.Channel = value == null ? ChannelEnum.Undefined : value.MeasureChannel;
+                    currentOutConfigGroup.GroupSummary.Channel = value == null ? ChannelEnum.NoChannel : value.MeasureChannel;
                 if (this._selectedFeeder != null)
                 {
                     this._selectedFeeder.PropertyChanged += _selectedFeeder_PropertyChanged;
@@ -757,7 +756,7 @@ namespace WendyProfileModule.Output
                 // assigned here.
                 if (!GetCustomSettings("^Output$"))
                 {
-                    _suppressionEnabled = (_SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4) || (_SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20);
+                    _suppressionEnabled = (_SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA) || (_SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA);
                 };
                 RaisePropertyChanged("SuppressionEnabled");
             }
@@ -778,7 +777,7 @@ namespace WendyProfileModule.Output
                 else
                 {
                     CurrentOutMode mode = SelectedCurrentRange.Value;
-                    return ((mode == CurrentOutMode.RangeFrom4to20 || mode == CurrentOutMode.RangeFrom20to4) &&
+                    return ((mode == CurrentOutMode.MODE_4_20MA || mode == CurrentOutMode.MODE_20_4MA) &&
                         GetCustomSettings("^Output$"));                       
                 }
             }
@@ -818,7 +817,7 @@ namespace WendyProfileModule.Output
         {
             // Reading gives true only for 4–20 and 20–4 mA ranges, whatever is stored; it needs
             // SelectedCurrentRange to be set.
-            get { return this._suppressionEnabled && (SelectedCurrentRange.Value == CurrentOutMode.RangeFrom20to4 || SelectedCurrentRange.Value == CurrentOutMode.RangeFrom4to20); }
+            get { return this._suppressionEnabled && (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA); }
             set { _suppressionEnabled = value; RaisePropertyChanged("SuppressionEnabled"); }
         }
 
@@ -982,7 +981,7 @@ namespace WendyProfileModule.Output
                 {
                     string nameMin = PropertyHelper.GetDisplayName(() => InputRangeMin, "WendyProfileModule");
                     result = new CheckResult();
-                    result.Level = CheckLevel.Warning;
+                    result.Level = CheckLevel.Warn;
                     result.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0LeavesMeasuringRange", "WendyProfileModule"), nameMin);
                     result.PropertyInfos.Add(PropertyHelper.GetProperty(() => InputRangeMin));
                 }
@@ -1000,7 +999,7 @@ namespace WendyProfileModule.Output
                 {
                     string nameMax = PropertyHelper.GetDisplayName(() => InputRangeMax, "WendyProfileModule");
                     result = new CheckResult();
-                    result.Level = CheckLevel.Warning;
+                    result.Level = CheckLevel.Warn;
                     result.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0LeavesMeasuringRange", "WendyProfileModule"), nameMax);
                     result.PropertyInfos.Add(PropertyHelper.GetProperty(() => InputRangeMax));
                 }

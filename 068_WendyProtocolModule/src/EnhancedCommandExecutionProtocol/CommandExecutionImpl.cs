@@ -283,6 +283,10 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
         Log.DebugFormat("Send(cmd), cmd.ComdId: {0}", cmd.GetCmdId());
       }
       CommandHandel cmdHandle = Send(cmd);
+      if (cmdHandle == null)
+      {
+        throw new IOException("Socket is null!");
+      }
       if (Log.IsDebugEnabled)
       {
         Log.DebugFormat("...after Send(cmd), cmdHandle.ComdId: {0}", cmdHandle.CmdId);
@@ -331,7 +335,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
         // The retry passes null credentials and the default timeout, not the caller's values.
         if (cmdHandle.ErrCode == 4 && Socket != null)
         {
-          if (Socket.ForceAuthentication(credentials) == AuthenticationAttemptResult.AuthenticationAborted)
+          if (Socket.ForceAuthentication(credentials) == AuthenticationAttemptResult.Aborted)
           {
             if (Log.IsDebugEnabled)
             {
@@ -398,6 +402,10 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
         Log.DebugFormat("Send(cmd), cmd.ComdId: {0}", cmd.GetCmdId());
       }
       CommandHandel cmdHandle = Send(cmd);
+      if (cmdHandle == null)
+      {
+        return default(T);
+      }
       if (Log.IsDebugEnabled)
       {
         Log.DebugFormat("...after Send(cmd), cmdHandle.ComdId: {0}", cmdHandle.CmdId);

@@ -351,7 +351,7 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 				// handle re-authentication
 				if (cmd.ErrorCode == (UInt32)ExchangeErrCode.Unauthorized)
 				{
-					if (Socket.ForceAuthentication() == AuthenticationAttemptResult.AbortedByUser)
+					if (Socket.ForceAuthentication() == AuthenticationAttemptResult.Aborted)
 						throw new AbortByUserException();
 					cmd.ResetDone();
 					SendAndProcessResponse(cmd);
@@ -376,7 +376,7 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 				// handle re-authentication
 				if (cmd.ErrorCode == (UInt32)ExchangeErrCode.Unauthorized)
 				{
-					if (Socket.ForceAuthentication() == AuthenticationAttemptResult.AbortedByUser)
+					if (Socket.ForceAuthentication() == AuthenticationAttemptResult.Aborted)
 						throw new AbortByUserException();
 					cmd.ResetDone();
 					return SendAndProcessResponse(cmd);
@@ -391,6 +391,11 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 				if (log.IsDebugEnabled) log.DebugFormat("<{0}(TimeoutException)", MethodBase.GetCurrentMethod().Name);
 				throw new TimeoutException();
 			}
+		}
+
+		public T GetBlock<T>(BlockAddress<T> blockAddress) where T : AbstractBlock
+		{
+			return (T)GetBlock((BlockAddress)blockAddress);
 		}
 
 		public AbstractBlock GetBlock(BlockAddress blockAddress)

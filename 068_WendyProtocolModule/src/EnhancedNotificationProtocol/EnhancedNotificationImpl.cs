@@ -28,7 +28,7 @@ namespace WendyProtocolModule.EnhancedNotificationProtocol
 
         public event EventHandler<WendyLogEvent> OnLogEvent;
 
-        public event EventHandler<VelneriaLogEvent> OnExtendedLogEvent;
+        public event EventHandler<DixonLogEvent> OnExtendedLogEvent;
 
         public event EventHandler<ChangeIpEvent> OnChangeIpEvent;
 
@@ -130,8 +130,8 @@ namespace WendyProtocolModule.EnhancedNotificationProtocol
                         this.RaiseOnLogEvent(
                             0,
                             time,
-                            (byte)accessLevel,
                             0,
+                            (byte)accessLevel,
                             0,
                             0,
                             msg);
@@ -193,7 +193,7 @@ namespace WendyProtocolModule.EnhancedNotificationProtocol
                         var ip = BitConverter.ToUInt32(data, 0);
                         var atgViewPort = BitConverter.ToUInt16(data, 4);
                         var machineStudioPort = BitConverter.ToUInt16(data, 6);
-                        this.RaiseOnChangeIpEvent(ip, machineStudioPort, atgViewPort);
+                        this.RaiseOnChangeIpEvent(ip, atgViewPort, machineStudioPort);
 
                         break;
                     }
@@ -317,7 +317,7 @@ namespace WendyProtocolModule.EnhancedNotificationProtocol
                     Log.DebugFormat($"seqNr: {seqNr}, basetime: {basetime}, eventNr: {eventNr}, logLevel: {logLevel}, channel: {channel}, extendedId: {extendedId}, rack: {rack}, slot: {slot}, msg: {msg}");
                 }
 
-                this.OnExtendedLogEvent(this, new VelneriaLogEvent { SeqNr = seqNr, Time = basetime, LogLevel = logLevel, Channel = channel, RackId = rack, SlotId = slot, Msg = msg, EventNr = eventNr, ExtendedId = extendedId });
+                this.OnExtendedLogEvent(this, new DixonLogEvent { SeqNr = seqNr, Time = basetime, LogLevel = logLevel, Channel = channel, RackId = rack, SlotId = slot, Msg = msg, EventNr = eventNr, ExtendedId = extendedId });
             }
         }
 

@@ -55,6 +55,26 @@ namespace CommonDeviceInterface.Device
         [LedColor("icoConfigStateMaintenance")]
         needs_maintenance = NeedMaintenance,
 
+        [LedColor("icoConfigStateConflictError")]
+        Unconfigured = NotConfigured,
+
+        /// <summary>
+        /// Names under which the config editor reports the states above: no config to compare
+        /// (Idle), the running config is the newest (RuningConfig), a draft is newer than it
+        /// (DraftConfig).
+        /// </summary>
+        [LedColor("icoConfigStateConflictError")]
+        Idle = NotConfigured,
+
+        [LedColor("icoConfigStateInSync")]
+        RuningConfig = Configured,
+
+        [LedColor("icoConfigStateConflictWaring")]
+        DraftConfig = NotInSync,
+
+        [LedColor("icoConfigStateMaintenance")]
+        NeedsMaintenance = NeedMaintenance,
+
         /// <summary>
         /// State not known yet.
         /// </summary>

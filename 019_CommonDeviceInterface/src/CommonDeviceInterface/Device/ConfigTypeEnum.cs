@@ -3,12 +3,13 @@ namespace CommonDeviceInterface.Device
     public enum ConfigTypeEnum
     {
         /// <summary>
-        /// EmptyConfig is 0 and is the default value.
+        /// Empty is 0 and is the default value.
         /// </summary>
-        EmptyConfig,
-        RunningConfig,
-        HistoricRunningConfig,
+        Empty,
+        Running,
+        HistoricRunning,
         Draft,
-        DefaultConfig,
+        Default,
+        SendConfig,
     }
 }

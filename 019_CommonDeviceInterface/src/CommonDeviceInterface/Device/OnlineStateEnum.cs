@@ -54,6 +54,86 @@ namespace CommonDeviceInterface.Device
 
         Disconnected = 0x08,
 
-        Standby = 0x09
+        Standby = 0x09,
+
+        /// <summary>
+        /// States of the Wendy cards (waiting for the card to drop the link) and of their com-card
+        /// services (063 AbstractServiceBase).
+        /// </summary>
+        WaitDisconnect = 0x0A,
+
+        OfflineDelete = 0x0B,
+
+        OfflineUpdateCow = 0x0C,
+
+        OfflineError = 0x0D,
+
+        OnlineError = 0x0E,
+
+        /// <summary>
+        /// A card of the project that is not present in the rack.
+        /// </summary>
+        Missing = 0x0F,
+
+        /// <summary>
+        /// Names under which the config editor reads the states above: a card that takes a config
+        /// (Configurable, Normal), one that keeps its config without a card (Empty), a standby one
+        /// (Passive) and one that is online with its function off (PremitedOffline).
+        /// </summary>
+        Configurable = Online,
+
+        Normal = Online,
+
+        Empty = Virtual,
+
+        Passive = Standby,
+
+        PremitedOffline = OnlineNeedsMaintenance,
+
+        /// <summary>
+        /// Names under which the Wendy monitor card states (066) set the states above: the key is
+        /// known but not yet the card (KeyRead), the configuration is being read (Initializing),
+        /// the card needs maintenance (Maintenance) or runs its bootloader (Bootloader).
+        /// </summary>
+        KeyRead = NA,
+
+        [LedColor("icoPending")]
+        Initializing = Pending,
+
+        [LedColor("icoNeedsMaintenance")]
+        Maintenance = OnlineNeedsMaintenance,
+
+        [LedColor("icoNeedsMaintenance")]
+        Bootloader = OnlineBootloader,
+
+        /// <summary>
+        /// States of the Speedy converter (059 SpeedyDevice): connected with its configuration not
+        /// yet read (NotVerified), without a configuration (CfgNo), online with a valid configuration
+        /// (OnlineValid, OnlineDateValid), measuring a linearization line or point of a calibration
+        /// (MeasureLine, TakeMeasure), in its bootloader (Boost, ForceFirmware).
+        /// </summary>
+        [LedColor("icoPending")]
+        NotVerified = 0x10,
+
+        [LedColor("icoNeedsMaintenance")]
+        CfgNo = 0x11,
+
+        [LedColor("icoOnline")]
+        OnlineValid = 0x12,
+
+        [LedColor("icoOnline")]
+        OnlineDateValid = 0x13,
+
+        [LedColor("icoOnline")]
+        MeasureLine = 0x14,
+
+        [LedColor("icoOnline")]
+        TakeMeasure = 0x15,
+
+        [LedColor("icoNeedsMaintenance")]
+        Boost = 0x16,
+
+        [LedColor("icoNeedsMaintenance")]
+        ForceFirmware = 0x17
     }
 }

@@ -99,6 +99,13 @@ namespace CommonDeviceInterface.Device
 
         Measuring = 0x17,
 
-        Idle = 0x18
+        Idle = 0x18,
+
+        /// <summary>
+        /// States of the com-card services (063 AbstractServiceBase).
+        /// </summary>
+        DeviceKnown = 0x19,
+
+        OnlineError = 0x1A
     }
 }

@@ -49,5 +49,33 @@ namespace CommonDeviceInterface.Profile
         DigitalOutputMapping,
 
         Undefined,
+
+        /// <summary>
+        /// Groups of the Speedy converter's overview (059 SpeedyGroupSummary); Custom is the
+        /// default of a group that names none.
+        /// </summary>
+        DeviceRecord,
+
+        DeviceSpecification,
+
+        Sensor,
+
+        Temperature,
+
+        MeasurementParameters,
+
+        CommonMeasurements,
+
+        UserMeasurements,
+
+        IndividualSensor,
+
+        Link,
+
+        CalibrationState,
+
+        ActiveCalibration,
+
+        Custom,
     }
 }

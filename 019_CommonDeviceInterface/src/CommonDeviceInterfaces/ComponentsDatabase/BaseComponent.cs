@@ -139,6 +139,13 @@ namespace CommonDeviceInterfaces.ComponentsDatabase
         [XmlIgnore]
         public bool IsActive => !IsReadOnly;
 
+        /// <summary>
+        /// A component of the user (its version marker is int.MaxValue), as IDatabase.IsCustomComponent tells it.
+        /// </summary>
+        [Visible(false)]
+        [XmlIgnore]
+        public bool IsCustomComponent => VersionNo == int.MaxValue;
+
         [Visible(false)]
         [XmlIgnore]
         public string ComponentTypeName => GetType().Name;

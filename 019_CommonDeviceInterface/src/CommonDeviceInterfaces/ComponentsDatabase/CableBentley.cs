@@ -1,3 +1,5 @@
+using CommonDeviceInterfaces.ComponentsDatabase;
+
 namespace CommonDeviceInterface.ComponentsDatabase
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace CommonDeviceInterface.ComponentsDatabase
     /// </summary>
     public class CableBentley : CableComponent
     {
+        /// <summary>
+        /// Fits the Bently sensors.
+        /// </summary>
+        public override bool MatchesSensor(BaseComponent sensor)
+        {
+            return sensor is BentlyEddyCurrentSensor_Cable;
+        }
     }
 }

@@ -1,3 +1,5 @@
+using CommonDeviceInterfaces.ComponentsDatabase;
+
 namespace CommonDeviceInterface.ComponentsDatabase
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace CommonDeviceInterface.ComponentsDatabase
     /// </summary>
     public class CableChameleon : CableComponent
     {
+        /// <summary>
+        /// Fits the sensors whose cable ends in an adaptor plug, other than the Bently ones.
+        /// </summary>
+        public override bool MatchesSensor(BaseComponent sensor)
+        {
+            return sensor is EddyCurrentSensor_Cable cableSensor && cableSensor.HasAdaptorPlug && !(sensor is BentlyEddyCurrentSensor_Cable);
+        }
     }
 }

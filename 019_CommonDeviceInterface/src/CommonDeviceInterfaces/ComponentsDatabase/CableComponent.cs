@@ -17,5 +17,14 @@ namespace CommonDeviceInterface.ComponentsDatabase
             get => _length;
             set => SetProperty(ref _length, value, nameof(Length));
         }
+
+        /// <summary>
+        /// Whether the cable fits the sensor; the component without a cable ("no extension cable")
+        /// fits every sensor.
+        /// </summary>
+        public virtual bool MatchesSensor(BaseComponent sensor)
+        {
+            return true;
+        }
     }
 }

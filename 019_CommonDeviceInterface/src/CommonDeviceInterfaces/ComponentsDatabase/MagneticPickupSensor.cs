@@ -10,6 +10,7 @@ namespace CommonDeviceInterface.ComponentsDatabase
     {
         private float _impedance;
         private bool _currentBoost;
+        private float _sensingCurrent;
 
         [Order(200)]
         [Active("!IsActive")]
@@ -25,6 +26,17 @@ namespace CommonDeviceInterface.ComponentsDatabase
         {
             get => _currentBoost;
             set => SetProperty(ref _currentBoost, value, nameof(CurrentBoost));
+        }
+
+        /// <summary>
+        /// Sensing current in mA the card feeds to the pickup.
+        /// </summary>
+        [Order(220)]
+        [Active("!IsActive")]
+        public float SensingCurrent
+        {
+            get => _sensingCurrent;
+            set => SetProperty(ref _sensingCurrent, value, nameof(SensingCurrent));
         }
     }
 }

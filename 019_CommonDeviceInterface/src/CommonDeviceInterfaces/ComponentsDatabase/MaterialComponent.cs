@@ -12,6 +12,7 @@ namespace CommonDeviceInterface.ComponentsDatabase
         private float _sensitivity;
         private float _gain;
         private float _offset;
+        private string _nameUs;
 
         [Order(200)]
         [Active("!IsActive")]
@@ -43,6 +44,16 @@ namespace CommonDeviceInterface.ComponentsDatabase
         {
             get => _offset;
             set => SetProperty(ref _offset, value, nameof(Offset));
+        }
+
+        /// <summary>
+        /// The material's name in the US designation (AISI/SAE), as a Speedy configuration stores it
+        /// (Settings.ConfigRestore.TrgtUSName).
+        /// </summary>
+        public string Name_US
+        {
+            get => _nameUs;
+            set => SetProperty(ref _nameUs, value, nameof(Name_US));
         }
     }
 }

@@ -11,7 +11,7 @@ namespace CommonDeviceInterfaces.ComponentsDatabase
     /// <summary>
     /// A sensor: its sensitivity in the unit given by <see cref="UnitId"/>.
     /// </summary>
-    public abstract class SensorComponent : BaseComponent
+    public abstract class SensorComponent : BaseComponent, CommonDeviceInterface.ComponentsDatabase.IConverterFilter
     {
         private float _sensitivity;
         private string _unitId;
@@ -50,5 +50,32 @@ namespace CommonDeviceInterfaces.ComponentsDatabase
         /// </summary>
         [XmlIgnore]
         public virtual IEnumerable<UnitMapper> AvailableMeasureUnits => Enumerable.Empty<UnitMapper>();
+
+        /// <summary>
+        /// Measure unit of the sensitivity unit (e.g. "unit_kPa" for "unit_mV_per_kPa"), from
+        /// <see cref="AvailableMeasureUnits"/>; null when the sensor offers none for it.
+        /// </summary>
+        [XmlIgnore]
+        public string MeasuringUnitId => AvailableMeasureUnits.FirstOrDefault(x => x.SensitivityUnitKey == UnitId)?.MeasureUnitKey;
+
+        /// <summary>
+        /// Measured value per unit of signal: the reciprocal of the sensitivity (sensitivity 8 gives
+        /// 0.125); 0 while no sensitivity is set.
+        /// </summary>
+        [XmlIgnore]
+        public float Volt2Value => Sensitivity == 0 ? 0 : 1 / Sensitivity;
+
+        /// <summary>
+        /// NameIds of the converters this sensor names; the converter dialogs of the sensor inputs
+        /// filter by them. The built-in catalogue names none.
+        /// </summary>
+        [Visible(false)]
+        [XmlIgnore]
+        public List<string> ConverterNameIds { get; } = new List<string>();
+
+        /// <summary>
+        /// True when compName is the NameId of a converter this sensor names.
+        /// </summary>
+        public bool FindConverter(string compName) => ConverterNameIds.Contains(compName);
     }
 }

@@ -6,21 +6,16 @@ using Prism.Commands;
 using CommonUIInterface.Wizard;
 using DravaRia;
 using DravaRia.AtgCommunication;
-using CommonDeviceInterfaces.Communication;
 using System.ComponentModel;
 using BsonParser;
 using System.Linq;
 using CommonAdministrativeInterface.Reporting;
-using DravaRia.Definitions;
 using GenericUIModule.ViewModels;
-using CommonCalculationInterface.PhysicalQuantity;
 using CommonUIInterfaces.I18n;
 using System.Collections;
 using System.Windows;
 using CommonDeviceInterfaces.Device;
-using CommonProjectInterface.Logging;
 using log4net;
-using CommonUIInterface.Wizard.Commands;
 using GenericUIModule.Views.Converter;
 
 namespace WendyBaseInterface.WendyProfil
@@ -312,6 +307,25 @@ namespace WendyBaseInterface.WendyProfil
             // "Channel" writes Data.Channel1 and Data.Channel2.
             bson.SetElement("Data." + target + "1.PhysicalQuantity.C", (byte)idCh1);
             bson.SetElement("Data." + target + "2.PhysicalQuantity.C", (byte)idCh2);
+        }
+
+        /// <summary>
+        /// Writes the card commands that the ribbon offers (read under GUI.EnhancedCardCommmands):
+        /// one command that resets the latches of the outputs 1, 2, 4 and 5.
+        /// </summary>
+        /// <param name="configContainer"></param>
+        protected virtual void WriteSwFunctionsToMetaData(AtgContainer configContainer)
+        {
+            BsonDocument statusMetaData = WendyProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
+            statusMetaData.SetElement("GUI.EnhancedCardCommmands.ResetLatchAll.Name.TT", "lblResetLatchAll");
+            statusMetaData.SetElement("GUI.EnhancedCardCommmands.ResetLatchAll.Icon.C", "ico_reset_latch");
+            ushort[] cmdIds = { (ushort)PelraVia.GeneratedCode.FunctionId.RESET_LATCH_OUT1, (ushort)PelraVia.GeneratedCode.FunctionId.RESET_LATCH_OUT2,
+                                (ushort)PelraVia.GeneratedCode.FunctionId.RESET_LATCH_OUT4, (ushort)PelraVia.GeneratedCode.FunctionId.RESET_LATCH_OUT5 };
+            for (int pos = 0; pos < cmdIds.Length; pos++)
+            {
+                statusMetaData.SetElement("GUI.EnhancedCardCommmands.ResetLatchAll.CmdIds." + (pos + 1) + ".C", cmdIds[pos]);
+            }
+            WendyProfileModule.ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
         }
         #endregion
     }

@@ -5,7 +5,6 @@ using CommonDeviceInterface.Profile;
 using DravaRia.AtgCommunication;
 using Prism.Mvvm;
 using CommonUIInterface.Wizard;
-using CommonProjectInterface.Logging;
 using System.Diagnostics.CodeAnalysis;
 using CommonDeviceInterfaces.Device;
 using log4net;

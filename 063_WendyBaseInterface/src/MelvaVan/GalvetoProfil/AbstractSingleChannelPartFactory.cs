@@ -2,15 +2,11 @@ using System;
 using System.Linq;
 using Prism.Mvvm;
 using DravaRia.AtgCommunication;
-using CommonUIInterface.Controls;
-using CommonProjectInterface.Logging;
 using System.Windows;
 using CommonUIInterface.Wizard;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using BsonParser;
-using CommonDeviceInterfaces.Communication;
-using CommonUIInterface.Wizard.Commands;
 using CommonUIInterfaces.I18n;
 
 namespace WendyBaseInterface.WendyProfil

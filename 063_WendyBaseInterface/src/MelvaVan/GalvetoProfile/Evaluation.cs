@@ -2,8 +2,6 @@ using System.Runtime.CompilerServices;
 using DravaRia.AtgCommunication;
 using BsonParser;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterfaces.Communication;
-using CommonUIInterface.Controls;
 using Prism.Commands;
 using Prism.Mvvm;
 using ByteSerializer;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using CommonUIInterface.Controls;
 using DravaRia.AtgCommunication;
 
 namespace WendyBaseInterface.WendyProfile

@@ -1,4 +1,3 @@
-using CommonProjectInterface.Logging;
 using System.IO;
 using System.Runtime.CompilerServices;
 

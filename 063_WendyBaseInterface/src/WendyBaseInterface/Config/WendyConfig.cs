@@ -4,7 +4,6 @@ using BsonParser;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterface.Service;
 using GenericUIModule.WidgetDescription;
 using System;
 using System.Linq;

@@ -300,7 +300,7 @@ namespace WendyBaseInterface.Modbus
             AddMapping(addr, uid, rack_id, slot_id, 2, 1, 0, 0, len, writable, -1);
         }
 
-        public void AddBooleanMapping(ushort addr, ushort uid, ushort destinationBit, bool writable = false, short sourceBit = -1)
+        public void AddBooleanMapping(ushort addr, ushort uid, ushort destinationBit = 0, bool writable = false, short sourceBit = -1)
         {
             // Source bit -1 is the default for every helper except booleans, which may pick a
             // single source bit.

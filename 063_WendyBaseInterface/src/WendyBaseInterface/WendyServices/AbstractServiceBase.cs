@@ -44,7 +44,7 @@ namespace WendyBaseInterface.WendyServices
     /// Service Base
     /// </summary>
     /// <typeparam name="Tcfg"></typeparam>
-    public abstract class AbstractServiceBase<Tcfg> : BindableBase, IWendyService, IConfigurableDevice<Tcfg>, IStatusRoot, IMainRegionViewModel
+    public abstract class AbstractServiceBase<Tcfg> : BindableBase, IWendyService, IConfigurableDevice<Tcfg>, IStatusRoot, ICommandable, IMainRegionViewModel
         where Tcfg: class, CommonDeviceInterfaces.Device.IDeviceConfig
     {
         /// <summary>Declaring Type for Logging with log4net</summary>
@@ -104,7 +104,7 @@ namespace WendyBaseInterface.WendyServices
         private IDeviceKey _key;
         private OnlineStateEnum _onlineState;
         private ConfigStateEnum _configState;
-        private StateEnum innerState = StateEnum.DeviceUnknown;
+        private StateEnum innerState = StateEnum.Unknown;
         private string _displayName;
         private FrameworkElement _view;
         private bool _isExpanded;
@@ -217,7 +217,7 @@ namespace WendyBaseInterface.WendyServices
         {
             get
             {
-                return DeviceTypeVersionPriority.running;
+                return DeviceTypeVersionPriority.Wendy;
             }
         }
 
@@ -825,7 +825,7 @@ namespace WendyBaseInterface.WendyServices
                 switch (OnlineState)
                 {
                     case OnlineStateEnum.OfflineDelete:
-                        return StateEnum.DeviceUnknown;
+                        return StateEnum.Unknown;
                     case OnlineStateEnum.OfflineUpdateCow:
                         return StateEnum.DeviceKnown; // "Offline2" -> Update-Cow beim Anschalten
                     case OnlineStateEnum.Offline:
@@ -837,7 +837,7 @@ namespace WendyBaseInterface.WendyServices
                     case OnlineStateEnum.Online:
                         return InnerState; // "Online" -> normaler Modus
                 }
-                return StateEnum.DeviceUnknown;
+                return StateEnum.Unknown;
             }
         }
 
@@ -1071,7 +1071,7 @@ namespace WendyBaseInterface.WendyServices
         public virtual bool IsUserAllowedToConfigure()
         {
             // Without a parent System, no right is ever granted.
-            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.SetParameter);
+            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.WriteCards);
         }
 
         /// <summary>
@@ -1081,18 +1081,18 @@ namespace WendyBaseInterface.WendyServices
         /// <returns>True: Wenn der eingeloggte Nutzer die angefragten Recht besitzt, ansonsten false.</returns>
         public virtual bool IsUserAllowedToDeleteConfiguration()
         {
-            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.SetParameter);
+            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.WriteCards);
         }
 
         public virtual bool IsUserAllowedToReset()
         {
-            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.SetParameter);
+            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.WriteCards);
         }
 
         public virtual bool IsUserAllowedToExecuteDynamicCommands(IEnumerable<ushort> cmdIds)
         {
             // The command ids are not checked; only the ExecuteService right decides.
-            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.ExecuteService);
+            return System != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.WriteCards_KeySwitch);
         }
 
         public bool IsUserAllowedToChangeFirmware()

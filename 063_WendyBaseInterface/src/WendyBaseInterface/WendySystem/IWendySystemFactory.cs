@@ -1,7 +1,4 @@
 using DravaRia.AtgCommunication;
-using DravaRia.BaseInterface;
-using DravaRia.BaseInterface.AtgBaseClasses;
-using CommonDeviceInterface.CommonDevice;
 using System.Collections.Concurrent;
 
 namespace WendyBaseInterface.WendySystem

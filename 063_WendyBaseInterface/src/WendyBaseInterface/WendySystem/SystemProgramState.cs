@@ -1,6 +1,4 @@
 using DravaRia;
-using PelraVia.BobParser;
-using CommonDeviceInterface.CommonDevice;
 
 namespace WendyBaseInterface.WendySystem
 {

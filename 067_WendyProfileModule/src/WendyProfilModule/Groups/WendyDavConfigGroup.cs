@@ -263,7 +263,7 @@ namespace WendyProfilModule.Groups {
         /// <summary>
         /// The default type gives the largest offset, so groups without a type sort last.
         /// </summary>
-        private GroupType _type = GroupType.UnknownWendySystemset;
+        private GroupType _type = GroupType.Undefined;
 
         public GroupType Type {
             get { return _type; }
@@ -282,27 +282,27 @@ namespace WendyProfilModule.Groups {
 
         /// <summary>
         /// The sort key is the channel number plus a fixed offset per group type. For example,
-        /// channel 2 of a Measurement group gives 302, and a CommonsettingsSingle group sorts by
-        /// its channel alone. AdditionalFiltering (1050) sorts after Normalisation (1000). The sum
-        /// is UInt16 arithmetic, so values above 65535 wrap.
+        /// channel 2 of a Measuring group gives 502, and an Overview group sorts by its channel
+        /// alone. RelayCardNetwork (1050) sorts after DigitalOutputMapping (1000). The sum is
+        /// UInt16 arithmetic, so values above 65535 wrap.
         /// </summary>
         public override UInt16 Order {
             get {
                 UInt16 result = (UInt16)Channel;
                 switch (_type) {
-                    case GroupType.Commonsettings: result += 100; break;
-                    case GroupType.CommonsettingsSingle: break;
-                    case GroupType.Ultrasound: result += 200; break;
-                    case GroupType.Mixer: result += 400; break;
-                    case GroupType.Measurement: result += 300; break;
-                    case GroupType.Filter: result += 500; break;
-                    case GroupType.BodySimulator: result += 600; break;
-                    case GroupType.BinauralDecoder: result += 700; break;
-                    case GroupType.BinauralRenderer: result += 800; break;
-                    case GroupType.IntensityCheck: result += 900; break;
-                    case GroupType.AdditionalFiltering: result += 1050; break;
-                    case GroupType.Normalisation: result += 1000; break;
-                    case GroupType.UnknownWendySystemset: result += 2000; break;
+                    case GroupType.Basic: result += 100; break;
+                    case GroupType.Overview: break;
+                    case GroupType.SensorInput: result += 200; break;
+                    case GroupType.DigitalInput: result += 400; break;
+                    case GroupType.LinearisationInput: result += 300; break;
+                    case GroupType.Measuring: result += 500; break;
+                    case GroupType.Analysis: result += 600; break;
+                    case GroupType.RunUpDown: result += 700; break;
+                    case GroupType.CurrentOutput: result += 800; break;
+                    case GroupType.DigitalOutput: result += 900; break;
+                    case GroupType.RelayCardNetwork: result += 1050; break;
+                    case GroupType.DigitalOutputMapping: result += 1000; break;
+                    case GroupType.Undefined: result += 2000; break;
                 }
                 return result;
             }

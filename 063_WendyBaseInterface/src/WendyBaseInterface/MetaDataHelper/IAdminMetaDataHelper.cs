@@ -1,0 +1,10 @@
+// Added (issue 18, helper p020): the contract of 065's AdminMetaDataHelper, absent from the source; it
+// keeps the service data of the admin services (audit log, 014) in its own block.
+namespace WendyBaseInterface.MetaDataHelper {
+   /// <summary>
+   /// A metadata helper whose service data lives in the admin service-data block.
+   /// </summary>
+   public interface IAdminMetaDataHelper : IWendyMetaDataHelper {
+   }
+
+}

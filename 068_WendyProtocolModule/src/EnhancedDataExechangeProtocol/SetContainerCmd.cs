@@ -1,0 +1,74 @@
+using System;
+using DravaRia.AtgCommunication;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+
+namespace WendyProtocolModule.EnhancedDataExechangeProtocol
+{
+  /// <summary>
+  /// Writes one container; blocks it does not hold are deleted on the card. Payload is the
+  /// container as AtgContainer.GetBytes writes it (its index in the header); the answer has no
+  /// payload.
+  /// </summary>
+  public class SetContainerCmd : AbstractDataExchangeCmd
+  {
+    private readonly AtgContainer container;
+
+    public SetContainerCmd(AtgContainer container, UInt16 seqNo)
+      : base(seqNo, (UInt16)ExchangeCmd.Fi_SetContainer)
+    {
+      this.container = container;
+    }
+
+    public Action<Exception> Callback { get; set; }
+
+    public override byte[] GetCommandPayload()
+    {
+      return container.GetBytes();
+    }
+
+    public override void HandleResponse(UInt32 errorCode, Byte[] responsePayload)
+    {
+      ErrorCode = errorCode;
+      Done = true;
+
+      switch (errorCode)
+      {
+        case 0u: // OK
+          if (Callback != null) Callback(null);
+          break;
+
+        case 2u: // Invalid Container
+          ErrorException = new EnhancedInvalidContainerException(container.Index);
+          if (Callback != null) Callback(new EnhancedInvalidContainerException(container.Index));
+          break;
+
+        case 7u: // AuthorisationRequired
+          ErrorException = new AuthorisationRequiredException("");
+          if (Callback != null) Callback(new AuthorisationRequiredException(""));
+          break;
+
+        case 22u: // Invalid system program state
+          ErrorException = new InvalidSysProgStateDataExchangeException("");
+          if (Callback != null) Callback(new InvalidSysProgStateDataExchangeException(""));
+          break;
+
+        case 23u: // Validation Error
+          ErrorException = new BlockValidationFailedException("");
+          if (Callback != null) Callback(new BlockValidationFailedException(""));
+          // Thrown on as well, so the exchange shows the validation message.
+          throw new BlockValidationFailedException("");
+
+        default:
+          ErrorException = new EnhancedDataExchangeException(ErrorCode, "");
+          if (Callback != null) Callback(new EnhancedDataExchangeException(ErrorCode, ""));
+          break;
+      }
+    }
+
+    public override void TimedOut()
+    {
+      ErrorException = new TimeoutException();
+      if (Callback != null) Callback(new TimeoutException());
+    }
+  }
+}

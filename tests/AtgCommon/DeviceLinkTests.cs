@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using AtgCommonModule.AtgComInterface;
+using AtgCommonModule.IpAutoDiscoverService;
+using CommonDeviceInterface.IPConnect;
+using DeviceStandIn;
+using DravaRia.AtgCommunication;
+using DryIoc;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace DeviceUtility.Tests.AtgCommon
+{
+    /// <summary>
+    /// 003's link against the device stand-in (stubs/Device) on 127.0.0.1: discovery by its UDP
+    /// announcement, the TCP link with its ping and a card's packages, and a refused port.
+    /// </summary>
+    [TestClass]
+    public class DeviceLinkTests
+    {
+        private IContainer _container;
+
+        [TestInitialize]
+        public void Init()
+        {
+            _container = AppContainer.Create();
+        }
+
+        /// <summary>
+        /// A free TCP port of 127.0.0.1 below 32768: the discovery packet carries the port as a
+        /// signed 16-bit value, as AtgIpAutoDiscoverService reads it.
+        /// </summary>
+        private static int FreePort()
+        {
+            for (int port = 20000 + Environment.ProcessId % 10000; ; port++)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                try
+                {
+                    listener.Start();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            }
+        }
+
+        [TestMethod]
+        public void Discovery_ListsTheStandInWithItsAddress()
+        {
+            var service = (AtgIpAutoDiscoverService)_container.Resolve<IIpAutoDiscoverService>();
+            var found = new BlockingCollection<AutoDiscoverItem>();
+            service.OnDeviceDiscovered += (s, item) => found.Add(item);
+            int port = FreePort();
+            try
+            {
+                using (var device = new StandInDevice(port, new Card[0], "Rack 7"))
+                {
+                    device.Start();
+
+                    Assert.IsTrue(found.TryTake(out AutoDiscoverItem item, 5000));
+                    Assert.AreEqual(new Uri($"atg://127.0.0.1:{port}"), item.Url);
+                    Assert.AreEqual("A6500-CC: Rack 7 [127.0.0.1]", item.Name);
+                    Assert.AreEqual("A6500-CC: Rack 7", item.UniqueID);
+                }
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The link comes up on plain TCP with the ping answered, and a package to a card address is
+        /// answered from that card. AtgComInterface, which runs this link in the program, holds a
+        /// WPF resource dictionary (its certificate dialog) and cannot be created here; its packages
+        /// are the ones sent here, through the same physical layer.
+        /// </summary>
+        [TestMethod]
+        public void Connect_PingsAndOpensACardConnection()
+        {
+            int port = FreePort();
+            using (var device = new StandInDevice(port, new[] { new Card(0, 3) }))
+            {
+                device.CardProtocols[17] = (card, payload) => new[] { ((ushort)17, new[] { card.Slot }.Concat(payload).ToArray()) };
+                device.Start();
+                IPhysicalLayer layer = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", port);
+                try
+                {
+                    Assert.IsTrue(layer.Connect());
+
+                    new TransportLayerPackage { SourceAddress = 0, DestinationAddress = 0x0003, ProtocolId = 17, Payload = new byte[] { 42 } }.Send(layer);
+                    TransportLayerPackage answer = TransportLayerPackage.Recv(layer);
+
+                    Assert.AreEqual(0x0003, answer.SourceAddress);
+                    Assert.AreEqual(0, answer.DestinationAddress);
+                    Assert.AreEqual(17, answer.ProtocolId);
+                    CollectionAssert.AreEqual(new byte[] { 3, 42 }, answer.Payload);
+                }
+                finally
+                {
+                    layer.Disconnect();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Nothing listens: TCP and then TLS are refused, and Connect reports it (AtgComInterface
+        /// turns this into AtgPhysicalLayerConnectionException).
+        /// </summary>
+        [TestMethod]
+        public void Connect_RefusedPort_Fails()
+        {
+            IPhysicalLayer layer = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", FreePort());
+
+            Assert.IsFalse(layer.Connect());
+            Assert.IsFalse(layer.Connected);
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using CommonServiceLocator;
+using DravaRia;
+using DravaRia.AtgCommunication;
+using DryIoc;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
+using WendyBaseInterface.Config;
+
+namespace DeviceUtility.Tests.WendyBase
+{
+    /// <summary>
+    /// WendyConfig of 063: a card configuration (one container) written to XML as the project
+    /// stores it (base64 container, "Date" attribute) and read back.
+    /// </summary>
+    [TestClass]
+    public class WendyConfigTests
+    {
+        [ClassInitialize]
+        public static void CreateLocator(TestContext context)
+        {
+            // The blocks find their types through the App container's block manager. The database
+            // and the i18n manager that every config takes from the locator (null here) are read
+            // only by NeedsMaintenance, and the database needs WPF here.
+            var blockManager = AppContainer.Create().Resolve<IBlockManager>();
+            var locator = new Mock<IServiceLocator>();
+            locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
+            ServiceLocator.SetLocatorProvider(() => locator.Object);
+        }
+
+        private static WendyConfig CreateConfig(string cardName)
+        {
+            var config = new WendyConfig();
+            config.LastChangeBy = "tester";
+            config.LastChangeDate = new DateTime(2024, 5, 17, 8, 30, 15, DateTimeKind.Utc);
+            var info = new BasisInfo();
+            info.SetValue("Card.Name", cardName);
+            config.ConfigContainer.SetBlock(new BlockAddress(90, 2), info);
+            return config;
+        }
+
+        private static string ToXml(WendyConfig config)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(WendyConfig)).Serialize(writer, config);
+            return writer.ToString();
+        }
+
+        [TestMethod]
+        public void ConfigWrittenToXml_ReadsBackTheSameContainerAndChangeInfo()
+        {
+            var config = CreateConfig("Pump 1");
+
+            var xml = ToXml(config);
+            var copy = (WendyConfig)new XmlSerializer(typeof(WendyConfig)).Deserialize(new StringReader(xml));
+
+            var root = XElement.Parse(xml);
+            Assert.AreEqual("20240517083015", root.Attribute("Date").Value);
+            CollectionAssert.AreEqual(config.ConfigContainer.GetBytes(), Convert.FromBase64String(root.Value));
+            Assert.IsTrue(copy.ContentEquals(config));
+            Assert.AreEqual("tester", copy.LastChangeBy);
+            Assert.AreEqual(new DateTime(2024, 5, 17, 8, 30, 15, DateTimeKind.Utc), copy.LastChangeDate);
+            Assert.AreEqual("Pump 1", copy.ConfigContainer.GetBlock<BasisInfo>(90, 2).GetValue<string>("Card.Name"));
+            Assert.IsFalse(copy.IsUnconfigured);
+        }
+
+        [TestMethod]
+        public void ContentEquals_ComparesTheBlockBytes()
+        {
+            var config = CreateConfig("Pump 1");
+
+            Assert.IsTrue(config.Clone().ContentEquals(config));
+            Assert.IsFalse(CreateConfig("Pump 2").ContentEquals(config));
+            var oneBlockMore = CreateConfig("Pump 1");
+            oneBlockMore.ConfigContainer.SetBlock(new BlockAddress(90, 3), new BasisInfo());
+            Assert.IsFalse(oneBlockMore.ContentEquals(config));
+            Assert.IsFalse(new WendyRelayConfig().ContentEquals(config));
+        }
+
+        [TestMethod]
+        public void UnconfiguredConfig_StaysUnconfiguredThroughXml()
+        {
+            var config = new WendyConfig();
+
+            var copy = (WendyConfig)config.Clone();
+
+            Assert.IsTrue(copy.IsUnconfigured);
+            Assert.AreEqual(DateTime.MinValue, copy.LastChangeDate);
+            Assert.AreEqual("-", copy.LastChangeBy);
+        }
+    }
+}
