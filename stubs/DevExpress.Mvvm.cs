@@ -1,5 +1,5 @@
 // Stand-in for DevExpress.Mvvm (DevExpress MVVM library, not served here): BindableBase (raises
-// PropertyChanged), DelegateCommand<T> and DelegateCommand (its CanExecuteChanged follows WPF's
+// PropertyChanged, for one, several or all properties), DelegateCommand<T> and DelegateCommand (its CanExecuteChanged follows WPF's
 // CommandManager, as DevExpress's does by default).
 using System;
 using System.ComponentModel;
@@ -15,6 +15,19 @@ namespace DevExpress.Mvvm
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>No names: every property changed (an empty name, as WPF reads it).</summary>
+        protected void RaisePropertiesChanged(params string[] propertyNames)
+        {
+            if (propertyNames.Length == 0)
+            {
+                RaisePropertyChanged(string.Empty);
+            }
+            foreach (string propertyName in propertyNames)
+            {
+                RaisePropertyChanged(propertyName);
+            }
         }
     }
 

@@ -3,7 +3,10 @@
 // handle is the item's index; the plain grid has no group rows, so no handle is negative), a view
 // (TableView, TreeListView) belongs to one control, columns raise Validate for a cell edit. Also
 // the column filter types, the tree list's drag-and-drop manager, ValidationEventArgs of
-// DevExpress.Xpf.Editors and BestFitMode / IDragElement of DevExpress.Xpf.Core.
+// DevExpress.Xpf.Editors and BestFitMode / IDragElement of DevExpress.Xpf.Core. The table view's
+// grid menu event and the arguments of a custom row sort are declared; the plain grid opens no menu
+// and sorts no rows itself, so it raises neither (RowSortArgs stands in DevExpress.Mvvm.Xpf, as in
+// the library).
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -170,6 +173,28 @@ namespace DevExpress.Xpf.Grid
         public int RowHandle { get; }
     }
 
+    public enum GridMenuType
+    {
+        Column,
+        RowCell,
+        GroupPanel,
+        TotalSummary,
+        GroupSummary,
+        FixedTotalSummary
+    }
+
+    public delegate void GridMenuEventHandler(object sender, GridMenuEventArgs e);
+
+    public class GridMenuEventArgs : RoutedEventArgs
+    {
+        public GridMenuEventArgs(GridMenuType menuType)
+        {
+            MenuType = menuType;
+        }
+
+        public GridMenuType MenuType { get; }
+    }
+
     public class GridControl : DataControlBase
     {
         public GridControl()
@@ -235,6 +260,8 @@ namespace DevExpress.Xpf.Grid
 
     public class TableView : GridViewBase
     {
+        public event GridMenuEventHandler ShowGridMenu;
+
         public BestFitMode BestFitMode { get; set; }
 
         public int BestFitMaxRowCount { get; set; }
@@ -477,5 +504,27 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         Information,
         Warning,
         Critical,
+    }
+}
+
+namespace DevExpress.Mvvm.Xpf
+{
+    /// <summary>Two rows to compare for a custom sort; the handler sets Result (below 0, 0, above 0).</summary>
+    public class RowSortArgs
+    {
+        public RowSortArgs(string fieldName, object firstItem, object secondItem)
+        {
+            FieldName = fieldName;
+            FirstItem = firstItem;
+            SecondItem = secondItem;
+        }
+
+        public string FieldName { get; }
+
+        public object FirstItem { get; }
+
+        public object SecondItem { get; }
+
+        public int Result { get; set; }
     }
 }

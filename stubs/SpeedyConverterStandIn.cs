@@ -1,4 +1,4 @@
-// Stand-in for the Speedy converter (EZ 1000), a device behind an FTDI USB adapter: a plain
+// Stand-in for the Speedy converter, a device behind an FTDI USB adapter: a plain
 // converter that answers the telegram protocol of 059 SpeedyConverterModule at byte level. It is
 // present only when a test attaches it (FTDI.Attach) or the environment variable
 // FTD2XX_STANDIN_CONVERTER names its serial number. It measures nothing: its status is a fixed
@@ -9,6 +9,8 @@
 // Request data:  telegram id (2), sequence id (2), payload.
 // Response data: telegram id (2), sequence id (2), result (2; 121 ACK, 3 unknown telegram), payload.
 // Notification data: data type (4; 1 status, 2 time data, 3 reset, 4 calibration state), payload.
+// StartCalibration (payload: the procedure byte) is answered, then reported done with a calibration
+// state notification {CalState: procedure}.
 // Telegram ids: 1 GetStatus, 2 GetConfig, 3 GetTimeData, 4 SetConfig, 5 StartCalibration,
 // 6 RegisterData, 7 UnregisterData, 8 Heartbeat, 9 PreReset (not answered), 10 SetFactorySettings,
 // 11 GetFactorySettings, 12 SetAutoConfig, 13 ResetToFactoryDefault.
@@ -168,6 +170,7 @@ namespace FTD2XX_NET
 
             ushort result = ACK;
             byte[] answer = new byte[0];
+            int? calibrated = null;
             switch (telegramId)
             {
                 case 1: // GetStatus
@@ -188,8 +191,10 @@ namespace FTD2XX_NET
                     }
                     break;
                 case 3: // GetTimeData
-                case 5: // StartCalibration
                 case 8: // Heartbeat
+                    break;
+                case 5: // StartCalibration: the procedure is done at once and reported as the calibration state
+                    calibrated = payload.Length > 0 ? payload[0] : 0;
                     break;
                 case 9: // PreReset: the converter restarts into its bootloader and sends nothing
                     return;
@@ -212,6 +217,12 @@ namespace FTD2XX_NET
                 .Concat(BitConverter.GetBytes(result))
                 .Concat(answer)
                 .ToArray());
+            if (calibrated.HasValue)
+            {
+                var state = new BsonWriter();
+                state.Int32("CalState", calibrated.Value);
+                Send(NOTIFICATION, BitConverter.GetBytes(4u).Concat(state.ToArray()).ToArray());
+            }
         }
 
         private void SetRegistered(byte dataType, bool register)

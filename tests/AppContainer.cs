@@ -17,14 +17,19 @@ namespace DeviceUtility.Tests
     /// The container as App.CreateContainerExtension builds it: DryIoc with the MEF attributed
     /// model, the exports of the program assembly, ServiceLocator.Current on it. It also holds what
     /// PrismApplication registers as required types and runs without WPF (IEventAggregator).
+    /// Given export types, it holds only their exports (and the block manager's): a test whose
+    /// service imports every export of a contract (device or profile factories, most of which
+    /// need WPF here) hands it its own.
     /// </summary>
     public static class AppContainer
     {
-        public static IContainer Create()
+        public static IContainer Create(params Type[] exports)
         {
             var container = new Container(DryIocContainerExtension.DefaultRules).WithMefAttributedModel();
             container.RegisterInstance(new Log4NetLogger());
-            container.RegisterExports(new[] { ReflectionTools.GetAssembly(typeof(MefServiceLocatorAdapter2)) });
+            container.RegisterExports(new[] { exports.Length == 0
+                ? ReflectionTools.GetAssembly(typeof(MefServiceLocatorAdapter2))
+                : new LoadableTypes(exports.Append(typeof(BlockManager)).ToArray()) });
 
             var mefAdapter = new MefServiceLocatorAdapter2(container);
             ServiceLocator.SetLocatorProvider(() => mefAdapter);

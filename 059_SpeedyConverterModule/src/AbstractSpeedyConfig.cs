@@ -12,7 +12,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-using CommonAdministrativeInterface.Service;
 
 using CommonDeviceInterface.ComponentsDatabase;
 

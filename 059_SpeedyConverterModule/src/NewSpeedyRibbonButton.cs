@@ -40,12 +40,11 @@ namespace SpeedyConverterModule
             SpeedyDevice Speedy = new SpeedyDevice();
            // The key is cut to its first 20 characters: "Virtual-" (8) plus the first 12 of the
            // Guid text, so the generated keys are only as unique as those 12 hex digits.
-           Speedy.XmlKey = new SpeedyDeviceKey($"Virtual-{global::System.Guid.NewGuid().ToString()}".Remove(20));
+           Speedy.XmlKey = new SpeedyDeviceKey($"Virtual-{System.Guid.NewGuid().ToString()}".Remove(20));
 
 
-            // ActiveViews?.First() throws when the collection exists but is empty; the result is
-            // not used afterwards.
-            var currentView = _mainRegionWrapper.ActiveViews?.First() as FrameworkElement;
+            // The result is not used afterwards.
+            var currentView = _mainRegionWrapper.ActiveViews?.FirstOrDefault() as FrameworkElement;
 
             // The device is added before its view is shown, so the view opens on a device already
             // in the project.

@@ -8,9 +8,7 @@ using System.Reflection;
 using CommonAdministrativeInterface.Settings;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
-using CommonUIInterface.BobDragDrop;
 using log4net.Repository.Hierarchy;
-using CommonUIInterface.Dialogs;
 using System.Windows;
 using SpeedyConverterModule.Settings;
 using CommonServiceLocator;
@@ -272,6 +270,20 @@ namespace SpeedyConverterModule
         public static int SPEEDY_ALIGNMENT = 4;
 
         /// <summary>
+        /// Calibration procedures as the device reports the last one run (CalState), in the
+        /// numbers of CalibrationStates.
+        /// </summary>
+        public enum SpeedyCalibrationCommand : byte
+        {
+            PROCEDURE_NONE = 0,
+            PROCEDURE_COARSE_CALIBRATION = 1,
+            PROCEDURE_FINE_CALIBRATION = 2,
+            PROCEDURE_PRODUCTION_CALIBRATION = 4,
+            PROCEDURE_MANUAL_CALIBRATION = 6,
+            PROCEDURE_MULTIPOINT_CALIBRATION = 7
+        }
+
+        /// <summary>
         /// Diese Methode wird im Thread SendTelegrams ausgeführt
         /// und ist wie folg aufgebaut:
         /// 1: Telegramm aus Queue holen (falls die Queue leer ist, warten)
@@ -353,7 +365,7 @@ namespace SpeedyConverterModule
                 {
                     // The message is shown on the UI thread through the dispatcher; Invoke blocks
                     // this thread until it has been shown.
-                    Application.Current.Dispatcher.Invoke(() =>
+                    CommonUIInterface.UiTaskHandler.UiTaskHandler.DoInGUISync(() =>
                     {
                         _msgProvider.ShowMsg(re.Message, ErrorLevelEnum.Error, 5);
                     });

@@ -52,7 +52,7 @@ namespace SpeedyConverterModule
         {
             if ( deviceSuportDescription.Equals(speedyDeviceDescription) )
             {
-                return typeof(SpeedyDeviceType);
+                return typeof(SpeedyDevice);
             }
 
             return null;

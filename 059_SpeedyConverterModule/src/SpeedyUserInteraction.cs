@@ -40,7 +40,7 @@ namespace SpeedyConverterModule
                 speedyDevice.CalState == 2 )             // Easy Cal is finished
             {
                 return msgProvider.ShowModalMsg(_i18nResources["lblConfirm"] as string,
-                _i18nResources["msgEasyCalibrationWillBeDeleted"], ButtonSetEnum.YESNO, ErrorLevelEnum.Warning,
+                _i18nResources["msgEasyCalibrationWillBeDeleted"], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning,
                     new ButtonStrings("lblSendBtn", "lblDontSendBtn", null, null, i18nMgr));
             }
 
@@ -51,7 +51,7 @@ namespace SpeedyConverterModule
             }
             else
             {
-                return ResultEnum.Positive;
+                return ResultEnum.Yes;
             }
         }
 
@@ -68,12 +68,12 @@ namespace SpeedyConverterModule
             var res = StdUserInteraction.Instance.SendConfiguration(confDev);
             // After the standard dialog agreed to send, the calibration question is asked as well;
             // declining it turns the whole result into Negative with no drop option.
-            if ( ( res.Item1 == ResultEnum.Positive ||       // If Configuration send considering special easycall
-                            res.Item1 == ResultEnum.Ignore ) &&
-                            res.Item2 == ConfigDropOption.Sending &&
-                            SendConfiguration(false, askAfterDrop: false) == ResultEnum.Negative )
+            if ( ( res.Item1 == ResultEnum.Yes ||       // If Configuration send considering special easycall
+                            res.Item1 == ResultEnum.Ok ) &&
+                            res.Item2 == ConfigDropOption.Send &&
+                            SendConfiguration(false, askAfterDrop: false) == ResultEnum.No )
             {
-                return new Tuple<ResultEnum, ConfigDropOption>(ResultEnum.Negative, ConfigDropOption.None);
+                return new Tuple<ResultEnum, ConfigDropOption>(ResultEnum.No, ConfigDropOption.none);
             }
             else
             {
@@ -91,7 +91,7 @@ namespace SpeedyConverterModule
                 speedyDevice.CalState == 2 )             // Easy Cal is finished
             {
                 return msgProvider.ShowModalMsg( _i18nResources["lblConfirm"] as string, 
-                    _i18nResources["msgEasyCalibrationConfirmEdit"], ButtonSetEnum.YESNO, ErrorLevelEnum.Warning,
+                    _i18nResources["msgEasyCalibrationConfirmEdit"], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning,
                     new ButtonStrings("lblConfigureBtn", "lblDontConfigureBtn", null, null, i18nMgr));
             }
             else

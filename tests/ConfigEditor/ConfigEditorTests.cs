@@ -10,6 +10,8 @@ using CommonProjectInterface.Library;
 using CommonProjectInterface.Project;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
+using DeviceManagerModule;
+using DeviceUtilityConfigureModule;
 using DryIoc;
 using I18NModule;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -47,7 +49,7 @@ namespace DeviceUtility.Tests.ConfigEditor
 
         private static IContainer CreateContainer()
         {
-            var container = AppContainer.Create();
+            var container = AppContainer.Create(typeof(DeviceManager), typeof(ConfigProfileManager));
             container.RegisterInstance(new Mock<IProjectManager>().Object);
             container.RegisterInstance(new Mock<IMsgProvider>().Object);
             container.RegisterInstance(new Mock<ILibraryManager>().Object);

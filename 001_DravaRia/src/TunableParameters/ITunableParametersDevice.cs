@@ -28,6 +28,21 @@ namespace DravaRia.TunableParameters
     Equal,
     TunableChangesOnly,
     NonTunableChanges,
-    EqualButStillTuneBlock //For a special case where every tune block has identical content, because the content is written in another block
+    EqualButStillTuneBlock, //For a special case where every tune block has identical content, because the content is written in another block
+
+    /// <summary>
+    /// Names under which the tunable check of the Dixon cards (041 ConfigUpdateHelper and its
+    /// whitelist entries) reads the results above.
+    /// </summary>
+    NoChange = Equal,
+    NoChanges = Equal,
+    OK = Equal,
+    TunableAlarmConfigChanges = TunableChangesOnly,
+    AllTunableChanges = TunableChangesOnly,
+    DeviceConfigChanges = NonTunableChanges,
+    NoTunableChanges = NonTunableChanges,
+    NOT_OK = NonTunableChanges,
+    TunableAlarmConfigAllowedChanges = EqualButStillTuneBlock,
+    SomeTunableChanges = EqualButStillTuneBlock
   }
 }

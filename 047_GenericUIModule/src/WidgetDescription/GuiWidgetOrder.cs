@@ -95,6 +95,14 @@ namespace GenericUIModule.WidgetDescription
         /// Large values place these after every other entry in their group.
         /// </summary>
         COMCARDPRO_SYSLOG_CLIENT = 5000,
-        COMCARDPRO_SYSLOG_STATES = 5100
+        COMCARDPRO_SYSLOG_STATES = 5100,
+
+        /// <summary>
+        /// Snapshot service (071): its collection task widgets follow Top in the order of their
+        /// ids (Top + 50 + id), the any-channel grab is ordered as task 1, the history after them.
+        /// </summary>
+        Top = 0,
+        SnapshotGroup = 51,
+        History = 100
     }
 }

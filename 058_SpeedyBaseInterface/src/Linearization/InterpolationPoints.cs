@@ -58,6 +58,7 @@ public class InterpolationPoints : IDataValid
     public bool MatchesSelection(ISpeedyCfgDataKey speedyKey,
         FilterFlag filter = FilterFlag.CHECK_ALL)
     {
+        filter = filter.ToCheckWithout();
         if (Log.IsDebugEnabled)
             Log.DebugFormat(">{0}(speedyKey: {1}, filter: {2})", MethodBase.GetCurrentMethod()?.Name,
                 speedyKey.ToString(), filter);

@@ -80,6 +80,7 @@ namespace SpeedyBaseInterface.Linearization
         /// </summary>
         public bool MatchesSelection(ISpeedyCfgDataKey speedyKey, FilterFlag filter = FilterFlag.CHECK_ALL)
         {
+            filter = filter.ToCheckWithout();
             if(Log.IsDebugEnabled)
             {
                 Log.DebugFormat(">{0}(speedyKey: {1}, filter: {2})", System.Reflection.MethodBase.GetCurrentMethod().Name, speedyKey?.ToString(), filter);

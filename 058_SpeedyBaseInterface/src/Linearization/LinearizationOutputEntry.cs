@@ -74,6 +74,7 @@ public class LinearizationOutputEntry : IDataValid
 
     public bool MatchesSelection(ISpeedyCfgDataKey speedyKey, FilterFlag filter = FilterFlag.CHECK_ALL)
     {
+        filter = filter.ToCheckWithout();
         // The null-conditional call lets a null key be logged before it is rejected below.
         if (Log.IsDebugEnabled)
             Log.DebugFormat(">{0}(speedyKey: {1}, filter: {2})", MethodBase.GetCurrentMethod()?.Name,

@@ -72,6 +72,7 @@ public class SensorGap : IDataValid
     public bool MatchesSelection(ISpeedyCfgDataKey speedyKey,
         FilterFlag filter = FilterFlag.CHECK_ALL)
     {
+        filter = filter.ToCheckWithout();
         if (Log.IsDebugEnabled)
             Log.DebugFormat(">{0}(speedyKey: {1}, filter: {2})", MethodBase.GetCurrentMethod()?.Name,
                 speedyKey.ToString(), filter);

@@ -51,6 +51,20 @@ namespace SpeedyBaseInterface.Tolerances
         /// </summary>
         public ushort[] CfgVersions { get; set; }
 
+        /// <summary>
+        /// Compares the fields a tolerance set holds as the key does (variant, config version,
+        /// measuring range, cable length, detune); sensor and material are held by name, not by id.
+        /// </summary>
+        public bool MatchesSelection(ISpeedyCfgDataKey speedyKey, FilterFlag filter = FilterFlag.CHECK_ALL)
+        {
+            filter = filter.ToCheckWithout();
+            return (filter.HasFlag(FilterFlag.CHECK_WITHOUT_SENSOR_VARIANT) || Variant == speedyKey.Variant)
+                && (filter.HasFlag(FilterFlag.CHECK_WITHOUT_CFG_VERSION) || IsVersionCompatible(speedyKey))
+                && (filter.HasFlag(FilterFlag.CHECK_WITHOUT_MRANGE) || MRange == speedyKey.MRange)
+                && (filter.HasFlag(FilterFlag.CHECK_WITHOUT_CABLE_LENGTH) || CableLength == speedyKey.SystemCableLength)
+                && (filter.HasFlag(FilterFlag.CHECK_WITHOUT_DETUNE) || Detune == speedyKey.Detune);
+        }
+
         //
         // Summary:
         //     Check if this ToleranceSet is compatible with the given key

@@ -1,5 +1,4 @@
 using CommonDeviceInterface.BootLoader;
-using SpeedyConverterModule.Device;
 using System;
 using System.Reflection;
 using System.Threading;

@@ -65,7 +65,7 @@ namespace SpeedyConverterModule.CaliVeriWizard
         {
             RawUoutDac = Math.Round(CalibratableDevice.MeasureValue(), 2);
             RawUOutValidRange = (RawUoutDac >= -10.05 && RawUoutDac <= -9.95);
-            NextIsActive = CenterPointViewModel.CheckLevel == CheckLevel.Success && RawUOutValidRange;
+            NextIsActive = CenterPointViewModel.CheckLevel == CheckLevel.Ok && RawUOutValidRange;
         }
 
         public bool RawUOutValidRange

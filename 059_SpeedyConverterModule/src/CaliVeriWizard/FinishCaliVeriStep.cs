@@ -6,6 +6,7 @@ using ReportingModule.Reports.CaliVeri;
 using CommonDAVFramework.Helper;
 using Prism.Commands;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
@@ -60,6 +61,63 @@ namespace SpeedyConverterModule.CaliVeriWizard
 
         private bool _ButtonsEnabled;
 
+        /// <summary>
+        /// Evaluates the measured points against the reference line through the center point
+        /// (ReferenceSensitivity in V/mm, the output falls with the distance): DSL per point in um
+        /// and in percent of the full scale, ISF per interval in percent of the reference
+        /// sensitivity, and whether a value lies outside the tolerances.
+        /// </summary>
+        public FinishCaliVeriStep(CaliVeriHeaderInformation header, CaliVeriTools toolInfo)
+            : base("SpeedyConverterModule", "lblCaliVeriFinishTitle")
+        {
+            Header = header;
+            ToolInfo = toolInfo;
+
+            var points = ToolInfo.MeasuredVoltages.Where(x => x.MeasuredVoltage.HasValue).OrderBy(x => x.Distance).ToList();
+            var center = ToolInfo.MeasuredVoltages.FirstOrDefault(x => !x.Editable && x.MeasuredVoltage.HasValue) ?? points.FirstOrDefault();
+            double sensitivity = Header.ReferenceSensitivity;
+            double fullScale = sensitivity * Header.MeasuringRange;
+            foreach (var point in center == null ? points.Take(0) : points)
+            {
+                double deviation = point.MeasuredVoltage.Value - (center.MeasuredVoltage.Value - sensitivity * (point.Distance - center.Distance));
+                point.DSL_Micrometer = sensitivity == 0 ? 0 : -deviation / sensitivity * 1000;
+                point.DSL_Percentage = fullScale == 0 ? 0 : -deviation / fullScale * 100;
+            }
+            ISFErrorPercentage = new List<ReportDoubleValue>();
+            for (int i = 1; i < points.Count; i++)
+            {
+                double localSensitivity = (points[i - 1].MeasuredVoltage.Value - points[i].MeasuredVoltage.Value) / (points[i].Distance - points[i - 1].Distance);
+                ISFErrorPercentage.Add(new ReportDoubleValue(sensitivity == 0 ? 0 : (localSensitivity / sensitivity - 1) * 100));
+            }
+
+            CalibrationOutOfTolerances =
+                points.Any(x => x.DSL_Percentage > ToolInfo.PositiveLinearityTolerance || x.DSL_Percentage < ToolInfo.NegativeLinearityTolerance) ||
+                (center != null && ToolInfo.MeasuredCenterPoint - center.DesiredVoltage > ToolInfo.PositiveCenterPointTolerance) ||
+                (center != null && ToolInfo.MeasuredCenterPoint - center.DesiredVoltage < ToolInfo.NegativeCenterPointTolerance) ||
+                (Header.IsfValidationMode != (byte)ISFValidationEnum.Off && ISFErrorPercentage.Any(x => System.Math.Abs(x.DoubleValue) > ToolInfo.IsfTolerance));
+
+            caliVeriReport = new CaliVeriReport();
+            caliVeriReport.reportWindow = new ReportWindow();
+            WindowManager.AddWindow(caliVeriReport.reportWindow);
+            caliVeriReport.reportWindow.Closing += Rw_Closing;
+
+            _finishCaliViewModel = CommonServiceLocator.ServiceLocator.Current.GetInstance<IValueListViewModel>();
+            _finishCaliViewModel.Groupfilter = "^FinishStep$";
+            _finishCaliViewModel.Model = this;
+            PropertyChangedEventManager.AddHandler(_finishCaliViewModel, FinishCaliViewModel_CheckLevelChanged, nameof(IValueListViewModel.CheckLevel));
+            ButtonsEnabled = _finishCaliViewModel.CheckLevel == CheckLevel.Ok;
+
+            ShowReportCmd = new DelegateCommand(ShowReport);
+            SaveReportCmd = new DelegateCommand(SaveReport);
+            PrintReportCmd = new DelegateCommand(PrintReport);
+
+            this.OnPageBack += FinishCaliStep_OnPageBack;
+
+            HasNext = false;
+            BackIsActive = true;
+            CancelIsActive = true;
+        }
+
         public override void Canceled()
         {
             caliVeriReport.reportWindow.Close();
@@ -72,7 +130,7 @@ namespace SpeedyConverterModule.CaliVeriWizard
 
         private void FinishCaliViewModel_CheckLevelChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            ButtonsEnabled = FinishCaliViewModel.CheckLevel == CheckLevel.Success;
+            ButtonsEnabled = FinishCaliViewModel.CheckLevel == CheckLevel.Ok;
         }
 
         private void Rw_Closing(object sender, CancelEventArgs e)

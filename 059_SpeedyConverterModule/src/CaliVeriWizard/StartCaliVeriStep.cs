@@ -480,7 +480,7 @@ namespace SpeedyConverterModule.CaliVeriWizard
         /// The ISF tolerance can be edited only when a validation mode other than NoValidation is
         /// chosen.
         /// </summary>
-        public bool IsfToleranceActive => IsfValidationMode != ISFValidationEnum.NoValidation; 
+        public bool IsfToleranceActive => IsfValidationMode != ISFValidationEnum.Off; 
 
         [DisplayName("lblIsfTolerance")]
         [Description("lblIsfTolerance")]

@@ -2,7 +2,6 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.ViewModel;
 using CommonServiceLocator;
 using SpeedyConverterModule.Profile.CalibrationMethods;
-using SpeedyConverterModule.SpeedyInterfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,8 +10,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using CommonAdministrativeInterface.Reporting;
-using WendyBaseInterface.BaseData.Channel;
-using SpeedyBaseInterface.Profile;
 using CommonDAVFramework.Helper;
 using System.Linq.Expressions;
 using System.Windows.Controls;
@@ -249,7 +246,7 @@ namespace SpeedyConverterModule.Profile
             // Only an already calibrated device adds gain and offset lines. Building the report
             // also replaces both the selected and the configured method with an
             // EasyCalibrationMethod, which raises change notifications.
-            if (SpeedyDevice != null && (SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.OldCalibrated || SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.Calibrated))
+            if (SpeedyDevice != null && (SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.OldCalibrated || SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.Calibrated))
             {
                 SelectedCalibrationMethod = new EasyCalibrationMethod();
                 ConfigCalibrationMethod = SelectedCalibrationMethod;
@@ -380,9 +377,9 @@ namespace SpeedyConverterModule.Profile
             // configuration names.
             get
             {
-                if (SpeedyDevice != null && (SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.Calibrated 
-                    || SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.OldCalibrated 
-                    || SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.NotAvailableCalibrated))
+                if (SpeedyDevice != null && (SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.Calibrated 
+                    || SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.OldCalibrated 
+                    || SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.NotAvailableCalibrated))
                 {
                     return i18nManager.GetResourceDictionary("SpeedyConverterModule")["lblEasyCalibration"] as string;
                 }
@@ -683,9 +680,9 @@ namespace SpeedyConverterModule.Profile
             {
                 if (SpeedyDevice != null &&
                     (Profile?.HasChangesExt == false) &&
-                    (SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.Calibrated ||
-                     SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.OldCalibrated ||
-                     SpeedyDevice.CalState == (int)SpeedyConverterDevice.DevCalStates.NotAvailableCalibrated))
+                    (SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.Calibrated ||
+                     SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.OldCalibrated ||
+                     SpeedyDevice.CalState == (int)SpeedyDevice.DevCalStates.NotAvailableCalibrated))
                 {
                     return false;
                 }
@@ -709,7 +706,7 @@ namespace SpeedyConverterModule.Profile
                 result = new CheckResult
                 {
                     Message = i18nManager.GetResourceDictionary("SpeedyConverterModule")["msgCalibrationNeeded"] as string,
-                    Level = CheckLevel.Warning,
+                    Level = CheckLevel.Warn,
                 };
                 result.PropertyInfos.Add(
                     PropertyHelper.GetProperty<string>(() => CalibrationMethod));

@@ -13,13 +13,8 @@ using SpeedyConverterModule.Helper;
 using WendyBaseInterface.WendyProfile;
 using log4net;
 using BsonParser;
-using SpeedyBaseInterface.Demodulation;
 using System.Collections.Generic;
 using System.Diagnostics;
-using SpeedyBaseInterface.Parameter;
-using SpeedyBaseInterface.Modulation;
-using CommonUIInterfaces.Reporting;
-using CommonUIInterfaces.Config;
 
 namespace SpeedyConverterModule.Profile
 {
@@ -309,14 +304,14 @@ namespace SpeedyConverterModule.Profile
 
                 // Base DACs are copied for OUTS writes, and for any context write of a config that
                 // did not come from a file.
-                if (readWriteContext.Type == WriteContextType.OUTS || IsFromFile == false)
+                if (readWriteContext.Type == WriteContextType.EXPORT_TO_FILE || IsFromFile == false)
                 {
                     //anjust baseDacs for from file or out send
                     devContext.CopyCalibrationSettings(abstractConfig, GetBaseDacValues(), null);
                 }
 
                 // Anjust IsFromFlag for from file
-                if (readWriteContext.Type == WriteContextType.OUTS || (IsFromFile && readWriteContext.Type == WriteContextType.INS && HasChangesExt == false))
+                if (readWriteContext.Type == WriteContextType.EXPORT_TO_FILE || (IsFromFile && readWriteContext.Type == WriteContextType.DRAG_AND_DROP && HasChangesExt == false))
                 {
                     SpeedyDevice.SetIsFromFile(abstractConfig, true);
                 }
@@ -514,7 +509,7 @@ namespace SpeedyConverterModule.Profile
                 // Groups without a summary and multi-channel groups are excluded. The query is
                 // lazy and is re-evaluated on each access.
                 return  ConfigGroups
-                    .Where(groupOverview => groupOverview.GroupSummary != null && groupOverview.GroupSummary.Channel != ChannelEnum.MULTI)
+                    .Where(groupOverview => groupOverview.GroupSummary != null && groupOverview.GroupSummary.Channel != ChannelEnum.ChannelComb)
                     .OrderBy(groupOverview => groupOverview.GroupSummary.Order);
                 }
         }

@@ -8,7 +8,6 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
-using CommonDeviceInterface.ProfileAuditing;
 using CommonServiceLocator;
 
 namespace SpeedyConverterModule.Profile

@@ -88,7 +88,7 @@ namespace SpeedyConverterModule.Profile
         /// </summary>
         protected override void RemoveAllHandler()
         {
-            PropertyChangedEventManager.RemoveHandler(Profile?.EditorDeviceContext, EditorDeviceContext_PropertyChanged, nameof(Profile.EditorDeviceContext.UpdateMS));
+            PropertyChangedEventManager.RemoveHandler(Profile?.EditorDeviceContext, EditorDeviceContext_PropertyChanged, nameof(SpeedyDevice.UpdateMS));
             PropertyChangedEventManager.RemoveHandler(Profile, InitEditorDeviceContext_PropertyChanged, nameof(Profile.EditorDeviceContext));
             PropertyChangedEventManager.RemoveHandler(this, Profile_PropertyChanged, "Profile");
             PropertyChangedEventManager.RemoveHandler(BasicViewModel, BasicViewModel_PropertyChanged, "HasChanges");
@@ -116,7 +116,7 @@ namespace SpeedyConverterModule.Profile
             // Profile_PropertyChanged having checked it first.
             if (Profile.EditorDeviceContext != null)
             {
-                PropertyChangedEventManager.AddHandler(Profile?.EditorDeviceContext, EditorDeviceContext_PropertyChanged, nameof(Profile.EditorDeviceContext.UpdateMS));
+                PropertyChangedEventManager.AddHandler(Profile?.EditorDeviceContext, EditorDeviceContext_PropertyChanged, nameof(SpeedyDevice.UpdateMS));
                 EditorDeviceContext_PropertyChanged(Profile.EditorDeviceContext, null);
             }
         }

@@ -6,9 +6,6 @@ using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
-using GenericUIModule.Base;
-using CommonDeviceInterfaces.Device.EZ;
-using CommonDeviceInterfaces.Device.Microcontroller;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,13 +16,8 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
 using CommonUIInterfaces.UiMessages;
 using DeviceUtilityConfigureModule;
-using DeviceUtilityConfigureModule.Profile;
-using CommonDeviceInterface.Base;
 using SpeedyBaseInterface;
 using SpeedyBaseInterface.Linearization;
-using SpeedyConverterModule.ProfileConfig;
-using SpeedyConverterModule.Utility;
-using SpeedyConverterModule.View;
 using WendyBaseInterface.WendyProfile;
 
 namespace SpeedyConverterModule.Profile
@@ -606,7 +598,7 @@ namespace SpeedyConverterModule.Profile
 
                     // Older configs with an unknown material show a modal message and then throw,
                     // so ReadFromContainer logs the error and rethrows.
-                    _msgProvider.ShowModalMsg(lblError, $"{lblCustomComponentPrefix} {lblSelectedMaterial} {lblUnknown}");
+                    _msgProvider.ShowModalMsg(lblError, $"{lblCustomComponentPrefix} {lblSelectedMaterial} {lblUnknown}", ButtonSetEnum.Ok, ErrorLevelEnum.Error);
 
                     //we cannot continue with reading of container, since material is not resolvable throw exception
                     throw new ProfileConstandException("Material");

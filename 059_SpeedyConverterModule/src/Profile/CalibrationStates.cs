@@ -56,6 +56,7 @@ namespace SpeedyConverterModule.Profile
     /// </summary>
     public enum ConfigurationType : short
     {
+        Undefined = -1,
         Standard = 0,
         Custom = 1
     }

@@ -26,7 +26,7 @@ namespace SpeedyConverterModule.Profile
     using Prism.Commands;
     using Prism.Events;
     using SpeedyBaseInterface.Configuration;
-    using SpeedyConverterModule.Profile.CalibrationMethods;
+    using global::SpeedyConverterModule.Profile.CalibrationMethods;
     using CommonDeviceInterface;
     using UiTaskHandler = CommonUIInterface.UiTaskHandler;
 
@@ -306,7 +306,7 @@ namespace SpeedyConverterModule.Profile
                 {
                     // A configuration with errors is never sent. The user is warned and nothing is
                     // queued.
-                    if (Profile.CheckLevel == CheckLevel.ERROR)
+                    if (Profile.CheckLevel == CheckLevel.Error)
                     {
                         Mouse.OverrideCursor = null;
 
@@ -745,7 +745,7 @@ namespace SpeedyConverterModule.Profile
             // The result must hold two points, one on each side of the target where possible,
             // because ElementAt(0) and ElementAt(1) are read below. A null result or a missing
             // device aborts before any config is touched.
-            var twoPoints = AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(linInput, linOutput, outputType, uglCalOut);
+            var twoPoints = AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(linInput, linOutput, outputType, (float)uglCalOut);
             if (twoPoints == null || SpeedyDevice == null)
                 throw new Exception("Failed to initialize AutoAdjustVoltage.");
 
@@ -899,7 +899,7 @@ namespace SpeedyConverterModule.Profile
                     throw new Exception("deltaUgl is 0.");
                 if (Log.IsDebugEnabled) Log.DebugFormat("deltaUgl={0}", deltaUgl);
 
-                float deltaUgl_Target = newUglCalValue - uglCal_Current;
+                float deltaUgl_Target = (float)(newUglCalValue - uglCal_Current);
                 if (Log.IsDebugEnabled) Log.DebugFormat("deltaUgl_Target={0}", deltaUgl_Target);
 
                 float deltaSensGain = sensGain_New - sensGain_Prev;

@@ -1,7 +1,4 @@
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.BaseData.BaseClass.EnumExtensions;
-using SpeedyConverterModule.Device.Calibration;
-using SpeedyConverterModule.Profile.CalibrationWizard.Views.Common;
 
 namespace SpeedyConverterModule.Profile
 {

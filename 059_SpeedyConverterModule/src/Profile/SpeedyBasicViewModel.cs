@@ -207,7 +207,7 @@ namespace SpeedyConverterModule.Profile
             if (config.LastChangeDate == default(DateTime))
                 DateLastChange = string.Empty;
             else
-                DateLastChange = DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.Custom);
+                DateLastChange = DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.DateAndTime);
 
             UserLastChange = config.LastChangeBy;
 
@@ -261,7 +261,7 @@ namespace SpeedyConverterModule.Profile
             // The time is stored as a UTC Windows file time (100-ns ticks since 1601), not as
             // display text.
             config.BSon.SetElement(group + ".DateLastChange", DateTime.UtcNow.ToFileTimeUtc());
-            DateLastChange = DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.Custom);
+            DateLastChange = DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.DateAndTime);
 
             MyAssemblyInfo assemblyInfo = new MyAssemblyInfo();
             // The version of the running assembly is stored and is read back later as

@@ -1,14 +1,10 @@
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonDeviceInterface.Protocol.Core;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using DevExpress.Xpf.Core;
 using CommonServiceLocator;
 using SpeedyConverterModule.Profile.CalibrationMethods;
-using CommonDeviceInterface.ProfileAuditing;
-using CommonDeviceCommon.ValueConverter;
-using CommonDeviceInterfaces.Transducer.Common.Configuration;
 
 namespace SpeedyConverterModule.Profile
 {

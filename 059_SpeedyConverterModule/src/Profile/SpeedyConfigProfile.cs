@@ -1,17 +1,11 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.ViewModel;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
-using CommonUIInterface.BaseInterfaces;
-using CommonUIInterface.Exceptions;
-using CommonUIInterface.Interface;
 using CommonUIInterfaces.I18n;
 using log4net;
 using Prism.Events;
-using Prism.Events.Remoting;
-using SpeedyBaseInfrastructure.Events;
 using SpeedyBaseInterface.Configuration;
 using SpeedyBaseInterface.ConfigurationDatabase;
 using SpeedyBaseInterface.Linearization;
@@ -163,7 +157,7 @@ namespace SpeedyConverterModule.Profile
         {
             get
             {
-                return SpeedyConverterModule.Profile.ConfigurationType.Standard;
+                return global::SpeedyConverterModule.Profile.ConfigurationType.Standard;
             }
         }
         /// <summary>

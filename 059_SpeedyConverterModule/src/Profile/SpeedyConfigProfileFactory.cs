@@ -2,11 +2,8 @@ using System;
 using System.ComponentModel.Composition;
 
 using SpeedyBaseInterface.ConfigurationDatabase;
-using SpeedyBaseInterface.Device;
 using Prism.Events;
 using CommonDeviceInterface.Profile;
-using SpeedyConverterModule.Profile.ConfigurationDatabase;
-using Prism.Events.Remoting;
 using CommonDeviceInterfaces.Device;
 using SpeedyBaseInterface.Linearization;
 
@@ -40,7 +37,7 @@ namespace SpeedyConverterModule.Profile
             var _config = config as AbstractSpeedyConfig;
             if (_config != null)
             {
-                if (_config.GetConfigurationType() == SpeedyBaseInterface.ConfigurationDatabase.ConfigurationType.Standard)
+                if (_config.GetConfigurationType() == ConfigurationType.Standard)
                 {
                     SpeedyConfigProfile OscProfile = new SpeedyConfigProfile();
                     // Reading the container also rebuilds the key from the restored selections.

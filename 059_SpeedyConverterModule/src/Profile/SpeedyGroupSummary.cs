@@ -1,4 +1,3 @@
-using CommonAdministrativeInterface.DataModel;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
@@ -7,13 +6,9 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
-using CommonUIInterface.BaseInterfaces;
-using CommonUIInterface.Exceptions;
-using CommonUIInterface.Interface;
 using CommonUIInterfaces.I18n;
 using log4net;
 using Prism.Events;
-using SpeedyBaseInfrastructure.BasicStatistics;
 using SpeedyBaseInterface.Configuration;
 using System;
 using System.Collections.Generic;

@@ -505,7 +505,7 @@ namespace SpeedyConverterModule.Profile
     protected override void ProfileEditorDeviceContext_PropertyChanged(object sender = null, PropertyChangedEventArgs e = null)
     {
       base.ProfileEditorDeviceContext_PropertyChanged(sender, e);
-      if (SpeedyDevice?.CalState == CalibrationState.PARAMETRIZE_CALIB_COMPLETE)
+      if (SpeedyDevice?.CalState == (int)CalibrationStates.Multipoint)
       {
         // The sensor is looked up by a fixed component ID. If the database has no such entry, the
         // selection is left as it is.

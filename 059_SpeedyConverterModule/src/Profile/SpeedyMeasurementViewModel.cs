@@ -16,7 +16,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Linq;
-using WendyBaseInterface.Interfaces.Gui;
 using SpeedyConverterModule.Profile.LinearizationDatabase;
 
 namespace SpeedyConverterModule.Profile
@@ -238,7 +237,7 @@ namespace SpeedyConverterModule.Profile
                 config.BSon.SetElement("Settings.UI.Detune", (int)this.SelectedDetuning);
                 // Selects the full-scale output voltage written to the config: 8.0 for
                 // OUTPUT_8V_FS and 7.87 for every other output type.
-                config.BSon.SetElement("Settings.UI.UOut", this.OutputType == OutputType.OUTPUT_8V_FS ? 8.0f : 7.87f);
+                config.BSon.SetElement("Settings.UI.UOut", this.OutputType == OuputSensitivitySelect.ISO ? 8.0f : 7.87f);
                 WriteDefaultLinearizationValues(config);
                 WriteDefaultLinearizationPoints(config, key);
 

@@ -2,7 +2,6 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.AppHandling;
-using DeviceUtilityConfigureModule.NewConfigWizardSteps;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;

@@ -1,4 +1,3 @@
-using SpeedyConverterModule.Device;
 using SpeedyConverterModule.Protocol.Telegrams;
 
 namespace SpeedyConverterModule.Protocol

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using SpeedyConverterModule.Protocol.Telegrams;
-using AsyncDeviceComCon;
 using BsonParser;
 
 namespace SpeedyConverterModule.Protocol
@@ -27,7 +26,7 @@ namespace SpeedyConverterModule.Protocol
 				if (Log.IsDebugEnabled)
 					Log.DebugFormat("received telegram with ProtocolId: {0}, protocolData.Length: {1}", e.ProtocolID, e.ProtocolData == null ? "NULL" : e.ProtocolData.Length.ToString());
 
-				if (e.ProtocolID == (int)ProtocolDataTypeEnum.notification)
+				if (e.ProtocolID == (int)ProtocolIDs.Notification)
 				{
 					// A payload shorter than 4 bytes or null makes BitConverter throw here.
 					var dataType = (BitConverter.ToUInt32(e.ProtocolData, 0));

@@ -23,8 +23,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media;
 using CommonDeviceInterface.Device;
-using CommonUIInterface.Ribbon.Popup;
-using SpeedyBaseInterface.Component;
 using CommonUIInterfaces.UiMessages;
 using CommonServiceLocator;
 
@@ -150,8 +148,8 @@ namespace SpeedyConverterModule.Ribbon
                     SpeedyCfgDataKey key = new SpeedyCfgDataKey()
                     {
                         SensorId = Guid.Parse("0D4A1F97-BAE0-467C-8175-A7716F3DCAB1"),
-                        MRange = 10f,
-                        OutputType = StLinValue_t.EnLinear,
+                        MRange = 10,
+                        OutputType = (int)OuputSensitivitySelect.ISO,
                         Material = Guid.Parse("cbfc33ca-f74d-4305-89d8-cec5a62da519"),
                         SystemCableLength = 5f,
                         Detune = 1,

@@ -115,7 +115,7 @@ public class DisableTemperatureCompensationRibbonBtn : AbstractCalibratableDevic
         // Only an explicit Cancel aborts; any other result proceeds.
         if (_msgProvider.Value.ShowModalMsg(i18nStrings["lblConfirm"] as string,
                 i18nStrings["lblConfirmDisableTempComp"],
-                ButtonSetEnum.OkCancel, ErrorLevelEnum.MandatoryDecision,
+                ButtonSetEnum.OkCancel, ErrorLevelEnum.Question,
                 new ButtonStrings(btnOk: "lblProceed")) == ResultEnum.Cancel)
         {
             return;
@@ -198,7 +198,7 @@ public class DisableTemperatureCompensationRibbonBtn : AbstractCalibratableDevic
         {
             _msgProvider.Value.ShowMsg(ez1000Device.DisplayName,
                 i18nStrings["lblDisablingTempCompSuccess"] as string,
-                ErrorLevelEnum.Success, 20);
+                ErrorLevelEnum.Info, 20);
         }));
         cmd?.RaiseCanExecuteChanged();
 

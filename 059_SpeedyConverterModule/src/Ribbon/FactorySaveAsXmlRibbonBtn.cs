@@ -87,7 +87,7 @@ namespace SpeedyConverterModule.Ribbon
                         // An existing file at the chosen path is overwritten.
                         System.IO.File.WriteAllText(saveFileDialog.FileName, bsonDocument.GetContentAsXml());
 
-                        _msgProvider.Value.ShowMsg("XML saved successfully!", ErrorLevelEnum.Success);
+                        _msgProvider.Value.ShowMsg("XML saved successfully!", ErrorLevelEnum.Info);
                     }
                 }
                 catch (Exception e)

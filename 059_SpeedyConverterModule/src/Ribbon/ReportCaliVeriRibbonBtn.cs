@@ -82,7 +82,7 @@ namespace SpeedyConverterModule.Ribbon
 			if (Header == null)
 			{
 				ServiceLocator.Current.GetInstance<IMsgProvider>().ShowModalMsg(_i18nStrings["lblError"] as string,
-				   _i18nStrings["msgCouldNotReceiveConverterData"] as string, ButtonSetEnum.OkOnly, ErrorLevelEnum.Error);
+				   _i18nStrings["msgCouldNotReceiveConverterData"] as string, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
 				return;
 			}
 
@@ -97,7 +97,7 @@ namespace SpeedyConverterModule.Ribbon
 				return;
 			}
 
-			_wizard.Value.ShowWizard(
+			_wizard.Value.ShowWizard<bool>(
 			 new StartCaliVeriStep(device, ToolInfo, Header),
 			 (_i18nStrings["lblHeaderCalibrationVerficationReport"] as string),
 			 grd["ico_report_modbus"] as ImageSource,
@@ -141,15 +141,15 @@ namespace SpeedyConverterModule.Ribbon
 		{
 			switch (Header.CalState)
 			{
-				case (byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_MANUAL_CALIBRATION:
+				case (byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_MANUAL_CALIBRATION:
 				return Profile.CalibrationTypes.Manual;
 
-				case (byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_FINE_CALIBRATION:
-				case (byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_PRODUCTION_CALIBRATION:
-				case (byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_COARSE_CALIBRATION:
+				case (byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_FINE_CALIBRATION:
+				case (byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_PRODUCTION_CALIBRATION:
+				case (byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_COARSE_CALIBRATION:
 				return Profile.CalibrationTypes.Automatic;
 
-				case (byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_MULTIPOINT_CALIBRATION:
+				case (byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_MULTIPOINT_CALIBRATION:
 				return Profile.CalibrationTypes.Multipoint;
 
 				default:
@@ -201,7 +201,7 @@ namespace SpeedyConverterModule.Ribbon
 		private void ShowModalDialogNoToleranceInfo()
 		{
 			ServiceLocator.Current.GetInstance<IMsgProvider>().ShowModalMsg(_i18nStrings["lblError"] as string,
-			   _i18nStrings["msgNoToleranceInformationForSensor"] as string, ButtonSetEnum.OkOnly, ErrorLevelEnum.Error);
+			   _i18nStrings["msgNoToleranceInformationForSensor"] as string, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace SpeedyConverterModule.Ribbon
 			}
 
 			//don't allow report creation if the selected converter was never calibrated before
-			return Header.CalState != ((byte)Protocol.SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_NONE);
+			return Header.CalState != ((byte)SpeedyComControl.SpeedyCalibrationCommand.PROCEDURE_NONE);
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace SpeedyConverterModule.Ribbon
 	public class SpeedyDataUpdatesRibbonGroup : I18nRibbonGroup
 	{
 		[System.ComponentModel.Composition.ImportingConstructor]
-		public SpeedyDataUpdatesRibbonGroup([System.ComponentModel.Composition.Import] IEnumerable<Tuple<RibbonToggleItem, IRibbonParent>> items)
+		public SpeedyDataUpdatesRibbonGroup([System.ComponentModel.Composition.Import] IEnumerable<Tuple<I18nRibbonToggleItem, IRibbonParent>> items)
 			: base(AppInfo.ModuleId, "lblDataUpdates")
 		{
 			// The group starts hidden and only appears while developer mode is active.

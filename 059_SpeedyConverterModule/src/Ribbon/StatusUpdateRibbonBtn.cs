@@ -14,7 +14,7 @@ using System.Windows.Media;
 
 namespace SpeedyConverterModule.Ribbon
 {
-	[RibbonExport(typeof(RibbonToggleItem), "RibbonDeveloperGROUP", 100)]
+	[RibbonExport(typeof(I18nRibbonToggleItem), "RibbonDeveloperGROUP", 100)]
 	public class StatusUpdateRibbonBtn : I18nRibbonToggleItem
 	{
 		private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -48,15 +48,15 @@ namespace SpeedyConverterModule.Ribbon
 				// Only sends a request when the toggle differs from the device flag, so re-syncing
 				// the toggle from the device does not echo a request back.
 				if (IsChecked) {
-					if (IsChecked != ((Device.SpeedyDevice)_currentDevice).RegisteredForStatusData)
+					if (IsChecked != ((SpeedyDevice)_currentDevice).RegisteredForStatusData)
 					{
-						registered = ((Device.SpeedyDevice)_currentDevice).RegisterForNotifications(Protocol.NotificationDataTypes.STATUSDATA);
+						registered = ((SpeedyDevice)_currentDevice).RegisterForNotifications(Protocol.NotificationDataTypes.STATUSDATA);
 						if (Log.IsDebugEnabled)
 							Log.DebugFormat("registered: {0}", registered);
 					}
 				}
-				else if (IsChecked != ((Device.SpeedyDevice)_currentDevice).RegisteredForStatusData) {
-					unregistered = ((Device.SpeedyDevice)_currentDevice).UnregisterFromNotifications(Protocol.NotificationDataTypes.STATUSDATA);
+				else if (IsChecked != ((SpeedyDevice)_currentDevice).RegisteredForStatusData) {
+					unregistered = ((SpeedyDevice)_currentDevice).UnregisterFromNotifications(Protocol.NotificationDataTypes.STATUSDATA);
 					if (Log.IsDebugEnabled)
 						Log.DebugFormat("unregistered: {0}", unregistered);
 				}
@@ -80,24 +80,24 @@ namespace SpeedyConverterModule.Ribbon
 			set
 			{
 				if (_currentDevice != null) {
-					System.ComponentModel.PropertyChangedEventManager.RemoveHandler(_currentDevice, CurrentDevice_PropertyChanged, nameof(Device.SpeedyDevice.RegisteredForStatusData));
+					System.ComponentModel.PropertyChangedEventManager.RemoveHandler(_currentDevice, CurrentDevice_PropertyChanged, nameof(SpeedyDevice.RegisteredForStatusData));
 				}
 
 				_currentDevice = value;
 
-				if (_currentDevice != null && _currentDevice is Device.SpeedyDevice) {
-					if (IsChecked != ((Device.SpeedyDevice)_currentDevice).RegisteredForStatusData)
+				if (_currentDevice != null && _currentDevice is SpeedyDevice) {
+					if (IsChecked != ((SpeedyDevice)_currentDevice).RegisteredForStatusData)
 					{
 						// The handler is detached while syncing IsChecked from the device, so the
 						// sync is not mistaken for a user click and sent back to the device.
 						PropertyChangedEventManager.RemoveHandler(this, StatusUpdateRibbonBtn_PropertyChanged, nameof(IsChecked));
-						IsChecked = ((Device.SpeedyDevice)_currentDevice).RegisteredForStatusData;
+						IsChecked = ((SpeedyDevice)_currentDevice).RegisteredForStatusData;
 						PropertyChangedEventManager.AddHandler(this, StatusUpdateRibbonBtn_PropertyChanged, nameof(IsChecked));
 					}
 
 					IsEnabled = true;
 
-					System.ComponentModel.PropertyChangedEventManager.AddHandler(_currentDevice, CurrentDevice_PropertyChanged, nameof(Device.SpeedyDevice.RegisteredForStatusData));
+					System.ComponentModel.PropertyChangedEventManager.AddHandler(_currentDevice, CurrentDevice_PropertyChanged, nameof(SpeedyDevice.RegisteredForStatusData));
 				}
 				else {
 					IsEnabled = false;
@@ -111,14 +111,14 @@ namespace SpeedyConverterModule.Ribbon
 				Log.DebugFormat(">{0}(sender: {1}, e: {2})", System.Reflection.MethodBase.GetCurrentMethod().Name, sender, e);
 
 			if (Log.IsDebugEnabled)
-				Log.DebugFormat("RegisteredForStatusData: {0}", ((Device.SpeedyDevice)sender).RegisteredForStatusData);
+				Log.DebugFormat("RegisteredForStatusData: {0}", ((SpeedyDevice)sender).RegisteredForStatusData);
 
 			// Keeps the toggle in step when the device's registration changes from elsewhere,
 			// again without triggering a request.
-			if (IsChecked != ((Device.SpeedyDevice)sender).RegisteredForStatusData)
+			if (IsChecked != ((SpeedyDevice)sender).RegisteredForStatusData)
 			{
 				PropertyChangedEventManager.RemoveHandler(this, StatusUpdateRibbonBtn_PropertyChanged, nameof(IsChecked));
-				IsChecked = ((Device.SpeedyDevice)_currentDevice).RegisteredForStatusData;
+				IsChecked = ((SpeedyDevice)_currentDevice).RegisteredForStatusData;
 				PropertyChangedEventManager.AddHandler(this, StatusUpdateRibbonBtn_PropertyChanged, nameof(IsChecked));
 			}
 

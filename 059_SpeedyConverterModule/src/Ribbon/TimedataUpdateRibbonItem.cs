@@ -12,7 +12,7 @@ using System.Windows.Media;
 
 namespace SpeedyConverterModule.Ribbon
 {
-	[RibbonExport(typeof(RibbonToggleItem), "RibbonDeveloperGROUP", 110)]
+	[RibbonExport(typeof(I18nRibbonToggleItem), "RibbonDeveloperGROUP", 110)]
 	public class TimedataUpdateRibbonItem : I18nRibbonToggleItem
 	{
 		private readonly IMainRegionWrapper mainRegionWrapper;
@@ -34,9 +34,9 @@ namespace SpeedyConverterModule.Ribbon
 			if (e.PropertyName == "IsChecked")
 			{
 				if (IsChecked)
-					((Device.SpeedyDevice)_currentDevice).RegisterForNotifications(Protocol.NotificationDataTypes.TIMEDATA);
+					((SpeedyDevice)_currentDevice).RegisterForNotifications(Protocol.NotificationDataTypes.TIMEDATA);
 				else
-					((Device.SpeedyDevice)_currentDevice).UnregisterFromNotifications(Protocol.NotificationDataTypes.TIMEDATA);
+					((SpeedyDevice)_currentDevice).UnregisterFromNotifications(Protocol.NotificationDataTypes.TIMEDATA);
 			}
 		}
 
@@ -59,9 +59,9 @@ namespace SpeedyConverterModule.Ribbon
 				_currentDevice = value;
 
 
-				if (_currentDevice != null && _currentDevice is Device.SpeedyDevice)
+				if (_currentDevice != null && _currentDevice is SpeedyDevice)
 				{
-					IsChecked = ((Device.SpeedyDevice)_currentDevice).RegisteredForTimeData;
+					IsChecked = ((SpeedyDevice)_currentDevice).RegisteredForTimeData;
 					IsEnabled = true;
 					System.ComponentModel.PropertyChangedEventManager.AddHandler(_currentDevice, CurrentDevice_PropertyChanged, string.Empty);
 				}
@@ -76,7 +76,7 @@ namespace SpeedyConverterModule.Ribbon
 		{
 			if (e.PropertyName == "RegisteredForTimeData")
 			{
-				IsChecked = ((Device.SpeedyDevice)sender).RegisteredForTimeData;
+				IsChecked = ((SpeedyDevice)sender).RegisteredForTimeData;
 			}
 		}
 

@@ -12,6 +12,7 @@ using Prism.Mvvm;
 
 namespace SpeedyConverterModule.Settings
 {
+    [Export(typeof(ISettingsPage))]
     public class SettingsPage : BindableBase, ISettingsPage
     {
         private Ii18nManager _i18nManager;

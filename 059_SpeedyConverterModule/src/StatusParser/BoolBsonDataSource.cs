@@ -14,5 +14,16 @@ namespace SpeedyConverterModule.StatusParser
         {
             this.pathToValue = pathToValue;
         }
+
+        public DataStateEnum HandleStatusUpdata(out bool value, object newState)
+        {
+            if (newState is BsonDocument bsonDocument && bsonDocument.GetElement(pathToValue) is BsonBoolElement element)
+            {
+                value = element.Value;
+                return DataStateEnum.NewData;
+            }
+            value = false;
+            return DataStateEnum.NoData;
+        }
     }
 }

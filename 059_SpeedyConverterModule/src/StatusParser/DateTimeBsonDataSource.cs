@@ -1,3 +1,4 @@
+using System;
 using BsonParser;
 using GenericUIModule.ViewModels;
 
@@ -13,6 +14,17 @@ namespace SpeedyConverterModule.StatusParser
         public DateTimeBsonDataSource(string pathToValue)
         {
             this.pathToValue = pathToValue;
+        }
+
+        public DataStateEnum HandleStatusUpdata(out DateTime value, object newState)
+        {
+            if (newState is BsonDocument bsonDocument && bsonDocument.GetElement(pathToValue) is BsonDateTimeElement element)
+            {
+                value = element.Value;
+                return DataStateEnum.NewData;
+            }
+            value = DateTime.MinValue;
+            return DataStateEnum.NoData;
         }
     }
 }

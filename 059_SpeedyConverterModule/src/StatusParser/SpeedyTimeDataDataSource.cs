@@ -49,11 +49,11 @@ namespace SpeedyConverterModule.StatusParser
                 }
 
                 if (value != null)
-                    return DataStateEnum.Ready;
+                    return DataStateEnum.NewData;
             }
 
             // Also returned while a block is still filling.
-            return DataStateEnum.Uninitialized;
+            return DataStateEnum.NoData;
         }
     }
 }

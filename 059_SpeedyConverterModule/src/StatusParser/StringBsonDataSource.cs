@@ -23,12 +23,12 @@ namespace SpeedyConverterModule.StatusParser
                     string _tmpValue = str.Value;
                     // Empty or null text shows as "-" so the display is never blank.
                     value = String.IsNullOrEmpty(_tmpValue) ? "-" : _tmpValue;
-                    return DataStateEnum.Ready;
+                    return DataStateEnum.NewData;
                 }
             }
             // A missing path, a non-string element or a non-document state all show "-".
             value = "-";
-            return DataStateEnum.Uninitialized;
+            return DataStateEnum.NoData;
         }
     }
 }

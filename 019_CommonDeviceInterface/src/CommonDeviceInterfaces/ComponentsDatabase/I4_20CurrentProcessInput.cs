@@ -3,7 +3,7 @@ namespace CommonDeviceInterface.ComponentsDatabase
     /// <summary>
     /// Process input 4 - 20 mA.
     /// </summary>
-    public class I4_20CurrentProcessInput : TemperatureSensor
+    public class I4_20CurrentProcessInput : ProcessInput
     {
     }
 }

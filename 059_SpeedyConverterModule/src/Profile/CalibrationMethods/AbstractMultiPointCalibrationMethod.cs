@@ -51,7 +51,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                 {
                         NumberOfPoints = numberOfPpoints;
 
-                        MultiPointCalibrationViewModel = new MultipointCalibrationViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.UglChannel, numberOfPpoints);
+                        MultiPointCalibrationViewModel = new MultipointCalibrationViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.Channel1, numberOfPpoints);
                         CollectionChangedEventManager.AddHandler(MultiPointCalibrationViewModel.Points, Points_CollectionChanged);
                         PropertyChangedEventManager.AddHandler(MultiPointCalibrationViewModel, this.MultiPointCalibrationViewModel_PropertyChanged, "");
 
@@ -673,7 +673,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
 
                 public override List<CommonAdministrativeInterface.Reporting.ReportItem> GetReportItems()
                 {
-                        return MultiPointCalibrationViewModel.GetReportItems();
+                        return MultiPointCalibrationViewModel.GetReportItems(0);
                 }
         }
 }

@@ -55,8 +55,8 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard
         private void CalibrationMethod_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Both checks must be ok; any other level on either one disables Next.
-            NextIsActive = ManualCalibrationMethod.SensorViewModel.CheckLevel == CommonDAVFramework.Helper.CheckLevel.ok &&
-                ManualCalibrationMethod.CableViewModel.CheckLevel == CommonDAVFramework.Helper.CheckLevel.ok;
+            NextIsActive = ManualCalibrationMethod.SensorViewModel.CheckLevel == CommonDAVFramework.Helper.CheckLevel.Ok &&
+                ManualCalibrationMethod.CableViewModel.CheckLevel == CommonDAVFramework.Helper.CheckLevel.Ok;
         }
 
         public override IWizardPage NextPage()

@@ -17,7 +17,6 @@ using SpeedyConverterModule.Profile.CalibrationWizard.SendConfigSteps;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UniversalToolFramework.Modules.UIMessageModule.ViewModel;
 
 namespace SpeedyConverterModule.Profile.CalibrationWizard
 {
@@ -121,14 +120,14 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard
                     if (_factoryModeManager.Value.FactoryModeActive && SpeedyDevice.CalState == 7)
                     {
                         var result = _msgProvider.Value.ShowModalMsg("Factory mode", "Do you want to reset linearization points to default?",
-                            ButtonSetEnum.OKCANCEL, ErrorLevelEnum.WARNING);
+                            ButtonSetEnum.OkCancel, ErrorLevelEnum.Warning);
                         // The dialog offers OK and Cancel but only CANCEL and YES are matched, so
                         // any other result falls through with productionMode left false.
                         switch (result)
                         {
                             case ResultEnum.CANCEL:
                                 return this;
-                            case ResultEnum.YES:
+                            case ResultEnum.Yes:
                                 productionMode = true;
                                 break;
                         }

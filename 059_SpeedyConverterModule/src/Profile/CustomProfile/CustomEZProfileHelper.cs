@@ -10,7 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
-using static SpeedyConverterModule.Profile.CustomProfile.XMLParameterWrapper;
+using SpeedyConverterModule.Profile.CustomProfile.XMLParameterWrapper;
 namespace SpeedyConverterModule.Profile.CustomProfile
 {
 

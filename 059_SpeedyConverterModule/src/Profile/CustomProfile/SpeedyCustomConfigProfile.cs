@@ -75,7 +75,7 @@ namespace SpeedyConverterModule.Profile.CustomProfile
 
         protected override AbstractSpeedyCalibrationViewModel GetCalibrationViewModel()
         {
-            return new SpeedyCustomCalibrationViewModel(this, InputViewModel, MeasurementViewModel);
+            return new SpeedyCalibrationViewModel(this, InputViewModel, MeasurementViewModel);
         }
 
         public override void ReadFromContainer(IDeviceConfig config)

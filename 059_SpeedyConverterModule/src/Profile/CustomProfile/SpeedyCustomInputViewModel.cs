@@ -13,7 +13,7 @@ namespace SpeedyConverterModule.Profile.CustomProfile
 
     using CommonUIInterface.UiTaskHandler;
 
-    using static SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile;
+    using static global::SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile;
 
     [I18N("SpeedyConverterModule")]
     public class SpeedyCustomInputViewModel : AbstractSpeedyInputViewModel

@@ -97,7 +97,7 @@ namespace SpeedyConverterModule.Profile.CustomProfile
                     config.BSon.SetElement("Settings.UI.MeasuringRangeFactor", mrange / 10F);
                     config.BSon.SetElement("Settings.UI.Detune", detune);
                     config.BSon.SetElement("Settings.UI.TargetMat", mat.Name);
-                    config.BSon.SetElement("Settings.UI.UOut", OutputType == EOutputType.U0 ? 8F : 7.87F);
+                    config.BSon.SetElement("Settings.UI.UOut", OutputType == OuputSensitivitySelect.ISO ? 8F : 7.87F);
 
                     // The default linearization is written before the specific values below, so
                     // those values override any overlap.

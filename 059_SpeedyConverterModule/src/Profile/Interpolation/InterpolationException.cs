@@ -12,7 +12,7 @@ namespace SpeedyConverterModule.Profile.Interpolation
     /// The error is kept only in BaseException, not passed to the base constructor, so
     /// InnerException stays null.
     /// </summary>
-    public InterpolationException(T value, string message, Exception e)
+    public InterpolationException(T value, string message, Exception e = null)
     {
       Value = value;
       Message = message;

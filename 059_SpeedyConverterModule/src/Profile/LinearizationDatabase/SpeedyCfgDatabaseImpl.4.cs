@@ -1,7 +1,6 @@
 using CommonUIInterfaces.I18n;
 using SpeedyBaseInterface.BaseData;
 using SpeedyBaseInterface.Configuration;
-using SpeedyBaseInterface.Exceptions;
 using SpeedyBaseInterface.Linearization;
 using SpeedyConverterModule.Profile.Interpolation;
 using System;

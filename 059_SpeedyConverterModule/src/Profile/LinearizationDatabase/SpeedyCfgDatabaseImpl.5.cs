@@ -1,6 +1,5 @@
 using SpeedyBaseInterface.BaseData;
 using SpeedyBaseInterface.Configuration;
-using SpeedyBaseInterface.Exceptions;
 using SpeedyBaseInterface.Linearization;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using CommonDeviceCommon;
 using SpeedyConverterModule.Profile;
 using CommonUIInterface.AppHandling;
 

@@ -1,12 +1,8 @@
-using CommonDavFramework.SharedServices.DeviceService.Helper;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.FileIo.Parser;
 using CommonUIInterface.Properties;
 using CommonUIInterface.Wizard;
 using log4net;
-using SpeedyConverterModule.Device;
-using SpeedyConverterModule.Device.SpeedyConfig;
 using System;
 using System.ComponentModel;
 using System.Reflection;

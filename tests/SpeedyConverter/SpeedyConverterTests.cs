@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using BsonParser;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using CommonUIInterfaces.I18n;
+using CommonUIInterfaces.UiMessages;
+using ComponentsDatabaseModule;
+using DryIoc;
+using FTD2XX_NET;
+using I18NModule;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
+using SpeedyBaseInterface.Linearization;
+using SpeedyConverterModule;
+using SpeedyConverterModule.Protocol;
+using SpeedyConverterModule.Protocol.Telegrams;
+
+namespace DeviceUtility.Tests.SpeedyConverter
+{
+    /// <summary>
+    /// 059's converter on the USB link, against the stand-in converter that the FTDI stand-in hands
+    /// out (stubs/SpeedyConverterStandIn), and 059's configuration database.
+    /// </summary>
+    [TestClass]
+    public class SpeedyConverterTests
+    {
+        private const string SERIAL = "SPDTEST01";
+
+        /// <summary>
+        /// Any component type, for the generic GetComponent of a mocked database.
+        /// </summary>
+        [TypeMatcher]
+        private sealed class AnyComponent : BaseComponent, ITypeMatcher
+        {
+            public bool Matches(Type typeArgument) => true;
+        }
+
+        private IContainer _container;
+        private SpeedyConverterStandIn _converter;
+        private SpeedyDevice _device;
+
+        [TestInitialize]
+        public void Init()
+        {
+            _container = AppContainer.Create();
+            // The i18n manager and the message provider need WPF here; the component database
+            // takes them, so it is the built-in catalogue behind a mock.
+            _container.RegisterInstance<Ii18nManager>((I18nManagerImpl)RuntimeHelpers.GetUninitializedObject(typeof(I18nManagerImpl)));
+            _container.RegisterInstance(new Mock<IMsgProvider>().Object);
+            var components = new InternalComponentsDatabase().Components.ToList();
+            var database = new Mock<IDatabase>();
+            database.Setup(d => d.GetComponent(It.IsAny<Func<AnyComponent, bool>>())).Returns(new InvocationFunc(invocation =>
+            {
+                var type = invocation.Method.GetGenericArguments()[0];
+                var ofType = typeof(Enumerable).GetMethod(nameof(Enumerable.OfType)).MakeGenericMethod(type).Invoke(null, new object[] { components });
+                if (invocation.Arguments[0] == null)
+                {
+                    return ofType;
+                }
+                var where = typeof(Enumerable).GetMethods().First(m => m.Name == nameof(Enumerable.Where) && m.GetParameters()[1].ParameterType.GetGenericArguments().Length == 2).MakeGenericMethod(type);
+                return where.Invoke(null, new[] { ofType, invocation.Arguments[0] });
+            }));
+            _container.RegisterInstance(database.Object);
+            _converter = new SpeedyConverterStandIn(SERIAL);
+            FTDI.Attach(_converter);
+        }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            _device?.Disconnect();
+            _device?.CommandHandler.Dispose();
+            FTDI.Detach(_converter);
+        }
+
+        private SpeedyDevice Connect()
+        {
+            _device = new SpeedyDevice() { Key = new SpeedyDeviceKey(SERIAL) };
+            _device.Connect();
+            return _device;
+        }
+
+        /// <summary>The key a new profile starts from (SpeedyConfigProfileFactory.CreateNew).</summary>
+        private static SpeedyCfgDataKey DefaultKey(float cableLength = 5, int detune = 1)
+        {
+            return new SpeedyCfgDataKey()
+            {
+                SensorId = Guid.Parse("0D4A1F97-BAE0-467C-8175-A7716F3DCAB1"),
+                MRange = 10,
+                OutputType = 0,
+                Material = Guid.Parse("cbfc33ca-f74d-4305-89d8-cec5a62da519"),
+                SystemCableLength = cableLength,
+                Detune = detune,
+                Variant = "A",
+                CfgVersion = 4
+            };
+        }
+
+        [TestMethod]
+        public void Configuration_WrittenToTheConverterAndReadBack()
+        {
+            SpeedyDevice device = Connect();
+            Assert.AreEqual(CommonDeviceInterface.Device.OnlineStateEnum.CfgNo, device.OnlineState, "a converter without configuration");
+
+            // A configuration as the profile writes it; GetDefaultConfig's DAC interpolation reads
+            // its error texts from WPF resources, which do not load here.
+            var config = new AbstractSpeedyConfig();
+            config.BSon.SetElement("DeviceInfo.DeviceName", "Turbine 3");
+            config.BSon.SetElement("Settings.Debug.ConfigVersion", (ushort)4);
+            config.BSon.SetElement("Settings.Debug.Dac1Value", 1.25f);
+            config.BSon.SetElement("Settings.UI.MeasuringRangeFactor", 1f);
+            config.BSon.SetElement("Settings.ConfigRestore.SelectedCalibration", 2);
+            device.SendConfig(config);
+
+            CollectionAssert.AreEqual(config.BSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT), _converter.Config);
+            var readBack = (AbstractSpeedyConfig)device.RecvConfig();
+            Assert.IsTrue(readBack.ContentEquals(config));
+            Assert.AreEqual("Turbine 3", readBack.BSon.GetElementValue<string>("DeviceInfo.DeviceName"));
+            Assert.AreEqual(1.25f, readBack.BSon.GetElementValue<float>("Settings.Debug.Dac1Value"));
+            Assert.AreEqual(2, device.SelectedCalibration);
+        }
+
+        [TestMethod]
+        public void UnansweredCommand_TimesOutWithErrorTimeout_AndTheLinkGoesOn()
+        {
+            SpeedyDevice device = Connect();
+            _converter.Unanswered.Add((ushort)TelegramType.GET_CONFIG_CMD);
+            AbstractCommand timedOut = null;
+            device.CommandHandler.TimeoutEvent += (s, cmd) => timedOut = cmd;
+
+            var started = DateTime.Now;
+            var e = Assert.ThrowsExactly<Exception>(() => device.RecvConfig());
+
+            StringAssert.Contains(e.Message, ErrorIDs.TIMEOUT.ToString());
+            Assert.IsTrue(DateTime.Now - started < TimeSpan.FromSeconds(5));
+            Assert.AreEqual(TelegramType.GET_CONFIG_CMD, timedOut?.TelegramId);
+            Assert.AreEqual((ushort)ErrorIDs.TIMEOUT, timedOut.ErrorId);
+            // The next command is answered as before.
+            Assert.AreEqual(-10f, (float)device.MeasureValue());
+        }
+
+        [TestMethod]
+        public void StatusData_RegisteredArriveAsLiveData_UntilUnregistered()
+        {
+            SpeedyDevice device = Connect();
+            _converter.Status = SpeedyConverterStandIn.DefaultStatus(-12.5f);
+
+            Assert.IsTrue(device.RegisterForNotifications(NotificationDataTypes.STATUSDATA));
+            Assert.IsTrue(device.RegisteredForStatusData);
+            Assert.IsTrue(SpinWait.SpinUntil(() => device.BsonRoot?.GetElementValueOrFallback(SpeedyDevice.STATUS_RAWUOUTDAC, 0f) == -12.5f, 3000));
+            Assert.IsNotNull(device.StatusRoot, "the status tree from the document's Meta node");
+
+            Assert.IsTrue(device.UnregisterFromNotifications(NotificationDataTypes.STATUSDATA));
+            Assert.IsFalse(device.RegisteredForStatusData);
+        }
+
+        [TestMethod]
+        public void FactorySettings_NotReadWhileFactoryModeIsOff()
+        {
+            SpeedyDevice device = Connect();
+
+            Assert.IsNull(device.ReadFactorySettings());
+            Assert.IsFalse(device.WriteFactorySettings(new BsonDocument()));
+            Assert.IsFalse(_converter.Requests.Any(r => r.Item1 == (ushort)TelegramType.GET_FCONFIG_CMD || r.Item1 == (ushort)TelegramType.SET_FCONFIG_CMD));
+        }
+
+        /// <summary>
+        /// A linearization table of the test (inputs 100, 200, 300 to outputs 1000, 2000, 3000 in
+        /// API): a target voltage inside it is bracketed by its points; one beyond it gets a point
+        /// on the line through the last two points, as the profile adapts the linearization.
+        /// </summary>
+        [TestMethod]
+        public void LinearizationTable_PointsAroundATargetVoltage_AsTheProfileComputesThem()
+        {
+            var input = new LinearizationInputEntry { LinearizationIn = new List<ushort> { 100, 200, 300 } };
+            var output = new LinearizationOutputEntry { LinearizationOut = new List<ushort> { 1000, 2000, 3000 } };
+
+            var inside = SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(input, output, SpeedyConverterModule.Profile.OuputSensitivitySelect.API, 2500f).ToList();
+            var beyond = SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(input, output, SpeedyConverterModule.Profile.OuputSensitivitySelect.API, 3500f).ToList();
+
+            Assert.AreEqual(new LinearizationDataEntry { Input = 200, Output = 2000 }, inside[0]);
+            Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 3000 }, inside[1]);
+            Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 3000 }, beyond[0]);
+            // 200 + (300 - 200) / (3000 - 2000) * (3500 - 2000)
+            Assert.AreEqual(new LinearizationDataEntry { Input = 350, Output = 3500 }, beyond[1]);
+        }
+    }
+}
