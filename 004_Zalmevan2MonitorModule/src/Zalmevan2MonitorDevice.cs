@@ -11,7 +11,6 @@ using System.ComponentModel.Composition;
 using DravaRia.AtgCommunication;
 using DravaRia;
 using ZalmevanMonitorModule;
-using BsonParser.Decode;
 
 /// <summary>
 /// Zalmevan2MonitorDeviceに関係するクラス群を定義します
@@ -27,7 +26,7 @@ namespace Zalmevan2MonitorModule
         /// <summary>
         /// Gets Configuration version
         /// </summary>
-        public override DeviceTypeVersionPriority RunningConfigVersion { get { return DeviceTypeVersionPriority.V300; } }
+        public override DeviceTypeVersionPriority RunningConfigVersion { get { return DeviceTypeVersionPriority.Zalmevan2; } }
 
         /// <summary>
         /// Zalmevan2MonitorDeviceコンストラクタ

@@ -176,7 +176,7 @@ namespace Zalmevan2MonitorModule
             device.Key = key;
             device.AtgSocket = bobSocket;
             // 通信状態を正常に設定
-            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Ok;
+            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected;
             return device;
         }
     }

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Media;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Table;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Navigation;
 using CommonUIInterfaces;

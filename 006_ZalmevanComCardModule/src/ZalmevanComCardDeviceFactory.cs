@@ -16,7 +16,7 @@ namespace ZalmevanComCardModule
     [Export(typeof(IWendyDeviceFactory))]
     
     public class ZalmevanComCardDeviceFactory 
-        : IWendyDeviceFactory
+        : IDeviceFactory, IWendyDeviceFactory
     {
         private readonly ModuleTypes moduleTypes = new ModuleTypes();
         private readonly DeviceSuportDescription zalmevanComCardDescription = new DeviceSuportDescription(new ZalmevanComCardDeviceType(), WendyGroups.Obsolete, 1, "ico_card");
@@ -69,7 +69,7 @@ namespace ZalmevanComCardModule
                        RackNo = rack,
                        SlotNo = slot,
                        XmlKey = key as AtgDeviceKey,
-                       PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Ok,
+                       PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected,
                        AtgSocket = bobSocket
                    };
         }

@@ -22,7 +22,7 @@ namespace ZalmevanMonitorModule
     /// </summary>
     public class ZalmevanMonitorDevice : WendyMonitorDevice
     {
-        public override DeviceTypeVersionPriority RunningConfigVersion => DeviceTypeVersionPriority.V200;
+        public override DeviceTypeVersionPriority RunningConfigVersion => DeviceTypeVersionPriority.Zalmevan;
 
         public ZalmevanMonitorDevice()
             : base()
@@ -204,7 +204,7 @@ namespace ZalmevanMonitorModule
                        SlotNo = slot,
                        Key = key,
                        AtgSocket = atgSocket,
-                       PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Type
+                       PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected
                    };
         }
     }

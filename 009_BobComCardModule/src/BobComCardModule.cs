@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonUIInterface.Navigation;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -11,16 +11,16 @@ using PelraVia.GeneratedCode;
 
 namespace BobComCardModule
 {
-    [Export(typeof(IZallenixConnector))]
-    public class BobComCardConnector : IZallenixConnector
+    [Export(typeof(IAtgConnector))]
+    public class BobComCardConnector : IAtgConnector
     {
         /// <summary>
         /// Probes the card's info block to reject cards with an outdated interface version, then
-        /// always reports IncorrectDevice unless it throws first.
+        /// always reports NOT_CONNECTED unless it throws first.
         /// </summary>
-        public IZallenixConnectionResult Connect(IZallenixComInterface comInterface, ICredentials credentials = null)
+        public IAtgConnectionResult Connect(IAtgComInterface comInterface, ICredentials credentials = null)
         {
-            IZallenixSocket zallenixSocket = comInterface.GetCardConnection(0, 1);
+            IAtgSocket zallenixSocket = comInterface.GetCardConnection(0, 1);
             var dataExchange = new DataExchangeProtocol.DataExchangeImpl();
             dataExchange.Socket = zallenixSocket;
             // To check if card has compatible interfaceversion we are using the info block
@@ -39,14 +39,14 @@ namespace BobComCardModule
             // subscribed on the card connection.
             dataExchange.CleanUp();
             // Only interface version 0.0 counts as deprecated; other versions fall through to
-            // IncorrectDevice.
+            // NOT_CONNECTED.
             if ((infoBlock != null) && infoBlock.Interfaceversion.Major == 0 && infoBlock.Interfaceversion.Minor == 0)
             {
-                throw new ZallenixDeviceisDeprecatedException();
+                throw new AtgDeviceisDeprecatedException();
             }
 
             // The Bob-Base Card does not support authentication
-            return new ZallenixConnectionResult(ConnectionResults.IncorrectDevice);
+            return new AtgConnectionResult(ConnectionResults.NOT_CONNECTED);
         }
     }
 

@@ -8,11 +8,8 @@ using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using ZalmevanComCardModule;
-using CommonUIInterface.Dialog;
-using VelneriaBaseInterface;
-using CommonUIInterface.DialogService;
+using DixonBaseInterface;
 using Prism.Commands;
-using Prism.Services.Dialogs;
 using log4net;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;
@@ -31,7 +28,7 @@ namespace ValdeVia
     /// Device for this card type: adds the developer tabs, a reboot ribbon button and a text
     /// command console with a history of up to 200 entries.
     /// </summary>
-    public class VelneriaComCardDevice : ZalmevanComCardDevice, CommonUIInterface.MainViewLayout.ITabView
+    public class DixonComCardDevice : ZalmevanComCardDevice, CommonUIInterface.MainViewLayout.ITabView
     {
         #region member variables
         private DelegateCommand _logShowCmd;
@@ -89,14 +86,14 @@ namespace ValdeVia
         /// cmdIdx -1 means no history entry is being browsed; the next Next step shows the newest
         /// command.
         /// </summary>
-        public VelneriaComCardDevice() : base()
+        public DixonComCardDevice() : base()
         {
             preCmd = new List<string>();
             preCmdSize = 200;
             this.ResultCollection = new ObservableCollection<string>();
             this._inputCmd = "";
             this.cmdIdx = -1;
-            this.DeviceType = new VelneriaComCardDeviceType();
+            this.DeviceType = new DixonComCardDeviceType();
             this.LogShowCmd = new DelegateCommand(this.LogShow, this.CanLogShow);
             this.GetNextCmd = new DelegateCommand(this.GetNext);
             this.GetPreviousCmd = new DelegateCommand(this.GetPrevious);
@@ -144,9 +141,9 @@ namespace ValdeVia
         {
             // The clone gets the same module type and subtype key, plus a copy of the running
             // config only when one exists.
-            ZalmevanComCardDevice ccDevice = new VelneriaComCardDevice
+            ZalmevanComCardDevice ccDevice = new DixonComCardDevice
             {
-                Key = new DravaRia.ZallenixDeviceKey(this.XmlKey.Modultype, this.XmlKey.Subtype)
+                Key = new DravaRia.AtgDeviceKey(this.XmlKey.Modultype, this.XmlKey.Subtype)
             };
             if(this.RunningConfigGen != null)
             {
@@ -202,7 +199,7 @@ namespace ValdeVia
  
         private void LogShow()
         {
-            this.BusyIndicator.QueueBusyTask(this.LogShowTask, this.LogShowCallback, "Log Show");
+            this.BusyIndicator.QueueBusyTask(InputCmd, this.LogShowTask, this.LogShowCallback, "Log Show", false, false);
             // A command is stored unless it equals the newest entry, so repeated runs of the same
             // text keep one entry. Empty input is stored too.
             if (preCmd.Count == 0)
@@ -220,11 +217,11 @@ namespace ValdeVia
         }
 
 
-        private object LogShowTask(ITaskInfo t)
+        private object LogShowTask(ITaskInfo t, string inputCmd)
         {
             //命令处理登记
             this.CommandExecution.Socket.AddPacketHandler(17, this.Socket_PacketReceived);
-            this.CommandExecution.ExcuteCmd(new Commands.SendText(InputCmd));
+            this.CommandExecution.ExcuteCmd(new Commands.SendText(inputCmd));
             this.CommandExecution.Socket.RemovePacketHandler(this.Socket_PacketReceived);
             return null;
         }
@@ -260,7 +257,7 @@ namespace ValdeVia
         {
             if (ex != null)
             {
-                this.MsgProvider.ShowMsg(this.DisplayName, "Connection failed", ErrorLevelEnum.Alarm, 5);
+                this.MsgProvider.ShowMsg(this.DisplayName, "Connection failed", ErrorLevelEnum.Error, 5);
                 Log.Error(ex, ex);
             }
         }
@@ -347,7 +344,7 @@ namespace ValdeVia
         private bool CanReboot()
         {
             // Reboot needs the card online and the user to hold the ClearCmd right.
-            return OnlineState == CommonDeviceInterface.Device.OnlineStateEnum.Online && this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.ClearCmd);
+            return OnlineState == CommonDeviceInterface.Device.OnlineStateEnum.Online && this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.AdminWrite);
         }
 
         protected override void UpdateEnabledStateOfButtons()
@@ -373,7 +370,7 @@ namespace ValdeVia
         {
             if (ex != null)
             {
-                MsgProvider.ShowMsg(DisplayName, this.I18nResources["lblRebootFailed"] as string, ErrorLevelEnum.Alarm, 5);
+                MsgProvider.ShowMsg(DisplayName, this.I18nResources["lblRebootFailed"] as string, ErrorLevelEnum.Error, 5);
                 Log.Error(ex, ex);
             }
             else

@@ -21,6 +21,7 @@ using FenbeRio.ConfigDifference;
 using FenbeRio.Simulation;
 using FenbeRio.SoftwareSwitches;
 using FenbeRio.StateMachine;
+using WendyMonitorModule.StateMachine;
 using GenericUIModule.ConfirmAndAvoidFurtherDialog;
 using log4net;
 using Prism.Commands;
@@ -132,7 +133,7 @@ namespace FenbeRio
         public virtual Tuple<TunableCheckResult, IEnumerable<Tuple<short, AbstractBlock>>> CheckTunableChanges(IDeviceConfig currentRunningConfig, IDeviceConfig newConfig)
         {
             // Only two WendyConfig instances can be compared; any other combination, including
-            // null, is reported as NotAdaptable with no block list.
+            // null, is reported as NonTunableChanges with no block list.
             if (currentRunningConfig is WendyConfig)
             {
                 if (newConfig is WendyConfig)
@@ -144,7 +145,7 @@ namespace FenbeRio
                 }
             }
 
-            return new Tuple<TunableCheckResult, IEnumerable<Tuple<short, AbstractBlock>>>(TunableCheckResult.NotAdaptable, null);
+            return new Tuple<TunableCheckResult, IEnumerable<Tuple<short, AbstractBlock>>>(TunableCheckResult.NonTunableChanges, null);
         }
 
         public virtual void SendTuningConfigBlocks(IEnumerable<AbstractBlock> tunableBlocksToSend)
@@ -220,7 +221,7 @@ namespace FenbeRio
             try
             {
                 // Does nothing unless the card is running, matching CanActivateSimulationMode.
-                if (OnlineState == OnlineStateEnum.Running)
+                if (OnlineState == OnlineStateEnum.Online)
                 {
                     // Both the warning and the locked-program check sit inside this branch, so
                     // once the warning is suppressed the locked check is skipped too.
@@ -228,7 +229,7 @@ namespace FenbeRio
                     {
                         Tuple<ResultEnum, bool> result = MsgProvider.ShowModalMsg<bool>(I18nResources["lblWarning"] as string,
                             new ConfirmAndAvoidFurtherDialog(I18nResources["msgSimulationModeWarning"] as string),
-                            ButtonSetEnum.OK_Cancel
+                            ButtonSetEnum.OkCancel
                         );
 
                         // Item2 is the dialog's checkbox. It is stored before the Cancel check, so
@@ -279,9 +280,9 @@ namespace FenbeRio
 
         private bool CanActivateSimulationMode()
         {
-            return OnlineState == OnlineStateEnum.Running
+            return OnlineState == OnlineStateEnum.Online
                 && simModel.DialogActive == false
-                && SystemUserHasRight(UserRights.EDIT_RIGHT);
+                && SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         //check if current app has opened sim dialog
@@ -475,7 +476,7 @@ namespace FenbeRio
 
         public virtual AbstractBlock GetSimulationStatusBlock()
         {
-            if (OnlineState == OnlineStateEnum.Running)
+            if (OnlineState == OnlineStateEnum.Online)
             {
                 // Returns null while the card is not running, and also when the cached block is
                 // not a SimulationStatus.

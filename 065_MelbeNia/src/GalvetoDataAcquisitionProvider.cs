@@ -5,8 +5,8 @@ using System;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface;
+using WendyBaseInterface.WendySystem;
 
 namespace MelbeNia
 {
@@ -30,8 +30,8 @@ namespace MelbeNia
 
       // Systems are all refreshed before any device starts, since each ForEach blocks until done;
       // each call takes its own UtcNow.
-      Parallel.ForEach(bodDevices.OfType<IGalvetoSystem>(), x => x.UpdateData(DateTime.UtcNow));
-      Parallel.ForEach(bodDevices.OfType<IGalvetoDevice>(), x => x.UpdateData(DateTime.UtcNow));
+      Parallel.ForEach(bodDevices.OfType<IWendySystem>(), x => x.UpdateData(DateTime.UtcNow));
+      Parallel.ForEach(bodDevices.OfType<IWendyDevice>(), x => x.UpdateData(DateTime.UtcNow));
     }
 
     #endregion Public Methods

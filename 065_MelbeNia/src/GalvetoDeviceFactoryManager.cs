@@ -6,21 +6,21 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Reflection;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using MelbeNia.UnsupportedDevice;
 
 namespace MelbeNia
 {
-  [Export(typeof(IGalvetoDeviceFactoryManager))]
-  public class GalvetoDeviceFactoryManager : IGalvetoDeviceFactoryManager
+  [Export(typeof(IWendyDeviceFactoryManager))]
+  public class GalvetoDeviceFactoryManager : IWendyDeviceFactoryManager
   {
     #region Private Fields
 
     private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
     [Import]
-    private IEnumerable<GalvetoBaseInterface.IGalvetoDeviceFactory> melvazoFactories = null;
+    private IEnumerable<WendyBaseInterface.IWendyDeviceFactory> melvazoFactories = null;
 
     #endregion Private Fields
 
@@ -28,11 +28,11 @@ namespace MelbeNia
 
     /// <summary>
     /// Never returns null: unknown, failing or socket-less devices become an
-    /// UnsupportedGalvetoDevice.
+    /// UnsupportedWendyDevice.
     /// </summary>
-    public IGalvetoDevice CreateDevice(IAtgSocket melvazoSocket, byte rack, byte slot, IDeviceKey key)
+    public IWendyDevice CreateDevice(IAtgSocket melvazoSocket, byte rack, byte slot, IDeviceKey key)
     {
-      IGalvetoDevice createdDevice = null;
+      IWendyDevice createdDevice = null;
       var udState = UnsupportedDeviceState.UnknownDeviceType;
 
       if (melvazoSocket != null)
@@ -70,7 +70,7 @@ namespace MelbeNia
 
       if (createdDevice == null)
       {
-        createdDevice = new UnsupportedGalvetoDevice { RackNo = rack, SlotNo = slot, Key = key, PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Unknown, UDState = udState };
+        createdDevice = new UnsupportedWendyDevice { RackNo = rack, SlotNo = slot, Key = key, PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Unknown, UDState = udState };
       }
 
       return createdDevice;

@@ -4,7 +4,7 @@ using Prism.Ioc;
 using Prism.Modularity;
 using System.ComponentModel.Composition;
 using System.Windows;
-using GalvetoBaseInterface;
+using WendyBaseInterface;
 
 namespace MelbeNia
 {
@@ -35,7 +35,7 @@ namespace MelbeNia
       // Registers this module's shared translations under ModuleKey so its views can resolve them.
       _i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
       // Every GalvetoBaseDevice and subclass shows its own Tooltip property in navigation.
-      navigationManager.AddGetTooltipHandle<GalvetoBaseDevice>((dev) => dev.Tooltip);
+      navigationManager.AddGetTooltipHandle<WendyBaseDevice>((dev) => dev.Tooltip);
     }
 
     /// <summary>

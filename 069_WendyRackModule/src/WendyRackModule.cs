@@ -76,8 +76,8 @@ namespace WendyRackModule
                     var copy = device.CreateVirtualClone() as IRackMountedDevice;
                     copy.RackNo = slot.Parent.RackId;
                     copy.SlotNo = (byte) slot.SlotId;
-                    // Marks the placement as automatic, not user-confirmed.
-                    copy.PositionQuality = PositionQualityEnum.AddAutomatically;
+                    // Marks the placement as the slot the user chose.
+                    copy.PositionQuality = PositionQualityEnum.UserDefined;
 
                     slot.Parent.AddDevice(copy);
                 }

@@ -168,12 +168,12 @@ namespace SeldaRen
                     {
                         if (errorCards.Count > 0)
                         {
-                            _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorCards)));
+                            _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorCards)), ErrorLevelEnum.Warning);
 
                         }
                         if (errorService.Count > 0)
                         {
-                            _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorService)));
+                            _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorService)), ErrorLevelEnum.Warning);
 
                         }
                     });
@@ -306,7 +306,7 @@ namespace SeldaRen
                 {
                     if (errorCards.Count > 0)
                     {
-                        _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorCards)));
+                        _MsgProvider.ShowMsg(string.Format(PropertyHelper.GetLocalizedString("lblConfigure0manually", "SeldaRen"), string.Join(", ", errorCards)), ErrorLevelEnum.Warning);
 
                     }
                 });

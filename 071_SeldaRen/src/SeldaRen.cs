@@ -186,11 +186,11 @@ namespace SeldaRen
       {
         switch (x.ConfigState)
         {
-          case ConfigStateEnum.ConfigStateErrorFactoryDefault:
+          case ConfigStateEnum.factory_default:
             return overlay_cfg_factory_default;
-          case ConfigStateEnum.ConfigStateErrorNeedsMaintenance:
+          case ConfigStateEnum.NeedMaintenance:
             return overlay_cfg_needs_maintenance;
-          case ConfigStateEnum.ConfigStateErrorNotInSync:
+          case ConfigStateEnum.NotInSync:
             return overlay_cfg_not_in_sync;
           default:
             return null;

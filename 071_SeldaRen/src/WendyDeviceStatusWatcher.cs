@@ -93,7 +93,7 @@ namespace SeldaRen
                                     // Only linear gauges, static or not, with a UIPriority of
                                     // exactly 1 appear in the overview. Widgets with any other
                                     // type or priority, or with no priority, are left out.
-                                    if (((type1?.Value == nameof(WidgetType.LinGauge)) || (type1?.Value == nameof(WidgetType.LinGaugeStatic))) && priority != null && priority.Value == 1)
+                                    if (((type1?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeWidgetPaths.UI_TYPE_NAME_FIELDS) || (type1?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeStaticWidgetPaths.UI_TYPE_NAME_FIELDS)) && priority != null && priority.Value == 1)
                                     {
                                         var overviewItem = new GenericUIModule.ViewModels.OverviewItem(widget, pointid, name);
                                         this.OverviewItems.Add(overviewItem);

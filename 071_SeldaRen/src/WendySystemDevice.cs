@@ -19,10 +19,8 @@ using DravaRia.Device;
 using DravaRia.Dialogs;
 using DravaRia.StateMaschine;
 using ZalmevanBaseInterface;
-using ZalmevanBaseInterface.Device;
 using PelraVia.GeneratedCode;
 using CommonAdministrativeInterface.Reporting;
-using CommonCalculationInterface.Calculation;
 using CommonDeviceInterface;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
@@ -43,7 +41,6 @@ using CommonUIInterfaces.Regions;
 using CommonUIInterfaces.UiMessages;
 using DeviceUtilityConfigureModule.Helper;
 using DixonBaseInterface;
-using DixonBaseInterface.Device;
 using log4net;
 using Prism.Commands;
 using Prism.Events;
@@ -452,7 +449,7 @@ namespace SeldaRen
                 catch
                 {
                 }
-                return CommonDeviceInterface.Device.ConfigStateEnum.NoState;
+                return CommonDeviceInterface.Device.ConfigStateEnum.Unknown;
             }
         }
 
@@ -539,7 +536,7 @@ namespace SeldaRen
                 catch
                 {
                 }
-                return StateEnum.Maintenance;
+                return StateEnum.OnlineNeedsMaintenance;
             }
         }
 
@@ -552,20 +549,20 @@ namespace SeldaRen
                 // to a fixed state, and unlisted values map to Maintenance.
                 switch (OnlineState)
                 {
-                    case OnlineStateEnum.Disabled:
-                        return StateEnum.Maintenance;
-                    case OnlineStateEnum.Inactive:
+                    case OnlineStateEnum.Maintenance:
+                        return StateEnum.OnlineNeedsMaintenance;
+                    case OnlineStateEnum.Offline:
                         return StateEnum.Error;
-                    case OnlineStateEnum.Active:
+                    case OnlineStateEnum.Authenticating:
                         return StateEnum.Warning;
                     case OnlineStateEnum.Unknown:
-                        return StateEnum.NoState;
+                        return StateEnum.Unknown;
                     case OnlineStateEnum.Connecting:
                         return StateEnum.Busy;
-                    case OnlineStateEnum.Connected:
+                    case OnlineStateEnum.Online:
                         return InnerState;
                 }
-                return StateEnum.Maintenance;
+                return StateEnum.OnlineNeedsMaintenance;
             }
         }
 
@@ -658,7 +655,7 @@ namespace SeldaRen
 
         public bool IsUserAllowedToChangeFirmware()
         {
-            return HasUserRight(UserRights.ZacsWriting);
+            return HasUserRight(UserRights.FirmwareUpdates_KeySwitch);
         }
 
         [XmlIgnore]
@@ -906,7 +903,7 @@ namespace SeldaRen
             var i = 0;
             // Waits up to about one second, in ten steps of 100 ms, for IP devices to leave
             // Disabled before their addresses are read.
-            while (devices.Any(x => x.OnlineState == OnlineStateEnum.Disabled) && i++ < 10)
+            while (devices.Any(x => x.OnlineState == OnlineStateEnum.Maintenance) && i++ < 10)
             {
                 Thread.Sleep(100);
             }
@@ -1081,9 +1078,9 @@ namespace SeldaRen
 
         static bool IsRackAddable(IRackDevice rack)
         {
-            // A rack can be added only if none of its devices is a com card with a type other than
-            // None.
-            return rack.GetAllDevice().OfType<IComCardDeviceType>().All(x => x.ComCardDeviceType == ComCardDeviceType.None);
+            // A rack can be added only if none of its devices is a com card of another type than
+            // this system's classic com card (A6500CC).
+            return rack.GetAllDevice().OfType<IComCardDeviceType>().All(x => x.ComCardDeviceType == ComCardDeviceType.A6500CC);
         }
 
         public bool CanHold(IDevice device)
@@ -1281,14 +1278,14 @@ namespace SeldaRen
         {
             // Disconnecting is offered only for non-FTDI links that are connected, connecting,
             // active or in error.
-            return AtgComInterface != null && !IsConnectedViaFtdi() && (OnlineState == OnlineStateEnum.Connected || OnlineState == OnlineStateEnum.InError || OnlineState == OnlineStateEnum.Connecting || OnlineState == OnlineStateEnum.Active);
+            return AtgComInterface != null && !IsConnectedViaFtdi() && (OnlineState == OnlineStateEnum.Online || OnlineState == OnlineStateEnum.OnlineError || OnlineState == OnlineStateEnum.Connecting || OnlineState == OnlineStateEnum.Authenticating);
         }
 
         private bool CanConnect()
         {
             // Connecting is offered for a real system with no com interface yet, or one whose link
             // is inactive, and only while no connect is running.
-            return !executingConnect && !Key.IsVirtual && (AtgComInterface == null || OnlineState == OnlineStateEnum.Inactive);
+            return !executingConnect && !Key.IsVirtual && (AtgComInterface == null || OnlineState == OnlineStateEnum.Offline);
         }
 
         [XmlIgnore]
@@ -1413,7 +1410,7 @@ namespace SeldaRen
 
         private bool CanSetTime()
         {
-            return OnlineState == OnlineStateEnum.Connected && HasUserRight(UserRights.SetTime);
+            return OnlineState == OnlineStateEnum.Online && HasUserRight(UserRights.AdminWrite);
         }
 
         private void SetTime()
@@ -1437,13 +1434,13 @@ namespace SeldaRen
             }
             else
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgSetTimeOk"] as string);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgSetTimeOk"] as string, ErrorLevelEnum.Info);
             }
         }
 
         private bool CanSetPassword()
         {
-            return OnlineState == OnlineStateEnum.Connected;
+            return OnlineState == OnlineStateEnum.Online;
         }
 
         private string _password = "";
@@ -1457,7 +1454,7 @@ namespace SeldaRen
                 // The old password from the dialog becomes the credentials for the command that
                 // sets the new one.
                 _password = result.Item2.OldPassword;
-                BusyIndicator.QueueBusyTask(new SetPassword(result.Item2.OldPassword, result.Item2.NewPassword), SetPasswordTask, SetPasswordCallback, Strings["lblSetPassword"] as string);
+                BusyIndicator.QueueBusyTask(new SetPassword(result.Item2.OldPassword, result.Item2.NewPassword), SetPasswordTask, SetPasswordCallback, Strings["lblSetPassword"] as string, false, false);
             }
         }
 
@@ -1476,7 +1473,7 @@ namespace SeldaRen
             }
             else
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgSetPasswordOk"] as string);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgSetPasswordOk"] as string, ErrorLevelEnum.Info);
             }
         }
 
@@ -1487,7 +1484,7 @@ namespace SeldaRen
 
         private bool CanResetPassword()
         {
-            return IsPwdProtected && OnlineState == OnlineStateEnum.Connected;
+            return IsPwdProtected && OnlineState == OnlineStateEnum.Online;
         }
 
         private void ResetPassword()
@@ -1500,7 +1497,7 @@ namespace SeldaRen
             {
                 _password = result.Item2;
                 // A reset is a SetPassword command with an empty new password.
-                BusyIndicator.QueueBusyTask(new SetPassword(result.Item2, ""), ResetPasswordTask, ResetPasswordCallback, Strings["lblResetPassword"] as string);
+                BusyIndicator.QueueBusyTask(new SetPassword(result.Item2, ""), ResetPasswordTask, ResetPasswordCallback, Strings["lblResetPassword"] as string, false, false);
             }
         }
 
@@ -1519,27 +1516,27 @@ namespace SeldaRen
             }
             else
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgResetPasswordOk"] as string);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgResetPasswordOk"] as string, ErrorLevelEnum.Info);
             }
         }
 
 
         private bool CanSetLicense()
         {
-            return OnlineState == OnlineStateEnum.Connected && HasUserRight(UserRights.Nervenheilanstalt);
+            return OnlineState == OnlineStateEnum.Online && HasUserRight(UserRights.ManageLicense);
         }
 
         private void SetLicense()
         {
             var msgProvider = CommonServiceLocator.ServiceLocator.Current.GetInstance<IMsgProvider>();
-            var setLicenseDialog = new License.EnterLicenseDialog();
+            var setLicenseDialog = new SyvaTec.License.EnterLicenseDialog { DataContext = new SyvaTec.License.EnterLicenseViewmodel() };
             setLicenseDialog.Viewmodel.AvailableComcards = GetAllDevice().OfType<ILicenseApplicableDevice>();
             var result = msgProvider.ShowModalMsg<string>(Strings["lblSetLicense"] as string, setLicenseDialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info);
             if (result.Item1 == ResultEnum.Ok)
             {
                 // The license goes to the com card chosen in the dialog, through that card's own
                 // socket.
-                BusyIndicator.QueueBusyTask(Tuple.Create<IWendyCommand, IAtgSocket>(new SetLicense(result.Item2), setLicenseDialog.Viewmodel.SelectedComcard.AtgSocket), SetLicenseTask, SetLicenseCallback, Strings["lblSetLicense"] as string);
+                BusyIndicator.QueueBusyTask(Tuple.Create<IWendyCommand, IAtgSocket>(new SetLicense(result.Item2), setLicenseDialog.Viewmodel.SelectedComcard.AtgSocket), SetLicenseTask, SetLicenseCallback, Strings["lblSetLicense"] as string, false, false);
             }
         }
 
@@ -1562,7 +1559,7 @@ namespace SeldaRen
             }
             else
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgSetLicenseOk"] as string);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgSetLicenseOk"] as string, ErrorLevelEnum.Info);
             }
         }
 
@@ -1736,7 +1733,7 @@ namespace SeldaRen
                     ServiceGlobal global = null;
                     // Blocks are read only from devices that are online, connecting or in error.
                     // Read failures are logged and leave the fallback values.
-                    if (device.OnlineState == OnlineStateEnum.Connected || device.OnlineState == OnlineStateEnum.Connecting || device.OnlineState == OnlineStateEnum.InError)
+                    if (device.OnlineState == OnlineStateEnum.Online || device.OnlineState == OnlineStateEnum.Connecting || device.OnlineState == OnlineStateEnum.OnlineError)
                     {
                         try
                         {
@@ -1823,8 +1820,8 @@ namespace SeldaRen
             return Services.SystemLog.SystemLogExtensionExtended.LogEventHelper.WriteDevSystemInfoToFile(firstStillAlive, firstAlive?.Item1?.SlotNo, lastStillAlive, lastAlive?.Item1?.SlotNo, fileName, this);
         }
 
-        public SystemProgramState CurrentSystemProgramState => SystemProgramState.None;
+        public SystemProgramState CurrentSystemProgramState => SystemProgramState.Unknown;
 
-        public SystemDeviceType SystemDeviceType => SystemDeviceType.WendySystem;
+        public SystemDeviceType SystemDeviceType => SystemDeviceType.SystemForA6500CC;
     }
 }

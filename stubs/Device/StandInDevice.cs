@@ -7,13 +7,24 @@
 //   and packets to the card addresses (rack << 8 | slot; the com card itself is 0-1);
 // - it holds the cards it is given at its start with their containers, and keeps what the program
 //   writes into them while it runs.
-// The card protocols are not answered here: a card connection's packets go to the handler registered
-// for their protocol id in CardProtocols (none yet); packets to an absent card or protocol get no answer.
+// A card connection's packets go to the handler registered for their protocol id in CardProtocols;
+// packets to an absent card or protocol get no answer. The stand-in answers as every card does:
+// - data exchange (68's protocol 18): blocks and containers read and written (a block is found in
+//   any container of the card), registrations accepted;
+// - the Dixon cards' multi-block write (043's command 20 of protocol 18: block count, then the
+//   blocks): all blocks written, or none when one is not held; a test switches the card's refusal
+//   (MultiBlocksRefusal: 7 authorisation required, 22 system program locked, 23 validation failed);
+// - card commands (protocol 17, 064's command classes): set time, set password (the new password
+//   with the hash of new and current password; the card keeps it), enable telnet, reboot, and the
+//   developer console's text, whose reply is the text back;
+// - when started as a legacy card (Legacy), only 009's data exchange (protocol 2, get block) instead
+//   of protocol 18.
 //
-// Run: dotnet run --project stubs/Device -- [port] [folder]
-//   port   TCP port on 127.0.0.1, 4838 by default
-//   folder one subfolder per card, named "<rack>-<slot>" (e.g. "0-1", "0-3"), holding that card's
-//          container files (the bytes of AtgContainer.GetBytes())
+// Run: dotnet run --project stubs/Device -- [port] [folder] [--legacy]
+//   port     TCP port on 127.0.0.1, 4838 by default
+//   folder   one subfolder per card, named "<rack>-<slot>" (e.g. "0-1", "0-3"), holding that card's
+//            container files (the bytes of AtgContainer.GetBytes())
+//   --legacy the cards answer as legacy com cards
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,13 +32,17 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using AtgCommonModule.AtgComInterface;
 using CommonServiceLocator;
 using DravaRia;
 using DravaRia.AtgCommunication;
+using IxveRa.Commands;
 using PelraVia;
+using WendyProtocolModule.EnhancedDataExechangeProtocol;
+using LegacyGetBlockCmd = BobComCardModule.DataExchangeProtocol.GetBlockCmd;
 
 namespace DeviceStandIn
 {
@@ -44,6 +59,15 @@ namespace DeviceStandIn
         public byte Slot { get; }
         public ushort Address => (ushort)((Rack << 8) | Slot);
         public Dictionary<ushort, AtgContainer> Containers { get; } = new Dictionary<ushort, AtgContainer>();
+
+        /// <summary>The password of the card's commands; empty: none set.</summary>
+        public string Password { get; set; } = "";
+        /// <summary>The time the program set last (SetTime).</summary>
+        public DateTime? Time { get; set; }
+        public bool TelnetEnabled { get; set; }
+        public int Reboots { get; set; }
+        /// <summary>The error the card answers a multi-block write with; 0: it takes the blocks.</summary>
+        public uint MultiBlocksRefusal { get; set; }
     }
 
     /// <summary>
@@ -65,6 +89,12 @@ namespace DeviceStandIn
         private readonly List<TcpClient> _clients = new List<TcpClient>();
         private volatile bool _running;
 
+        // answers of the card protocols: error codes as 068 reads them
+        private const uint Ok = 0;
+        private const uint InvalidBlock = 1;
+        private const uint InvalidContainer = 2;
+        private const uint Unauthorized = 7;
+
         public StandInDevice(int port, IEnumerable<Card> cards, string name = "Device stand-in")
         {
             Port = port;
@@ -75,11 +105,21 @@ namespace DeviceStandIn
                 Cards[0x0001] = new Card(0, 1);
             }
             _listener = new TcpListener(IPAddress.Loopback, port);
+            CardProtocols[(ushort)DataType.EnhancedDataExechange] = DataExchange;
+            CardProtocols[CommandProtocol] = Command;
+            CardProtocols[LegacyProtocol] = LegacyDataExchange;
         }
 
         public int Port { get; }
         public string Name { get; }
         public IDictionary<ushort, Card> Cards { get; }
+
+        /// <summary>The cards answer as legacy com cards: 009's protocol only.</summary>
+        public bool Legacy { get; set; }
+
+        // protocol ids of the card commands (068 CommandExecutionImpl) and of 009's data exchange
+        private const ushort CommandProtocol = 17;
+        private const ushort LegacyProtocol = 2;
 
         /// <summary>The card protocols by protocol id; later issues register theirs here.</summary>
         public IDictionary<ushort, CardPacketHandler> CardProtocols { get; } = new Dictionary<ushort, CardPacketHandler>();
@@ -190,6 +230,177 @@ namespace DeviceStandIn
             return answers;
         }
 
+        /// <summary>
+        /// 068's data exchange: request cmd id, sequence number, payload; answer cmd id, sequence
+        /// number, 32-bit error code, payload.
+        /// </summary>
+        private IEnumerable<(ushort, byte[])> DataExchange(Card card, byte[] packet)
+        {
+            if (Legacy)
+            {
+                yield break;
+            }
+            var cmd = (ExchangeCmd)BitConverter.ToUInt16(packet, 0);
+            byte[] payload = packet.Skip(4).ToArray();
+            uint error = Ok;
+            byte[] answer = new byte[0];
+            lock (card)
+            {
+                switch (cmd)
+                {
+                    case ExchangeCmd.Fi_GetBlock:
+                        AbstractBlock block = FindBlock(card, payload[0], payload[1]);
+                        if (block == null)
+                        {
+                            error = InvalidBlock;
+                        }
+                        else
+                        {
+                            answer = block.GetBlockBytes();
+                        }
+                        break;
+                    case ExchangeCmd.Fi_SetBlock:
+                        AbstractBlock written = AbstractBlock.GetBlockFrom(payload).First();
+                        AtgContainer holder = card.Containers.Values.FirstOrDefault(c => c.AllBlocks.Any(b => b.Item2.Address == written.Address));
+                        if (holder == null)
+                        {
+                            error = InvalidBlock;
+                        }
+                        else
+                        {
+                            holder.SetBlock(written.Address, written);
+                        }
+                        break;
+                    case ExchangeCmd.Fi_GetContainer:
+                        ushort id = BitConverter.ToUInt16(payload, 0);
+                        if (card.Containers.TryGetValue(id, out AtgContainer container))
+                        {
+                            answer = container.GetBytes();
+                        }
+                        else
+                        {
+                            error = InvalidContainer;
+                        }
+                        break;
+                    case ExchangeCmd.Fi_SetContainer:
+                        AtgContainer received = AtgContainer.FromBytes(payload);
+                        card.Containers[received.Index] = received;
+                        break;
+                    case (ExchangeCmd)20:
+                        // 043's multi-block write: block count (32 bits), then the blocks
+                        List<AbstractBlock> blocks = AbstractBlock.GetBlockFrom(payload.Skip(4).ToArray()).ToList();
+                        List<AtgContainer> holders = blocks.Select(b => card.Containers.Values.FirstOrDefault(c => c.AllBlocks.Any(x => x.Item2.Address == b.Address))).ToList();
+                        if (card.MultiBlocksRefusal != Ok)
+                        {
+                            error = card.MultiBlocksRefusal;
+                        }
+                        else if (blocks.Count != BitConverter.ToInt32(payload, 0) || holders.Contains(null))
+                        {
+                            error = InvalidBlock;
+                        }
+                        else
+                        {
+                            for (int i = 0; i < blocks.Count; i++)
+                            {
+                                holders[i].SetBlock(blocks[i].Address, blocks[i]);
+                            }
+                        }
+                        break;
+                    case ExchangeCmd.Fi_RegisterNotification:
+                    case (ExchangeCmd)10:
+                        // registrations and their release are accepted
+                        break;
+                    default:
+                        yield break;
+                }
+            }
+            yield return ((ushort)DataType.EnhancedDataExechange, Reply(packet, BitConverter.GetBytes(error), answer));
+        }
+
+        /// <summary>
+        /// The card commands (068's command execution, 064's commands), answered as the data
+        /// exchange is.
+        /// </summary>
+        private IEnumerable<(ushort, byte[])> Command(Card card, byte[] packet)
+        {
+            ushort cmdId = BitConverter.ToUInt16(packet, 0);
+            byte[] payload = packet.Skip(4).ToArray();
+            uint error = Ok;
+            byte[] answer = new byte[0];
+            lock (card)
+            {
+                if (cmdId == ComCardCommandIds.SET_TIME)
+                {
+                    var time = new SetTime(DateTime.MinValue);
+                    ByteSerializer.ByteSerializer.FillFields(time, payload);
+                    card.Time = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Min, time.Sec, (int)(time.MicroSec / 1000));
+                }
+                else if (cmdId == ComCardCommandIds.SET_PASSWORD)
+                {
+                    // new password (32 bytes, zero-terminated) and SHA1 of new and current password
+                    string newPassword = Encoding.UTF8.GetString(payload, 0, 32).TrimEnd('\0');
+                    byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(newPassword + card.Password));
+                    if (hash.SequenceEqual(payload.Skip(32).Take(20)))
+                    {
+                        card.Password = newPassword;
+                    }
+                    else
+                    {
+                        error = Unauthorized;
+                    }
+                }
+                else if (cmdId == ComCardCommandIds.ENABLE_TELNET_SERVICE)
+                {
+                    card.TelnetEnabled = true;
+                }
+                else if (cmdId == new Reboot().GetCmdId())
+                {
+                    card.Reboots++;
+                }
+                else if (cmdId == new ValdeVia.Commands.SendText("").GetCmdId())
+                {
+                    // the console: the text comes back
+                    answer = Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(payload).TrimEnd('\0'));
+                }
+                else
+                {
+                    yield break;
+                }
+            }
+            yield return (CommandProtocol, Reply(packet, BitConverter.GetBytes(error), answer));
+        }
+
+        /// <summary>
+        /// 009's data exchange of a legacy com card: get block only; the error code has 16 bits.
+        /// </summary>
+        private IEnumerable<(ushort, byte[])> LegacyDataExchange(Card card, byte[] packet)
+        {
+            if (!Legacy || BitConverter.ToUInt16(packet, 0) != new LegacyGetBlockCmd(0, 0, 0).CmdId)
+            {
+                yield break;
+            }
+            AbstractBlock block;
+            lock (card)
+            {
+                block = FindBlock(card, packet[4], packet[5]);
+            }
+            yield return (LegacyProtocol, block == null
+                ? Reply(packet, BitConverter.GetBytes((ushort)InvalidBlock), new byte[0])
+                : Reply(packet, BitConverter.GetBytes((ushort)Ok), block.GetBlockBytes()));
+        }
+
+        private static AbstractBlock FindBlock(Card card, byte component, byte index)
+        {
+            return card.Containers.Values.SelectMany(c => c.AllBlocks).Select(b => b.Item2)
+                .FirstOrDefault(b => b.ComponentAddr == component && b.Index == index);
+        }
+
+        /// <summary>The request's cmd id and sequence number, then the error code and the payload.</summary>
+        private static byte[] Reply(byte[] request, byte[] error, byte[] payload)
+        {
+            return request.Take(4).Concat(error).Concat(payload).ToArray();
+        }
+
         private void Announce()
         {
             var packet = new byte[AnnouncementLength];
@@ -258,15 +469,17 @@ namespace DeviceStandIn
 
         public static int Main(string[] args)
         {
+            bool legacy = args.Contains("--legacy");
+            args = args.Where(a => a != "--legacy").ToArray();
             int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
             var cards = new List<Card>();
+            UseProgramBlocks();
             if (args.Length > 1)
             {
-                UseProgramBlocks();
                 cards = LoadCards(args[1]);
             }
 
-            using (var device = new StandInDevice(port, cards))
+            using (var device = new StandInDevice(port, cards) { Legacy = legacy })
             {
                 device.Start();
                 Console.WriteLine("Device stand-in on 127.0.0.1:{0}, cards {1}; Ctrl+C ends it.", port,

@@ -36,7 +36,7 @@ namespace DravaRia.AtgCommunication
         {
             return bsonDoc.GetElementValue<T>(path);
         }
-        public T GetValueOrFallback<T>(string path, T fallbackValue)
+        public T GetValueOrFallback<T>(string path, T fallbackValue = default)
         {
             return bsonDoc.GetElementValueOrFallback(path, fallbackValue);
         }

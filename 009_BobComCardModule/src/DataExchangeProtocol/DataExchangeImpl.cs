@@ -1,7 +1,8 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using log4net;
 using System;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -18,7 +19,7 @@ namespace BobComCardModule.DataExchangeProtocol
         private readonly object socketMutex = new object();
         private const int DATA_EXCHANGE_TIMEOUT = 5000;
         private static readonly ILog Log = LogManager.GetLogger(typeof(DataExchangeImpl));
-        private IZallenixSocket socket;
+        private IAtgSocket socket;
         private List<AbstractDataExchangeCmd> pendingCmd = new List<AbstractDataExchangeCmd>();
         private ushort seqNoCounter;
         private System.Timers.Timer timeouttimer;
@@ -62,7 +63,7 @@ namespace BobComCardModule.DataExchangeProtocol
         /// <summary>
         /// Gets or sets the socket used for communication.
         /// </summary>
-        public IZallenixSocket Socket
+        public IAtgSocket Socket
         {
             get
             {
@@ -276,7 +277,7 @@ namespace BobComCardModule.DataExchangeProtocol
                 // A reply with a non-zero error code still sets Done, so it is raised here rather
                 // than as a timeout.
                 if (cmd.ErrorCode != 0)
-                    throw new DataExchangeException(cmd.ErrorCode, "", cmd.ErrorException);
+                    throw new EnhancedDataExchangeException(cmd.ErrorCode, "", cmd.ErrorException);
 
                 return cmd.Result;
             }

@@ -1,5 +1,6 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using System;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using System.Linq;
 
 namespace BobComCardModule.DataExchangeProtocol
@@ -55,10 +56,10 @@ namespace BobComCardModule.DataExchangeProtocol
             else
             {
                 // Every other non-zero code, including 0xFFFF for a lost connection, becomes a
-                // generic DataExchangeException.
-                ErrorException = new DataExchangeException(ErrorCode, "");
+                // generic EnhancedDataExchangeException.
+                ErrorException = new EnhancedDataExchangeException(ErrorCode, "");
                 if (Callback != null)
-                    Callback(new DataExchangeException(this.ErrorCode, ""), null);
+                    Callback(new EnhancedDataExchangeException(this.ErrorCode, ""), null);
             }
         }
 

@@ -1,11 +1,12 @@
 using System;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace BobComCardModule.DataExchangeProtocol
 {
     /// <summary>
     /// Thrown data carries the component id and index of the block the card rejected.
     /// </summary>
-    public class InvalidBlockException : DataExchangeException
+    public class InvalidBlockException : EnhancedDataExchangeException
     {
         private const String ErrorFormat = "Block (c:{0} i:{1}) is invalid";
         /// <summary>

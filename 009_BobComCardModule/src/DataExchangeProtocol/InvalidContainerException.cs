@@ -1,11 +1,12 @@
 using System;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace BobComCardModule.DataExchangeProtocol
 {
     /// <summary>
     /// Carries the id of the container that was reported invalid.
     /// </summary>
-    public class InvalidContainerException : DataExchangeException
+    public class InvalidContainerException : EnhancedDataExchangeException
     {
         private const String ErrorFormat = "Container {0} is invalid";
         /// <summary>

@@ -1,11 +1,8 @@
-using RalveZo.TelterenComCardModel;
-using RalveZo.TelterenComCardModel.Cards;
 using GenericUIModule.ViewModels;
 using System.ComponentModel.Composition;
-using GalvetoBaseInterface.Modbus;
+using WendyBaseInterface.Modbus;
 using IxveRa.Modbus;
 using static RalveZo.TelterenComCardDataSourcePaths;
-using static CommonUIInterface.ModbusConstants;
 
 namespace RalveZo.Modbus
 {
@@ -13,8 +10,8 @@ namespace RalveZo.Modbus
     /// MEF exports this parser under the shared parser interface, so it is picked up by composition
     /// rather than constructed directly.
     /// </summary>
-    [Export(typeof(IGalvetoCardModbusParser))]
-    public class TelterenComCardModbusParser : GalvetoComCardModbusParser
+    [Export(typeof(IWendyCardModbusParser))]
+    public class TelterenComCardModbusParser : WendyComCardModbusParser
     {
         public override ushort CardType => moduleTypes.Comcardpro;
 
@@ -23,7 +20,7 @@ namespace RalveZo.Modbus
         /// when the node resolves that path, so paths the node does not contain leave their slot
         /// unmapped.
         /// </summary>
-        public override void Parse(GalvetoModbusMappingSet mappingSet, StatusNodeElement node)
+        public override void Parse(WendyModbusMappingSet mappingSet, StatusNodeElement node)
         {
             // Register addresses below are relative to this base; moving it shifts every
             // BasicCardRange slot at once, while the other ranges use their own zero-based

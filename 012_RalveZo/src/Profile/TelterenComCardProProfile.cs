@@ -8,34 +8,25 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using DravaRia.AtgCommunication;
-using DravaRia.ConnectionHandler;
-using DravaRia.Types;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using GarnoTor;
-using RalveZo.Profile.CommunicationServices;
 using RalveZo.Profile.Groups;
 using RalveZo.Profile.OPCData;
 using RalveZo.Profile.WidgetData;
 using BsonParser;
-using CommonDeviceInterface.Bob;
-using CommonDeviceInterface.Common;
 using CommonDeviceInterface.LogEvent;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonProjectInterface.CommonProject.Software;
 using CommonUIInterface.Properties;
 using ValdeVia.Profile;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using WendyBaseInterface;
-using WendyBaseInterface.ClassMap;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.i18n;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyProject.Installation.BackupManager;
-using IxveRa.Common;
 using IxveRa.Profile;
 using WendyProfileModule;
 using static GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths;
@@ -296,8 +287,8 @@ namespace RalveZo.Profile
         {
             // CPU and memory are written for each LAN status block, giving one widget per CPU,
             // under the keys lblCpu1 and lblCpu2.
-            WriteCpuInfo(bson, GuiWidgetOrder.LBL_CPU1, "lblCpu1", TelterenComCardAddress.Lan1Status);
-            WriteCpuInfo(bson, GuiWidgetOrder.LBL_CPU2, "lblCpu2", TelterenComCardAddress.Lan2Status);
+            WriteCpuInfo(bson, GuiWidgetOrder.COMCARDPRO_CPU1, "lblCpu1", TelterenComCardAddress.Lan1Status);
+            WriteCpuInfo(bson, GuiWidgetOrder.COMCARDPRO_CPU2, "lblCpu2", TelterenComCardAddress.Lan2Status);
         }
 
         private static void WriteCpuInfo(BsonDocument bson, GuiWidgetOrder widgetOrder, string widgetNameLblKey, BlockAddress<ComCardProStatus> blockAddress)
@@ -337,7 +328,7 @@ namespace RalveZo.Profile
             var RxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._RS485InterfaceInfo._BytesReceived);
             var TxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._RS485InterfaceInfo._BytesSend);
             var ErrDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._RS485InterfaceInfo._Errors);
-            WriteInterfaceInfo(bson, widgetPath, "lblRS485Interface", GuiWidgetOrder.RS485_INTERFACE, RxDSource, TxDSource, ErrDSource);
+            WriteInterfaceInfo(bson, widgetPath, "lblRS485Interface", GuiWidgetOrder.COMCARDPRO_RS485_INTERF, RxDSource, TxDSource, ErrDSource);
 
             // Channels 2 and 3 both use the EthernetInterface widget name and the same order, but
             // read the LAN1 and LAN2 status blocks respectively.
@@ -345,19 +336,19 @@ namespace RalveZo.Profile
             RxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._EthernetInterfaceInfo._BytesReceived);
             TxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._EthernetInterfaceInfo._BytesSend);
             ErrDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._EthernetInterfaceInfo._Errors);
-            WriteInterfaceInfo(bson, widgetPath, "lblEthernetInterface", GuiWidgetOrder.ETHERNET_INTERFACE, RxDSource, TxDSource, ErrDSource);
+            WriteInterfaceInfo(bson, widgetPath, "lblEthernetInterface", GuiWidgetOrder.COMCARDPRO_ETHERNET_INTERF, RxDSource, TxDSource, ErrDSource);
 
             widgetPath = "GUI.Channels.3.Widgets.EthernetInterface";
             RxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._EthernetInterfaceInfo._BytesReceived);
             TxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._EthernetInterfaceInfo._BytesSend);
             ErrDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._EthernetInterfaceInfo._Errors);
-            WriteInterfaceInfo(bson, widgetPath, "lblEthernetInterface", GuiWidgetOrder.ETHERNET_INTERFACE, RxDSource, TxDSource, ErrDSource);
+            WriteInterfaceInfo(bson, widgetPath, "lblEthernetInterface", GuiWidgetOrder.COMCARDPRO_ETHERNET_INTERF, RxDSource, TxDSource, ErrDSource);
 
             widgetPath = "GUI.Channels.4.Widgets.USBInterface";
             RxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._USBInterfaceInfo._BytesReceived);
             TxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._USBInterfaceInfo._BytesSend);
             ErrDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._USBInterfaceInfo._Errors);
-            WriteInterfaceInfo(bson, widgetPath, "lblUSBInterface", GuiWidgetOrder.USB_INTERFACE, RxDSource, TxDSource, ErrDSource);
+            WriteInterfaceInfo(bson, widgetPath, "lblUSBInterface", GuiWidgetOrder.COMCARDPRO_USB_INTERF, RxDSource, TxDSource, ErrDSource);
 
             // The USB and Modbus RTU interfaces share channel 4 and are told apart only by widget
             // name.
@@ -365,7 +356,7 @@ namespace RalveZo.Profile
             RxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUInterfaceInfo._BytesReceived);
             TxDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUInterfaceInfo._BytesSend);
             ErrDSource = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUInterfaceInfo._Errors);
-            WriteInterfaceInfo(bson, widgetPath, "lblModbusRTUInterface", GuiWidgetOrder.MODBUS_RTU_INTERFACE, RxDSource, TxDSource, ErrDSource);
+            WriteInterfaceInfo(bson, widgetPath, "lblModbusRTUInterface", GuiWidgetOrder.COMCARDPRO_MODBUS_RTU_INTERF, RxDSource, TxDSource, ErrDSource);
         }
 
         protected override void WriteServiceInfos(BsonDocument bson)
@@ -377,7 +368,7 @@ namespace RalveZo.Profile
             bson.SetElement("GUI.Channels.1.Name.TT", "lblGeneralStates");
 
             widgetPath = "GUI.Channels.1.Widgets.ActiveCC";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetPath, 1, GuiWidgetOrder.ACTIVE_CC, "lblRedundancy");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetPath, 1, GuiWidgetOrder.COMCARDPRO_REDUNDANCY, "lblRedundancy");
             var activeCcDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._StatusFlags, 4, sh._REDUNDANCY_ACTIVE);
             bson.SetElement(widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblEnabled");
             bson.SetElement(widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("1", 1) + ".DS", activeCcDsrc);
@@ -398,14 +389,14 @@ namespace RalveZo.Profile
             // License validity is a 1-byte field checked against mask 255, so any nonzero byte
             // counts as valid.
             var licenseValidDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.LicenseStatus, s => s._IsValid, 1, 255);
-            WriteServiceInfo(bson, widgetPath, "lblLicenseAvailable", GuiWidgetOrder.LICENCE_SRV, null, licenseValidDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblLicenseAvailable", GuiWidgetOrder.COMCARDPRO_LICENSE, null, licenseValidDsrc, null, 1);
 
             widgetPath = "GUI.Channels.1.Widgets.DataDiode";
             var dataDiodeDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._StatusFlags, 4, sh._DATA_DIODE_ACTIVE_CARD);
-            WriteServiceInfo(bson, widgetPath, "lblDataDiode", GuiWidgetOrder.DATA_DIODE_SRV, null, dataDiodeDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblDataDiode", GuiWidgetOrder.COMCARDPRO_DATA_DIODE, null, dataDiodeDsrc, null, 1);
 
             widgetPath = "GUI.Channels.1.Widgets.KeySwitch";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetPath, 1, GuiWidgetOrder.KEY_SWITCH_SRV, "lblKeySwitch");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetPath, 1, GuiWidgetOrder.COMCARDPRO_KEY_SWITCH, "lblKeySwitch");
             var keySwitchDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._StatusFlags, 4, sh._KEY_SWITCH_UNLOCKED);
             bson.SetElement(widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblKeySwitchLocked");
             bson.SetElement(widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("1", 1) + ".DS", keySwitchDsrc);
@@ -425,7 +416,7 @@ namespace RalveZo.Profile
             bson.SetElement("GUI.Channels.2.Name.TT", "lblLan1");
             widgetPath = "GUI.Channels.2.Widgets.Lan1Enabled";
             var lan1EnabledDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._StatusFlags, 4, sh._LAN_ENABLED);
-            WriteServiceInfo(bson, widgetPath, "lblLan1", GuiWidgetOrder.LAN1_ENABLED, null, lan1EnabledDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblLan1", GuiWidgetOrder.COMCARDPRO_LAN_1, null, lan1EnabledDsrc, null, 1);
 
             widgetPath = "GUI.Channels.2.Widgets.ModbusTCPSrv";
             var lan1ModbusTcpConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusTCPServiceInfo._ConnectionCount);
@@ -433,34 +424,34 @@ namespace RalveZo.Profile
             // field.
             var lan1ModbusTcpServiceDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusTCPServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan1ModbusTcpConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusTCPServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblModbusTCPService", GuiWidgetOrder.MODBUS_TCP_SRV, lan1ModbusTcpConnectionCountDsrc, lan1ModbusTcpServiceDsrc, lan1ModbusTcpConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblModbusTCPService", GuiWidgetOrder.COMCARDPRO_LAN_1_MODBUS_TCP, lan1ModbusTcpConnectionCountDsrc, lan1ModbusTcpServiceDsrc, lan1ModbusTcpConnectedDsrc, 1);
 
             widgetPath = "GUI.Channels.2.Widgets.OpcUASrv";
             var lan1OpcConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._OpcUAServiceInfo._ConnectionCount);
             var lan1OpcServiceDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan1OpcConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblOPCUAService", GuiWidgetOrder.OpcUA_SRV, lan1OpcConnectionCountDsrc, lan1OpcServiceDsrc, lan1OpcConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblOPCUAService", GuiWidgetOrder.COMCARDPRO_LAN_1_OPC_UA, lan1OpcConnectionCountDsrc, lan1OpcServiceDsrc, lan1OpcConnectedDsrc, 1);
 
             widgetPath = "GUI.Channels.2.Widgets.WebServerSrv";
             var lan1WebServerDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._WebServerServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
-            WriteServiceInfo(bson, widgetPath, "lblWebServer", GuiWidgetOrder.WEB_SERVER_SRV, null, lan1WebServerDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblWebServer", GuiWidgetOrder.COMCARDPRO_WEB_SERVER, null, lan1WebServerDsrc, null, 1);
 
 
             widgetPath = "GUI.Channels.2.Widgets.MachineStudioSrv";
             var lan1MachineStudioConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._MachineStudioServiceInfo._ConnectionCount);
             var lan1MachineStudioDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._MachineStudioServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan1MachineStudioConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._MachineStudioServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblMachineStudioService", GuiWidgetOrder.MACHINE_STUDIO_SRV_LAN1, lan1MachineStudioConnectionCountDsrc, lan1MachineStudioDsrc, lan1MachineStudioConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblMachineStudioService", GuiWidgetOrder.COMCARDPRO_MACHINE_STUDIO, lan1MachineStudioConnectionCountDsrc, lan1MachineStudioDsrc, lan1MachineStudioConnectedDsrc, 1);
 
             widgetPath = "GUI.Channels.2.Widgets.AtgService";
             var lan1AtgConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._CollectionTaskServiceInfo._ConnectionCount);
             var lan1AtgDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._CollectionTaskServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan1AtgConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._CollectionTaskServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblAtgService", GuiWidgetOrder.ATG_SRV_LAN1, lan1AtgConnectionCountDsrc, lan1AtgDsrc, lan1AtgConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblAtgService", GuiWidgetOrder.COMCARDPRO_ATG_SERVICE, lan1AtgConnectionCountDsrc, lan1AtgDsrc, lan1AtgConnectedDsrc, 1);
 
             widgetPath = "GUI.Channels.2.Widgets.DiscoverySrv";
             var discoveryDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._DiscoveryServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
-            WriteServiceInfo(bson, widgetPath, "lblAutoDiscovery", GuiWidgetOrder.DISCOVERY_SRV, null, discoveryDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblAutoDiscovery", GuiWidgetOrder.COMCARDPRO_AUTO_DISCOVERY, null, discoveryDsrc, null, 1);
 
             //card side 3
             bson.SetElement("GUI.Channels.3.Name.TT", "lblLan2");
@@ -468,19 +459,19 @@ namespace RalveZo.Profile
 
             widgetPath = "GUI.Channels.3.Widgets.Lan2Enabled";
             var lan2EnabledDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._StatusFlags, 4, sh._LAN_ENABLED);
-            WriteServiceInfo(bson, widgetPath, "lblLan2", GuiWidgetOrder.LAN2_ENABLED, null, lan2EnabledDsrc, null, 1);
+            WriteServiceInfo(bson, widgetPath, "lblLan2", GuiWidgetOrder.COMCARDPRO_LAN_2, null, lan2EnabledDsrc, null, 1);
 
             widgetPath = "GUI.Channels.3.Widgets.OpcUASrv";
             var lan2OpcConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._OpcUAServiceInfo._ConnectionCount);
             var lan2OpcServiceDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan2OpcConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblOPCUAService", GuiWidgetOrder.OpcUA_SRV, lan2OpcConnectionCountDsrc, lan2OpcServiceDsrc, lan2OpcConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblOPCUAService", GuiWidgetOrder.COMCARDPRO_LAN_2_OPC_UA, lan2OpcConnectionCountDsrc, lan2OpcServiceDsrc, lan2OpcConnectedDsrc, 1);
 
             widgetPath = "GUI.Channels.3.Widgets.ModbusTCPSrv";
             var lan2ModbusTcpConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._ModbusTCPServiceInfo._ConnectionCount);
             var lan2ModbusTcpServiceDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._ModbusTCPServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var lan2ModbusTcpConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan2Status, s => s._ModbusTCPServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
-            WriteServiceInfo(bson, widgetPath, "lblModbusTCPService", GuiWidgetOrder.MODBUS_TCP_SRV, lan2ModbusTcpConnectionCountDsrc, lan2ModbusTcpServiceDsrc, lan2ModbusTcpConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblModbusTCPService", GuiWidgetOrder.COMCARDPRO_LAN_2_MODBUS_TCP, lan2ModbusTcpConnectionCountDsrc, lan2ModbusTcpServiceDsrc, lan2ModbusTcpConnectedDsrc, 1);
 
             //card side 4
             bson.SetElement("GUI.Channels.4.Name.TT", "lblExternalInterfaces");
@@ -489,14 +480,14 @@ namespace RalveZo.Profile
             var usbConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._StatusFlags, 4, sh._USB_CONNECTED);
             // USB passes only a connected source and uses 2 rather than 1 as the last argument,
             // unlike every other service widget here.
-            WriteServiceInfo(bson, widgetPath, "lblUsb", GuiWidgetOrder.USB_SRV, null, null, usbConnectedDsrc, 2);
+            WriteServiceInfo(bson, widgetPath, "lblUsb", GuiWidgetOrder.COMCARDPRO_USB, null, null, usbConnectedDsrc, 2);
 
             widgetPath = "GUI.Channels.4.Widgets.ModbusRTUSrv";
             var m1RtuConnectionCountDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUServiceInfo._ConnectionCount);
             var m1RtuServiceDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUServiceInfo._Service_Flags, 2, (uint)sc.Service_Active);
             var m1RtuConnectedDsrc = BlockDataSourceHelper.CreateBlockDataSource(TelterenComCardAddress.Lan1Status, s => s._ModbusRTUServiceInfo._Service_Flags, 2, (uint)sc.Service_Connected);
 
-            WriteServiceInfo(bson, widgetPath, "lblModbusRTUService", GuiWidgetOrder.ModbusRTU_SRV, m1RtuConnectionCountDsrc, m1RtuServiceDsrc, m1RtuConnectedDsrc, 1);
+            WriteServiceInfo(bson, widgetPath, "lblModbusRTUService", GuiWidgetOrder.COMCARD_MODBUS_RTU, m1RtuConnectionCountDsrc, m1RtuServiceDsrc, m1RtuConnectedDsrc, 1);
 
             // The system name is written to the helper area so the status view can show it beside
             // the channels.

@@ -1,9 +1,6 @@
 using CommonCalculationInterface;
 using CommonUIInterfaces.UiMessages;
-using CommonUIInterfaces.ViewModel;
-using CommonUIInterfaces.ViewService;
 using CommonDeviceInterfaces.Device;
-using DeviceUtilityConfigureModule.ExclusiveDeviceIds;
 using Prism.Commands;
 using Prism.Mvvm;
 using System;

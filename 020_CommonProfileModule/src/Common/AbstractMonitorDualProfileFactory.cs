@@ -10,8 +10,8 @@ namespace CommonProfileModule.Common
 
   using CommonDeviceInterfaces.Device;
 
-  using CommonProfileModule.Profile;
-  using CommonProfileModule.Profile.Dual;
+  using global::CommonProfileModule.Profile;
+  using global::CommonProfileModule.Profile.Dual;
 
   using WendyBaseInterface;
   using WendyBaseInterface.Config;

@@ -138,7 +138,7 @@ namespace CommonProfileModule.Modbus
 
             // Both channels share byte register 0. Channel 1 writes from bit 0 and channel 2 from
             // bit 8, which matches the destinationBit chosen in the switch.
-            node.MapUid(channelText + "PhysicalQuantity", x => set.UMCardAnalysisPhysicalQuantityDataRange.AddUInt8Mapping(0, x, destination: destinationBit));
+            node.MapUid(channelText + "PhysicalQuantity", x => set.UMCardAnalysisPhysicalQuantityDataRange.AddUInt8Mapping(0, x, destinationBit: destinationBit));
         }
     }
 }

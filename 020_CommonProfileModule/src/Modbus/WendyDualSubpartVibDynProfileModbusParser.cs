@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using CommonProfileModule;
 using GenericUIModule.ViewModels;
-using WendyBaseInterface.IntDTO;
 using WendyBaseInterface.Modbus;
 
 namespace CommonProfileModule.Modbus
@@ -96,7 +95,7 @@ namespace CommonProfileModule.Modbus
             node.MapUid($"{pathPrefix}Value0P", x => set.UMCardSpecialValuesDataRange.AddFloat32Mapping((ushort)((channel - 1) * 2), x));
 
             // Messgrößentypwert
-            node.MapUid($"{pathPrefix}Measurement.PhysicalQuantity", x => set.UMCardMeasurementPhysicalQuantityDataRange.AddUInt8Mapping(0, x, 1, 0, destinationBit));
+            node.MapUid($"{pathPrefix}Measurement.PhysicalQuantity", x => set.UMCardMeasurementPhysicalQuantityDataRange.AddUInt8Mapping(0, x, 1f, 0f, destinationBit));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using CommonProfileModule;
 using GenericUIModule.ViewModels;
-using WendyBaseInterface.IntDTO;
 using WendyBaseInterface.Modbus;
 
 namespace CommonProfileModule.Modbus

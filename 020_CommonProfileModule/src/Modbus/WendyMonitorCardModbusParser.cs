@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WendyBaseInterface.Modbus;
 using System.ComponentModel.Composition;
-using WendyBaseInterface.OPC;
 using PelraVia.GeneratedCode;
 
 namespace CommonProfileModule.Modbus
@@ -150,14 +149,14 @@ namespace CommonProfileModule.Modbus
 
             // Both physical quantities share register 57. Channel 1 uses the bits starting at 0
             // and channel 2 the bits starting at 8, so the two 8-bit values never overlap.
-            node.MapUid(PhysicalQuantity_Ch1, x => set.BasicCardRange.AddUInt8Mapping((ushort)(cardbaseAddr + 27), x, 1, 0, 0));
-            node.MapUid(PhysicalQuantity_Ch2, x => set.BasicCardRange.AddUInt8Mapping((ushort)(cardbaseAddr + 27), x, 1, 0, 8));
+            node.MapUid(PhysicalQuantity_Ch1, x => set.BasicCardRange.AddUInt8Mapping((ushort)(cardbaseAddr + 27), x, 1f, 0f, 0));
+            node.MapUid(PhysicalQuantity_Ch2, x => set.BasicCardRange.AddUInt8Mapping((ushort)(cardbaseAddr + 27), x, 1f, 0f, 8));
             
             //Modbus Commands Coil
-            node.MapUid("Command.LimitMultiplier", x => set.CardCommandsCoilRange.AddBooleanMapping(0, x, 0, optional: true));
-            node.MapUid("Command.Bypass", x => set.CardCommandsCoilRange.AddBooleanMapping(1, x, 0, optional: true));
-            node.MapUid("Command.BypassDO1To2", x => set.CardCommandsCoilRange.AddBooleanMapping(2, x, 0, optional: true));
-            node.MapUid("Command.BypassDO4To5", x => set.CardCommandsCoilRange.AddBooleanMapping(3, x, 0, optional: true));
+            node.MapUid("Command.LimitMultiplier", x => set.CardCommandsCoilRange.AddBooleanMapping(0, x, 0, writable: true));
+            node.MapUid("Command.Bypass", x => set.CardCommandsCoilRange.AddBooleanMapping(1, x, 0, writable: true));
+            node.MapUid("Command.BypassDO1To2", x => set.CardCommandsCoilRange.AddBooleanMapping(2, x, 0, writable: true));
+            node.MapUid("Command.BypassDO4To5", x => set.CardCommandsCoilRange.AddBooleanMapping(3, x, 0, writable: true));
             // One operation mode command is spread over three coils, 4 to 6, and the last argument
             // tells each coil apart as 0, 1 or 2.
             node.MapUid("Command.OperationMode", x => set.CardCommandsCoilRange.AddBooleanMapping(4, x, 0, true, 0));

@@ -242,25 +242,25 @@ namespace CommonProfileModule.Profile
       switch (SelectedPeakVueFilter)
       {
         case PeakVueFilterEnum.BP_20_150:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 20;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 150;
           break;
 
         case PeakVueFilterEnum.BP_50_300:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 50;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 300;
           break;
 
         case PeakVueFilterEnum.BP_100_600:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 100;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 600;
           break;
 
         case PeakVueFilterEnum.BP_500_1000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 500;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 1000;
           break;
@@ -268,37 +268,37 @@ namespace CommonProfileModule.Profile
         // High-pass entries use only the lower cutoff. The upper cutoff is written as 0, and this
         // 0 is also what the metadata UpperFilterLimit reports.
         case PeakVueFilterEnum.HP_500:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 500;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
 
         case PeakVueFilterEnum.HP_1000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 1000;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
 
         case PeakVueFilterEnum.HP_2000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 2000;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
 
         case PeakVueFilterEnum.HP_5000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 5000;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
 
         case PeakVueFilterEnum.HP_10000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 10000;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
 
         case PeakVueFilterEnum.HP_15000:
-          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.HighPass;
+          peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 15000;
           peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0;
           break;
@@ -322,7 +322,7 @@ namespace CommonProfileModule.Profile
 
       // The measurement bandwidth filter is written with all-zero order and cutoffs, independent
       // of the acquisition filter chosen above.
-      peakVue.Measpeakvue.Bandwidthsettings.Type = FilterType.BandPass;
+      peakVue.Measpeakvue.Bandwidthsettings.Type = FilterType.BUTT_BANDPASS;
       peakVue.Measpeakvue.Bandwidthsettings.Order = 0;
       peakVue.Measpeakvue.Bandwidthsettings.Ripple = 0;
       peakVue.Measpeakvue.Bandwidthsettings.Damping = 0;
@@ -348,13 +348,13 @@ namespace CommonProfileModule.Profile
       // The default trigger mode and every entry of the per-mode array get identical trigger
       // source, value and speed. Adding modes therefore needs no extra handling, because the loop
       // covers the whole array length.
-      peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.DdtFlag;
+      peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
       peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourcevalue = speedstarttriggervalue;
       peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Speedvalue = 2950;
       int num2 = peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode.Length;
       for (int i = 0; i < num2; i++)
       {
-        peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourceselect = TriggerModeTypes.DdtFlag;
+        peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
         peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourcevalue = speedstarttriggervalue;
         peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Speedvalue = 2950;
       }
@@ -374,7 +374,7 @@ namespace CommonProfileModule.Profile
       // Meta Data
       BsonDocument metaData = ProfileHelper.GetStatusMetaData(container);
       // Id
-      metaData.SetElement(this.AnalyseIdPath + ".C", (UInt16)ChartDataTypeEnum.PeakVue);
+      metaData.SetElement(this.AnalyseIdPath + ".C", (UInt16)3);
       // Name
       metaData.SetElement(this.AnalyseNamePath + ".C", "PeakVue");
         
@@ -382,7 +382,7 @@ namespace CommonProfileModule.Profile
       string chartTypePath = this.MetaDataDataPath + ".Analysis.PeakVue";
       // The block address combines the PeakVue status type with this channel, so each channel's
       // value source points at its own block.
-      BlockAddress blockAddress = new BlockAddress((byte)STATUS_DATA_TYPE.PEAKVUE, (byte)this.ChannelNumber, 0);
+      BlockAddress blockAddress = new BlockAddress(BlockAddress.COMPONENT_PEAKVUE_STATUS, (byte)this.ChannelNumber, 0);
       metaData.SetElement(chartTypePath + ".Value.DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataPeakVue, float>(blockAddress, blk => blk._Zero2Peak, null, null));
       metaData.SetElement(chartTypePath + ".Value.U", i18nManager.GetUnitId(PeakVueUnit));
 

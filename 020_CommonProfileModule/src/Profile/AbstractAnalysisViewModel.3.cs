@@ -1,22 +1,18 @@
 using System.Windows.Controls;
 
 using DravaRia.AtgCommunication;
-using DravaRia.AtgProfile;
 
-using PelraVia.AtgProfile;
 using PelraVia.GeneratedCode;
 
 using CommonDAVFramework.Attributes;
 
 using CommonUIInterfaces.I18n;
 
-using CommonProfileModule.Interfaces;
 
 using Prism.Mvvm;
 using PelraVia.DefaultDataDescriptions;
 using WendyProfileModule.Interfaces;
 using WendyProfileModule;
-using CommonUIInterfaces.I18n.Enum;
 
 namespace CommonProfileModule.Profile
 {
@@ -55,7 +51,7 @@ namespace CommonProfileModule.Profile
             // Band analysis uses a Hanning window, while WriteEnergyInBandsToContainer uses
             // FlatTop. The read checks tell the two apart by this window and by the evaluation
             // type.
-            analysisBand.Fftsetting.Windowtype = WindowTypes.Hanning;
+            analysisBand.Fftsetting.Windowtype = WindowTypes.HANNING;
             analysisBand.Fftsetting.Numberofaverages = 2;
             // Evaluation type 1 marks band analysis. Energy in bands writes 2, so a container
             // written by WriteEnergyInBandsToContainer fails ReadBandAnalysisFromContainer here.
@@ -313,7 +309,7 @@ namespace CommonProfileModule.Profile
 
             // Hanning is required, so settings written by WriteEnergyInBandsToContainer with
             // FlatTop are rejected here.
-            if (analysisBand.Fftsetting.Windowtype != WindowTypes.Hanning)
+            if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING)
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException(
                     "analysisBand.Fftsetting.Windowtype");
             // The number of averages must be exactly 2, matching what both write methods store.
@@ -363,7 +359,7 @@ namespace CommonProfileModule.Profile
             analysisBand.Fftsetting.Blocksize = (short)2048;
             // FlatTop takes the place of Hanning here. ReadBandAnalysisFromContainer will throw on
             // this value.
-            analysisBand.Fftsetting.Windowtype = WindowTypes.FlatTop;
+            analysisBand.Fftsetting.Windowtype = WindowTypes.FLAT_TOP;
             analysisBand.Fftsetting.Numberofaverages = (short)2;
             // Evaluation type 2 here, compared with 1 in WriteBandAnalysisToContainer, is the
             // second value that tells the two analysis kinds apart in the stored block.

@@ -4,7 +4,7 @@ namespace CommonProfileModule.Profile {
     using PelraVia.GeneratedCode;
     using BsonParser;
     using CommonDAVFramework;
-    using CommonProfileModule.Profile.Dual;
+    using global::CommonProfileModule.Profile.Dual;
     using CommonUIInterface.I18n;
     using CommonUIInterfaces.I18n;
     using log4net;
@@ -100,35 +100,35 @@ namespace CommonProfileModule.Profile {
             string bandPath = MetaDataDataPath + ".Analysis";
             // Band N reads element N-1 of Bndvalues from the status block at the channel's
             // address; the index and the "EnergyInBandN" key must stay in step.
-            statusMetaData.SetElement(bandPath + ".EnergyInBand1.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[0].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand1.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[0]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand1.Value.U", unitID);
 
             // EnergyInBand2:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand2.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[1].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand2.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[1]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand2.Value.U", unitID);
 
             // EnergyInBand3:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand3.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[2].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand3.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[2]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand3.Value.U", unitID);
 
             // EnergyInBand4:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand4.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[3].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand4.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[3]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand4.Value.U", unitID);
 
             // EnergyInBand5:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand5.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[4].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand5.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[4]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand5.Value.U", unitID);
 
             // EnergyInBand6:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand6.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[5].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand6.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[5]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand6.Value.U", unitID);
 
             // EnergyInBand7:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand7.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[6].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand7.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[6]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand7.Value.U", unitID);
 
             // EnergyInBand8:
-            statusMetaData.SetElement(bandPath + ".EnergyInBand8.Value.DS", BlockDataSourceHelper.CreateBlockDataSource((StatusAnalysis block) => block.Bndvalues[7].Data, SourceAddrVibration));
+            statusMetaData.SetElement(bandPath + ".EnergyInBand8.Value.DS", BlockDataSourceHelper.CreateBlockDataSource(SourceAddrVibration, (StatusAnalysis block) => block._PeakValues[7]));
             statusMetaData.SetElement(bandPath + ".EnergyInBand8.Value.U", unitID);
 
             // ---------------------- Band limits -----------------------------
@@ -256,6 +256,26 @@ namespace CommonProfileModule.Profile {
         }
 
         /// <summary>
+        /// Writes the order analysis metadata (analysis id 1, name) with the physical quantity of
+        /// the order peaks to the container.
+        /// </summary>
+        /// <param name="container">The container.</param>
+        /// <param name="vibrMeasViewModel">The viberation measurement view model that uses this analysis.</param>
+        protected void WriteOrderAnalysisMetadataToContainer(AtgContainer container, AbstractVibrationMeasurementViewModel vibrMeasViewModel) {
+            Ii18nManager i18NManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<Ii18nManager>();
+
+            // Without an order analysis view model, or without its peak unit, unit id 0 is used.
+            IOrderAnalysis orderAnalysis = vibrMeasViewModel as IOrderAnalysis;
+            ushort unitID = orderAnalysis?.PeakUnitId == null ? (ushort)0 : i18NManager.GetUnitId(orderAnalysis.PeakUnitId);
+
+            BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
+            statusMetaData.SetElement(AnalyseIdPath + ".C", (ushort)1);
+            statusMetaData.SetElement(AnalyseNamePath + ".C", "Order");
+            WritePhysicalQuantity(statusMetaData, unitID);
+            ProfileHelper.SetStatusMetaData(container, statusMetaData);
+        }
+
+        /// <summary>
         /// Writes No Metadata Analysis to container.
         /// </summary>
         /// <param name="container">The container the ise configured to.</param>
@@ -282,10 +302,7 @@ namespace CommonProfileModule.Profile {
             // The physical quantity is derived from the unit id, so unit id 0 from a missing
             // IBandAnalysis also decides the quantity written here.
             PhysicalQuantity pq = Units.GetPhysicalQuantity(unitId);
-            // Builds the path from ChannelNumber directly, without the fallback in
-            // MetaDataDataPath; for channel 3 this writes under "Data.Channel3" while the band
-            // data went to "Data.Channel1".
-            bson.SetElement("Data.Channel" + ChannelNumber.ToString() + ".Analysis.PhysicalQuantity.C", (byte)pq.Id);
+            bson.SetElement(MetaDataDataPath + ".Analysis.PhysicalQuantity.C", (byte)pq.Id);
         }
     }
 

@@ -1,12 +1,8 @@
 using DravaRia.AtgCommunication;
-using DravaRia.AtgMeasurementProcessing.EnergyInBand;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.Profile.Dual;
-using CommonProfileModule.Resources.Style;
-using CommonProfileModule.Utils;
-using CommonUIInterface.DavSelectionValidation;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -61,10 +57,10 @@ namespace CommonProfileModule.Profile
             switch (ChannelNumber)
             {
                 case 1:
-                    ret.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$", "CommonProfileModule", "lblAnalysis1", OverviewColumn.Col28, (ChannelEnum)ChannelNumber, GroupType.Expander));
+                    ret.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$", "CommonProfileModule", "lblAnalysis1", OverviewColumn.Processing, (ChannelEnum)ChannelNumber, GroupType.Analysis));
                     break;
                 case 2:
-                    ret.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$", "CommonProfileModule", "lblAnalysis2", OverviewColumn.Col28, (ChannelEnum)ChannelNumber, GroupType.Expander));
+                    ret.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$", "CommonProfileModule", "lblAnalysis2", OverviewColumn.Processing, (ChannelEnum)ChannelNumber, GroupType.Analysis));
                     break;
             }
 

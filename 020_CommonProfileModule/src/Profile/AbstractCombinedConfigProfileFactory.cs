@@ -1,12 +1,8 @@
 using CommonDeviceInterface.Profile;
 using CommonUIInterface;
-using CommonUIInterface.UI.ViewInterface;
 using Prism.Ioc;
 using System.Windows.Controls;
 using WendyBaseInterface;
-using WendyBaseInterface.Profile;
-using WendyBaseInterface.Registry;
-using WendyBaseInterface.WendyConfiguration;
 using WendyBaseInterface.WendyProfile;
 
 #pragma warning disable 618

@@ -8,13 +8,8 @@ using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterface;
-using CommonUIInterface.AdditionalConfiguration;
-using CommonUIInterface.Helper;
-using CommonUIInterface.UI.ViewInterface;
 using Prism.Ioc;
 using WendyMonitorModule;
-using WendyMonitorModule.Common;
-using WendyProfileModule.Amp;
 using WendyProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 

@@ -167,7 +167,7 @@ namespace CommonProfileModule.Profile
 
         protected virtual void AddExternalBlockingFunctions(ObservableCollection<WendyMonitorFunctionProperty> allFunctions)
         {
-            _ExternBlockingFct = new WendyMonitorFunctionProperty(FunctionId.ExternBlocking, _ba_ExternBlockingFct, "CommonProfileModule", "lblBypass");
+            _ExternBlockingFct = new WendyMonitorFunctionProperty(FunctionId.BYPASS, _ba_ExternBlockingFct, "CommonProfileModule", "lblBypass");
             PropertyChangedEventManager.AddHandler(_ExternBlockingFct, _bypass_PropertyChanged, string.Empty);
             allFunctions.Add(_ExternBlockingFct);
             // Provide bypass function to OPC Data
@@ -187,13 +187,13 @@ namespace CommonProfileModule.Profile
         }
         protected override ObservableCollection<WendyMonitorFunctionProperty> CreateAllAvailableFunctions()
         {
-            _ResetLatchCh1Fct = new WendyMonitorFunctionProperty(FunctionId.ResetLatch, _ba_ResetLatchCh1Fct, "CommonProfileModule", "lblResetlatchout1");
-            _ResetLatchCh2Fct = new WendyMonitorFunctionProperty(FunctionId.ResetLatchCh2, _ba_ResetLatchCh2Fct, "CommonProfileModule", "lblResetlatchout2");
-            _ResetLatchAll = new WendyMonitorFunctionProperty(FunctionId.ResetLatchAll, _ba_ResetLatchAll, "CommonProfileModule", "lblResetlatchall") { AddToDigitalIn = false };
-            _IdentifyFct = new WendyMonitorFunctionProperty(FunctionId.Identify, _ba_AuthentFct, "CommonProfileModule", "lblIdentify");
-            _GwmFct = new WendyMonitorFunctionProperty(FunctionId.GwmMultiplier, _ba_GwmFct, "CommonProfileModule", "lblLimitLevelMultiplier");
-            _SnapShot = new WendyMonitorFunctionProperty(FunctionId.InstantaneousValues, _ba_SnapShot, "CommonProfileModule", "lblSnapShot") { AddToDigitalIn = false };
-            _evtTrigger = new FunctionPropertyTrigger(FunctionId.EventTriggerDigitalIn, _ba_EvtTrigger, "CommonProfileModule", "lblDigitalinaseventtrigger") { Din1Enabled = false };
+            _ResetLatchCh1Fct = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1, _ba_ResetLatchCh1Fct, "CommonProfileModule", "lblResetlatchout1");
+            _ResetLatchCh2Fct = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2, _ba_ResetLatchCh2Fct, "CommonProfileModule", "lblResetlatchout2");
+            _ResetLatchAll = new WendyMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL, _ba_ResetLatchAll, "CommonProfileModule", "lblResetlatchall") { AddToDigitalIn = false };
+            _IdentifyFct = new WendyMonitorFunctionProperty(FunctionId.AUTHEND, _ba_AuthentFct, "CommonProfileModule", "lblIdentify");
+            _GwmFct = new WendyMonitorFunctionProperty(FunctionId.GWM, _ba_GwmFct, "CommonProfileModule", "lblLimitLevelMultiplier");
+            _SnapShot = new WendyMonitorFunctionProperty(FunctionId.GET_SNAPSHOT, _ba_SnapShot, "CommonProfileModule", "lblSnapShot") { AddToDigitalIn = false };
+            _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger, "CommonProfileModule", "lblDigitalinaseventtrigger") { Din1Enabled = false };
             _evtTrigger.PropertyChanged += _evtTrigger_PropertyChanged;
             _Key1Fct = new WendyMonitorKey1FunctionProperty("CommonProfileModule", "lblKey1");
             _Key1Fct.PropertyChanged += _KeyFct_PropertyChanged;
@@ -476,11 +476,11 @@ namespace CommonProfileModule.Profile
             // The key assignment is stored only as pin type: ActiveHigh on pin 1 or 2 means the
             // key is on that pin. ReadDigitalInputsFromContainer reverses this, so both methods
             // must keep the same mapping.
-            din1.Pintype = _Key1Fct.UseDin1 ? PinType.ActiveHigh : PinType.ActiveLow;
+            din1.Pintype = _Key1Fct.UseDin1 ? PinType.TACH : PinType.INPUT;
             din1.Polarity = true;
             din1.Debouncetimems = DebounceTimeMs;
             var din2 = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, 2, 0));
-            din2.Pintype = _Key2Fct.UseDin2 ? PinType.ActiveHigh : PinType.ActiveLow;
+            din2.Pintype = _Key2Fct.UseDin2 ? PinType.TACH : PinType.INPUT;
             din2.Polarity = true;
             din2.Debouncetimems = DebounceTimeMs;
             //
@@ -491,7 +491,7 @@ namespace CommonProfileModule.Profile
             for (byte din3to5 = 3; din3to5 <= 5; ++din3to5)
             {
                 var din3to5Block = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, (byte)din3to5, 0));
-                din3to5Block.Pintype = PinType.ActiveLow;  // Default
+                din3to5Block.Pintype = PinType.INPUT;  // Default
                 din3to5Block.Polarity = true;
                 din3to5Block.Debouncetimems = DebounceTimeMs;
             }
@@ -502,9 +502,9 @@ namespace CommonProfileModule.Profile
             var din1 = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, 1, 0));
             // Key state is read back from pin type alone, before the fixed-setting checks, so keys
             // are already set even when a later check throws.
-            _Key1Fct.UseDin1 = (din1.Pintype == PinType.ActiveHigh);
+            _Key1Fct.UseDin1 = (din1.Pintype == PinType.TACH);
             var din2 = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, 2, 0));
-            _Key2Fct.UseDin2 = (din2.Pintype == PinType.ActiveHigh);
+            _Key2Fct.UseDin2 = (din2.Pintype == PinType.TACH);
             //
             // Pins 3 to 5 are intended for future "user pin" functions and are typically not set by the config.
             // So no verification of these pins will be made (accept whatever the user has selected).
@@ -530,7 +530,7 @@ namespace CommonProfileModule.Profile
                 for (byte din3to5 = 3; din3to5 <= 5; ++din3to5)
                 {
                     var din3to5Block = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, (byte)din3to5, 0));
-                    if (din3to5Block.Pintype != PinType.ActiveLow)
+                    if (din3to5Block.Pintype != PinType.INPUT)
                     {
                         throw new ProfileConstandException(nameof(DigitalIn) + "." + nameof(din3to5Block.Pintype));
                     }
@@ -574,7 +574,7 @@ namespace CommonProfileModule.Profile
                     // The stored function id may be either this trigger's id or NoFunction;
                     // anything else fails the load, unless ProfileHelper.checkInactive() returns
                     // true, which skips the check.
-                    if (fctBlock.Funcid != trigger.FunctionId && fctBlock.Funcid != FunctionId.NoFunction)
+                    if (fctBlock.Funcid != trigger.FunctionId && fctBlock.Funcid != FunctionId.OFF)
                     {
                         throw new ProfileConstandException(nameof(Function) + "." + nameof(fctBlock.Funcid));
                     }
@@ -740,7 +740,7 @@ namespace CommonProfileModule.Profile
             int uiOrderCounter = 400;
             // Only functions that are shown on the digital-input page, assigned to a pin, and have
             // a real function id get a report row. Rows are numbered from 400 in collection order.
-            var funcs = AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.NoFunction);
+            var funcs = AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.OFF);
             foreach (var item in funcs)
             {
                 retVal.Add(new ReportItem()

@@ -14,10 +14,7 @@ using WendyProfileModule.Common;
 using WendyProfilModule.Groups;
 using CommonDAVFramework.Helper;
 using CommonProfileModule.Profile.DigitalOutputSubparts;
-using CommonUIInterface.Controlling;
-using CommonUIInterfaces.Localisation;
 using CommonUIInterfaces.I18n;
-using CommonUIInterfaces.Controlling.ConfigGroup;
 using System.Collections.ObjectModel;
 using System.Windows;
 using CommonDeviceInterface.Profile;
@@ -25,7 +22,6 @@ using WendyBaseInterface.WendyProfile;
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
 using BsonParser;
-using CommonDAVFramework.Common;
 using System.Linq.Expressions;
 using Prism.Mvvm;
 
@@ -118,7 +114,7 @@ namespace CommonProfileModule.Profile
 
       InitSubpartViewModels();
 
-      ba_basisInfo = new BlockAddress(AtgBlockType.Config.ToByte(), 1, 0);
+      ba_basisInfo = new BlockAddress((byte)10, 1, 0);
 
       // The output number picks the fixed hardware mapping blocks, LED display blocks and the tag
       // that marks this output's calc blocks. Only 1 and 2 are mapped; any other number leaves the
@@ -129,9 +125,9 @@ namespace CommonProfileModule.Profile
           tag = 0x41;
 
           // Output Signals
-          ba_digitalOutCOK = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 3, 0);
-          ba_digitalOutAlert = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 2, 0);
-          ba_digitalOutDanger = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 1, 0);
+          ba_digitalOutCOK = new BlockAddress((byte)8, 3, 0);
+          ba_digitalOutAlert = new BlockAddress((byte)8, 2, 0);
+          ba_digitalOutDanger = new BlockAddress((byte)8, 1, 0);
           // LEDs
           ba_ledGreen = new BlockAddress((byte)9, 1, 0);
           ba_ledRed = new BlockAddress((byte)9, 3, 0);
@@ -141,9 +137,9 @@ namespace CommonProfileModule.Profile
           tag = 0x42;
 
           // Output Signals
-          ba_digitalOutCOK = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 6, 0);
-          ba_digitalOutAlert = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 5, 0);
-          ba_digitalOutDanger = new BlockAddress(AtgBlockType.HwMapping.ToByte(), 4, 0);
+          ba_digitalOutCOK = new BlockAddress((byte)8, 6, 0);
+          ba_digitalOutAlert = new BlockAddress((byte)8, 5, 0);
+          ba_digitalOutDanger = new BlockAddress((byte)8, 4, 0);
           // LEDs
           ba_ledGreen = new BlockAddress((byte)9, 2, 0);
           ba_ledRed = new BlockAddress((byte)9, 4, 0);
@@ -154,8 +150,8 @@ namespace CommonProfileModule.Profile
       }
 
       // CircuitMode needs some translation
-      AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.energized, @"CommonProfileModule"));
-      AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.deEnergized, @"CommonProfileModule"));
+      AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, @"CommonProfileModule"));
+      AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, @"CommonProfileModule"));
       SelectedCircuitMode = AvailableCircuitMode.FirstOrDefault();
 
       this.InitChangeDetector();
@@ -266,7 +262,7 @@ namespace CommonProfileModule.Profile
       //select UI element
       var uiCreationFunc = GetUICreationFunc();
 
-      _cfgGroup = new I18nProfileConfigGroup(@"CommonProfileModule", ResKeyGroupName, uiCreationFunc, this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Output, Channel = MeasureChannel, Type = GroupType.Digital }, GetReportItems);
+      _cfgGroup = new I18nProfileConfigGroup(@"CommonProfileModule", ResKeyGroupName, uiCreationFunc, this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Output, Channel = MeasureChannel, Type = GroupType.DigitalOutput }, GetReportItems);
       // The group check level is the worst level among the subparts available for the selected
       // feeder.
       _cfgGroup.CheckLevel = CheckResult.GetWorst(DigitalOutputSubparts.Where(x => x.FunctionAvailable).Select(x => x.CheckLevel));
@@ -417,7 +413,7 @@ namespace CommonProfileModule.Profile
       BasisInfo basisInfo = container.GetBlock<BasisInfo>(ba_basisInfo);
 
       // Alert-Logic-Or-Calc
-      var ret = ProfileHelper.AllocBlocks<LogicBlock>(container, AtgBlockType.Calc.ToByte(), 2, x => x.Tag = tag);
+      var ret = ProfileHelper.AllocBlocks<LogicBlock>(container, (byte)13, 2, x => x.Tag = tag);
       var logicOrAlert = ret[AlertOr];
       var logicOrDanger = ret[DangerOr];
 
@@ -436,8 +432,8 @@ namespace CommonProfileModule.Profile
       WriteCOKToContainer(container);
 
       // Alert Logic-Or-Calcs
-      logicOrAlert.Type = (ushort)OperationType.OR;
-      logicOrDanger.Type = (ushort)OperationType.OR;
+      logicOrAlert.Type = (ushort)1;
+      logicOrDanger.Type = (ushort)1;
 
       // OR input slots are packed: only subparts that are both available and enabled take a slot.
       // For example, if only the first and third subparts are enabled, they use slots 0 and 1, and
@@ -477,7 +473,7 @@ namespace CommonProfileModule.Profile
       displayRed.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern = ledstateConst.LED_CHAN_ON;
 
       // Status meta data
-      BlockAddress ba_systemStatus = new BlockAddress(AtgBlockType.State.ToByte(), 1, 0);
+      BlockAddress ba_systemStatus = new BlockAddress((byte)25, 1, 0);
       // Index - 1 converts the block's address index into a position in _LogicStatus. For example,
       // an OR block at index 3 reports through _LogicStatus[2].
       var alertBDS = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_systemStatus, s => s._LogicStatus[logicOrAlert.Address.Index - 1]);
@@ -512,7 +508,7 @@ namespace CommonProfileModule.Profile
       else
       {
         //Alert
-        LogicBlock logicAndAlert_Alert_Or_ExtBypass = ProfileHelper.AllocBlocks<LogicBlock>(container, AtgBlockType.Calc.ToByte(), 1, x => { x.Tag = tag; }).First();
+        LogicBlock logicAndAlert_Alert_Or_ExtBypass = ProfileHelper.AllocBlocks<LogicBlock>(container, (byte)13, 1, x => { x.Tag = tag; }).First();
         logicAndAlert_Alert_Or_ExtBypass.Input[0] = subpart.AlertSource;
         logicAndAlert_Alert_Or_ExtBypass.Input[1] = GetExternalBlockingAddressFixed();
         logicAndAlert_Alert_Or_ExtBypass.Type = 0;
@@ -520,7 +516,7 @@ namespace CommonProfileModule.Profile
         logicOrAlert.Input[noOfUsedInputs] = logicAndAlert_Alert_Or_ExtBypass.Address.GetValueAddr(1);
 
         //Danger
-        LogicBlock logicAndAlert_Danger_Or_ExtBypass = ProfileHelper.AllocBlocks<LogicBlock>(container, AtgBlockType.Calc.ToByte(), 1, x => { x.Tag = tag; }).First();
+        LogicBlock logicAndAlert_Danger_Or_ExtBypass = ProfileHelper.AllocBlocks<LogicBlock>(container, (byte)13, 1, x => { x.Tag = tag; }).First();
         logicAndAlert_Danger_Or_ExtBypass.Input[0] = subpart.DangerSource;
         logicAndAlert_Danger_Or_ExtBypass.Input[1] = GetExternalBlockingAddressFixed();
         logicAndAlert_Danger_Or_ExtBypass.Type = 0;
@@ -559,7 +555,7 @@ namespace CommonProfileModule.Profile
         // The two-input calc blocks with this tag are the per-subpart blocks that combine a source
         // with the external blocking address. They are found by position, so the lookup depends on
         // WriteToContainer allocating them in subpart order, alert then danger.
-        var allBlocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, AtgBlockType.Calc.ToByte(), x => x.Tag == tag && x.Nofusedinputs == 2).ToArray();
+        var allBlocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, (byte)13, x => x.Tag == tag && x.Nofusedinputs == 2).ToArray();
         int idx1;
         int idx2 = 0;
 
@@ -603,7 +599,7 @@ namespace CommonProfileModule.Profile
         // The profile version chosen here decides which external blocking address the stored
         // blocks are compared against. "0.1" uses the fixed address, while "0.0", a missing entry
         // or any other value uses the current one.
-        switch (container.GetBlock<BasisInfo>((byte)AtgBlockType.Config, 1).GetValueOrFallback<string>(@"Profile.Version", @"failed"))
+        switch (container.GetBlock<BasisInfo>((byte)10, 1).GetValueOrFallback<string>(@"Profile.Version", @"failed"))
         {
           case @"0.1": ba_Block = GetExternalBlockingAddressFixed(); break;
           case @"0.0": ba_Block = GetExternalBlockingAddress(); break;
@@ -627,7 +623,7 @@ namespace CommonProfileModule.Profile
       BasisInfo basisInfo = container.GetBlock<BasisInfo>(ba_basisInfo);
 
       // Alert-Logic-Blocks
-      LogicBlock[] logicBlocksAlert = ProfileHelper.GetAllocBlocks<LogicBlock>(container, AtgBlockType.Calc.ToByte(), x => x.Tag == tag);
+      LogicBlock[] logicBlocksAlert = ProfileHelper.GetAllocBlocks<LogicBlock>(container, (byte)13, x => x.Tag == tag);
 
       var logicOrAlert = logicBlocksAlert[AlertOr];
       var logicOrDanger = logicBlocksAlert[DangerOr];
@@ -645,8 +641,8 @@ namespace CommonProfileModule.Profile
 
       // Read configuration from container
       // Alert Logic-Or-Calc
-      if (logicOrAlert.Type != (ushort)OperationType.OR) { throw new ProfileConstandException(@"LogicOrAlert.Type"); }
-      if (logicOrDanger.Type != (ushort)OperationType.OR) { throw new ProfileConstandException(@"LogicOrAlert.Type"); }
+      if (logicOrAlert.Type != (ushort)1) { throw new ProfileConstandException(@"LogicOrAlert.Type"); }
+      if (logicOrDanger.Type != (ushort)1) { throw new ProfileConstandException(@"LogicOrAlert.Type"); }
 
       ushort noOfUsedInputs = 0;
       // Every subpart is passed in, so unavailable ones get defaults. The slot counter advances
@@ -685,7 +681,7 @@ namespace CommonProfileModule.Profile
       digitalOut_COK.Enablebypass = false;
 
       digitalOut_COK.Datasource = _channelOkFeeder.ChannelOkSource;
-      digitalOut_COK.Circuitmode = CircuitMode.energized;
+      digitalOut_COK.Circuitmode = CircuitMode.CLOSED;
 
       displayGreenFullOk.Defaultledpattern = ledstateConst.LED_CHAN_ON;
 
@@ -722,7 +718,7 @@ namespace CommonProfileModule.Profile
       }
 
       if (digitalOut_COK.Enablebypass) { throw new ProfileConstandException(@"DigitalOut.Cok.Enablebypass"); }
-      if (digitalOut_COK.Circuitmode != CircuitMode.energized) { throw new ProfileConstandException(@"DigitalOut.Cok.Circuitmode"); }
+      if (digitalOut_COK.Circuitmode != CircuitMode.CLOSED) { throw new ProfileConstandException(@"DigitalOut.Cok.Circuitmode"); }
 
       if (digitalOut_COK.Datasource != _channelOkFeeder.ChannelOkSource) { throw new ProfileConstandException(@"DigitalOut.Cok.Datasource"); }
 

@@ -7,7 +7,6 @@ namespace CommonProfileModule.Profile {
 
     using CommonDeviceInterfaces.ComponentsDatabase;
 
-    using GenericUIModule.Framework.Common.Mvvm.ViewModels;
 
     using CommonDAVFramework.Attributes;
 

@@ -49,7 +49,7 @@ namespace CommonProfileModule.Profile {
                     InductiveSensor sensor = this.SelectedSensor as InductiveSensor;
 
                     // A work mode other than these two returns false without logging.
-                    if (converter.WorkMode == IconConverterMode.SeriesResonant) {
+                    if (converter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE) {
                         // Example: Sensitivity 8000, TransmissionRatio 1, SensitivityFactor 1 give
                         // 8000 / 1 / 1000 = 8 for referenceImpedance2.
                         float referenceImpedance2 = this.SelectedSensor.Sensitivity * converter.TransmissionRatio /
@@ -69,7 +69,7 @@ namespace CommonProfileModule.Profile {
                         this._unitId = "unit_millimeter";
                         this._selectedSensorType = this.SelectedSensor.GetType();
                         return true;
-                    } else if (converter.WorkMode == IconConverterMode.CurrentMeasuring) {
+                    } else if (converter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18) {
                         // Fixed divisor, which matches the 16 V width of the DC range 2 to 18
                         // below.
                         float referenceImpedance = 16f;
@@ -94,7 +94,7 @@ namespace CommonProfileModule.Profile {
                     LVDTSensor sensor = this.SelectedSensor as LVDTSensor;
 
                     // Same calculation as the inductive branch, kept in step with it.
-                    if (converter.WorkMode == IconConverterMode.SeriesResonant) {
+                    if (converter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE) {
                         float referenceImpedance2 = this.SelectedSensor.Sensitivity * converter.TransmissionRatio /
                             converter.SensitivityFactor / 1000f;
 
@@ -109,7 +109,7 @@ namespace CommonProfileModule.Profile {
                         this._unitId = "unit_millimeter";
                         this._selectedSensorType = this.SelectedSensor.GetType();
                         return true;
-                    } else if (converter.WorkMode == IconConverterMode.CurrentMeasuring) {
+                    } else if (converter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18) {
                         float referenceImpedance = 16f;
 
                         float measureRange = (sensor.MRangeMax - sensor.MRangeMin) * -1f;

@@ -111,7 +111,7 @@ namespace CommonProfileModule.Profile
         /// </summary>
         public SensorInputViewModel()
             : this(1, // channelNumber
-            ChannelEnum.CH1, // measureChannel
+            ChannelEnum.Channel1, // measureChannel
             null, null,null)
         {
         }
@@ -284,9 +284,9 @@ namespace CommonProfileModule.Profile
                 "^Input_O$",
                 "CommonProfileModule",
                 DisplayNameStringId_Key, //-- display name
-                OverviewColumn.Col1, //-- overview column index 
+                OverviewColumn.Input, //-- overview column index 
                 MeasureChannel, //-- channel mask
-                CommonDeviceInterface.Profile.GroupType.Receive,
+                CommonDeviceInterface.Profile.GroupType.SensorInput,
                 new ICommand[] { ConfigParaSelectCmd }); //-- commands
 
             cgList.Add(cgInput);
@@ -435,7 +435,7 @@ namespace CommonProfileModule.Profile
         /// <summary>
         /// Sets the configuration of sensor container block
         /// </summary>
-        private void SetSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.HysteresisOnly)
+        private void SetSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE)
         {
             // Block index 1 or 2 maps to Id 0 or 1. Any other index leaves Id unchanged, and
             // CheckSensor does not check it.
@@ -453,14 +453,14 @@ namespace CommonProfileModule.Profile
             // The same limits go into both voltage ranges. Only range 1 uses the requested check
             // method; range 2 is always Off.
             VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
-            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.Off);
+            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             sensor.Sensorunitselect = sensorUnit;
         }
 
         /// <summary>
         /// Checks the configuration of sensor container block
         /// </summary>
-        private void CheckSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.HysteresisOnly)
+        private void CheckSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE)
         {
             if (Log.IsDebugEnabled)
             {
@@ -496,7 +496,7 @@ namespace CommonProfileModule.Profile
                 throw new ProfileConstandException("Sensor.Supply.Supplyvalue");
             }
             VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
-            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.Off);
+            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             if (sensor.Sensorunitselect != sensorUnit)
             {
                 throw new ProfileConstandException("Sensor.Sensorunitselect");
@@ -519,10 +519,10 @@ namespace CommonProfileModule.Profile
             float val;
             switch (mountingDirection)
             {
-                case MountingDirection.VerticalHanging:
+                case MountingDirection.Horizontal:
                     val = (float)(maxLiftingCurrent * Math.Abs(Math.Cos(rads)));
                     break;
-                case MountingDirection.VerticalUpsideDown:
+                case MountingDirection.Vertical:
                     val = (float)(maxLiftingCurrent * Math.Abs(1.0d - Math.Cos(rads)));
                     break;
                 // Every other mounting direction, Unknown included, yields 0. Callers then raise
@@ -581,13 +581,13 @@ namespace CommonProfileModule.Profile
             // Sensor Selection
             if (SelectedSensor != null)
             {
-                SensorSupplySelect supplyMode = SensorSupplySelect.Off;
+                SensorSupplySelect supplyMode = SensorSupplySelect.DISABLED;
                 float supplyValue = 0;
                 float inputRangeMin = 0;
                 float inputRangeMax = 0;
                 float hysteresis = 0;
-                SensorUnits sensorUnit = SensorUnits.DirectValue;
-                CheckMethod checkMethod = CheckMethod.HysteresisOnly;
+                SensorUnits sensorUnit = SensorUnits.NO_UNIT;
+                CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
 
                 intrm.SetValue("Sensor" + this.ChannelNumber, SelectedSensor.Name);
                 intrm.SetValue("SensorID" + this.ChannelNumber, SelectedSensor.ID.ToString());
@@ -605,8 +605,8 @@ namespace CommonProfileModule.Profile
                         intrm.SetValue("ConverterID" + this.ChannelNumber, SelectedConverter.ID.ToString());
                         AddUsedComponent(container, SelectedConverter);
                         intrm.SetValue("SensorSupplyBoost" + this.ChannelNumber, SensorSupplyBoost);
-                        sensor.Type = SensorType.EddyCurrentSensor;
-                        supplyMode = SensorSupplySelect.Supply5V;
+                        sensor.Type = SensorType.EDDYCURRENT;
+                        supplyMode = SensorSupplySelect.VOLTAGE;
                         // With boost on, the supply is fixed at -26 V and the converter's supply
                         // voltage is ignored. ReadFromContainer derives it the same way from the
                         // stored SensorSupplyBoost flag.
@@ -616,7 +616,7 @@ namespace CommonProfileModule.Profile
                         inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                         inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hysteresis = 0.5f;
-                        sensorUnit = SensorUnits.Current;
+                        sensorUnit = SensorUnits.MV_PER_UM;
                     }
                 }
                 if (SelectedSensor is InductiveSensor)
@@ -627,13 +627,13 @@ namespace CommonProfileModule.Profile
                         // Unlike the eddy-current branch, only the converter name is stored here,
                         // with no converter ID and no used-component metadata. ReadFromContainer
                         // looks these converters up directly in the database.
-                        sensor.Type = SensorType.VoltageSupplied;
-                        supplyMode = SensorSupplySelect.Supply5V;
+                        sensor.Type = SensorType.HALL;
+                        supplyMode = SensorSupplySelect.VOLTAGE;
                         supplyValue = SelectedConverter.SupplyVoltage;
                         inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                         inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hysteresis = 0.5f;
-                        sensorUnit = SensorUnits.Current;
+                        sensorUnit = SensorUnits.MV_PER_UM;
                     }
                 }
 
@@ -642,13 +642,13 @@ namespace CommonProfileModule.Profile
                     if (SelectedConverter != null)
                     {
                         intrm.SetValue("Converter" + this.ChannelNumber, SelectedConverter.Name);
-                        sensor.Type = SensorType.VoltageSupplied;
-                        supplyMode = SensorSupplySelect.Supply5V;
+                        sensor.Type = SensorType.HALL;
+                        supplyMode = SensorSupplySelect.VOLTAGE;
                         supplyValue = SelectedConverter.SupplyVoltage;
                         inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                         inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hysteresis = 0.5f;
-                        sensorUnit = SensorUnits.Current;
+                        sensorUnit = SensorUnits.MV_PER_UM;
                     }
                 }
 
@@ -659,38 +659,38 @@ namespace CommonProfileModule.Profile
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.ICPTwoWire;
+                            sensor.Type = SensorType.ICP;
                             break;
                         case ConnectionTypeEnum.FourWire:
-                            sensor.Type = SensorType.ICP24V;
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                     }
 
                     var ss = (PiezoElectricSensor)SelectedSensor;
-                    supplyMode = SensorSupplySelect.CurrentSource;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     supplyValue = ss.CurrentSupply;
                     inputRangeMin = 1f;
                     inputRangeMax = 21f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.ICP;
+                    sensorUnit = SensorUnits.MV_PER_M_PER_S2;
                 }
                 // This sensor shares the EddyCurrentSensor block type but uses a fixed -24 V
                 // supply and a fixed -18.5..-1.5 window.
                 if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
                 {
-                    sensor.Type = SensorType.EddyCurrentSensor;
+                    sensor.Type = SensorType.EDDYCURRENT;
 
-                    supplyMode = SensorSupplySelect.Supply5V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = -24.0f;
                     inputRangeMin = -18.5f;
                     inputRangeMax = -1.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.ICP;
+                    sensorUnit = SensorUnits.MV_PER_M_PER_S2;
                 }
                 if (SelectedSensor is HallSensor)
                 {
 
-                    sensor.Type = SensorType.VoltageSupplied;
+                    sensor.Type = SensorType.HALL;
 
                     var ss = (HallSensor)SelectedSensor;
                     // Without a load resistor, or with one whose IsLoadResistorOn is false, the
@@ -705,13 +705,13 @@ namespace CommonProfileModule.Profile
                         SensorHasLoadResistor = SelectedLoadResistor.IsLoadResistorOn;
                     }
 
-                    supplyMode = SensorSupplySelect.Supply5V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = ss.VoltageSupply;
                     inputRangeMin = SensorHasLoadResistor ? ss.DCEuMin : -25f;
                     inputRangeMax = SensorHasLoadResistor ? ss.DCEuMax : 25f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.DirectValue;
-                    checkMethod = SensorHasLoadResistor ? CheckMethod.HysteresisAndUpperLowerLimits : CheckMethod.Off;
+                    sensorUnit = SensorUnits.NO_UNIT;
+                    checkMethod = SensorHasLoadResistor ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
                 }
                 if (SelectedSensor is SeismicSensor)
                 {
@@ -733,7 +733,7 @@ namespace CommonProfileModule.Profile
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.ICP2WireMeasuring;
+                            sensor.Type = SensorType.SEISMIC;
                             break;
                         case ConnectionTypeEnum.FourWire:
                             // When the lifting current was held at the floor, a four-wire sensor
@@ -741,53 +741,53 @@ namespace CommonProfileModule.Profile
                             // ICP24VMeasuring is used only when the computed current is above 0.1.
                             if (limitedToNegative)
                             {
-                                sensor.Type = SensorType.ICP2WireMeasuring;
+                                sensor.Type = SensorType.SEISMIC;
                             }
                             else
                             {
-                                sensor.Type = SensorType.ICP24VMeasuring;
+                                sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
                             }
                             break;
                     }
 
-                    supplyMode = SensorSupplySelect.CurrentSource;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     intrm.SetValue("SensorMountingAngle" + ChannelNumber, MountingAngle);
                     inputRangeMin = -5.5f;
                     inputRangeMax = 10.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.Velocity;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
                 if (SelectedSensor is LowFreqSeismicSensor)
                 {
-                    sensor.Type = SensorType.MeasuringMode;
-                    supplyMode = SensorSupplySelect.Supply5V;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = 15.0F;
                     inputRangeMin = -11.0F;
                     inputRangeMax = 11.0F;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.Velocity;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
                 if (SelectedSensor is IvpSensor)
                 {
-                    sensor.Type = SensorType.MeasuringMode;
-                    supplyMode = SensorSupplySelect.Supply5V;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = 15.0F;
                     inputRangeMin = -11.0F;
                     inputRangeMax = 11.0F;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.Current;
+                    sensorUnit = SensorUnits.MV_PER_UM;
                 }
                 if (SelectedSensor is LowFreqElectrodynamicSensor)
                 {
-                    sensor.Type = SensorType.EddyCurrentSensor;
-                    supplyMode = SensorSupplySelect.Supply5V;
+                    sensor.Type = SensorType.EDDYCURRENT;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = -24.0f;
                     inputRangeMin = -11.1f;
                     inputRangeMax = -0.9f;
                     // The hysteresis here reuses the 0.1 detection constant rather than 0.5. The
                     // read side uses the same value.
                     hysteresis = SeismicDectectionCurrent;
-                    sensorUnit = SensorUnits.Velocity;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
                 if (SelectedSensor is PiezoElectricICPSensor)
                 {
@@ -796,18 +796,18 @@ namespace CommonProfileModule.Profile
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.ICPTwoWire;
+                            sensor.Type = SensorType.ICP;
                             break;
                         case ConnectionTypeEnum.FourWire:
-                            sensor.Type = SensorType.ICP24V;
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                     }
-                    supplyMode = SensorSupplySelect.CurrentSource;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     supplyValue = ss.CurrentSupply;
                     inputRangeMin = 1f;
                     inputRangeMax = 21f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.Voltage;
+                    sensorUnit = SensorUnits.MV_PER_MV;
                 }
                 if (SelectedSensor is VoltageInputComponent)
                 {
@@ -815,33 +815,33 @@ namespace CommonProfileModule.Profile
                     // A coarse range outside the three listed cases leaves sensor.Type unchanged.
                     switch (ss.CoarseVoltageRange)
                     {
-                        case CoarseVoltageRangeEnum.Type20mA:
-                            sensor.Type = SensorType.ICP24V;
+                        case CoarseVoltageRangeEnum._0To30Volt:
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
-                        case CoarseVoltageRangeEnum.TypeA65:
-                            sensor.Type = SensorType.MeasuringMode;
+                        case CoarseVoltageRangeEnum._minus15To15Volt:
+                            sensor.Type = SensorType.PLUS_MINUS_15V;
                             break;
-                        case CoarseVoltageRangeEnum.Type24v:
-                            sensor.Type = SensorType.EddyCurrentSensor;
+                        case CoarseVoltageRangeEnum._minus30To0Volt:
+                            sensor.Type = SensorType.EDDYCURRENT;
                             break;
                     }
-                    supplyMode = SensorSupplySelect.Off;
+                    supplyMode = SensorSupplySelect.DISABLED;
                     supplyValue = 0;
                     inputRangeMin = ss.MinVoltage;
                     inputRangeMax = ss.MaxVoltage;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.DirectValue;
+                    sensorUnit = SensorUnits.NO_UNIT;
                 }
                 if (SelectedSensor is StaticPressureSensor)
                 {
                     var ss = (StaticPressureSensor)SelectedSensor;
-                    sensor.Type = SensorType.ICP24V;
-                    supplyMode = SensorSupplySelect.Off;
+                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                    supplyMode = SensorSupplySelect.DISABLED;
                     supplyValue = 0;
                     inputRangeMin = ss.MinVoltage;
                     inputRangeMax = ss.MaxVoltage;
                     hysteresis = SeismicDectectionCurrent;
-                    sensorUnit = SensorUnits.Voltage;
+                    sensorUnit = SensorUnits.MV_PER_MV;
                 }
                 if (SelectedSensor is MagneticPickupSensor)
                 {
@@ -894,15 +894,15 @@ namespace CommonProfileModule.Profile
         /// </summary>
         protected virtual Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod> GetMPUValues(Sensor s)
         {
-            s.Type = SensorType.ICP3WireMeasuring;
+            s.Type = SensorType.MAGNETIC;
             return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(
-                SensorSupplySelect.Off,
+                SensorSupplySelect.DISABLED,
                 0,
                 float.MinValue,
                 float.MaxValue,
                 0,
-                SensorUnits.DirectValue,
-                CheckMethod.Off
+                SensorUnits.NO_UNIT,
+                CheckMethod.OFF
                 );
         }
 
@@ -927,13 +927,13 @@ namespace CommonProfileModule.Profile
             // defaults.
             SelectedSensor = GetUsedComponent<SensorComponent>(container, id, name);
 
-            var supplyMode = SensorSupplySelect.Off;
+            var supplyMode = SensorSupplySelect.DISABLED;
             float supplyValue = 0;
             float inputRangeMin = 0;
             float inputRangeMax = 0;
             float hysteresis = 0;
-            SensorUnits sensorUnit = SensorUnits.DirectValue;
-            CheckMethod checkMethod = CheckMethod.HysteresisOnly;
+            SensorUnits sensorUnit = SensorUnits.NO_UNIT;
+            CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
 
             if (SelectedSensor is EddyCurrentSensor ||
                SelectedSensor is IEZEddyCurrentSensor)
@@ -947,12 +947,12 @@ namespace CommonProfileModule.Profile
 
                 SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, idConv, nameConv);
 
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SensorSupplyBoost ? -26.0f : SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Current;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is InductiveSensor)
             {
@@ -963,12 +963,12 @@ namespace CommonProfileModule.Profile
                 // used-component metadata.
                 SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(idConv, nameConv);
 
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Current;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is LVDTSensor)
             {
@@ -977,41 +977,41 @@ namespace CommonProfileModule.Profile
 
                 SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(idConv, nameConv);
 
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Current;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is PiezoElectricSensor)
             {
                 var ss = (PiezoElectricSensor)SelectedSensor;
                 switch (sensor.Type)
                 {
-                    case SensorType.ICP24V:
+                    case SensorType.ICP_INT_SUPPLY:
                         ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
-                    case SensorType.ICPTwoWire:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
                     default: throw new ProfileConstandException("Sensor.Type");
                 }
-                supplyMode = SensorSupplySelect.CurrentSource;
+                supplyMode = SensorSupplySelect.CURRENT;
                 supplyValue = ss.CurrentSupply;
                 inputRangeMin = 1f;
                 inputRangeMax = 21f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.ICP;
+                sensorUnit = SensorUnits.MV_PER_M_PER_S2;
             }
             if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
             {
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = -24.0f;
                 inputRangeMin = -18.5f;
                 inputRangeMax = -1.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.ICP;
+                sensorUnit = SensorUnits.MV_PER_M_PER_S2;
             }
             if (SelectedSensor is HallSensor)
             {
@@ -1026,13 +1026,13 @@ namespace CommonProfileModule.Profile
                     SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, id2, name2);
                     LoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
                 }
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = ss.VoltageSupply;
                 inputRangeMin = LoadResistorOn ? ss.DCEuMin : -25f;
                 inputRangeMax = LoadResistorOn ? ss.DCEuMax : 25f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.DirectValue;
-                checkMethod = LoadResistorOn ? CheckMethod.HysteresisAndUpperLowerLimits : CheckMethod.Off;
+                sensorUnit = SensorUnits.NO_UNIT;
+                checkMethod = LoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
 
             }
             if (SelectedSensor is MagneticPickupSensor)
@@ -1061,58 +1061,58 @@ namespace CommonProfileModule.Profile
                 {
                     supplyValue = SeismicDectectionCurrent;
                 }
-                supplyMode = SensorSupplySelect.CurrentSource;
+                supplyMode = SensorSupplySelect.CURRENT;
                 inputRangeMin = -5.5f;
                 inputRangeMax = 10.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Velocity;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is LowFreqSeismicSensor)
             {
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = 15.0F;
                 inputRangeMin = -11.0F;
                 inputRangeMax = 11.0F;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Velocity;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is IvpSensor)
             {
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = 15.0F;
                 inputRangeMin = -11.0F;
                 inputRangeMax = 11.0F;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Current;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is LowFreqElectrodynamicSensor)
             {
-                supplyMode = SensorSupplySelect.Supply5V;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = -24.0f;
                 inputRangeMin = -11.1f;
                 inputRangeMax = -0.9f;
                 hysteresis = SeismicDectectionCurrent;
-                sensorUnit = SensorUnits.Velocity;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is PiezoElectricICPSensor)
             {
                 var ss = (PiezoElectricICPSensor)SelectedSensor;
                 switch (sensor.Type)
                 {
-                    case SensorType.ICP24V:
+                    case SensorType.ICP_INT_SUPPLY:
                         ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
-                    case SensorType.ICPTwoWire:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
                     default: throw new ProfileConstandException("Sensor.Type");
                 }
-                supplyMode = SensorSupplySelect.CurrentSource;
+                supplyMode = SensorSupplySelect.CURRENT;
                 supplyValue = ss.CurrentSupply;
                 inputRangeMin = 1f;
                 inputRangeMax = 21f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.Voltage;
+                sensorUnit = SensorUnits.MV_PER_MV;
             }
             if (SelectedSensor is VoltageInputComponent)
             {
@@ -1121,34 +1121,34 @@ namespace CommonProfileModule.Profile
                 // what WriteToContainer stores for these sensors.
                 switch (ss.CoarseVoltageRange)
                 {
-                    case CoarseVoltageRangeEnum.Type20mA:
-                        sensor.Type = SensorType.ICP24V;
+                    case CoarseVoltageRangeEnum._0To30Volt:
+                        sensor.Type = SensorType.ICP_INT_SUPPLY;
                         break;
-                    case CoarseVoltageRangeEnum.TypeA65:
-                        sensor.Type = SensorType.MeasuringMode;
+                    case CoarseVoltageRangeEnum._minus15To15Volt:
+                        sensor.Type = SensorType.PLUS_MINUS_15V;
                         break;
-                    case CoarseVoltageRangeEnum.Type24v:
-                        sensor.Type = SensorType.EddyCurrentSensor;
+                    case CoarseVoltageRangeEnum._minus30To0Volt:
+                        sensor.Type = SensorType.EDDYCURRENT;
                         break;
                 }
-                supplyMode = SensorSupplySelect.Off;
+                supplyMode = SensorSupplySelect.DISABLED;
                 supplyValue = 0;
                 inputRangeMin = ss.MinVoltage;
                 inputRangeMax = ss.MaxVoltage;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.DirectValue;
+                sensorUnit = SensorUnits.NO_UNIT;
             }
             if (SelectedSensor is StaticPressureSensor)
             {
                 var ss = (StaticPressureSensor)SelectedSensor;
 
-                sensor.Type = SensorType.ICP24V;
-                supplyMode = SensorSupplySelect.Off;
+                sensor.Type = SensorType.ICP_INT_SUPPLY;
+                supplyMode = SensorSupplySelect.DISABLED;
                 supplyValue = 0;
                 inputRangeMin = ss.MinVoltage;
                 inputRangeMax = ss.MaxVoltage;
                 hysteresis = SeismicDectectionCurrent;
-                sensorUnit = SensorUnits.Voltage;
+                sensorUnit = SensorUnits.MV_PER_MV;
             }
             if (!_checkLowerSensorLimitEnabled(SelectedSensor))
             {
@@ -1437,16 +1437,16 @@ namespace CommonProfileModule.Profile
                     // current near 0, which is then held at the 0.1 floor.
                     switch (((SeismicSensor)SelectedSensor).PreferredMountingDirection)
                     {
-                        case MountingDirection.VerticalHanging:
+                        case MountingDirection.Horizontal:
                             MountingAngle = 90.0d;
                             break;
-                        case MountingDirection.VerticalUpsideDown:
+                        case MountingDirection.Vertical:
                             MountingAngle = 0.0d;
                             break;
-                        case MountingDirection.InclinedByUp_Revents180:
+                        case MountingDirection.Angle45Dec:
                             MountingAngle = 45.0d;
                             break;
-                        case MountingDirection.Unknown:
+                        case MountingDirection.Omnidirectional:
                             MountingAngle = 0.0d;
                             break;
                         default:
@@ -1468,7 +1468,7 @@ namespace CommonProfileModule.Profile
                 // A seismic sensor with direction Unknown hides the angle; CalculateLiftingCurrent
                 // would give 0 for it anyway.
                 return SelectedSensor is SeismicSensor &&
-                    ((SeismicSensor)SelectedSensor).PreferredMountingDirection != MountingDirection.Unknown;
+                    ((SeismicSensor)SelectedSensor).PreferredMountingDirection != MountingDirection.Omnidirectional;
             }
         }
 

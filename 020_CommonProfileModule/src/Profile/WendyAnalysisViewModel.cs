@@ -8,7 +8,7 @@ namespace CommonProfileModule.Profile
 
     using PelraVia.GeneratedCode;
 
-    using CommonProfileModule.Profile.Dual;
+    using global::CommonProfileModule.Profile.Dual;
 
     using log4net;
 
@@ -102,11 +102,11 @@ namespace CommonProfileModule.Profile
 
             // #36600: workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
             // only BobMonitorDyn083 channel is used for peak vue waveform.
-            BlockAddress dataLogReq = new BlockAddress(TargetBobBlockType.BobMonitorDyn, (byte)ChannelNumber, (short)DataLogReqEnum.Normal);
+            BlockAddress dataLogReq = new BlockAddress(3, (byte)ChannelNumber, (short)3);
             // The waveform request targets the channel two above this one with the SigStk_793
             // type; only this pair differs from the normal request, so changing the offset moves
             // the waveform log to another channel's block.
-            BlockAddress dataLogReqPeakVueWaveform = new BlockAddress(TargetBobBlockType.BobMonitorDyn, (byte)(ChannelNumber + 2), (short)DataLogReqEnum.SigStk_793);
+            BlockAddress dataLogReqPeakVueWaveform = new BlockAddress(3, (byte)(ChannelNumber + 2), (short)8);
             if (this.UsePeakVueWaveform && this.SelectedAnalysis == AnalysisEnum.PeakVueAnalysis)
             {
                 DataLogReqHelper.SetDataLogReq(dataLogReqBlock, dataLogReqPeakVueWaveform);
@@ -248,10 +248,10 @@ namespace CommonProfileModule.Profile
 
             // #36600: workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
             // only BobMonitorDyn083 channel is used for peak vue waveform.
-            BlockAddress dataLogReq = new BlockAddress(TargetBobBlockType.BobMonitorDyn, (byte)ChannelNumber, (short)DataLogReqEnum.Normal);
+            BlockAddress dataLogReq = new BlockAddress(3, (byte)ChannelNumber, (short)3);
             // Must build the same two addresses as WriteToContainer, otherwise a configuration
             // this class wrote would fail its own read-back check.
-            BlockAddress dataLogReqPeakVueWaveform = new BlockAddress(TargetBobBlockType.BobMonitorDyn, (byte)(ChannelNumber + 2), (short)DataLogReqEnum.SigStk_793);
+            BlockAddress dataLogReqPeakVueWaveform = new BlockAddress(3, (byte)(ChannelNumber + 2), (short)8);
             // The choice depends on UsePeakVueWaveform as read above; for a non-PeakVue analysis
             // it keeps its previous value, but the condition still falls to the normal request.
             if (this.UsePeakVueWaveform && this.SelectedAnalysis == AnalysisEnum.PeakVueAnalysis)

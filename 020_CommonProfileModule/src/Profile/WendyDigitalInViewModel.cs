@@ -2,15 +2,12 @@ using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.Renderer;
 using CommonUIInterface.I18n;
-using CommonUIInterface.Viewmodel;
 using CommonUIInterface.Wizard;
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Common;
-using WendyProfileModule.Common.Report;
 using WendyProfil = WendyBaseInterface.WendyProfil;
 
 namespace CommonProfileModule.Profile

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using DravaRia.AtgCommunication;
-using ZalmevanMonitorModule.GeneratedCode;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.Profile.Dual;
@@ -11,19 +10,15 @@ using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
-using WendyMonitorModule.WidgetDescription;
 using WendyProfil = WendyBaseInterface.WendyProfil;
 using log4net;
 using WendyProfileModule;
 using WendyProfileModule.BasicMetaData;
 using WendyProfileModule.Common;
 using CommonUIInterface.I18n;
-using WendyProfileModule.RuntimePanelPages;
 using System.Linq;
-using CommonDeviceInterface.Renderer;
 using BsonParser;
 using System;
-using WendyProfileModule.Common.Report;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Common;
 
@@ -220,8 +215,8 @@ namespace CommonProfileModule.Profile
             StatusHelper.WriteStatusMetaDataToContainer( statusMetaDataDoc, _ba_systemState, null );
             CardInfoMetaData.WriteUserInfoToContainer( statusMetaDataDoc, config );
 
-            CommonProfileModule.Profile.OPCData.HardwareState.AddCardInfo( statusMetaDataDoc, "Data" );
-            CommonProfileModule.Profile.OPCData.HardwareState.AddHWStateFields( statusMetaDataDoc, "Data" );
+            OPCData.HardwareState.AddCardInfo( statusMetaDataDoc, "Data" );
+            OPCData.HardwareState.AddHWStateFields( statusMetaDataDoc, "Data" );
             WriteConfigurationVersion( statusMetaDataDoc );
             // Writes the physical-quantity id of each channel's sensor unit. The first id is cut
             // to a byte before being widened to ushort; the second is not. GetSensorInput gives

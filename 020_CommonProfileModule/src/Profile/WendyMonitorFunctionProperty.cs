@@ -1,13 +1,8 @@
 using DravaRia.AtgCommunication;
-using ZalmevanMonitorModule.Profile;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.Renderer;
-using CommonUIInterface.Settings;
 using WendyBaseInterface;
-using WendyBaseInterface.WendyDigitalInSpecialFunction;
 using WendyBaseInterface.WendyProfile;
-using WendyMonitorModule.ModuleSpecificFunctions.Zalmevan;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 
@@ -19,7 +14,7 @@ namespace CommonProfileModule.Profile
     /// </summary>
     public class WendyMonitorKey1FunctionProperty : WendyMonitorFunctionProperty
     {
-        public WendyMonitorKey1FunctionProperty(string _moduleKey,string displayNameId) : base(PelraVia.GeneratedCode.FunctionId.KEY1, null, _moduleKey, displayNameId)
+        public WendyMonitorKey1FunctionProperty(string _moduleKey,string displayNameId) : base(PelraVia.GeneratedCode.FunctionId.KEY, null, _moduleKey, displayNameId)
         {
             base.Din2Enabled = false;
             base.Din3Enabled = false;
@@ -48,7 +43,7 @@ namespace CommonProfileModule.Profile
         /// <summary>
         /// Unlike key 1, this constructor selects neither input 2 nor turns off the Off choice.
         /// </summary>
-        public WendyMonitorKey2FunctionProperty(string _moduleKey ,string displayNameId) : base(PelraVia.GeneratedCode.FunctionId.KEY1, null, _moduleKey, displayNameId)
+        public WendyMonitorKey2FunctionProperty(string _moduleKey ,string displayNameId) : base(PelraVia.GeneratedCode.FunctionId.KEY, null, _moduleKey, displayNameId)
         {
             base.Din1Enabled = false;
             base.Din3Enabled = false;

@@ -297,7 +297,7 @@ namespace CommonProfileModule.ProfileZalmevan
             // type 1. ReadBandAnalysisFromContainer rejects any other values, so change both
             // places together.
             analysisBand.Fftsetting.Blocksize = 32768;
-            analysisBand.Fftsetting.Windowtype = WindowTypes.Hanning;
+            analysisBand.Fftsetting.Windowtype = WindowTypes.HANNING;
             analysisBand.Fftsetting.Numberofaverages = 2;
             analysisBand.Fftsetting.Evaluationtype = 1;
             analysisBand.Datasource = _ba_MeasureVibDyn_ValueFftSample;
@@ -335,7 +335,7 @@ namespace CommonProfileModule.ProfileZalmevan
             // model keeps the band values read from the container.
             if (analysisBand.Fftsetting.Blocksize != 32768)
                 throw new ProfileConstandException("analysisBand.Fftsetting.Blocksize");
-            if (analysisBand.Fftsetting.Windowtype != WindowTypes.Hanning)
+            if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING)
                 throw new ProfileConstandException("analysisBand.Fftsetting.Windowtype");
             if (analysisBand.Fftsetting.Numberofaverages != 2)
                 throw new ProfileConstandException("analysisBand.Fftsetting.Numberofaverages");
@@ -371,7 +371,7 @@ namespace CommonProfileModule.ProfileZalmevan
             // Energy-in-band uses a Flattop window and evaluation type 2, unlike band analysis, so
             // the two modes can be told apart by these values.
             analysisBand.Fftsetting.Blocksize = 32768;
-            analysisBand.Fftsetting.Windowtype = WindowTypes.Flattop;
+            analysisBand.Fftsetting.Windowtype = WindowTypes.FLAT_TOP;
             analysisBand.Fftsetting.Numberofaverages = 2;
             analysisBand.Fftsetting.Evaluationtype = 2;
             analysisBand.Datasource = _ba_MeasureVibDyn_ValueFftSample;
@@ -407,7 +407,7 @@ namespace CommonProfileModule.ProfileZalmevan
                 throw new ProfileConstandException("analysisBand.Fftsetting.Blocksize");
             // Hanning is also accepted on read, although this class writes only Flattop for
             // energy-in-band.
-            if (analysisBand.Fftsetting.Windowtype != WindowTypes.Flattop && analysisBand.Fftsetting.Windowtype != WindowTypes.Hanning)
+            if (analysisBand.Fftsetting.Windowtype != WindowTypes.FLAT_TOP && analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING)
                 throw new ProfileConstandException("analysisBand.Fftsetting.Windowtype");
             if (analysisBand.Fftsetting.Numberofaverages != 2)
                 throw new ProfileConstandException("analysisBand.Fftsetting.Numberofaverages");

@@ -47,7 +47,7 @@ namespace CommonProfileModule.ProfileZalmevan2
 
             if (!Channel1Disabled)
             {
-                _ExternBlockingFctCh1 = new WendyMonitorFunctionProperty(FunctionId.Ba_ExternBlockingCh1, _ba_ExternBlockingCh1Fct, "CommonProfileModule", "lblBypassCh1");
+                _ExternBlockingFctCh1 = new WendyMonitorFunctionProperty(FunctionId.BYPASS_CH1, _ba_ExternBlockingCh1Fct, "CommonProfileModule", "lblBypassCh1");
                 PropertyChangedEventManager.AddHandler(_ExternBlockingFctCh1, _bypass_PropertyChanged, string.Empty);
                 allFunctions.Add(_ExternBlockingFctCh1);
                 ProfileFunctions.Ba_ExternBlockingFctCh1 = _ba_ExternBlockingCh1Fct;
@@ -55,7 +55,7 @@ namespace CommonProfileModule.ProfileZalmevan2
 
             if (!Channel2Disabled)
             {
-                _ExternBlockingFctCh2 = new WendyMonitorFunctionProperty(FunctionId.Ba_ExternBlockingCh2, _ba_ExternBlockingCh2Fct, "CommonProfileModule", "lblBypassCh2");
+                _ExternBlockingFctCh2 = new WendyMonitorFunctionProperty(FunctionId.BYPASS_CH2, _ba_ExternBlockingCh2Fct, "CommonProfileModule", "lblBypassCh2");
                 PropertyChangedEventManager.AddHandler(_ExternBlockingFctCh2, _bypass_PropertyChanged, string.Empty);
                 allFunctions.Add(_ExternBlockingFctCh2);
                 ProfileFunctions.Ba_ExternBlockingFctCh2 = _ba_ExternBlockingCh2Fct;
@@ -66,7 +66,7 @@ namespace CommonProfileModule.ProfileZalmevan2
         {
             if (ShowOperationMode)
             {
-                _operationModeFct = new Zalmevan2OperationModeFunctionProperty(FunctionId.Ba_OperationModeFct, _ba_OperationModeFct, "CommonProfileModule", "lblOperationMode");
+                _operationModeFct = new Zalmevan2OperationModeFunctionProperty(FunctionId.OPERATING_MODE, _ba_OperationModeFct, "CommonProfileModule", "lblOperationMode");
                 _operationModeFct.PropertyChanged += _operationModeFct_PropertyChanged;
                 allFunctions.Add(_operationModeFct);
             }

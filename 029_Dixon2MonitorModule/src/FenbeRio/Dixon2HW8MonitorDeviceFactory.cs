@@ -144,7 +144,7 @@ namespace FenbeRio
             // The key passed in is kept as is, not rebuilt from moduleTypes.
             device.Key = key;
             device.AtgSocket = atgSocket;
-            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.fast;
+            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected;
             return device;
         }
         #endregion

@@ -140,7 +140,7 @@ namespace FenbeRio
             device.SlotNo = slot;
             device.Key = key;
             device.AtgSocket = bobSocket;
-            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.fast;
+            device.PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected;
             return device;
         }
         #endregion

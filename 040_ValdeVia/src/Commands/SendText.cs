@@ -7,7 +7,7 @@ namespace ValdeVia.Commands
     /// <summary>
     /// Send-only command that carries the console text to the card.
     /// </summary>
-    public class SendText : GalvetoBaseInterface.GalvetoProtocol.EnhancedCommandExecutionProtocol.IGalvetoCommand, ByteSerializable, CustomByteSerializable
+    public class SendText : WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol.IWendyCommand, ByteSerializable, CustomByteSerializable
     {
         /// <summary>
         /// The declared payload length is fixed at 52 bytes.
@@ -33,7 +33,7 @@ namespace ValdeVia.Commands
         public byte[] Serialize(IncludeInStreamAttribute info)
         {
             // ASCII encoding turns any non-ASCII character into '?'.
-            return Encoding.ASCII.GetBytes(_text);
+            return ByteSerializer.ByteSerializer.ToByteArray(_text, PayloadLen, Encoding.ASCII, true);
         }
 
         public void Deserialize(byte[] intput, IncludeInStreamAttribute info)

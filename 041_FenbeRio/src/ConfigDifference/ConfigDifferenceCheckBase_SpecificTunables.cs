@@ -95,7 +95,7 @@ namespace FenbeRio.ConfigDifference
         /// Header length is computed once per closed generic type and shifts every whitelisted
         /// range past the serialized header.
         /// </summary>
-        static readonly int headerLen = ByteSerializer.ByteSerializer.ByteLength(new BlockHeader());
+        static readonly int headerLen = ByteSerializer.ByteSerializer.ByteLength(new DravaRia.AtgCommunication.BlockHeader());
 
         public WhiteListEntry()
         {

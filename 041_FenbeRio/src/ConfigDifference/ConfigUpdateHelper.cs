@@ -5,9 +5,7 @@ using DravaRia.AtgCommunication;
 using DravaRia.TunableParameters;
 using DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol;
 using CommonDeviceInterfaces.Device;
-using WendyBaseInterface.Exceptions;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Communication.Handler.Exceptions;
 
 namespace FenbeRio.ConfigDifference
 {

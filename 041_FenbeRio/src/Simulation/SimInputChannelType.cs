@@ -36,6 +36,11 @@ namespace FenbeRio.Simulation
         Di_Modbus = 0x0020,
 
         Di_Fct_ResetLatchChannelOk_1 = 0x0021,
-        Di_Fct_ResetLatchChannelOk_2 = 0x0022
+        Di_Fct_ResetLatchChannelOk_2 = 0x0022,
+
+        /// <summary>
+        /// An operation mode that no digital input selects: the profile writes its input as NA.
+        /// </summary>
+        Di_Auto = NA
     }
 }

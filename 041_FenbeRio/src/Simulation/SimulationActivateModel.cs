@@ -1,4 +1,3 @@
-using DixonBaseInterface.DixonCommunication;
 using CommonUIInterfaces.I18n;
 using GenericUIModule.ViewModels;
 using Prism.Mvvm;

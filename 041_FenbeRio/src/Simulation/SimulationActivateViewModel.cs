@@ -1,5 +1,4 @@
 using DravaRia.AtgCommunication;
-using DravaRia.AtgData;
 using CommonDAVFramework.Helper;
 using GenericUIModule.ViewModels;
 using log4net;
@@ -13,7 +12,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Threading;
-using DAVTypesNs;
 using System.Linq.Expressions;
 using WendyBaseInterface.WendySystem;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
@@ -30,7 +28,7 @@ namespace FenbeRio.Simulation
         private static CommonUIInterfaces.I18n.Ii18nManager _i18nManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>();
 
         private SimulationActivateModel _simModel;
-        private VelneriaMonitorDevice _device;
+        private DixonMonitorDevice _device;
         readonly IWendySystem _parentWendySystem = null;
         private bool _simulationActive = false;
         private bool _otherSimulationActive = false;
@@ -48,7 +46,7 @@ namespace FenbeRio.Simulation
         private DateTime _lastChange = DateTime.Now;
 
 
-        public SimulationActivateViewModel(VelneriaMonitorDevice device, SimulationActivateModel simModel)
+        public SimulationActivateViewModel(DixonMonitorDevice device, SimulationActivateModel simModel)
         {
             _simModel = simModel;
             _device = device;
@@ -320,7 +318,7 @@ namespace FenbeRio.Simulation
             }
         }
 
-        public static void ShowDialog(VelneriaMonitorDevice device, SimulationActivateModel simModel)
+        public static void ShowDialog(DixonMonitorDevice device, SimulationActivateModel simModel)
         {
             // Authentication is ensured before any dialog or view model is created.
             AuthenticationHelper.EnsureAuthentication(device);
@@ -344,8 +342,7 @@ namespace FenbeRio.Simulation
             var title = string.Format(_i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSimulation{0}"] as string, displayName);
             ServiceLocator.Current.GetInstance<CommonUIInterfaces.UiMessages.IMsgProvider>().ShowNonModalMsg(title,
                 factoryData,
-                CommonUIInterfaces.UiMessages.ButtonSetEnum.Ok |
-                CommonUIInterfaces.UiMessages.ButtonSetEnum.Cancel, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Undefined, null);
+                CommonUIInterfaces.UiMessages.ButtonSetEnum.OkCancel, CommonUIInterfaces.UiMessages.ErrorLevelEnum.None, null);
 
         }
 

@@ -1,13 +1,12 @@
 using CommonDAVFramework.Helper;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using GenericUIModule.ViewModels;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DAVTypesNs;
 using System.Linq.Expressions;
 
 namespace FenbeRio.Simulation

@@ -2,7 +2,6 @@ using System;
 using CommonUIInterface.Ribbon;
 using FenbeRio.Simulation;
 using System.Windows;
-using CommonUIInterfaces.AppHandling;
 using CommonUIInterfaces.I18n;
 using CommonUIInterface.GlobalApplicationSettings;
 using CommonServiceLocator;
@@ -117,7 +116,7 @@ namespace FenbeRio.SoftwareSwitches
             }
             catch (Exception _ex)
             {
-                _device.MsgProvider.ShowMsg(_device.DisplayName, "Error while sending simulation activate: " + _ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Information);
+                _device.MsgProvider.ShowMsg(_device.DisplayName, "Error while sending simulation activate: " + _ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Info);
             }
         }
 
@@ -144,7 +143,7 @@ namespace FenbeRio.SoftwareSwitches
             try
             {
 
-                if (_device.OnlineState == OnlineStateEnum.Online && _device.SystemUserHasRight(UserRights.Service))
+                if (_device.OnlineState == OnlineStateEnum.Online && _device.SystemUserHasRight(UserRights.AdminWrite_KeySwitch))
                 {
                     result = _switchModel.CanExecuteCommand(CommandId, SwitchCommandType);
 

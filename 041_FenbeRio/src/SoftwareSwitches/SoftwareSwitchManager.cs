@@ -103,9 +103,9 @@ namespace FenbeRio.SoftwareSwitches
         /// </summary>
         public void UpdateConfiguration()
         {
-            // Working is accepted as well as Online, so the configuration can be read before the
+            // Initializing is accepted as well as Online, so the configuration can be read before the
             // device is fully online.
-            if (_device.OnlineState == OnlineStateEnum.Online || _device.OnlineState == OnlineStateEnum.Working)
+            if (_device.OnlineState == OnlineStateEnum.Online || _device.OnlineState == OnlineStateEnum.Initializing)
             {
                 CreateNewActivationModel();
                 foreach (SoftwareSwitchCommand soft in switchCommands)

@@ -3,7 +3,6 @@ using CommonUIInterface.Ribbon;
 using FenbeRio.Simulation;
 using System.Windows;
 using CommonUIInterface.GlobalApplicationSettings;
-using CommonUIInterfaces.AppHandling;
 using System.Linq;
 using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
@@ -38,7 +37,7 @@ namespace FenbeRio.SoftwareSwitches
                     // Enabled only for users with the Service right and when the first toggle
                     // (automatic) can execute. This handler throws if it runs before getCommmand
                     // has created the multi item.
-                    multiRibbonItem.IsEnabled = _device.CurrentUser?.HasRightTo(UserRights.Service) == true && _myCommands.FirstOrDefault()?.SwitchModeCmd?.CanExecute() == true;
+                    multiRibbonItem.IsEnabled = _device.CurrentUser?.HasRightTo(UserRights.AdminWrite_KeySwitch) == true && _myCommands.FirstOrDefault()?.SwitchModeCmd?.CanExecute() == true;
                     break;
             }
         }

@@ -35,7 +35,7 @@ namespace FenbeRio.SoftwareSwitches
             try
             {
 
-                if (_device.OnlineState == OnlineStateEnum.Online && _device.SystemUserHasRight(UserRights.Service))
+                if (_device.OnlineState == OnlineStateEnum.Online && _device.SystemUserHasRight(UserRights.AdminWrite_KeySwitch))
                 {
 
                     resultInt = _switchModel.CanExecuteCommand(CommandId, SwitchCommandType);

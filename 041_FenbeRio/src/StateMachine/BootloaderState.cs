@@ -3,6 +3,7 @@ using PelraVia.DefaultDataDescriptions;
 using BsonParser;
 using CommonDeviceInterface.Device;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyMonitorModule.StateMachine;
 using WendyBaseInterface.StatusParser;
 using WendyProfileModule.BasicMetaData;
 

@@ -12,14 +12,16 @@ using WendyProfileModule;
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using PelraVia.GeneratedCode;
-using DixonBaseInterface.Config;
 using CommonDeviceInterface;
 using log4net;
 using BsonParser;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyMonitorModule.StateMachine;
 using CommonUIInterface.UiTaskHandler;
 using GenericUIModule.ViewModels;
 using PelraVia.DefaultDataDescriptions;
+using BasicMetaData = WendyProfileModule.BasicMetaData;
+using VersionInfo = PelraVia.DefaultDataDescriptions.VersionInfo;
 
 namespace FenbeRio.StateMachine
 {
@@ -58,7 +60,7 @@ namespace FenbeRio.StateMachine
             }
             // All blocks are registered. A connection with Warning quality goes to GetStatusState;
             // Normal, any other quality or a null socket goes to NormalState(false).
-            return Device.AtgSocket?.ConnectionQuality == ConnectionQualityEnum.Warning ? (AbstractState)new GetStatusState() : new NormalState(false);
+            return Device.AtgSocket?.ConnectionQuality == ConnectionQualityEnum.LimitedConnectivity ? (AbstractState)new GetStatusState() : new NormalState(false);
         }
         
         public AbstractState OnBlockChangedRegisteredFailed(OnBlockChangedRegisteredFailedEvent evt)
@@ -100,7 +102,7 @@ namespace FenbeRio.StateMachine
                 currentStep++;
                 return this;
             }
-            return Device.AtgSocket?.ConnectionQuality == ConnectionQualityEnum.Warning ? (AbstractState)new GetStatusState() : new NormalState(false);
+            return Device.AtgSocket?.ConnectionQuality == ConnectionQualityEnum.LimitedConnectivity ? (AbstractState)new GetStatusState() : new NormalState(false);
         }
 
         private void BlockChangedRegistered(Exception ex)
@@ -113,10 +115,10 @@ namespace FenbeRio.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Inactive;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Initializing;
             // Inactive blocks are only gathered on a Normal-quality connection with a status tree.
             // Otherwise only the two fixed blocks below are registered.
-            var neededBlocksInactive = (Device.StatusRoot == null || Device.AtgSocket?.ConnectionQuality != ConnectionQualityEnum.Normal) ? new List<BlockAddress>() : NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
+            var neededBlocksInactive = (Device.StatusRoot == null || Device.AtgSocket?.ConnectionQuality != ConnectionQualityEnum.FullConnectivity) ? new List<BlockAddress>() : NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
             IEnumerable<BlockAddress> neededBlocks = neededBlocksInactive.Concat(
             new List<BlockAddress>() { ProfileHelper.StatusMetaDataBlockAddress
                 , new BlockAddress(0x36, 0x01, 0x0)});
@@ -211,7 +213,7 @@ namespace FenbeRio.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Active;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
             IEnumerable<BlockAddress> neededBlocks = new List<BlockAddress>();
             if (Device.StatusRoot != null)
             {
@@ -219,14 +221,14 @@ namespace FenbeRio.StateMachine
                 IEnumerable<BlockAddress> neededBlocksInactive = NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
                 // With no socket, the quality counts as Normal. Any other quality leaves the list
                 // empty, and the state goes straight to NormalState(true).
-                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.Normal)
+                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.FullConnectivity)
                 {
-                    case ConnectionQualityEnum.Normal:
+                    case ConnectionQualityEnum.FullConnectivity:
                         // On a Normal connection, only the active blocks that the inactive
                         // registration did not already cover are registered here.
                         neededBlocks = neededBlocksActive.Except<BlockAddress>(neededBlocksInactive);
                         break;
-                    case ConnectionQualityEnum.Warning:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         neededBlocks = neededBlocksInactive;
                         break;
                     default:
@@ -318,21 +320,21 @@ namespace FenbeRio.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Active;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
             IEnumerable<BlockAddress> neededBlocks = new List<BlockAddress>();
             if (Device.StatusRoot != null)
             {
                 IEnumerable<BlockAddress> neededBlocksActive = NeededBlockHelper.GetNeededBlocksActive(Device.StatusRoot);
                 IEnumerable<BlockAddress> neededBlocksInactive = NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
-                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.Normal)
+                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.FullConnectivity)
                 {
-                    case ConnectionQualityEnum.Normal:
+                    case ConnectionQualityEnum.FullConnectivity:
                         // The block set is built exactly as in
                         // RegisterForOptionalBlockChangesState, so that the same optional blocks
                         // are released.
                         neededBlocks = neededBlocksActive.Except<BlockAddress>(neededBlocksInactive);
                         break;
-                    case ConnectionQualityEnum.Warning:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         neededBlocks = neededBlocksInactive;
                         break;
                 }
@@ -427,7 +429,7 @@ namespace FenbeRio.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Inactive;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.WaitDisconnect;
         }
     }
 

@@ -17,7 +17,6 @@ using BsonParser;
 using System.Reflection;
 using System.Windows.Controls;
 using CommonAdministrativeInterface.UserAuthorisation;
-using CommonUIInterface.WendyKernelControl;
 using System.Linq.Expressions;
 using WendyProfilModule.Groups;
 using WendyProfileModule;
@@ -31,21 +30,21 @@ namespace DixonProfileModule
     public class DixonMonitorBasicViewModel : BindableBase, IBasicOperationModeSettings, IProfilePart
     {
         #region Enum
+        [EnumItemDisplayName(OpModesCountEnum.NONE, "lblNone")]
+        [EnumItemDisplayName(OpModesCountEnum.ONE, "1")]
+        [EnumItemDisplayName(OpModesCountEnum.TWO, "2")]
+        [EnumItemDisplayName(OpModesCountEnum.THREE, "3")]
+        [EnumItemDisplayName(OpModesCountEnum.FOUR, "4")]
         public enum OpModesCountEnum
         {
-            [EnumItemDisplayName(OpModesCountEnum.NONE, "lblNone")]
             NONE = 0,
 
-            [EnumItemDisplayName(OpModesCountEnum.ONE, "1")]
             ONE = 1,
 
-            [EnumItemDisplayName(OpModesCountEnum.TWO, "2")]
             TWO = 2,
 
-            [EnumItemDisplayName(OpModesCountEnum.THREE, "3")]
             THREE = 3,
 
-            [EnumItemDisplayName(OpModesCountEnum.FOUR, "4")]
             FOUR = 4
         }
         #endregion
@@ -279,7 +278,7 @@ namespace DixonProfileModule
                 "lblBasic",
                 p => new DixonBasicView{ DataContext = p },
                 this,
-                new WendyGroupSummary(predefinedSummaryProps) { Type = GroupType.Summary, Channel = ChannelEnum.General, Column = OverviewColumn.General, MeasureName = "lblBasic"},
+                new WendyGroupSummary(predefinedSummaryProps) { Type = GroupType.Basic, Channel = ChannelEnum.Common, Column = OverviewColumn.None, MeasureName = "lblBasic"},
                 GetReportItems);
 
             res.Add(cfgGroup);

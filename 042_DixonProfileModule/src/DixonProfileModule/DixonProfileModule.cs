@@ -42,6 +42,8 @@ namespace DixonProfileModule
             // Registers the shared dictionary under ModuleKey; BypassAffectsCokViewModel later
             // reads labels from it, so this must run before that view model is first used.
             _i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
+            // The profiles of the TorvoZo half look their strings up under "TorvoZo".
+            _i18nManager.AddSharedDictionary("TorvoZo", ModuleKey);
 
         } 
 

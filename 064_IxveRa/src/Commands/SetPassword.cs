@@ -31,8 +31,8 @@ namespace IxveRa.Commands
         {
             byte[] ret = new byte[PayloadLen];
 
-            ByteSerializer.ByteSerializer.LimitByteLength(_oldPassword, 31, Encoding.UTF8);
-            ByteSerializer.ByteSerializer.LimitByteLength(_newPassword, 31, Encoding.UTF8);
+            _oldPassword = ByteSerializer.ByteSerializer.LimitByteLength(_oldPassword, 31, Encoding.UTF8);
+            _newPassword = ByteSerializer.ByteSerializer.LimitByteLength(_newPassword, 31, Encoding.UTF8);
 
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
             byte[] hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(_newPassword + _oldPassword));

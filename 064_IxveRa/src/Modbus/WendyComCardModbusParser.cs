@@ -72,7 +72,7 @@ namespace IxveRa.Modbus
 
             node.MapUid("Info.SwapHoldingRegisterRanges", new Action<ushort>((x) => { set.BasicCardRange.AddBooleanMapping((ushort)(cardOffset + 30), x, 0); }));
             node.MapUid("Info.ModbusStructVersMajor", new Action<ushort>((x) => { set.BasicCardRange.AddUInt8Mapping((ushort)(cardOffset + 31), x); }));
-            node.MapUid("Info.ModbusStructVersMinor", new Action<ushort>((x) => { set.BasicCardRange.AddUInt8Mapping((ushort)(cardOffset + 31), x, 1, 0, 8); }));
+            node.MapUid("Info.ModbusStructVersMinor", new Action<ushort>((x) => { set.BasicCardRange.AddUInt8Mapping((ushort)(cardOffset + 31), x, 1f, 0f, 8); }));
 
             node.MapUid("Info.CurrentTime.Year", new Action<ushort>((x) => { set.CurrentTimeRange.AddInt16Mapping(0, x); }));
             node.MapUid("Info.CurrentTime.Month", new Action<ushort>((x) => { set.CurrentTimeRange.AddInt16Mapping(1, x); }));

@@ -84,7 +84,7 @@ namespace IxveRa.Profile
             var configGroups = new List<ProfileConfigGroup>();
 
             configGroups.Add(new WendyDavConfigGroup(this, "^ConfigClientSettings$", "^ConfigClientSettings_O$", "IxveRa", "lblAutoDiscovery",
-                OverviewColumn.Left, ChannelEnum.Brightness, GroupType.ComCards)
+                OverviewColumn.Input, ChannelEnum.NoChannel, GroupType.Undefined)
             {
                 UiOrder = 130,
             });

@@ -2,46 +2,40 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using DravaRia.AtgCommunication;
-using DravaRia.PropertyChanged;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.DateAndTime;
-using CommonUIInterface.Profile;
 using CommonUIInterface.Properties;
-using DryIocAttributes;
-using GenericUIModule.Properties;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using Prism.Mvvm;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.Config;
-using GalvetoBaseInterface.GalvetoProfile;
-using GalvetoBaseInterface.GalvetoProfile.Reporting;
-using GalvetoBaseInterface.GalvetoProfil;
+using WendyBaseInterface;
+using WendyBaseInterface.Config;
+using WendyBaseInterface.WendyProfile;
+using WendyBaseInterface.WendyProfil;
 using IxveRa.Profile.OPCData;
 using IxveRa.Profile.WidgetData;
-using IxveRa.Properties;
-using GalvetoProfileModule;
-using GalvetoProfileModule.BasicMetaData;
+using WendyProfileModule;
+using WendyProfileModule.BasicMetaData;
 
 namespace IxveRa.Profile
 {
-    public class GalvetoComCardProfile : AbstractGalvetoConfigProfile
+    public class WendyComCardProfile : AbstractWendyConfigProfile
     {
         protected virtual string DefaultCardName
         {
-            get { return new GalvetoComCardDeviceType().DisplayName; }
+            get { return new WendyComCardDeviceType().DisplayName; }
         }
 
         private const uint MODBUS_GROUPING_STRUCTURE_VERSION = 1;
         private const uint MODBUS_STRUCTURE_VERSION_MAJOR = 2;
         private const uint MODBUS_STRUCTURE_VERSION_MINOR = 5;
 
-        public const string PROFILE_NAME = "GalvetoComCardProfile";
+        public const string PROFILE_NAME = "WendyComCardProfile";
         public const string PROFILE_VERSION = "0.0";
 
         protected static readonly ModuleTypes moduleTypes = new ModuleTypes();
@@ -50,8 +44,8 @@ namespace IxveRa.Profile
 
         #region Property
 
-        protected GalvetoComCardBasicViewModel _basicModel;
-        public GalvetoMonitorBasicViewModel BasicSetting
+        protected WendyComCardBasicViewModel _basicModel;
+        public WendyMonitorBasicViewModel BasicSetting
         {
             get { return _basicModel; }
         }
@@ -86,7 +80,7 @@ namespace IxveRa.Profile
         /// use the fields directly. Each Create method subscribes HasChanges_PropertyChanged, so
         /// this profile raises HasChanges whenever a child does.
         /// </summary>
-        public GalvetoComCardProfile()
+        public WendyComCardProfile()
         {
             // DefaultCardName is virtual and is read here during construction. A derived override
             // must not rely on its own constructor having run.
@@ -115,9 +109,9 @@ namespace IxveRa.Profile
         {
             get { return true; }
         }
-        protected virtual GalvetoComCardBasicViewModel CreateBasicViewModel(string displayName)
+        protected virtual WendyComCardBasicViewModel CreateBasicViewModel(string displayName)
         {
-            var newModel = new GalvetoComCardBasicViewModel(displayName, "ATG-System for A6500-CC")
+            var newModel = new WendyComCardBasicViewModel(displayName, "ATG-System for A6500-CC")
             {
                 Profile = this,
                 DisplayRackName = true
@@ -369,9 +363,9 @@ namespace IxveRa.Profile
             var bi = new BlockAddress(4, 1);
 
             var blackCom = new ComCardStatusConst();
-            var flagsStateTemp_e = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, blk => blk._StatusFlags
+            var flagsStateTemp_e = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
                                                                         , 2, (uint)blackCom.TEMPERATURE_ERROR);
-            var flagsStateTemp_w = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, blk => blk._StatusFlags
+            var flagsStateTemp_w = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
                                                                         , 2, (uint)blackCom.TEMPERATURE_WARN);
 
             var prefix = "GUI.Global.CardHealth";
@@ -410,10 +404,10 @@ namespace IxveRa.Profile
 
             var blackCom = new ComCardStatusConst();
 
-            var okLedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, blk => blk._StatusFlags
+            var okLedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
                                                                                                       , 2, (uint)blackCom.OKLED);
 
-            var busActivDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, blk => blk._StatusFlags
+            var busActivDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
                                                                                                       , 2, (uint)blackCom._RS485SBUSACTIVE);
 
             bson.SetElement("GUI.Leds.1.DS", okLedDS);
@@ -431,13 +425,13 @@ namespace IxveRa.Profile
             bson.SetElement(commonInfoPath + ".UIType.Name.C", "Fields");
             bson.SetElement(commonInfoPath + ".UIType.Version.C", 1);
             bson.SetElement(commonInfoPath + ".UIPriority.C", 2);
-            bson.SetElement(commonInfoPath + ".UIOrder.C", (int)GuiWidgetOrder.CommonInfo);
+            bson.SetElement(commonInfoPath + ".UIOrder.C", (int)GuiWidgetOrder.COMCARD_COMMON_INFO);
             bson.SetElement(commonInfoPath + ".Name.TT", "lblCommonInfo");
             var widget = "";
             var blackCom = new ComCardStatusConst();
 
             var bi = new BlockAddress(4, 1);
-            var comCpuLoadDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, float>(bi, s => s._CPULoad);
+            var comCpuLoadDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(bi, s => s._CPULoad);
             widget = "1";
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblCpuLoad");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE(widget) + ".DS", comCpuLoadDS);
@@ -446,21 +440,21 @@ namespace IxveRa.Profile
             widget = "2";
             // The variable is reused for the memory usage source, and the CPU load source has
             // already been stored in field 1 above.
-            comCpuLoadDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, float>(bi, s => s._MemoryUsage);
+            comCpuLoadDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(bi, s => s._MemoryUsage);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblMemoryUsage");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE(widget) + ".DS", comCpuLoadDS);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE(widget) + ".DP", 1);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_UNIT(widget) + ".C", "unit_percent");
 
             widget = "3";
-            var MaxCycleTimeHW = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, s => s._MaxCycleTime);
+            var MaxCycleTimeHW = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._MaxCycleTime);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblMaxCycleTime");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE(widget) + ".DS", MaxCycleTimeHW);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE(widget) + ".DP", 0);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_UNIT(widget) + ".C", "unit_millisecond");
 
             widget = "4";
-            var flagsStateUsb = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, s => s._StatusFlags
+            var flagsStateUsb = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
                                                                                                       , 2, (uint)blackCom._USB_CONNECTED);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblUsb");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
@@ -472,7 +466,7 @@ namespace IxveRa.Profile
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(widget, 2) + ".C", "Gray");
 
             widget = "5";
-            var flagsStateEth = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, s => s._StatusFlags
+            var flagsStateEth = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
                                                                          , 2, (uint)blackCom._ETHERNET_CONNECTED);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblEthernet");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
@@ -484,7 +478,7 @@ namespace IxveRa.Profile
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(widget, 2) + ".C", "Gray");
 
             widget = "6";
-            var flagsStateRs485 = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, s => s._StatusFlags
+            var flagsStateRs485 = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
                                                                         , 2, (uint)blackCom._RS485SBUSACTIVE);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblRS485");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
@@ -496,7 +490,7 @@ namespace IxveRa.Profile
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(widget, 2) + ".C", "Gray");
 
             widget = "7";
-            var flagsState = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(bi, s => s._StatusFlags
+            var flagsState = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
                                                                                                       , 2, (uint)blackCom.REDUNDANCY);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblRedundancy");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
@@ -524,68 +518,68 @@ namespace IxveRa.Profile
             bson.SetElement("GUI.Channels.1.Name.TT", "lblStates");
 
             servicePath = statePath1 + ".OpcUASrv";
-            var opcuaConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._ConnectionCount);
-            var opcuaActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
+            var opcuaConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._ConnectionCount);
+            var opcuaActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var opcuaConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
+            var opcuaConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
-            WriteServiceInfo(bson, servicePath, "lblOPCUAService", GuiWidgetOrder.OpcUAService,
+            WriteServiceInfo(bson, servicePath, "lblOPCUAService", GuiWidgetOrder.COMCARD_OPC_UA,
                                                         opcuaConnectCountDS, opcuaActiveDS, opcuaConnectedDS);
 
             servicePath = statePath1 + ".ModbusTCPSrv";
-            var mbTCPConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._ConnectionCount);
-            var mbTCPActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
+            var mbTCPConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._ConnectionCount);
+            var mbTCPActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var mbTCPConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
+            var mbTCPConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
 
-            WriteServiceInfo(bson, servicePath, "lblModbusTCPService", GuiWidgetOrder.ModbusTcpService,
+            WriteServiceInfo(bson, servicePath, "lblModbusTCPService", GuiWidgetOrder.COMCARD_MODBUS_TCP,
                                                 mbTCPConnectCountDS, mbTCPActiveDS, mbTCPConnectedDS);
 
             servicePath = statePath1 + ".ModbusRTUSrv";
-            var mbRTUConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._ConnectionCount);
-            var mbRTUActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
+            var mbRTUConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._ConnectionCount);
+            var mbRTUActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var mbRTUConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
+            var mbRTUConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
 
-            WriteServiceInfo(bson, servicePath, "lblModbusRTUService", GuiWidgetOrder.ModbusRtuService,
+            WriteServiceInfo(bson, servicePath, "lblModbusRTUService", GuiWidgetOrder.COMCARD_MODBUS_RTU,
                                                 mbRTUConnectCountDS, mbRTUActiveDS, mbRTUConnectedDS);
 
             servicePath = statePath2 + ".MachineStudioSrv";
-            var msConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._ConnectionCount);
-            var msActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
+            var msConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._ConnectionCount);
+            var msActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var msConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
+            var msConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
 
-            WriteServiceInfo(bson, servicePath, "lblMachineStudioService", GuiWidgetOrder.MachineStudioService,
+            WriteServiceInfo(bson, servicePath, "lblMachineStudioService", GuiWidgetOrder.COMCARD_MACHINE_STUDIO,
                                                 msConnectCountDS, msActiveDS, msConnectedDS);
 
             servicePath = statePath2 + ".MobileAppSrv";
-            var appConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._ConnectionCount);
-            var appActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
+            var appConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._ConnectionCount);
+            var appActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var appConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
+            var appConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
 
-            WriteServiceInfo(bson, servicePath, "lblMobileAppService", GuiWidgetOrder.MobileAppService,
+            WriteServiceInfo(bson, servicePath, "lblMobileAppService", GuiWidgetOrder.COMCARD_MOBILE_APP,
                                                 appConnectCountDS, appActiveDS, appConnectedDS);
 
             servicePath = statePath2 + ".ADHSrv";
-            var adhConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._GalvetoServiceInfo._ConnectionCount);
-            var adhActiveDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._GalvetoServiceInfo._Service_Flags
+            var adhConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._ConnectionCount);
+            var adhActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            var adhConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._GalvetoServiceInfo._Service_Flags
+            var adhConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Connected);
 
-            WriteServiceInfo(bson, servicePath, "lblAtgService", GuiWidgetOrder.MobileAppService,
+            WriteServiceInfo(bson, servicePath, "lblAtgService", GuiWidgetOrder.COMCARD_MOBILE_APP,
                                                 adhConnectCountDS, adhActiveDS, adhConnectedDS);
 
             // The ActiveCC entries are written field by field instead of through WriteServiceInfo,
             // and SetUiWidget adds the widget header afterwards.
             servicePath = statePath3 + ".ActiveCC";
-            var redundancyFlagsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
+            var redundancyFlagsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
                                                                                                                                     , 2, (uint)comBlack._REDUNDANCY);
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblEnabled");
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("1", 1) + ".DS",
@@ -596,9 +590,9 @@ namespace IxveRa.Profile
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("1", 2) + ".C", true);
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR("1", 2) + ".C", "Gray");
 
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, servicePath, 1, GuiWidgetOrder.CardRedudancy, "lblRedundancy");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, servicePath, 1, GuiWidgetOrder.COMCARDPRO_REDUNDANCY, "lblRedundancy");
 
-            var rs485FlagsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
+            var rs485FlagsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
                                                                                                                                     , 2, (uint)comBlack._RS485SBUSACTIVE);
 
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("2") + ".TT", "lblActiveCard");
@@ -613,15 +607,15 @@ namespace IxveRa.Profile
             // Discovery, password and license pass only an active source, so WriteServiceInfo
             // writes just field 1 for them.
             servicePath = statePath3 + ".DiscoverySrv";
-            var discConnCountDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), s => s._DiscoveryServiceInfo._Service_Flags
+            var discConnCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._DiscoveryServiceInfo._Service_Flags
                                                                                                                                     , 2, (uint)serviceBlack.Service_Active);
-            WriteServiceInfo(bson, servicePath, "lblAutoDiscovery", GuiWidgetOrder.DiscoveryService,
+            WriteServiceInfo(bson, servicePath, "lblAutoDiscovery", GuiWidgetOrder.COMCARD_AUTO_DISCOVERY,
                                                                                     null, discConnCountDS, null);
 
             servicePath = statePath3 + ".PasswordSrv";
-            var passwordActiv = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
+            var passwordActiv = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
                                                                                                                                     , 2, (uint)comBlack._PASSWORD_ENABLED);
-            WriteServiceInfo(bson, servicePath, "lblPasswordProtection", GuiWidgetOrder.PasswordProtection,
+            WriteServiceInfo(bson, servicePath, "lblPasswordProtection", GuiWidgetOrder.COMCARD_PASSWORD_PROTECTION,
                                                                                     null, passwordActiv, null);
 
             servicePath = statePath3 + ".LicenseSrv";
@@ -629,7 +623,7 @@ namespace IxveRa.Profile
             // read as a single byte with mask 0xff.
             var licenseActivDS = BlockDataSourceHelper.CreateBlockDataSource<LicenseStatusBlock, byte>(new BlockAddress(4, 3), s => s._IsValid
                                                                                                                                     , 1, 0xff);
-            WriteServiceInfo(bson, servicePath, "lblLicenseAvailable", GuiWidgetOrder.LicenseProtection,
+            WriteServiceInfo(bson, servicePath, "lblLicenseAvailable", GuiWidgetOrder.COMCARDPRO_LICENSE,
                                                                                     null, licenseActivDS, null);
 
             // The password flag source is also published under "Helper" so the configuration
@@ -703,35 +697,35 @@ namespace IxveRa.Profile
             var interfacePath = "";
 
             interfacePath = commonInfoPath + ".RS485Interface";
-            var rs485BytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._BytesReceived);
-            var rs485BytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._BytesSend);
-            var rs485ErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._Errors);
+            var rs485BytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._BytesReceived);
+            var rs485BytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._BytesSend);
+            var rs485ErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._RS485InterfaceInfo._Errors);
 
-            WriteInterfaceInfo(bson, interfacePath, "lblRS485Interface", GuiWidgetOrder.RS485Interface,
+            WriteInterfaceInfo(bson, interfacePath, "lblRS485Interface", GuiWidgetOrder.COMCARD_RS485_INTERF,
                                                     rs485BytesRxDS, rs485BytesTxDS, rs485ErrorsDS);
 
             interfacePath = commonInfoPath + ".EthernetInterface";
-            var ethBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._BytesReceived);
-            var ethBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._BytesSend);
-            var ethErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._Errors);
+            var ethBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._BytesReceived);
+            var ethBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._BytesSend);
+            var ethErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._EthernetInterfaceInfo._Errors);
 
-            WriteInterfaceInfo(bson, interfacePath, "lblEthernetInterface", GuiWidgetOrder.EthernetInterface,
+            WriteInterfaceInfo(bson, interfacePath, "lblEthernetInterface", GuiWidgetOrder.COMCARD_ETHERNET_INTERF,
                                                     ethBytesRxDS, ethBytesTxDS, ethErrorsDS);
 
             interfacePath = commonInfoPath + ".ModbusRTUInterface";
-            var comBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._BytesReceived);
-            var comBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._BytesSend);
-            var comErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._Errors);
+            var comBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._BytesReceived);
+            var comBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._BytesSend);
+            var comErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._ModbusRTUInterfaceInfo._Errors);
 
-            WriteInterfaceInfo(bson, interfacePath, "lblModbusRTUInterface", GuiWidgetOrder.ModbusRtuInterface,
+            WriteInterfaceInfo(bson, interfacePath, "lblModbusRTUInterface", GuiWidgetOrder.COMCARD_MODBUS_RTU_INTERF,
                                                     comBytesRxDS, comBytesTxDS, comErrorsDS);
 
             interfacePath = commonInfoPath + ".USBInterface";
-            var usbBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._BytesReceived);
-            var usbBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._BytesSend);
-            var usbErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._Errors);
+            var usbBytesRxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._BytesReceived);
+            var usbBytesTxDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._BytesSend);
+            var usbErrorsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, uint>(new BlockAddress(4, 1), s => s._USBInterfaceInfo._Errors);
 
-            WriteInterfaceInfo(bson, interfacePath, "lblUSBInterface", GuiWidgetOrder.UsbInterface,
+            WriteInterfaceInfo(bson, interfacePath, "lblUSBInterface", GuiWidgetOrder.COMCARD_USB_INTERF,
                                                     usbBytesRxDS, usbBytesTxDS, usbErrorsDS);
         }
 
@@ -826,7 +820,7 @@ namespace IxveRa.Profile
         /// </summary>
         public override IDeviceConfig CreateNewDefaultConfig()
         {
-            var cfg = new AbstractServiceConfig(GalvetoComCardDevice.ServiceName);
+            var cfg = new AbstractServiceConfig(WendyComCardDevice.ServiceName);
             return cfg;
         }
 

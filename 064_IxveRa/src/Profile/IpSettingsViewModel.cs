@@ -4,7 +4,6 @@ using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.ProjectConfiguration;
 using DeviceUtilityConfigureModule.Helper;
 using Prism.Mvvm;
 using System;
@@ -130,7 +129,7 @@ namespace IxveRa.Profile
                 {
                     _configGroups = new List<ProfileConfigGroup>(new[]
                     {
-                        new WendyDavConfigGroup(this, "^IpSettings$", "^IpSettings_O$", "IxveRa", _tabLabelKey, OverviewColumn.Left, ChannelEnum.None, GroupType.Vertical)
+                        new WendyDavConfigGroup(this, "^IpSettings$", "^IpSettings_O$", "IxveRa", _tabLabelKey, OverviewColumn.Input, ChannelEnum.NoChannel, GroupType.Undefined)
                         {
                             UiOrder = 100,
                         },

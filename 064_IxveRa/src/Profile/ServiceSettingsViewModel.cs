@@ -13,10 +13,8 @@ using System.Windows;
 using System.Windows.Input;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
-using MelbeNia.Node;
 using MelbeNia.TcpPortHelper;
 using WendyProfilModule.Groups;
-using WendyProfilModule.SubViewModels;
 
 namespace IxveRa.Profile
 {
@@ -189,7 +187,7 @@ namespace IxveRa.Profile
         protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             List<ProfileConfigGroup> configGroupsList = new List<ProfileConfigGroup>();
-            WendyDavConfigGroup defaultConfigGroup = new WendyDavConfigGroup(this, "^ServiceSettings$", "^ServiceSettings_O$", "IxveRa", _displayName, OverviewColumn.Column3, ChannelEnum.None, GroupType.ConfigSection, new ICommand[0])
+            WendyDavConfigGroup defaultConfigGroup = new WendyDavConfigGroup(this, "^ServiceSettings$", "^ServiceSettings_O$", "IxveRa", _displayName, OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined, new ICommand[0])
             {
                 UiOrder = GroupUiOrder
             };
@@ -484,11 +482,11 @@ namespace IxveRa.Profile
             {
                 var result = new CheckResult();
                 result.Message = i18nString["msgInvalidIPFormat"] as string;
-                this.CheckPropIP(() => IP1, result);
-                this.CheckPropIP(() => IP2, result);
-                this.CheckPropIP(() => IP3, result);
-                this.CheckPropIP(() => IP4, result);
-                this.CheckPropIP(() => IP5, result);
+                IPHelper.CheckPropIP(this, () => IP1, result);
+                IPHelper.CheckPropIP(this, () => IP2, result);
+                IPHelper.CheckPropIP(this, () => IP3, result);
+                IPHelper.CheckPropIP(this, () => IP4, result);
+                IPHelper.CheckPropIP(this, () => IP5, result);
 
                 // No invalid field means no error, reported as null.
                 if (result.PropertyInfos.Count == 0) result = null;

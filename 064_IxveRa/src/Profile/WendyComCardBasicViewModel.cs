@@ -4,8 +4,6 @@ using System;
 using DravaRia.AtgCommunication;
 using CommonUIInterface.DateAndTime;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Exceptions;
-using WendyBaseInterface.Misc;
 using WendyProfileModule;
 
 #endregion
@@ -36,7 +34,7 @@ namespace IxveRa.Profile
 
             // The last change time is shown in local time with milliseconds.
             LastChange = config.ConfigBson.PathExist("Info.LastChange")
-                ? DateAndTimeFormater.ToDisplayDateTime((DateTime)config.ConfigBson.GetElementValue<DateTime>("Info.LastChange"), DateTimeFormatEnum.LocalWithMilliseconds)
+                ? DateAndTimeFormater.ToDisplayDateTime((DateTime)config.ConfigBson.GetElementValue<DateTime>("Info.LastChange"), DateTimeFormatEnum.DateAndTime)
                 : "";
 
             ChangeDetector.SetOriginals();

@@ -1,6 +1,5 @@
 using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.ProjectConfiguration;
 using CommonDeviceInterfaces.Device;
 using System.ComponentModel.Composition;
 using WendyBaseInterface;

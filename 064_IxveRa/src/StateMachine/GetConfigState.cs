@@ -6,6 +6,7 @@ using log4net;
 using BsonParser;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
+using VersionInfo = PelraVia.DefaultDataDescriptions.VersionInfo;
 using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.UiMessages;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
@@ -99,11 +100,11 @@ namespace IxveRa.StateMachine
                 // status tree can show them.
                 var ldosDs = BlockDataSourceHelper.CreateBlockDataSource
                     <LicenseStatusBlock, byte>(
-                    new BlockAddress((byte)BlockAddress.AddressComponent.StandardComponent, (byte)StandardComponentIndex.LicenseStatus, 0),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)StandardComponentIndex.LicenseStatus, 0),
                     blk => blk._IsValid);
                 mdDoc.SetElement("Helper.HasValidLicense.DS", ldosDs);
                 var wendyStatusAddr = new BlockAddress(
-                    (byte)BlockAddress.AddressComponent.StandardComponent,
+                    (byte)BlockAddress.COMPONENT_STATUSMANAGER,
                     (byte)StandardComponentIndex.WendyStatus,
                     0);
                 var sdCardDetDs = BlockDataSourceHelper.CreateBlockDataSource

@@ -3,6 +3,7 @@ using GenericUIModule.ViewModels;
 using BsonParser;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
+using VersionInfo = PelraVia.DefaultDataDescriptions.VersionInfo;
 using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.UiMessages;
 using WendyBaseInterface.StateMachine.StateMachineEvents;

@@ -15,7 +15,7 @@ namespace IxveRa.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.InMaintenance;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Maintenance;
         }
     }
 }

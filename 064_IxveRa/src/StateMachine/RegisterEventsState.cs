@@ -40,7 +40,7 @@ namespace IxveRa.StateMachine
             Device.OnlineState = OnlineStateEnum.Connecting;
             // Both event types are requested in one call, with one callback reporting the result.
             Device.EnhancedDataExechange.RegisterEventsAsync(
-                EventTypes.BlockDataChanged | EventTypes.BlockDataRemoved,
+                EventTypes.BlockChange | EventTypes.BlockRemove,
                 OnEventsRegistered);
         }
 

@@ -1,6 +1,6 @@
 using DravaRia.AtgCommunication;
 using System.ComponentModel.Composition;
-using GalvetoBaseInterface.MetaDataHelper;
+using WendyBaseInterface.MetaDataHelper;
 
 namespace MelbeNia.GalvetoMetaDataHelper
 {
@@ -9,7 +9,7 @@ namespace MelbeNia.GalvetoMetaDataHelper
   /// </summary>
   [Export(typeof(IAdminMetaDataHelper))]
   [PartCreationPolicy(CreationPolicy.NonShared)]
-  internal class AdminMetaDataHelper : GalvetoMetaDataHelper, IAdminMetaDataHelper
+  internal class AdminMetaDataHelper : WendyMetaDataHelper.WendyMetaDataHelper, IAdminMetaDataHelper
   {
     /// <summary>
     /// Fixed address for the admin service-data block, built once per instance.

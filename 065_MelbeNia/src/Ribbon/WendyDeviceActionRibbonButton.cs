@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
+using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.BusyIndicator;
 using CommonUIInterface.GlobalResources;
@@ -154,13 +155,13 @@ namespace MelbeNia.Ribbon
             }
             else if (result != CommandState.AbortByUser)
             {
-                _msgProvider.ShowMsg(device.DisplayName, string.Format(strings["msgCommand_0_Successful"] as string, Name), ErrorLevelEnum.Ok);
+                _msgProvider.ShowMsg(device.DisplayName, string.Format(strings["msgCommand_0_Successful"] as string, Name), ErrorLevelEnum.Info);
             }
         }
 
         private bool CanExecCommand()
         {
-            if ((device.OnlineState == OnlineStateEnum.Online || device.OnlineState == OnlineStateEnum.OnlineDeviceInDebugMode || device.OnlineState == OnlineStateEnum.OnlineProtocollError) && cmdIds != null && Enabled)
+            if ((device.OnlineState == OnlineStateEnum.Online || device.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance || device.OnlineState == OnlineStateEnum.OnlineError) && cmdIds != null && Enabled)
             {
                 return device.IsUserAllowedToExecuteDynamicCommands(cmdIds);
             }

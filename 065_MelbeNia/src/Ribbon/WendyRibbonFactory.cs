@@ -4,7 +4,6 @@ using System.Linq;
 using WendyBaseInterface;
 using CommonUIInterface.Ribbon;
 using GenericUIModule.ViewModels;
-using GenericUIModule.ViewModels.StatusNodeValueElements;
 using CommonUIInterface.GlobalResources;
 using System.Windows;
 

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterfaces.Device;
-using DryIocAttributes;
 
 using System.Windows;
 using WendyBaseInterface;

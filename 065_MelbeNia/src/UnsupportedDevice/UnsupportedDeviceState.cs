@@ -1,5 +1,3 @@
-using DravaRia.Network;
-using PelraVia.Wendy;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
 using GenericUIModule.ViewModels;

@@ -1,5 +1,5 @@
+using DravaRia;
 using DravaRia.AtgCommunication;
-using DryIocAttributes;
 using Prism.Commands;
 using Prism.Mvvm;
 using GenericUIModule.ViewModels;
@@ -254,7 +254,7 @@ namespace MelbeNia.UnsupportedDevice
         {
             get
             {
-                return StateEnum.NotInUse;
+                return StateEnum.NA;
             }
 
         }
@@ -273,7 +273,7 @@ namespace MelbeNia.UnsupportedDevice
         {
             get
             {
-                return OnlineStateEnum.CommunicationWrongAppId;
+                return OnlineStateEnum.OnlineError;
             }
         }
 
@@ -493,9 +493,9 @@ namespace MelbeNia.UnsupportedDevice
 
         private bool CanDelete()
         {
-            return (OnlineState == OnlineStateEnum.NoCommunicationViaConfigPort
-                || OnlineState == OnlineStateEnum.WaitingForConnectionTimeOut
-                || OnlineState == OnlineStateEnum.CommunicationWrongAppId);
+            return (OnlineState == OnlineStateEnum.Offline
+                || OnlineState == OnlineStateEnum.Connecting
+                || OnlineState == OnlineStateEnum.OnlineError);
         }
 
         [XmlIgnore]

@@ -64,48 +64,48 @@ namespace SeldaRen.Authentication
                 Tuple<ResultEnum, string> result;
                 if (passwordCredentials == null || passwordCredentials.Password.Length == 0)
                 {
-                    result = msgProvider.ShowModalMsg(strings[nameof(Resources.lblEnterPassword)] as string, new EnterPasswordDialog());
+                    result = msgProvider.ShowModalMsg<string>(strings["lblEnterPassword"] as string, new EnterPasswordDialog(), ButtonSetEnum.OkCancel);
                 }
                 else
                 {
-                    result = new Tuple<ResultEnum, string>(ResultEnum.ok, passwordCredentials.Password);
+                    result = new Tuple<ResultEnum, string>(ResultEnum.Ok, passwordCredentials.Password);
                 }
 
                 ComCardUserInfo loggedInUser = null;
-                AuthenticationAttemptResult authenticationAttemptResult = AuthenticationAttemptResult.SomethingWentWrong;
-                if (result.Item1 == ResultEnum.ok)
+                AuthenticationAttemptResult authenticationAttemptResult = AuthenticationAttemptResult.Failed;
+                if (result.Item1 == ResultEnum.Ok)
                 {
                     string errorMsg = null;
                     const uint cUserLevel = 2;
                     string username = Environment.UserName;
                     switch (Authenticate(cUserLevel, result.Item2, username))
                     {
-                        case AuthenticateResultEnum.OK:
+                        case AuthenticateResultEnum.Ok:
                             authenticationAttemptResult = AuthenticationAttemptResult.Success;
                             loggedInUser = new ComCardUserInfo(true);
                             break;
                         case AuthenticateResultEnum.TimeOut:
-                            errorMsg = strings[nameof(Resources.lblTimeOut)] as string;
+                            errorMsg = strings["lblTimeOut"] as string;
                             break;
-                        case AuthenticateResultEnum.ErrorNoAccessRight:
-                            errorMsg = strings[nameof(Resources.lblWrongPassword)] as string;
+                        case AuthenticateResultEnum.InvalidHash:
+                            errorMsg = strings["lblWrongPassword"] as string;
                             break;
-                        case AuthenticateResultEnum.ErrorInsufficientRights:
-                            errorMsg = strings[nameof(Resources.lblInsufficientRights)] as string;
+                        case AuthenticateResultEnum.InvalidUserLevel:
+                            errorMsg = strings["lblInsufficientRights"] as string;
                             break;
                         default:
-                            errorMsg = strings[nameof(Resources.lblUnexpectedError)] as string;
+                            errorMsg = strings["lblUnexpectedError"] as string;
                             break;
                     }
 
                     if (errorMsg != null)
                     {
-                        msgProvider.ShowModalMsg(strings[nameof(Resources.lblError)] as string, errorMsg);
+                        msgProvider.ShowModalMsg(strings["lblError"] as string, errorMsg, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
                     }
                 }
                 else
                 {
-                    authenticationAttemptResult = AuthenticationAttemptResult.UserCanceled;
+                    authenticationAttemptResult = AuthenticationAttemptResult.Aborted;
                 }
 
                 return new UserAuthenticationResult(authenticationAttemptResult, loggedInUser);
@@ -138,15 +138,15 @@ namespace SeldaRen.Authentication
             else switch (AuthenticateErrorCode)
                 {
                     case 0:
-                        return AuthenticateResultEnum.OK;
+                        return AuthenticateResultEnum.Ok;
                     case 1:
-                        return AuthenticateResultEnum.ErrorNotLoggedIn;
+                        return AuthenticateResultEnum.InvalidClientType;
                     case 2:
-                        return AuthenticateResultEnum.ErrorInsufficientRights;
+                        return AuthenticateResultEnum.InvalidUserLevel;
                     case 3:
-                        return AuthenticateResultEnum.ErrorNoAccessRight;
+                        return AuthenticateResultEnum.InvalidHash;
                     default:
-                        return AuthenticateResultEnum.ErrorUnKnown;
+                        return AuthenticateResultEnum.UnknownErrorCode;
                 }
         }
 

@@ -32,8 +32,8 @@ namespace SeldaRen.Commands
         public byte[] Serialize(IncludeInStreamAttribute info)
         {
             byte[] retVal = new byte[PayloadLen];
-            ByteSerializer.ByteSerializer.LimitByteLength(_oldPassword, 31, Encoding.UTF8); // get rid of byte reserved 0 
-            ByteSerializer.ByteSerializer.LimitByteLength(_newPassword, 31, Encoding.UTF8);
+            _oldPassword = ByteSerializer.ByteSerializer.LimitByteLength(_oldPassword, 31, Encoding.UTF8); // get rid of byte reserved 0 
+            _newPassword = ByteSerializer.ByteSerializer.LimitByteLength(_newPassword, 31, Encoding.UTF8);
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
             byte[] hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(_newPassword + _oldPassword));
             Array.Copy(ByteSerializer.ByteSerializer.ToByteArray(_newPassword, 32, Encoding.UTF8, true), 0, retVal, 0, 32);

@@ -1,5 +1,4 @@
 using PelraVia.GeneratedCode;
-using CommonAdministrativeInterface.FunctionalAccess;
 using CommonCalculationInterface;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface.Profile;

@@ -5,8 +5,8 @@ using System.Reflection;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterfaces.Device;
 using log4net;
-using GalvetoBaseInterface.GalvetoServices;
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface.WendyServices;
+using WendyBaseInterface.WendySystem;
 using IxveRa;
 
 namespace SeldaRen.Services
@@ -15,7 +15,7 @@ namespace SeldaRen.Services
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        protected AbstractCCServiceBase(IGalvetoSystem system) : base(system)
+        protected AbstractCCServiceBase(IWendySystem system) : base(system)
         {
         }
 
@@ -31,10 +31,10 @@ namespace SeldaRen.Services
                     // A System that is not an IDeviceContainer throws on this cast, and a null
                     // device list throws in the foreach. Both are caught below, so the method
                     // returns null.
-                    var devices = ((IDeviceContainer)this.System)?.GetAllDevice()?.OfType<GalvetoComCardDevice>();
+                    var devices = ((IDeviceContainer)this.System)?.GetAllDevice()?.OfType<WendyComCardDevice>();
                     foreach (var device in devices)
                     {
-                        var wss = device.EnhancedDataExechange.GetBlock(4, 1) as GalvetoComCardStatus;
+                        var wss = device.EnhancedDataExechange.GetBlock(4, 1) as WendyComCardStatus;
                         ComCardStatusConst flag = new ComCardStatusConst();
                         // Every bit of RS485SBUSACTIVE must be set, not just any one of them. A
                         // missing or differently typed status block skips the card.

@@ -30,18 +30,45 @@ using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 
-using GalvetoBaseInterface.GalvetoServices;
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface.WendyServices;
+using WendyBaseInterface.WendySystem;
 
 namespace SeldaRen.Services
 {
-    public partial class ServiceListViewModel : BindableBase, IMainRegionViewModel, IGalvetoSystemExtension, IAdditionalRibbonItems, ILoggedInUser
+    public partial class ServiceListViewModel : BindableBase, IMainRegionViewModel, IWendySystemExtension, IAdditionalRibbonItems, ILoggedInUser
     {
         #region constructor
 
         private readonly Lazy<Ii18nManager> _i18nMgr;
 
-        private readonly GalvetoSystemDevice _parent;
+        private readonly WendySystemDevice _parent;
+
+        /// <summary>
+        /// Lists the services that the exported factories create for the system, in their Sorting
+        /// order; a factory that does not support the system creates none.
+        /// </summary>
+        public ServiceListViewModel(IWendySystem parent)
+        {
+            _i18nMgr = new Lazy<Ii18nManager>(ServiceLocator.Current.GetInstance<Ii18nManager>);
+            _parent = parent as WendySystemDevice;
+            _services = new ObservableCollection<IWendyService>();
+
+            foreach (var factory in ServiceLocator.Current.GetAllInstances<IWendyServiceFactory>().OrderBy(x => x.Sorting))
+            {
+                var service = factory.CreateService(parent);
+                if (service != null)
+                {
+                    _services.Add(service);
+                    if (service is INotifyPropertyChanged notifying)
+                    {
+                        PropertyChangedEventManager.AddHandler(notifying, Service_StatePropertyChanged, nameof(IWendyService.State));
+                        PropertyChangedEventManager.AddHandler(notifying, Service_ConfigStatePropertyChanged, nameof(IWendyService.ConfigState));
+                    }
+                }
+            }
+
+            I18nMgr.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", "lblSystemService", x => x.DisplayName);
+        }
 
         #endregion constructor
 
@@ -76,9 +103,9 @@ namespace SeldaRen.Services
 
         #endregion Status
 
-        #region IGalvetoSystemExtension
+        #region IWendySystemExtension
 
-        #region IGalvetoServicesExtension
+        #region IWendyServicesExtension
 
         private string _displayName;
 
@@ -126,7 +153,7 @@ namespace SeldaRen.Services
                 RaisePropertyChanged(nameof(IsExpanded));
             }
         }
-        #endregion IGalvetoServicesExtension
+        #endregion IWendyServicesExtension
 
         public void GetsActiveView(bool active)
         {
@@ -163,9 +190,9 @@ namespace SeldaRen.Services
             }
         }
 
-        private readonly ObservableCollection<IGalvetoService> _services;
+        private readonly ObservableCollection<IWendyService> _services;
 
-        public ObservableCollection<IGalvetoService> Services
+        public ObservableCollection<IWendyService> Services
         {
             get
             {
@@ -173,9 +200,9 @@ namespace SeldaRen.Services
             }
         }
 
-        private IGalvetoService _selectedServices;
+        private IWendyService _selectedServices;
 
-        public IGalvetoService SelectedServices
+        public IWendyService SelectedServices
         {
             get
             {
@@ -188,7 +215,7 @@ namespace SeldaRen.Services
             }
         }
 
-        private DelegateCommand<IGalvetoService> _gotoCmd;
+        private DelegateCommand<IWendyService> _gotoCmd;
 
         public ICommand GotoCmd
         {
@@ -196,7 +223,7 @@ namespace SeldaRen.Services
             {
                 if (this._gotoCmd == null)
                 {
-                    this._gotoCmd = new DelegateCommand<IGalvetoService>(this.Goto);
+                    this._gotoCmd = new DelegateCommand<IWendyService>(this.Goto);
                 }
                 return this._gotoCmd;
             }
@@ -206,7 +233,7 @@ namespace SeldaRen.Services
         /// Any failure to resolve or show the view is swallowed, so the command never throws and
         /// the current view stays in place.
         /// </summary>
-        private void Goto(IGalvetoService fn)
+        private void Goto(IWendyService fn)
         {
             try
             {
@@ -278,10 +305,10 @@ namespace SeldaRen.Services
                 {
 
                 }
-                return StateEnum.HIDDEN;
+                return StateEnum.NA;
             }
         }
-        public bool CanCreateVirtualClone(IGalvetoSystem parent)
+        public bool CanCreateVirtualClone(IWendySystem parent)
         {
             return true;
         }
@@ -291,7 +318,7 @@ namespace SeldaRen.Services
         /// offered to every new service, so a new service that accepts several of them ends up with
         /// the last one it accepted.
         /// </summary>
-        public IGalvetoSystemExtension CreateVirtualClone(IGalvetoSystem parent)
+        public IWendySystemExtension CreateVirtualClone(IWendySystem parent)
         {
             ServiceListViewModel sysVmodel = new ServiceListViewModel(parent);
             foreach (var orgService in Services.OfType<IConfigurableDevice>())
@@ -323,7 +350,7 @@ namespace SeldaRen.Services
                 {
 
                 }
-                return ConfigStateEnum.NONE;
+                return ConfigStateEnum.NotAvailable;
             }
         }
         private List<RibbonItem> _additionalRibbonItems = new List<RibbonItem>();
@@ -336,7 +363,7 @@ namespace SeldaRen.Services
                 return this._additionalRibbonItems;
             }
         }
-        #endregion IGalvetoSystemExtension
+        #endregion IWendySystemExtension
 
         #region ILoggedInUser
         public IUserInfo CurrentUser
@@ -354,8 +381,8 @@ namespace SeldaRen.Services
         #endregion ILoggedInUser
     }
 
-    [Export(typeof(IGalvetoSystemExtensionFactory))]
-    public class ServiceListViewModelFactory : IGalvetoSystemExtensionFactory
+    [Export(typeof(IWendySystemExtensionFactory))]
+    public class ServiceListViewModelFactory : IWendySystemExtensionFactory
     {
         /// <summary>
         /// Sort position among system extensions. The system log factory uses 30, so this list
@@ -368,7 +395,7 @@ namespace SeldaRen.Services
                 return 10;
             }
         }
-        public IGalvetoSystemExtension CreateService(IGalvetoSystem parent)
+        public IWendySystemExtension CreateService(IWendySystem parent)
         {
             if (parent?.InterfaceVersion != null && parent.InterfaceVersion.Major == 1 && parent.InterfaceVersion.Minor <= 5 && parent.InterfaceVersion.Build == 0 && parent.InterfaceVersion.Revision == 0)
             {

@@ -10,8 +10,8 @@ using DeviceUtilityConfigureModule.Helper;
 
 using GenericUIModule.ViewModels;
 
-using GalvetoBaseInterface.Config;
-using GalvetoBaseInterface.StatusParser;
+using WendyBaseInterface.Config;
+using WendyBaseInterface.StatusParser;
 
 namespace SeldaRen.Services
 {
@@ -23,12 +23,12 @@ namespace SeldaRen.Services
         /// </summary>
         public static AbstractStatusElement GenerateUpdatedStatus(string serviceName, IDeviceConfig config, ConfigStateEnum configState)
         {
-            GalvetoStatusParser parser = new GalvetoStatusParser();
+            WendyStatusParser parser = new WendyStatusParser();
             // A service config supplies its own status metadata and change info. Any other config,
             // including null, is reported as unconfigured.
             if (config is AbstractServiceConfig serviceConfig)
             {
-                var instances = GalvetoProfileModule.ProfileHelper.GetStatusMetaData(serviceConfig.ConfigContainer);
+                var instances = WendyProfileModule.ProfileHelper.GetStatusMetaData(serviceConfig.ConfigContainer);
                 ServiceMetadataHelper.WriteServiceHeader(instances, serviceName, serviceConfig.LastChangeDate, serviceConfig.LastChangeBy, "");
                 return parser.GetStatusTree("root", instances.Elements);
             }

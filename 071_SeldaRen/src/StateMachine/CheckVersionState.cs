@@ -6,20 +6,18 @@ using CommonProjectInterface.Project;
 using CommonUIInterface.UiTaskHandler;
 using log4net;
 using System;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoProfileModule.Widget;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 using SeldaRen.StateMachine.Events;
 using PelraVia;
 using BsonParser;
-using GalvetoBaseInterface.GalvetoProtocol.Protocol;
 using DravaRia.AtgCommunication;
-using GalvetoBaseInterface.StatusParser;
+using WendyBaseInterface.StatusParser;
 using CommonServiceLocator;
 using SeldaRen;
 
 namespace SeldaRen.StateMachine
 {
-    public class CheckVersionState : GalvetoSystemBaseState
+    public class CheckVersionState : WendySystemBaseState
     {
         private IProjectManager _projectManager;
         private int _receiveFailedCount;
@@ -80,12 +78,12 @@ namespace SeldaRen.StateMachine
             BsonDocument doc = new BsonDocument();
             ComCardStatusConst cardStatusConstCon = new ComCardStatusConst();
 
-            BlockDataSource Data = DefaultDataDescriptions.BlockDataSourceHelper
-                .CreateBlockDataSource<GalvetoComCardStatus, UInt16>(new BlockAddress(4, 1, 0),
+            BlockDataSource Data = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper
+                .CreateBlockDataSource<WendyComCardStatus, UInt16>(new BlockAddress(4, 1, 0),
                     s => s._StatusFlags, 2, cardStatusConstCon._PASSWORD_ENABLED);
 
             doc.SetElement("Helper.ConfigurationInterface.PasswordProtected.DS", Data);
-            GalvetoStatusParser parser = new GalvetoStatusParser();
+            WendyStatusParser parser = new WendyStatusParser();
 
             //Gets a Status Tree from the system status
             SystemDevice.StatusRoot = parser.GetStatusTree("root", doc.Elements);
@@ -93,7 +91,7 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.ONLINESTATE;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
             SystemDevice.EnhancedDataExechange.GetBlockAsync((byte)20, 1, InfoRecv);
         }
 

@@ -8,15 +8,14 @@ using CommonDeviceInterfaces.Device;
 using log4net;
 using System;
 using System.Collections.Generic;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.Protocol;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 using DravaRia.AtgCommunication;
 using SeldaRen.StateMachine.Events;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace SeldaRen.StateMachine
 {
-    class FindActiveCardState : GalvetoSystemBaseState
+    class FindActiveCardState : WendySystemBaseState
     {
         private int _receiveFailedCount;
         private IEnhancedDataExechange dataExchangeProto;
@@ -57,7 +56,7 @@ namespace SeldaRen.StateMachine
             if (dataExchangeProto?.Socket != null)
             {
                 // Retries the same card status block (4, 1) on the socket chosen in EnterState.
-                dataExchangeProto.GetBlockAsync((byte)4, 1, GalvetoComCardStatusRecv);
+                dataExchangeProto.GetBlockAsync((byte)4, 1, WendyComCardStatusRecv);
             }
             else
             {
@@ -72,7 +71,7 @@ namespace SeldaRen.StateMachine
             // evaluated.
             dataExchangeProto?.CleanUp();
 
-            if (!(evt.Block is GalvetoComCardStatus recv))
+            if (!(evt.Block is WendyComCardStatus recv))
             {
                 return new CheckVersionState();
             }
@@ -112,13 +111,13 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.ONLINESTATE;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
             if (toCheck.Count > 0)
             {
                 current = toCheck.Dequeue();
 
                 dataExchangeProto.Socket = SystemDevice.GetCardConnection(current.Rack, current.Slotnumber);
-                dataExchangeProto.GetBlockAsync((byte)4, 1, GalvetoComCardStatusRecv);
+                dataExchangeProto.GetBlockAsync((byte)4, 1, WendyComCardStatusRecv);
             }
             else
             {
@@ -127,7 +126,7 @@ namespace SeldaRen.StateMachine
             }
         }
 
-        private void GalvetoComCardStatusRecv(Exception ex, AbstractBlock block)
+        private void WendyComCardStatusRecv(Exception ex, AbstractBlock block)
         {
             if (ex == null && block != null)
                 Context.OnStateMachineEvent(new OnBlockRecvEvent(block));

@@ -1,11 +1,11 @@
 using DravaRia.StateMaschine;
 using CommonDeviceInterface.Device;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 using SeldaRen.StateMachine.Events;
 
 namespace SeldaRen.StateMachine
 {
-    public class InitialState : GalvetoSystemBaseState
+    public class InitialState : WendySystemBaseState
     {
         /// <summary>
         /// An InterfaceVersionChangedEvt is raised before branching; virtual keys never go through

@@ -1,13 +1,13 @@
 using DravaRia.StateMaschine;
 using CommonDeviceInterface.Device;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 
 namespace SeldaRen.StateMachine
 {
     /// <summary>
     /// Terminal state after repeated version failures; only a disconnection leaves it.
     /// </summary>
-    public class MaintenanceState : GalvetoSystemBaseState
+    public class MaintenanceState : WendySystemBaseState
     {
         public AbstractState OnDisconnection(OnDisconnectionEvent evt)
         {
@@ -16,7 +16,7 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.MAINTENANCESTATE;
+            SystemDevice.OnlineState = OnlineStateEnum.Maintenance;
         }
     }
 }

@@ -5,15 +5,14 @@ using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
 using System;
 using System.Linq;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoSystem;
-using GalvetoBaseInterface.GalvetoSystem.Balcony;
+using WendyBaseInterface;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendySystem;
 using SeldaRen.StateMachine.Events;
 
 namespace SeldaRen.StateMachine
 {
-    public class NormalState : GalvetoSystemBaseState
+    public class NormalState : WendySystemBaseState
     {
         public NormalState() { }
 
@@ -53,7 +52,7 @@ namespace SeldaRen.StateMachine
                     // middle key value.
                     AtgDeviceKey connected_key = new AtgDeviceKey(item.Modultype, 0, item.Serialnumber);
 
-                    IGalvetoDevice dev = SystemDevice.GetAllDevice().OfType<IGalvetoDevice>().FirstOrDefault(x => connected_key.Equals(x.Key));
+                    IWendyDevice dev = SystemDevice.GetAllDevice().OfType<IWendyDevice>().FirstOrDefault(x => connected_key.Equals(x.Key));
                     //searching for unknown cards until no more cards were found and no more errors occurred
                     if (dev == null)
                     {
@@ -63,7 +62,7 @@ namespace SeldaRen.StateMachine
                     {
                         if (dev.AtgSocket == null)
                         {
-                            dev.AtgSocket = SystemDevice.GetCardConnection(dev.RackNo, dev.SlotNo);
+                            dev.AtgSocket = SystemDevice.GetCardConnection(((IRackMounted)dev).RackNo, ((IRackMounted)dev).SlotNo);
                         }
                     }
                 }
@@ -75,7 +74,7 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.NORMALSTATE;
+            SystemDevice.OnlineState = OnlineStateEnum.Online;
         }
     }
 }

@@ -1,6 +1,6 @@
 using DravaRia.StateMaschine;
 using CommonDeviceInterface.Device;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 using SeldaRen.View;
 
 namespace SeldaRen.StateMachine
@@ -9,7 +9,7 @@ namespace SeldaRen.StateMachine
     /// Every other connected state returns here on disconnection; only a new connection leaves it,
     /// starting the version check.
     /// </summary>
-    public class OfflineState : GalvetoSystemBaseState
+    public class OfflineState : WendySystemBaseState
     {
         public AbstractState OnConnection(OnConnectionEvent evt)
         {
@@ -18,7 +18,7 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.OFFLINE;
+            SystemDevice.OnlineState = OnlineStateEnum.Offline;
         }
     }
 }

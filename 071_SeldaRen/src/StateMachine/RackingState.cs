@@ -7,13 +7,12 @@ using CommonUIInterface.UiTaskHandler;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoSystem;
-using GalvetoBaseInterface.GalvetoSystem.Balcony;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendySystem;
 
 namespace SeldaRen.StateMachine
 {
-    public class RackingState : GalvetoSystemBaseState
+    public class RackingState : WendySystemBaseState
     {
         public RackingState()
         {
@@ -22,13 +21,13 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.ONLINESTATE;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
             SystemDevice.EnhancedDataExechange.GetContainerAsync(2, OnRackContainerReceived);
         }
 
         public AbstractState OnRackInfoReceivedFailed(OnRackInfoReceivedFailedEvent evt)
         {
-            if (evt.OccurredException is GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol.AuthorisationRequiredException && 
+            if (evt.OccurredException is WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol.AuthorisationRequiredException && 
                 SystemDevice.DoAuthentication() == CommonDeviceInterface.DeviceFunctions.AuthenticationAttemptResult.Success)
             {
                 SystemDevice.EnhancedDataExechange.GetContainerAsync(2,

@@ -10,12 +10,12 @@ using log4net;
 using System;
 using System.Linq;
 using System.Reflection;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace SeldaRen.StateMachine
 {
-    public class RegisterEventsState : GalvetoSystemBaseState
+    public class RegisterEventsState : WendySystemBaseState
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -56,20 +56,20 @@ namespace SeldaRen.StateMachine
 
         public AbstractState OnEventsRegistered(OnEventsRegisteredEvent evt)
         {
-            // Registration is chained one type at a time: container changed, key added, key
-            // removed, security group changed, then racking.
+            // Registration is chained one type at a time: container changed, IP changed, block
+            // removed, user rights changed, then racking.
             switch (evt.Type)
             {
-                case EventTypes.CONTAINERCHANGED:
-                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.KEYADDED, RegisterEventsCallback);
+                case EventTypes.ContainerChange:
+                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.IpChange, RegisterEventsCallback);
                     break;
-                case EventTypes.KEYADDED:
-                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.KEYREMOVED, RegisterEventsCallback);
+                case EventTypes.IpChange:
+                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.BlockRemove, RegisterEventsCallback);
                     break;
-                case EventTypes.KEYREMOVED:
-                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.SECURITYGROUPCHANGED, RegisterEventsCallback);
+                case EventTypes.BlockRemove:
+                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.UserRightsChange, RegisterEventsCallback);
                     break;
-                case EventTypes.SECURITYGROUPCHANGED:
+                case EventTypes.UserRightsChange:
                 default:
                     return new RackingState();
             }
@@ -78,8 +78,8 @@ namespace SeldaRen.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.ONLINESTATE;
-            SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.CONTAINERCHANGED, RegisterEventsCallback);
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
+            SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.ContainerChange, RegisterEventsCallback);
         }
 
         private void RegisterEventsCallback(EventTypes type, Exception ex)

@@ -12,7 +12,7 @@ namespace SeldaRen.StateMachine
         public override void EnterState()
         {
             //online state
-            SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Reserved;
+            SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Virtual;
         }
 
         #endregion

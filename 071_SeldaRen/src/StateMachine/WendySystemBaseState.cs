@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using CommonServiceLocator;
@@ -88,7 +88,7 @@ namespace SeldaRen.StateMachine
 
             foreach (IWendySystemExtension i in SystemDevice.SystemExtensions)
             {
-                i.ZallenixSocket = null;
+                i.AtgSocket = null;
             }
             UiTaskHandler.DoInGUISync(() =>
             {
@@ -178,7 +178,7 @@ namespace SeldaRen.StateMachine
             {
                 // Looks up the rack and card first, creating them if needed, so the position check
                 // below always has a device.
-                IZallenixSocket con = null;
+                IAtgSocket con = null;
                 // get the rack
                 IWendyRack rackInSystem = GetRack(cs.Rack);
                 // get the device
@@ -186,11 +186,12 @@ namespace SeldaRen.StateMachine
 
                 // fix the device position - propably sent in wrong order
 
-                if (dev.Parent != rackInSystem || dev.RackNo != cs.Rack || dev.SlotNo != cs.Slotnumber)
+                var mounted = (IRackMounted)dev;
+                if (mounted.Parent != rackInSystem || mounted.RackNo != cs.Rack || mounted.SlotNo != cs.Slotnumber)
                 {
-                    dev.RackNo = cs.Rack;
-                    dev.SlotNo = cs.Slotnumber;
-                    dev.PositionQuality = PositionQualityEnum.Estimated;
+                    mounted.RackNo = cs.Rack;
+                    mounted.SlotNo = cs.Slotnumber;
+                    mounted.PositionQuality = PositionQualityEnum.AutoDetected;
                     UiTaskHandler.DoInGUISync(() =>
                     { SystemDevice.ProjectMgr.CurrentProject.MoveDevice(dev, rackInSystem); }, false);
                 }
@@ -206,8 +207,8 @@ namespace SeldaRen.StateMachine
 
                         // Set to null before assigning so that setting the property runs a full
                         // detach and attach, even when the socket is the same.
-                        dev.ZallenixSocket = null;
-                        dev.ZallenixSocket = con;
+                        dev.AtgSocket = null;
+                        dev.AtgSocket = con;
                     }
                 }
             }
@@ -233,7 +234,7 @@ namespace SeldaRen.StateMachine
             if (inSystem != null)
             {
                 // With an Unknown rack type the existing rack is kept and an error is logged.
-                if (rs.Racktype != RackTypeEnum.Unknown)
+                if (rs.Racktype != RackTypeEnum.UNKNOWN)
                 {
                     // If no factory matches the rack's device type, the lookup gives null and is
                     // treated as a changed type.
@@ -309,7 +310,7 @@ namespace SeldaRen.StateMachine
         {
             // Cards are identified by module type and serial number; the middle key field is
             // always 0 here.
-            ZallenixDeviceKey key = new ZallenixDeviceKey(cs.Modultype, 0, cs.Serialnumber);
+            AtgDeviceKey key = new AtgDeviceKey(cs.Modultype, 0, cs.Serialnumber);
 
             IWendyDevice devInSystem = SystemDevice.GetAllDevice().FirstOrDefault(x => x.Key.Equals(key)) as IWendyDevice;
             if (devInSystem == null)

@@ -1,6 +1,5 @@
 using PelraVia;
 using PelraVia.GeneratedCode;
-using GalvetoBaseInterface.GalvetoProtocol.Protocol;
 
 namespace SeldaRen.View
 {

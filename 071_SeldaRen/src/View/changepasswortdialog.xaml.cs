@@ -8,7 +8,6 @@ using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using System.ComponentModel;
 using System.Windows.Media.Animation;
-using CommonDeviceInterfaces.PasswordDefinitionHelper;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using log4net;

@@ -1,6 +1,5 @@
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using RalveZo.Helper;
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using WendyBaseInterface;
-using IxveRa.Components.Interface;
 using IxveRa.Profile;
 using WendyProfilModule.Groups;
 using static PelraVia.GeneratedCode.ComCardProIPConfig;

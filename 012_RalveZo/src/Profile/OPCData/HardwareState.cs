@@ -300,7 +300,7 @@ namespace RalveZo.Profile.OPCData
             // block.
             bson.SetElement(path + "Info.SNTP.LAN1.Enabled.DS",
                 BlockDataSourceHelper.CreateBlockDataSource<SNTPStatus, ushort>(
-                        TelterenComCardAddress.SntpStatus, s => s._StatusFlags, 4, sntpStatusConst._SNTP_ENABLED)
+                        TelterenComCardAddress.SntpStatus, s => s._StatusFlags, 2, sntpStatusConst._SNTP_ENABLED)
                 );
             //接受成功后时间
             //(Word)

@@ -17,9 +17,9 @@ namespace RalveZo.Profile.WidgetData
             BlockDataSource moduleTypeDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, ushort>(TelterenComCardAddress.Info, blk => blk._ModuleType);
             // The string fields are read with an explicit data length in bytes: 24 for serial, 32
             // for firmware, 8 for hardware version.
-            BlockDataSource serialDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._SerialNumber, dataLength: 24);
-            BlockDataSource firmwareVersionDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._CPU1Application, dataLength: 32);
-            BlockDataSource hardwareVersionDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._HardwareVersion, dataLength: 8);
+            BlockDataSource serialDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._SerialNumber, len: 24);
+            BlockDataSource firmwareVersionDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._CPU1Application, len: 32);
+            BlockDataSource hardwareVersionDataSource = BlockDataSourceHelper.CreateBlockDataSource<InfoComCardPro, string>(TelterenComCardAddress.Info, blk => blk._HardwareVersion, len: 8);
 				
             // Keys must match what the screen looks up; a renamed key leaves that field without a
             // source.

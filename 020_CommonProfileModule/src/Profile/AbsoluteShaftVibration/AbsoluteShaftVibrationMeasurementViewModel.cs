@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using WendyProfileModule.Common;
-using WendyBaseInterface.Attributes;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyDevice;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using GenericUIModule.WidgetDescription;
@@ -158,7 +156,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             _feeder1 = feeder1;
             _feeder2 = feeder2;
             // This measurement always reports the combined channel.
-            _measureChannel = ChannelEnum.Comb;
+            _measureChannel = ChannelEnum.ChannelComb;
             Init();
         }
 
@@ -616,7 +614,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             var bypassOkSource = BlockDataSourceHelper.CreateBlockDataSource(_ba_SystemState, (SystemStatus blk) => blk._SystemStatus, SENSOR_IDX_ARRAY_LEN, sts.BYPASS);
 
             var startPath = widgetsPath + ".COK1";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.CHC_COK1,
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.CHANNELOK,
                 "lblCombinedChannel1Ok");
             sm.SetElement(startPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             sm.SetElement(startPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -651,7 +649,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             sm.SetElement(startPath + UIMetaDataFlagsWidgetPaths.FLAG_STATE(path) + ".DS", systemStateSource);
 
             startPath = widgetsPath + ".COK2";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.CHC_COK2,
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.CHANNELOK,
                 "lblCombinedChannel2Ok");
             sm.SetElement(startPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             sm.SetElement(startPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -685,7 +683,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             if ((!BypassAffectsCok) || (!BypassAffectsCok2))
             {
                 startPath = widgetsPath + ".Bypass";
-                UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.CHC_BYPASS, "lblProtection");
+                UIMetaDataFlagsWidgetPaths.SetUiWidget(sm, startPath, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
                 sm.SetElement(startPath + ".HeadFlag.TrueColor.C", "ChNotOk");
                 sm.SetElement(startPath + ".HeadFlag.FalseColor.C", "Ok");
                 sm.SetElement(startPath + ".HeadFlag.State.DS", bypassOkSource);
@@ -702,7 +700,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             startPath = widgetsPath + ".CurrentValues";
             // This widget uses 2 columns. Speed and rotational frequency share one data source:
             // the tacho frequency of channel 1's status block.
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(sm, startPath, 2, GuiWidgetOrder.CHC_CV, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(sm, startPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
             sm.SetElement(startPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSpeed");
             var ds0 =
                 BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(24, 1, 0),
@@ -758,7 +756,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             #region OverviewTrendCHC
             // Produzieren des Overview-Trends für CHC
             startPath = timeDataWidgetsPath + ".Trend";
-            UIMetaDataTrendWidgetPaths.SetUiWidget(sm, startPath, 2, GuiWidgetOrder.OVERVIEW_TREND, "");
+            UIMetaDataTrendWidgetPaths.SetUiWidget(sm, startPath, 2, GuiWidgetOrder.TREND, "");
 
             // This takes the first scalar source as numeric. InitScalarSources always sets a
             // single NumericScalarSource here.
@@ -1573,7 +1571,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
             {
                 new WendyDavConfigGroup(this,
                     CP_MEASUREMENT_GROUP, CP_MEASUREMENT_OPTICAL_GROUP,
-                    "CommonProfileModule", "lblMeasurement", OverviewColumn.Left, MeasureChannel, GroupType.Measurement)
+                    "CommonProfileModule", "lblMeasurement", OverviewColumn.Processing, MeasureChannel, GroupType.Measuring)
             };
         }
 

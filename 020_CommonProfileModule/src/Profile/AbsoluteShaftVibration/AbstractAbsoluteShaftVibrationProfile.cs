@@ -8,7 +8,6 @@ using BsonParser;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
-using CommonProfileModule.Profile.Common;
 using CommonProfileModule.Profile.OPCData;
 using CommonServiceLocator;
 using CommonUIInterface.DateAndTime;
@@ -183,7 +182,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
         /// </summary>
         private SensorInputViewModel CreateSensorInput1()
             {
-            var sensorInput = new SensorInputViewModel(1, ChannelEnum.Combined,
+            var sensorInput = new SensorInputViewModel(1, ChannelEnum.ChannelComb,
                 s => s.MeasuringUnitId == "unit_millimeter_per_second" )
                 {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultSeismicSensor,
@@ -199,7 +198,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
         /// </summary>
         private SensorInputViewModel CreateSensorInput2()
             {
-            var sensorInput = new SensorInputViewModel(2, ChannelEnum.Combined,
+            var sensorInput = new SensorInputViewModel(2, ChannelEnum.ChannelComb,
                s => s.MeasuringUnitId == "unit_micrometer" )
                 {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
@@ -467,7 +466,7 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
         /// </summary>
         public override void SetHasChanges()
             {
-            _basicModel.LastChange = CommonUIInterface.DateAndTime.DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTimePattern);
+            _basicModel.LastChange = CommonUIInterface.DateAndTime.DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
             }
 
         protected override string GetReportProfileNames()

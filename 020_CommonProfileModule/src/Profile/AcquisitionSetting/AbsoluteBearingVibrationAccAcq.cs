@@ -1,7 +1,5 @@
 using PelraVia.GeneratedCode;
 using CommonProfileModule.Common;
-using CommonProfileModule.Profile.DataBase;
-using WendyBaseInterface.DataBase;
 using WendyBaseInterface.WendyProfile;
 
 namespace CommonProfileModule.Profile.AcquisitionSetting {
@@ -14,7 +12,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         protected override float CutOffFrequencyDcRemoval { get { return 5F; } }
 
 
-        protected override FilterType FilterTypeAC { get { return FilterType.BUTTER_HP; } }
+        protected override FilterType FilterTypeAC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override float LowerCutOffFrequencyAC { get { return 0F; } }
         protected override float UpperCutOffFrequencyAC { get { return 18750F; } }
         protected override short FilterOrderAC { get { return 3; } }
@@ -24,8 +22,8 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         /// Uses the highest AC decimation rate of these presets, and BlockLen below matches it at
         /// 48000. Change the rate and the block length together.
         /// </summary>
-        protected override Decimation DecimationrateAC { get { return Decimation.DECRATE48000; } }
-        protected override FilterType FilterTypeDC { get { return FilterType.BUTTER_HP; } }
+        protected override Decimation DecimationrateAC { get { return Decimation.FREQ_48000HZ; } }
+        protected override FilterType FilterTypeDC { get { return FilterType.BUTT_HIGHPASS; } }
         /// <summary>
         /// The DC filter has order 0, so only its cutoffs and DECRATE100 describe the DC path. The
         /// same holds in every preset here.
@@ -36,7 +34,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         protected override float LowerCutOffFrequencyDC { get { return 0F; } }
         protected override float UpperCutOffFrequencyDC { get { return 5F; } }
 
-        protected override Decimation DecimationrateDC { get { return Decimation.DECRATE100; } }
+        protected override Decimation DecimationrateDC { get { return Decimation.FREQ_100HZ; } }
         protected override short InputGainAc { get { return 1; } }
         protected override short InputOffsetAc { get { return 0; } }
         protected override short InputGainDc { get { return 1; } }
@@ -53,7 +51,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
 
 
-        protected override FilterType MeasurementFilterType { get { return FilterType.BUTTER_LP;}}
+        protected override FilterType MeasurementFilterType { get { return FilterType.BUTT_LOWPASS;}}
         protected override short MeasurementFilterOrder { get { return 3; } }
         protected override short MeasurementFilterRipple { get { return 0; } }
         protected override short MeasurementFilterDamping { get { return 0; } }

@@ -1,7 +1,5 @@
 using PelraVia.GeneratedCode;
 using CommonProfileModule.Common;
-using CommonProfileModule.Profile.DataBase;
-using WendyBaseInterface.DataBase;
 using WendyBaseInterface.WendyProfile;
 
 namespace CommonProfileModule.Profile.AcquisitionSetting {
@@ -19,7 +17,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
 
 
-        protected override FilterType FilterTypeAC { get { return FilterType.BUTTER_HP; } }
+        protected override FilterType FilterTypeAC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override float LowerCutOffFrequencyAC { get { return 0F; } }
         protected override float UpperCutOffFrequencyAC { get { return 800F; } }
         protected override short FilterOrderAC { get { return 4; } }
@@ -29,15 +27,15 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         /// DECRATE3000 goes with BlockLen 15000. This rate is shared by the other low-frequency
         /// bearing presets.
         /// </summary>
-        protected override Decimation DecimationrateAC { get { return Decimation.DECRATE3000; } }
-        protected override FilterType FilterTypeDC { get { return FilterType.BUTTER_HP; } }
+        protected override Decimation DecimationrateAC { get { return Decimation.FREQ_3000HZ; } }
+        protected override FilterType FilterTypeDC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override short FilterOrderDC { get { return 0; } }
         protected override short FilterRippleDC { get { return 0; } }
         protected override short FilterDampingDC { get { return 0; } }
         protected override float LowerCutOffFrequencyDC { get { return 0F; } }
         protected override float UpperCutOffFrequencyDC { get { return 1F; } }
 
-        protected override Decimation DecimationrateDC { get { return Decimation.DECRATE100; } }
+        protected override Decimation DecimationrateDC { get { return Decimation.FREQ_100HZ; } }
         protected override short InputGainAc { get { return 1; } }
         protected override short InputOffsetAc { get { return 0; } }
         protected override short InputGainDc { get { return 1; } }
@@ -52,7 +50,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
 
 
-        protected override FilterType MeasurementFilterType { get { return FilterType.BUTTER_LP; } }
+        protected override FilterType MeasurementFilterType { get { return FilterType.BUTT_LOWPASS; } }
         protected override short MeasurementFilterOrder { get { return 4; } }
         protected override short MeasurementFilterRipple { get { return 0; } }
         protected override short MeasurementFilterDamping { get { return 0; } }

@@ -1,7 +1,5 @@
 using PelraVia.GeneratedCode;
 using CommonProfileModule.Common;
-using CommonProfileModule.Profile.DataBase;
-using WendyBaseInterface.DataBase;
 using WendyBaseInterface.WendyProfile;
 
 namespace CommonProfileModule.Profile.AcquisitionSetting {
@@ -14,7 +12,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         protected override float CutOffFrequencyDcRemoval { get { return 0.2F; } }
 
 
-        protected override FilterType FilterTypeAC { get { return FilterType.BUTTER_HP; } }
+        protected override FilterType FilterTypeAC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override float LowerCutOffFrequencyAC { get { return 0F; } }
         /// <summary>
         /// The AC upper cutoff of 3125 sits above the 2000 measurement maximum, which leaves room
@@ -28,14 +26,14 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         /// DECRATE8000 goes with BlockLen 16000, two blocks per decimation period. The velocity
         /// preset uses the same pairing.
         /// </summary>
-        protected override Decimation DecimationrateAC { get { return Decimation.DECRATE8000;} }
-        protected override FilterType FilterTypeDC { get { return FilterType.BUTTER_HP; } }
+        protected override Decimation DecimationrateAC { get { return Decimation.FREQ_8000HZ;} }
+        protected override FilterType FilterTypeDC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override short FilterOrderDC { get { return 0; } }
         protected override short FilterRippleDC { get { return 0; } }
         protected override short FilterDampingDC { get { return 0; } }
         protected override float LowerCutOffFrequencyDC { get { return 0F; } }
         protected override float UpperCutOffFrequencyDC { get { return 1F; } }
-        protected override Decimation DecimationrateDC { get { return Decimation.DECRATE100; } }
+        protected override Decimation DecimationrateDC { get { return Decimation.FREQ_100HZ; } }
         protected override short InputGainAc { get { return 1; } }
         protected override short InputOffsetAc { get { return 0; } }
         protected override short InputGainDc { get { return 1; } }
@@ -50,7 +48,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
 
 
-        protected override FilterType MeasurementFilterType { get { return FilterType.BUTTER_LP; } }
+        protected override FilterType MeasurementFilterType { get { return FilterType.BUTT_LOWPASS; } }
         protected override short MeasurementFilterOrder { get { return 3; } }
         protected override short MeasurementFilterRipple { get { return 0; } }
         protected override short MeasurementFilterDamping { get { return 0; } }

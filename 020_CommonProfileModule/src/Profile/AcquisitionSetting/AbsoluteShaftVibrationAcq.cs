@@ -3,7 +3,6 @@ using System.Linq;
 using PelraVia.GeneratedCode;
 using WendyProfileModule;
 using WendyProfileModule.Common;
-using CommonProfileModule.Profile.DataBase;
 using WendyBaseInterface.WendyProfile;
 
 namespace CommonProfileModule.Profile.AcquisitionSetting {
@@ -15,7 +14,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
     public class AbsoluteShaftVibrationAcq : AbstractVibDynAcquisitionSetting {
         protected override float CutOffFrequencyDcRemoval { get { return 1F; } }
 
-        protected override FilterType FilterTypeAC { get { return FilterType.BUTTER_HP; } }
+        protected override FilterType FilterTypeAC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override float LowerCutOffFrequencyAC { get { return 0F; } }
         protected override float UpperCutOffFrequencyAC { get { return 800F; } }
         protected override short FilterOrderAC { get { return 4; } }
@@ -25,14 +24,14 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
         /// DECRATE3692 is not a round multiple of BlockLen 6000. Keep the pairing as it is unless
         /// both are changed and validated together.
         /// </summary>
-        protected override Decimation DecimationrateAC { get { return Decimation.DECRATE3692; } }
-        protected override FilterType FilterTypeDC { get { return FilterType.BUTTER_HP; } }
+        protected override Decimation DecimationrateAC { get { return Decimation.FREQ_3692HZ; } }
+        protected override FilterType FilterTypeDC { get { return FilterType.BUTT_HIGHPASS; } }
         protected override short FilterOrderDC { get { return 0; } }
         protected override short FilterRippleDC { get { return 0; } }
         protected override short FilterDampingDC { get { return 0; } }
         protected override float LowerCutOffFrequencyDC { get { return 0F; } }
         protected override float UpperCutOffFrequencyDC { get { return 1F; } }
-        protected override Decimation DecimationrateDC { get { return Decimation.DECRATE100; } }
+        protected override Decimation DecimationrateDC { get { return Decimation.FREQ_100HZ; } }
         protected override short InputGainAc { get { return 1; } }
         protected override short InputOffsetAc { get { return 0; } }
         protected override short InputGainDc { get { return 1; } }
@@ -44,7 +43,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
 
 
-        protected override FilterType MeasurementFilterType { get { return FilterType.BUTTER_LP;}}
+        protected override FilterType MeasurementFilterType { get { return FilterType.BUTT_LOWPASS;}}
         /// <summary>
         /// Order 0 here, unlike the other presets. The per-channel Bandwidthsettings below are set
         /// separately.
@@ -63,12 +62,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
             measurementVibDyn.Integration = 1;
 
             FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings,
-                FilterType.NONE,
+                FilterType.BUTT_HIGHPASS,
                 order: 0,
                 ripple: 0,
                 damping: 0,
-                lowerCutOffFrequency: 0,
-                upperCutOffFrequency: 0
+                cutofffrequencylow: 0,
+                cutofffrequencyhigh: 0
                 );
 
             measurementVibDyn.Referencevalue = 0;
@@ -93,12 +92,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
             if (ProfileHelper.checkInactive()) return;
             if (measurementVibDyn.Integration != 1) throw new ProfileConstandException("MeasurementVibDyn.Integration", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\AcquisitionSetting\\AbsoluteShaftVibrationAcq.cs", "CheckMeasurementCh1", 65);
             FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings,
-                FilterType.NONE,
+                FilterType.BUTT_HIGHPASS,
                 order: 0,
                 ripple: 0,
                 damping: 0,
-                lowerCutOffFrequency: 0,
-                upperCutOffFrequency: 0
+                cutofffrequencylow: 0,
+                cutofffrequencyhigh: 0
                 );
 
             if (measurementVibDyn.Referencevalue != 0) throw new ProfileConstandException("MeasurementVibDyn.Referencevalue", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\AcquisitionSetting\\AbsoluteShaftVibrationAcq.cs", "CheckMeasurementCh1", 68);
@@ -118,12 +117,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
 
             // The cutoffFrequency goes into the lower cutoff, and the upper cutoff stays 0.
             FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings,
-                FilterType.NONE,
+                FilterType.BUTT_HIGHPASS,
                 order: 2,
                 ripple: 0,
                 damping: Convert.ToInt16((damping*1000)),
-                lowerCutOffFrequency: cutoffFrequency,
-                upperCutOffFrequency: 0
+                cutofffrequencylow: cutoffFrequency,
+                cutofffrequencyhigh: 0
                 );
 
             measurementVibDyn.Referencevalue = 0;
@@ -145,12 +144,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting {
             if (ProfileHelper.checkInactive()) return;
             if (measurementVibDyn.Integration != 0) throw new ProfileConstandException("MeasurementVibDyn.Integration", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\AcquisitionSetting\\AbsoluteShaftVibrationAcq.cs", "CheckMeasurementCh2", 90);
             FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings,
-                FilterType.NONE,
+                FilterType.BUTT_HIGHPASS,
                 order: 2,
                 ripple: 0,
                 damping: Convert.ToInt16((damping*1000)),
-                lowerCutOffFrequency: cutoffFrequency,
-                upperCutOffFrequency: 0
+                cutofffrequencylow: cutoffFrequency,
+                cutofffrequencyhigh: 0
                 );
 
             if (measurementVibDyn.Referencevalue != 0) throw new ProfileConstandException("MeasurementVibDyn.Referencevalue", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\AcquisitionSetting\\AbsoluteShaftVibrationAcq.cs", "CheckMeasurementCh2", 93);

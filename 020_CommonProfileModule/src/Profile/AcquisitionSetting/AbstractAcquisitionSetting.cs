@@ -1,6 +1,4 @@
 using CommonProfileModule.Common;
-using CommonProfileModule.Profile.DataBase;
-using WendyBaseInterface.DataBase;
 
 namespace CommonProfileModule.Profile.AcquisitionSetting {
     /// <summary>

@@ -32,12 +32,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         /// <summary>
         /// AD converter decimation for DC (lowpass filter of DAQ board)
         /// </summary>
-        protected virtual Decimation DecimationrateDC => Decimation.DECIMATE_1_8000;
+        protected virtual Decimation DecimationrateDC => Decimation.FREQ_8000HZ;
 
         /// <summary>
         /// Type of filter for dc low-pass filter 
         /// </summary>
-        protected virtual FilterType FilterTypeDC => FilterType.FILTER_BUTTERWORTH;
+        protected virtual FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <summary>
         /// Filter order for low-pass filter
@@ -67,7 +67,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         /// <summary>
         /// Type of filter for measurements
         /// </summary>
-        protected virtual FilterType MeasurementFilterType => FilterType.FILTER_BUTTERWORTH;
+        protected virtual FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         /// <summary>
         /// Filter order
@@ -109,7 +109,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
             // The range lower bound passed is 0 and the overload threshold is the helper's
             // minimum, and the check call below must pass the same pair.
             VoltageRangeHelper.SetVoltageRange(acquisitionStatic.Validvoltagerangedc,
-                dcRangeMin, dcRangeMax, 0, VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+                dcRangeMin, dcRangeMax, 0, CheckMethod.WINDOW_INSIDE);
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
             // compared with exact equality and not within a tolerance.
             if (acquisitionStatic.Decimationratedc != DecimationrateDC) { throw new ProfileConstandException("AcquisitionVibDyn.Decimationratedc"); }
             VoltageRangeHelper.CheckVoltageRange(acquisitionStatic.Validvoltagerangedc,
-                dcRangeMin, dcRangeMax, 0, VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+                dcRangeMin, dcRangeMax, 0, CheckMethod.WINDOW_INSIDE);
         }
 
         /// <summary>

@@ -34,12 +34,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         /// <summary>
         /// AD converter decimation for AC
         /// </summary>
-        protected virtual Decimation DecimationrateAC => Decimation.DECIMATE_1_8000;
+        protected virtual Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
 
         /// <summary>
         /// Type of filter for ac band-pass filter
         /// </summary>
-        protected virtual FilterType FilterTypeAC => FilterType.FILTER_BESSEL;
+        protected virtual FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
 
         /// <summary>
         /// Filter order for band-pass filter
@@ -68,12 +68,12 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         /// <summary>
         /// AD converter decimation for DC (lowpass filter of DAQ board)
         /// </summary>
-        protected virtual Decimation DecimationrateDC => Decimation.DECIMATE_1_8000;
+        protected virtual Decimation DecimationrateDC => Decimation.FREQ_8000HZ;
 
         /// <summary>
         /// Type of filter for dc low-pass filter (DAQ BOARD)
         /// </summary>
-        protected virtual FilterType FilterTypeDC => FilterType.FILTER_BUTTERWORTH;
+        protected virtual FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <summary>
         /// Filter order for low-pass filter (DAQ BOARD)
@@ -123,7 +123,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         /// <summary>
         /// Type of filter for measurements
         /// </summary>
-        protected virtual FilterType MeasurementFilterType => FilterType.FILTER_BESSEL;
+        protected virtual FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         /// <summary>
         /// Filter order
@@ -160,14 +160,14 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
             acquisitionVibDyn.Decimationrateac = DecimationrateAC;
             // The AC range and the DC range each use their own min/max, and both take 0 as the
             // lower bound together with the minimum overload amplitude.
-            VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0, VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+            VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0, CheckMethod.WINDOW_INSIDE);
             acquisitionVibDyn.Inputgainac = InputGainAc;
             acquisitionVibDyn.Inputoffsetac = InputOffsetAc;
             FilterHelper.SetFilter(acquisitionVibDyn.Lowpassfilterdc, FilterTypeDC, FilterOrderDC, FilterRippleDC, FilterDampingDC,
                 LowerCutOffFrequencyDC, UpperCutOffFrequencyDC);
             acquisitionVibDyn.Decimationratedc = DecimationrateDC;
             VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0,
-                VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+                CheckMethod.WINDOW_INSIDE);
             acquisitionVibDyn.Inputgaindc = InputGainDc;
             acquisitionVibDyn.Inputoffsetdc = InputOffsetDc;
             // The DC-removal cutoff is written last; CheckAcquisition compares it exactly, without
@@ -195,14 +195,14 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
             FilterHelper.CheckFilter(acquisitionVibDyn.Bandpassfilterac, FilterTypeAC, FilterOrderAC, FilterRippleAC,
                 FilterDampingAC, LowerCutOffFrequencyAC, UpperCutOffFrequencyAC);
             if (acquisitionVibDyn.Decimationrateac != DecimationrateAC) { throw new ProfileConstandException("AcquisitionVibDyn.Decimationrateac"); }
-            VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0, VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+            VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0, CheckMethod.WINDOW_INSIDE);
             if (acquisitionVibDyn.Inputgainac != InputGainAc) { throw new ProfileConstandException("AcquisitionVibDyn.Inputgainac"); }
             if (acquisitionVibDyn.Inputoffsetac != InputOffsetAc) { throw new ProfileConstandException("AcquisitionVibDyn.Inputoffsetac"); }
             FilterHelper.CheckFilter(acquisitionVibDyn.Lowpassfilterdc, FilterTypeDC, FilterOrderDC, FilterRippleDC, FilterDampingDC,
                 LowerCutOffFrequencyDC, UpperCutOffFrequencyDC);
             if (acquisitionVibDyn.Decimationratedc != DecimationrateDC) { throw new ProfileConstandException("AcquisitionVibDyn.Decimationratedc"); }
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0,
-                VoltageRangeHelper.MIN_AMPLITUDE_OVERLOAD);
+                CheckMethod.WINDOW_INSIDE);
             if (acquisitionVibDyn.Inputgaindc != InputGainDc) { throw new ProfileConstandException("AcquisitionVibDyn.Inputgaindc"); }
             if (acquisitionVibDyn.Inputoffsetdc != InputOffsetDc) { throw new ProfileConstandException("AcquisitionVibDyn.Inputoffsetdc"); }
             if (acquisitionVibDyn.Cutofffrequencydc != CutOffFrequencyDcRemoval) { throw new ProfileConstandException("AcquisitionVibDyn.Cutofffrequencydc"); }

@@ -10,13 +10,13 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
     {
         protected override float CutOffFrequencyDcRemoval => 50f;
 
-        protected override FilterType FilterTypeDC => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 4;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 400f;
-        protected override Decimation DecimationrateDC => Decimation.DECIMATE_400_63;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_2000HZ;
         protected override short InputGainDc => 1;
         protected override short InputOffsetDc => 0;
         /// <summary>
@@ -28,7 +28,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         public override float MeasureFreqRangeMin => 0f;
         public override float MeasureFreqRangeMax => 10f;
 
-        protected override FilterType MeasurementFilterType => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 3;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

@@ -15,17 +15,17 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 1;
 
         #region AC
-        protected override FilterType FilterTypeAC => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 4;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
         protected override float LowerCutOffFrequencyAC => 0;
         protected override float UpperCutOffFrequencyAC => 3125f;
-        protected override Decimation DecimationrateAC => Decimation.DECIMATE_1_8000;
+        protected override Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
         #endregion
 
         #region DC
-        protected override FilterType FilterTypeDC => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
         /// <summary>
         /// The DC filter order is 0 here, and CheckFilter expects this same order.
         /// </summary>
@@ -34,7 +34,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 1;
-        protected override Decimation DecimationrateDC => Decimation.DECIMATE_80_10;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
         #endregion
 
         protected override short InputGainAc => 1;
@@ -47,7 +47,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         public override float MeasureFreqRangeMin => 0.5f;
         public override float MeasureFreqRangeMax => 2000f;
 
-        protected override FilterType MeasurementFilterType => FilterType.FILTER_BESSEL;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

@@ -15,23 +15,23 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 0.2f;
 
         #region AC
-        protected override FilterType FilterTypeAC => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 4;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
         protected override float LowerCutOffFrequencyAC => 0;
         protected override float UpperCutOffFrequencyAC => 800f;
-        protected override Decimation DecimationrateAC => Decimation.DECIMATE_1_3000;
+        protected override Decimation DecimationrateAC => Decimation.FREQ_3000HZ;
         #endregion
 
         #region DC
-        protected override FilterType FilterTypeDC => FilterType.FILTER_BUTTERWORTH;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 1;
-        protected override Decimation DecimationrateDC => Decimation.DECIMATE_80_10;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
         #endregion
 
         protected override short InputGainAc => 1;
@@ -46,7 +46,7 @@ namespace CommonProfileModule.Profile.AcquisitionSetting
         public override ushort BlockLen => 15000;
         public override float MeasureFreqRangeMin => 0.5f;
         public override float MeasureFreqRangeMax => 600f;
-        protected override FilterType MeasurementFilterType => FilterType.FILTER_BESSEL;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

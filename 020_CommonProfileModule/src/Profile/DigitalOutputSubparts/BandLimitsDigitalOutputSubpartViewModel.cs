@@ -297,15 +297,15 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
                 // The alert output is active while any of the eight alert monitors is active. The
                 // input order here must match the order checked in ReadFromContainer.
-                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.No, new BlockAddress[]{
-                    blmAlert1.Address.GetValueAddr(),blmAlert2.Address.GetValueAddr(),blmAlert3.Address.GetValueAddr(),blmAlert4.Address.GetValueAddr(),blmAlert5.Address.GetValueAddr(),blmAlert6.Address.GetValueAddr(),blmAlert7.Address.GetValueAddr(),blmAlert8.Address.GetValueAddr()});
-                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.No, new BlockAddress[]{
-                    blmDanger1.Address.GetValueAddr(),blmDanger2.Address.GetValueAddr(),blmDanger3.Address.GetValueAddr(),blmDanger4.Address.GetValueAddr(),blmDanger5.Address.GetValueAddr(),blmDanger6.Address.GetValueAddr(),blmDanger7.Address.GetValueAddr(),blmDanger8.Address.GetValueAddr()});
+                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.None, new BlockAddress[]{
+                    blmAlert1.Address.GetValueAddr(1),blmAlert2.Address.GetValueAddr(1),blmAlert3.Address.GetValueAddr(1),blmAlert4.Address.GetValueAddr(1),blmAlert5.Address.GetValueAddr(1),blmAlert6.Address.GetValueAddr(1),blmAlert7.Address.GetValueAddr(1),blmAlert8.Address.GetValueAddr(1)});
+                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.None, new BlockAddress[]{
+                    blmDanger1.Address.GetValueAddr(1),blmDanger2.Address.GetValueAddr(1),blmDanger3.Address.GetValueAddr(1),blmDanger4.Address.GetValueAddr(1),blmDanger5.Address.GetValueAddr(1),blmDanger6.Address.GetValueAddr(1),blmDanger7.Address.GetValueAddr(1),blmDanger8.Address.GetValueAddr(1)});
 
                 // The OR outputs become the digital output's sources. They are assigned only on
                 // this enabled path, so a disabled or unavailable output leaves them as they were.
-                AlertSource = alertOr.Address.GetValueAddr();
-                DangerSource = dangerOr.Address.GetValueAddr();
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
 
                 WriteMetaDataToContainer(container, blms, alertOr, dangerOr);
             }
@@ -332,7 +332,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             BsonDocument metadata = ProfileHelper.GetStatusMetaData(container);
             string path = feeder.MetaDataGuiPath + ".Widgets.BandLimits";
             MonitorStateConst st = new MonitorStateConst();
-            UIMetaDataBandsWidgetPaths.SetUiWidget(metadata, path, priority, GuiWidgetOrder.BandLimits, "lblBands");
+            UIMetaDataBandsWidgetPaths.SetUiWidget(metadata, path, priority, GuiWidgetOrder.ANALYSIS_BAND_LIMITS, "lblBands");
 
             metadata.SetElement(path + ".MeasRangeMax.C", feeder.BandMeasuringRangeMax);
             metadata.SetElement(path + ".MeasRangeMin.C", feeder.BandMeasuringRangeMin);
@@ -636,13 +636,13 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
 
                 // Throws if the OR inputs differ from the eight monitor outputs in this order.
-                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.No, new BlockAddress[]{
-                    blmAlert1.Address.GetValueAddr(),blmAlert2.Address.GetValueAddr(),blmAlert3.Address.GetValueAddr(),blmAlert4.Address.GetValueAddr(),blmAlert5.Address.GetValueAddr(),blmAlert6.Address.GetValueAddr(),blmAlert7.Address.GetValueAddr(),blmAlert8.Address.GetValueAddr()});
-                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.No, new BlockAddress[]{
-                    blmDanger1.Address.GetValueAddr(),blmDanger2.Address.GetValueAddr(),blmDanger3.Address.GetValueAddr(),blmDanger4.Address.GetValueAddr(),blmDanger5.Address.GetValueAddr(),blmDanger6.Address.GetValueAddr(),blmDanger7.Address.GetValueAddr(),blmDanger8.Address.GetValueAddr()});
+                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.None, new BlockAddress[]{
+                    blmAlert1.Address.GetValueAddr(1),blmAlert2.Address.GetValueAddr(1),blmAlert3.Address.GetValueAddr(1),blmAlert4.Address.GetValueAddr(1),blmAlert5.Address.GetValueAddr(1),blmAlert6.Address.GetValueAddr(1),blmAlert7.Address.GetValueAddr(1),blmAlert8.Address.GetValueAddr(1)});
+                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.None, new BlockAddress[]{
+                    blmDanger1.Address.GetValueAddr(1),blmDanger2.Address.GetValueAddr(1),blmDanger3.Address.GetValueAddr(1),blmDanger4.Address.GetValueAddr(1),blmDanger5.Address.GetValueAddr(1),blmDanger6.Address.GetValueAddr(1),blmDanger7.Address.GetValueAddr(1),blmDanger8.Address.GetValueAddr(1)});
 
-                AlertSource = alertOr.Address.GetValueAddr();
-                DangerSource = dangerOr.Address.GetValueAddr();
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
             }
             // Taking the baseline after loading makes the freshly read values count as unchanged.
             _changeDetector.SetOriginals();

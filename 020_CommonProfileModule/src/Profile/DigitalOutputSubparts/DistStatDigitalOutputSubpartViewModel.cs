@@ -15,7 +15,6 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using Logger = WendyProfileModule.Common.Logger;
 
 
 namespace CommonProfileModule.Profile.DigitalOutputSubparts
@@ -319,11 +318,11 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
                 // Each OR must combine the V outputs of the matching positive and negative
                 // monitors, not inverted, exactly as SetOr writes them.
-                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosAlertAlarm.Address.GetValueAddr((short)Monitoringformblock.V), monitorNegAlertAlarm.Address.GetValueAddr((short)Monitoringformblock.V));
-                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosDangerAlarm.Address.GetValueAddr((short)Monitoringformblock.V), monitorNegDangerAlarm.Address.GetValueAddr((short)Monitoringformblock.V));
+                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
+                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
 
-                AlertSource = alertOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
-                DangerSource = dangerOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
             }
             // Runs after every property has been loaded, so that the loaded state becomes the
             // unchanged baseline and HasChanges starts out false.
@@ -376,24 +375,24 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
                 // Alert fires when either the upper or the lower alert monitor is active. Danger
                 // is built the same way from the two danger monitors.
-                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosAlertAlarm.Address.GetValueAddr((short)Monitoringformblock.V), monitorNegAlertAlarm.Address.GetValueAddr((short)Monitoringformblock.V));
-                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosDangerAlarm.Address.GetValueAddr((short)Monitoringformblock.V), monitorNegDangerAlarm.Address.GetValueAddr((short)Monitoringformblock.V));
+                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
+                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
 
-                AlertSource = alertOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
-                DangerSource = dangerOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
 
                 // Feeds the OR outputs into the event capture slots for output 1 or output 2. Any
                 // other Number gets no event wiring.
                 switch (Number)
                 {
                     case 1:
-                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex((ushort)EventId.StatDist1AlertEvt)] = alertOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
-                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex((ushort)EventId.StatDist1DangerEvt)] = dangerOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
+                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex(0x101)] = alertOr.Address.GetValueAddr(1);
+                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex(0x201)] = dangerOr.Address.GetValueAddr(1);
                         break;
 
                     case 2:
-                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex((ushort)EventId.StatDist2AlertEvt)] = alertOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
-                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex((ushort)EventId.StatDist2DangerEvt)] = dangerOr.Address.GetValueAddr((short)LogicBlockIndices.LGC_IDX_OUTPUT);
+                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex(0x102)] = alertOr.Address.GetValueAddr(1);
+                        dataCaptureEvtBlk.Datasource[EventIdHelper.GetIDEventIndex(0x202)] = dangerOr.Address.GetValueAddr(1);
                         break;
 
                     default:
@@ -424,16 +423,16 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             // at 1. Each data source reads a single flag, not-OK or latch-active, from the
             // monitor's status bitfield.
             var monitorPosAlertStatusDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                 blk => blk.MonitoringStatus[monitorPosAlertAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_IS_NOK);
+                 blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], 2, monitorConst.STATUS_MON_IS_NOK);
 
             var monitorPosDangerStatusDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                 blk => blk.MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_IS_NOK);
+                 blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorConst.STATUS_MON_IS_NOK);
 
             var monitorPosAlertLatchedDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                 blk => blk.MonitoringStatus[monitorPosAlertAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_LATCH_ACTIVE);
+                 blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], 2, monitorConst.STATUS_MON_LATCH_ACTIVE);
 
             var monitorPosDangerLatchedDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                 blk => blk.MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_LATCH_ACTIVE);
+                 blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorConst.STATUS_MON_LATCH_ACTIVE);
 
 
             var posAlertLimitDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorPosAlertAlarm.Address,
@@ -453,16 +452,16 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 );
 
             var monitorNegAlertStatusDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.MonitoringStatus[monitorNegAlertAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_IS_NOK);
+                blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], 2, monitorConst.STATUS_MON_IS_NOK);
 
             var monitorNegDangerStatusDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.MonitoringStatus[monitorNegDangerAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_IS_NOK);
+                blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], 2, monitorConst.STATUS_MON_IS_NOK);
 
             var monitorNegAlertLatchedDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.MonitoringStatus[monitorNegAlertAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_LATCH_ACTIVE);
+                blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], 2, monitorConst.STATUS_MON_LATCH_ACTIVE);
 
             var monitorNegDangerLatchedDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.MonitoringStatus[monitorNegDangerAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst.STATUS_MON_LATCH_ACTIVE);
+                blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], 2, monitorConst.STATUS_MON_LATCH_ACTIVE);
 
             var negAlertLimitDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorNegAlertAlarm.Address,
                 blk => blk.Threshold.Lowerlimitvalue
@@ -483,17 +482,17 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             // The OR states are taken from LogicStatus with the mask 32768u, which is the single
             // bit 15 of the ushort.
             var sumAlertStateChannelcombined = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.LogicStatus[alertOr.Index - 1], (ushort)RestRecordType.MoRestBitfield, 32768u);
+                blk => blk._LogicStatus[alertOr.Index - 1], 2, 32768u);
 
             var sumDangerStateChannelcombined = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                blk => blk.LogicStatus[dangerOr.Index - 1], (ushort)RestRecordType.MoRestBitfield, 32768u);
+                blk => blk._LogicStatus[dangerOr.Index - 1], 2, 32768u);
 
             string id = $"{feeder.MetaDataGuiPath}.Widgets.{UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGaugeStatic", "DO" + Number)}";
 
             UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(bson,
                                                                 id,
                                                                 1,
-                                                                GuiWidgetOrder.GuiOrderStat,
+                                                                GuiWidgetOrder.LIMIT,
                                                                 SelectedSource.DisplayNameStringId,
                                                                 null,
                                                                 null,
@@ -558,7 +557,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 // the same suppression setting as the other monitors.
                 BlockDataSource sourceState_Supression =
                      PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState,
-                     blk => blk.MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort)RestRecordType.MoRestBitfield, monitorConst._STATUS_MON_SUPPR_ACTIVE);
+                     blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorConst._STATUS_MON_SUPPR_ACTIVE);
 
                 LimitHelper.SetMetaDataLimitSuppression(bson, feeder.MetaDataGuiPath, sourceState_Supression, feeder.MeasureChannel, Number);
             }
@@ -619,22 +618,22 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             {
                 case 1:
                     bson.SetElement($"{data_path}SumAlertState.DS", sumAlertStateChannelcombined);
-                    bson.SetElement($"{data_path}SumAlertState.EVT", EventIdHelper.GetIDEventID((ushort)EventId.StatDist1AlertEvt));
+                    bson.SetElement($"{data_path}SumAlertState.EVT", EventIdHelper.GetIDEventID(0x101));
                     bson.SetElement($"{data_path}SumAlertState.IV", true);
 
                     bson.SetElement($"{data_path}SumDangerState.DS", sumDangerStateChannelcombined);
-                    bson.SetElement($"{data_path}SumDangerState.EVT", EventIdHelper.GetIDEventID((ushort)EventId.StatDist1DangerEvt));
+                    bson.SetElement($"{data_path}SumDangerState.EVT", EventIdHelper.GetIDEventID(0x201));
                     bson.SetElement($"{data_path}SumDangerState.IV", true);
                     bson.SetElement($"{data_path}SumDangerState.IDA", true);
                     break;
 
                 case 2:
                     bson.SetElement($"{data_path}SumAlertState.DS", sumAlertStateChannelcombined);
-                    bson.SetElement($"{data_path}SumAlertState.EVT", EventIdHelper.GetIDEventID((ushort)EventId.StatDist2AlertEvt));
+                    bson.SetElement($"{data_path}SumAlertState.EVT", EventIdHelper.GetIDEventID(0x102));
                     bson.SetElement($"{data_path}SumAlertState.IV", true);
 
                     bson.SetElement($"{data_path}SumDangerState.DS", sumDangerStateChannelcombined);
-                    bson.SetElement($"{data_path}SumDangerState.EVT", EventIdHelper.GetIDEventID((ushort)EventId.StatDist2DangerEvt));
+                    bson.SetElement($"{data_path}SumDangerState.EVT", EventIdHelper.GetIDEventID(0x202));
                     bson.SetElement($"{data_path}SumDangerState.IV", true);
                     bson.SetElement($"{data_path}SumDangerState.IDA", true);
                     break;

@@ -11,7 +11,6 @@ using BsonParser;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Profile;
 using BG = GenericUIModule.WidgetDescription.UIMetaDataBandsWidgetPaths;
 
 namespace CommonProfileModule.Profile.DigitalOutputSubparts
@@ -223,30 +222,30 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 // single band above its alert limit raises the combined alert.
                 LogicBlockHelper.SetOr(alertOr,
                                        LogicBlockHelper.InversionEnum.None,
-                                       alertBlk1.Address.GetValueAddr(),
-                                       alertBlk2.Address.GetValueAddr(),
-                                       alertBlk3.Address.GetValueAddr(),
-                                       alertBlk4.Address.GetValueAddr(),
-                                       alertBlk5.Address.GetValueAddr(),
-                                       alertBlk6.Address.GetValueAddr(),
-                                       alertBlk7.Address.GetValueAddr(),
-                                       alertBlk8.Address.GetValueAddr());
+                                       alertBlk1.Address.GetValueAddr(1),
+                                       alertBlk2.Address.GetValueAddr(1),
+                                       alertBlk3.Address.GetValueAddr(1),
+                                       alertBlk4.Address.GetValueAddr(1),
+                                       alertBlk5.Address.GetValueAddr(1),
+                                       alertBlk6.Address.GetValueAddr(1),
+                                       alertBlk7.Address.GetValueAddr(1),
+                                       alertBlk8.Address.GetValueAddr(1));
 
                 LogicBlockHelper.SetOr(dangerOr,
                                        LogicBlockHelper.InversionEnum.None,
-                                       dangerBlk1.Address.GetValueAddr(),
-                                       dangerBlk2.Address.GetValueAddr(),
-                                       dangerBlk3.Address.GetValueAddr(),
-                                       dangerBlk4.Address.GetValueAddr(),
-                                       dangerBlk5.Address.GetValueAddr(),
-                                       dangerBlk6.Address.GetValueAddr(),
-                                       dangerBlk7.Address.GetValueAddr(),
-                                       dangerBlk8.Address.GetValueAddr());
+                                       dangerBlk1.Address.GetValueAddr(1),
+                                       dangerBlk2.Address.GetValueAddr(1),
+                                       dangerBlk3.Address.GetValueAddr(1),
+                                       dangerBlk4.Address.GetValueAddr(1),
+                                       dangerBlk5.Address.GetValueAddr(1),
+                                       dangerBlk6.Address.GetValueAddr(1),
+                                       dangerBlk7.Address.GetValueAddr(1),
+                                       dangerBlk8.Address.GetValueAddr(1));
 
                 // These addresses are the outputs the digital output consumes. ReadFromContainer
                 // sets them the same way.
-                AlertSource = alertOr.Address.GetValueAddr();
-                DangerSource = dangerOr.Address.GetValueAddr();
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
                 WriteMetaDataToContainer(container, monitoringBlks, alertOr, dangerOr);
             }
             else if (FunctionAvailable)
@@ -268,7 +267,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
             MonitorStateConst c = new PelraVia.GeneratedCode.MonitorStateConst();
             BG.SetUiWidget(basisBlock, metaDataResultPath, priority,
-                GenericUIModule.WidgetDescription.GuiWidgetOrder.EnergyInBandLimits,
+                GenericUIModule.WidgetDescription.GuiWidgetOrder.ANALYSIS_BAND_LIMITS,
                 "lblEnergyInBands");
             basisBlock.SetElement(metaDataResultPath + ".MeasRangeMax.C", feeder.BandMeasuringRangeMax);
             basisBlock.SetElement(metaDataResultPath + ".MeasRangeMin.C", feeder.BandMeasuringRangeMin);
@@ -683,28 +682,28 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
                 LogicBlockHelper.CheckOr(alertOr,
                                          LogicBlockHelper.InversionEnum.None,
-                                         alertBlk1.Address.GetValueAddr(),
-                                         alertBlk2.Address.GetValueAddr(),
-                                         alertBlk3.Address.GetValueAddr(),
-                                         alertBlk4.Address.GetValueAddr(),
-                                         alertBlk5.Address.GetValueAddr(),
-                                         alertBlk6.Address.GetValueAddr(),
-                                         alertBlk7.Address.GetValueAddr(),
-                                         alertBlk8.Address.GetValueAddr());
+                                         alertBlk1.Address.GetValueAddr(1),
+                                         alertBlk2.Address.GetValueAddr(1),
+                                         alertBlk3.Address.GetValueAddr(1),
+                                         alertBlk4.Address.GetValueAddr(1),
+                                         alertBlk5.Address.GetValueAddr(1),
+                                         alertBlk6.Address.GetValueAddr(1),
+                                         alertBlk7.Address.GetValueAddr(1),
+                                         alertBlk8.Address.GetValueAddr(1));
 
                 LogicBlockHelper.CheckOr(dangerOr,
                                          LogicBlockHelper.InversionEnum.None,
-                                         dangerBlk1.Address.GetValueAddr(),
-                                         dangerBlk2.Address.GetValueAddr(),
-                                         dangerBlk3.Address.GetValueAddr(),
-                                         dangerBlk4.Address.GetValueAddr(),
-                                         dangerBlk5.Address.GetValueAddr(),
-                                         dangerBlk6.Address.GetValueAddr(),
-                                         dangerBlk7.Address.GetValueAddr(),
-                                         dangerBlk8.Address.GetValueAddr());
+                                         dangerBlk1.Address.GetValueAddr(1),
+                                         dangerBlk2.Address.GetValueAddr(1),
+                                         dangerBlk3.Address.GetValueAddr(1),
+                                         dangerBlk4.Address.GetValueAddr(1),
+                                         dangerBlk5.Address.GetValueAddr(1),
+                                         dangerBlk6.Address.GetValueAddr(1),
+                                         dangerBlk7.Address.GetValueAddr(1),
+                                         dangerBlk8.Address.GetValueAddr(1));
 
-                AlertSource = alertOr.Address.GetValueAddr();
-                DangerSource = dangerOr.Address.GetValueAddr();
+                AlertSource = alertOr.Address.GetValueAddr(1);
+                DangerSource = dangerOr.Address.GetValueAddr(1);
             }
 
             // This resets the change baseline so that values just loaded do not count as user

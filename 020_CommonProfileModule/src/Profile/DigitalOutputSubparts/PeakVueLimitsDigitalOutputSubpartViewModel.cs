@@ -4,7 +4,6 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonProfileModule.Profile.Measurements;
 using CommonUIInterfaces.I18n;
 using GenericUIModule.WidgetDescription;
 using System;
@@ -176,7 +175,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             // separate gauges.
             var exAnalysis = string.Format("{0}.Widgets.{1}", feeder.MetaDataGuiPath, UIMetaDataPaths.GetWidgetName("PeakVue", "LinGauge", "DO" + number));
 
-            UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, exAnalysis, priority, GuiWidgetOrder.PeakVue, "lblPeakVue");
+            UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, exAnalysis, priority, GuiWidgetOrder.ANALYSIS, "lblPeakVue");
 
             if (functionEnabled)
             {

@@ -5,7 +5,6 @@ using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonProfileModule.Common;
-using CommonProfileModule.ViewModels.Common;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using DryIoc;
@@ -18,7 +17,6 @@ using System.Linq;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Interfaces.BlockExtensions;
 
 namespace CommonProfileModule.Profile.DigitalOutputSubparts
 {
@@ -140,7 +138,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             // to float.MinValue with zero hysteresis so it can never trip. Low mode mirrors this
             // on the lower side with float.MaxValue. For example, HighValue with threshold 7.5 and
             // hysteresis 0.5 writes upper 7.5/0.5 and lower MinValue/0.
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
             {
                 blk.Threshold.Lowerlimitvalue = float.MinValue;
                 blk.Threshold.Lowerhysteresisvalue = 0;
@@ -183,7 +181,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
             // The side being checked follows the source's current alarm mode. The mode at read
             // time therefore has to match the mode the blocks were written with.
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
             {
                 if (blk.Threshold.Lowerhysteresisvalue != 0)
                 {
@@ -288,7 +286,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 // Thresholds and hysteresis are read from the side SetMonitoring used for this
                 // mode. Hysteresis is taken from the alert block only, because both blocks are
                 // written with the same value.
-                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
                 {
                     AlertAlarmThreshold = mo_alert_alarm.Threshold.Upperlimitvalue;
                     DangerAlarmThreshold = mo_danger_alarm.Threshold.Upperlimitvalue;
@@ -320,14 +318,14 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                     var LogicLimit = container.GetAllocBlocks<LogicBlock>(13, x => x.Tag == tag);
                     LogicBlock lb_measurementNotOkOr = LogicLimit[0];
                     LogicBlock lb_measurementOk = LogicLimit[1];
-                    LogicBlockHelper.CheckOr(lb_measurementOk, LogicBlockHelper.InversionEnum.none, feeder.AdditionalMeasurementOkSource);
+                    LogicBlockHelper.CheckOr(lb_measurementOk, LogicBlockHelper.InversionEnum.None, feeder.AdditionalMeasurementOkSource);
                     if (LimitSuppressionEnabled)
                     {
-                        LogicBlockHelper.CheckOr(lb_measurementNotOkOr, LogicBlockHelper.InversionEnum.none, feeder.MeasurementNotOkSource, lb_measurementOk.Address.GetValueAddr(2));
+                        LogicBlockHelper.CheckOr(lb_measurementNotOkOr, LogicBlockHelper.InversionEnum.None, feeder.MeasurementNotOkSource, lb_measurementOk.Address.GetValueAddr(2));
                     }
                     else
                     {
-                        LogicBlockHelper.CheckOr(lb_measurementNotOkOr, LogicBlockHelper.InversionEnum.none, lb_measurementOk.Address.GetValueAddr(2));
+                        LogicBlockHelper.CheckOr(lb_measurementNotOkOr, LogicBlockHelper.InversionEnum.None, lb_measurementOk.Address.GetValueAddr(2));
                     }
                     // With the logic blocks in place, the monitoring status source is the OR
                     // output rather than the feeder's not-ok source.
@@ -387,16 +385,16 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                         LogicBlock measurementOk = LogicLimit[1];
                         // The ok block is set up first because output 2 of its address feeds the
                         // not-ok OR.
-                        LogicBlockHelper.SetOr(measurementOk, LogicBlockHelper.InversionEnum.none, feeder.AdditionalMeasurementOkSource);
+                        LogicBlockHelper.SetOr(measurementOk, LogicBlockHelper.InversionEnum.None, feeder.AdditionalMeasurementOkSource);
                         // With suppression on, the OR combines the feeder's not-ok source with the
                         // ok block. With suppression off, only the ok block drives it.
                         if (LimitSuppressionEnabled)
                         {
-                            LogicBlockHelper.SetOr(measurementNotOkOr, LogicBlockHelper.InversionEnum.none, feeder.MeasurementNotOkSource, measurementOk.Address.GetValueAddr(2));
+                            LogicBlockHelper.SetOr(measurementNotOkOr, LogicBlockHelper.InversionEnum.None, feeder.MeasurementNotOkSource, measurementOk.Address.GetValueAddr(2));
                         }
                         else
                         {
-                            LogicBlockHelper.SetOr(measurementNotOkOr, LogicBlockHelper.InversionEnum.none, measurementOk.Address.GetValueAddr(2));
+                            LogicBlockHelper.SetOr(measurementNotOkOr, LogicBlockHelper.InversionEnum.None, measurementOk.Address.GetValueAddr(2));
                         }
                         BlockAddress ba_sysStateSuppr = ba_SystemState;
                         // When the OR block is present, the suppression display reads that logic
@@ -482,7 +480,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             string dangerHystPath = ".DangerAlarm.Hysteresis";
             // The limit and hysteresis sources point at the same side of the block that
             // SetMonitoring filled for this mode.
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
             {
                 alertstatusLimitDataSource = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(mo_alert_alarm.Address, (blk) => blk._Threshold._UpperLimitValue);
                 alertstatusHystDataSource = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(mo_alert_alarm.Address, (blk) => blk._Threshold._UpperHysteresisValue);
@@ -500,12 +498,12 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
 
             // Only the two gauge modes write widget metadata. Any other mode writes none.
-            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.LinGauge)
+            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Single)
             {
                 // The widget name includes "DO" plus the output number, so two outputs on the same
                 // source get separate widgets.
                 string linGaugeStateFormPath = $"{feeder.MetaDataGuiPath}.Widgets.{UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGauge", "DO" + number)}";
-                UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, linGaugeStateFormPath, 1, GuiWidgetOrder.Graphs, SelectedSource.DisplayNameStringId);
+                UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, linGaugeStateFormPath, 1, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId);
                 metaData.SetElement($"{linGaugeStateFormPath}.AlertAlarm.State.DS", alertstatusAlarmDataSource);
                 metaData.SetElement($"{linGaugeStateFormPath}.AlertAlarm.Latched.DS", alertlatchAlarmDataSource);
                 metaData.SetElement($"{linGaugeStateFormPath}.AlertAlarm.Threshold.DS", alertstatusLimitDataSource);
@@ -535,10 +533,10 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 metaData.SetElement($"{linGaugeStateFormPath}.Unit.C", SelectedSource.UnitId);
                 metaData.SetElement($"{linGaugeStateFormPath}.COK.DS", feeder.MeasurementNotOkBlockDataSource);
             }
-            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.LinGaugeStatic)
+            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Dual)
             {
                 string linGaugeStaticStateFormPath = $"{feeder.MetaDataGuiPath}.Widgets.{UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGaugeStatic", "DO" + number)}";
-                UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaData, linGaugeStaticStateFormPath, 1, GuiWidgetOrder.Graphs, SelectedSource.DisplayNameStringId);
+                UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaData, linGaugeStaticStateFormPath, 1, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId);
                 metaData.SetElement($"{linGaugeStaticStateFormPath}.MeasRangeMin.C", SelectedSource.RangeMin);
                 metaData.SetElement($"{linGaugeStaticStateFormPath}.MeasRangeMax.C", SelectedSource.RangeMax);
                 metaData.SetElement($"{linGaugeStaticStateFormPath}.Value.DS", SelectedSource.ValueSource);
@@ -550,7 +548,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
 
                 metaData.SetElement($"{linGaugeStaticStateFormPath}.Unit.C", SelectedSource.UnitId);
                 metaData.SetElement($"{linGaugeStaticStateFormPath}.COK.DS", feeder.MeasurementNotOkBlockDataSource);
-                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
                 {
                     metaData.SetElement($"{linGaugeStaticStateFormPath}.PosAlertAlarm.State.DS", alertstatusAlarmDataSource);
                     metaData.SetElement($"{linGaugeStaticStateFormPath}.PosAlertAlarm.Latched.DS", alertlatchAlarmDataSource);
@@ -716,8 +714,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
         /// The selection is hidden when there is at most one candidate.
         /// </summary>
         public bool SourceSelectionAvailable => AvailableSources.Count() > 1;
-        [DisplayName(nameof(CommonProfileModule.Resources.lblEvaluation))]
-        [Description(nameof(CommonProfileModule.Resources.ttEvaluation))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblEvaluation))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttEvaluation))]
         [Group("Output")]
         [Order(10)]
         [Selection(nameof(AvailableSources), nameof(NumericScalarSource.DisplayName))]
@@ -791,11 +789,11 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 double threshold = (double)0;
                 if (SelectedSource != null)
                 {
-                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
                     {
                         threshold = Math.Abs(RangeMin - AlertAlarmThreshold);
                     }
-                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.LowValue)
+                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative)
                     {
                         threshold = Math.Abs(RangeMax - AlertAlarmThreshold);
                     }
@@ -809,8 +807,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
         #endregion
 
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblEnabled))]
-        [Description(nameof(CommonProfileModule.Resources.ttEnabled))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblEnabled))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttEnabled))]
         [Group("Output")]
         [Order(1)]
         public override bool FunctionEnabled
@@ -824,8 +822,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 base.FunctionEnabled = value;
             }
         }
-        [DisplayName(nameof(CommonProfileModule.Resources.lblDangerAlarm))]
-        [Description(nameof(CommonProfileModule.Resources.ttDangerAlarm))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblDangerAlarm))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttDangerAlarm))]
         [Group("Output")]
         [Order(20)]
         [RangeValidator(Min = "!RangeMin", Max = "!RangeMax")]
@@ -844,8 +842,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
         }
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblAlertAlarm))]
-        [Description(nameof(CommonProfileModule.Resources.ttAlertAlarm))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblAlertAlarm))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttAlertAlarm))]
         [Group("Output")]
         [Order(30)]
         [RangeValidator(Min = "!RangeMin", Max = "!RangeMax")]
@@ -864,8 +862,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
         }
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblAlarmHysteresis))]
-        [Description(nameof(CommonProfileModule.Resources.ttHysteresis))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblAlarmHysteresis))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttHysteresis))]
         [Group("Output")]
         [Order(100)]
         [RangeValidator(Min = "!HysteresisMin", Max = "!HysteresisMax")]
@@ -884,8 +882,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
         }
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblDelay))]
-        [Description(nameof(CommonProfileModule.Resources.ttDigitalOutDelay))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblDelay))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttDigitalOutDelay))]
         [Group("Output")]
         [Order(105)]
         [RangeValidator(Min = "0", Max = "20")]
@@ -905,8 +903,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
         }
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblLatching))]
-        [Description(nameof(CommonProfileModule.Resources.ttLatching))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblLatching))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttLatching))]
         [Group("Output")]
         [Order(120)]
         [Active("!limitMonitoringActive")]
@@ -922,8 +920,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 RaisePropertyChanged(nameof(EnableLatching));
             }
         }
-        [DisplayName(nameof(CommonProfileModule.Resources.lblLimitSuppression))]
-        [Description(nameof(CommonProfileModule.Resources.ttLimitSuppression))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblLimitSuppression))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttLimitSuppression))]
         [Group("Output")]
         [Order(130)]
         [Active("!limitMonitoringActive")]
@@ -940,8 +938,8 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             }
         }
 
-        [DisplayName(nameof(CommonProfileModule.Resources.lblLimitLevelMultiplier))]
-        [Description(nameof(CommonProfileModule.Resources.ttLimitlevelmultiplier))]
+        [DisplayName(nameof(global::CommonProfileModule.Resources.lblLimitLevelMultiplier))]
+        [Description(nameof(global::CommonProfileModule.Resources.ttLimitlevelmultiplier))]
         [Group("Output")]
         [Order(160)]
         [RangeValidator(Min = "1.0", Max = "5.0")]
@@ -983,7 +981,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             {
                 return null;
             }
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue && DangerAlarmThreshold < AlertAlarmThreshold)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive && DangerAlarmThreshold < AlertAlarmThreshold)
             {
                 return new CheckResult
                 {
@@ -995,7 +993,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                     }
                 };
             }
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.LowValue && AlertAlarmThreshold < DangerAlarmThreshold)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative && AlertAlarmThreshold < DangerAlarmThreshold)
             {
                 return new CheckResult
                 {
@@ -1021,7 +1019,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             {
                 if (!FunctionEnabled)
                 {
-                    return CheckLevel.OK;
+                    return CheckLevel.Ok;
                 }
                 return base.CheckLevel;
             }
@@ -1042,12 +1040,12 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
         {
             double range = Math.Abs(SelectedSource.RangeMax - SelectedSource.RangeMin);
             // For any mode other than HighValue or LowValue, the thresholds are left unchanged.
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.HighValue)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
             {
                 AlertAlarmThreshold = (float)((range * 0.6) + SelectedSource.RangeMin);
                 DangerAlarmThreshold = (float)((range * 0.8) + SelectedSource.RangeMin);
             }
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.LowValue)
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative)
             {
                 AlertAlarmThreshold = (float)((range * 0.4) + SelectedSource.RangeMin);
                 DangerAlarmThreshold = (float)((range * 0.2) + SelectedSource.RangeMin);

@@ -75,7 +75,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             _linViewModel1 = linViewModel1;
             _linViewModel2 = linViewModel2;
 
-            _measureChannel = ChannelEnum.Combined1;
+            _measureChannel = ChannelEnum.ChannelComb;
 
             _runUpDownViewModel = new RunUpDownViewModel(1, MeasureChannel);
 
@@ -308,25 +308,25 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
         protected void InitBlockAddress()
         {
-            _ba_BasisInfo = new BlockAddress((byte)WendyTarget.TARGET_BASIS_INFO_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_NoTach = new BlockAddress((byte)WendyTarget.TARGET_TACHO_SENSOR_ADDR, (byte)WendyTarget.INDEX_0, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_Tach1 = new BlockAddress((byte)WendyTarget.TARGET_SYNC_SOURCE_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_Tach2 = new BlockAddress((byte)WendyTarget.TARGET_SYNC_SOURCE_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR);
+            _ba_BasisInfo = new BlockAddress((byte)BlockAddress.COMPONENT_METADATA, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_NoTach = new BlockAddress((byte)BlockAddress.COMPONENT_UNDEFINED, (byte)BlockAddress.INDEX_INACTIVE, (short)0);
+            _ba_Tach1 = new BlockAddress((byte)BlockAddress.COMPONENT_TACH_IN, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_Tach2 = new BlockAddress((byte)BlockAddress.COMPONENT_TACH_IN, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0);
 
-            _ba_statusManager = new BlockAddress((byte)WendyTarget.TARGET_STATUS_MANAGER_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_SystemState = new BlockAddress((byte)WendyTarget.TARGET_SYSTEM_STATE_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_DataLogReq1 = new BlockAddress((byte)WendyTarget.TARGET_DATA_LOGGING_REQ_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_DataLogReq2 = new BlockAddress((byte)WendyTarget.TARGET_DATA_LOGGING_REQ_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR);
+            _ba_statusManager = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_SystemState = new BlockAddress((byte)BlockAddress.COMPONENT_SYSTEM_STATUSDATA, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_DataLogReq1 = new BlockAddress((byte)BlockAddress.COMPONENT_DATA_LOG_REQ, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_DataLogReq2 = new BlockAddress((byte)BlockAddress.COMPONENT_DATA_LOG_REQ, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0);
 
-            _ba_MeasureStatic1 = new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_MeasureStatic2 = new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR);
-            _ba_MeasureCombStatic = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR);
+            _ba_MeasureStatic1 = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
+            _ba_MeasureStatic2 = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0);
+            _ba_MeasureCombStatic = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0);
             // OBJ_INDEX_LAST addresses the last object of each static measurement. The combined
             // block takes these two as its inputs in WriteToContainer.
-            _ba_MeasureStaticValue1 = new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.OBJ_INDEX_LAST);
-            _ba_MeasureStaticValue2 = new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.OBJ_INDEX_LAST);
+            _ba_MeasureStaticValue1 = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_1, (short)12);
+            _ba_MeasureStaticValue2 = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_2, (short)12);
 
-            _ba_MeasureStatic1_Speed = new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.OBJ_INDEX_MEAS_STATIC_SPEED);
+            _ba_MeasureStatic1_Speed = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_1, (short)1);
         }
 
         [Important(true)]
@@ -1002,17 +1002,17 @@ namespace CommonProfileModule.Profile.DistStatCombined
             // These four status-manager objects belong to internal states written in
             // WriteToContainer. The NOK entries use the immediate masks and the NOK_DEL entries
             // use the delayed-only masks.
-            _measurementNotOkSource = new BlockAddress((byte)WendyTarget.TARGET_STATUS_MANAGER_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.STATUS_MGR_IDX_MEAS_CHN_1_STATUS_NOK);
-            _measurementDelayedNotOkSource = new BlockAddress((byte)WendyTarget.TARGET_STATUS_MANAGER_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.STATUS_MGR_IDX_MEAS_CHN_2_STATUS_NOK);
-            _measurementOkSource = new BlockAddress((byte)WendyTarget.TARGET_STATUS_MANAGER_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.STATUS_MGR_IDX_MEAS_CHN_1_STATUS_NOK_DEL);
-            _measurementDelayedOkSource = new BlockAddress((byte)WendyTarget.TARGET_STATUS_MANAGER_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.STATUS_MGR_IDX_MEAS_CHN_2_STATUS_NOK_DEL);
+            _measurementNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)BlockAddress.INDEX_CHANNEL_1, (short)19);
+            _measurementDelayedNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)BlockAddress.INDEX_CHANNEL_1, (short)22);
+            _measurementOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)BlockAddress.INDEX_CHANNEL_1, (short)3);
+            _measurementDelayedOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)BlockAddress.INDEX_CHANNEL_1, (short)6);
 
             _measurementNotOkBlockDataSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<SystemStatus, uint>(
                     _ba_SystemState,
                     (SystemStatus blk) => blk._SystemStatus,
-                    (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                    (ushort)4,
                     GetChannelNotOkMask(1) | GetChannelNotOkMask(2)
                     ); ;
 
@@ -1046,8 +1046,8 @@ namespace CommonProfileModule.Profile.DistStatCombined
         {
             var bson = WendyProfileModule.ProfileHelper.GetStatusMetaData(container);
 
-            bson.SetElement(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), BypassAffectsCok);
-            bson.SetElement(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(2), BypassAffectsCok2);
+            bson.SetElement(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), BypassAffectsCok);
+            bson.SetElement(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(2), BypassAffectsCok2);
 
             string strPath = "";
             string strDataSetPostFix = ".DS";
@@ -1086,7 +1086,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             var ds1cok = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.SW_ERR | nSystemStateConst.HW_ERR | nSystemStateConst.TEMP_SHUTDOWN | nSystemStateConst.STATUS_NOT_OPERATIONAL
                 );
 
@@ -1096,56 +1096,56 @@ namespace CommonProfileModule.Profile.DistStatCombined
             var nChannel1CombinedCokMask = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 channelOKNot1Mask
                 );
             var nChannel2CombinedCokMask = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 channelOKNot2Mask
                 );
             var nChannel1and2CombinedCokMask = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 channelOKNot1Mask | channelOKNot2Mask
                 );
 
             var nSensorOutOfRange1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.SENSOR_IDX1_NOK
                 );
             var nSignalOutOfRange1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.SIGNAL_DC_IDX1_NOK
                 );
             var nSensorOutOfRange2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.SENSOR_IDX2_NOK
                 );
             var nSignalOutOfRange2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.SIGNAL_DC_IDX2_NOK
                 );
 
             var nBypassActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.BYPASS
                 );
 
             strPath = strBaseWidgetPath + ".COK1";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strPath, 1, GuiWidgetOrder.GuiWidgetChanOk1, "lblCombinedChannel1Ok");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strPath, 1, GuiWidgetOrder.CHANNELOK, "lblCombinedChannel1Ok");
 
             bson.SetElement(strPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             bson.SetElement(strPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -1184,7 +1184,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
             //Flags Channel 2
             strPath = strBaseWidgetPath + ".COK2";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strPath, 1, GuiWidgetOrder.GuiWidgetChanOk2, "lblCombinedChannel2Ok");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strPath, 1, GuiWidgetOrder.CHANNELOK, "lblCombinedChannel2Ok");
 
             bson.SetElement(strPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             bson.SetElement(strPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -1224,7 +1224,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             if (!BypassAffectsCok || !BypassAffectsCok2)
             {
                 string strBypassPath = strBaseWidgetPath + ".Bypass";
-                UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strBypassPath, 1, GuiWidgetOrder.GuiWidgetBypass, "lblProtection");
+                UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, strBypassPath, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
 
                 bson.SetElement(strBypassPath + ".HeadFlag.TrueColor.C", "ChNotOk");
                 bson.SetElement(strBypassPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -1239,7 +1239,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             //Widget CurrentValues
             strPath = strBaseWidgetPath + ".CurrentValues";
             UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, strPath, 2,
-                                                    GuiWidgetOrder.GuiWidgetCurrentValues, "lblValues");
+                                                    GuiWidgetOrder.SCALAR, "lblValues");
 
             // speed (rps)
             nPos = 1;
@@ -1248,7 +1248,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             bson.SetElement(strPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(nr) + ".TT", "lblSpeed");
 
             var dataSourceStaticSpeed = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStatic,float>(
-                new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR),
+                new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0),
                 (blk)=>blk._TachoFrequency
                 );
 
@@ -1281,7 +1281,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
                 var intersectionPoint = BlockDataSourceHelper.
                     CreateBlockDataSource<ServiceExtra,float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_EXTRA_SERVICE_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_SERVICE, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0),
                     (s) => s._IntersectionPoint
                     );
 
@@ -1302,7 +1302,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
             var scv1 = BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataStatic, float>(
-                new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR),
+                new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0),
                 (s) => s._VoltageDC
                 );
 
@@ -1316,7 +1316,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
             var scv2 = BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataStatic, float>(
-                new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR),
+                new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0),
                 (s) => s._VoltageDC
                 );
 
@@ -1329,7 +1329,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             foreach(NumericScalarSource trendSource in this.ScalarSources)
             {
                 var trendWidgetPath = strBaseTimeDataWidgetPath + ".Trend" + nCounter.ToString();
-                UIMetaDataTrendWidgetPaths.SetUiWidgetWithConstandName(bson, trendWidgetPath, 2, GuiWidgetOrder.GuiWidgetDataDisplay, trendSource.DisplayName);
+                UIMetaDataTrendWidgetPaths.SetUiWidgetWithConstandName(bson, trendWidgetPath, 2, GuiWidgetOrder.TREND, trendSource.DisplayName);
                 bson.SetElement(trendWidgetPath + ".UnitId.C", trendSource.UnitId);
                 // use begin and enc as value range -> this is the DispalyRange set for scalarSource.RangeMin
                 bson.SetElement(trendWidgetPath + ".ValueRangeMin.C", MeasuringBegin); 
@@ -1357,7 +1357,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             var bypassActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                 _ba_SystemState,
                 (SystemStatus blk) => blk._SystemStatus,
-                (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                (ushort)4,
                 nSystemStateConst.BYPASS | 0x01000000u | 0x02000000u
                 );
             bson.SetElement("Data.IO.BypassCH1.DS", bypassActive);
@@ -1406,13 +1406,13 @@ namespace CommonProfileModule.Profile.DistStatCombined
                 var Channel1CombinedCok = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                     _ba_SystemState,
                     (SystemStatus blk) => blk._SystemStatus,
-                    (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                    (ushort)4,
                     channelOKNot1Mask
                     );
                 var Channel2CombinedCok = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                     _ba_SystemState,
                     (SystemStatus blk) => blk._SystemStatus,
-                    (ushort)WendyTarget.STATUS_MGR_IDX_MEAS_STATUS_ADDITIONAL_CHANNELS,
+                    (ushort)4,
                     channelOKNot2Mask
                     );
 
@@ -1423,12 +1423,12 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
                 var VoltageDCSource1 = BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0),
                     (s) => s._VoltageDC
                     );
                 var VoltageDCSource2 = BlockDataSourceHelper.
                     CreateBlockDataSource<StatusDataStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0),
                     (s) => s._VoltageDC
                     );
 
@@ -1442,12 +1442,12 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
                 var Value1Source = BlockDataSourceHelper.
                     CreateBlockDataSource<StatusDataStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_1, (short)0),
                     (s) => s._Displacement
                     );
                 var Value2Source = BlockDataSourceHelper.
                     CreateBlockDataSource<StatusDataStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATUS_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_STATIC_STATUS, (byte)BlockAddress.INDEX_CHANNEL_2, (short)0),
                     (s) => s._Displacement
                     );
 
@@ -1576,143 +1576,143 @@ namespace CommonProfileModule.Profile.DistStatCombined
         /// </summary>
         private void InitScalarSources()
         {
-            byte statDataCombInd = (byte)WendyTarget.INDEX_1;
+            byte statDataCombInd = (byte)BlockAddress.INDEX_CHANNEL_1;
 
-            var targetMax = (short)WendyTarget.STATUS_DATA_COMB_IDX_DISPLACEMENT_MAX;
-            var targetMin = (short)WendyTarget.STATUS_DATA_COMB_IDX_DISPLACEMENT_MIN;
+            var targetMax = (short)14;
+            var targetMin = (short)13;
 
-            var targetLim = (short)WendyTarget.OBJ_INDEX_LAST;
+            var targetLim = (short)12;
 
             _scalarTandem = new NumericScalarSource("Tandem", "CommonProfileModule", "lblTandem");
             _scalarTandem.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarTandem.UnitId = "unit_millimeter";
             _scalarTandem.RangeMin = 0;
-            _scalarTandem.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarTandem.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarTandem.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarTandem.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarTandem.Id = 0x0003;
 
             _scalarCone1 = new NumericScalarSource("Cone 1", "CommonProfileModule", "lblCone1");
             _scalarCone1.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarCone1.UnitId = "unit_millimeter";
             _scalarCone1.RangeMin = 0;
-            _scalarCone1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarCone1.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarCone1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarCone1.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarCone1.Id = 0x0004;
 
             _scalarCone2 = new NumericScalarSource("Cone 2", "CommonProfileModule", "lblCone2");
             _scalarCone2.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarCone2.UnitId = "unit_millimeter";
             _scalarCone2.RangeMin = 0;
-            _scalarCone2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarCone2.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarCone2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarCone2.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarCone2.Id = 0x0005;
 
             _scalarDoubleCone1 = new NumericScalarSource("Double cone 1", "CommonProfileModule", "lblDoubleCone1");
             _scalarDoubleCone1.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarDoubleCone1.UnitId = "unit_millimeter";
             _scalarDoubleCone1.RangeMin = 0;
-            _scalarDoubleCone1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarDoubleCone1.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarDoubleCone1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarDoubleCone1.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarDoubleCone1.Id = 0x0006;
 
             _scalarDoubleCone2 = new NumericScalarSource("Double cone 2", "CommonProfileModule", "lblDoubleCone2");
             _scalarDoubleCone2.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarDoubleCone2.UnitId = "unit_millimeter";
             _scalarDoubleCone2.RangeMin = 0;
-            _scalarDoubleCone2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarDoubleCone2.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarDoubleCone2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarDoubleCone2.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarDoubleCone2.Id = 0x0007;
 
             _scalarMax = new NumericScalarSource("Max", "CommonProfileModule", "lblMax");
             _scalarMax.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._DisplacementMax
                     );
             _scalarMax.UnitId = "unit_millimeter";
             _scalarMax.RangeMin = 0;
-            _scalarMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
+            _scalarMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
             // Min and Max take their limit source from dedicated object indices. Every other
             // evaluation uses OBJ_INDEX_LAST of the combined block.
-            _scalarMax.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetMax);
+            _scalarMax.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetMax);
             _scalarMax.Id = 0x0008;
 
             _scalarMin = new NumericScalarSource("Min", "CommonProfileModule", "lblMin");
             _scalarMin.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._DisplacementMin
                     );
             _scalarMin.UnitId = "unit_millimeter";
             _scalarMin.RangeMin = 0;
-            _scalarMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarMin.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetMin);
+            _scalarMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarMin.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetMin);
             _scalarMin.Id = 0x0009;
 
             _scalarAdd = new NumericScalarSource("Add", "CommonProfileModule", "lblAddition");
             _scalarAdd.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarAdd.UnitId = "unit_millimeter";
             _scalarAdd.RangeMin = 0;
-            _scalarAdd.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarAdd.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarAdd.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarAdd.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarAdd.Id = 0x000A;
 
             _scalarSub = new NumericScalarSource("Sub", "CommonProfileModule", "lblSubtraction");
             _scalarSub.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                    new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                    new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                     (s) => s._Displacement
                     );
             _scalarSub.UnitId = "unit_millimeter";
             _scalarSub.RangeMin = 0;
-            _scalarSub.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarSub.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarSub.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarSub.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarSub.Id = 0x000B;
 
             _scalarDiff = new NumericScalarSource("Diff", "CommonProfileModule", "lblAbsoluteDifference");
             _scalarDiff.ValueSource =
                 BlockDataSourceHelper.
                 CreateBlockDataSource<StatusDataCombStatic, float>(
-                new BlockAddress((byte)WendyTarget.TARGET_MEAS_COMB_STATUS_ADDR, statDataCombInd, (short)WendyTarget.NO_OBJ_ADDR),
+                new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC_STATUS, statDataCombInd, (short)0),
                 (s) => s._Displacement
                 );
             _scalarDiff.UnitId = "unit_millimeter";
             _scalarDiff.RangeMin = 0;
-            _scalarDiff.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowerLimitOnly;
-            _scalarDiff.Source = new BlockAddress((byte)WendyTarget.TARGET_COMB_STATIC_ADDR, statDataCombInd, targetLim);
+            _scalarDiff.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarDiff.Source = new BlockAddress((byte)BlockAddress.COMPONENT_MEAS_COMBSTATIC, statDataCombInd, targetLim);
             _scalarDiff.Id = 0x000C;
 
             // This publishes the sources for whatever is selected. During construction nothing is
@@ -1771,19 +1771,19 @@ namespace CommonProfileModule.Profile.DistStatCombined
             }
             else if (SelectedEvaluation == _Cone1)
             {
-                return CalculationType.CONE_1;
+                return CalculationType.CONE1;
             }
             else if (SelectedEvaluation == _Cone2)
             {
-                return CalculationType.CONE_2;
+                return CalculationType.CONE2;
             }
             else if (SelectedEvaluation == _Cone3_DoubleCone1)
             {
-                return CalculationType.CONE_3_DOUBLE_CONE_1;
+                return CalculationType.CONE3;
             }
             else if (SelectedEvaluation == _DoubleCone2)
             {
-                return CalculationType.DOUBLE_CONE_2;
+                return CalculationType.DOUBLE_CONE;
             }
             else if (SelectedEvaluation == _MinMax)
             {
@@ -1799,7 +1799,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             }
             else if (SelectedEvaluation == _Diff)
             {
-                return CalculationType.DIFFERENCE;
+                return CalculationType.DIFF;
             }
             // With no match, including a null selection, this falls back to TANDEM, the same
             // default as EvaluationFromCalctype.
@@ -1816,19 +1816,19 @@ namespace CommonProfileModule.Profile.DistStatCombined
             {
                 return _Tandem;
             }
-            else if (calcType == CalculationType.CONE_1)
+            else if (calcType == CalculationType.CONE1)
             {
                 return _Cone1;
             }
-            else if (calcType == CalculationType.CONE_2)
+            else if (calcType == CalculationType.CONE2)
             {
                 return _Cone2;
             }
-            else if (calcType == CalculationType.CONE_3_DOUBLE_CONE_1)
+            else if (calcType == CalculationType.CONE3)
             {
                 return _Cone3_DoubleCone1;
             }
-            else if (calcType == CalculationType.DOUBLE_CONE_2)
+            else if (calcType == CalculationType.DOUBLE_CONE)
             {
                 return _DoubleCone2;
             }
@@ -1844,7 +1844,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             {
                 return _Sub;
             }
-            else if (calcType == CalculationType.DIFFERENCE)
+            else if (calcType == CalculationType.DIFF)
             {
                 return _Diff;
             }
@@ -2313,14 +2313,14 @@ namespace CommonProfileModule.Profile.DistStatCombined
             // 0 for Angle2.
             switch (combStatic.Calctype)
             {
-                case CalculationType.DOUBLE_CONE_2:
+                case CalculationType.DOUBLE_CONE:
                     angle2 = RampAngle1;
                     break;
-                case CalculationType.CONE_1:
+                case CalculationType.CONE1:
                     break;
-                case CalculationType.CONE_2:
+                case CalculationType.CONE2:
                     break;
-                case CalculationType.CONE_3_DOUBLE_CONE_1:
+                case CalculationType.CONE3:
                     break;
                 case CalculationType.TANDEM:
                     break;
@@ -2355,8 +2355,8 @@ namespace CommonProfileModule.Profile.DistStatCombined
             statusManager.Internalstate[5].Expectationvalue = 0;
             statusManager.Internalstate[5].Internalstatusmask = (int)(GetChannelNOkDelayedOnlyMask(1) | GetChannelNOkDelayedOnlyMask(2));
 
-            DataLogReqHelper.SetDataLogReq(dataLogReq1, new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.OBJ_INDEX_LAST));
-            DataLogReqHelper.SetDataLogReq(dataLogReq2, new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.OBJ_INDEX_LAST));
+            DataLogReqHelper.SetDataLogReq(dataLogReq1, new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_1, (short)12));
+            DataLogReqHelper.SetDataLogReq(dataLogReq2, new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_2, (short)12));
 
             // The run-up/down model writes its part against the speed object of static measurement
             // 1.
@@ -2375,8 +2375,8 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
             // Bypass flags missing from older metadata default to true, which matches the field
             // defaults.
-            BypassAffectsCok = bson.GetElementValueOrFallback<bool>(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), true);
-            BypassAffectsCok2 = bson.GetElementValueOrFallback<bool>(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(2), true);
+            BypassAffectsCok = bson.GetElementValueOrFallback<bool>(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), true);
+            BypassAffectsCok2 = bson.GetElementValueOrFallback<bool>(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(2), true);
 
             BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
 
@@ -2511,8 +2511,8 @@ namespace CommonProfileModule.Profile.DistStatCombined
                 }
             }
 
-            DataLogReqHelper.CheckDataLogReq(dataLogReq1, new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_1, (short)WendyTarget.OBJ_INDEX_LAST));
-            DataLogReqHelper.CheckDataLogReq(dataLogReq2, new BlockAddress((byte)WendyTarget.TARGET_MEASURE_STATIC_ADDR, (byte)WendyTarget.INDEX_2, (short)WendyTarget.OBJ_INDEX_LAST));
+            DataLogReqHelper.CheckDataLogReq(dataLogReq1, new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_1, (short)12));
+            DataLogReqHelper.CheckDataLogReq(dataLogReq2, new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)BlockAddress.INDEX_CHANNEL_2, (short)12));
 
             _runUpDownViewModel.ReadFromContainer(configContainer, this, _ba_MeasureStatic1_Speed);
 

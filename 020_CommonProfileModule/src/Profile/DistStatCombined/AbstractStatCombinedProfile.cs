@@ -164,9 +164,9 @@ namespace CommonProfileModule.Profile.DistStatCombined
 
             // Each linearization is bound to its own sensor input, so channel 1 and channel 2 keep
             // separate curves.
-            this._linearizationViewModel1 = new LinearizationViewModel(1, ChannelEnum.Combined, this._input1);
+            this._linearizationViewModel1 = new LinearizationViewModel(1, ChannelEnum.ChannelComb, this._input1);
             this._linearizationViewModel1.Profile = this;
-            this._linearizationViewModel2 = new LinearizationViewModel(2, ChannelEnum.Combined, this._input2);
+            this._linearizationViewModel2 = new LinearizationViewModel(2, ChannelEnum.ChannelComb, this._input2);
             this._linearizationViewModel2.Profile = this;
             
             this._staticMeasurementModel = CreateMeasurement(_input1, _input2, this._linearizationViewModel1, this._linearizationViewModel2);
@@ -396,7 +396,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
             StatusHelper.WriteStatusMetaDataToContainer(statusMetaData, _ba_systemState, null);
             DcVoltagesHelper.WriteMetaDataDcVoltagesToContainer(statusMetaData, 38);
             IntersectionPointHelper.WriteMetaDataIntersectionPointToContainer(statusMetaData);
-            BasicMetaData.CardInfoMetaData.WriteUserInfoToContainer(statusMetaData, config);
+            WendyProfileModule.BasicMetaData.CardInfoMetaData.WriteUserInfoToContainer(statusMetaData, config);
 
             statusMetaData.SetElement("Data.General.ProfileId1.C", (UInt16)102);
 
@@ -589,7 +589,7 @@ namespace CommonProfileModule.Profile.DistStatCombined
         /// </summary>
         public override void SetHasChanges()
         {
-            this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateTime4Display);
+            this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
         }
 
         #endregion public methods

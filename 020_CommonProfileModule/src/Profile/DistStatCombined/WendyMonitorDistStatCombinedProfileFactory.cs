@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
 using ZalmevanBaseInterface;
-using ZalmevanMonitorModule.Profile;
+using DravaRia.AtgCommunication;
 using CommonAdministrativeInterface;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;

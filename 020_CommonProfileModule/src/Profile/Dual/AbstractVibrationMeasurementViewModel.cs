@@ -571,26 +571,26 @@ namespace CommonProfileModule.Profile.Dual
             // Each default is cast to int before it is stored, so fractions are dropped. With
             // NominalSpeed 3000 the results are Subspeed 250, SpeedTolerance 50 and OverSpeed
             // 3500. Subspeed is never set below 1.
-            PropertyHelper.ForcePropertyChange<int>((x) => Subspeed = x, Math.Max((int)(NominalSpeed * 0.08333333334), 1));
-            PropertyHelper.ForcePropertyChange<int>((x) => SpeedTolerance = x, (int)(NominalSpeed * 0.01666666667));
+            PropertyHelper.ForcePropertyChange((x) => Subspeed = x, Math.Max((int)(NominalSpeed * 0.08333333334), 1));
+            PropertyHelper.ForcePropertyChange((x) => SpeedTolerance = x, (int)(NominalSpeed * 0.01666666667));
             // OverSpeed is capped at 65535, which is the RangeValidator maximum for OverSpeed.
             // With NominalSpeed 60000 the raw value would be 70000, so it is clamped.
-            PropertyHelper.ForcePropertyChange<int>((x) => OverSpeed = x, Math.Min((int)(NominalSpeed * 1.16666666667), 65535));
+            PropertyHelper.ForcePropertyChange((x) => OverSpeed = x, Math.Min((int)(NominalSpeed * 1.16666666667), 65535));
             // When the cap applies, the tolerance is recomputed as half the remaining gap. With
             // NominalSpeed 60000 that is (65535 - 60000) * 0.5 = 2767, which keeps NominalSpeed +
             // SpeedTolerance below OverSpeed so that CheckOverSpeedSetting still passes.
             if (OverSpeed >= 65535)
             {
-                PropertyHelper.ForcePropertyChange<int>((x) => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
+                PropertyHelper.ForcePropertyChange((x) => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
             }
-            PropertyHelper.ForcePropertyChange<short>((x) => RotationsPerCycleInstationary = x, 2);
-            PropertyHelper.ForcePropertyChange<short>((x) => RotationsPerCycleStationary = x, 4);
+            PropertyHelper.ForcePropertyChange((x) => RotationsPerCycleInstationary = x, 2);
+            PropertyHelper.ForcePropertyChange((x) => RotationsPerCycleStationary = x, 4);
 
             // The cutoff defaults come from CutoffFreqMin and CutoffFreqMax. Those limits are set
             // by the derived class in UpdateFrequencyRanges, so this method has to run after an
             // evaluation has been selected.
-            PropertyHelper.ForcePropertyChange<float>((x) => UpperCutoffFrequency = x, CutoffFreqMax);
-            PropertyHelper.ForcePropertyChange<float>((x) => LowerCutoffFrequency = x, CutoffFreqMin);
+            PropertyHelper.ForcePropertyChange((x) => UpperCutoffFrequency = x, CutoffFreqMax);
+            PropertyHelper.ForcePropertyChange((x) => LowerCutoffFrequency = x, CutoffFreqMin);
         }
         /// <summary>
         /// Always reports that custom settings exist, whatever the group name.
@@ -1469,7 +1469,7 @@ namespace CommonProfileModule.Profile.Dual
             
             string COkWidgetPath = MetaDataGuiPath + ".Widgets.COK";
             // Channel OK Information
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(doc, COkWidgetPath, 1, GuiWidgetOrder.WIDGET_CHANNEL_OK, "lblChannelOk");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(doc, COkWidgetPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             doc.SetElement(COkWidgetPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             doc.SetElement(COkWidgetPath + ".HeadFlag.FalseColor.C", "Ok");
             doc.SetElement(COkWidgetPath + ".HeadFlag.State.DS", nokBlockDataSource);
@@ -1504,7 +1504,7 @@ namespace CommonProfileModule.Profile.Dual
 
             // Additional Information
             string AdditionalInfoPath = MetaDataGuiPath + ".Widgets.CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, AdditionalInfoPath, 2, GuiWidgetOrder.WIDGET_CURRENT_VALUES, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, AdditionalInfoPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
             doc.SetElement(AdditionalInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSpeed");
             // The card reports the tacho frequency in Hz. Field 1 shows it in rpm using scale 60
@@ -1829,9 +1829,9 @@ namespace CommonProfileModule.Profile.Dual
                         "^Measurement_O$",
                         "CommonProfileModule",
                         "lblMeasurement1",
-                        OverviewColumn.Column3,
+                        OverviewColumn.Processing,
                         (ChannelEnum)ChannelNumber,
-                        GroupType.Setting));
+                        GroupType.Measuring));
                     break;
                 case 2:
                     configGroups.Add(new WendyDavConfigGroup(
@@ -1840,9 +1840,9 @@ namespace CommonProfileModule.Profile.Dual
                         "^Measurement_O$",
                         "CommonProfileModule",
                         "lblMeasurement2",
-                        OverviewColumn.Column3,
+                        OverviewColumn.Processing,
                         (ChannelEnum)ChannelNumber,
-                        GroupType.Setting));
+                        GroupType.Measuring));
                     break;
                 default:
                     break;

@@ -116,7 +116,7 @@ namespace CommonProfileModule.Profile.Dual
                 UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, 
                     bypassWidgetPageMetaDataRoot, 
                     1, 
-                    GuiWidgetOrder.CustomOrder, 
+                    GuiWidgetOrder.GLOBAL_FLAGS, 
                     "lblProtection");
                 // add head flag widget
                 bson.SetElement(bypassWidgetPageMetaDataRoot + ".HeadFlag.TrueColor.C", "ChNotOk");

@@ -129,7 +129,7 @@ namespace CommonProfileModule.Profile.Dual
             {
                 done = false;
             }
-            if(_inputValueListViewModel.CheckLevel == CheckLevel.ERROR)
+            if(_inputValueListViewModel.CheckLevel == CheckLevel.Error)
             {
                 done = false;
             }

@@ -74,7 +74,7 @@ namespace CommonProfileModule.Profile.Linearization
         /// Um Verfälschungen zu kompensieren wird U durch Eichparabeln auf d linearisiert.
         /// </summary>
         /// <param name="sensorInput">Bezugsobjekt</param>
-        public LinearizationViewModel(ISensorInput sensorInput) : this(1, ChannelEnum.Monitor, sensorInput)
+        public LinearizationViewModel(ISensorInput sensorInput) : this(1, ChannelEnum.Channel1, sensorInput)
         {
         }
 
@@ -266,7 +266,7 @@ namespace CommonProfileModule.Profile.Linearization
         {
             // The block address combines the measure block number, the channel and the active
             // static data set. Read and write both use this one block.
-            _ba_MeasureDistStat = new BlockAddress((byte)DavBlockNumbers.MeasureDistStatic, (byte)ChannelNumber, (byte)StaticDataSetNumbers.Active);
+            _ba_MeasureDistStat = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, (byte)ChannelNumber, 0);
         }
 
         public int ChannelNumber
@@ -364,9 +364,9 @@ namespace CommonProfileModule.Profile.Linearization
                     this,
                     new DavGroupSummary(this, ".*")
                     {
-                        Column = OverviewColumn.File,
+                        Column = OverviewColumn.Input,
                         Channel = MeasureChannel,
-                        Type = GroupType.General
+                        Type = GroupType.LinearisationInput
                     },
                     GetReportItems));
             return list;
@@ -888,7 +888,7 @@ namespace CommonProfileModule.Profile.Linearization
             {
                 foreach (ProfileConfigGroup group in _configGroups)
                 {
-                    group.CheckLevel = bResult ? CheckLevel.Error : CheckLevel.OK;
+                    group.CheckLevel = bResult ? CheckLevel.Error : CheckLevel.Ok;
                 }
             }
 

@@ -1,9 +1,7 @@
 using DravaRia.AtgCommunication;
-using DravaRia.AtgIsoOpc;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonServiceLocator;
-using DryIocAttributes;
 using Prism.Events;
 using static PelraVia.DefaultDataDescriptions.BlockDataSourceHelper;
 using CommonUIInterfaces.I18n;
@@ -31,11 +29,11 @@ namespace CommonProfileModule.Profile.OPCData
 
             // The analog outputs are raw ushort counts; the scale factor 0.001 under ".S" turns
             // them into the unit under ".U", e.g. a raw value of 12000 shows as 12.0 mA.
-            bson.SetElement($"{path}AnalogOut1.DS", CreateBlockDataSource<SystemStatus, ushort>(systemStatusAddress, blk => blk._CurrentOut[0]));
+            bson.SetElement($"{path}AnalogOut1.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(systemStatusAddress, blk => blk._CurrentOut[0]));
             bson.SetElement($"{path}AnalogOut1.S", 0.001f);
             bson.SetElement($"{path}AnalogOut1.U", i18CProvider.GetUnitId("unit_milliampere"));
 
-            bson.SetElement($"{path}AnalogOut2.DS", CreateBlockDataSource<SystemStatus, ushort>(systemStatusAddress, blk => blk._CurrentOut[1]));
+            bson.SetElement($"{path}AnalogOut2.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(systemStatusAddress, blk => blk._CurrentOut[1]));
             bson.SetElement($"{path}AnalogOut2.S", 0.001f);
             bson.SetElement($"{path}AnalogOut2.U", i18CProvider.GetUnitId("unit_milliampere"));
 
@@ -129,8 +127,8 @@ namespace CommonProfileModule.Profile.OPCData
             // sources read from the card's blocks at the given addresses.
             bson.SetElement(path + "CardTypeName.C", "A6500-UM");
             bson.SetElement(path + "CardTypeId.C", (ushort)moduleTypes.Monitorcard);
-            bson.SetElement(path + "Rack.DS", CreateBlockDataSource<VirtualCardInfoBlock, ushort>(cardInfoAddress, blk => blk._Rack));
-            bson.SetElement(path + "Slot.DS", CreateBlockDataSource<VirtualCardInfoBlock, ushort>(cardInfoAddress, blk => blk._Slot));
+            bson.SetElement(path + "Rack.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<VirtualCardInfoBlock, ushort>(cardInfoAddress, blk => blk._Rack));
+            bson.SetElement(path + "Slot.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<VirtualCardInfoBlock, ushort>(cardInfoAddress, blk => blk._Slot));
             // The mask 1u tests only the lowest bit of _OnlineState, so any other bits in that
             // word do not affect the online key.
             bson.SetElement(path + "OnlineState.DS", CreateBlockDataSource<VirtualCardInfoBlock, ushort>(cardInfoAddress, 
@@ -154,29 +152,29 @@ namespace CommonProfileModule.Profile.OPCData
                                                                             systemStateConst.HW_ERR |
                                                                             systemStateConst.TEMP_SHUTDOWN |
                                                                             systemStateConst.STATUS_NOT_OPERATIONAL));
-            bson.SetElement(path + "Temperature.DS", CreateBlockDataSource<SystemStatus, float>(systemStatusAddress, blk => blk._AmbienteTemperature));
+            bson.SetElement(path + "Temperature.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, float>(systemStatusAddress, blk => blk._AmbienteTemperature));
             bson.SetElement(path + "Temperature.U", i18CProvider.GetUnitId("unit_degree_celsius"));
 
-            bson.SetElement(path + "ConfigurationCount.DS", CreateBlockDataSource<ServiceGlobal, ushort>(serviceGlobalAddress, blk => blk._NofConfigUpdates));
+            bson.SetElement(path + "ConfigurationCount.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ServiceGlobal, ushort>(serviceGlobalAddress, blk => blk._NofConfigUpdates));
             // The serial number is read as a string of fixed length 22; a longer serial on the
             // card would be cut to that length.
-            bson.SetElement(path + "SerialNo.DS", CreateBlockDataSource<Info, string>(infoAddress, blk => blk._SerialNumber, 22));
+            bson.SetElement(path + "SerialNo.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Info, string>(infoAddress, blk => blk._SerialNumber, 22));
             // Major is read as short while Minor, Patch and Revision are ushort; each type
             // argument has to match the field type in Info. Patch reads _Build, so the key name
             // and the field name differ on purpose.
-            bson.SetElement(path + "Firmware.Major.DS", CreateBlockDataSource<Info, short>(infoAddress, blk => blk._SoftwareVersion._Major));
-            bson.SetElement(path + "Firmware.Minor.DS", CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Minor));
-            bson.SetElement(path + "Firmware.Patch.DS", CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Build));
-            bson.SetElement(path + "Firmware.Revision.DS", CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Revision));
+            bson.SetElement(path + "Firmware.Major.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Info, short>(infoAddress, blk => blk._SoftwareVersion._Major));
+            bson.SetElement(path + "Firmware.Minor.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Minor));
+            bson.SetElement(path + "Firmware.Patch.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Build));
+            bson.SetElement(path + "Firmware.Revision.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Info, ushort>(infoAddress, blk => blk._SoftwareVersion._Revision));
 
             // The last change time is split into six separate links, Year as ushort and the rest
             // as byte, so a consumer has to rebuild the timestamp from the six keys.
-            bson.SetElement(path + "LastDataChange.Year.DS", CreateBlockDataSource<LastCardUpdateTime, ushort>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Year));
-            bson.SetElement(path + "LastDataChange.Month.DS", CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Month));
-            bson.SetElement(path + "LastDataChange.Day.DS", CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Day));
-            bson.SetElement(path + "LastDataChange.Hour.DS", CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Hour));
-            bson.SetElement(path + "LastDataChange.Minute.DS", CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Min));
-            bson.SetElement(path + "LastDataChange.Second.DS", CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Sec));
+            bson.SetElement(path + "LastDataChange.Year.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, ushort>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Year));
+            bson.SetElement(path + "LastDataChange.Month.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Month));
+            bson.SetElement(path + "LastDataChange.Day.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Day));
+            bson.SetElement(path + "LastDataChange.Hour.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Hour));
+            bson.SetElement(path + "LastDataChange.Minute.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Min));
+            bson.SetElement(path + "LastDataChange.Second.DS", PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<LastCardUpdateTime, byte>(lastCardUpdateTimeAddress, blk => blk._LastCardUpdateTime._Sec));
         }
     }
 }

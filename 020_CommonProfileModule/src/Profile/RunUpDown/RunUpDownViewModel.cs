@@ -328,7 +328,7 @@ namespace CommonProfileModule.Profile.RunUpDown
 			string header = null;
 			// Engine channels get one shared header. Other channels get a numbered header only for
 			// numbers 1 and 2; any other number leaves the header null.
-			if (MeasureChannel == ChannelEnum.Engine)
+			if (MeasureChannel == ChannelEnum.ChannelComb)
 			{
 				header = "lblRunUpRunDown";
 			}
@@ -344,7 +344,7 @@ namespace CommonProfileModule.Profile.RunUpDown
 					break;
 				}
 			}
-			_runUpDownConfigGroup = new WendyDavConfigGroup(this, "^Rud$", "^Rud_O$", "CommonProfileModule", header, OverviewColumn.ChannelColumn, MeasureChannel, GroupType.Formulas);
+			_runUpDownConfigGroup = new WendyDavConfigGroup(this, "^Rud$", "^Rud_O$", "CommonProfileModule", header, OverviewColumn.Processing, MeasureChannel, GroupType.RunUpDown);
 			list.Add(_runUpDownConfigGroup);
 			return list;
 		}

@@ -3,11 +3,7 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDeviceInterface.Connection;
-using CommonDeviceInterface.Gui;
-using CommonDeviceInterface.I18n;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.Validation;
 using CommonProfileModule.Profile.AcquisitionSetting;
 using CommonProfileModule.Profile.RunUpDown;
 using CommonServiceLocator;
@@ -29,7 +25,6 @@ using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
 using WendyProfilModule.Groups;
-using WendyProfileModule.CustomizationTemplate;
 
 namespace CommonProfileModule.Profile.SMax
 {
@@ -279,7 +274,7 @@ namespace CommonProfileModule.Profile.SMax
         {
             var groups = new List<ProfileConfigGroup>()
                 {
-                    new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", I18N, "lblMeasurement", OverviewColumn.Second, MeasureChannel, GroupType.ColumnSpan2),
+                    new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", I18N, "lblMeasurement", OverviewColumn.Processing, MeasureChannel, GroupType.Measuring),
                 };
             groups.AddRange(_runUpDownViewModel.ConfigGroups);
             return groups;
@@ -287,7 +282,7 @@ namespace CommonProfileModule.Profile.SMax
 
         public ChannelEnum MeasureChannel
         {
-            get { return ChannelEnum.Combined; }
+            get { return ChannelEnum.ChannelComb; }
         }
 
         protected void InitBlockAddress()
@@ -863,7 +858,7 @@ namespace CommonProfileModule.Profile.SMax
 
 
             string idChannelOk = channelNoString + ".COK1";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk, 1, GuiWidgetOrder.CombinedChannel1Ok, "lblCombinedChannel1Ok");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk, 1, GuiWidgetOrder.CHANNELOK, "lblCombinedChannel1Ok");
 
             guiMetaData.SetElement(idChannelOk + ".HeadFlag.TrueColor.C", "ChNotOk");
             guiMetaData.SetElement(idChannelOk + ".HeadFlag.FalseColor.C", "Ok");
@@ -900,7 +895,7 @@ namespace CommonProfileModule.Profile.SMax
             guiMetaData.SetElement(idChannelOk + UIMetaDataFlagsWidgetPaths.FLAG_STATE(iStr) + ".DS", hardwareSoftwareTempDataSource);
 
             string idChannelOk2 = channelNoString + ".COK2";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk2, 1, GuiWidgetOrder.CombinedChannel2Ok, "lblCombinedChannel2Ok");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk2, 1, GuiWidgetOrder.CHANNELOK, "lblCombinedChannel2Ok");
 
             guiMetaData.SetElement(idChannelOk2 + ".HeadFlag.TrueColor.C", "ChNotOk");
             guiMetaData.SetElement(idChannelOk2 + ".HeadFlag.FalseColor.C", "Ok");
@@ -937,7 +932,7 @@ namespace CommonProfileModule.Profile.SMax
             if (!BypassAffectsCok || !BypassAffectsCok2)
             {
                 string idChannelOk3 = channelNoString + ".Bypass";
-                UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk3, 1, GuiWidgetOrder.CombinedBypass, "lblProtection");
+                UIMetaDataFlagsWidgetPaths.SetUiWidget(guiMetaData, idChannelOk3, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
                 guiMetaData.SetElement(idChannelOk3 + ".HeadFlag.TrueColor.C", "ChNotOk");
                 guiMetaData.SetElement(idChannelOk3 + ".HeadFlag.FalseColor.C", "Ok");
                 guiMetaData.SetElement(idChannelOk3 + ".HeadFlag.State.DS", bypassEverDataSource);
@@ -951,7 +946,7 @@ namespace CommonProfileModule.Profile.SMax
 
 
             string idCurrentData = channelNoString + ".CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(guiMetaData, idCurrentData, 2, GuiWidgetOrder.CurrentValues, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(guiMetaData, idCurrentData, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
             // 1. rotation speed
             guiMetaData.SetElement(idCurrentData + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSpeed");

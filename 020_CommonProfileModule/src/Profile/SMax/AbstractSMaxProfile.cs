@@ -352,7 +352,7 @@ namespace CommonProfileModule.Profile.SMax
     /// <summary>
     /// Marking changes only updates the displayed last-change timestamp.
     /// </summary>
-    public override void SetHasChanges() => this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateTime);
+    public override void SetHasChanges() => this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
 
     /// <summary>
     /// The channel-ok source is the measurement's per-channel flag, while the measurement itself is

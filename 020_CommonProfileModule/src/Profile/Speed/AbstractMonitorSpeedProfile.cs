@@ -13,14 +13,11 @@ using PelraVia.GeneratedCode;
 using DravaRia.AtgCommunication;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Result;
-using CommonDAVFramework.Value;
 using CommonProfileModule.Profile.OPCData;
 using GenericUIModule;
 using GenericUIModule.WidgetDescription;
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.RedundancyInterfaces;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
@@ -29,13 +26,10 @@ using WendyProfileModule.Output;
 using WendyProfileModule.Common;
 using WendyProfileModule.BasicMetaData;
 using BsonParser;
-using CommonDAVFramework.Serializer;
 using PelraVia.DefaultDataDescriptions;
 using System.ComponentModel;
 using CommonUIInterface.I18n;
 using System.Diagnostics;
-using WendyBaseInterface.WendyDA;
-using CommonUIInterface.ValidateRules;
 using CommonServiceLocator;
 
 namespace CommonProfileModule.Profile.Speed
@@ -51,7 +45,7 @@ namespace CommonProfileModule.Profile.Speed
         /// the temperature-alarm pattern.
         /// </summary>
         public static BlockAddress BA_TemperaturAlarm =
-            new BlockAddress((byte)BlockIDs.StatusManager, (byte)1, (short)32);
+            new BlockAddress((byte)4, (byte)1, (short)32);
 
         /// <summary>
         /// One-based status indices. Code that indexes Internalstate subtracts 1 from them, so
@@ -351,29 +345,29 @@ namespace CommonProfileModule.Profile.Speed
 
             // The bypass entry sits at IDX_STATUS_BYPASS + 16, which is status manager index 19.
             // The field is static, so every instance overwrites it with the same value.
-            _ba_StatusManager_BypassValue = new BlockAddress((byte)BlockIDs.StatusManager, (byte)1,
+            _ba_StatusManager_BypassValue = new BlockAddress((byte)4, (byte)1,
              (short)(IDX_STATUS_BYPASS + 16));
 
-            _ba_BasisInfo = new BlockAddress((byte)BlockIDs.BasisInfo, (byte)1, (short)BasisInfo.INDEX.AB1);
-            _ba_Header = new BlockAddress((byte)BlockIDs.Header, (byte)1, (short)Header.INDEX.Applicationtype);
-            _ba_systemState = new BlockAddress((byte)BlockIDs.SystemState, (byte)1, (short)SystemState.INDEX.B0);
+            _ba_BasisInfo = new BlockAddress((byte)10, (byte)1, (short)0);
+            _ba_Header = new BlockAddress((byte)17, (byte)1, (short)0);
+            _ba_systemState = new BlockAddress((byte)25, (byte)1, (short)0);
 
             // Index 0 holds channel 1 and index 1 holds channel 2. Block instance numbers run from
             // 1 to 2.
             _ba_Measurement = new BlockAddress[2];
-            _ba_DigitalOut3 = new BlockAddress((byte)BlockIDs.DigitalOut, 3, (short)DigitalOut.INDEX.AB0);
-            _ba_DigitalOut6 = new BlockAddress((byte)BlockIDs.DigitalOut, 6, (short)DigitalOut.INDEX.AB0);
+            _ba_DigitalOut3 = new BlockAddress((byte)8, 3, (short)0);
+            _ba_DigitalOut6 = new BlockAddress((byte)8, 6, (short)0);
 
-            _ba_Led1 = new BlockAddress((byte)BlockIDs.Display, 1, (short)Display.INDEX.AB0);
-            _ba_Led2 = new BlockAddress((byte)BlockIDs.Display, 2, (short)Display.INDEX.AB0);
-            _ba_Led3 = new BlockAddress((byte)BlockIDs.Display, 3, (short)Display.INDEX.AB0);
-            _ba_Led4 = new BlockAddress((byte)BlockIDs.Display, 4, (short)Display.INDEX.AB0);
+            _ba_Led1 = new BlockAddress((byte)9, 1, (short)0);
+            _ba_Led2 = new BlockAddress((byte)9, 2, (short)0);
+            _ba_Led3 = new BlockAddress((byte)9, 3, (short)0);
+            _ba_Led4 = new BlockAddress((byte)9, 4, (short)0);
 
             _ba_DataLogReq = new BlockAddress[2];
             for (byte chNum = 1; chNum <= 2; chNum++)
             {
-                _ba_Measurement[chNum - 1] = new BlockAddress((byte)BlockIDs.Measurement, chNum, (short)Measurement.INDEX.AB0);
-                _ba_DataLogReq[chNum - 1]  = new BlockAddress((byte)BlockIDs.DataLogFlagUsrDef, chNum, (short)DataLogFlagUsrDef.INDEX.AB0);
+                _ba_Measurement[chNum - 1] = new BlockAddress((byte)3, chNum, (short)0);
+                _ba_DataLogReq[chNum - 1]  = new BlockAddress((byte)70, chNum, (short)0);
             }
         }
 
@@ -612,7 +606,7 @@ namespace CommonProfileModule.Profile.Speed
         private void WriteStatusManagerToContainer(AtgContainer configContainer)
         {
             var SystemConst = new PelraVia.GeneratedCode.SystemStateConst();
-            var da = configContainer.GetBlock<StatusManager>((byte)BlockIDs.StatusManager, (byte)1);
+            var da = configContainer.GetBlock<StatusManager>((byte)4, (byte)1);
             da.Temperaturealarm = 70;
             da.Temperatureshutdown = 85;
             da.Internalstate[15].Internalstatusmask = (int)SystemConst.TEMP_ALARM;
@@ -687,8 +681,8 @@ namespace CommonProfileModule.Profile.Speed
 
             // Index 0 of the speed status blocks for channels 1 and 2. Both serve as sources for
             // the sensor min and max helper entries.
-            BlockAddress _ba_Status1 = new BlockAddress((byte)BlockIDs.StatusDataSpeed, (byte)1, (short)0);
-            BlockAddress _ba_Status2 = new BlockAddress((byte)BlockIDs.StatusDataSpeed, (byte)2, (short)0);
+            BlockAddress _ba_Status1 = new BlockAddress((byte)32, (byte)1, (short)0);
+            BlockAddress _ba_Status2 = new BlockAddress((byte)32, (byte)2, (short)0);
 
             daMetaData.SetElement("Helper.Speed.SensMax.1.DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(_ba_Status1,
                 blk => blk._SensMax));
@@ -737,18 +731,18 @@ namespace CommonProfileModule.Profile.Speed
             // CHANNEL 1
             var da3 = configContainer.GetBlock<Display>(_ba_Led1);
             da3.Defaultledpattern = LEDConst._LED_CHAN_ON;
-            da3.Ledout[(int)Display.LEDOUT.LEDTemperatureAlarm - 1].Datasource = BA_TemperaturAlarm;
-            da3.Ledout[(int)Display.LEDOUT.LEDTemperatureAlarm - 1].Ledpattern = LEDConst.LED_CHAN_BLINK_FAST;
+            da3.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Datasource = BA_TemperaturAlarm;
+            da3.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Ledpattern = LEDConst.LED_CHAN_BLINK_FAST;
 
-            da3.Ledout[(int)Display.LEDOUT.LEDCHAN - 1].Ledpattern = LEDConst._LED_CHAN_OFF;
+            da3.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Ledpattern = LEDConst._LED_CHAN_OFF;
             // A switched-off channel gets the all-zero block address as its source, in place of
             // the measurement's not-ok source.
-            da3.Ledout[(int)Display.LEDOUT.LEDCHAN - 1].Datasource = _measurement1.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement1.MeasurementNotOkSource;
+            da3.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Datasource = _measurement1.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement1.MeasurementNotOkSource;
             var DO3 = configContainer.GetBlock<DigitalOut>(_ba_DigitalOut3);
             // The ok relay follows the measurement-ok source unless the channel is off. Bypass is
             // enabled through the bypass function, and inversion is disabled.
             DO3.Datasource = _measurement1.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement1.MeasurementOkSource;
-            DO3.Circuitmode = CircuitMode.DOUT_1XSYSTEMOK;
+            DO3.Circuitmode = CircuitMode.CLOSED;
             DO3.Enablebypass = true;
             DO3._BypassFct = SpeedDigitalInViewModel._ba_FunctionBypass;
             DO3.Enableinvertout = false;
@@ -757,15 +751,15 @@ namespace CommonProfileModule.Profile.Speed
             // CHANNEL 2
             var da4 = configContainer.GetBlock<Display>(_ba_Led2);
             da4.Defaultledpattern = LEDConst._LED_CHAN_ON;
-            da4.Ledout[(int)Display.LEDOUT.LEDTemperatureAlarm - 1].Datasource = BA_TemperaturAlarm;
-            da4.Ledout[(int)Display.LEDOUT.LEDTemperatureAlarm - 1].Ledpattern = LEDConst.LED_CHAN_BLINK_FAST;
+            da4.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Datasource = BA_TemperaturAlarm;
+            da4.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Ledpattern = LEDConst.LED_CHAN_BLINK_FAST;
 
-            da4.Ledout[(int)Display.LEDOUT.LEDCHAN - 1].Ledpattern = LEDConst._LED_CHAN_OFF;
-            da4.Ledout[(int)Display.LEDOUT.LEDCHAN - 1].Datasource = _measurement2.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement2.MeasurementNotOkSource;
+            da4.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Ledpattern = LEDConst._LED_CHAN_OFF;
+            da4.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Datasource = _measurement2.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement2.MeasurementNotOkSource;
 
             var DO6 = configContainer.GetBlock<DigitalOut>(_ba_DigitalOut6);
             DO6.Datasource = _measurement2.ChannelOff ? new BlockAddress(0, 0, 0) : _measurement2.MeasurementOkSource;
-            DO6.Circuitmode = CircuitMode.DOUT_1XSYSTEMOK;
+            DO6.Circuitmode = CircuitMode.CLOSED;
             DO6.Enablebypass = true;
             DO6._BypassFct = SpeedDigitalInViewModel._ba_FunctionBypass;
             DO6.Enableinvertout = false;
@@ -864,7 +858,7 @@ namespace CommonProfileModule.Profile.Speed
         private void ReadStatusManagerFromContainer(AtgContainer configContainer)
         {
             var SystemConst = new PelraVia.GeneratedCode.SystemStateConst();
-            var da = configContainer.GetBlock<StatusManager>((byte)BlockIDs.StatusManager, (byte)1);
+            var da = configContainer.GetBlock<StatusManager>((byte)4, (byte)1);
             ProfileHelper.checkInactive();
         }
 
@@ -918,7 +912,7 @@ namespace CommonProfileModule.Profile.Speed
         /// </summary>
         public override void SetHasChanges()
         {
-            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.UTCShort);
+            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
         }
     }
 }

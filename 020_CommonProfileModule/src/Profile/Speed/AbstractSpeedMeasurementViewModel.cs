@@ -3,15 +3,13 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
+using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.ProfileInterfaces;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonProfileModule.Messages;
 using CommonProfileModule.Profile.Speed.Functions;
-using CommonProfileModule.ViewModels;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
@@ -189,7 +187,7 @@ namespace CommonProfileModule.Profile.Speed
                     string errTxt = i18nManager.GetResourceDictionary("CommonProfileModule")["lblErrorSensVoltage"] as string;
                     string dlgTxt = i18nManager.GetResourceDictionary("CommonProfileModule")["lblErrorGettingSensVoltage"] as string;
                     Log.Error(dlgTxt);
-                    _msgProvider.ShowModalMsg(errTxt, dlgTxt);
+                    _msgProvider.ShowModalMsg(errTxt, dlgTxt, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
                     return;
                 }
 
@@ -213,7 +211,7 @@ namespace CommonProfileModule.Profile.Speed
                     string title = i18nManager.GetResourceDictionary("CommonProfileModule")["lblAutoThresholdCaption"] as string;
                     string dlgTxt = i18nManager.GetResourceDictionary("CommonProfileModule")["lblAutoThresholdDiffToSmall"] as string;
                     Log.Info(dlgTxt);
-                    _msgProvider.ShowModalMsg(title, dlgTxt);
+                    _msgProvider.ShowModalMsg(title, dlgTxt, ButtonSetEnum.Ok);
                 }
             }
         }
@@ -226,7 +224,7 @@ namespace CommonProfileModule.Profile.Speed
             {
                 if (_cfgGroup == null)
                 {
-                    _cfgGroup = new WendyDavConfigGroup(this, MEASUREMENT_GROUP, MEASUREMENT_GROUP_CUSTOM, "CommonProfileModule", DisplayNameStringId_Key, OverviewColumn.Overview_2, MeasureChannel, GroupType.FIRST, cmd);
+                    _cfgGroup = new WendyDavConfigGroup(this, MEASUREMENT_GROUP, MEASUREMENT_GROUP_CUSTOM, "CommonProfileModule", DisplayNameStringId_Key, OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, cmd);
                 }
 
                 return _cfgGroup;
@@ -265,9 +263,9 @@ namespace CommonProfileModule.Profile.Speed
 
         // Device-Setting
         private byte _ChannelOff; // 0 = active, 1 = inactive
-        private InputModeSelect _InputMode = InputModeSelect.Dynamic;
-        private MeasureModeSelect _MeasureMode = MeasureModeSelect.P01;
-        private InputEdgeSelect _InputEdge = InputEdgeSelect.POSEDGE;
+        private InputModeSelect _InputMode = InputModeSelect.DYNAMIC;
+        private MeasureModeSelect _MeasureMode = MeasureModeSelect.ONCE_PER_ROTATION;
+        private InputEdgeSelect _InputEdge = InputEdgeSelect.POSITIVE_EDGE;
         private ushort _NumberOfTeeth = 60;
         private ushort _Averaging = 1; // 0 = off, 1 = on
         private int _MaximumSpeed = 20000; // unit = rpm
@@ -394,7 +392,7 @@ namespace CommonProfileModule.Profile.Speed
             // The auto-threshold command is only enabled in static input mode, with the device
             // online and permitted, and for non-Hall sensors. This command must be registered
             // before CfgGroup is first built, because the group receives cmd.
-            cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () => Inputmode == InputModeSelect.Static && ((IDevice)this.parent.EditorDeviceContext).OnlineState == OnlineStateEnum.PERMITTED && !isHallSensor()));
+            cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () => Inputmode == InputModeSelect.STATIC && ((IDevice)this.parent.EditorDeviceContext).OnlineState == OnlineStateEnum.Online && !isHallSensor()));
 
             // Order matters: the scalar sources take _ba_* addresses from InitBlockAddresses.
             // InitSettings runs the feeder defaults, which need _feeder, and the change detector
@@ -717,7 +715,7 @@ namespace CommonProfileModule.Profile.Speed
             // channel 1 and 114 for every other channel.
             configContainer.AllocBlocks<MonitoringInteger>(6, 1, x => x.Tag = ChannelNo == 1 ? (ushort)113 : (ushort)114)[0].Datasource = testVal.Address.GetValueAddr(1);
 
-            bii.SetValue<bool>(string.Format(TESTVALUETOCURRENTOUT, ChannelNo), TestvalueToCurrentOut_Enabled);
+            bii.SetValue(string.Format(TESTVALUETOCURRENTOUT, ChannelNo), TestvalueToCurrentOut_Enabled);
 
             if (!ChannelOff) //if measuringchannel is not active, don't even write meta data for it, as that will break other profiles like vibration since we don't have any fitting DSs in status
             {
@@ -772,25 +770,25 @@ namespace CommonProfileModule.Profile.Speed
             BlockDataSource logicStatusMeaBlockDataSource = null;
             BlockDataSource testValBlockDataSource = null;
             uint bypassMask = 0u;
-            bootupBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc.SW_ERR | ssc.HW_ERR | ssc.STATUS_NOT_OPERATIONAL | ssc.TEMP_SHUTDOWN);
+            bootupBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc.SW_ERR | ssc.HW_ERR | ssc.STATUS_NOT_OPERATIONAL | ssc.TEMP_SHUTDOWN);
 
-            chokBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, GetChannelNOkMask(ChannelNo));
+            chokBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, GetChannelNOkMask(ChannelNo));
             switch (ChannelNo)
             {
                 case 1:
                 {
-                    logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc.SENSOR_IDX1_NOK);
-                    logicStatusMeaBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc.SIGNAL_AC_IDX1_NOK);
-                    testValBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc._TEST_VALUE_1_ACTIVE);
+                    logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc.SENSOR_IDX1_NOK);
+                    logicStatusMeaBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc.SIGNAL_AC_IDX1_NOK);
+                    testValBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc._TEST_VALUE_1_ACTIVE);
                     bypassMask = ssc._BYPASS_CH1;
                     break;
                 }
                 case 2:
                 {
-                    logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc.SENSOR_IDX2_NOK);
-                    logicStatusMeaBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, ssc.SIGNAL_AC_IDX2_NOK);
+                    logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc.SENSOR_IDX2_NOK);
+                    logicStatusMeaBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, ssc.SIGNAL_AC_IDX2_NOK);
                     // On a redundant profile, channel 2 reports the channel-1 test value flag.
-                    testValBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, IsRedundant ? ssc._TEST_VALUE_1_ACTIVE : ssc._TEST_VALUE_2_ACTIVE);
+                    testValBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, IsRedundant ? ssc._TEST_VALUE_1_ACTIVE : ssc._TEST_VALUE_2_ACTIVE);
                     bypassMask = ssc._BYPASS_CH2;
                     break;
                 }
@@ -801,12 +799,12 @@ namespace CommonProfileModule.Profile.Speed
                 // A Hall sensor with the load resistor on takes sensor and channel-ok states from
                 // the logic blocks. These addresses are set by WriteToContainer or
                 // ReadFromContainer, so one of them must have run first.
-                logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_SystemState, blk => blk._LogicStatus[_ba_LogicBlockSensError._Index - 1], 2U, 32768U);
-                chokBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_SystemState, blk => blk._LogicStatus[_ba_LogicBlockChNotOk._Index - 1], 2U, 32768U);
+                logicStatusSensBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_SystemState, blk => blk._LogicStatus[_ba_LogicBlockSensError._Index - 1], 2, 32768U);
+                chokBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_SystemState, blk => blk._LogicStatus[_ba_LogicBlockChNotOk._Index - 1], 2, 32768U);
             }
 
             string trendIdHeadFlag = MetaDataGuiPath + ".Widgets.COK";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdHeadFlag, 1, GuiWidgetOrder.ChannelOk, "lblChannelOk");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdHeadFlag, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             v1BsonChannel.SetElement(trendIdHeadFlag + ".HeadFlag.TrueColor.C", "ChNotOk");
             v1BsonChannel.SetElement(trendIdHeadFlag + ".HeadFlag.FalseColor.C", "Ok");
             v1BsonChannel.SetElement(trendIdHeadFlag + ".HeadFlag.State.DS", chokBlockDataSource);
@@ -814,7 +812,7 @@ namespace CommonProfileModule.Profile.Speed
             string trendIdWarning = "";
             int num = 1;
             string flagNr = num.ToString();
-            BlockDataSource bsonElement = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4U, GetBypassMask(bypassMask, ssc));
+            BlockDataSource bsonElement = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, GetBypassMask(bypassMask, ssc));
 
             // When bypass affects channel OK, the protection flag is added to the COK head flag
             // instead of to a separate Bypass widget.
@@ -825,7 +823,7 @@ namespace CommonProfileModule.Profile.Speed
             else
             {
                 trendIdWarning = MetaDataGuiPath + ".Widgets.Bypass";
-                UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdWarning, 1, GuiWidgetOrder.CardHealth, "lblProtection");
+                UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdWarning, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
                 v1BsonChannel.SetElement(trendIdWarning + ".HeadFlag.TrueColor.C", "ChNotOk");
                 v1BsonChannel.SetElement(trendIdWarning + ".HeadFlag.FalseColor.C", "Ok");
                 v1BsonChannel.SetElement(trendIdWarning + ".HeadFlag.State.DS", bsonElement);
@@ -876,7 +874,7 @@ namespace CommonProfileModule.Profile.Speed
 
             trendIdWarning = MetaDataGuiPath + ".Widgets.WarningFlags";
             
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdWarning, 1, GuiWidgetOrder.Warning, "lblWarningFlags");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdWarning, 1, GuiWidgetOrder.WARNING_FLAGS, "lblWarningFlags");
 
             val2 = num;
 
@@ -901,7 +899,7 @@ namespace CommonProfileModule.Profile.Speed
             string trendIdStatus = "";
             num = 0;
             trendIdStatus = MetaDataGuiPath + ".Widgets.StatusFlagsSpeed";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 1, GuiWidgetOrder.StatusFlags, "lblStatusFlags");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 1, GuiWidgetOrder.STATUS_FLAGS, "lblStatusFlags");
             // The test value flag and its notification are only written when a test value is
             // enabled. Standstill and rotation then move up by one flag number.
             if (Testvalue_Enabled)
@@ -947,7 +945,7 @@ namespace CommonProfileModule.Profile.Speed
             num = 1;
             flagNr = num.ToString();
             trendIdStatus = string.Concat(MetaDataGuiPath, ".Widgets.StatusValues");
-            GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 2, GuiWidgetOrder.StatusValues, "lblStatusValues");
+            GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
             int num1 = num;
 
             num = num1 + 1;
@@ -1023,7 +1021,7 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_volt");
             // Trigger level fields are only published for static input mode, matching
             // TriggerLimitActive.
-            if (Inputmode == InputModeSelect.Static)
+            if (Inputmode == InputModeSelect.STATIC)
             {
                 int val5 = num;
 
@@ -1452,7 +1450,7 @@ namespace CommonProfileModule.Profile.Speed
         private void InitSettings()
         {
             //Device
-            Inputedge = InputEdgeSelect.POSEDGE;
+            Inputedge = InputEdgeSelect.POSITIVE_EDGE;
             Averaging = true;
             // The threshold defaults depend on the sensor type. A Hall sensor gets 11.5 V / 15.5 V
             // and a gap of 25, and others get -15 V / -13 V and a gap of -1.8.
@@ -1462,10 +1460,10 @@ namespace CommonProfileModule.Profile.Speed
             Transmissionratio = 1;
             Offstracking = false;
             Prefrotdirection = WorkmodeSelect.NORMAL;
-            Resrotdirection = ResetRotationLevelSelect.Item1;
+            Resrotdirection = ResetRotationLevelSelect.LOW;
             Pulseoutactiv = true;
             ActivateAdvancedSynchronization = true;
-            Pulseoutfunction = ImpulseOutputSelect.PER_TOOth;
+            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
             Pulseoutinvers = WorkmodeSelect.NORMAL;
             MinRangeSpeed = 0;
             MaxRangeSpeed = 20000;
@@ -1480,7 +1478,7 @@ namespace CommonProfileModule.Profile.Speed
         protected virtual void ResetPropertyDefaults()
         {
             //Device
-            Inputedge = InputEdgeSelect.POSEDGE;
+            Inputedge = InputEdgeSelect.POSITIVE_EDGE;
             Averaging = true;
             
             //Note: For some reason the default gap threshold value isn't changed in the profile after triggering a rangeandcochange in a feeder, therefore we forcefully reset the property to a changed value before setting the correct one:
@@ -1490,10 +1488,10 @@ namespace CommonProfileModule.Profile.Speed
             PropertyHelper.ForcePropertyChange(x => Standstilltime = x, (ushort)10);
             PropertyHelper.ForcePropertyChange(x => Transmissionratio = x, 1d);
             Prefrotdirection = WorkmodeSelect.NORMAL;
-            Resrotdirection = ResetRotationLevelSelect.Item1;
+            Resrotdirection = ResetRotationLevelSelect.LOW;
             Pulseoutactiv = true;
             ActivateAdvancedSynchronization = true;
-            Pulseoutfunction = ImpulseOutputSelect.PER_TOOth;
+            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
             Pulseoutinvers = WorkmodeSelect.NORMAL;
             PropertyHelper.ForcePropertyChange(x => MinRangeSpeed = x, 0);
             // A reset sets the speed range maximum to the current Maximumspeed, not to 20000.
@@ -1522,10 +1520,10 @@ namespace CommonProfileModule.Profile.Speed
         {
             // The byte field stores 0 for active and 1 for off. ScalarSources is raised as well,
             // so consumers refresh the source list.
-            get => ((bool)(Convert<bool>(_ChannelOff)));
+            get => ((bool)(StandartConversion.Convert<bool>(_ChannelOff)));
             set
             {
-                _ChannelOff = Convert<byte>(value);
+                _ChannelOff = StandartConversion.Convert<byte>(value);
                 RaisePropertyChanged("ChannelOff");
                 RaisePropertyChanged("ScalarSources");
             }
@@ -1631,11 +1629,11 @@ namespace CommonProfileModule.Profile.Speed
         {
             get
             {
-                return ((bool)(Convert<bool>(_Averaging)));
+                return ((bool)(StandartConversion.Convert<bool>(_Averaging)));
             }
             set
             {
-                _Averaging = Convert<ushort>(value);
+                _Averaging = StandartConversion.Convert<ushort>(value);
                 RaisePropertyChanged(nameof(Averaging));
             }
         }
@@ -1754,11 +1752,11 @@ namespace CommonProfileModule.Profile.Speed
         {
             get
             {
-                return ((bool)(Convert<bool>(_OffsTracking)));
+                return ((bool)(StandartConversion.Convert<bool>(_OffsTracking)));
             }
             set
             {
-                _OffsTracking = Convert<byte>(value);
+                _OffsTracking = StandartConversion.Convert<byte>(value);
                 RaisePropertyChanged(nameof(Offstracking));
             }
         }
@@ -1919,11 +1917,11 @@ namespace CommonProfileModule.Profile.Speed
         {
             get
             {
-                return ((bool)(Convert<bool>(_PulseOutActiv)));
+                return ((bool)(StandartConversion.Convert<bool>(_PulseOutActiv)));
             }
             set
             {
-                _PulseOutActiv = Convert<byte>(value);
+                _PulseOutActiv = StandartConversion.Convert<byte>(value);
                 RaisePropertyChanged(nameof(Pulseoutactiv));
             }
         }
@@ -2019,11 +2017,11 @@ namespace CommonProfileModule.Profile.Speed
         {
             get
             {
-                return ((bool)(Convert<bool>(_GlitchSuppression)));
+                return ((bool)(StandartConversion.Convert<bool>(_GlitchSuppression)));
             }
             set
             {
-                _GlitchSuppression = Convert<byte>(value);
+                _GlitchSuppression = StandartConversion.Convert<byte>(value);
                 RaisePropertyChanged(nameof(Glitchsuppression));
             }
         }
@@ -2238,7 +2236,7 @@ namespace CommonProfileModule.Profile.Speed
         {
             get
             {
-                return Inputmode == InputModeSelect.Static && !ChannelOff;
+                return Inputmode == InputModeSelect.STATIC && !ChannelOff;
             }
         }
 
@@ -2249,7 +2247,7 @@ namespace CommonProfileModule.Profile.Speed
 
         private bool MaximumSpeedActive
         {
-            get { return ((Measuremode == MeasureModeSelect.P21 || Glitchsuppression) && !ChannelOff && !IsRedundantChannel2); }
+            get { return ((Measuremode == MeasureModeSelect.N_PER_ROTATION_VARIABLE || Glitchsuppression) && !ChannelOff && !IsRedundantChannel2); }
         }
 
 
@@ -2425,7 +2423,7 @@ namespace CommonProfileModule.Profile.Speed
 
             // The static input mode allows half the c2 frequency of the dynamic mode: 20000
             // against 40000.
-            if (Inputmode == InputModeSelect.Static && c2 > 20000)
+            if (Inputmode == InputModeSelect.STATIC && c2 > 20000)
             {
                 checkResult = new CheckResult()
                 {
@@ -2435,7 +2433,7 @@ namespace CommonProfileModule.Profile.Speed
                 return checkResult;
             }
 
-            if (Inputmode == InputModeSelect.Dynamic && c2 > 40000)
+            if (Inputmode == InputModeSelect.DYNAMIC && c2 > 40000)
             {
                 checkResult = new CheckResult()
                 {
@@ -2498,7 +2496,7 @@ namespace CommonProfileModule.Profile.Speed
             // there is more than one tooth.
             if (ActivateAdvancedSynchronization &&
                 Numberofteeth > 1 &&
-                Pulseoutfunction == ImpulseOutputSelect.PER_RPM)
+                Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)
             {
                 checkResult = new CheckResult()
                 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 
 using PelraVia.GeneratedCode;
 
@@ -96,7 +96,7 @@ namespace CommonProfileModule.Profile.Speed
 
             feederMeasurements = feeder;
 
-            _measureChannel = ChannelEnum.ChannelCombined;
+            _measureChannel = ChannelEnum.ChannelComb;
 
             if (feederMeasurements != null)
             {
@@ -124,7 +124,7 @@ namespace CommonProfileModule.Profile.Speed
         {
             _ba_diffspeed = new BlockAddress(3, 1, 3); //DiffSpeed
             _ba_StatusManager = new BlockAddress(4, 1, 0);
-            _ba_SystemState = new BlockAddress((byte)ChannelEnum.SystemChannel, 1, 0);
+            _ba_SystemState = new BlockAddress(25, 1, 0);
 
             //Measurement Source NOK
             _ba_StatusManager_NokValue = new BlockAddress(4, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + 16));
@@ -141,7 +141,7 @@ namespace CommonProfileModule.Profile.Speed
                 , (blk) => blk._SystemStatus, Convert.ToUInt16(4) , GetDelayedChannelNOkMask());
         }
 
-        public void WriteToContainer(ZallenixContainer configContainer)
+        public void WriteToContainer(AtgContainer configContainer)
         {
             BsonDocument document = ProfileHelper.GetStatusMetaData(configContainer);
             // The flag is stored under the channel 1 path in the status metadata document.
@@ -209,7 +209,7 @@ namespace CommonProfileModule.Profile.Speed
         /// <summary>
         /// Nothing is read back here, so BypassAffectsCok keeps its current value on load.
         /// </summary>
-        public void ReadFromContainer(ZallenixContainer configContainer)
+        public void ReadFromContainer(AtgContainer configContainer)
         { }
 
         #region IScalarMeasurement Members

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Widgets.Interfaces;
 
 namespace CommonProfileModule.Profile.Speed
 {

@@ -3,17 +3,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 
 using BsonParser;
 
-using BsonParser.Generator;
 
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Widgets.Interfaces;
 
 namespace CommonProfileModule.Profile.Speed
 {

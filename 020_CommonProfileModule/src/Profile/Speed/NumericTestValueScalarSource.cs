@@ -2,17 +2,15 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 
 using BsonParser;
 
-using BsonParser.Generator;
 
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Widgets.Interfaces;
 
 namespace CommonProfileModule.Profile.Speed
 {

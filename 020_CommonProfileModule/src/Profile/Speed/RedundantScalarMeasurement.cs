@@ -1,15 +1,12 @@
 using DravaRia.AtgCommunication;
 using WendyBaseInterface;
-using WendyBaseInterface.WendyContainer;
 using WendyBaseInterface.WendyProfile;
-using DryIoc.Attributes;
 using GenericUIModule.WidgetDescription;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.Profile.Speed.Functions;
-using CommonProfileModule.Utils;
 using CommonUIInterfaces;
 using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
@@ -71,7 +68,7 @@ namespace CommonProfileModule.Profile.Speed
             this.measurement2.IsNotRedundant = false;
             this.measurement2.ChannelOff = false;
 
-            this._measureChannel = ChannelEnum.CHANNEL_COMBINED;
+            this._measureChannel = ChannelEnum.ChannelComb;
             this.displayNameId = "lblRedundancy";
 
             PropertyChangedEventManager.AddHandler(measurement1, measurement_PropertyChanged, "");
@@ -384,7 +381,7 @@ namespace CommonProfileModule.Profile.Speed
 
             // Werte-Gruppe anlegen
             metaDataPath = MetaDataGuiPath + $".Widgets.StatusValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, metaDataPath, 1, GuiWidgetOrder.StatusValues, "lblStatusValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, metaDataPath, 1, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
 
             //Element 1: Drehzahl Speed
             metaData.SetElement(metaDataPath + FIELD_NAME(elemIndex = (++i).ToString()) + ".TT",
@@ -553,7 +550,7 @@ namespace CommonProfileModule.Profile.Speed
 
         #region IDataSourceProfile Members
 
-        private ChannelEnum _measureChannel = ChannelEnum.CHANNEL_COMBINED;
+        private ChannelEnum _measureChannel = ChannelEnum.ChannelComb;
 
         public ChannelEnum MeasureChannel => _measureChannel;
 

@@ -6,7 +6,7 @@ using Prism.Mvvm;
 using WendyProfileModule.Interfaces;
 using System;
 using System.Collections;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;

@@ -142,7 +142,7 @@ namespace CommonProfileModule.Profile.Speed
 
         protected virtual void AddExternalBlockingFunctions(ObservableCollection<WendyMonitorFunctionProperty> allFunctions)
         {
-            _bypass = new WendyMonitorFunctionProperty(FunctionId.ExternBypass, _ba_FunctionBypass, "CommonProfileModule", "lblBypass")
+            _bypass = new WendyMonitorFunctionProperty(FunctionId.BYPASS, _ba_FunctionBypass, "CommonProfileModule", "lblBypass")
             {
                 UseDin2 = true,
                 UseOff = false
@@ -172,66 +172,66 @@ namespace CommonProfileModule.Profile.Speed
 
         protected override ObservableCollection<WendyMonitorFunctionProperty> CreateAllAvailableFunctions()
         {
-            _identify = new WendyMonitorFunctionProperty(FunctionId.IDENTIFY, _ba_FunctionAuthend, "CommonProfileModule", "lblIdentify");
+            _identify = new WendyMonitorFunctionProperty(FunctionId.AUTHEND, _ba_FunctionAuthend, "CommonProfileModule", "lblIdentify");
 
-            _resetMaxSpeed1 = new WendyMonitorFunctionProperty(FunctionId.Reset_MaxValue1, _ba_FunctionResetMaxSpeed1, "CommonProfileModule", "lblResetminmaxvaluesmeasurement1");
-            _resetMaxSpeed2 = new WendyMonitorFunctionProperty(FunctionId.Reset_MaxValue2, _ba_FunctionResetMaxSpeed2, "CommonProfileModule", "lblResetminmaxvaluesmeasurement2");
+            _resetMaxSpeed1 = new WendyMonitorFunctionProperty(FunctionId.RESET_MAX_MEASUREMENT1, _ba_FunctionResetMaxSpeed1, "CommonProfileModule", "lblResetminmaxvaluesmeasurement1");
+            _resetMaxSpeed2 = new WendyMonitorFunctionProperty(FunctionId.RESET_MAX_MEASUREMENT2, _ba_FunctionResetMaxSpeed2, "CommonProfileModule", "lblResetminmaxvaluesmeasurement2");
             // Entries with an initializer start on a preset pin with Off cleared. Entries without
             // one keep the property's own defaults.
-            _resetRotationalDirection = new WendyMonitorFunctionProperty(FunctionId.Reset_RotationDirection, _ba_FunctionResetRotationalDirection, "CommonProfileModule", "lblResetrotationdirectionBtn")
+            _resetRotationalDirection = new WendyMonitorFunctionProperty(FunctionId.RESET_ROTATION_DIRECTION, _ba_FunctionResetRotationalDirection, "CommonProfileModule", "lblResetrotationdirectionBtn")
             {
                 UseDin5 = true,
                 UseOff = false
             };
 
-            _testValue1Active = new WendyMonitorFunctionProperty(FunctionId.Activate_TestValue_1, _ba_FunctionTestValue1Active, "CommonProfileModule", ActivateTestValueLabel)
+            _testValue1Active = new WendyMonitorFunctionProperty(FunctionId.TESTVALUE1_ACTIVE, _ba_FunctionTestValue1Active, "CommonProfileModule", ActivateTestValueLabel)
             {
                 UseDin4 = true,
                 UseOff = false
             };
-            _testValue2Active = new WendyMonitorFunctionProperty(FunctionId.Activate_TestValue_2, _ba_FunctionTestValue2Active, "CommonProfileModule", "lblActivatetestvalue2")
+            _testValue2Active = new WendyMonitorFunctionProperty(FunctionId.TESTVALUE2_ACTIVE, _ba_FunctionTestValue2Active, "CommonProfileModule", "lblActivatetestvalue2")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // AddToDigitalIn false keeps this entry out of GetReportItems.
-            _testValue1Deactive = new WendyMonitorFunctionProperty(FunctionId.Deactivate_Testvalue_1, _ba_FunctionTestValue1Deactive, "CommonProfileModule", DeactivateTestValueLabel)
+            _testValue1Deactive = new WendyMonitorFunctionProperty(FunctionId.TESTVALUE1_DEACTIVE, _ba_FunctionTestValue1Deactive, "CommonProfileModule", DeactivateTestValueLabel)
             {
                 AddToDigitalIn = false
             };
-            _testValue2Deactive = new WendyMonitorFunctionProperty(FunctionId.Deactivate_Testvalue_2, _ba_FunctionTestValue2Deactive, "CommonProfileModule", "lblDeactivatetestvalue2")
+            _testValue2Deactive = new WendyMonitorFunctionProperty(FunctionId.TESTVALUE2_DEACTIVE, _ba_FunctionTestValue2Deactive, "CommonProfileModule", "lblDeactivatetestvalue2")
             {
                 AddToDigitalIn = false
             };
-            _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.ResetLatch1, _ba_FunctionResetLatch1, "CommonProfileModule", "lblResetlatchout1")
+            _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1, _ba_FunctionResetLatch1, "CommonProfileModule", "lblResetlatchout1")
             {
                 UseDin3 = true,
                 UseOff = false
             };
-            _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.ResetLatch2, _ba_FunctionResetLatch2, "CommonProfileModule", "lblResetlatchout2")
+            _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2, _ba_FunctionResetLatch2, "CommonProfileModule", "lblResetlatchout2")
             {
                 UseDin3 = true,
                 UseOff = false
             };
-            _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.Reset_Latch_4, _ba_FunctionResetLatch4, "CommonProfileModule", "lblResetlatchout4")
+            _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT4, _ba_FunctionResetLatch4, "CommonProfileModule", "lblResetlatchout4")
             {
                 UseDin3 = true,
                 UseOff = false
             };
-            _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.Reset_Latch_5, _ba_FunctionResetLatch5, "CommonProfileModule", "lblResetlatchout5")
+            _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT5, _ba_FunctionResetLatch5, "CommonProfileModule", "lblResetlatchout5")
             {
                 UseDin3 = true,
                 UseOff = false
             };
-            _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.Reset_Latch_All, _ba_FunctionResetLatchAll, "CommonProfileModule", "lblResetlatchall")
+            _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL, _ba_FunctionResetLatchAll, "CommonProfileModule", "lblResetlatchall")
             {
                 AddToDigitalIn = false
             };
-            _SnapShot = new WendyMonitorFunctionProperty(FunctionId.Snapshot, _ba_SnapShot, "CommonProfileModule", "lblSnapShot")
+            _SnapShot = new WendyMonitorFunctionProperty(FunctionId.GET_SNAPSHOT, _ba_SnapShot, "CommonProfileModule", "lblSnapShot")
             {
                 AddToDigitalIn = false
             };
-            _evtTrigger = new FunctionPropertyTrigger(FunctionId.EvtTrigger, _ba_EvtTrigger, "CommonProfileModule", "lblDigitalinaseventtrigger");
+            _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger, "CommonProfileModule", "lblDigitalinaseventtrigger");
             _evtTrigger.PropertyChanged += _evtTrigger_PropertyChanged;
             var allFunctions = new ObservableCollection<WendyMonitorFunctionProperty>();
             allFunctions.Add(Identify);
@@ -401,7 +401,7 @@ namespace CommonProfileModule.Profile.Speed
             for (byte din = 1; din <= 5; din++)
             {
                 DigitalIn dinBlock = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, din, 0));
-                dinBlock.Pintype = PinType.DIGITAL_IN;
+                dinBlock.Pintype = PinType.INPUT;
                 dinBlock.Polarity = true;
                 dinBlock.Debouncetimems = DebounceTimeMs;
             }
@@ -432,32 +432,32 @@ namespace CommonProfileModule.Profile.Speed
 
                     if (fct.UseDin1)
                     {
-                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 1, EventIdHelper.GetIDEventID((uint)EventID.ExternalDigitalIn_1));
-                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventID.ExternalDigitalIn_1)] = new BlockAddress(2, 1, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 1, EventIdHelper.GetIDEventID((uint)EventIdHelper.DIGITAL_IN_1));
+                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.DIGITAL_IN_1)] = new BlockAddress(2, 1, 1);
                     }
                     if (fct.UseDin2)
                     {
-                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 2, EventIdHelper.GetIDEventID((uint)EventID.ExternalDigitalIn_2));
-                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventID.ExternalDigitalIn_2)] = new BlockAddress(2, 2, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 2, EventIdHelper.GetIDEventID((uint)EventIdHelper.DIGITAL_IN_2));
+                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.DIGITAL_IN_2)] = new BlockAddress(2, 2, 1);
                     }
                     if (fct.UseDin3)
                     {
-                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 3, EventIdHelper.GetIDEventID((uint)EventID.ExternalDigitalIn_3));
-                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventID.ExternalDigitalIn_3)] = new BlockAddress(2, 3, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 3, EventIdHelper.GetIDEventID((uint)EventIdHelper.DIGITAL_IN_3));
+                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.DIGITAL_IN_3)] = new BlockAddress(2, 3, 1);
                     }
                     if (fct.UseDin4)
                     {
-                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 4, EventIdHelper.GetIDEventID((uint)EventID.ExternalDigitalIn_4));
-                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventID.ExternalDigitalIn_4)] = new BlockAddress(2, 4, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 4, EventIdHelper.GetIDEventID((uint)EventIdHelper.DIGITAL_IN_4));
+                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.DIGITAL_IN_4)] = new BlockAddress(2, 4, 1);
                     }
                     if (fct.UseDin5)
                     {
-                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 5, EventIdHelper.GetIDEventID((uint)EventID.ExternalDigitalIn_5));
-                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventID.ExternalDigitalIn_5)] = new BlockAddress(2, 5, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(meta, "Data", 5, EventIdHelper.GetIDEventID((uint)EventIdHelper.DIGITAL_IN_5));
+                        dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.DIGITAL_IN_5)] = new BlockAddress(2, 5, 1);
                     }
 
                     // The metadata is stored once, after all selected pins have been added to it.
-                    SetStatusMetaData(configContainer, meta);
+                    ProfileHelper.SetStatusMetaData(configContainer, meta);
                     base.WriteFunctionToContainer(fct, configContainer);
                 }
             }
@@ -482,7 +482,7 @@ namespace CommonProfileModule.Profile.Speed
                 DigitalIn dinBlock = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, din, 0));
                 // Any deviation from the fixed values written by WriteDigitalInputsToContainer is
                 // rejected with ProfileConstandException, which names the offending field.
-                if (dinBlock.Pintype != PinType.DIGITAL_IN) throw new ProfileConstandException("DigitalIn.Pintype");
+                if (dinBlock.Pintype != PinType.INPUT) throw new ProfileConstandException("DigitalIn.Pintype");
                 if (!dinBlock.Polarity) throw new ProfileConstandException("DigitalIn.Polarity");
                 if (dinBlock.Debouncetimems != DebounceTimeMs) throw new ProfileConstandException("DigitalIn.Debouncetimems");
             }
@@ -504,7 +504,7 @@ namespace CommonProfileModule.Profile.Speed
                     // A function block matching the trigger's id or marked INACTIVE is accepted.
                     // The command id must match the function id or be 0. These checks are skipped
                     // when checkInactive is true.
-                    if (fctBlock.Funcid != fct.FunctionId && fctBlock.Funcid != FunctionId.INACTIVE) throw new ProfileConstandException("Function.Funcid");
+                    if (fctBlock.Funcid != fct.FunctionId && fctBlock.Funcid != FunctionId.OFF) throw new ProfileConstandException("Function.Funcid");
                     if ((int)fctBlock.Commandid != (int)fct.FunctionId && fctBlock.Commandid != 0) { throw new ProfileConstandException("Function.Commandid"); }
                 }
 
@@ -512,11 +512,11 @@ namespace CommonProfileModule.Profile.Speed
 
                 // The trigger's pins come from the data capture sources, not from the function
                 // block. UseOff is derived as true only when none of the five pins is set.
-                tmpFct.UseDin1 = CheckBlockAddress(dataCapEvt, (uint)EventID.ExternalDigitalIn_1);
-                tmpFct.UseDin2 = CheckBlockAddress(dataCapEvt, (uint)EventID.ExternalDigitalIn_2);
-                tmpFct.UseDin3 = CheckBlockAddress(dataCapEvt, (uint)EventID.ExternalDigitalIn_3);
-                tmpFct.UseDin4 = CheckBlockAddress(dataCapEvt, (uint)EventID.ExternalDigitalIn_4);
-                tmpFct.UseDin5 = CheckBlockAddress(dataCapEvt, (uint)EventID.ExternalDigitalIn_5);
+                tmpFct.UseDin1 = CheckBlockAddress(dataCapEvt, (uint)EventIdHelper.DIGITAL_IN_1);
+                tmpFct.UseDin2 = CheckBlockAddress(dataCapEvt, (uint)EventIdHelper.DIGITAL_IN_2);
+                tmpFct.UseDin3 = CheckBlockAddress(dataCapEvt, (uint)EventIdHelper.DIGITAL_IN_3);
+                tmpFct.UseDin4 = CheckBlockAddress(dataCapEvt, (uint)EventIdHelper.DIGITAL_IN_4);
+                tmpFct.UseDin5 = CheckBlockAddress(dataCapEvt, (uint)EventIdHelper.DIGITAL_IN_5);
                 tmpFct.UseOff = (!tmpFct.UseDin1 && !tmpFct.UseDin2 && !tmpFct.UseDin3 && !tmpFct.UseDin4 && !tmpFct.UseDin5);
             }
             else
@@ -560,7 +560,7 @@ namespace CommonProfileModule.Profile.Speed
             // Only report entries shown in the digital input list, not Off and not INACTIVE.
             // PropsOrder starts at 400 and rises by one per entry, so three entries get 400, 401
             // and 402.
-            foreach (var item in AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.INACTIVE))
+            foreach (var item in AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.OFF))
             {
                 items.Add(new ReportItem
                 {

@@ -192,8 +192,8 @@ namespace CommonProfileModule.Profile.Speed
             Led1 = false;
             Led2 = false;
 
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(PelraVia.GeneratedCode.CircuitMode.SpeedSafeNormal, "CommonProfileModule"));
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(PelraVia.GeneratedCode.CircuitMode.SpeedSafe, "CommonProfileModule"));
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(PelraVia.GeneratedCode.CircuitMode.CLOSED, "CommonProfileModule"));
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(PelraVia.GeneratedCode.CircuitMode.OPEN, "CommonProfileModule"));
 
             // The first mode added, SpeedSafeNormal, becomes the default.
             SelectedCircuitMode = AvailableCircuitMode.FirstOrDefault();

@@ -171,7 +171,7 @@ namespace CommonProfileModule.Profile.Speed
 
       cfgGroup = new I18nProfileConfigGroup("CommonProfileModule", "lblDigitalOutputs",
         x => new SpeedDigitalOutConfigView { DataContext = x }, this,
-        new DavGroupSummary(this, ".*") { Column = OverviewColumn.Limits_DigitalOut, Type = GroupType.Trp_Element, Channel = ChannelEnum.OneAndTwo },
+        new DavGroupSummary(this, ".*") { Column = OverviewColumn.Output, Type = GroupType.DigitalOutput, Channel = ChannelEnum.ChannelComb },
         GetReportItems);
       _configGroups.Add(cfgGroup);
     }
@@ -205,7 +205,7 @@ namespace CommonProfileModule.Profile.Speed
       BsonDocument profileMetaData = ProfileHelper.GetStatusMetaData(configContainer);
       // The value is taken from the status metadata of channel 1. It defaults to true when the
       // entry is missing.
-      BypassAffectsCok = profileMetaData.GetElementValueOrFallback(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), true);
+      BypassAffectsCok = profileMetaData.GetElementValueOrFallback(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(1), true);
 
       var blocklimit = configContainer.GetBlock<BasisInfo>(10, 1);
       // If the entry is absent, the current value is kept and outputs are read with it.
@@ -285,8 +285,8 @@ namespace CommonProfileModule.Profile.Speed
         // a feeder that is neither is skipped.
         foreach (var feederToSet in _feederMeasurements)
         {
-          (feederToSet as AbstractSpeedMeasurementViewModel).IfNotNull(x => x.BypassAffectsCok = value);
-          (feederToSet as IBypassCok).IfNotNull(x => x.BypassAffectsCok = value);
+          (feederToSet as AbstractSpeedMeasurementViewModel)?.BypassAffectsCok = value;
+          (feederToSet as IBypassCok)?.BypassAffectsCok = value;
         }
         RaisePropertyChanged("BypassAffectsCok");
       }
@@ -407,7 +407,7 @@ namespace CommonProfileModule.Profile.Speed
     {
       // Calling ConfigGroups here makes sure cfgGroup exists before its check level is set.
       if (ConfigGroups.FirstOrDefault()!=null)
-        cfgGroup.CheckLevel = CheckResultsAvailable ? CheckLevel.Failed : CheckLevel.None;
+        cfgGroup.CheckLevel = CheckResultsAvailable ? CheckLevel.Error : CheckLevel.Ok;
 
     }
 

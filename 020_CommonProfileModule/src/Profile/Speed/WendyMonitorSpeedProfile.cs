@@ -63,9 +63,9 @@ namespace CommonProfileModule.Profile.Speed
             DataSources.Add(Measurement2);
             // Difference and direction are built from both channels, so Measurement1 and
             // Measurement2 must already exist when this runs.
-            diff = new WendyProfileModule.Measurements.DiffScalarMeasurement(new WendyProfileModule.Interfaces.IScalarMeasurement[] { Measurement1, Measurement2 });
+            diff = new DiffScalarMeasurement(new WendyProfileModule.Interfaces.IScalarMeasurement[] { Measurement1, Measurement2 });
             DataSources.Add(diff);
-            rotdir = new WendyProfileModule.Measurements.RotationalDirectionBinaryMeasurement(new WendyProfileModule.Interfaces.IScalarMeasurement[] { Measurement1, Measurement2 });
+            rotdir = new RotationalDirectionBinaryMeasurement(new WendyProfileModule.Interfaces.IScalarMeasurement[] { Measurement1, Measurement2 });
             DataSources.Add(rotdir);
             // The "off" entry lets an output be switched to no source.
             DataSources.Add(new WendyProfileModule.Interfaces.ScalarMeasurementOff());
@@ -113,11 +113,11 @@ namespace CommonProfileModule.Profile.Speed
         {
             // Only channels 1 and 2 exist; any other number maps to eUNDEFINED.
             if (chNo == 1)
-                return ChannelEnum.eCH1;
+                return ChannelEnum.Channel1;
             else if (chNo == 2)
-                return ChannelEnum.eCH2;
+                return ChannelEnum.Channel2;
             else
-                return ChannelEnum.eUNDEFINED;
+                return ChannelEnum.NoChannel;
         }
 
         #region AbstractMonitorSpeedProfile's members

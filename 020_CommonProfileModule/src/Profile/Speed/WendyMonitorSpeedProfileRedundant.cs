@@ -10,7 +10,6 @@ using WendyProfileModule.Output;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using CommonDeviceInterfaces.Device;
-using WendyProfileModule.Measurements;
 using System.ComponentModel.Composition;
 using CommonUIInterface.I18n;
 
@@ -115,7 +114,7 @@ namespace CommonProfileModule.Profile.Speed
         protected override ChannelEnum GetChannelEnumValue(int chNo)
         {
             // All channel numbers map to the redundant channel.
-            return ChannelEnum.eR;
+            return ChannelEnum.ChannelComb;
         }
 
         #region AbstractMonitorSpeedProfile's members

@@ -7,7 +7,6 @@ using CommonDeviceInterface.Profile;
 using System.Linq.Expressions;
 using System.Windows;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyProfileIndiclationLightInterface;
 using WendyProfileModule;
 
 namespace CommonProfileModule.Profile.Speed
@@ -40,7 +39,7 @@ namespace CommonProfileModule.Profile.Speed
             _block.Lo_Tr_Thr_Limit = Lo_Tr_Thr_Limit;
             // Offstracking is only written as true in AMWsensor input mode; in any other mode it
             // is stored as false, whatever the edited value is.
-            _block.Offstracking = Inputmode == InputModeSelect.AMWsensor && Offstracking;
+            _block.Offstracking = Inputmode == InputModeSelect.STATIC && Offstracking;
             _block.Glitchsuppression = Glitchsuppression;
             // Datasource always comes from the feeder. On read, a different value in the block
             // throws.
@@ -64,12 +63,12 @@ namespace CommonProfileModule.Profile.Speed
                     // value leaves the block field as it was.
                     switch (Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.Pulseout:
-                            _block.Pulseoutfunction = ImpulseOutputSelect.Pulseout;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            _block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             break;
 
-                        case ImpulseOutputSelect.PartsPerRevolution:
-                            _block.Pulseoutfunction = ImpulseOutputSelect.PartsPerRevolution;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            _block.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             break;
                     }
                 }
@@ -82,12 +81,12 @@ namespace CommonProfileModule.Profile.Speed
                         // Pulseout or PartsPerRevolution and clears
                         // ActivateAdvancedSynchronization. Any other Pulseoutfunction value leaves
                         // the block field unchanged.
-                        case ImpulseOutputSelect.Pulseout:
-                            _block.Pulseoutfunction = ImpulseOutputSelect.PulseoutAnF;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            _block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC;
                             break;
 
-                        case ImpulseOutputSelect.PartsPerRevolution:
-                            _block.Pulseoutfunction = ImpulseOutputSelect.PPRAnF;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            _block.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC;
                             break;
                     }
                 }
@@ -100,7 +99,7 @@ namespace CommonProfileModule.Profile.Speed
                 // ReadMeasureSpeedFromContainer checks each of them against the same values, so a
                 // change here must be made there too, or loading will throw
                 // ProfileConstandException.
-                _block.Inputedge = InputEdgeSelect.TWw;
+                _block.Inputedge = InputEdgeSelect.POSITIVE_EDGE;
                 _block.Averaging = true;
                 // The default gap threshold depends on the sensor type: 25 for a Hall sensor, -1.8
                 // otherwise. The read check compares against the same expression.
@@ -108,14 +107,14 @@ namespace CommonProfileModule.Profile.Speed
                 _block.Accdampingtime = 0.1;
                 _block.Standstilltime = 10;
                 _block.Transmissionratio = 1;
-                _block.Prefrotdirection = WorkmodeSelect.Pos;
-                _block.Resrotdirection = ResetRotationLevelSelect.High;
+                _block.Prefrotdirection = WorkmodeSelect.NORMAL;
+                _block.Resrotdirection = ResetRotationLevelSelect.HIGH;
                 _block.Pulseoutactiv = true;
-                _block.Pulseoutfunction = ImpulseOutputSelect.Pulseout;
+                _block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                 // Peakvalueactiv is the only field in this branch that takes the edited value and
                 // not a fixed default.
                 _block.Peakvalueactiv = Peakvalueactiv;
-                _block.Pulseoutinvers = WorkmodeSelect.Pos;
+                _block.Pulseoutinvers = WorkmodeSelect.NORMAL;
             }
         }
         protected override void AddTimeDataWidgets(BsonDocument bson, string timeDataPath)
@@ -204,27 +203,27 @@ namespace CommonProfileModule.Profile.Speed
                 // is off.
                 switch (_block.Pulseoutfunction)
                 {
-                    case ImpulseOutputSelect.Pulseout:
-                        Pulseoutfunction = ImpulseOutputSelect.Pulseout;
+                    case ImpulseOutputSelect.N_PER_ROTATION:
+                        Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                         ActivateAdvancedSynchronization = true;
                         break;
-                    case ImpulseOutputSelect.PartsPerRevolution:
-                        Pulseoutfunction = ImpulseOutputSelect.PartsPerRevolution;
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                        Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                         ActivateAdvancedSynchronization = true;
                         break;
-                    case ImpulseOutputSelect.PulseoutAnF:
-                        Pulseoutfunction = ImpulseOutputSelect.Pulseout;
+                    case ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
+                        Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                         ActivateAdvancedSynchronization = false;
                         break;
-                    case ImpulseOutputSelect.PPRAnF:
-                        Pulseoutfunction = ImpulseOutputSelect.PartsPerRevolution;
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
+                        Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                         ActivateAdvancedSynchronization = false;
                         break;
                 }
                 // This runs after the switch and can turn advanced synchronization back off. That
                 // happens when the pulse output is inverted, or when PartsPerRevolution is used
                 // with more than one tooth, for example with Numberofteeth = 60.
-                if (_block.Pulseoutinvers == WorkmodeSelect.Neg || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.PartsPerRevolution))
+                if (_block.Pulseoutinvers == WorkmodeSelect.INVERSE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     ActivateAdvancedSynchronization = false;
                 }
@@ -237,7 +236,7 @@ namespace CommonProfileModule.Profile.Speed
                 // check is skipped while ProfileHelper.checkInactive() is true.
                 if (!ProfileHelper.checkInactive())
                 {
-                    if (_block.Inputedge != InputEdgeSelect.TWw)
+                    if (_block.Inputedge != InputEdgeSelect.POSITIVE_EDGE)
                     {
                         throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                     }
@@ -269,12 +268,12 @@ namespace CommonProfileModule.Profile.Speed
                         throw new ProfileConstandException("MeasureSpeedExt.Transmissionratio");
                     }
 
-                    if (_block.Prefrotdirection != WorkmodeSelect.Pos)
+                    if (_block.Prefrotdirection != WorkmodeSelect.NORMAL)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
                     }
 
-                    if (_block.Resrotdirection != ResetRotationLevelSelect.High)
+                    if (_block.Resrotdirection != ResetRotationLevelSelect.HIGH)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                     }
@@ -284,12 +283,12 @@ namespace CommonProfileModule.Profile.Speed
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
                     }
 
-                    if (_block.Pulseoutfunction != ImpulseOutputSelect.Pulseout)
+                    if (_block.Pulseoutfunction != ImpulseOutputSelect.N_PER_ROTATION)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
                     }
 
-                    if (_block.Pulseoutinvers != WorkmodeSelect.Pos)
+                    if (_block.Pulseoutinvers != WorkmodeSelect.NORMAL)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
                     }

@@ -9,7 +9,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region AC Filter
         // filter calculated from Dewesoft files
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 3;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
@@ -24,18 +24,18 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         // from Maker: 750000 / (LDG) = 3*128*2^(LRP)
         // setting LDG = 48 LRP = 8 -> 6 * 256 = 1536 -> 488.2812... spectral points
         // 488,28125 Hz @ 18,75 kHz = 384 Hz @ 13,71428... kHz
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Sixhundred;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.FREQ_48000HZ;
         #endregion
 
         #region DC
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 5;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Divider;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -62,7 +62,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         #region Measurement Filter
 
         // Evaluation Filter ISO10816-3/7919-3/10816-7
-        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.BUTT_BANDPASS;
         /// <summary>
         /// Third-order Bessel evaluation filter, as used by the other non-LF settings.
         /// </summary>

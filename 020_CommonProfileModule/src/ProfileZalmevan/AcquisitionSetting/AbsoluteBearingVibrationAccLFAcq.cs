@@ -9,7 +9,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region AC Filter
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 4;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
@@ -18,18 +18,18 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// The 800 Hz AC cut-off lies above the 600 Hz measuring limit.
         /// </summary>
         protected override float UpperCutOffFrequencyAC => 800;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Thirty;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.FREQ_3000HZ;
         #endregion
 
         #region DC
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 1;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Divider;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -51,7 +51,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region Measurement Filter
         // Evaluation Filter ISO10816-7
-        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.BUTT_BANDPASS;
         /// <summary>
         /// Fourth order, like the other LF settings, against third order in the full-band ones.
         /// </summary>

@@ -8,18 +8,18 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 0.2f;
 
         #region AC Filter
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 4;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
         protected override float LowerCutOffFrequencyAC => 0;
         protected override float UpperCutOffFrequencyAC => 800;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Thirty;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.FREQ_3000HZ;
         #endregion
 
         #region DC
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
@@ -28,7 +28,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// <summary>
         /// This is the only setting here whose DC decimation is Ten rather than Divider.
         /// </summary>
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Ten;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.FREQ_10HZ;
 
         #endregion
 
@@ -51,7 +51,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region Measurement Filter
         // Evaluation Filter ISO10816-7
-        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

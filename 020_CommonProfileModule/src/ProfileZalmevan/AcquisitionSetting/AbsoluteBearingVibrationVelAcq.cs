@@ -10,7 +10,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         #region AC Filter
 
         // filter calculated from reports and sample .mf4
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 3;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
@@ -23,18 +23,18 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
                                                                  // from Maker: 750000 / (LDG) = 3*128*2^(LRP)
                                                                  // setting: LDG: 100, LRP: 3 -> 750000 / 300 = 2500 -> spectral points 
                                                                  // 312,5 Hz @ 8 kHz  = 250 Hz @ 6,4 kHz
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Eighty;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.FREQ_8000HZ;
         #endregion
 
         #region DC
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 1;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Divider;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -57,7 +57,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         #region Measurement Filter
 
         // Evaluation Filter ISO10816
-        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 3;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

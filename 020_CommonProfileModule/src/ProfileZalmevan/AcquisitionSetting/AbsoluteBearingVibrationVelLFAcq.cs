@@ -7,24 +7,24 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region AC Filter
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeAC => PelraVia.GeneratedCode.FilterType.BUTT_HIGHPASS;
         protected override short FilterOrderAC => 4;
         protected override short FilterRippleAC => 0;
         protected override short FilterDampingAC => 0;
         protected override float LowerCutOffFrequencyAC => 0;
         protected override float UpperCutOffFrequencyAC => 800;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.Thirty;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateAC => PelraVia.GeneratedCode.Decimation.FREQ_3000HZ;
         #endregion
 
         #region DC
 
-        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.Butterworth;
+        protected override PelraVia.GeneratedCode.FilterType FilterTypeDC => PelraVia.GeneratedCode.FilterType.BUTT_LOWPASS;
         protected override short FilterOrderDC => 0;
         protected override short FilterRippleDC => 0;
         protected override short FilterDampingDC => 0;
         protected override float LowerCutOffFrequencyDC => 0;
         protected override float UpperCutOffFrequencyDC => 1;
-        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.Divider;
+        protected override PelraVia.GeneratedCode.Decimation DecimationrateDC => PelraVia.GeneratedCode.Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -43,7 +43,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
 
         #region Measurement Filter
         // Evaluation Filter ISO10816-7
-        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.Bessel;
+        protected override PelraVia.GeneratedCode.FilterType MeasurementFilterType => PelraVia.GeneratedCode.FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

@@ -1,4 +1,3 @@
-using PelraVia.BlockChannels;
 
 #pragma warning disable 618
 #pragma warning disable 1591
@@ -6,7 +5,6 @@ using PelraVia.BlockChannels;
 #pragma warning restore 1591
 #pragma warning restore 618
 
-using WendyMonitorModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using PelraVia.GeneratedCode;
@@ -24,7 +22,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 0.5f;
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeAC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderAC => 3;
@@ -42,10 +40,10 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyAC => 18750.0f;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateAC => Decimation.Decimation48000;
+        protected override Decimation DecimationrateAC => Decimation.FREQ_48000HZ;
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeDC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderDC => 0;
@@ -63,7 +61,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyDC => 5;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateDC => Decimation.Decimation100;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         /// <summary>
         /// Same values as the base defaults; restated so this sensor's full preset can be read in
@@ -86,7 +84,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// A 3rd-order measurement filter here, unlike the 4th-order filter used by the other
         /// presets.
         /// </summary>
-        protected override FilterType MeasurementFilterType => FilterType.ActiveButterworth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 3;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

@@ -1,4 +1,3 @@
-using PelraVia.BlockChannels;
 
 #pragma warning disable 618
 #pragma warning disable 1591
@@ -6,7 +5,6 @@ using PelraVia.BlockChannels;
 #pragma warning restore 1591
 #pragma warning restore 618
 
-using WendyMonitorModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using PelraVia.GeneratedCode;
@@ -28,7 +26,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 0.2f;
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeAC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderAC => 4;
@@ -46,10 +44,10 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyAC => 800.0f;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateAC => Decimation.Decimation3000;
+        protected override Decimation DecimationrateAC => Decimation.FREQ_3000HZ;
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeDC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderDC => 0;
@@ -67,7 +65,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyDC => 1;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateDC => Decimation.Decimation100;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         /// <summary>
         /// Same values as the base defaults; restated so this sensor's full preset can be read in
@@ -86,7 +84,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         public override float MeasureFreqRangeMin => 0.5f;
         public override float MeasureFreqRangeMax => 600.0f;
 
-        protected override FilterType MeasurementFilterType => FilterType.ActiveButterworth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;

@@ -1,4 +1,3 @@
-using PelraVia.BlockChannels;
 
 #pragma warning disable 618
 #pragma warning disable 1591
@@ -6,7 +5,6 @@ using PelraVia.BlockChannels;
 #pragma warning restore 1591
 #pragma warning restore 618
 
-using WendyMonitorModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using PelraVia.GeneratedCode;
@@ -44,7 +42,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         }
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeAC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderAC => 4;
@@ -62,10 +60,10 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyAC => 800.0f;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateAC => Decimation.Decimation2526;
+        protected override Decimation DecimationrateAC => Decimation.FREQ_2526HZ;
 
         /// <inheritdoc />
-        protected override FilterType FilterTypeDC => FilterType.ActiveBessel;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <inheritdoc />
         protected override short FilterOrderDC => 0;
@@ -83,7 +81,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         protected override float UpperCutOffFrequencyDC => 1;
 
         /// <inheritdoc />
-        protected override Decimation DecimationrateDC => Decimation.Decimation100;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         protected override short InputGainAc => 1;
         protected override short InputOffsetAc => 0;
@@ -101,7 +99,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// <summary>
         /// The only preset that uses a Bessel measurement filter instead of Butterworth.
         /// </summary>
-        protected override FilterType MeasurementFilterType => FilterType.ActiveBessel;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected override short MeasurementFilterOrder => 4;
         protected override short MeasurementFilterRipple => 0;
         protected override short MeasurementFilterDamping => 0;
@@ -143,7 +141,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.CheckVoltageRange(
                     acquisitionVibDyn.Validvoltagerangeac,
                     acRangeMin, acRangeMax,
-                    0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                    0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             if (acquisitionVibDyn.Inputgainac != InputGainAc)
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("AcquisitionVibDyn.Inputgainac");
@@ -165,7 +163,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.CheckVoltageRange(
                     acquisitionVibDyn.Validvoltagerangedc,
                     dcRangeMin, dcRangeMax,
-                    0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                    0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             if (acquisitionVibDyn.Inputgaindc != InputGainDc)
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("AcquisitionVibDyn.Inputgaindc");

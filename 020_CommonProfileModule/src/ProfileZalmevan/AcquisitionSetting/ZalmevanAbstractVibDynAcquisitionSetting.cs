@@ -1,4 +1,3 @@
-using PelraVia.BlockChannels;
 using PelraVia.GeneratedCode;
 using CommonProfileModule.Profile.AcquisitionSetting;
 using Prism.Ioc;
@@ -12,7 +11,6 @@ using System;
 
 using System.Linq;
 using System.Reflection;
-using WendyMonitorModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 
@@ -48,8 +46,8 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// AC path defaults: band-pass from 5 Hz to 3125 Hz, 4th-order Butterworth, with ripple and
         /// damping left at 0.
         /// </summary>
-        protected virtual Decimation DecimationrateAC => Decimation.Decimation8000;
-        protected virtual FilterType FilterTypeAC => FilterType.ActiveButterworth;
+        protected virtual Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
+        protected virtual FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
         protected virtual short FilterOrderAC => 4;
         protected virtual short FilterRippleAC => 0;
         protected virtual short FilterDampingAC => 0;
@@ -59,8 +57,8 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// <summary>
         /// DC path defaults: 4th-order Bessel low-pass from 0 Hz to 10 Hz.
         /// </summary>
-        protected virtual Decimation DecimationrateDC => Decimation.Decimation8000;
-        protected virtual FilterType FilterTypeDC => FilterType.ActiveBessel;
+        protected virtual Decimation DecimationrateDC => Decimation.FREQ_8000HZ;
+        protected virtual FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
         protected virtual short FilterOrderDC => 4;
         protected virtual short FilterRippleDC => 0;
         protected virtual short FilterDampingDC => 0;
@@ -76,7 +74,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// Filter for the measurement bandwidth; its cutoffs come from the SetMeasurement
         /// arguments, not from this preset.
         /// </summary>
-        protected virtual FilterType MeasurementFilterType => FilterType.ActiveButterworth;
+        protected virtual FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
         protected virtual short MeasurementFilterOrder => 4;
         protected virtual short MeasurementFilterRipple => 0;
         protected virtual short MeasurementFilterDamping => 0;
@@ -110,7 +108,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.SetVoltageRange(
                 acquisitionVibDyn.Validvoltagerangeac,
                 acRangeMin, acRangeMax,
-                0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             acquisitionVibDyn.Inputgainac = InputGainAc;
             acquisitionVibDyn.Inputoffsetac = InputOffsetAc;
@@ -128,7 +126,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.SetVoltageRange(
                 acquisitionVibDyn.Validvoltagerangedc,
                 dcRangeMin, dcRangeMax,
-                0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             acquisitionVibDyn.Inputgaindc = InputGainDc;
             acquisitionVibDyn.Inputoffsetdc = InputOffsetDc;
@@ -173,7 +171,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.CheckVoltageRange(
                     acquisitionVibDyn.Validvoltagerangeac,
                     acRangeMin, acRangeMax,
-                    0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                    0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             if (acquisitionVibDyn.Inputgainac != InputGainAc)
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("AcquisitionVibDyn.Inputgainac");
@@ -195,7 +193,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
             VoltageRangeHelper.CheckVoltageRange(
                     acquisitionVibDyn.Validvoltagerangedc,
                     dcRangeMin, dcRangeMax,
-                    0.0f, PelraVia.GeneratedCode.CheckMethod.AcquisitionSimulation
+                    0.0f, PelraVia.GeneratedCode.CheckMethod.WINDOW_INSIDE
             );
             if (acquisitionVibDyn.Inputgaindc != InputGainDc)
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("AcquisitionVibDyn.Inputgaindc");
@@ -245,7 +243,7 @@ namespace CommonProfileModule.ProfileZalmevan.AcquisitionSetting
         /// </remarks>
         public virtual void InitOrderAnalysis(
             MeasurementVibDynExt measurementVibDyn,
-            WindowTypes WindowTypeValue = WindowTypes.VonHann
+            WindowTypes WindowTypeValue = WindowTypes.HANNING
         )
         {
             // Count() is re-evaluated on each pass; entries are replaced with new objects rather

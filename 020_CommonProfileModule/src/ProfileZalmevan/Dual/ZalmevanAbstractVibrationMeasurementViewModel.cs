@@ -7,7 +7,6 @@ using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonProfileModule.Profile.Dual;
 using CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
-using DryIocAttributes;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;

@@ -5,12 +5,9 @@ using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using BsonParser;
-using CommonDAVFramework.PlatformProfile;
 using System.ComponentModel;
-using CommonDAVFramework.RedundancyHelper;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
-using WendyProfileModule.Reports;
 using DravaRia.AtgCommunication;
 using CommonProfileModule.Profile.Speed;
 using CommonProfileModule.Profile;
@@ -97,7 +94,7 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
             ms.Lo_Tr_Thr_Limit = Lo_Tr_Thr_Limit;
             // Offstracking is only stored as true when the input mode is Off. In every other mode
             // false is written, whatever the property holds.
-            ms.Offstracking = (Inputmode == InputModeSelect.Off) && Offstracking;
+            ms.Offstracking = (Inputmode == InputModeSelect.STATIC) && Offstracking;
             ms.Glitchsuppression = Glitchsuppression;
             
             ms.Datasource = _feeder.Source;
@@ -125,16 +122,16 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                 {
                     switch (Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.Rot: ms.Pulseoutfunction = ImpulseOutputSelect.Rot; break;
-                        case ImpulseOutputSelect.Direction: ms.Pulseoutfunction = ImpulseOutputSelect.Direction; break;
+                        case ImpulseOutputSelect.N_PER_ROTATION: ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION; break;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION: ms.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION; break;
                     }
                 }
                 else
                 {
                     switch (Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.Rot: ms.Pulseoutfunction = ImpulseOutputSelect.RotSignalExtension; break;
-                        case ImpulseOutputSelect.Direction: ms.Pulseoutfunction = ImpulseOutputSelect.RotSignalShortening; break;
+                        case ImpulseOutputSelect.N_PER_ROTATION: ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC; break;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION: ms.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC; break;
                     }
                 }
                 ms.Peakvalueactiv = Peakvalueactiv;
@@ -142,7 +139,7 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
             }
             else
             {
-                ms.Inputedge = InputEdgeSelect.Both;
+                ms.Inputedge = InputEdgeSelect.POSITIVE_EDGE;
                 ms.Averaging = true;
                 // The fixed gap threshold depends on the sensor type, 25.0 for a Hall sensor and
                 // -1.8 otherwise. The read-side check expects the same literals.
@@ -152,21 +149,21 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                 ms.Transmissionratio = 0;
                 ms.Transmissionrationumerator = 1;
                 ms.Transmissionratiodenominator = 1;
-                ms.Prefrotdirection = WorkmodeSelect.Normal;
-                ms.Resrotdirection = ResetRotationLevelSelect.NoAction;
+                ms.Prefrotdirection = WorkmodeSelect.NORMAL;
+                ms.Resrotdirection = ResetRotationLevelSelect.LOW;
                 ms.Pulseoutactiv = true;
-                ms.Pulseoutfunction = ImpulseOutputSelect.Rot;
+                ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                 // Written from the property on both branches, so it is not one of the fixed
                 // defaults and is never checked on read.
                 ms.Peakvalueactiv = Peakvalueactiv;
-                ms.Pulseoutinvers = WorkmodeSelect.Normal;
+                ms.Pulseoutinvers = WorkmodeSelect.NORMAL;
             }
         }
 
         protected override void AddTimeDataWidgets(BsonDocument bson, string timeDataPath)
         {
             // The time signal for the chart comes from block 71, indexed by this channel's number.
-            BlockDataSource timeSigData = DefaultDataDescriptions.BlockDataSourceHelper.CreateTimeDataBlockDataSource(new BlockAddress(71, ChannelNo, 0), 2068);
+            BlockDataSource timeSigData = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateTimeDataBlockDataSource(new BlockAddress(71, ChannelNo, 0), 2068);
 
             bson.SetElement(timeDataPath + ".UIType.Name.C", "FFT");
             bson.SetElement(timeDataPath + ".UIType.Version.C", 1);
@@ -238,9 +235,7 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
             Inputmode = ms.Inputmode;
             Measuremode = ms.Measuremode;
             Numberofteeth = ms.Numberofteeth;
-            // The cast to double keeps the fraction, so 3500 reads back as 3.5 rather than being
-            // cut by integer division.
-            Maximumspeed = (double)ms.Maximumspeed / 1000;
+            Maximumspeed = ms.Maximumspeed / 1000;
             Up_Tr_Thr_Limit = ms.Up_Tr_Thr_Limit;
             Lo_Tr_Thr_Limit = ms.Lo_Tr_Thr_Limit;
             Offstracking = ms.Offstracking;
@@ -271,27 +266,27 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                 // the flag off. Any other code leaves Pulseoutfunction and the flag as they were.
                 switch (ms.Pulseoutfunction)
                 {
-                    case ImpulseOutputSelect.Rot:
+                    case ImpulseOutputSelect.N_PER_ROTATION:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.Rot;
+                            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             ActivateAdvancedSynchronization = true;
                             break;
                         }
-                    case ImpulseOutputSelect.Direction:
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.Direction;
+                            Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             ActivateAdvancedSynchronization = true;
                             break;
                         }
-                    case ImpulseOutputSelect.RotSignalExtension:
+                    case ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.Rot;
+                            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             ActivateAdvancedSynchronization = false;
                             break;
                         }
-                    case ImpulseOutputSelect.RotSignalShortening:
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.Direction;
+                            Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             ActivateAdvancedSynchronization = false;
                             break;
                         }
@@ -299,7 +294,7 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                 // Runs before Pulseoutinvers is loaded from the block, so it tests the value still
                 // held from before this read, not the one just read. Moving the assignment below
                 // it would change which channels lose advanced synchronization.
-                if (Pulseoutinvers == WorkmodeSelect.Manual || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.Direction))
+                if (Pulseoutinvers == WorkmodeSelect.INVERSE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     ActivateAdvancedSynchronization = false;
                 }
@@ -308,7 +303,7 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
             else
             if (!ProfileHelper.checkInactive())
             {
-                if (ms.Inputedge != InputEdgeSelect.Both)
+                if (ms.Inputedge != InputEdgeSelect.POSITIVE_EDGE)
                     throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                 if (ms.Averaging != true)
                     throw new ProfileConstandException("MeasureSpeedExt.Averaging");
@@ -324,15 +319,15 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                     throw new ProfileConstandException("MeasureSpeedExtExt.Transmissionrationumerator");
                 if (ms.Transmissionratiodenominator != 1)
                     throw new ProfileConstandException("MeasureSpeedExt.Transmissionratiodenominator");
-                if (ms.Prefrotdirection != WorkmodeSelect.Normal)
+                if (ms.Prefrotdirection != WorkmodeSelect.NORMAL)
                     throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
-                if (ms.Resrotdirection != ResetRotationLevelSelect.NoAction)
+                if (ms.Resrotdirection != ResetRotationLevelSelect.LOW)
                     throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                 if (ms.Pulseoutactiv != true)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
-                if (ms.Pulseoutfunction != ImpulseOutputSelect.Rot)
+                if (ms.Pulseoutfunction != ImpulseOutputSelect.N_PER_ROTATION)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
-                if (ms.Pulseoutinvers != WorkmodeSelect.Normal)
+                if (ms.Pulseoutinvers != WorkmodeSelect.NORMAL)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
             }
         }

@@ -1,7 +1,5 @@
 using DravaRia.AtgCommunication;
-using ZalmevanMonitorModule.CommonProfile.ZalmevanProfile;
 using BsonParser;
-using CommonAdministrativeInterface.Profile;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile;
@@ -16,10 +14,7 @@ using System.Reflection;
 using System.Windows.Documents;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
-using WendyMonitorModule.CommonProfile;
-using WendyMonitorModule.CommonProfile.WendyProfile;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using System.Windows;
@@ -97,7 +92,7 @@ namespace CommonProfileModule.ProfileZalmevan2.AbsoluteShaftVibration
 
         protected override void InitDigitalInViewModel()
         {
-            DigitalInPins = new Zalmevan2DigitalInViewModel(blaBra: true, cdl_MAN_Pulldown_minus: false, keyLock: false, bridgeTest: true)
+            DigitalInPins = new Zalmevan2DigitalInViewModel(isCombinedChannel: true, channel1Disabled: false, channel2Disabled: false, showOperationMode: true)
             {
                 Profile = this
             };

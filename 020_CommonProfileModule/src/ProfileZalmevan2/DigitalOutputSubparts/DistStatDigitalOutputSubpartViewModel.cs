@@ -266,8 +266,8 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 
 				// Each OR must combine the positive and negative block of the same level, not
 				// inverted. Output 1 of each block is used.
-				LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.NormalNotInverted, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
-				LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.NormalNotInverted, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
+				LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
+				LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
 
 				// The sum states for this output are the OR outputs.
 				AlertSource = alertOr.Address.GetValueAddr(1);
@@ -319,8 +319,8 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 				SetPosMonitoring(monitorPosDangerAlarmChannelOk, this.SelectedSource.Source, monitorPosDangerAlarmValue, PosDangerAlarmThreshold, Hysteresis, EnableLatching, ba_ResetLatchFct, LimitSuppressionEnabled, MultiplierValue, DelayTime);
 				// SetOr must pair the same blocks as CheckOr in ReadFromContainer. Otherwise a
 				// saved configuration fails the check on reload.
-				LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.NormalNotInverted, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
-				LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.NormalNotInverted, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
+				LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
+				LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
 
 				AlertSource = alertOr.Address.GetValueAddr(1);
 				DangerSource = dangerOr.Address.GetValueAddr(1);
@@ -367,10 +367,10 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 			// Block Index is 1-based and _MonitoringStatus is 0-based, hence Index - 1. For
 			// example, the block with Index 3 reads element 2. The same bit word yields the NOK
 			// and latch flags through different masks.
-			var limitsState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_IS_NOK);
-			var limitsDangerState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_IS_NOK);
-			var latchActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
-			var latchDangerActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
+			var limitsState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_IS_NOK);
+			var limitsDangerState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_IS_NOK);
+			var latchActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosAlertAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
+			var latchDangerActive = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
 			// Threshold and hysteresis are read live from the blocks, not from this view model, so
 			// the display shows what the device actually uses.
 			var limitsActiveThreshold = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorPosAlertAlarm.Address, blk => blk._Threshold._UpperLimitValue);
@@ -378,10 +378,10 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 			var limitsActiveHysteresis = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorPosAlertAlarm.Address, blk => blk._Threshold._UpperHysteresisValue);
 			var limitsDangerActiveHysteresis = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorPosDangerAlarm.Address, blk => blk._Threshold._UpperHysteresisValue);
 
-			var limitsStateNegAlert = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_IS_NOK);
-			var limitsStateNegDanger = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_IS_NOK);
-			var latchActiveNegAlert = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
-			var latchActiveNegDanger = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], (ushort) StatusAccessType.Binary, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
+			var limitsStateNegAlert = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_IS_NOK);
+			var limitsStateNegDanger = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_IS_NOK);
+			var latchActiveNegAlert = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegAlertAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
+			var latchActiveNegDanger = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorNegDangerAlarm.Index - 1], 2, monitorStateConst.STATUS_MON_LATCH_ACTIVE);
 			var limitsActiveThresholdNeg = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorNegAlertAlarm.Address, blk => blk._Threshold._LowerLimitValue);
 			var limitsDangerActiveThresholdNeg = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorNegDangerAlarm.Address, blk => blk._Threshold._LowerLimitValue);
 			var limitsActiveHysteresisNeg = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(monitorNegAlertAlarm.Address, blk => blk._Threshold._LowerHysteresisValue);
@@ -389,11 +389,11 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 
 			// The sum states are read from the logic status of the OR blocks, with the same
 			// 1-based to 0-based shift.
-			var sumAlertState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._LogicStatus[alertOr.Index - 1], (ushort) StatusAccessType.Binary, (uint) Logic._CS_QVZ);
-			var sumDangerState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._LogicStatus[dangerOr.Index - 1], (ushort) StatusAccessType.Binary, (uint) Logic._CS_QVZ);
+			var sumAlertState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._LogicStatus[alertOr.Index - 1], 2, 32768u);
+			var sumDangerState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._LogicStatus[dangerOr.Index - 1], 2, 32768u);
 			string id = feeder.MetaDataGuiPath + ".Widgets." +  GenericUIModule.WidgetDescription.UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGaugeStatic", "DO" + Number);					
 
-			GenericUIModule.WidgetDescription.UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, id, (int) ChannelID.Measurement, GenericUIModule.WidgetDescription.GuiWidgetOrder.Signal, SelectedSource.DisplayNameStringId, null, null, null, null);
+			GenericUIModule.WidgetDescription.UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, id, 1, GenericUIModule.WidgetDescription.GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId, null, null, null, null);
 
 			statusMetaData.SetElement(id + ".PosDangerAlarm.State.DS", limitsDangerState);
 			statusMetaData.SetElement(id + ".PosDangerAlarm.Latched.DS", latchDangerActive);
@@ -430,11 +430,11 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 				switch (number)
 				{
 					case 1:
-						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort) CardCommand.ResetLatch1);
+						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)3);
 						statusMetaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch1");
 						break;
 					case 2:
-						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort) CardCommand.ResetLatch2);
+						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)4);
 						statusMetaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch2");
 						break;
 				}
@@ -445,7 +445,7 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 
 				// The suppression state is taken from the positive danger block's status word
 				// only.
-				var limitsDangerState2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], (ushort)StatusAccessType.Binary, monitorStateConst._STATUS_MON_SUPPR_ACTIVE);
+				var limitsDangerState2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitorPosDangerAlarm.Index - 1], 2, monitorStateConst._STATUS_MON_SUPPR_ACTIVE);
 
 				LimitHelper.SetMetaDataLimitSuppression(statusMetaData, feeder.MetaDataGuiPath, limitsDangerState2, feeder.MeasureChannel, Number);
 			}

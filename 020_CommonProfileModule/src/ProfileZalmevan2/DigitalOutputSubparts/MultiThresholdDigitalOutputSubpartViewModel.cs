@@ -138,7 +138,7 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
                 {
                     // When the feeder's sources change and the selected one disappears, the first
                     // source still offered is picked, or null if there is none.
-                    if (e.PropertyName == nameof(IMeasurement.ScalarSources))
+                    if (e.PropertyName == nameof(IScalarMeasurement.ScalarSources))
                     {
                         RaisePropertyChanged(nameof(AvailableSources));
                         if (!AvailableSources.Contains(SelectedSource))
@@ -824,10 +824,10 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
             }
 
             var widgetBasePath = "";
-            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Default)
+            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Single)
             {
                 widgetBasePath = $"{feeder.MetaDataGuiPath}.Widgets.{UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGauge", "DO" + number.ToString())}";
-                UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, widgetBasePath, 1, GuiWidgetOrder.Specific, SelectedSource.DisplayNameStringId);
+                UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaData, widgetBasePath, 1, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId);
                 metaData.SetElement($"{widgetBasePath}.AlertAlarm.State.DS", dataSourceAlarmAlert);
                 metaData.SetElement($"{widgetBasePath}.AlertAlarm.Latched.DS", dataSourceLatchAlert);
                 metaData.SetElement($"{widgetBasePath}.AlertAlarm.Threshold.DS", HysteresisAlert1);
@@ -848,10 +848,10 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
                 metaData.SetElement($"{widgetBasePath}.Unit.C", SelectedSource.UnitId);
                 metaData.SetElement($"{widgetBasePath}.COK.DS", feeder.MeasurementNotOkBlockDataSource);
             }
-            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Digital2State)
+            if (SelectedSource.CurrentLinGaugeWidgetMode == NumericScalarSource.LinGaugeWidgetMode.Dual)
             {
                 widgetBasePath = $"{feeder.MetaDataGuiPath}.Widgets.{UIMetaDataPaths.GetWidgetName(SelectedSource.Name, "LinGaugeStatic", "DO" + number.ToString())}";
-                UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaData, widgetBasePath, 1, GuiWidgetOrder.Specific, SelectedSource.DisplayNameStringId);
+                UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaData, widgetBasePath, 1, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId);
                 metaData.SetElement($"{widgetBasePath}.MeasRangeMin.C", SelectedSource.RangeMin);
                 metaData.SetElement($"{widgetBasePath}.MeasRangeMax.C", SelectedSource.RangeMax);
                 metaData.SetElement($"{widgetBasePath}.Value.DS", SelectedSource.ValueSource);
@@ -1800,7 +1800,7 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 
                 // In mode operation the Output_2 list is hidden, so its check level is replaced by
                 // the errors reported for each mode.
-                CheckLevel params_level = OperatingModes.Any(o => o.CheckResultAvailable) ? CheckLevel.Error : CheckLevel.None;
+                CheckLevel params_level = OperatingModes.Any(o => o.CheckResultAvailable) ? CheckLevel.Error : CheckLevel.Ok;
 
                 CheckLevel = CheckResult.GetWorst(new CheckLevel[]
                 {
@@ -1822,7 +1822,7 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
             {
                 // A disabled function never reports errors, whatever the child lists contain.
                 if (!FunctionEnabled)
-                    return CheckLevel.None;
+                    return CheckLevel.Ok;
                 else
                     return base.CheckLevel;
             }

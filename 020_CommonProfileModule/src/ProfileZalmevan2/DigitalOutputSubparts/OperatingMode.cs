@@ -230,11 +230,11 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
                 {
                     // SelectedSource is dereferenced without a check, so it must be set whenever a
                     // parent exists.
-                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Rising)
+                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
                     {
                         thresholdLimit = Math.Abs(RangeMin - AlertAlarmThreshold);
                     }
-                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Falling)
+                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative)
                     {
                         thresholdLimit = Math.Abs(RangeMax - AlertAlarmThreshold);
                     }

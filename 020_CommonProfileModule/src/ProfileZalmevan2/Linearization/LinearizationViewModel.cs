@@ -80,7 +80,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
         #endregion
 
         /// <summary>Blockadresse</summary>
-        private AtgCommunication.BlockAddress _ba_MeasureDistStat;
+        private BlockAddress _ba_MeasureDistStat;
 
         private int _channelNumber;
 
@@ -140,7 +140,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
         /// <summary>
         /// ctor - wird für OVerview benötigt (!!)
         /// </summary>
-        public LinearizationViewModel(ISensorInput sensorInput) : this (1, ChannelEnum.Values, sensorInput, DefMaxEntries)
+        public LinearizationViewModel(ISensorInput sensorInput) : this (1, ChannelEnum.Channel1, sensorInput, DefMaxEntries)
         {
   
         }
@@ -293,7 +293,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
         {
             // The block address holds the channel number cast to a byte, and this must run after
             // _channelNumber is set.
-            _ba_MeasureDistStat = new AtgCommunication.BlockAddress(3, (byte)this.ChannelNumber, 0);
+            _ba_MeasureDistStat = new BlockAddress(3, (byte)this.ChannelNumber, 0);
         }
 
         public int ChannelNumber
@@ -382,7 +382,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
                     grpCtx => new LinearizationView() { DataContext = grpCtx },
                     this,
                     new DavGroupSummary(this, ".*")
-                        { Column = OverviewColumn.Left, Channel = MeasureChannel, Type = GroupType.Linearization },
+                        { Column = OverviewColumn.Input, Channel = MeasureChannel, Type = GroupType.LinearisationInput },
                     GetReportItems
                 )
             );

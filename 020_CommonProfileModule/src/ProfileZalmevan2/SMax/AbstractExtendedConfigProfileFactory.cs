@@ -1,14 +1,9 @@
-using WendyBaseInterface.WendyConfig;
-using WendyBaseInterface.WendyDialog;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.CommandControl;
 using CommonDeviceInterface;
-using CommonDeviceInterface.ApplicationState;
 using CommonDAVFramework.Attributes;
 using PelraVia.GeneratedCode;
 using System.Reflection;
 using BsonParser;
-using BsonParser.CodingTypes;
 using log4net;
 using CommonDAVFramework.Helper;
 using DravaRia.AtgCommunication;
@@ -16,8 +11,6 @@ using WendyBaseInterface.WendyProfile;
 using CommonServiceLocator;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonDeviceInterfaces.Exceptions;
-using CommonDeviceInterface.Services;
 
 namespace CommonProfileModule.ProfileZalmevan2.SMax
 {

@@ -39,9 +39,9 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
 
             WendyDavConfigGroup machineToToothGroup = new WendyDavConfigGroup(this,
                 "^Delta$", "^Delta_O$", @"CommonProfileModule", DisplayNameId,
-                OverviewColumn.NotInOverview,
-                ChannelEnum.Overview,
-                GroupType.GridGroup);
+                OverviewColumn.None,
+                ChannelEnum.ChannelComb,
+                GroupType.Undefined);
             _configGroups.Add(machineToToothGroup);
         }
 

@@ -140,7 +140,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             _configGroups = new List<ProfileConfigGroup>();
             // Group patterns use anchored regular expressions, so only the group named exactly
             // "Delta" is matched.
-            var deltaGroup = new WendyDavConfigGroup(this, "^Delta$", "^Delta_O$", "CommonProfileModule",DisplayNameId ,channelNumber:(ChannelEnum)feederMeasurement.ChannelNo, type: GroupType.UnIntegratable);
+            var deltaGroup = new WendyDavConfigGroup(this, "^Delta$", "^Delta_O$", "CommonProfileModule",DisplayNameId ,colIndex: OverviewColumn.None, channel:(ChannelEnum)feederMeasurement.ChannelNo, type: GroupType.Undefined);
             _configGroups.Add(deltaGroup);
         }
 
@@ -343,7 +343,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         {
             BsonDocument av = ProfileHelper.GetStatusMetaData(configContainer);
 
-            DeltaValueDetectionBlock deltaValueDetectionBlock = configContainer.GetBlock<DeltaValueDetectionBlock>(Address.Devices, feederMeasurement.ChannelNo);
+            DeltaValueDetectionBlock deltaValueDetectionBlock = configContainer.GetBlock<DeltaValueDetectionBlock>(BlockAddress.COMPONENT_DELTA_DETECTION_BLOCK, feederMeasurement.ChannelNo);
             // The block stores thousandths of an RPM. For example, 3200 RPM is stored as 3200000.
             // ReadFromContainer divides by 1000 to reverse this.
             deltaValueDetectionBlock.Maxtriggerrange = MaxTriggerRange * 1000;
@@ -355,15 +355,15 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             if (!IsActive)
                 return;
 
-            UInt32 speedAlarmId = feederMeasurement.ChannelNo == 1 ? EventIds.InputFeeder1DeltaRpm : EventIds.InputFeeder2DeltaRpm;
+            UInt32 speedAlarmId = feederMeasurement.ChannelNo == 1 ? EventIdHelper.SPEED_DELTA_RPM_CH1 : EventIdHelper.SPEED_DELTA_RPM_CH2;
 
             // Points the job's data capture slot for this alarm at the detection block's value, so
             // the event records the monitored value.
-            configContainer.GetBlock<DataCaptureEvt>(Address.Job, (byte)1).Datasource[EventIdHelper.GetIDEventIndex(speedAlarmId)] = deltaValueDetectionBlock.Address.GetValueAddr();
+            configContainer.GetBlock<DataCaptureEvt>((byte)97, (byte)1).Datasource[EventIdHelper.GetIDEventIndex(speedAlarmId)] = deltaValueDetectionBlock.Address.GetValueAddr(1);
 
             // Status source is the per-channel entry of the system status delta-detect array,
             // which is declared with 4 entries.
-            BlockDataSource eventsDs = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(new BlockAddress(Address.System, 1, 0), s => s._DeltaValueDetectStatus[feederMeasurement.ChannelNo], arraySize: (ushort)4);
+            BlockDataSource eventsDs = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(new BlockAddress(25, 1, 0), s => s._DeltaValueDetectStatus[feederMeasurement.ChannelNo - 1], 2, 1);
             av.SetElement(EventDataSourcePath + ".DS", eventsDs);
             av.SetElement(EventDataSourcePath + ".EVT", EventIdHelper.GetIDEventID(speedAlarmId));
 
@@ -404,10 +404,10 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
 
             var path = $"{MetaDataGuiPath}.Widgets.CurrentValues";
 
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(av, path, 2, GuiWidgetOrder._1000, "lblDeltaRPMTriggerValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(av, path, 2, GuiWidgetOrder.DELTA_RPM_VALUES, "lblDeltaRPMTriggerValues");
 
             BlockDataSource max = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(
-                new BlockAddress(Address.Speed, feederMeasurement.ChannelNo, 0),
+                new BlockAddress(32, feederMeasurement.ChannelNo, 0),
                 s => s._DeltaRPMTriggerMax);
 
             av.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblNextIncDeltaRPMTriggerValue");
@@ -421,7 +421,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             av.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_UNIT("1") + ".C", "unit_rotations_per_minute");
 
             BlockDataSource min = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(
-                new BlockAddress(Address.Speed, feederMeasurement.ChannelNo, 0),
+                new BlockAddress(32, feederMeasurement.ChannelNo, 0),
                 s => s._DeltaRPMTriggerMin);
 
             av.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_NAME("2") + ".TT", "lblNextDecDeltaRPMTriggerValue");
@@ -458,7 +458,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         /// </summary>
         public void ReadFromContainer(AtgContainer configContainer)
         {
-            DeltaValueDetectionBlock deltaValueDetectionBlock = configContainer.GetBlock<DeltaValueDetectionBlock>(Address.Devices, feederMeasurement.ChannelNo);
+            DeltaValueDetectionBlock deltaValueDetectionBlock = configContainer.GetBlock<DeltaValueDetectionBlock>(BlockAddress.COMPONENT_DELTA_DETECTION_BLOCK, feederMeasurement.ChannelNo);
             if (deltaValueDetectionBlock == null) return;
 
             MaxTriggerRange = deltaValueDetectionBlock.Maxtriggerrange / 1000;

@@ -11,7 +11,6 @@ using WendyProfileModule.Interfaces;
 using WendyProfileModule.Output;
 using CommonDeviceInterface.ComponentsDatabase;
 using BsonParser;
-using WendyProfileModule.Status;
 using PelraVia.DefaultDataDescriptions;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Common;
@@ -155,8 +154,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         protected override void WriteHelperMetaData(AtgContainer configContainer)
         {
             BsonDocument bo = ProfileHelper.GetStatusMetaData(configContainer);
-            BlockAddress ba_current = new BlockAddress((byte)WendyBlockNo.Status, 1, 0);
-            BlockAddress ba_last = new BlockAddress((byte)WendyBlockNo.Status, 2, 0);
+            BlockAddress ba_current = new BlockAddress((byte)32, 1, 0);
+            BlockAddress ba_last = new BlockAddress((byte)32, 2, 0);
             bo.SetElement("Helper.Speed.SensMax.1.DS",
                                        BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(
                                            ba_current, blk => blk._SensMax));
@@ -202,11 +201,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             switch (chNo)
             {
                 case 1:
-                    return ChannelEnum.Ch1;
+                    return ChannelEnum.Channel1;
                 case 2:
-                    return ChannelEnum.Ch2;
+                    return ChannelEnum.Channel2;
                 default:
-                    return ChannelEnum.None;
+                    return ChannelEnum.NoChannel;
             }
         }
 

@@ -61,7 +61,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             if (config is AbstractWendyConfig wendyConfig)
             {
                 // The profile name and version are read from Wam block, sub-block 1.
-                var basisInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)WendyBlockNo.Wam, (byte)1);
+                var basisInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)10, (byte)1);
                 if (basisInfo != null && basisInfo.PathExist("Profile.Name") &&
                     basisInfo.PathExist("Profile.Version"))
                 {

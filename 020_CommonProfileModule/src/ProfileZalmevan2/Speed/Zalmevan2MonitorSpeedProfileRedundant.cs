@@ -5,15 +5,10 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
-using CommonProfileModule.Profile.Group;
-using CommonProfileModule.Profile.Setup;
 using CommonProfileModule.Profile.Speed;
 using CommonServiceLocator;
 using CommonUIInterface;
-using CommonUIInterface.Dialoging;
-using CommonUIInterfaces.Dialoging;
 using CommonUIInterfaces.I18n;
-using DryIocAttributes;
 using Prism.Events;
 using Prism.Logging;
 using System;
@@ -21,10 +16,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using WendyBaseInterface.Config;
-using WendyProfileModule.Diagnose;
-using WendyProfileModule.FluxManagement;
-using WendyProfileModule.FluxManagement.Converter;
-using WendyProfileModule.FluxManagement.Event;
 using WendyProfileModule.Interfaces;
 using WendyProfileModule.Output;
 
@@ -107,7 +98,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         {
            
                 // Every channel number maps to the redundant channel value.
-                return ChannelEnum.Redundant;
+                return ChannelEnum.ChannelComb;
 
         }
 

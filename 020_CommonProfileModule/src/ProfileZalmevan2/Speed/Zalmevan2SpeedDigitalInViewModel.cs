@@ -17,7 +17,6 @@ using System.Windows;
 using ZalmevanBaseInterface;
 using WendyProfilModule.Groups;
 using WendyBaseInterface.Config;
-using WendyProfilModule.ProfileBase;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using WendyBaseInterface.WendyProfile;
@@ -58,24 +57,24 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         {
             // Sub-addresses start at 1; eighteen functions end at 18, well inside the byte range.
             byte index = 1;
-            _ba_FunctionAuthend = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionBypass = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetMaxSpeed1 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetMaxSpeed2 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetRotationalDirection = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionTestValue1Active = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionTestValue2Active = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionTestValue1Deactive = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionTestValue2Deactive = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetLatch1 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetLatch2 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetLatch4 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetLatch5 = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_FunctionResetLatchAll = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_SnapShot = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_EvtTrigger = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_ExternBlockingCh1Fct = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
-            _ba_ExternBlockingCh2Fct = new BlockAddress((byte) (int) WendyBlockNo.ExIn, index++, 1);
+            _ba_FunctionAuthend = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionBypass = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetMaxSpeed1 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetMaxSpeed2 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetRotationalDirection = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionTestValue1Active = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionTestValue2Active = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionTestValue1Deactive = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionTestValue2Deactive = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetLatch1 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetLatch2 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetLatch4 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetLatch5 = new BlockAddress((byte)14, index++, 1);
+            _ba_FunctionResetLatchAll = new BlockAddress((byte)14, index++, 1);
+            _ba_SnapShot = new BlockAddress((byte)14, index++, 1);
+            _ba_EvtTrigger = new BlockAddress((byte)14, index++, 1);
+            _ba_ExternBlockingCh1Fct = new BlockAddress((byte)14, index++, 1);
+            _ba_ExternBlockingCh2Fct = new BlockAddress((byte)14, index++, 1);
 
             // The all-zero address marks the "off" function, which is not tied to any ExIn entry.
             _ba_FunctionOff = new BlockAddress((byte) 0, (byte) 0, (short) 0);
@@ -88,7 +87,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
         protected override void AddExternalBlockingFunctions(ObservableCollection<WendyMonitorFunctionProperty> allFunctions)
         {
             _ExternBlockingFctCh1 =
-                new WendyMonitorFunctionProperty(FunctionId.BypassCh1, _ba_ExternBlockingCh1Fct, @"CommonProfileModule", @"lblBypassCh1");
+                new WendyMonitorFunctionProperty(FunctionId.BYPASS_CH1, _ba_ExternBlockingCh1Fct, @"CommonProfileModule", @"lblBypassCh1");
             // A weak event subscription with an empty property name, so the bypass handler runs on
             // any property change without this view model keeping the function alive.
             PropertyChangedEventManager.AddHandler(_ExternBlockingFctCh1, _bypass_PropertyChanged, string.Empty);
@@ -96,7 +95,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             ProfileFunctions.Ba_ExternBlockingFctCh1 = _ba_ExternBlockingCh1Fct;
 
             _ExternBlockingFctCh2 =
-                new WendyMonitorFunctionProperty(FunctionId.BypassCh2, _ba_ExternBlockingCh2Fct, @"CommonProfileModule", @"lblBypassCh2");
+                new WendyMonitorFunctionProperty(FunctionId.BYPASS_CH2, _ba_ExternBlockingCh2Fct, @"CommonProfileModule", @"lblBypassCh2");
             PropertyChangedEventManager.AddHandler(_ExternBlockingFctCh2, _bypass_PropertyChanged, string.Empty);
             allFunctions.Add(_ExternBlockingFctCh2);
             ProfileFunctions.Ba_ExternBlockingFctCh2 = _ba_ExternBlockingCh2Fct;

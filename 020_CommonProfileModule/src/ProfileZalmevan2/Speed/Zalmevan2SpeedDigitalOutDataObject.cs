@@ -2,7 +2,6 @@ using System;
 using CommonProfileModule.Profile.Speed;
 using WendyProfileModule;
 using CommonDAVFramework.Attributes;
-using WendyProfilModule.ProfileBase;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using WendyProfileModule.Output;

@@ -9,7 +9,6 @@ using CommonDeviceInterfaces.Device;
 using WendyProfileModule;
 using WendyProfileModule.Output;
 using WendyProfileModule.Interfaces;
-using GenericUIModule.Collections;
 
 namespace CommonProfileModule.ProfileZalmevan2.Speed
 {

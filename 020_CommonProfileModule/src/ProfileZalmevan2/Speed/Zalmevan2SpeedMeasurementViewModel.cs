@@ -1,7 +1,6 @@
 using WendyProfileModule;
 using System;
 using System.ComponentModel;
-using ZalmevanBaseInterface.ZalmevanConfig;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
@@ -11,16 +10,8 @@ using CommonDeviceInterface;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using DravaRia.AtgCommunication;
-using WendyBaseInterface.AtgCommunication;
-using CommonProfileModule.Widgets;
-using CommonProfileModule.Widgets.Generic;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.Enums;
-using WendyBaseInterface.WendyProfile.WendyJob;
-using WendyBaseInterface.Log;
-using ZalmevanMonitorModule.ModelDef;
-using CommonProfileModule.ProfileZalmevan2.SpeedWithBDS;
 using PelraVia.GeneratedCode;
 using CommonProfileModule.Profile.Speed;
 using static CommonProfileModule.Profile.Speed.AbstractSpeedMeasurementViewModel;
@@ -141,7 +132,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             // Offset tracking is written as enabled only in LID input mode; in any other mode the
             // block gets false even if the property is set, so a read-back can differ from what
             // the user ticked.
-            msx.Offstracking = Inputmode == InputModeSelect.LID && Offstracking;
+            msx.Offstracking = Inputmode == InputModeSelect.STATIC && Offstracking;
             msx.Glitchsuppression = Glitchsuppression;
 
             // The data source is taken from the feeder, not from a property; on read a mismatch
@@ -173,11 +164,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 {
                     switch (Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.PULSE_STATE:
-                            msx.Pulseoutfunction = ImpulseOutputSelect.PULSE_STATE;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            msx.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             break;
-                        case ImpulseOutputSelect.STATE:
-                            msx.Pulseoutfunction = ImpulseOutputSelect.STATE;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            msx.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             break;
                         // Any other function value leaves the block's existing Pulseoutfunction
                         // untouched.
@@ -189,11 +180,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 {
                     switch (Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.PULSE_STATE:
-                            msx.Pulseoutfunction = ImpulseOutputSelect.PULSE_STATE_NEGEDGE_ONLY;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            msx.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC;
                             break;
-                        case ImpulseOutputSelect.STATE:
-                            msx.Pulseoutfunction = ImpulseOutputSelect.STATE_NEGEDGE_ONLY;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            msx.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC;
                             break;
                         default:
                             break;
@@ -206,7 +197,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
 
             else
             {
-                msx.Inputedge = InputEdgeSelect.RISING_EDGE;
+                msx.Inputedge = InputEdgeSelect.POSITIVE_EDGE;
                 msx.Averaging = true;
                 // The default gap threshold depends on the sensor type: 30 for a magnetic pickup,
                 // otherwise the base default.
@@ -216,12 +207,12 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 msx.Transmissionratio = 0;
                 msx.Transmissionrationumerator = 1;
                 msx.Transmissionratiodenominator = 1;
-                msx.Prefrotdirection = WorkmodeSelect.NO_INVERSION;
-                msx.Resrotdirection = ResetRotationLevelSelect.LOW_LEVEL_NEXT_PULSE;
+                msx.Prefrotdirection = WorkmodeSelect.NORMAL;
+                msx.Resrotdirection = ResetRotationLevelSelect.LOW;
                 msx.Pulseoutactiv = true;
-                msx.Pulseoutfunction = ImpulseOutputSelect.PULSE_STATE;
+                msx.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                 msx.Peakvalueactiv = Peakvalueactiv;
-                msx.Pulseoutinvers = WorkmodeSelect.NO_INVERSION;
+                msx.Pulseoutinvers = WorkmodeSelect.NORMAL;
             }
         }
 
@@ -317,27 +308,27 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 // synchronization off; the plain values turn it on.
                 switch (msx.Pulseoutfunction)
                 {
-                    case ImpulseOutputSelect.PULSE_STATE:
+                    case ImpulseOutputSelect.N_PER_ROTATION:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.PULSE_STATE;
+                            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             ActivateAdvancedSynchronization = true;
                             break;
                         }
-                    case ImpulseOutputSelect.STATE:
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.STATE;
+                            Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             ActivateAdvancedSynchronization = true;
                             break;
                         }
-                    case ImpulseOutputSelect.PULSE_STATE_NEGEDGE_ONLY:
+                    case ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.PULSE_STATE;
+                            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             ActivateAdvancedSynchronization = false;
                             break;
                         }
-                    case ImpulseOutputSelect.STATE_NEGEDGE_ONLY:
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
                         {
-                            Pulseoutfunction = ImpulseOutputSelect.STATE;
+                            Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             ActivateAdvancedSynchronization = false;
                             break;
                         }
@@ -347,7 +338,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 // This test runs on Pulseoutinvers before it is read from the block, so the
                 // current inversion setting decides it. Advanced synchronization is also forced
                 // off for STATE output on wheels with more than one tooth.
-                if ((Pulseoutinvers == WorkmodeSelect.INVERSION) || ((Numberofteeth > 1) && (Pulseoutfunction == ImpulseOutputSelect.STATE)))
+                if ((Pulseoutinvers == WorkmodeSelect.INVERSE) || ((Numberofteeth > 1) && (Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)))
                 {
                     ActivateAdvancedSynchronization = false;
                 }
@@ -359,7 +350,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                 // throws and names the offending field.
                 if (!ProfileHelper.checkInactive())
                 {
-                    if (msx.Inputedge != InputEdgeSelect.RISING_EDGE)
+                    if (msx.Inputedge != InputEdgeSelect.POSITIVE_EDGE)
                         throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                     if (!msx.Averaging)
                         throw new ProfileConstandException("MeasureSpeedExt.Averaging");
@@ -375,15 +366,15 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                         throw new ProfileConstandException("MeasureSpeedExtExt.Transmissionrationumerator");
                     if (msx.Transmissionratiodenominator != 0x0001)
                         throw new ProfileConstandException("MeasureSpeedExt.Transmissionratiodenominator");
-                    if (msx.Prefrotdirection != WorkmodeSelect.NO_INVERSION)
+                    if (msx.Prefrotdirection != WorkmodeSelect.NORMAL)
                         throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
-                    if (msx.Resrotdirection != ResetRotationLevelSelect.LOW_LEVEL_NEXT_PULSE)
+                    if (msx.Resrotdirection != ResetRotationLevelSelect.LOW)
                         throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                     if (msx.Pulseoutactiv != true)
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
-                    if (msx.Pulseoutfunction != ImpulseOutputSelect.PULSE_STATE)
+                    if (msx.Pulseoutfunction != ImpulseOutputSelect.N_PER_ROTATION)
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
-                    if (msx.Pulseoutinvers != WorkmodeSelect.NO_INVERSION)
+                    if (msx.Pulseoutinvers != WorkmodeSelect.NORMAL)
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
                 }
 

@@ -29,15 +29,15 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
         protected override Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod> GetMPUValues(PelraVia.GeneratedCode.Sensor s)
         {
             MagneticPickupSensor mpu = SelectedSensor as MagneticPickupSensor;
-            s.Type = SensorType.MPUMagneticPickup;
+            s.Type = SensorType.MAGNETIC;
             return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(
-                SensorSupplySelect.UV0000mV,
+                SensorSupplySelect.DISABLED,
                 mpu.SensingCurrent, //mA
                 0.025f, //mV
                 8, //kHz
                 0.005f,
-                SensorUnits.HZ,
-                CheckMethod.NONE);
+                SensorUnits.NO_UNIT,
+                CheckMethod.OFF);
         }
     }
 }

@@ -122,10 +122,10 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             DataSources.Add(Measurement1);
             DataSources.Add(Measurement2);
 
-            diff = new DiffScalarMeasurement(Measurement1, Measurement2);
+            diff = new DiffScalarMeasurement(new IScalarMeasurement[]{Measurement1, Measurement2});
             DataSources.Add(diff);
 
-            rotdir = new RotationalDirectionBinaryMeasurement(Measurement1, Measurement2);
+            rotdir = new RotationalDirectionBinaryMeasurement(new IScalarMeasurement[]{Measurement1, Measurement2});
             DataSources.Add(rotdir);
 
             DataSources.Add(new ScalarMeasurementOff());
@@ -215,11 +215,11 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             switch (chNo)
             {
                 case 1:
-                    return ChannelEnum.Ch_1;
+                    return ChannelEnum.Channel1;
                 case 2:
-                    return ChannelEnum.Ch_2;
+                    return ChannelEnum.Channel2;
                 default:
-                    return ChannelEnum.ChNA;
+                    return ChannelEnum.NoChannel;
             }
         }
         #endregion

@@ -15,7 +15,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
 {
     /// <summary>
     /// Redundant variant of the profile. Both channels feed one redundant measurement, and every
-    /// channel maps to ChannelEnum.Redundant.
+    /// channel maps to ChannelEnum.ChannelComb.
     /// </summary>
     public class Zalmevan2MonitorSpeedHW8ProfileRedundant : Zalmevan2MonitorSpeedHW8Profile
     {
@@ -99,7 +99,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
 
         protected override ChannelEnum GetChannelEnumValue(int chNo)
         {
-            return ChannelEnum.Redundant;
+            return ChannelEnum.ChannelComb;
         }
 
         #endregion

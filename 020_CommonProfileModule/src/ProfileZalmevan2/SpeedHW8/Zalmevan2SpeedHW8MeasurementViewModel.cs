@@ -113,7 +113,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
         block.Lo_Tr_Thr_Limit = Lo_Tr_Thr_Limit;
 
         // advanced settings (not editable in configuration mode)
-        block.Offstracking = (Inputmode == InputModeSelect.IM_DIGITAL && Offstracking); // Offtracking only digital
+        block.Offstracking = (Inputmode == InputModeSelect.STATIC && Offstracking); // Offtracking only digital
         block.Glitchsuppression = Glitchsuppression;
         block.Datasource = _feeder.Source;
 
@@ -138,24 +138,24 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             // untouched.
             if (ActivateAdvancedSynchronization)
             {
-                if (Pulseoutfunction == ImpulseOutputSelect.IO_ZEROCROSSING)
+                if (Pulseoutfunction == ImpulseOutputSelect.N_PER_ROTATION)
                 {
-                    block.Pulseoutfunction = ImpulseOutputSelect.IO_ZEROCROSSING;
+                    block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                 }
-                else if (Pulseoutfunction == ImpulseOutputSelect.IO_PEAKVALUE)
+                else if (Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)
                 {
-                    block.Pulseoutfunction = ImpulseOutputSelect.IO_PEAKVALUE;
+                    block.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                 }
             }
             else
             {
-                if (Pulseoutfunction == ImpulseOutputSelect.IO_ZEROCROSSING)
+                if (Pulseoutfunction == ImpulseOutputSelect.N_PER_ROTATION)
                 {
-                    block.Pulseoutfunction = ImpulseOutputSelect.IO_ZEROCROSSING_WITH_ENVELOPE;
+                    block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC;
                 }
-                else if (Pulseoutfunction == ImpulseOutputSelect.IO_PEAKVALUE)
+                else if (Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)
                 {
-                    block.Pulseoutfunction = ImpulseOutputSelect.IO_PEAKVALUE_WITH_ENVELOPE;
+                    block.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC;
                 }
             }
             block.Peakvalueactiv = Peakvalueactiv;
@@ -166,7 +166,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             // These fixed values must stay equal to the constants that
             // ReadMeasureSpeedFromContainer checks, or reading back a configuration written
             // without custom settings throws ProfileConstandException.
-            block.Inputedge = InputEdgeSelect.IE_POSITIVE;
+            block.Inputedge = InputEdgeSelect.POSITIVE_EDGE;
             block.Averaging = true;
             block.Gap_Thr_Limit = GetDefaultGapThreshold();
             block.Accdampingtime = 0.1;
@@ -174,12 +174,12 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             block.Transmissionratio = 0.0;
             block.Transmissionrationumerator = 1;
             block.Transmissionratiodenominator = 1;
-            block.Prefrotdirection = WorkmodeSelect.WM_POSITIVE;
-            block.Resrotdirection = ResetRotationLevelSelect.RR_BELOWLOWERTHRESHOLD;
+            block.Prefrotdirection = WorkmodeSelect.NORMAL;
+            block.Resrotdirection = ResetRotationLevelSelect.LOW;
             block.Pulseoutactiv = true;
-            block.Pulseoutfunction = ImpulseOutputSelect.IO_ZEROCROSSING;
+            block.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
             block.Peakvalueactiv = Peakvalueactiv;
-            block.Pulseoutinvers = WorkmodeSelect.WM_POSITIVE;
+            block.Pulseoutinvers = WorkmodeSelect.NORMAL;
         }
 
     }
@@ -282,26 +282,26 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             // round-trips the pair.
             switch (block.Pulseoutfunction)
             {
-                case ImpulseOutputSelect.IO_ZEROCROSSING:
-                    Pulseoutfunction = ImpulseOutputSelect.IO_ZEROCROSSING;
+                case ImpulseOutputSelect.N_PER_ROTATION:
+                    Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                     ActivateAdvancedSynchronization = true;
                     break;
-                case ImpulseOutputSelect.IO_PEAKVALUE:
-                    Pulseoutfunction = ImpulseOutputSelect.IO_PEAKVALUE;
+                case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                    Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                     ActivateAdvancedSynchronization = true;
                     break;
-                case ImpulseOutputSelect.IO_ZEROCROSSING_WITH_ENVELOPE:
-                    Pulseoutfunction = ImpulseOutputSelect.IO_ZEROCROSSING;
+                case ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
+                    Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                     ActivateAdvancedSynchronization = false;
                     break;
-                case ImpulseOutputSelect.IO_PEAKVALUE_WITH_ENVELOPE:
-                    Pulseoutfunction = ImpulseOutputSelect.IO_PEAKVALUE;
+                case ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
+                    Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                     ActivateAdvancedSynchronization = false;
                     break;
             }
             // Advanced synchronization is forced off for inverted pulse output, and for peak value
             // output on more than one tooth, even if the stored function was a non-envelope one.
-            if (block.Pulseoutinvers == WorkmodeSelect.WM_NEGATIVE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.IO_PEAKVALUE))
+            if (block.Pulseoutinvers == WorkmodeSelect.INVERSE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
             {
                 ActivateAdvancedSynchronization = false;
             }
@@ -314,7 +314,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
             // match exactly; the check is skipped when ProfileHelper.checkInactive() returns true.
             if (!ProfileHelper.checkInactive())
             {
-                if (block.Inputedge != InputEdgeSelect.IE_POSITIVE)
+                if (block.Inputedge != InputEdgeSelect.POSITIVE_EDGE)
                     throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                 if (block.Averaging != true)
                     throw new ProfileConstandException("MeasureSpeedExt.Averaging");
@@ -330,15 +330,15 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
                     throw new ProfileConstandException("MeasureSpeedExtExt.Transmissionrationumerator");
                 if (block.Transmissionratiodenominator != 1)
                     throw new ProfileConstandException("MeasureSpeedExt.Transmissionratiodenominator");
-                if (block.Prefrotdirection != WorkmodeSelect.WM_POSITIVE)
+                if (block.Prefrotdirection != WorkmodeSelect.NORMAL)
                     throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
-                if (block.Resrotdirection != ResetRotationLevelSelect.RR_BELOWLOWERTHRESHOLD)
+                if (block.Resrotdirection != ResetRotationLevelSelect.LOW)
                     throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                 if (block.Pulseoutactiv != true)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
-                if (block.Pulseoutfunction != ImpulseOutputSelect.IO_ZEROCROSSING)
+                if (block.Pulseoutfunction != ImpulseOutputSelect.N_PER_ROTATION)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
-                if (block.Pulseoutinvers != WorkmodeSelect.WM_POSITIVE)
+                if (block.Pulseoutinvers != WorkmodeSelect.NORMAL)
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
             }
         }

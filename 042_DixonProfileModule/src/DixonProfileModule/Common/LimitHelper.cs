@@ -1,10 +1,8 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using BsonParser;
-using BsonParser.DataAccess;
 using CommonDeviceInterface.Profile;
 using DixonBaseInterface;
 using GenericUIModule.WidgetDescription;
-using GenericUIModule.WidgetDescription.Generic;
 using PelraVia;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
@@ -36,10 +34,10 @@ namespace DixonProfileModule.Common
                 return;
             
             String flagPath = UIMetaDataPaths.LimitFlagsWidgetPath(guiPath, "Multiplier");
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagPath, 1, GuiWidgetOrder.LimitDriftCompensation, "lblLimitLevelMultiplier");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagPath, 1, GuiWidgetOrder.LIMIT, "lblLimitLevelMultiplier");
             int funcRefIndex = referenceBlock.Index - 1;
             FunctionStateConst funcState = new FunctionStateConst();
-            BlockAddress functionStatusAddress = new BlockAddress(BlockType.SystemStatus, FunctionState.STATUS_BLOCK_NUMBER); 
+            BlockAddress functionStatusAddress = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1); 
             // The lambda captures funcRefIndex, so the status word is picked when the data source
             // reads the block, not now; the slot index comes from the block index minus one, e.g.
             // block index 3 reads _FunctionStatus[2], and index 0 would give -1.
@@ -77,7 +75,7 @@ namespace DixonProfileModule.Common
         public static void SetMetaDataLimitSuppression(BsonDocument bson, string guiPath, ChannelEnum measureChannel, int channelNumber, BlockDataSource supprActiveDataSource, string lblFlagName, string flagParameter = null, bool addNotification = true, int UIOrderOffset = 0)
         {
             String flagPath = UIMetaDataPaths.LimitFlagsWidgetPath(guiPath, "Suppression");
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagPath, 1, GuiWidgetOrder.LimitSuppression, "lblLimitSuppression");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagPath, 1, GuiWidgetOrder.LIMIT, "lblLimitSuppression");
             // Unlike the multiplier key, this key has an underscore after the prefix; keys already
             // stored in profiles depend on the exact text.
             flagPath = flagPath + ".Flags." + "LimitSuppression_" + (flagParameter == null ? lblFlagName : lblFlagName + flagParameter) + ".";

@@ -10,7 +10,6 @@ using CommonUIInterface.Extensions;
 using WendyProfileModule;
 using GenericUIModule.WidgetDescription;
 using System.Reflection;
-using GenericUIModule.WidgetDescription._BasicTypes;
 
 namespace DixonProfileModule.Common
 {
@@ -77,7 +76,7 @@ namespace DixonProfileModule.Common
                 // The duplicate check runs only while active. While inactive, a second call for
                 // the same address and state overwrites the .LL/.CH/.EVT values and still raises
                 // the counter.
-                if (bson.PathExist(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState)))
+                if (bson.PathExist(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState, "")))
                 {
                     throw new Exception("Trying to set BSON for this address a second time");
                 }
@@ -85,8 +84,8 @@ namespace DixonProfileModule.Common
 
             // EventInfo.NUM counts the mapping entries written. It starts at 0 when missing, so
             // the first event sets it to 1, and it is raised once per call, duplicates included.
-            int val = bson.GetElementValueOrFallback<int>(UIMetaDataPaths.EventMappingEntryPath("EventInfo")+".NUM", 0) + 1;
-            bson.SetElement(UIMetaDataPaths.EventMappingEntryPath("EventInfo") + ".NUM", val);
+            int val = bson.GetElementValueOrFallback<int>(UIMetaDataPaths.EVENT_INFO_NUM_PATH, 0) + 1;
+            bson.SetElement(UIMetaDataPaths.EVENT_INFO_NUM_PATH, val);
 
             bson.SetElement(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState, ".LL"), (byte)logLevel);
             bson.SetElement(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState, ".CH"), (byte)channelNo);
@@ -120,122 +119,122 @@ namespace DixonProfileModule.Common
             // EntryNo, Level, Channel, EventId
             // Block Address is 99[01][NoOfEntry]
 
-            AddProfileIndependEvent(bson, 1, 3, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 1, 3, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_NOK_ENTERED.Id);
             // An ENTERED/LEFT pair shares one entry number and is told apart by eventState.
             // Reusing an entry number with the same state throws while active.
-            AddProfileIndependEvent(bson, 1, 2, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 1, 2, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 2, 3, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_NOK_ENTERED.Id);
-            AddProfileIndependEvent(bson, 2, 2, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 2, 3, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 2, 2, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 3, 3, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_DC_NOK_ENTERED.Id);
-            AddProfileIndependEvent(bson, 3, 2, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_DC_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 3, 3, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_DC_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 3, 2, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_DC_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 4, 3, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_DC_NOK_ENTERED.Id);
-            AddProfileIndependEvent(bson, 4, 2, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_DC_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 4, 3, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_DC_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 4, 2, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_DC_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 5, 3, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_AC_NOK_ENTERED.Id);
-            AddProfileIndependEvent(bson, 5, 2, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_AC_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 5, 3, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_AC_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 5, 2, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_AC_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 6, 3, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_AC_NOK_ENTERED.Id);
-            AddProfileIndependEvent(bson, 6, 2, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_AC_NOK_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 6, 3, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_AC_NOK_ENTERED.Id);
+            AddProfileIndependEvent(bson, 6, 2, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_AC_NOK_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 7, 2, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_AC_NOK_DELAY_ENTERED.Id);
-            AddProfileIndependEvent(bson, 7, 2, LogChannelType.Channel_1, LogEventDefs.UM_SENSOR1_AC_NOK_DELAY_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 7, 2, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_AC_NOK_DELAY_ENTERED.Id);
+            AddProfileIndependEvent(bson, 7, 2, LogChannelType.Channel1, LogEventDefs.UM_SENSOR1_AC_NOK_DELAY_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 8, 2, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_AC_NOK_DELAY_ENTERED.Id);
-            AddProfileIndependEvent(bson, 8, 2, LogChannelType.Channel_2, LogEventDefs.UM_SENSOR2_AC_NOK_DELAY_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 8, 2, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_AC_NOK_DELAY_ENTERED.Id);
+            AddProfileIndependEvent(bson, 8, 2, LogChannelType.Channel2, LogEventDefs.UM_SENSOR2_AC_NOK_DELAY_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 9, 5, LogChannelType.Channel_None, LogEventDefs.UM_TEMPERATURE_DANGER_ENTERED.Id);
-            AddProfileIndependEvent(bson, 9, 2, LogChannelType.Channel_None, LogEventDefs.UM_TEMPERATURE_DANGER_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 9, 5, LogChannelType.NA, LogEventDefs.UM_TEMPERATURE_DANGER_ENTERED.Id);
+            AddProfileIndependEvent(bson, 9, 2, LogChannelType.NA, LogEventDefs.UM_TEMPERATURE_DANGER_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 10, 3, LogChannelType.Channel_None, LogEventDefs.UM_TEMPERATURE_ALERT_ENTERED.Id);
-            AddProfileIndependEvent(bson, 10, 2, LogChannelType.Channel_None, LogEventDefs.UM_TEMPERATURE_ALERT_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 10, 3, LogChannelType.NA, LogEventDefs.UM_TEMPERATURE_ALERT_ENTERED.Id);
+            AddProfileIndependEvent(bson, 10, 2, LogChannelType.NA, LogEventDefs.UM_TEMPERATURE_ALERT_LEFT.Id, LogEvtState.LEFT);
 
             // Entry numbers are not contiguous; gaps such as 11, 12 and 14 to 24 are simply not
             // registered here. Any new event needs an entry number and state combination not used
             // elsewhere in this method.
-            AddProfileIndependEvent(bson, 13, 3, LogChannelType.Channel_None, LogEventDefs.UM_CARD_BYPASS_ACTIVATED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 13, 3, LogChannelType.Channel_None, LogEventDefs.UM_CARD_BYPASS_DEACTIVATED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 13, 3, LogChannelType.NA, LogEventDefs.UM_CARD_BYPASS_ACTIVATED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 13, 3, LogChannelType.NA, LogEventDefs.UM_CARD_BYPASS_DEACTIVATED.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 25, 3, LogChannelType.Channel_None, LogEventDefs.UM_BYPASS_DO1TO3_ACTIVATED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 25, 3, LogChannelType.Channel_None, LogEventDefs.UM_BYPASS_DO1TO3_DEACTIVATED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 25, 3, LogChannelType.NA, LogEventDefs.UM_BYPASS_DO1TO3_ACTIVATED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 25, 3, LogChannelType.NA, LogEventDefs.UM_BYPASS_DO1TO3_DEACTIVATED.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 26, 3, LogChannelType.Channel_None, LogEventDefs.UM_BYPASS_DO4TO6_ACTIVATED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 26, 3, LogChannelType.Channel_None, LogEventDefs.UM_BYPASS_DO4TO6_DEACTIVATED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 26, 3, LogChannelType.NA, LogEventDefs.UM_BYPASS_DO4TO6_ACTIVATED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 26, 3, LogChannelType.NA, LogEventDefs.UM_BYPASS_DO4TO6_DEACTIVATED.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 33, 3, LogChannelType.Channel_None, LogEventDefs.UM_CARD_STARTS_UP.Id);
-            AddProfileIndependEvent(bson, 33, 2, LogChannelType.Channel_None, LogEventDefs.UM_CARD_STARTED_UP.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 33, 3, LogChannelType.NA, LogEventDefs.UM_CARD_STARTS_UP.Id);
+            AddProfileIndependEvent(bson, 33, 2, LogChannelType.NA, LogEventDefs.UM_CARD_STARTED_UP.Id, LogEvtState.LEFT);
             // TRIGGERED events have a single state, so the entry number holds just one mapping.
-            AddProfileIndependEvent(bson, 34, 2, LogChannelType.Channel_None, LogEventDefs.UM_CARD_WARMSTART.Id, LogEvtState.TRIGGERED);
-            AddProfileIndependEvent(bson, 35, 3, LogChannelType.Channel_None, LogEventDefs.UM_CARD_REBOOTS.Id, LogEvtState.TRIGGERED);
-            AddProfileIndependEvent(bson, 36, 5, LogChannelType.Channel_None, LogEventDefs.UM_CONFIGURATION_FAILURE.Id);
-            AddProfileIndependEvent(bson, 37, 2, LogChannelType.Channel_None, LogEventDefs.UM_ADDRESS_RESOLUTION_ASSIGNED.Id);
-            AddProfileIndependEvent(bson, 37, 5, LogChannelType.Channel_None, LogEventDefs.UM_ADDRESS_RESOLUTION_NOT_ASSIGNED.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 38, 2, LogChannelType.Channel_None, LogEventDefs.UM_COMMUNICATION_WITH_CC_ESTABLISHED.Id);
-            AddProfileIndependEvent(bson, 38, 2, LogChannelType.Channel_None, LogEventDefs.UM_COMMUNICATION_WITH_CC_LOST.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 39, 2, LogChannelType.Channel_None, LogEventDefs.UM_CRC_ERROR.Id, LogEvtState.TRIGGERED);
-            AddProfileIndependEvent(bson,41, 2, LogChannelType.Channel_None, LogEventDefs.UM_CARD_CONFIGURED_AND_REBOOTED.Id, LogEvtState.TRIGGERED);
-            AddProfileIndependEvent(bson, 42, 2, LogChannelType.Channel_None, LogEventDefs.UM_UPDATE_CONFIGURATION_WITHOUT_REBOOT.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 34, 2, LogChannelType.NA, LogEventDefs.UM_CARD_WARMSTART.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 35, 3, LogChannelType.NA, LogEventDefs.UM_CARD_REBOOTS.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 36, 5, LogChannelType.NA, LogEventDefs.UM_CONFIGURATION_FAILURE.Id);
+            AddProfileIndependEvent(bson, 37, 2, LogChannelType.NA, LogEventDefs.UM_ADDRESS_RESOLUTION_ASSIGNED.Id);
+            AddProfileIndependEvent(bson, 37, 5, LogChannelType.NA, LogEventDefs.UM_ADDRESS_RESOLUTION_NOT_ASSIGNED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 38, 2, LogChannelType.NA, LogEventDefs.UM_COMMUNICATION_WITH_CC_ESTABLISHED.Id);
+            AddProfileIndependEvent(bson, 38, 2, LogChannelType.NA, LogEventDefs.UM_COMMUNICATION_WITH_CC_LOST.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 39, 2, LogChannelType.NA, LogEventDefs.UM_CRC_ERROR.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson,41, 2, LogChannelType.NA, LogEventDefs.UM_CARD_CONFIGURED_AND_REBOOTED.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 42, 2, LogChannelType.NA, LogEventDefs.UM_UPDATE_CONFIGURATION_WITHOUT_REBOOT.Id, LogEvtState.TRIGGERED);
 
-            AddProfileIndependEvent(bson, 43, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_MINMAX_CH1_ENTERED.Id);
-            AddProfileIndependEvent(bson, 43, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_MINMAX_CH1_LEFT.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 44, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_MINMAX_CH2_ENTERED.Id);
-            AddProfileIndependEvent(bson, 44, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_MINMAX_CH2_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 43, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_MINMAX_CH1_ENTERED.Id);
+            AddProfileIndependEvent(bson, 43, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_MINMAX_CH1_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 44, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_MINMAX_CH2_ENTERED.Id);
+            AddProfileIndependEvent(bson, 44, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_MINMAX_CH2_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 45, 5, LogChannelType.Channel_None, LogEventDefs.UM_EEPROM_MEMORY_FAILURE.Id, LogEvtState.TRIGGERED);
-            AddProfileIndependEvent(bson, 46, 5, LogChannelType.Channel_None, LogEventDefs.UM_ADC_ERROR.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 45, 5, LogChannelType.NA, LogEventDefs.UM_EEPROM_MEMORY_FAILURE.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 46, 5, LogChannelType.NA, LogEventDefs.UM_ADC_ERROR.Id, LogEvtState.TRIGGERED);
 
-            AddProfileIndependEvent(bson, 47, 3, LogChannelType.Channel_None, LogEventDefs.UM_SIMULATION_MODE_ACTIVATED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 47, 3, LogChannelType.Channel_None, LogEventDefs.UM_SIMULATION_MODE_DEACTIVED.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 48, 3, LogChannelType.Channel_None, LogEventDefs.UM_SOFTWARE_SWITCH_ACTIVATED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 48, 3, LogChannelType.Channel_None, LogEventDefs.UM_SOFTWARE_SWITCH_DEACTIVED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 47, 3, LogChannelType.NA, LogEventDefs.UM_SIMULATION_MODE_ACTIVATED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 47, 3, LogChannelType.NA, LogEventDefs.UM_SIMULATION_MODE_DEACTIVED.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 48, 3, LogChannelType.NA, LogEventDefs.UM_SOFTWARE_SWITCH_ACTIVATED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 48, 3, LogChannelType.NA, LogEventDefs.UM_SOFTWARE_SWITCH_DEACTIVED.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 51, 2, LogChannelType.Channel_1, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH1_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 51, 3, LogChannelType.Channel_1, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH1_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 51, 2, LogChannelType.Channel1, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH1_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 51, 3, LogChannelType.Channel1, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH1_LEFT.Id, LogEvtState.LEFT);
             // Entry 60 sits out of numeric order beside 51. Only uniqueness of entry number and
             // state matters, because the calls can run in any order; NUM is just a count.
-            AddProfileIndependEvent(bson, 60, 2, LogChannelType.Channel_2, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH2_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 60, 3, LogChannelType.Channel_2, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH2_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 60, 2, LogChannelType.Channel2, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH2_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 60, 3, LogChannelType.Channel2, LogEventDefs.UM_KEY_TRIGGERED_MODE_CH2_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 52, 2, LogChannelType.Channel_None, LogEventDefs.UM_DATALOG_REQUEST_EVENT.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 52, 2, LogChannelType.NA, LogEventDefs.UM_DATALOG_REQUEST_EVENT.Id, LogEvtState.TRIGGERED);
 
-            AddProfileIndependEvent(bson, 56, 3, LogChannelType.Channel_None, LogEventDefs.UM_ENTER_SPEED_REDUNDANT_SECONDARY_CHANNEL.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 56, 3, LogChannelType.Channel_None, LogEventDefs.UM_LEFT_SPEED_REDUNDANT_SECONDARY_CHANNEL.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 56, 3, LogChannelType.NA, LogEventDefs.UM_ENTER_SPEED_REDUNDANT_SECONDARY_CHANNEL.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 56, 3, LogChannelType.NA, LogEventDefs.UM_LEFT_SPEED_REDUNDANT_SECONDARY_CHANNEL.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 57, 3, LogChannelType.Channel_None, LogEventDefs.UM_RESET_ROTATION_DIRECTION_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 57, 3, LogChannelType.Channel_None, LogEventDefs.UM_RESET_ROTATION_DIRECTION_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 57, 3, LogChannelType.NA, LogEventDefs.UM_RESET_ROTATION_DIRECTION_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 57, 3, LogChannelType.NA, LogEventDefs.UM_RESET_ROTATION_DIRECTION_LEFT.Id, LogEvtState.LEFT);
 
             // Entry 40 is registered after the higher entries. Call order has no effect on the
             // stored result.
-            AddProfileIndependEvent(bson, 40, 3, LogChannelType.Channel_None, LogEventDefs.UM_SOFTWARE_INPUT_OUT_OF_RANGE.Id, LogEvtState.TRIGGERED);
+            AddProfileIndependEvent(bson, 40, 3, LogChannelType.NA, LogEventDefs.UM_SOFTWARE_INPUT_OUT_OF_RANGE.Id, LogEvtState.TRIGGERED);
 
             // Both branches use entries 49 and 50, so exactly one of the two sets may be
             // registered. Registering both would hit the duplicate check.
             if (resetLatchSeperateForeachDigitalOutput)
             {
-                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO1_ENTERED.Id, LogEvtState.ENTERED);
-                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO1_LEFT.Id, LogEvtState.LEFT);
-                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO2_ENTERED.Id, LogEvtState.ENTERED);
-                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO2_LEFT.Id, LogEvtState.LEFT);
+                AddProfileIndependEvent(bson, 49, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO1_ENTERED.Id, LogEvtState.ENTERED);
+                AddProfileIndependEvent(bson, 49, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO1_LEFT.Id, LogEvtState.LEFT);
+                AddProfileIndependEvent(bson, 50, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO2_ENTERED.Id, LogEvtState.ENTERED);
+                AddProfileIndependEvent(bson, 50, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO2_LEFT.Id, LogEvtState.LEFT);
             }
             else
             {
-                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_LATCH_CH1_ENTERED.Id, LogEvtState.ENTERED);
-                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_LATCH_CH1_LEFT.Id, LogEvtState.LEFT);
-                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_LATCH_CH2_ENTERED.Id, LogEvtState.ENTERED);
-                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_LATCH_CH2_LEFT.Id, LogEvtState.LEFT);
+                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_LATCH_CH1_ENTERED.Id, LogEvtState.ENTERED);
+                AddProfileIndependEvent(bson, 49, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_LATCH_CH1_LEFT.Id, LogEvtState.LEFT);
+                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_LATCH_CH2_ENTERED.Id, LogEvtState.ENTERED);
+                AddProfileIndependEvent(bson, 50, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_LATCH_CH2_LEFT.Id, LogEvtState.LEFT);
             }
 
-            AddProfileIndependEvent(bson, 58, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO4_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 58, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO4_LEFT.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 59, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO5_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 59, 3, LogChannelType.Channel_DigitalOutput, LogEventDefs.UM_RESET_LATCH_DO5_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 58, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO4_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 58, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO4_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 59, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO5_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 59, 3, LogChannelType.ChannelVarious, LogEventDefs.UM_RESET_LATCH_DO5_LEFT.Id, LogEvtState.LEFT);
 
-            AddProfileIndependEvent(bson, 61, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_LATCH_COK_1_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 61, 3, LogChannelType.Channel_1, LogEventDefs.UM_RESET_LATCH_COK_1_LEFT.Id, LogEvtState.LEFT);
-            AddProfileIndependEvent(bson, 62, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_LATCH_COK_2_ENTERED.Id, LogEvtState.ENTERED);
-            AddProfileIndependEvent(bson, 62, 3, LogChannelType.Channel_2, LogEventDefs.UM_RESET_LATCH_COK_2_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 61, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_LATCH_COK_1_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 61, 3, LogChannelType.Channel1, LogEventDefs.UM_RESET_LATCH_COK_1_LEFT.Id, LogEvtState.LEFT);
+            AddProfileIndependEvent(bson, 62, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_LATCH_COK_2_ENTERED.Id, LogEvtState.ENTERED);
+            AddProfileIndependEvent(bson, 62, 3, LogChannelType.Channel2, LogEventDefs.UM_RESET_LATCH_COK_2_LEFT.Id, LogEvtState.LEFT);
         }
 
         public static void AddProfileIndependEvent(BsonDocument bson, byte entryNo, byte logLevel, LogChannelType channelNo, ushort eventId, LogEvtState eventState = LogEvtState.ENTERED, ushort errorId = 0)

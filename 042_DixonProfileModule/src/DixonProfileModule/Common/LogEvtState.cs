@@ -8,6 +8,14 @@ namespace DixonProfileModule.Common
         UNDEFINED = 0,
         ENTERED = 1,
         LEFT = 2,
-        TRIGGERED = 3
+        TRIGGERED = 3,
+
+        /// <summary>
+        /// Names under which the relay card's events (044 LogEvtHelperRc) give the states above: an
+        /// event raised (Set), cleared again (Cleared) or a one-shot event (Event).
+        /// </summary>
+        Set = ENTERED,
+        Cleared = LEFT,
+        Event = TRIGGERED
     }
 }

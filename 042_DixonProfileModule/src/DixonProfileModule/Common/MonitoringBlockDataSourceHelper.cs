@@ -45,22 +45,22 @@ namespace DixonProfileModule.Common
         {
             // The same index picks both the block and the entry, so block number and entry must
             // come from one index.
-            return CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._UpperLimitValue);
+            return PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._UpperLimitValue);
         }
 
         public static BlockDataSource CreateUpperHysteresisValueBDS(int index)
         {
-            return CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._UpperHysteresisValue);
+            return PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._UpperHysteresisValue);
         }
 
         public static BlockDataSource CreateLowerLimitValueBDS(int index)
         {
-            return CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._LowerLimitValue);
+            return PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._LowerLimitValue);
         }
 
         public static BlockDataSource CreateLowerHysteresisValueBDS(int index)
         {
-            return CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._LowerHysteresisValue);
+            return PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ThresholdValueBlock, float>(new BlockAddress(51, GetThresholdValueBlockIndex(index), 0), blk => blk._ThresholdSettings[(index - 1) % 40]._LowerHysteresisValue);
         }
     }
 }

@@ -142,7 +142,7 @@ namespace DixonProfileModule.Modbus
             node.MapUid($"{channelText}{prefix}7.Value", x => set.UMCardAnalysisDataRange.AddFloat32Mapping((ushort)(24 + (channel - 1) * 2), x, 1, 0));
             node.MapUid($"{channelText}{prefix}8.Value", x => set.UMCardAnalysisDataRange.AddFloat32Mapping((ushort)(28 + (channel - 1) * 2), x, 1, 0));
             // Both channels write register 0, and only destinationBit separates the two bytes.
-            node.MapUid($"{channelText}PhysicalQuantity", x => set.UMCardAnalysisPhysicalQuantityDataRange.AddUInt8Mapping((ushort)0, x, 1, 0, destinationBit));
+            node.MapUid($"{channelText}PhysicalQuantity", x => set.UMCardAnalysisPhysicalQuantityDataRange.AddUInt8Mapping((ushort)0, x, 1f, 0f, destinationBit));
             #endregion
         }
     }

@@ -97,7 +97,7 @@ namespace DixonProfileModule.Modbus
             node.MapUid(Add + "MeasureResultValid", x => set.BasicCardRange.AddBooleanMapping((ushort)(offsetAdd2 + 41), x, 0));
             // Shares register 0 of the physical quantity range; devnode 0 or 8 keeps the two
             // channels apart inside that register.
-            node.MapUid(Add + "Measurement.PhysicalQuantity", x => set.UMCardMeasurementPhysicalQuantityDataRange.AddUInt8Mapping(0, x, 1, 0, devnode));
+            node.MapUid(Add + "Measurement.PhysicalQuantity", x => set.UMCardMeasurementPhysicalQuantityDataRange.AddUInt8Mapping(0, x, 1f, 0f, devnode));
             // Second pass maps the same values into ranges shared by both channels, where each
             // channel owns a fixed slot rather than an offset block.
             switch (channel)

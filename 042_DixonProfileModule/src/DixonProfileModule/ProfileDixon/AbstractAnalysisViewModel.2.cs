@@ -11,7 +11,6 @@ namespace DixonProfileModule.ProfileDixon
 	public abstract partial class AbstractAnalysisViewModel: BindableBase, IResetCustomSetting
     {
 		#region Debug & Analyze Properties -----------------------------------
-		private float _band3RangeMax;
 
         [DisplayName("lblBand3Max")]
         [Group("OrderAnalysis")]
@@ -32,7 +31,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band4RangeMin;
 
         [DisplayName("lblBand4Min")]
         [Group("OrderAnalysis")]
@@ -50,7 +48,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band4RangeMax;
 
         [DisplayName("lblBand4Max")]
         [Group("OrderAnalysis")]
@@ -68,7 +65,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band5RangeMin;
 
         [DisplayName("lblBand5Min")]
         [Group("OrderAnalysis")]
@@ -86,7 +82,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band5RangeMax;
 
         [DisplayName("lblBand5Max")]
         [Group("OrderAnalysis")]
@@ -104,7 +99,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band6RangeMin;
 
         [DisplayName("lblBand6Min")]
         [Group("OrderAnalysis")]
@@ -122,7 +116,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band6RangeMax;
 
         [DisplayName("lblBand6Max")]
         [Group("OrderAnalysis")]
@@ -140,7 +133,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band7RangeMin;
 
         [DisplayName("lblBand7Min")]
         [Group("OrderAnalysis")]
@@ -158,7 +150,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band7RangeMax;
 
         [DisplayName("lblBand7Max")]
         [Group("OrderAnalysis")]
@@ -176,7 +167,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band8RangeMin;
 
         [DisplayName("lblBand8Min")]
         [Group("OrderAnalysis")]
@@ -194,7 +184,6 @@ namespace DixonProfileModule.ProfileDixon
                 this.RaisePropertyChanged();
             }
         }
-        private float _band8RangeMax;
 
         [DisplayName("lblBand8Max")]
         [Group("OrderAnalysis")]
@@ -412,11 +401,6 @@ namespace DixonProfileModule.ProfileDixon
 
 		#region Energy In orders analysis
 
-		/// <summary>
-		/// This is read only through the property below. Nothing in this part of the class assigns
-		/// it, so it stays null unless it is set elsewhere in the class.
-		/// </summary>
-		private IEnumerable<Order> _ordersInclDisabled;
 		public IEnumerable<Order> OrdersInclDisabled
 		{
 			// This is the selection source for every band order field, through the Selection
@@ -474,7 +458,6 @@ namespace DixonProfileModule.ProfileDixon
 			get { return this.Band8OrderMin != null && this.Band8OrderMax != null && this.Band8OrderMin.Value != 0 && this.Band8OrderMax.Value != 0; }
 		}
 
-		private uint _bandByOrdersAnalysisSpeedRangeMin;
 		/// <summary>
 		/// The speed limits are unsigned, so a negative speed cannot be stored.
 		/// </summary>
@@ -490,7 +473,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersAnalysisSpeedRangeMin");
 			}
 		}
-		private uint _bandByOrdersAnalysisSpeedRangeMax;
 		public uint BandByOrdersAnalysisSpeedRangeMax
 		{
 			get { return this._bandByOrdersAnalysisSpeedRangeMax; }
@@ -503,7 +485,6 @@ namespace DixonProfileModule.ProfileDixon
 			}
 		}
 
-		private uint _bandOrderSpeedRangeMin;
 		[DisplayName("lblSpeedRangeMin")]
 		[Description("lblSpeedRangeMin")]
 		[Group("OrderAnalysis")]
@@ -520,7 +501,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged();
 			}
 		}
-		private uint _bandOrderSpeedRangeMax;
 		[DisplayName("lblSpeedRangeMax")]
 		[Description("lblSpeedRangeMax")]
 		[Group("OrderAnalysis")]
@@ -538,7 +518,6 @@ namespace DixonProfileModule.ProfileDixon
 			}
 		}
 
-		private Order _band1OrderMin;
 		[DisplayName("lblBand1OrderMin")]
 		[Description("lblBand1OrderMin")]
 		[Group("OrderAnalysis")]
@@ -559,7 +538,6 @@ namespace DixonProfileModule.ProfileDixon
 			}
 		}
 
-		private Order _band1OrderMax;
 		[DisplayName("lblBand1OrderMax")]
 		[Description("lblBand1OrderMax")]
 		[Group("OrderAnalysis")]
@@ -576,7 +554,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand1Used");
 			}
 		}
-		private Order _band2OrderMin;
 		[DisplayName("lblBand2OrderMin")]
 		[Description("lblBand2OrderMin")]
 		[Group("OrderAnalysis")]
@@ -593,7 +570,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand2Used");
 			}
 		}
-		private Order _band2OrderMax;
 		[DisplayName("lblBand2OrderMax")]
 		[Description("lblBand2OrderMax")]
 		[Group("OrderAnalysis")]
@@ -610,7 +586,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand2Used");
 			}
 		}
-		private Order _band3OrderMin;
 		[DisplayName("lblBand3OrderMin")]
 		[Description("lblBand3OrderMin")]
 		[Group("OrderAnalysis")]
@@ -627,7 +602,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand3Used");
 			}
 		}
-		private Order _band3OrderMax;
 		[DisplayName("lblBand3OrderMax")]
 		[Description("lblBand3OrderMax")]
 		[Group("OrderAnalysis")]
@@ -644,7 +618,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand3Used");
 			}
 		}
-		private Order _band4OrderMin;
 		[DisplayName("lblBand4OrderMin")]
 		[Description("lblBand4OrderMin")]
 		[Group("OrderAnalysis")]
@@ -661,7 +634,6 @@ namespace DixonProfileModule.ProfileDixon
 				this.RaisePropertyChanged("BandByOrdersBand4Used");
 			}
 		}
-		private Order _band4OrderMax;
 		[DisplayName("lblBand4OrderMax")]
 		[Description("lblBand4OrderMax")]
 		[Group("OrderAnalysis")]

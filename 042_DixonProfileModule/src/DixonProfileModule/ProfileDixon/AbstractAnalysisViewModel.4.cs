@@ -5,7 +5,6 @@ using Prism.Events;
 using Prism.Mvvm;
 using System.Linq.Expressions;
 using BsonParser;
-using WendyProfileModule.ProfileModules;
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
 using WendyBaseInterface.WendyProfile;
@@ -37,33 +36,33 @@ namespace DixonProfileModule.ProfileDixon
             metadata.SetElement($"{AnalyseIdPath}.C", EnergyInBandAnalyseModbusParserConst);
             metadata.SetElement($"{AnalyseNamePath}.C", "EnergyInBand");
 
-            // One AnalysisBand block address for this channel serves all eight bands; band N reads
+            // One StatusAnalysis block address for this channel serves all eight bands; band N reads
             // _PeakValues[N - 1].
-            var analysisBandAddress = new BlockAddress((byte) BlockIdEnum.AnalysisBand, (byte) ChannelNumber, 0);
+            var analysisBandAddress = new BlockAddress((byte) BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte) ChannelNumber, 0);
             var analysisBandPath = $"{MetaDataDataPath}.Analysis";
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand1.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[0]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand1.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[0]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand1.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand2.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[1]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand2.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[1]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand2.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand3.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[2]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand3.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[2]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand3.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand4.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[3]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand4.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[3]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand4.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand5.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[4]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand5.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[4]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand5.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand6.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[5]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand6.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[5]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand6.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand7.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[6]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand7.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[6]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand7.Value.U", unitId);
 
-            metadata.SetElement($"{analysisBandPath}.EnergyInBand8.Value.DS", analysisBandAddress.CreateBlockDataSource<AnalysisBand, float>(blk => blk._PeakValues[7]));
+            metadata.SetElement($"{analysisBandPath}.EnergyInBand8.Value.DS", analysisBandAddress.CreateBlockDataSource<StatusAnalysis, float>(blk => blk._PeakValues[7]));
             metadata.SetElement($"{analysisBandPath}.EnergyInBand8.Value.U", unitId);
 
 
@@ -148,7 +147,7 @@ namespace DixonProfileModule.ProfileDixon
                     throw new ProfileConstandException("analysisBand.Fftsetting.Blocksize");
                 }
 
-                if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING && analysisBand.Fftsetting.Windowtype != WindowTypes.RECTANGULAR)
+                if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING && analysisBand.Fftsetting.Windowtype != WindowTypes.RECTANGLE)
                 {
                     throw new ProfileConstandException("analysisBand.Fftsetting.Windowtype");
                 }
@@ -184,7 +183,7 @@ namespace DixonProfileModule.ProfileDixon
 
         protected virtual void WriteNotFirstOrderAnalysisToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel)
         {
-            var block = new BlockAddress((byte) BlockIdEnum.AnalysisNotFirstOrder, (byte) ChannelNumber, 0);
+            var block = new BlockAddress((byte) BlockAddress.COMPONENT_ANALYSIS_NOT_1ST_ORDER, (byte) ChannelNumber, 0);
             var dynamic = container.GetBlock<AnalysisNotFirstOrder>(block);
             dynamic.Datasource = _ba_MeasureVibDyn.GetValueAddr(1);
             dynamic.Accelerationmode = (int) (ushort) AccelerationMode;
@@ -216,7 +215,7 @@ namespace DixonProfileModule.ProfileDixon
             // The result data sources point at the AnalysisTrackingStatus1 block of this channel,
             // not at the AnalysisNotFirstOrder block that holds the settings.
             var analysisNotFirstOrderAddress =
-                new BlockAddress((byte) BlockIdEnum.AnalysisTrackingStatus1, (byte) ChannelNumber, 0);
+                new BlockAddress((byte) BlockAddress.COMPONENT_NOT_1ST_ORDER_STATE, (byte) ChannelNumber, 0);
             var analysisNotFirstOrderPath = $"{MetaDataDataPath}.Analysis.NotFirstOrder";
             var m_MeasureResultValid = analysisNotFirstOrderAddress.CreateBlockDataSource<AnalysisTrackingStatus, uint>(blk => blk._IsResultValid);
             var m_Zero2Peak = analysisNotFirstOrderAddress.CreateBlockDataSource<AnalysisTrackingStatus, float>(blk => blk._Zero2Peak);
@@ -256,7 +255,7 @@ namespace DixonProfileModule.ProfileDixon
             var metadata = ProfileHelper.GetStatusMetaData(container);
 
             // Acceleration mode
-            var block = new BlockAddress((byte)BlockIdEnum.AnalysisNotFirstOrder, (byte)ChannelNumber, 0);
+            var block = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_NOT_1ST_ORDER, (byte)ChannelNumber, 0);
             var accelerationMode = container.GetBlock<AnalysisNotFirstOrder>(block).Accelerationmode;
             // Only the stored value 1 maps to Low; every other value, including 0, reads back as
             // High.

@@ -2,22 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using CommonDeviceInterface.Dav;
 using CommonDeviceInterface.Profile;
-using CommonUIInterface.Helpers;
 using DravaRia.AtgCommunication;
-using DixonProfileModuleResources.Resources;
-using WendyBaseInterface.Interfaces;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyProfile.Enums;
 using WendyProfilModule.Groups;
-using DynamicList = WendyBaseInterface.WendyUtils.Helpers.DynamicObservableCollection;
 using WendyProfilModule;
-using WendyBsonParser.AsNames;
 using Prism.Mvvm;
-using WendyBaseInterface.WendyProfile.Enums.Monitor;
 using CommonDAVFramework.Attributes;
-using WendyBaseInterface.Enums.Wendy;
 using DixonProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon
@@ -144,11 +135,11 @@ namespace DixonProfileModule.ProfileDixon
             {
                 case 1:
                     groups.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$",
-									  "DixonProfileModule", "lblAnalysis1", OverviewColumn.Right, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Analyse));
+									  "DixonProfileModule", "lblAnalysis1", OverviewColumn.Processing, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Analysis));
                     break;
                 case 2:
                     groups.Add(new WendyDavConfigGroup(this, "^OrderAnalysis$", "^OrderAnalysis_O$",
-									  "DixonProfileModule", "lblAnalysis2", OverviewColumn.Right, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Analyse));
+									  "DixonProfileModule", "lblAnalysis2", OverviewColumn.Processing, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Analysis));
                     break;
 
             }

@@ -7,7 +7,6 @@ using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterfaces.Common;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using DixonProfileModule.Common;
 using DixonProfileModule.Output;
@@ -24,7 +23,7 @@ namespace DixonProfileModule.ProfileDixon {
     public abstract class AbstractCommonSingleChannelPart : AbstractSingleChannelPart, IProfilePart {
         protected IDatabase _componentDatabase;
         protected BlockAddress _ba_BasisInfo;
-        protected DixonProfileModule.Output.AnalogOutputViewModel _analogOutputViewModel;
+        protected global::DixonProfileModule.Output.AnalogOutputViewModel _analogOutputViewModel;
 
         public abstract DigitalOutputViewModel DigitalOutputViewModel { get; protected set; }
         public abstract IDigitalOutputImpactingSourcesSource DigOutImpactSource { get; protected set; }
@@ -51,7 +50,7 @@ namespace DixonProfileModule.ProfileDixon {
             _ba_BasisInfo = new BlockAddress(10, 1, 0);
         }
 
-        public DixonProfileModule.Output.AnalogOutputViewModel AnalogOutput => _analogOutputViewModel;
+        public global::DixonProfileModule.Output.AnalogOutputViewModel AnalogOutput => _analogOutputViewModel;
 
         private static readonly ILog Log =
             LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -1,6 +1,7 @@
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Dual;
 
 namespace DixonProfileModule.ProfileDixon {
     /// <summary>

@@ -7,8 +7,8 @@ namespace DixonProfileModule.ProfileDixon
     using CommonDeviceInterface.Profile;
     using CommonServiceLocator;
     using CommonUIInterfaces.I18n;
-    using DixonProfileModule.Interfaces;
-    using DixonProfileModule.ProfileDixon.OPCData;
+    using global::DixonProfileModule.Interfaces;
+    using global::CommonProfileModule.Profile.OPCData;
     using log4net;
     using System;
     using System.Collections.Generic;
@@ -92,7 +92,7 @@ namespace DixonProfileModule.ProfileDixon
         {
             // The numeric argument appears to set the display order, as it does for the other
             // functions; 20 puts bypass between identify (10) and the limit multiplier (40).
-            _ExternBlockingFct = new DixonMonitorFunctionProperty(FunctionId.EXTERN_BLOCKING, _ba_ExternBlockingFct, "DixonProfileModule", "lblBypass",
+            _ExternBlockingFct = new DixonMonitorFunctionProperty(FunctionId.BYPASS, _ba_ExternBlockingFct, "DixonProfileModule", "lblBypass",
                 20u, true);
             // A weak event handler is used, so the function property does not keep this view model
             // alive. Any UseDin change on bypass raises the external blocking notification.
@@ -125,26 +125,26 @@ namespace DixonProfileModule.ProfileDixon
         /// </summary>
         protected override ObservableCollection<DixonMonitorFunctionProperty> CreateAllAvailableFunctions()
         {
-            _ResetLatchCh1Fct = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_CH1, _ba_ResetLatchCh1Fct, "DixonProfileModule", "lblResetLatchCh1",
+            _ResetLatchCh1Fct = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1, _ba_ResetLatchCh1Fct, "DixonProfileModule", "lblResetLatchCh1",
                 51u, true);
-            _ResetLatchCh2Fct = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_CH2, _ba_ResetLatchCh2Fct, "DixonProfileModule", "lblResetLatchCh2",
+            _ResetLatchCh2Fct = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2, _ba_ResetLatchCh2Fct, "DixonProfileModule", "lblResetLatchCh2",
                 52u, true);
             // Reset-all and snapshot are created without the numeric argument and with
             // AddToDigitalIn false, so they never appear in the report lines.
-            _ResetLatchAll = new DixonMonitorFunctionProperty(FunctionId.RESET_ALL_LATCH_CH, _ba_ResetLatchAll, "DixonProfileModule", "lblResetlatchall")
+            _ResetLatchAll = new DixonMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL, _ba_ResetLatchAll, "DixonProfileModule", "lblResetlatchall")
             {
                 AddToDigitalIn = false
             };
-            _IdentifyFct = new DixonMonitorFunctionProperty(FunctionId.AUTH, _ba_AuthentFct, "DixonProfileModule", "lblIdentify",
+            _IdentifyFct = new DixonMonitorFunctionProperty(FunctionId.AUTHEND, _ba_AuthentFct, "DixonProfileModule", "lblIdentify",
                 10u, true);
 
-            _GwmFct = new DixonMonitorFunctionProperty(FunctionId.RESET_CLEAR, _ba_GwmFct, "DixonProfileModule", "lblLimitLevelMultiplier",
+            _GwmFct = new DixonMonitorFunctionProperty(FunctionId.GWM, _ba_GwmFct, "DixonProfileModule", "lblLimitLevelMultiplier",
                 40u, true);
-            _SnapShot = new DixonMonitorFunctionProperty(FunctionId.SNAPSHOT_TRIGGER, _ba_SnapShot, "DixonProfileModule", "lblSnapShot")
+            _SnapShot = new DixonMonitorFunctionProperty(FunctionId.GET_SNAPSHOT, _ba_SnapShot, "DixonProfileModule", "lblSnapShot")
             {
                 AddToDigitalIn = false
             };
-            _evtTrigger = new FunctionPropertyTrigger(FunctionId.EVT_TRIGGER, _ba_EvtTrigger, "DixonProfileModule", "lblDigitalinaseventtrigger", 100u, true);
+            _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger, "DixonProfileModule", "lblDigitalinaseventtrigger", 100u, true);
             // The event trigger cannot use pin 1 and starts with Off locked; Off is unlocked only
             // after a pin is chosen.
             _evtTrigger.Din1Enabled = false;
@@ -372,35 +372,35 @@ namespace DixonProfileModule.ProfileDixon
                 {
                     if (fct.UseDin1)
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.DigitalIn, (byte)1, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, (byte)1, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Ch_1;
                         fct.SimItem.InputChannelNames = new List<string>() { $"DI 1" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
                     }
                     else if (fct.UseDin2)
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.DigitalIn, (byte)2, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, (byte)2, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Ch_2;
                         fct.SimItem.InputChannelNames = new List<string>() { $"DI 2" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
                     }
                     else if (fct.UseDin3)
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.DigitalIn, (byte)3, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, (byte)3, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Ch_3;
                         fct.SimItem.InputChannelNames = new List<string>() { $"DI 3" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
                     }
                     else if (fct.UseDin4)
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.DigitalIn, (byte)4, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, (byte)4, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Ch_4;
                         fct.SimItem.InputChannelNames = new List<string>() { $"DI 4" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
                     }
                     else if (fct.UseDin5)
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.DigitalIn, (byte)5, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, (byte)5, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Ch_5;
                         fct.SimItem.InputChannelNames = new List<string>() { $"DI 5" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
@@ -409,14 +409,14 @@ namespace DixonProfileModule.ProfileDixon
                     {
                         // For Modbus the channel number of the simulation item is used as the
                         // block index, rather than a pin number.
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.Modbus, (byte)fct.SimItem.Channel, 1);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)fct.SimItem.Channel, 1);
                         fct.SimItem.InputChannelType = SimChannelType.Di_Modbus;
                         fct.SimItem.InputChannelNames = new List<string>() { $"Modbus/OPC UA" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
                     }
                     else
                     {
-                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)WendyBlockComponent.Inactive, 0, 0);
+                        fct.SimItem.MySimulatioBlock.Datasource = new BlockAddress((byte)BlockAddress.COMPONENT_UNDEFINED, 0, 0);
                         fct.SimItem.InputChannelType = SimChannelType.NA;
                         fct.SimItem.InputChannelNames = new List<string>() { $"" };
                         fct.SimItem.Evaluation = fct.DisplayNameId;
@@ -435,7 +435,7 @@ namespace DixonProfileModule.ProfileDixon
                 }
             }
 
-            return new BlockAddress((byte)WendyBlockComponent.Inactive, 0, 0);
+            return new BlockAddress((byte)BlockAddress.COMPONENT_UNDEFINED, 0, 0);
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace DixonProfileModule.ProfileDixon
                 dixonMonitorFunctionProperty.UseDin4 = false;
                 dixonMonitorFunctionProperty.UseDin5 = false;
                 dixonMonitorFunctionProperty.UseOff = false;
-                if (addr.Component == (byte)WendyBlockComponent.DigitalIn)
+                if (addr.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT)
                 {
                     switch (addr.Index)
                     {
@@ -517,10 +517,10 @@ namespace DixonProfileModule.ProfileDixon
                     }
                 }
 
-                if (dixonMonitorFunctionProperty.SimItem != null && dixonMonitorFunctionProperty.SimItem.MySimulatioBlock.Datasource.Component == (byte)WendyBlockComponent.Modbus)
+                if (dixonMonitorFunctionProperty.SimItem != null && dixonMonitorFunctionProperty.SimItem.MySimulatioBlock.Datasource.Component == (byte)BlockAddress.COMPONENT_SOFTWARE_INPUT)
                 {
                     // change som from mod var
-                    if (SimChannelConverter.GetChannelFromIndex(dixonMonitorFunctionProperty.SimItem.MySimulatioBlock.Datasource.Index) == SimChannelType.Off)
+                    if (SimChannelConverter.GetChannelFromIndex(dixonMonitorFunctionProperty.SimItem.MySimulatioBlock.Datasource.Index) == SimChannelType.NA)
                     {
                         dixonMonitorFunctionProperty.UseOff = true;
                     }
@@ -565,7 +565,7 @@ namespace DixonProfileModule.ProfileDixon
             // bound to its software switch block by its simulation index.
             foreach (DixonMonitorFunctionProperty diFunc in allAvailableFunctions.Where(x => x.SimulatedFunction).ToList())
             {
-                var Block = configContainer.GetBlock<SoftwareSwitch>(new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch,
+                var Block = configContainer.GetBlock<SoftwareSwitch>(new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH,
                     diFunc.SimItem.Index, 0));
                 diFunc.SimItem.MySimulatioBlock = Block;
             }
@@ -582,20 +582,20 @@ namespace DixonProfileModule.ProfileDixon
             // Pins 1 and 2 become active only when the matching key owns them. Pins 3 to 5 are
             // always written inactive. Polarity and debounce are written as fixed values, which
             // the reading code then checks.
-            var digitalIn1 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, 1, 0));
-            digitalIn1.Pintype = _Key1Fct.UseDin1 ? PinType.Active : PinType.Inactive;
+            var digitalIn1 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 0));
+            digitalIn1.Pintype = _Key1Fct.UseDin1 ? PinType.TACH : PinType.INPUT;
             digitalIn1.Polarity = true;
             digitalIn1.Debouncetimems = DebounceTimeMs;
 
-            var digitalIn2 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, 2, 0));
-            digitalIn2.Pintype = _Key2Fct.UseDin2 ? PinType.Active : PinType.Inactive;
+            var digitalIn2 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 0));
+            digitalIn2.Pintype = _Key2Fct.UseDin2 ? PinType.TACH : PinType.INPUT;
             digitalIn2.Polarity = true;
             digitalIn2.Debouncetimems = DebounceTimeMs;
 
             for (byte indx = 3; indx <= 5; indx++)
             {
-                var digitalInX = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, indx, 0));
-                digitalInX.Pintype = PinType.Inactive;
+                var digitalInX = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, indx, 0));
+                digitalInX.Pintype = PinType.INPUT;
                 digitalInX.Polarity = true;
                 digitalInX.Debouncetimems = DebounceTimeMs;
             }
@@ -609,13 +609,13 @@ namespace DixonProfileModule.ProfileDixon
         /// <param name="configContainer"></param>
         protected override void ReadDigitalInputsFromContainer(AtgContainer configContainer)
         {
-            var digitalIn1 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, 1, 0));
+            var digitalIn1 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 0));
             // The key flags come from the pin type alone. Pin 1 belongs only to key 1, and pin 2
             // only to key 2.
-            _Key1Fct.UseDin1 = digitalIn1.Pintype == PinType.Active ? true : false;
+            _Key1Fct.UseDin1 = digitalIn1.Pintype == PinType.TACH ? true : false;
 
-            var digitalIn2 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, 2, 0));
-            _Key2Fct.UseDin2 = digitalIn2.Pintype == PinType.Active ? true : false;
+            var digitalIn2 = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 0));
+            _Key2Fct.UseDin2 = digitalIn2.Pintype == PinType.TACH ? true : false;
 
             // The fixed-value checks are skipped when ProfileHelper.checkInactive returns true.
             // Otherwise any deviation from what WriteDigitalInputsToContainer writes throws a
@@ -637,9 +637,9 @@ namespace DixonProfileModule.ProfileDixon
 
                 for (byte indx = 3; indx <= 5; indx++)
                 {
-                    var digitalInX = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)WendyBlockComponent.DigitalIn, indx, 0));
+                    var digitalInX = configContainer.GetBlock<DigitalIn>(new BlockAddress((byte)BlockAddress.COMPONENT_DIGITAL_INPUT, indx, 0));
 
-                    if (digitalInX.Pintype != PinType.Inactive)
+                    if (digitalInX.Pintype != PinType.INPUT)
                         throw new ProfileConstandException("DigitalIn.Pintype");
 
                     if (!digitalInX.Polarity)
@@ -730,35 +730,35 @@ namespace DixonProfileModule.ProfileDixon
                     {
                         HardwareState.AddEventTriggerToDigitalIn(statusMetaData, "Data", 1, EventIdHelper.GetIDEventID(2817u));
                         dataCapture.Datasource[EventIdHelper.GetIDEventIndex(2817u)] =
-                            new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch, (byte)WendyBlockIndexRemote.SoftwareSwitch_20, 0);
+                            new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH, (byte)WendyBlockIndexRemote.SoftwareSwitch_20, 0);
                     }
 
                     if (fct.UseDin2)
                     {
                         HardwareState.AddEventTriggerToDigitalIn(statusMetaData, "Data", 2, EventIdHelper.GetIDEventID(2818u));
                         dataCapture.Datasource[EventIdHelper.GetIDEventIndex(2818u)] =
-                            new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch, (byte)WendyBlockIndexRemote.SoftwareSwitch_21, 0);
+                            new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH, (byte)WendyBlockIndexRemote.SoftwareSwitch_21, 0);
                     }
 
                     if (fct.UseDin3)
                     {
                         HardwareState.AddEventTriggerToDigitalIn(statusMetaData, "Data", 3, EventIdHelper.GetIDEventID(2819u));
                         dataCapture.Datasource[EventIdHelper.GetIDEventIndex(2819u)] =
-                            new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch, (byte)WendyBlockIndexRemote.SoftwareSwitch_22, 0);
+                            new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH, (byte)WendyBlockIndexRemote.SoftwareSwitch_22, 0);
                     }
 
                     if (fct.UseDin4)
                     {
                         HardwareState.AddEventTriggerToDigitalIn(statusMetaData, "Data", 4, EventIdHelper.GetIDEventID(2820u));
                         dataCapture.Datasource[EventIdHelper.GetIDEventIndex(2820u)] =
-                            new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch, (byte)WendyBlockIndexRemote.SoftwareSwitch_23, 0);
+                            new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH, (byte)WendyBlockIndexRemote.SoftwareSwitch_23, 0);
                     }
 
                     if (fct.UseDin5)
                     {
                         HardwareState.AddEventTriggerToDigitalIn(statusMetaData, "Data", 5, EventIdHelper.GetIDEventID(2821u));
                         dataCapture.Datasource[EventIdHelper.GetIDEventIndex(2821u)] =
-                            new BlockAddress((byte)WendyBlockComponent.SoftwareSwitch, (byte)WendyBlockIndexRemote.SoftwareSwitch_24, 0);
+                            new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_SWITCH, (byte)WendyBlockIndexRemote.SoftwareSwitch_24, 0);
 
                     }
                     // The metadata is written back once, after all pins have been added.

@@ -2,7 +2,6 @@ using CommonAdministrativeInterface;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using DixonProfileModule.Interfaces;
-using static WendyBaseInterface.WendyProfile.IConstant;
 using static WendyProfileModule.ProfileHelper;
 
 namespace DixonProfileModule.ProfileDixon

@@ -39,7 +39,7 @@ namespace DixonProfileModule.ProfileDixon
                 .GetInstance<Ii18nManager>().GetResourceDictionary("SharedDictionaries_Gobal");
         }
 
-        public BypassAffectsCokViewModel(int channelNumber, bool showOnlyCardBypass)
+        public BypassAffectsCokViewModel(int channelNumber, bool showOnlyCardBypass = false)
         {
             this.channelNumber = channelNumber;
 

@@ -8,7 +8,6 @@ using System.Windows;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Helper;
-using FenbeRio.Interface;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
 using log4net;
@@ -134,7 +133,7 @@ namespace DixonProfileModule.ProfileDixon
             {
                 // Created lazily on first access and then reused, so adding, removing and
                 // comparing against AllAvailableFunctions always involve the same instance.
-                return _operationModeFct ?? (_operationModeFct = new OperationModeFunctionProperty(FunctionId.OperationMode_44, _ba_OperationModeFct, "DixonProfileModule", "lblOperationMode", uint.MaxValue));
+                return _operationModeFct ?? (_operationModeFct = new OperationModeFunctionProperty(FunctionId.OPERATING_MODE, _ba_OperationModeFct, "DixonProfileModule", "lblOperationMode", uint.MaxValue));
             }
         }
 
@@ -154,7 +153,7 @@ namespace DixonProfileModule.ProfileDixon
             else
             {
                 _ExternBlockingFctCh1 = new DixonMonitorFunctionProperty(
-                   FunctionId.ExtOverrideCh1_42, _ba_ExternBlockingCh1Fct, "DixonProfileModule",
+                   FunctionId.BYPASS_CH1, _ba_ExternBlockingCh1Fct, "DixonProfileModule",
                    "lblBypassCh1", 21u, true);
                  // These are weak subscriptions through PropertyChangedEventManager, so the view
                  // model does not keep the function objects alive. An empty property name
@@ -163,7 +162,7 @@ namespace DixonProfileModule.ProfileDixon
                 allFunctions.Add(_ExternBlockingFctCh1);
                 ProfileFunctions.Ba_ExternBlockingFctCh1 = _ba_ExternBlockingCh1Fct;
                 _ExternBlockingFctCh2 = new DixonMonitorFunctionProperty(
-                   FunctionId.ExtOverrideCh2_43, _ba_ExternBlockingCh2Fct, "DixonProfileModule",
+                   FunctionId.BYPASS_CH2, _ba_ExternBlockingCh2Fct, "DixonProfileModule",
                    "lblBypassCh2", 22u, true);
                  PropertyChangedEventManager.AddHandler(_ExternBlockingFctCh2, _bypass_PropertyChanged, string.Empty);
                 allFunctions.Add(_ExternBlockingFctCh2);
@@ -265,7 +264,7 @@ namespace DixonProfileModule.ProfileDixon
         {
             // AlwaysActive maps each chosen input 1..5 to its own software switch 20..24. Every
             // other function uses the single switch given by its SimItem index.
-            if (fct.FunctionId == FunctionId.AlwaysActive_41)
+            if (fct.FunctionId == FunctionId.DI_AS_TRIGGER)
             {
                 if (fct.UseDin1) CreateSoftwareSwitchBlock(configContainer, 20, 1);
                 if (fct.UseDin2) CreateSoftwareSwitchBlock(configContainer, 21, 2);
@@ -275,7 +274,7 @@ namespace DixonProfileModule.ProfileDixon
             }
             else
             {
-                configContainer.GetBlock<SoftwareSwitch>(new BlockAddress((byte) DisplayProfileNvram.Ba_SoftwareSwitch,
+                configContainer.GetBlock<SoftwareSwitch>(new BlockAddress((byte) BlockAddress.COMPONENT_SOFTWARE_SWITCH,
                     fct.SimItem.Index, 0)).Datasource = fct.SimItem.MySimulatioBlock.Datasource;
             }
 
@@ -285,8 +284,8 @@ namespace DixonProfileModule.ProfileDixon
         private void CreateSoftwareSwitchBlock(AtgContainer configContainer, byte switchIndex, byte digitalInputIndex)
         {
             configContainer.GetBlock<SoftwareSwitch>(
-                new BlockAddress((byte) DisplayProfileNvram.Ba_SoftwareSwitch, switchIndex, 0)).Datasource =
-                new BlockAddress((byte) DisplayProfileNvram.Ba_DigitalInput, digitalInputIndex, 1);
+                new BlockAddress((byte) BlockAddress.COMPONENT_SOFTWARE_SWITCH, switchIndex, 0)).Datasource =
+                new BlockAddress((byte) BlockAddress.COMPONENT_DIGITAL_INPUT, digitalInputIndex, 1);
         }
 
 
@@ -452,17 +451,17 @@ namespace DixonProfileModule.ProfileDixon
             {
                 OperationModeFunctionProperty fctProp = fct as OperationModeFunctionProperty;
                 ConverterBlock converter = configContainer.GetBlock<ConverterBlock>
-                    ((byte)DisplayProfileNvram.Ba_OperationMode, 1);
-                fctProp.UseDin1 = converter.Datasource.Any(a => a.Component == (byte)ProcessNvram.Ba_Digitalinput_Processing && a.Index == 1);
-                fctProp.UseDin2 = converter.Datasource.Any(a => a.Component == (byte)ProcessNvram.Ba_Digitalinput_Processing && a.Index == 2);
-                fctProp.UseDin3 = converter.Datasource.Any(a => a.Component == (byte)ProcessNvram.Ba_Digitalinput_Processing && a.Index == 3);
-                fctProp.UseDin4 = converter.Datasource.Any(a => a.Component == (byte)ProcessNvram.Ba_Digitalinput_Processing && a.Index == 4);
-                fctProp.UseDin5 = converter.Datasource.Any(a => a.Component == (byte)ProcessNvram.Ba_Digitalinput_Processing && a.Index == 5);
+                    ((byte)BlockAddress.COMPONENT_CONVERTER_BLOCK, 1);
+                fctProp.UseDin1 = converter.Datasource.Any(a => a.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT && a.Index == 1);
+                fctProp.UseDin2 = converter.Datasource.Any(a => a.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT && a.Index == 2);
+                fctProp.UseDin3 = converter.Datasource.Any(a => a.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT && a.Index == 3);
+                fctProp.UseDin4 = converter.Datasource.Any(a => a.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT && a.Index == 4);
+                fctProp.UseDin5 = converter.Datasource.Any(a => a.Component == (byte)BlockAddress.COMPONENT_DIGITAL_INPUT && a.Index == 5);
                 // UseModbus is set only when a simulation source exists. Otherwise it keeps its
                 // previous value, which still counts toward the Off calculation below.
                 if (fctProp != null && fctProp.SimItem != null && fctProp.SimItem.MySimulatioBlock != null && fctProp.SimItem.MySimulatioBlock.Datasource!=null)
                 {
-                    fctProp.UseModbus = fctProp.SimItem.MySimulatioBlock.Datasource.Component == (byte)StatusProcessingNvram.Ba_Modbus_Processing;
+                    fctProp.UseModbus = fctProp.SimItem.MySimulatioBlock.Datasource.Component == (byte)BlockAddress.COMPONENT_SOFTWARE_INPUT;
                 }
                 // Off is derived here, not stored: it is true exactly when no input and no Modbus
                 // source was found.
@@ -716,7 +715,7 @@ namespace DixonProfileModule.ProfileDixon
             if (OperationModeFct.UseModbus || OperationModeFct.UseOff)
             {
                 Error_ToLessDis = Error_ToMuchDis = Visibility.Collapsed;
-                MyConfigGroup.CheckLevel = CheckLevel.OK;
+                MyConfigGroup.CheckLevel = CheckLevel.Ok;
             }
             else
             {
@@ -729,7 +728,7 @@ namespace DixonProfileModule.ProfileDixon
                 bool error_ToLess = ((_basicModel.OperatingModeEnabled && count < goal));
                 bool error_ToMuch = ((_basicModel.OperatingModeEnabled && count > goal));
 
-                MyConfigGroup.CheckLevel = (error_ToLess || error_ToMuch) ? CheckLevel.Error : CheckLevel.OK;
+                MyConfigGroup.CheckLevel = (error_ToLess || error_ToMuch) ? CheckLevel.Error : CheckLevel.Ok;
                 Error_ToLessDis = (error_ToLess ? Visibility.Visible : Visibility.Collapsed);
                 Error_ToMuchDis = (error_ToMuch ? Visibility.Visible : Visibility.Collapsed);
             }

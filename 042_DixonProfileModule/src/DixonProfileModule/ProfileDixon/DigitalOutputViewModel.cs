@@ -115,7 +115,7 @@ namespace DixonProfileModule.ProfileDixon
                     ba_ledGreen = new BlockAddress(9, 1, 0);
                     ba_ledRed = new BlockAddress(9, 3, 0);
 
-                    logChannelType = LogChannelType.AlmOut1;
+                    logChannelType = LogChannelType.Channel1;
                     break;
                 case 2:
                     tag = 66;
@@ -125,7 +125,7 @@ namespace DixonProfileModule.ProfileDixon
                     ba_ledGreen = new BlockAddress(9, 2, 0);
                     ba_ledRed = new BlockAddress(9, 4, 0);
 
-                    logChannelType = LogChannelType.AlmOut2;
+                    logChannelType = LogChannelType.Channel2;
                     break;
                 default:
                     break;
@@ -161,7 +161,7 @@ namespace DixonProfileModule.ProfileDixon
                 // Es wird der gesamte Lauf angeboten
                 // _digitalOutNumber == 1  --> passt
                 // _digitalOutNumber == 2  --> selber Filter wäre eigentlich eine Freigabe
-                FunctionEnabled = ((_digitalOutNumber == 1) || !(feeder.MeasureChannel == ChannelEnum.TraceOrder))
+                FunctionEnabled = ((_digitalOutNumber == 1) || !(feeder.MeasureChannel == ChannelEnum.ChannelComb))
             };
         }
 
@@ -242,9 +242,9 @@ namespace DixonProfileModule.ProfileDixon
                                                 this,
                                                 new DavGroupSummary(this, ".*")
                                                 {
-                                                    Column = OverviewColumn.Configuration,
+                                                    Column = OverviewColumn.Output,
                                                     Channel = MeasureChannel,
-                                                    Type = GroupType.LimitValues
+                                                    Type = GroupType.DigitalOutput
                                                 },
                                                 GetReportItems);
 
@@ -325,7 +325,7 @@ namespace DixonProfileModule.ProfileDixon
             // Exactly two OR blocks are allocated under this output's tag. Index 0 collects alerts
             // and index 1 collects dangers. ReadFromContainer relies on the same order when it
             // looks them up by tag.
-            LogicBlock[] blocks = ProfileHelper.AllocBlocks<LogicBlock>(container, BlockTypes.LOGIC_BLOCK, 2, x => x.Tag = tag);
+            LogicBlock[] blocks = ProfileHelper.AllocBlocks<LogicBlock>(container, BlockAddress.COMPONENT_LOGIC, 2, x => x.Tag = tag);
             LogicBlock logicOrAlert = blocks[0];
             LogicBlock logicOrDanger = blocks[1];
 
@@ -369,10 +369,10 @@ namespace DixonProfileModule.ProfileDixon
             // LED Ende
 
             BlockDataSource alertBDS =
-                DixonProfileModule.Common.LogicBlockDataSourceHelper.CreateLogicInput1BDS(logicOrAlert.Address.Index);
+                global::DixonProfileModule.Common.LogicBlockDataSourceHelper.CreateLogicInput1BDS(logicOrAlert.Address.Index);
 
             BlockDataSource dangerBDS =
-                DixonProfileModule.Common.LogicBlockDataSourceHelper.CreateLogicInput1BDS(logicOrDanger.Address.Index);
+                global::DixonProfileModule.Common.LogicBlockDataSourceHelper.CreateLogicInput1BDS(logicOrDanger.Address.Index);
 
             WriteStatusMetaDataToContainer(container, alertBDS, dangerBDS);
         }
@@ -394,7 +394,7 @@ namespace DixonProfileModule.ProfileDixon
 
             if (subpart.LimitSuppressionEnabled)
             {
-                LogChannelType logChannelType2 = ((subpart.UsedMeasureChannel == ChannelEnum.TraceOrder) ? LogChannelType.IM_TachAlarm : logChannelType);
+                LogChannelType logChannelType2 = ((subpart.UsedMeasureChannel == ChannelEnum.ChannelComb) ? LogChannelType.ChannelCombined : logChannelType);
                 BlockAddress aCH_NOK_OR = DixonO.AddLogEvt(container, _channelOkFeeder.ChannelNotOkSource);
                 DixonO.AddLogEvt(container, aCH_NOK_OR, 3, logChannelType2, subpart.EventIdLimitSupressionActive, 1);
                 DixonO.AddLogEvt(container, aCH_NOK_OR, 2, logChannelType2, subpart.EventIdLimitSupressionInactive, 2);
@@ -413,7 +413,7 @@ namespace DixonProfileModule.ProfileDixon
                 // Each enabled subpart adds one new pair of AND blocks under tagBypassAffects. The
                 // order must stay alert first, then danger, to match the index lookup in
                 // ReadAlertLogicOrBlocks.
-                LogicBlock[] blocks = ProfileHelper.AllocBlocks<LogicBlock>(container, BlockTypes.LOGIC_BLOCK, 2, x => x.Tag = tagBypassAffects);
+                LogicBlock[] blocks = ProfileHelper.AllocBlocks<LogicBlock>(container, BlockAddress.COMPONENT_LOGIC, 2, x => x.Tag = tagBypassAffects);
                 LogicBlock logicAndAlert_Alert_And_Ch_NOK = blocks[0];
                 LogicBlock logicAndAlert_Danger_And_Ch_NOK = blocks[1];
 
@@ -470,7 +470,7 @@ namespace DixonProfileModule.ProfileDixon
             else
             {
                 // Durch Input[Index] und logicOrAlert.nofUsedInputs wird og. Block ermittelt (logicOrAlert.AllocBlocks wipelt sonst bei V4.50.2)
-                LogicBlock[] blocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, BlockTypes.LOGIC_BLOCK, x => x.Tag == tagBypassAffects);
+                LogicBlock[] blocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, BlockAddress.COMPONENT_LOGIC, x => x.Tag == tagBypassAffects);
                 // The AND blocks with tag tagBypassAffects are found by position:
                 // WriteAlertLogicOrBlocks allocates them in pairs, alert then danger, once for
                 // each enabled subpart. The pair for OR input n is therefore at indices 2n and
@@ -519,7 +519,7 @@ namespace DixonProfileModule.ProfileDixon
         public virtual void ReadFromContainer(AtgContainer container)
         {
             BasisInfo basisInfo = container.GetBlock<BasisInfo>(ba_basisInfo);
-            LogicBlock[] blocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, BlockTypes.LOGIC_BLOCK, x => x.Tag == tag);
+            LogicBlock[] blocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, BlockAddress.COMPONENT_LOGIC, x => x.Tag == tag);
             LogicBlock logicOrAlert = blocks[0];
             LogicBlock logicOrDanger = blocks[1];
 
@@ -581,7 +581,7 @@ namespace DixonProfileModule.ProfileDixon
             cok.Enablebypass = false;
             cok.Datasource = _channelOkFeeder.ChannelOkSource;
             // The channel-OK output is always in CC mode. Read rejects any other mode.
-            cok.Circuitmode = CircuitMode.CC; // TC macht keinen Sinn
+            cok.Circuitmode = CircuitMode.CLOSED; // TC macht keinen Sinn
             // Logeinträge:
 
             BlockAddress aCH_OKInterrupt = DixonO.AddLogEvt(container, cok.Datasource);
@@ -631,7 +631,7 @@ namespace DixonProfileModule.ProfileDixon
                 throw new ProfileConstandException("DigitalOut.Cok.Enablebypass");
             }
 
-            if (cok.Circuitmode != CircuitMode.CC)
+            if (cok.Circuitmode != CircuitMode.CLOSED)
             {
                 throw new ProfileConstandException("DigitalOut.Cok.Circuitmode");
             }
@@ -847,7 +847,7 @@ namespace DixonProfileModule.ProfileDixon
                             return (upperLimit.ToString());
                         case Wendy.NumericScalarSource.AlarmingMode.Negative:
                             return (lowerLimit.ToString());
-                        case Wendy.NumericScalarSource.AlarmingMode.Both:
+                        case Wendy.NumericScalarSource.AlarmingMode.Dual:
                             return (lowerLimit.ToString("0.###") + " ... " + upperLimit.ToString("0.###"));
                     }
                 }
@@ -890,7 +890,7 @@ namespace DixonProfileModule.ProfileDixon
                             return (upperLimit.ToString());
                         case Wendy.NumericScalarSource.AlarmingMode.Negative:
                             return (lowerLimit.ToString());
-                        case Wendy.NumericScalarSource.AlarmingMode.Both:
+                        case Wendy.NumericScalarSource.AlarmingMode.Dual:
                             return (lowerLimit.ToString("0.###") + " ... " + upperLimit.ToString("0.###"));
                     }
                 }

@@ -1,19 +1,12 @@
-using DravaRia.ZallenixCommunication;
-using DravaRia.ZallenixCommunication.DataTypes;
 using PelraVia.GeneratedCode;
-using CommonDAVFramework.UI;
+using DravaRia.AtgCommunication;
 using DixonProfileModule.Interfaces;
 using System.Linq;
-using WendyBaseInterface.Helper;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using System.Reflection;
 using CommonDAVFramework.Helper;
-using CommonUIInterface.Services;
-using WendyMonitorModule.MonitorStates;
-using static WendyMonitorModule.MonitorStates.MonitorStatusEnum;
-using FenbeRio;
 
 namespace DixonProfileModule.ProfileDixon
 {
@@ -129,7 +122,7 @@ namespace DixonProfileModule.ProfileDixon
         /// Only the blocks of the selected analysis are written; blocks of the other analyses keep
         /// whatever they held. The data log request for the channel is always written afterwards.
         /// </summary>
-        public override void WriteToContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel = null)
+        public override void WriteToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel = null)
         {
             BasisInfo basisInfo = container.GetBlock<BasisInfo>(_ba_BasisInfo);
             DataLogReq dataLogReq = container.GetBlock<DataLogReq>(_ba_DataLogReq);
@@ -216,7 +209,7 @@ namespace DixonProfileModule.ProfileDixon
         /// data log request against what this class would write. A mismatch surfaces as an
         /// exception from the checks.
         /// </summary>
-        public override void ReadFromContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel = null)
+        public override void ReadFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel = null)
         {
             BasisInfo basisInfo = container.GetBlock<BasisInfo>(_ba_BasisInfo);
             DataLogReq dataLogReq = container.GetBlock<DataLogReq>(_ba_DataLogReq);
@@ -425,7 +418,7 @@ namespace DixonProfileModule.ProfileDixon
         /// The eight bands map one to one onto Bandanalysesetting entries 0 to 7, with Min as the
         /// lower frequency and Max as the upper.
         /// </summary>
-        protected override void WriteBandAnalysisToContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart mcss)
+        protected override void WriteBandAnalysisToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
         {
             AnalysisBandExt analysisBand = container.GetBlock<AnalysisBandExt>(_ba_Analysis);
             analysisBand.Bandanalysesetting[0].Lowerfrequency = Band1RangeMin;
@@ -457,7 +450,7 @@ namespace DixonProfileModule.ProfileDixon
             analysisBand.Sensitivityfactorvolttosi = (float)_feeder.Volt2SIFactor;
         }  
 
-        protected override void ReadBandAnalysisFromContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart mcss)
+        protected override void ReadBandAnalysisFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
         {
             // The band limits are loaded before the constant checks, so they are kept even when a
             // check throws.
@@ -511,7 +504,7 @@ namespace DixonProfileModule.ProfileDixon
             }
         }
 
-        protected override void WriteEnergyInBandToContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart mcss)
+        protected override void WriteEnergyInBandToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
         {
             AnalysisBandExt analysisBand = container.GetBlock<AnalysisBandExt>(_ba_Analysis);
             analysisBand.Bandanalysesetting[0].Lowerfrequency = Band1RangeMin;
@@ -534,14 +527,14 @@ namespace DixonProfileModule.ProfileDixon
             // These FFT settings match the band analysis writer except for the Hann window and
             // evaluation type 2, which the energy-in-band reader checks for.
             analysisBand.Fftsetting.Blocksize = 32768;
-            analysisBand.Fftsetting.Windowtype = WindowTypes.HANN;
+            analysisBand.Fftsetting.Windowtype = WindowTypes.HANNING;
             analysisBand.Fftsetting.Numberofaverages = 2;
             analysisBand.Fftsetting.Evaluationtype = 2;
             analysisBand.Datasource = _ba_MeasureVibDyn_ValueFftSample;
             analysisBand.Sensitivityfactorvolttosi = (float)_feeder.Volt2SIFactor;
         }
 
-        protected override void ReadEnergyInBandAnalysisFromContainer(ZallenixContainer container, IMeasurementChannelSpecificSubpart mcss)
+        protected override void ReadEnergyInBandAnalysisFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
         {
             // The band limits are loaded before the checks, so they stay set even if a check
             // throws.
@@ -573,7 +566,7 @@ namespace DixonProfileModule.ProfileDixon
             // Energy-in-band is written with a Hann window, but a Blackman window is also accepted
             // on read. A container last written as band analysis therefore passes this check,
             // while its evaluation type of 1 still fails the check below.
-            if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANN && analysisBand.Fftsetting.Windowtype != WindowTypes.BLACKMAN)
+            if (analysisBand.Fftsetting.Windowtype != WindowTypes.HANNING && analysisBand.Fftsetting.Windowtype != WindowTypes.BLACKMAN)
             {
                 throw new ProfileConstandException("analysisBand.Fftsetting.Windowtype");
             }
@@ -593,7 +586,7 @@ namespace DixonProfileModule.ProfileDixon
             }
         }
 
-        private void WriteOrderAnalysisToContainer(ZallenixContainer container, IOrderAnalysis vibrMeasViewModel)
+        private void WriteOrderAnalysisToContainer(AtgContainer container, IOrderAnalysis vibrMeasViewModel)
         {
             MeasureVibDynExt mExt = container.GetBlock<MeasureVibDynExt>(_ba_MeasureVibDyn);
             // This uses the same layout choice as the read: the extended block if present,

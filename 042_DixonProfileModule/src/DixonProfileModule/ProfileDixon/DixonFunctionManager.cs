@@ -2,7 +2,6 @@
 
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using CommonUIInterface.Dialogs;
 using CommonUIInterface.Navigation;
 using CommonUIInterfaces.I18n;
 using DixonProfileModule.Interfaces;
@@ -30,7 +29,7 @@ namespace DixonProfileModule.ProfileDixon
         #region Constructors & Destructors
 
         public DixonMonitorFunctionProperty(FunctionId funcId, BlockAddress address, string moduleKey, string displayNameId,
-            UInt32 uiOrder, bool bAddSimulation = true)
+            UInt32 uiOrder = 0, bool bAddSimulation = true)
             : base(funcId, address, moduleKey, displayNameId)
         {
             UiOrder = uiOrder;
@@ -51,10 +50,10 @@ namespace DixonProfileModule.ProfileDixon
             switch (FunctionId)
             {
                 case FunctionId.GWM:
-                case FunctionId.Bypass:
-                case FunctionId.BypassAndShutdown:
-                case FunctionId.BypassAndShutdownCh2:
-                case FunctionId.OperationModeSwitching:
+                case FunctionId.BYPASS:
+                case FunctionId.BYPASS_CH1:
+                case FunctionId.BYPASS_CH2:
+                case FunctionId.OPERATING_MODE:
                 case (FunctionId)45:
                 case (FunctionId)46:
                     ModbusEnabled = true;  // Ticket: #32899
@@ -72,36 +71,36 @@ namespace DixonProfileModule.ProfileDixon
 
             switch (FunctionId)
             {
-                case FunctionId.ResetChannel1:
+                case FunctionId.RESET_LATCH_OUT1:
                     simChannel = SimChannelType.Di_Fct_ResetLatch_1;
                     break;
-                case FunctionId.ResetChannel2:
+                case FunctionId.RESET_LATCH_OUT2:
                     simChannel = SimChannelType.Di_Fct_ResetLatch_2;
                     break;
-                case FunctionId.Authend:
+                case FunctionId.AUTHEND:
                     simChannel = SimChannelType.Di_Fct_Authend;
                     break;
-                case FunctionId.Bypass:
-                case FunctionId.BypassAndShutdown:
+                case FunctionId.BYPASS:
+                case FunctionId.BYPASS_CH1:
                     simChannel = SimChannelType.Di_Fct_Bypass_1;
                     break;
-                case FunctionId.BypassAndShutdownCh2:
+                case FunctionId.BYPASS_CH2:
                     simChannel = SimChannelType.Di_Fct_Bypass_2;
                     break;
-                case FunctionId.OperationModeSwitching:
+                case FunctionId.OPERATING_MODE:
                     simChannel = SimChannelType.Di_Fct_Operation_Mode;
                     break;
                 case FunctionId.GWM:
                     simChannel = SimChannelType.Di_Fct_GWM;
                     break;
-                case FunctionId.DoLogicOutput:
+                case FunctionId.DI_AS_TRIGGER:
                     simChannel = SimChannelType.Di_Fct_EventTrigger;
                     break;
-                case FunctionId.UserInput1:
+                case FunctionId.RESET_LATCH_COK1:
                     break;
-                case FunctionId.UserInput2:
+                case FunctionId.RESET_LATCH_COK2:
                     break;
-                case FunctionId.ExternalConfigArraySwitch:
+                case FunctionId.KEY:
                     break;
             }
 

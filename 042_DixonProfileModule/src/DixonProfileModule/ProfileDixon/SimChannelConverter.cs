@@ -1,4 +1,4 @@
-using PelraVia.GeneratedCode.SoftwareInput;
+using ValueIds = PelraVia.GeneratedCode.SoftwareInput.ValueIds;
 using DixonProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon
@@ -52,14 +52,14 @@ namespace DixonProfileModule.ProfileDixon
             switch (simChannel)
             {
                 case SimChannelType.Di_Fct_GWM:
-                    return ValueIds.LocalDigital;
+                    return ValueIds.DIGITAL_VALUE;
                 case SimChannelType.Di_Fct_Bypass_1:
-                    return ValueIds.LocalDigital;
+                    return ValueIds.DIGITAL_VALUE;
                 case SimChannelType.Di_Fct_Bypass_2:
-                    return ValueIds.LocalDigital;
+                    return ValueIds.DIGITAL_VALUE;
                 case SimChannelType.Di_Fct_Operation_Mode:
-                    return ValueIds.LocalDigitalInverted;
-                default: return ValueIds.LocalDigital;
+                    return ValueIds.INTERGER_VALUE;
+                default: return ValueIds.DIGITAL_VALUE;
             }
         }
     }

@@ -20,7 +20,7 @@ namespace DixonProfileModule.ProfileDixon
                 case SimChannelType.Di_Fct_Bypass_1:
                     // Bypass 1 maps to the global bypass only for the global overspeed bypass
                     // function; every other function on it maps to DO1 to DO2.
-                    if (dFct.FunctionId == PelraVia.GeneratedCode.FunctionId.bypoverspeedglobal)
+                    if (dFct.FunctionId == PelraVia.GeneratedCode.FunctionId.BYPASS)
                     {
                         lane = "Bypass";
                     }

@@ -15,18 +15,18 @@ namespace DixonProfileModule.ProfileDixon
         public static void SetSpeedsettingWithTach(SpeedSettingsExt speedSetting, DravaRia.AtgCommunication.BlockAddress tachSource, double nominalSpeed, double speedTolerance, int segments, int blocklen)
         {
             speedSetting.Tachselect = tachSource;
-            speedSetting.Tachmode = TachModeEnum.Win_Tacho;
+            speedSetting.Tachmode = TachModeEnum.TACH_MODE_MULTI_EVENT_WHEEL;
             speedSetting.Timeout = SPEED_SETTING_TIMEOUT;
 
-            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypesExt.Average, blocklen, 0);
+            SetTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypesExt.FIXBLOCKLEN, blocklen, 0);
             // The speed thresholds are cut to int. For example, nominal 3000 with tolerance 150
             // gives 2850 for the segment trigger and 3150 for the first average trigger.
-            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypesExt.Segment, segments, (int)(nominalSpeed - speedTolerance));
-            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypesExt.Average, blocklen, (int)(nominalSpeed + speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypesExt.SEGMENTS, segments, (int)(nominalSpeed - speedTolerance));
+            SetTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, (int)(nominalSpeed + speedTolerance));
             // int.MaxValue leaves the remaining triggers open across the whole speed range.
-            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypesExt.Average, blocklen, int.MaxValue);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypesExt.Average, blocklen, int.MaxValue);
-            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypesExt.Average, blocklen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue);
+            SetTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue);
         }
 
         public static void SetTriggerMode(TriggerModeExt triggerMode, TriggerModeTypesExt triggersourceselect, int triggersourcevalue, int speedvalue)
@@ -46,21 +46,21 @@ namespace DixonProfileModule.ProfileDixon
             if (speedSetting.Tachselect != tachSource)
                 throw new ProfileConstandException("SpeedSetting.Tachselect");
 
-            if (speedSetting.Tachmode != TachModeEnum.Win_Tacho)
+            if (speedSetting.Tachmode != TachModeEnum.TACH_MODE_MULTI_EVENT_WHEEL)
                 throw new ProfileConstandException("SpeedSetting.Tachmode");
 
             if (speedSetting.Timeout != SPEED_SETTING_TIMEOUT)
                 throw new ProfileConstandException("SpeedSetting.Timeout");
 
             // Speedstarttriggermodes
-            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypesExt.Average, blocklen, 0); // Average, Blocklen, 0
+            CheckTriggerMode(speedSetting.Speedstarttriggermodedefault, TriggerModeTypesExt.FIXBLOCKLEN, blocklen, 0); // Average, Blocklen, 0
             // The same int cut as in the Set method must be used here, or the speeds will not be
             // equal.
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypesExt.Segment, segments, (int)(nominalSpeed - speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypesExt.Average, blocklen, (int)(nominalSpeed + speedTolerance));
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypesExt.Average, blocklen, int.MaxValue); // Average, Blocklen, Full range
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypesExt.Average, blocklen, int.MaxValue); // Average, Blocklen, Full range
-            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypesExt.Average, blocklen, int.MaxValue); // Average, Blocklen, Full range
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[0], TriggerModeTypesExt.SEGMENTS, segments, (int)(nominalSpeed - speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[1], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, (int)(nominalSpeed + speedTolerance));
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[2], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue); // Average, Blocklen, Full range
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[3], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue); // Average, Blocklen, Full range
+            CheckTriggerMode(speedSetting.Speedstarttriggermode[4], TriggerModeTypesExt.FIXBLOCKLEN, blocklen, int.MaxValue); // Average, Blocklen, Full range
         }
 
         public static void CheckTriggerMode(TriggerModeExt triggerMode, TriggerModeTypesExt triggersourceselect, int triggersourcevalue, int speedvalue)

@@ -20,6 +20,42 @@ namespace DixonProfileModule.SwFunctions
         }
 
         /// <summary>
+        /// Identify is the card's authentication command (AUTHEND), as the digital inputs name it.
+        /// </summary>
+        public static void AddIdentify(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "Identify", "lblIdentify", "ico_identify", FunctionId.AUTHEND);
+        }
+
+        public static void AddResetRotationDirection(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "ResetRotationDirection", "lblResetrotationdirection", "ico_reset_latch", FunctionId.RESET_ROTATION_DIRECTION);
+        }
+
+        public static void AddActivateTestValue1(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "ActivateTestValue1", "lblActivatetestvalue1", "ico_warning", FunctionId.TESTVALUE1_ACTIVE);
+        }
+
+        public static void AddDeactivateTestValue1(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "DeactivateTestValue1", "lblDeactivatetestvalue1", "ico_alert_remove", FunctionId.TESTVALUE1_DEACTIVE);
+        }
+
+        /// <summary>
+        /// Redundant speed: one test value for both channels, so both commands are sent.
+        /// </summary>
+        public static void AddActivateTestValue(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "ActivateTestValue", "lblActivatetestvalue", "ico_warning", FunctionId.TESTVALUE1_ACTIVE, FunctionId.TESTVALUE2_ACTIVE);
+        }
+
+        public static void AddDeactivateTestValue(BsonParser.BsonDocument bson, string path)
+        {
+            SetFunction(bson, path, "DeactivateTestValue", "lblDeactivatetestvalue", "ico_alert_remove", FunctionId.TESTVALUE1_DEACTIVE, FunctionId.TESTVALUE2_DEACTIVE);
+        }
+
+        /// <summary>
         /// Add a Trigger to the to the definition. This is required for working with the GUI
         /// </summary>
         /// <param name="bson"></param>
@@ -52,7 +88,7 @@ namespace DixonProfileModule.SwFunctions
 
             // Every trigger gets exactly one command, always CheckExtCmd, whatever name or group
             // is passed.
-            bson.SetElement(path + ".Trigger" + grpId + ".CmdIds.1.C", (ushort)FunctionId.CheckExtCmd);
+            bson.SetElement(path + ".Trigger" + grpId + ".CmdIds.1.C", (ushort)FunctionId.TRIGGER_GROUP);
         }
         #region Private Helper Members
         private static void SetFunction(BsonParser.BsonDocument bson, string path, string name, string nameId, string iconName, params FunctionId[] cmdIds)

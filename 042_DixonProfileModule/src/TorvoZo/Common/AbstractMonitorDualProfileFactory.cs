@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonAdministrativeInterface.Model;
 using CommonDeviceInterfaces.Device;
 using CommonDeviceInterface.Profile;
-using VelneriaBaseInterface;
-using TorvoZo.ProfileVelneria;
-using TorvoZo.ProfileVelneria.Dual;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.Config;
-using GalvetoProfileModule.Common;
+using WendyProfileModule.Common;
+using WendyBaseInterface.Config;
+using WendyBaseInterface;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Dual;
 
-namespace TorvoZo.Common
+namespace DixonProfileModule.Common
 {
     /// <summary>
     /// Builds dual-channel profiles by pairing two single-channel part factories, one for each
@@ -39,20 +38,20 @@ namespace TorvoZo.Common
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            VelneriaMonitorDualProfile result = null;
-            var galvetoConfig = config as AbstractGalvetoConfig;
+            DixonMonitorDualProfile result = null;
+            var galvetoConfig = config as AbstractWendyConfig;
             if (galvetoConfig != null)
             {
                 
                 var configContainer = galvetoConfig.ConfigContainer;
-                // Only the profile name "VelneriaMonitorDualProfile" with version "0.0" is
+                // Only the profile name "DixonMonitorDualProfile" with version "0.0" is
                 // recognised here.
-                var singleProfileParts = GetSingelChannelParts(config,configContainer,"VelneriaMonitorDualProfile","0.0");
+                var singleProfileParts = GetSingelChannelParts(config,configContainer,DixonMonitorDualProfile.PROFILE_NAME,DixonMonitorDualProfile.PROFILE_VERSION);
 
                 if(singleProfileParts!=null && singleProfileParts.Item1!=null
                                             && singleProfileParts.Item2!=null)
                 {
-                    result = new VelneriaMonitorDualProfile(singleProfileParts.Item1,
+                    result = new DixonMonitorDualProfile(singleProfileParts.Item1,
                                                          singleProfileParts.Item2);
                     result.ReadFromContainer(galvetoConfig);
 
@@ -96,8 +95,8 @@ namespace TorvoZo.Common
         {
             // The device must be one of the two card types, and at least one part factory must
             // support it. The cast assumes such devices implement IGalvetoDevice.
-            if( new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||  new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
-                return AvailablePartFactories.Any(x=>x.SupportsDevice((IGalvetoDevice)device));
+            if( new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||  new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
+                return AvailablePartFactories.Any(x=>x.SupportsDevice((IWendyDevice)device));
             return false;
         }
 
@@ -109,7 +108,7 @@ namespace TorvoZo.Common
                 && AvailablePartFactories.Contains(_selectedFactoryCh1)
                 && AvailablePartFactories.Contains(_selectedFactoryCh2))
             {
-                return new VelneriaMonitorDualProfile(_selectedFactoryCh1, _selectedFactoryCh2);
+                return new DixonMonitorDualProfile(_selectedFactoryCh1, _selectedFactoryCh2);
             }
 
             return null;

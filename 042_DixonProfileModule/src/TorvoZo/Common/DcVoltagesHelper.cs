@@ -4,7 +4,7 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 
-namespace TorvoZo.Common
+namespace DixonProfileModule.Common
 {
     /// <summary>
     /// Records where the DC voltage readings for channel 1 and channel 2 come from, placing them in

@@ -3,12 +3,12 @@ using DravaRia.AtgCommunication;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
-using TorvoZo.ProfileVelneria;
-using GalvetoBaseInterface.Config;
-using GalvetoProfileModule.Common;
-using GalvetoProfileModule.Interfaces;
+using WendyProfileModule.Interfaces;
+using WendyProfileModule.Common;
+using WendyBaseInterface.Config;
+using DixonProfileModule.ProfileDixon;
 
-namespace TorvoZo.Common
+namespace DixonProfileModule.Common
 {
     public class FilterHelper
     {
@@ -37,28 +37,28 @@ namespace TorvoZo.Common
              FilterType type, short order, short ripple, short damping,
             float cutofffrequencylow, float cutofffrequencyhigh)
         {
-            if (GalvetoProfileModule.ProfileHelper.checkInactive())
+            if (WendyProfileModule.ProfileHelper.checkInactive())
                 return;
 
             {
                 if (filter.Type != type)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Type");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Type");
                 }
 
                 if (filter.Order != order)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Order");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Order");
                 }
 
                 if (filter.Ripple != ripple)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Ripple");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Ripple");
                 }
 
                 if (filter.Damping != damping)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Damping");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Damping");
 
                 }
 
@@ -66,12 +66,12 @@ namespace TorvoZo.Common
                 // match bit for bit.
                 if (filter.Cutofffrequencylow != cutofffrequencylow)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Cutofffrequencylow");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Cutofffrequencylow");
                 }
 
                 if (filter.Cutofffrequencyhigh != cutofffrequencyhigh)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("DigitalFilter.Cutofffrequencyhigh");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("DigitalFilter.Cutofffrequencyhigh");
                 }
             }
         }

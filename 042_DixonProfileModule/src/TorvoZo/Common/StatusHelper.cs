@@ -6,10 +6,10 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using GenericUIModule.WidgetDescription;
 using BsonParser;
-using TorvoZo.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using WendyProfileModule.BasicMetaData;
 
-namespace TorvoZo.Common
+namespace DixonProfileModule.Common
 {
     /// <summary>
     /// Static builders that write widget and notification descriptions into a BsonDocument, binding
@@ -25,7 +25,7 @@ namespace TorvoZo.Common
         private static readonly SystemStateConst ssc = new SystemStateConst();
 
         //Hardware, Software and Temperature, MetaData Container
-        public static void WriteStatusMetaDataToContainer(BsonDocument bson, BlockAddress _ba_systemState, List<VelneriaMonitorFunctionProperty> allAvailableFunctions = null, bool forTempProcCard = false)
+        public static void WriteStatusMetaDataToContainer(BsonDocument bson, BlockAddress _ba_systemState, List<DixonMonitorFunctionProperty> allAvailableFunctions = null, bool forTempProcCard = false)
         {
             // Reused below for each widget root before its keys are written.
             string path = "";
@@ -40,12 +40,12 @@ namespace TorvoZo.Common
             WriteServiceData(bson, "GUI.Global.Service", UIMetaDataOrder.GLOBAL_SERVICE);
 
             //Card Health
-            BlockDataSource bdsHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.SW_ERR | systemStateConst.HW_ERR | systemStateConst.STATUS_NOT_OPERATIONAL | systemStateConst.TEMP_SHUTDOWN);
-            BlockDataSource bdsSWHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.SW_ERR);
-            BlockDataSource bdsNotOperational = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.STATUS_NOT_OPERATIONAL);
-            BlockDataSource bdsHWHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.HW_ERR);
-            BlockDataSource bdsTempShutdown = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.TEMP_SHUTDOWN);
-            BlockDataSource bdsTempAlarm = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4U, systemStateConst.TEMP_ALARM);
+            BlockDataSource bdsHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.SW_ERR | systemStateConst.HW_ERR | systemStateConst.STATUS_NOT_OPERATIONAL | systemStateConst.TEMP_SHUTDOWN);
+            BlockDataSource bdsSWHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.SW_ERR);
+            BlockDataSource bdsNotOperational = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.STATUS_NOT_OPERATIONAL);
+            BlockDataSource bdsHWHasError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.HW_ERR);
+            BlockDataSource bdsTempShutdown = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.TEMP_SHUTDOWN);
+            BlockDataSource bdsTempAlarm = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.TEMP_ALARM);
 
             path = "GUI.Global.CardHealth";
             bson.SetElement(path + ".UIType.Name.C", "FlagsExt");
@@ -85,13 +85,13 @@ namespace TorvoZo.Common
 
             // Bypass
             path = "GUI.Global.GlobalFlags";
-            var widgetOrder = GuiWidgetOrder.Container_NEW_GlobalFlags;
+            var widgetOrder = GuiWidgetOrder.GLOBAL_FLAGS;
             UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, 1, widgetOrder, "lblGlobal", null, null, null, null);
 
             BlockDataSource bdsBypass0;
             // With the hardware contact alarm present, a single flag covers the card bypass and
             // all four channel bits; otherwise each channel gets its own flag.
-            if (allAvailableFunctions != null && allAvailableFunctions.Any(x => x.FunctionId == FunctionId.ControlLogic_SimpleAlarmHWContact))
+            if (allAvailableFunctions != null && allAvailableFunctions.Any(x => x.FunctionId == FunctionId.BYPASS))
             {
                 bdsBypass0 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, systemStateConst.BYPASS | systemStateConst.BYPASS_CH1 | systemStateConst.BYPASS_CH2 | systemStateConst.BYPASS_CH3 | systemStateConst.BYPASS_CH4);
 
@@ -144,12 +144,12 @@ namespace TorvoZo.Common
             }
 
             // LEDs
-            var bdsled1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[0], 2U);
-            var bdsled2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[1], 2U);
-            var bdsled3 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[2], 2U);
-            var bdsled4 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[3], 2U);
-            var bdsled5 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[4], 2U);
-            var bdsled6 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[5], 2U);
+            var bdsled1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[0], 2);
+            var bdsled2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[1], 2);
+            var bdsled3 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[2], 2);
+            var bdsled4 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[3], 2);
+            var bdsled5 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[4], 2);
+            var bdsled6 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(_ba_systemState, blk => blk._DisplayStatus[5], 2);
 
             bson.SetElement("GUI.Leds.1.DS", bdsled1);
             bson.SetElement("GUI.Leds.2.DS", bdsled2);
@@ -160,7 +160,7 @@ namespace TorvoZo.Common
         }
 
         public static void WriteNotificationFlags(BsonDocument bson, BlockAddress _ba_systemState,
-            List<VelneriaMonitorFunctionProperty> allAvailableFunctions = null, bool forTempProcCard = false)
+            List<DixonMonitorFunctionProperty> allAvailableFunctions = null, bool forTempProcCard = false)
         {
             BlockDataSource bdsBypass = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, ssc.BYPASS);
             BlockDataSource bdsBypassCh1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_systemState, blk => blk._SystemStatus, 4, ssc.BYPASS_CH1);
@@ -169,7 +169,7 @@ namespace TorvoZo.Common
             // To keep compability with old Hardware (only CH1 and CH2)
             BlockDataSource bdsSimStatus = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                 new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSimMode,
-                4U, 0xFFFFFFFF
+                4, 0xFFFFFFFF
                 );
 
             // Without a function list the older fixed set of three bypass warnings is written and
@@ -225,7 +225,7 @@ namespace TorvoZo.Common
             BlockDataSource simBDS = null;
 
             //Pin 9 bypass
-            var bypass0 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.ControlLogic_SimpleAlarmHWContact).ToList().FirstOrDefault();
+            var bypass0 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.BYPASS).ToList().FirstOrDefault();
             if (bypass0 != null)
             {
                 var simitem = bypass0.SimItem;
@@ -236,17 +236,17 @@ namespace TorvoZo.Common
                     var _index = simitem.Index - 1;
                     switchBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSoftwareSwitch,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
 
                     simBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSimMode,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
 
                     // The source counts as DI only when the first input channel name starts with
                     // "DI"; a null or empty name list falls back to Modbus.
-                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.MODBUS;
 
                     // Channel 0 selects the card-wide bypass texts in WriteSimpleBypassFunction,
                     // and its state uses the combined BYPASS mask.
@@ -255,7 +255,7 @@ namespace TorvoZo.Common
             }
 
             //Pinbypass for CH1
-            var bypass1 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.ControlLogic_SimpleDigitalOut_CH1).ToList().FirstOrDefault();
+            var bypass1 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.BYPASS_CH1).ToList().FirstOrDefault();
             if (bypass1 != null)
             {
                 var simitem = bypass1.SimItem;
@@ -264,21 +264,21 @@ namespace TorvoZo.Common
                     var _index = simitem.Index - 1;
                     switchBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSoftwareSwitch,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
 
                     simBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSimMode,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
-                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.MODBUS;
 
                     WriteExtendedBypassFunction(bson, 1, bdsBypassCh1, switchBDS, simBDS, diSource);
                 }
             }
 
             //Pinbypass for CH2
-            var bypass2 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.ControlLogic_SimpleDigitalOut_CH2).ToList().FirstOrDefault();
+            var bypass2 = allAvailableFunctions.Where(x => x.FunctionId == FunctionId.BYPASS_CH2).ToList().FirstOrDefault();
             if (bypass2 != null)
             {
                 var simitem = bypass2.SimItem;
@@ -287,40 +287,40 @@ namespace TorvoZo.Common
                     var _index = simitem.Index - 1;
                     switchBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSoftwareSwitch,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
 
                     simBDS = BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                         new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSimMode,
-                        4U, (uint)(1 << _index)
+                        4, (uint)(1 << _index)
                         );
 
-                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    var diSource = simitem.InputChannelNames?.FirstOrDefault()?.StartsWith("DI") ?? false ? DiOrModbus.DI : DiOrModbus.MODBUS;
                     WriteExtendedBypassFunction(bson, 2, bdsBypassCh2, switchBDS, simBDS, diSource);
                 }
             }
         }
 
-        public static void AddTPChannelBypass(byte number, BlockDataSource bypassBlockDataSource, List<VelneriaMonitorFunctionProperty> allAvailableFunctions, BsonDocument bson)
+        public static void AddTPChannelBypass(byte number, BlockDataSource bypassBlockDataSource, List<DixonMonitorFunctionProperty> allAvailableFunctions, BsonDocument bson)
         {
             FunctionId functionId;
 
             switch (number)
             {
                 case 1:
-                    functionId = FunctionId.ControlLogic_SimpleDigitalOut_CH1;
+                    functionId = FunctionId.BYPASS_CH1;
                     break;
 
                 case 2:
-                    functionId = FunctionId.ControlLogic_SimpleDigitalOut_CH2;
+                    functionId = FunctionId.BYPASS_CH2;
                     break;
 
                 case 3:
-                    functionId = FunctionId.ControlLogic_SimpleDigitalOut_CH3;
+                    functionId = FunctionId.BYPASS_CH3;
                     break;
 
                 case 4:
-                    functionId = FunctionId.ControlLogic_SimpleDigitalOut_CH4;
+                    functionId = FunctionId.BYPASS_CH4;
                     break;
 
                 // Numbers outside 1 to 4 write nothing.
@@ -383,7 +383,7 @@ namespace TorvoZo.Common
 
             var path = "GUI.Global.DigitalOuts";
 
-            var widgetOrder = GuiWidgetOrder.Container_NEW_DigitalOuts;
+            var widgetOrder = GuiWidgetOrder.DIGITAL_OUTPUT_FLAGS;
             UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, 1, widgetOrder, "lblDigitalOutputs", null, null, null, null);
 
             foreach (var elem in DOutNames)
@@ -511,13 +511,13 @@ namespace TorvoZo.Common
                 bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".IS2", false);
                 // The extra source is ORed with the bypass state, so the warning shows when either
                 // one is set; IS2 is false here and true in the combined case below.
-                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", (byte)(LogicOperand.OR));
+                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
             }
             if (switchBDS == null && simBDS != null)
             {
                 bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".DS2", simBDS);
                 bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".IS2", false);
-                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", (byte)(LogicOperand.OR));
+                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
             }
             if (switchBDS != null && simBDS != null)
             {
@@ -527,7 +527,7 @@ namespace TorvoZo.Common
                 // the single cases, while still ORed with the bypass state.
                 bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".IS2", true);
                 bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".IS3", true);
-                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", (byte)(LogicOperand.OR));
+                bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", name, 1) + ".LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
             }
             bson.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", name) + ".TT", labelHeader);
             for (int i = 0; i < textParams.Count; i++)
@@ -694,7 +694,7 @@ namespace TorvoZo.Common
         {
             return BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, uint>(
                 new BlockAddress(54, 1, 0), blk => blk._ActiveMaskSimMode,
-                4U, (uint)(1 << index)
+                4, (uint)(1 << index)
                 );
         }
 

@@ -7,21 +7,21 @@ using System.Windows.Data;
 using DravaRia.AtgCommunication;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
-using TorvoZo.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using Prism.Mvvm;
-using GalvetoProfileModule.Common;
-using GalvetoProfileModule.Interfaces;
-using GalvetoProfilModule.Groups;
+using WendyProfilModule.Groups;
+using WendyProfileModule.Interfaces;
+using WendyProfileModule.Common;
 using CommonAdministrativeInterface.Reporting;
 
-namespace TorvoZo.Interfaces
+namespace DixonProfileModule.Interfaces
 {
     /// <summary>
     /// Base for the digital input profile part. Subclasses supply the function list and map each
     /// function to its input address; this class handles change tracking, the filtered view, and
     /// writing and reading to the container.
     /// </summary>
-    public abstract class AbstractDigitalInProcessingPart<T> : BindableBase, IProfilePart where T : IVelneriaFunctionProperty
+    public abstract class AbstractDigitalInProcessingPart<T> : BindableBase, IProfilePart where T : IDixonFunctionProperty
     {
         private ObservableCollection<T> _allAvailableFunctions;
 
@@ -121,7 +121,7 @@ namespace TorvoZo.Interfaces
 
         protected virtual Func<object, FrameworkElement> CreateView()
         {
-            return x => new VelneriaMonitorDigitalInputView()
+            return x => new DixonMonitorDigitalInputView()
             {
                 DataContext = this
             };
@@ -142,7 +142,7 @@ namespace TorvoZo.Interfaces
                 if (myConfigGroup == null)
                 {
                     myConfigGroup = new I18nProfileConfigGroup("TorvoZo", "lblDigitalInputs", CreateView(), null,
-                                                               new DavGroupSummary(this, ".*") { Column = OverviewColumn.Col2, Type = GroupType.Special }, GetReportItems);
+                                                               new DavGroupSummary(this, ".*") { Column = OverviewColumn.Input, Type = GroupType.DigitalInput }, GetReportItems);
                 }
                 return myConfigGroup;
             }
@@ -212,14 +212,14 @@ namespace TorvoZo.Interfaces
                 configContainer.GetBlock<PelraVia.GeneratedCode.Function>(fct.BlockAddress);
             function.Funcid = fct.FunctionId;
             function.Commandid = (ushort)fct.FunctionId;
-            // Stream functions always keep their existing Datasource. GetInputAddrForFct is still
-            // called for them, since overrides may depend on it being invoked.
-            if (fct.FunctionId != PelraVia.GeneratedCode.FunctionId.Stream)
+            // The event trigger (DI_AS_TRIGGER) always keeps its existing Datasource. GetInputAddrForFct is still
+            // called for it, since overrides may depend on it being invoked.
+            if (fct.FunctionId != PelraVia.GeneratedCode.FunctionId.DI_AS_TRIGGER)
                 function.Datasource = fct.AddToDigitalIn ? GetInputAddrForFct(fct) : new BlockAddress(0, 0, 0);
             else
                 GetInputAddrForFct(fct);
 
-            var dmfp = fct as VelneriaMonitorFunctionProperty;
+            var dmfp = fct as DixonMonitorFunctionProperty;
             if (dmfp != null && dmfp.UseModbus)
             {
                 // The simulation channel chooses both the software input block index in module 59
@@ -238,14 +238,14 @@ namespace TorvoZo.Interfaces
                 dmfp.SimItem.MySimulatioBlock.Datasource = softwareInputAddr;
                 dmfp.SimItem.InputChannelNames = new System.Collections.Generic.List<string>() { "Modbus/OPC UA" };
 
-                var bson = GalvetoProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
+                var bson = WendyProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
                 var bds = GetSoftwareInputActivateBDS(softwareInputAddr, index);
                 // There is no activation metadata for Valueid values other than 1 or 2. In that
                 // case the status metadata is left unchanged.
                 if (bds == null)
                     return;
                 SoftwareSwitchManager.WriteSoftwareSwitchOpcCommandToMetaData(dmfp, bson, bds);
-                GalvetoProfileModule.ProfileHelper.SetStatusMetaData(configContainer, bson);
+                WendyProfileModule.ProfileHelper.SetStatusMetaData(configContainer, bson);
             }
         }
 
@@ -276,16 +276,16 @@ namespace TorvoZo.Interfaces
             // Consistency checks are skipped when checkInactive is true. Otherwise a Funcid or
             // Commandid that matches neither this function nor NoFunction rejects the whole
             // profile.
-            if (!GalvetoProfileModule.ProfileHelper.checkInactive())
+            if (!WendyProfileModule.ProfileHelper.checkInactive())
             {
-                if (function.Funcid != fct.FunctionId && function.Funcid != PelraVia.GeneratedCode.FunctionId.NoFunction)
+                if (function.Funcid != fct.FunctionId && function.Funcid != PelraVia.GeneratedCode.FunctionId.OFF)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("Function.Funcid");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Function.Funcid");
                 }
 
-                if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)PelraVia.GeneratedCode.FunctionId.NoFunction)
+                if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)PelraVia.GeneratedCode.FunctionId.OFF)
                 {
-                    throw new GalvetoBaseInterface.GalvetoProfile.ProfileConstandException("Function.Commandid");
+                    throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Function.Commandid");
                 }
             }
 

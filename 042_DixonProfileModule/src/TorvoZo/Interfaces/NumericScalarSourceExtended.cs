@@ -1,9 +1,8 @@
-using CommonDeviceInterface.Model;
 using CommonDeviceInterface.Profile;
-using GalvetoProfileModule.Interfaces;
+using WendyProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
 
-namespace TorvoZo.Interfaces
+namespace DixonProfileModule.Interfaces
 {
     /// <summary>
     /// Creates a new instance of the <see cref="NumericScalarSource"/> class.

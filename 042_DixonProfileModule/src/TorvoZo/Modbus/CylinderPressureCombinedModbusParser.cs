@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using WendyBaseInterface.Modbus;
 
-namespace TorvoZo.Modbus
+namespace DixonProfileModule.Modbus
 {
     [Export(typeof(IWendyProfileModbusParser))]
     class CylinderPressureCombinedModbusParser : IWendyProfileModbusParser
@@ -147,15 +147,15 @@ namespace TorvoZo.Modbus
 
             // Evaluation is written as a UInt8 at offset+63 (register 123), so the published code
             // must fit in one byte.
-            node.MapUid(prefix + "Evaluation", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 63), x, 1, 0, 0));
+            node.MapUid(prefix + "Evaluation", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 63), x, 1f, 0, 0));
             node.MapUid(prefix + "Alarm1.AlarmEnabled", x => set.BasicCardRange.AddBooleanMapping((ushort)(offset + 64), x, 0));
             node.MapUid(prefix + "Alarm2.AlarmEnabled", x => set.BasicCardRange.AddBooleanMapping((ushort)(offset + 64), x, 1));
             node.MapUid(prefix + "MeasureResultValid", x => set.BasicCardRange.AddBooleanMapping((ushort)(offset + 65), x, 0));
             // Both chamber input selectors share register offset+66. The last argument, 0 or 8, is
             // the bit position, putting ChamberInput1 in the low byte and ChamberInput2 in the
             // high byte.
-            node.MapUid(prefix + "ChamberInput1", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 66), x, 1, 0, 0));
-            node.MapUid(prefix + "ChamberInput2", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 66), x, 1, 0, 8));
+            node.MapUid(prefix + "ChamberInput1", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 66), x, 1f, 0, 0));
+            node.MapUid(prefix + "ChamberInput2", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 66), x, 1f, 0, 8));
 
             if (evaluation != null)
             {

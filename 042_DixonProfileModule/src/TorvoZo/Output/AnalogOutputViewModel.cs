@@ -7,7 +7,7 @@ using WendyProfileModule.Interfaces;
 using WendyProfilModule.Groups;
 using System.ComponentModel;
 using CommonDAVFramework.Helper;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
 using DravaRia.AtgCommunication;
@@ -20,12 +20,11 @@ using log4net;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface;
 using Microsoft.Win32;
-using CommonDAVFramework.Interfaces;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using log4net.Util;
 
-namespace TorvoZo.Output
+namespace DixonProfileModule.Output
 {
     [I18N("TorvoZo")]
     public class AnalogOutputViewModel : BindableBase, IResetCustomSetting, IProfilePart
@@ -142,7 +141,7 @@ namespace TorvoZo.Output
         protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             List<ProfileConfigGroup> listConfigGroups = new List<ProfileConfigGroup>();
-            currentOutConfigGroup = new WendyDavConfigGroup(this, "^Output$", "^Output_O$", "TorvoZo", DisplayNameStringId_Key, OverviewColumn.NumericValue, MeasureChannel, GroupType.Miscellaneous);
+            currentOutConfigGroup = new WendyDavConfigGroup(this, "^Output$", "^Output_O$", "TorvoZo", DisplayNameStringId_Key, OverviewColumn.Output, MeasureChannel, GroupType.CurrentOutput);
             listConfigGroups.Add(currentOutConfigGroup);
 
             return listConfigGroups;
@@ -196,14 +195,14 @@ namespace TorvoZo.Output
                 string statusMetadataWidgetBasePath = statusMetadataBasePath + ".Widgets";
 
                 ///SuppressionWarning: ACHTUNG es muss immer der WarningPrefix und die StateNummer verndert werden.
-                if (SuppressionEnabled || (!GetCustomSettings("^Output$") && ((SelectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || (SelectedCurrentRange.Value == CurrentOutMode.curr_out_4_20)))))
+                if (SuppressionEnabled || (!GetCustomSettings("^Output$") && ((SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || (SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA)))))
                 {
                     statusMetadataGuiFlagsBasePath = statusMetadataWidgetBasePath + ".StatusFlags";
                     SetWidgetHeader(statusMetadataGuiFlagsBasePath, statusMetaData);
 
                     // With no measure channel each output has fixed flag names and warning states
                     // 5 to 8; with a channel the names carry the source name and output number.
-                    if (((IMeasurement)SelectedFeeder).MeasureChannel == ((ChannelEnum)ChannelCodes.NONE))
+                    if (((IMeasurement)SelectedFeeder).MeasureChannel == ChannelEnum.NoChannel)
                     {
                         switch (CurrentOutNumber)
                         {
@@ -311,7 +310,7 @@ namespace TorvoZo.Output
                 // static gauge is added for it.
                 var listAoFlags = (BsonNode)statusMetaData.GetElement(statusMetadataWidgetBasePath);
 
-                var AoFlags = listAoFlags?.Elements.FirstOrDefault(e => e.ElementName.GetDataSrcNameFromWidgetName() == ((AbstractScalarSource)SelectedSource).Name);
+                var AoFlags = listAoFlags?.Elements.FirstOrDefault(e => UIMetaDataPaths.GetDataSrcNameFromWidgetName(e.ElementName) == ((AbstractScalarSource)SelectedSource).Name);
 
                 if (AoFlags == null)
                 {
@@ -343,15 +342,15 @@ namespace TorvoZo.Output
 
                     // The start value follows the alarm mode: the minimum for low-only and
                     // low-high alarms, the maximum for high-only alarms.
-                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.OnlyLowFatalCond)
+                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative)
                     {
                         statusMetaData.SetElement(startValueTempPath, SelectedSource.DisplayRangeMin);
                     }
-                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.OnlyHighFatalCond)
+                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive)
                     {
                         statusMetaData.SetElement(startValueTempPath, SelectedSource.DisplayRangeMax);
                     }
-                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.LowHighFatalCond)
+                    if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Dual)
                     {
                         statusMetaData.SetElement(startValueTempPath, SelectedSource.DisplayRangeMin);
                     }
@@ -431,7 +430,7 @@ namespace TorvoZo.Output
 
         protected virtual void SetCurrentOutWidgetHeader(IScalarMeasurement _selectedFeeder, string prefix, BsonDocument bson)
         {
-            if (((IMeasurement)_selectedFeeder).MeasureChannel == ((ChannelEnum)ChannelCodes.NONE))
+            if (((IMeasurement)_selectedFeeder).MeasureChannel == ChannelEnum.NoChannel)
             {
                 bson.SetElement(prefix + ".Name.TT", "lblAnalogOutput_0");
                 bson.SetElement(prefix + ".Name.TTP0", CurrentOutNumber.ToString());
@@ -523,7 +522,7 @@ namespace TorvoZo.Output
                 _out.Delaytime = 0;
                 // Without custom settings, suppression follows the range: on for 4-20 and 20-4 mA,
                 // off for 0-20 and 20-0 mA.
-                _out.Suppressionenabled = (SelectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || SelectedCurrentRange.Value == CurrentOutMode.curr_out_4_20);
+                _out.Suppressionenabled = (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA);
                 _out.Measrangemin = (float) SelectedSource.RangeMin;
                 _out.Measrangemax = (float) SelectedSource.RangeMax;
                 _out.Breakpoint.Bendpointisactive = false;
@@ -605,7 +604,7 @@ namespace TorvoZo.Output
                     {
                         throw new ProfileConstandException("CurrentOut.Delaytime");
                     }
-                    if (_out.Suppressionenabled != (SelectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || SelectedCurrentRange.Value == CurrentOutMode.curr_out_4_20))
+                    if (_out.Suppressionenabled != (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA))
                     {
                         throw new ProfileConstandException("CurrentOut.Suppressionenabled");
                     }
@@ -631,26 +630,26 @@ namespace TorvoZo.Output
             {
                 // ForcePropertyChange is used so that bindings are notified even when a value is
                 // already equal to its reset value.
-                PropertyHelper.ForcePropertyChange<float>(x => CurrentDelay = x, 0);
+                PropertyHelper.ForcePropertyChange(x => CurrentDelay = x, 0);
 
                 if (SelectedSource != null)
                 {
-                    PropertyHelper.ForcePropertyChange<float>(x => InputRangeMin = x, (float)SelectedSource.RangeMin);
-                    PropertyHelper.ForcePropertyChange<float>(x => InputRangeMax = x, (float)SelectedSource.RangeMax);
+                    PropertyHelper.ForcePropertyChange(x => InputRangeMin = x, (float)SelectedSource.RangeMin);
+                    PropertyHelper.ForcePropertyChange(x => InputRangeMax = x, (float)SelectedSource.RangeMax);
                 }
                 // The suppression default follows the range, as in WriteToContainer, and is false
                 // when no range is selected.
-                SuppressionEnabled = ((SelectedCurrentRange == null) ? false : (SelectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || SelectedCurrentRange.Value == CurrentOutMode.curr_out_4_20));
+                SuppressionEnabled = ((SelectedCurrentRange == null) ? false : (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA));
 
                 BreakPointEnabled = false;
 
                 // Defaults put the breakpoints at 25 % and 75 %, so the second point starts above
                 // the first as BreakPoint2MinValue requires.
-                PropertyHelper.ForcePropertyChange<int>(x => BreakPointScale1 = x, 25);
-                PropertyHelper.ForcePropertyChange<int>(x => BreakPointScale2 = x, 75);
+                PropertyHelper.ForcePropertyChange(x => BreakPointScale1 = x, 25);
+                PropertyHelper.ForcePropertyChange(x => BreakPointScale2 = x, 75);
 
-                PropertyHelper.ForcePropertyChange<int>(x => BreakPointValue1 = x, 25);
-                PropertyHelper.ForcePropertyChange<int>(x => BreakPointValue2 = x, 75);
+                PropertyHelper.ForcePropertyChange(x => BreakPointValue1 = x, 25);
+                PropertyHelper.ForcePropertyChange(x => BreakPointValue2 = x, 75);
             }
         }
 
@@ -688,13 +687,13 @@ namespace TorvoZo.Output
 
         private void InitCurrentRanges()
         {
-            _availableCurrentRanges.Add(new CurrentRange("0 - 20 mA", "0 - 20 mA", CurrentOutMode.curr_out_0_20));
-            _availableCurrentRanges.Add(new CurrentRange("4 - 20 mA", "4 - 20 mA", CurrentOutMode.curr_out_4_20));
-            _availableCurrentRanges.Add(new CurrentRange("20 - 4 mA", "20 - 4 mA", CurrentOutMode.curr_out_20_4));
-            _availableCurrentRanges.Add(new CurrentRange("20 - 0 mA", "20 - 0 mA", CurrentOutMode.curr_out_20_0));
+            _availableCurrentRanges.Add(new CurrentRange("0 - 20 mA", "0 - 20 mA", CurrentOutMode.MODE_0_20MA));
+            _availableCurrentRanges.Add(new CurrentRange("4 - 20 mA", "4 - 20 mA", CurrentOutMode.MODE_4_20MA));
+            _availableCurrentRanges.Add(new CurrentRange("20 - 4 mA", "20 - 4 mA", CurrentOutMode.MODE_20_4MA));
+            _availableCurrentRanges.Add(new CurrentRange("20 - 0 mA", "20 - 0 mA", CurrentOutMode.MODE_20_0MA));
 
             // The range defaults to 4-20 mA, so suppression is on by default.
-            SelectedCurrentRange = _availableCurrentRanges.Find(x => x.Value == CurrentOutMode.curr_out_4_20);
+            SelectedCurrentRange = _availableCurrentRanges.Find(x => x.Value == CurrentOutMode.MODE_4_20MA);
         }
 
         #region AvailableFeeder
@@ -849,7 +848,7 @@ namespace TorvoZo.Output
                         // An off source forces the range to 0-20 mA, or to off when no 0-20 mA
                         // entry exists; this list has no off entry, so the lookup falls through to
                         // the first.
-                        var currentRange = AvailableCurrentRanges.FirstOrDefault(x => x.Value == CurrentOutMode.curr_out_0_20) ?? AvailableCurrentRanges.FirstOrDefault(x => x.Value == CurrentOutMode.curr_out_off);
+                        var currentRange = AvailableCurrentRanges.FirstOrDefault(x => x.Value == CurrentOutMode.MODE_0_20MA) ?? AvailableCurrentRanges.FirstOrDefault(x => x.Value == CurrentOutMode.MODE_0_21MA);
                         SelectedCurrentRange = currentRange;
 
                     }
@@ -966,7 +965,7 @@ namespace TorvoZo.Output
                 // only the single notification below is raised.
                 if (!GetCustomSettings("^Output$") && _selectedCurrentRange != null)
                 {
-                    _suppressionEnabled = (_selectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || _selectedCurrentRange.Value == CurrentOutMode.curr_out_4_20);
+                    _suppressionEnabled = (_selectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || _selectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA);
                 }
                 RaisePropertyChanged("SuppressionEnabled");
             }
@@ -989,7 +988,7 @@ namespace TorvoZo.Output
                     return false;
                 }
                 var v = SelectedCurrentRange.Value;
-                return ((v == CurrentOutMode.curr_out_4_20 || v == CurrentOutMode.curr_out_20_4) && GetCustomSettings("^Output$"));
+                return ((v == CurrentOutMode.MODE_4_20MA || v == CurrentOutMode.MODE_20_4MA) && GetCustomSettings("^Output$"));
             }
         }
         #endregion CurrentRange
@@ -1042,7 +1041,7 @@ namespace TorvoZo.Output
             {
                 // Wird nicht von Pro abgedeckt (wie 4 ..20):
                 // Wenn variabel gesetzt wird, dann sollte die entsprechende Funktion aktiviert werden.
-                return _suppressionEnabled && (SelectedCurrentRange.Value == CurrentOutMode.curr_out_20_4 || SelectedCurrentRange.Value == CurrentOutMode.curr_out_4_20);
+                return _suppressionEnabled && (SelectedCurrentRange.Value == CurrentOutMode.MODE_20_4MA || SelectedCurrentRange.Value == CurrentOutMode.MODE_4_20MA);
             }
             set
             {
@@ -1248,7 +1247,7 @@ namespace TorvoZo.Output
                         {
                             var nameMin = PropertyHelper.GetDisplayName(() => InputRangeMin, "TorvoZo");
                             result = new CheckResult();
-                            result.Level = CheckLevel.Info;
+                            result.Level = CheckLevel.Warn;
                             result.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0LeavesMeasuringRange", "TorvoZo"), nameMin);
                             result.PropertyInfos.Add(PropertyHelper.GetProperty(() => InputRangeMin));
                         }
@@ -1275,7 +1274,7 @@ namespace TorvoZo.Output
                             var nameMax = PropertyHelper.GetDisplayName(() => InputRangeMax, "TorvoZo");
 
                             result = new CheckResult();
-                            result.Level = CheckLevel.Info;
+                            result.Level = CheckLevel.Warn;
                             result.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0LeavesMeasuringRange", "TorvoZo"), nameMax);
                             result.PropertyInfos.Add(PropertyHelper.GetProperty(() => InputRangeMax));
                         }

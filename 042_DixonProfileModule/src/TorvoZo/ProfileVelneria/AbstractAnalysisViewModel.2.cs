@@ -7,7 +7,7 @@ using CommonDAVFramework.Attributes;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -16,13 +16,12 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using Prism.Mvvm;
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     /// <summary>
     /// Describes the viewModel for parametrizing an analysis, currently only used in 
     /// combined profile with output on channel 4.
     /// </summary>
-    [I18N("TorvoZo")]
     public abstract partial class AbstractAnalysisViewModel : BindableBase, IResetCustomSetting
     {
         /// <summary>
@@ -173,7 +172,7 @@ namespace TorvoZo.ProfileVelneria
                 throw new ProfileConstandException("analysisBand.Fftsetting.Blocksize");
             }
 
-            if (analysisBand.Fftsetting.Windowtype != WindowTypes.Flattop)
+            if (analysisBand.Fftsetting.Windowtype != WindowTypes.FLAT_TOP)
             {
                 throw new ProfileConstandException("analysisBand.Fftsetting.Windowtype");
             }

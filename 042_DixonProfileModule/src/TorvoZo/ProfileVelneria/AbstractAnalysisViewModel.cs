@@ -10,13 +10,12 @@ using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonUIInterfaces.I18n;
-using TorvoZo.Business;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
 	public abstract partial class AbstractAnalysisViewModel : BindableBase, IResetCustomSetting
 	{
@@ -173,9 +172,9 @@ namespace TorvoZo.ProfileVelneria
 			{
 				var cr = new CheckResult()
 					{ PropertyInfos = { PropertyHelper.GetProperty(() => BandOrderSpeedRangeMin), PropertyHelper.GetProperty(() => BandOrderSpeedRangeMax) } };
-				var txtMin = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMin);
-				var txtMax = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMax);
-				cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lbl0MustBeGreaterThan1)), txtMax,
+				var txtMin = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMin, "DixonProfileModule");
+				var txtMax = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMax, "DixonProfileModule");
+				cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lbl0MustBeGreaterThan1), "DixonProfileModule"), txtMax,
 					txtMin);
 				return cr;
 			}
@@ -201,8 +200,8 @@ namespace TorvoZo.ProfileVelneria
 			var orderMax = expressionOrderMax.Compile().Invoke();
 			var propInfoMin = PropertyHelper.GetProperty(expressionOrderMin);
 			var propInfoMax = PropertyHelper.GetProperty(expressionOrderMax);
-			var bandNameMin = PropertyHelper.GetDisplayName(expressionOrderMin);
-			var bandNameMax = PropertyHelper.GetDisplayName(expressionOrderMax);
+			var bandNameMin = PropertyHelper.GetDisplayName(expressionOrderMin, "DixonProfileModule");
+			var bandNameMax = PropertyHelper.GetDisplayName(expressionOrderMax, "DixonProfileModule");
 
 			var cr = new CheckResult();
 
@@ -246,7 +245,6 @@ namespace TorvoZo.ProfileVelneria
 			}
 		}
 
-		private string _invalidSpeedOrderFreqCombination;
 		/// <summary>
 		/// The message is built once and cached. A later culture change is not reflected until a
 		/// new instance is created.
@@ -257,8 +255,8 @@ namespace TorvoZo.ProfileVelneria
 			{
 				if (_invalidSpeedOrderFreqCombination == null)
 				{
-					var maxUpmTxt = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMax);
-					_invalidSpeedOrderFreqCombination = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblInvalidSpeedOrderFreqCombination)), maxUpmTxt);
+					var maxUpmTxt = PropertyHelper.GetDisplayName(() => BandOrderSpeedRangeMax, "DixonProfileModule");
+					_invalidSpeedOrderFreqCombination = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblInvalidSpeedOrderFreqCombination), "DixonProfileModule"), maxUpmTxt);
 
 				}
 				return _invalidSpeedOrderFreqCombination;
@@ -277,7 +275,7 @@ namespace TorvoZo.ProfileVelneria
 				{
 					cr.PropertyInfos.Add(propInfoMin);
 					cr.PropertyInfos.Add(propInfoMax);
-					cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblMustBeGreaterThanOrEqualTo)), bandNameMax,
+					cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblMustBeGreaterThanOrEqualTo), "DixonProfileModule"), bandNameMax,
 						bandNameMin);
 				}
 			}
@@ -285,7 +283,7 @@ namespace TorvoZo.ProfileVelneria
 			{
 				cr.PropertyInfos.Add(propInfoMin);
 				cr.PropertyInfos.Add(propInfoMax);
-				cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblDisableBothOrNoneOf_0_and_1)),
+				cr.Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Errors.lblDisableBothOrNoneOf_0_and_1), "DixonProfileModule"),
 					bandNameMin, bandNameMax);
 			}
 		}
@@ -502,55 +500,55 @@ namespace TorvoZo.ProfileVelneria
 			switch (filterType)
 			{
 				case PeakVueFilterEnum.BP_20_150:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 20f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 150f;
 					break;
 				case PeakVueFilterEnum.BP_50_300:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 50f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 300f;
 					break;
 				case PeakVueFilterEnum.BP_100_600:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 100f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 600f;
 					break;
 				case PeakVueFilterEnum.BP_500_1000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BandpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_BANDPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 500f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 1000f;
 					break;
 				case PeakVueFilterEnum.HP_500:
-					// The HP_* filters are written with the lowpass filter type, the threshold in
+					// The HP_* filters are written with the highpass filter type, the threshold in
 					// the low cutoff and 0 as the high cutoff. The sample count and the metadata
 					// filter limits below both read the low cutoff.
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 500f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
 				case PeakVueFilterEnum.HP_1000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 1000f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
 				case PeakVueFilterEnum.HP_2000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 2000f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
 				case PeakVueFilterEnum.HP_5000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 5000f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
 				case PeakVueFilterEnum.HP_10000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 10000f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
 				case PeakVueFilterEnum.HP_15000:
-					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.LowpassIRR;
+					peakVue.Acqpeakvue.Bandpassfilterac.Type = FilterType.BUTT_HIGHPASS;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencylow = 15000f;
 					peakVue.Acqpeakvue.Bandpassfilterac.Cutofffrequencyhigh = 0f;
 					break;
@@ -569,7 +567,7 @@ namespace TorvoZo.ProfileVelneria
 			peakVue.Acqpeakvue.Cutofffrequencydc = 10f;
 			#endregion
 			#region Measpeakvue
-			peakVue.Measpeakvue.Bandwidthsettings.Type = FilterType.BandpassIRR;
+			peakVue.Measpeakvue.Bandwidthsettings.Type = FilterType.BUTT_BANDPASS;
 			peakVue.Measpeakvue.Bandwidthsettings.Order = 0;
 			peakVue.Measpeakvue.Bandwidthsettings.Ripple = 0;
 			peakVue.Measpeakvue.Bandwidthsettings.Damping = 0;
@@ -588,7 +586,7 @@ namespace TorvoZo.ProfileVelneria
 			}
             
 			peakVue.Measpeakvue.Speedsetting.Tachselect = tachSelect;
-			peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.Variable_triggerfactor;
+			peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
 			peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourcevalue = downsamplingFilterFactor;
 			peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Speedvalue = 2950;
 			// Every per-mode trigger entry receives the same factor and speed as the default
@@ -596,7 +594,7 @@ namespace TorvoZo.ProfileVelneria
 			for (int i = 0; i < peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode.Length; i++)
 			{
 				peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourceselect =
-					TriggerModeTypes.Variable_triggerfactor;
+					TriggerModeTypes.FIXBLOCKLEN;
 				peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourcevalue = downsamplingFilterFactor;
 				peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Speedvalue = 2950;
 			}

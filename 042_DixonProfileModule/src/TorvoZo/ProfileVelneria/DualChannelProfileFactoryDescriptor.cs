@@ -6,11 +6,11 @@ using System.Windows;
 using System.Windows.Media;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using TorvoZo.Common;
-using TorvoZo.ProfileVelneria.Dual;
+using DixonProfileModule.Common;
+using DixonProfileModule.ProfileDixon.Dual;
 using WendyBaseInterface;
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     // Factory description
     // This is the description of the factory

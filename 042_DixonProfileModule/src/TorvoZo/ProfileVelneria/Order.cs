@@ -2,7 +2,7 @@ using System.Linq.Expressions;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     /// <summary>
     /// Pairs a localized display name with an id value and a numeric value used in calculations.

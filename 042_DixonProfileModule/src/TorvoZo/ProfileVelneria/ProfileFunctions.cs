@@ -1,7 +1,7 @@
 using DravaRia.AtgCommunication;
 
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     /// <summary>
     /// Block addresses of device functions; the second argument counts up per function with the

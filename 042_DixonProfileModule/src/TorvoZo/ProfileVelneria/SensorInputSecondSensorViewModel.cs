@@ -2,19 +2,17 @@ using System;
 using System.ComponentModel;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.ConfigPropertyUiWrapper;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
-using VelneriaBaseInterface.Interfaces;
-using VelneriaBaseInterfaces.VelneriaProfile;
-using TorvoZo.Interfaces;
+using DixonBaseInterface.Interfaces;
+using DixonProfileModule.Interfaces;
 using log4net;
 using Prism.Events;
 using WendyBaseInterface.WendyProfile;
 
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     /// <summary>
     /// Mirror of the first channel: its sensor settings follow the first channel and cannot be

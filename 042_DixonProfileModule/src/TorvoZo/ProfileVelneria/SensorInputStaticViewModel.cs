@@ -1,18 +1,16 @@
 using System;
 using System.Reflection;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.ConfigPropertyUiWrapper;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
-using VelneriaBaseInterface.Interfaces;
-using VelneriaBaseInterfaces.VelneriaProfile;
-using TorvoZo.Interfaces;
+using DixonBaseInterface.Interfaces;
+using DixonProfileModule.Interfaces;
 using log4net;
 
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     /// <summary>
     /// static calculation
@@ -146,7 +144,7 @@ namespace TorvoZo.ProfileVelneria
                     VoltageRangeMax = 30.5f;
                     var iconConverter = SelectedConverter as ICONConverter;
                     var inductiveSensor = SelectedSensor as InductiveSensor;
-                    if (iconConverter.WorkMode == IconConverterMode.Mode1_E8_18V)   // linear
+                    if (iconConverter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE)   // linear
                     {
                         // The span the converter is ideally expected to produce for the sensor's
                         // full range, e.g. sensitivity 40, ratio 1, factor 2 gives 40*1/2/1000 =
@@ -185,7 +183,7 @@ namespace TorvoZo.ProfileVelneria
 
                         return true;
                     }
-                    else if (iconConverter.WorkMode == IconConverterMode.Mode2_Switch8_16V)
+                    else if (iconConverter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18)
                     {
                         // Fixed 16 V span replaces the computed one in switch mode, e.g. range
                         // 0..4 gives -4/16 = -0.25.
@@ -216,7 +214,7 @@ namespace TorvoZo.ProfileVelneria
                     VoltageRangeMax = 30.5f;
                     var iconConverter = SelectedConverter as ICONConverter;
                     var lvdtSensor = SelectedSensor as LVDTSensor;
-                    if (iconConverter.WorkMode == IconConverterMode.Mode1_E8_18V)
+                    if (iconConverter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE)
                     {
                         var idealVoltageRange = SelectedSensor.Sensitivity * iconConverter.TransmissionRatio / ((AbstractConverterComponent)iconConverter).SensitivityFactor / 1000;
                         var sensorRange = (lvdtSensor.MRangeMax - lvdtSensor.MRangeMin) * -1.0f;
@@ -239,7 +237,7 @@ namespace TorvoZo.ProfileVelneria
 
                         return true;
                     }
-                    else if (iconConverter.WorkMode == IconConverterMode.Mode2_Switch8_16V) //2-18
+                    else if (iconConverter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18) //2-18
                     {
                         var convvoltage = 16;
                         var selectedVoltageRange = (lvdtSensor.MRangeMax - lvdtSensor.MRangeMin) * -1.0f;

@@ -9,7 +9,7 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterface.GlobalApplicationSettings;
 using CommonUIInterfaces.I18n;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using GenericUIModule.WidgetDescription;
 using Prism.Mvvm;
 using Prism.Commands;
@@ -24,7 +24,7 @@ using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfilModule.Groups;
 
-namespace TorvoZo.ProfileVelneria
+namespace DixonProfileModule.ProfileDixon
 {
     [I18N("TorvoZo")]
     public class SensorInputViewModel : BindableBase, ISensorInputExt
@@ -370,8 +370,8 @@ namespace TorvoZo.ProfileVelneria
 
             cfgGroup = new I18nProfileConfigGroup("TorvoZo", DisplayNameStringId_Key, CreateView(), this, new WendyProfilModule.Groups.DavGroupSummary(this, ".*")
             {
-                Column = OverviewColumn.Right,
-                Type = GroupType.Optional
+                Column = OverviewColumn.Input,
+                Type = GroupType.SensorInput
             }, GetReportItems);
             List.Add(cfgGroup);
 
@@ -380,7 +380,7 @@ namespace TorvoZo.ProfileVelneria
 
         private List<ReportItem> GetReportItems(int arg)
         {
-            List<ReportItem> list = ReportItemCreator.GetReportItemList(this, DisplayName, "^Input$", DisplayName);
+            List<ReportItem> list = ReportItemCreator.GetReportItemList(this, DisplayName, "^Input$", DisplayName, 0);
             list.AddRange(ReportItemCreator.GetReportItemList(BypassAffectsCokViewModel, DisplayName, "^BypassCOK$", DisplayName, 0, 100));
             list.AddRange(ReportItemCreator.GetReportItemList(this, DisplayName, "^Input_O$", DisplayName, 0, 200));
             return list;
@@ -427,7 +427,7 @@ namespace TorvoZo.ProfileVelneria
         /// Only channel indices 1 and 2 get an Id, which is the index minus one. Other indices keep
         /// their existing Id. The second voltage range always gets the same limits with NoCheck.
         /// </summary>
-        private void SetSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.RangeCheck)
+        private void SetSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE)
         {
             switch (sensor.Index)
             {
@@ -441,7 +441,7 @@ namespace TorvoZo.ProfileVelneria
             sensor.Supply.Supplymode = supplyMode;
             sensor.Supply.Supplyvalue = supplyValue;
             VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
-            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.NoCheck);
+            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             sensor.Sensorunitselect = sensorUnit;
         }
 
@@ -451,7 +451,7 @@ namespace TorvoZo.ProfileVelneria
         /// supply value uses exact float equality, so the read path must compute it the same way
         /// WriteToContainer does.
         /// </summary>
-        private void CheckSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.RangeCheck)
+        private void CheckSensor(Sensor sensor, SensorSupplySelect supplyMode, float supplyValue, float inputRangeMin, float inputRangeMax, float hysteresis, SensorUnits sensorUnit, CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE)
         {
             if (Log.IsDebugEnabled)
             {
@@ -487,7 +487,7 @@ namespace TorvoZo.ProfileVelneria
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Sensor.Supply.Supplyvalue");
             }
             VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
-            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.NoCheck);
+            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             if (sensor.Sensorunitselect != sensorUnit)
             {
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Sensor.Sensorunitselect");
@@ -500,16 +500,16 @@ namespace TorvoZo.ProfileVelneria
 
         protected float CalculateLiftingCurrent(MountingDirection mountingDirection, double mountingAngle, double maxLiftingCurrent)
         {
-            // The angle is given in degrees and converted to radians. For example, at 60°: CableUp
-            // gives max·|cos| = max·0.5, and CableDown gives max·|1−cos| = max·0.5. At 90°,
-            // CableUp gives 0 and CableDown gives the full max.
+            // The angle is given in degrees and converted to radians. For example, at 60°: Vertical
+            // gives max·|cos| = max·0.5, and Horizontal gives max·|1−cos| = max·0.5. At 90°,
+            // Vertical gives 0 and Horizontal gives the full max.
             double num = Math.PI * (mountingAngle / 180.0);
-            // Any other mounting direction, such as Free or FourDirections, gives 0. The caller
+            // Any other mounting direction, such as Angle45Dec or Omnidirectional, gives 0. The caller
             // then raises that to the 0.1 floor.
             return (float)(mountingDirection switch
             {
-                MountingDirection.CableUp => maxLiftingCurrent * Math.Abs(Math.Cos(num)),
-                MountingDirection.CableDown => maxLiftingCurrent * Math.Abs(1.0 - Math.Cos(num)),
+                MountingDirection.Vertical => maxLiftingCurrent * Math.Abs(Math.Cos(num)),
+                MountingDirection.Horizontal => maxLiftingCurrent * Math.Abs(1.0 - Math.Cos(num)),
                 _ => 0.0,
             });
         }
@@ -546,13 +546,13 @@ namespace TorvoZo.ProfileVelneria
             basisInfo.SetValue("PointId" + ChannelNumber, PointId);
             if (SelectedSensor != null)
             {
-                SensorSupplySelect supplyMode = SensorSupplySelect.NoSupply;
+                SensorSupplySelect supplyMode = SensorSupplySelect.DISABLED;
                 float supplyValue = 0f;
                 float inputRangeMin = 0f;
                 float inputRangeMax = 0f;
                 float hysteresis = 0f;
-                SensorUnits sensorUnit = SensorUnits.NA;
-                CheckMethod checkMethod = CheckMethod.RangeCheck;
+                SensorUnits sensorUnit = SensorUnits.NO_UNIT;
+                CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
                 // The custom limits are stored only while a sensor is selected. They are stored
                 // even when custom settings are off.
                 basisInfo.SetValue($"SensorInput{ChannelNumber}.CustSetting", EnableCustomSettings);
@@ -578,8 +578,8 @@ namespace TorvoZo.ProfileVelneria
                         basisInfo.SetValue($"ConverterID{ChannelNumber}", SelectedConverter.ID.ToString());
                         AddUsedComponent(container, SelectedConverter);
                         basisInfo.SetValue($"SensorSupplyBoost{ChannelNumber}", SensorSupplyBoost);
-                        sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                        supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                        sensor.Type = SensorType.EDDYCURRENT;
+                        supplyMode = SensorSupplySelect.VOLTAGE;
                         // When the boost is on, a fixed -26 replaces the converter's own supply
                         // voltage. The read path applies the same rule, so the check matches.
                         supplyValue = SensorSupplyBoost ? -26f : SelectedConverter.SupplyVoltage;
@@ -588,7 +588,7 @@ namespace TorvoZo.ProfileVelneria
                         inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                         inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hysteresis = 0.5f;
-                        sensorUnit = SensorUnits.MM_PER_S_ASD;
+                        sensorUnit = SensorUnits.MV_PER_UM;
                     }
                 }
 
@@ -599,13 +599,13 @@ namespace TorvoZo.ProfileVelneria
                     basisInfo.SetValue($"Converter{ChannelNumber}", SelectedConverter.Name);
                     basisInfo.SetValue($"ConverterID{ChannelNumber}", SelectedConverter.ID.ToString());
                     AddUsedComponent(container, SelectedConverter);
-                    sensor.Type = SensorType.IVP;
-                    supplyMode = SensorSupplySelect.NoSupply;
+                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                    supplyMode = SensorSupplySelect.DISABLED;
                     supplyValue = SelectedConverter.SupplyVoltage;
                     inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                     inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.M;
+                    sensorUnit = SensorUnits.MV_PER_M_PER_S2;
                 }
 
                 // Inductive and LVDT sensors record only the converter name, not its ID or a
@@ -614,68 +614,68 @@ namespace TorvoZo.ProfileVelneria
                 if (SelectedSensor is InductiveSensor && SelectedConverter != null)
                 {
                     basisInfo.SetValue($"Converter{ChannelNumber}", SelectedConverter.Name);
-                    sensor.Type = SensorType.GenericVoltageDC;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.HALL;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = SelectedConverter.SupplyVoltage;
                     inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                     inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.MM_PER_S_ASD;
+                    sensorUnit = SensorUnits.MV_PER_UM;
                 }
 
                 if (SelectedSensor is LVDTSensor && SelectedConverter != null)
                 {
                     basisInfo.SetValue($"Converter{ChannelNumber}", SelectedConverter.Name);
-                    sensor.Type = SensorType.GenericVoltageDC;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.HALL;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = SelectedConverter.SupplyVoltage;
                     inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                     inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.MM_PER_S_ASD;
+                    sensorUnit = SensorUnits.MV_PER_UM;
                 }
 
-                // Two-wire maps to SensorICP and four-wire to IVP. ReadFromContainer reverses this
+                // Two-wire maps to ICP and four-wire to ICP_INT_SUPPLY. ReadFromContainer reverses this
                 // mapping from sensor.Type, so the two must stay in step.
                 if (SelectedSensor is PiezoElectricSensor && !SelectedSensorIsCE134)
                 {
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.SensorICP;
+                            sensor.Type = SensorType.ICP;
                             break;
                         case ConnectionTypeEnum.FourWire:
-                            sensor.Type = SensorType.IVP;
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                     }
                     PiezoElectricSensor piezoElectricSensor = (PiezoElectricSensor)SelectedSensor;
-                    supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     supplyValue = piezoElectricSensor.CurrentSupply;
                     inputRangeMin = 1f;
                     inputRangeMax = 21f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.M;
+                    sensorUnit = SensorUnits.MV_PER_M_PER_S2;
                 }
 
                 if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
                 {
-                    sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.EDDYCURRENT;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = -24f;
                     inputRangeMin = -18.5f;
                     inputRangeMax = -1.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.M;
+                    sensorUnit = SensorUnits.MV_PER_M_PER_S2;
                 }
 
                 if (SelectedSensor is HallSensor)
                 {
-                    sensor.Type = SensorType.GenericVoltageDC;
+                    sensor.Type = SensorType.HALL;
                     HallSensor hallSensor = (HallSensor)SelectedSensor;
                     bool loadResStatus = false;
                     // Without a load resistor, or with one switched off, the range falls back to
                     // ±25 and no check is done. Only an active resistor enables the sensor's DC
-                    // limits with TolRulesThresholdMonitoring.
+                    // limits with WINDOW_INSIDE.
                     if (SelectedLoadResistor != null)
                     {
                         basisInfo.SetValue($"LoadResistor{ChannelNumber}", SelectedLoadResistor.Name);
@@ -683,13 +683,13 @@ namespace TorvoZo.ProfileVelneria
                         AddUsedComponent(container, SelectedLoadResistor);
                         loadResStatus = SelectedLoadResistor.IsLoadResistorOn;
                     }
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = hallSensor.VoltageSupply;
                     inputRangeMin = (loadResStatus ? hallSensor.DCEuMin : (-25f));
                     inputRangeMax = (loadResStatus ? hallSensor.DCEuMax : 25f);
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.NA;
-                    checkMethod = (loadResStatus ? CheckMethod.TolRulesThresholdMonitoring : CheckMethod.NoCheck);
+                    sensorUnit = SensorUnits.NO_UNIT;
+                    checkMethod = (loadResStatus ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF);
                 }
 
                 if (SelectedSensor is SeismicSensor)
@@ -709,59 +709,59 @@ namespace TorvoZo.ProfileVelneria
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.GenericVariableCurrentDC;
+                            sensor.Type = SensorType.SEISMIC;
                             break;
                         case ConnectionTypeEnum.FourWire:
                             if (flag)
                             {
-                                sensor.Type = SensorType.GenericVariableCurrentDC;
+                                sensor.Type = SensorType.SEISMIC;
                             }
                             else
                             {
-                                sensor.Type = SensorType.GenericVariableCurrentAC;
+                                sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
                             }
                             break;
                     }
 
-                    supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     basisInfo.SetValue($"SensorMountingAngle{ChannelNumber}", MountingAngle);
                     inputRangeMin = -5.5f;
                     inputRangeMax = 10.5f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.MM_PER_S_STD;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
 
                 if (SelectedSensor is LowFreqSeismicSensor)
                 {
-                    sensor.Type = SensorType.GenericVoltageAC;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = 15f;
                     inputRangeMin = -11f;
                     inputRangeMax = 11f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.MM_PER_S_STD;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
 
                 if (SelectedSensor is IvpSensor)
                 {
-                    sensor.Type = SensorType.GenericVoltageAC;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = 15f;
                     inputRangeMin = -11f;
                     inputRangeMax = 11f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.MM_PER_S_ASD;
+                    sensorUnit = SensorUnits.MV_PER_UM;
                 }
 
                 if (SelectedSensor is LowFreqElectrodynamicSensor)
                 {
-                    sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.EDDYCURRENT;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = -24f;
                     inputRangeMin = -11.1f;
                     inputRangeMax = -0.9f;
                     hysteresis = 0.1f;
-                    sensorUnit = SensorUnits.MM_PER_S_STD;
+                    sensorUnit = SensorUnits.MV_PER_MM_PER_S;
                 }
 
                 if (SelectedSensor is PiezoElectricICPSensor)
@@ -770,18 +770,18 @@ namespace TorvoZo.ProfileVelneria
                     switch (ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.SensorICP;
+                            sensor.Type = SensorType.ICP;
                             break;
                         case ConnectionTypeEnum.FourWire:
-                            sensor.Type = SensorType.IVP;
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                     }
-                    supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                    supplyMode = SensorSupplySelect.CURRENT;
                     supplyValue = piezoElectricICPSensor.CurrentSupply;
                     inputRangeMin = 1f;
                     inputRangeMax = 21f;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.GL;
+                    sensorUnit = SensorUnits.MV_PER_MBAR;
                 }
 
                 // The device type and supply depend on both the coarse range and the supply type.
@@ -791,57 +791,57 @@ namespace TorvoZo.ProfileVelneria
                 {
                     switch (voltageInputComponent.CoarseVoltageRange)
                     {
-                        case CoarseVoltageRangeEnum.SENS_5V:
+                        case CoarseVoltageRangeEnum._0To30Volt:
                             switch (voltageInputComponent.SupplyType)
                             {
-                                case SupplyType.NoSupply:
-                                    sensor.Type = SensorType.IVP;
-                                    supplyMode = SensorSupplySelect.NoSupply;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                    supplyMode = SensorSupplySelect.DISABLED;
                                     supplyValue = 0f;
                                     break;
-                                case SupplyType.Auxiliary24V:
-                                    sensor.Type = SensorType.GenericVoltageDC;
-                                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                                case SupplyType.Positve_Supply_Voltage:
+                                    sensor.Type = SensorType.HALL;
+                                    supplyMode = SensorSupplySelect.VOLTAGE;
                                     supplyValue = 24f;
                                     break;
-                                case SupplyType.SensorCurrent:
-                                    sensor.Type = SensorType.IVP;
-                                    supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                                case SupplyType.Supply_Current:
+                                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                    supplyMode = SensorSupplySelect.CURRENT;
                                     supplyValue = voltageInputComponent.SupplyCurrent;
                                     break;
                             }
                             break;
-                        case CoarseVoltageRangeEnum.SENS_15V:
+                        case CoarseVoltageRangeEnum._minus15To15Volt:
                             switch (voltageInputComponent.SupplyType)
                             {
-                                case SupplyType.NoSupply:
-                                    sensor.Type = SensorType.GenericVoltageAC;
-                                    supplyMode = SensorSupplySelect.NoSupply;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                                    supplyMode = SensorSupplySelect.DISABLED;
                                     supplyValue = 0f;
                                     break;
-                                case SupplyType.External30V:
-                                    sensor.Type = SensorType.GenericVoltageAC;
-                                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                                case SupplyType.PlusMinus15_Supply_Voltage:
+                                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                                    supplyMode = SensorSupplySelect.VOLTAGE;
                                     supplyValue = 15f;
                                     break;
-                                case SupplyType.SensorCurrent:
-                                    sensor.Type = SensorType.GenericVariableCurrentAC;
-                                    supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                                case SupplyType.Supply_Current:
+                                    sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
+                                    supplyMode = SensorSupplySelect.CURRENT;
                                     supplyValue = voltageInputComponent.SupplyCurrent;
                                     break;
                             }
                             break;
-                        case CoarseVoltageRangeEnum.SENS_30V:
+                        case CoarseVoltageRangeEnum._minus30To0Volt:
                             switch (voltageInputComponent.SupplyType)
                             {
-                                case SupplyType.NoSupply:
-                                    sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                                    supplyMode = SensorSupplySelect.NoSupply;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.EDDYCURRENT;
+                                    supplyMode = SensorSupplySelect.DISABLED;
                                     supplyValue = 0f;
                                     break;
-                                case SupplyType.SensorVoltage:
-                                    sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                                case SupplyType.Negativ_Supply_Voltage:
+                                    sensor.Type = SensorType.EDDYCURRENT;
+                                    supplyMode = SensorSupplySelect.VOLTAGE;
                                     supplyValue = voltageInputComponent.SupplyVoltage;
                                     break;
                             }
@@ -850,19 +850,19 @@ namespace TorvoZo.ProfileVelneria
                     inputRangeMin = voltageInputComponent.MinVoltage;
                     inputRangeMax = voltageInputComponent.MaxVoltage;
                     hysteresis = 0.5f;
-                    sensorUnit = SensorUnits.NA;
+                    sensorUnit = SensorUnits.NO_UNIT;
                 }
 
                 if (SelectedSensor is StaticPressureSensor)
                 {
                     StaticPressureSensor staticPressureSensor = (StaticPressureSensor)SelectedSensor;
-                    sensor.Type = SensorType.GenericVoltageDC;
-                    supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                    sensor.Type = SensorType.HALL;
+                    supplyMode = SensorSupplySelect.VOLTAGE;
                     supplyValue = staticPressureSensor.VoltageSupply;
                     inputRangeMin = staticPressureSensor.MinVoltage;
                     inputRangeMax = staticPressureSensor.MaxVoltage;
                     hysteresis = 0.1f;
-                    sensorUnit = SensorUnits.BAR;
+                    sensorUnit = SensorUnits.MV_PER_KPA;
                 }
 
                 if (SelectedSensor is MagneticPickupSensor)
@@ -919,8 +919,8 @@ namespace TorvoZo.ProfileVelneria
         {
             // Default magnetic-pickup setup: no supply, unbounded range, zero hysteresis and no
             // check.
-            s.Type = SensorType.GenericVoltageSW;
-            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.NoSupply, 0f, float.MinValue, float.MaxValue, 0f, SensorUnits.NA, CheckMethod.NoCheck);
+            s.Type = SensorType.MAGNETIC;
+            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.DISABLED, 0f, float.MinValue, float.MaxValue, 0f, SensorUnits.NO_UNIT, CheckMethod.OFF);
         }
 
         public virtual void ReadFromContainer(DravaRia.AtgCommunication.AtgContainer container)
@@ -935,49 +935,49 @@ namespace TorvoZo.ProfileVelneria
             SelectedSensor = GetUsedComponent<SensorComponent>(container, componentId);
             Guid componentId2 = Guid.Parse(basisInfo.GetValueOrFallback($"ExProtectionID{ChannelNumber}", Guid.Empty.ToString()));
             SelectedExProtection = GetUsedComponent<ExProtectionComponent>(container, componentId2);
-            SensorSupplySelect supplyMode = SensorSupplySelect.NoSupply;
+            SensorSupplySelect supplyMode = SensorSupplySelect.DISABLED;
             float supplyValue = 0f;
             float inputRangeMin = 0f;
             float inputRangeMax = 0f;
             float hysteresis = 0f;
-            SensorUnits sensorUnit = SensorUnits.NA;
-            CheckMethod checkMethod = CheckMethod.RangeCheck;
+            SensorUnits sensorUnit = SensorUnits.NO_UNIT;
+            CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
             if (SelectedSensor is EddyCurrentSensor || SelectedSensor is CommonDeviceInterface.ComponentsDatabase.IEZEddyCurrentSensor)
             {
                 Guid componentId3 = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
-                SensorSupplyBoost = basisInfo.GetValueOrFallback($"SensorSupplyBoost{ChannelNumber}", defaultValue: false);
+                SensorSupplyBoost = basisInfo.GetValueOrFallback($"SensorSupplyBoost{ChannelNumber}", fallbackValue: false);
                 SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, componentId3);
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 // The read path needs a converter here. If none can be resolved, the property
                 // access fails.
                 supplyValue = (SensorSupplyBoost ? (-26f) : SelectedConverter.SupplyVoltage);
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_ASD;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensorIsCE134)
             {
                 Guid componentId4 = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
                 SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, componentId4);
-                supplyMode = SensorSupplySelect.NoSupply;
+                supplyMode = SensorSupplySelect.DISABLED;
                 supplyValue = (SensorSupplyBoost ? (-26f) : SelectedConverter.SupplyVoltage);
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.M;
+                sensorUnit = SensorUnits.MV_PER_M_PER_S2;
             }
             if (SelectedSensor is InductiveSensor)
             {
                 string text = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
                 Guid guid = Guid.Parse(basisInfo.GetValueOrFallback<string>($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
                 SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, text);
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_ASD;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
 
             if (SelectedSensor is LVDTSensor)
@@ -985,12 +985,12 @@ namespace TorvoZo.ProfileVelneria
                 string text = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
                 Guid guid = Guid.Parse(basisInfo.GetValueOrFallback<string>($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
                 SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, text);
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_ASD;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
 
             if (SelectedSensor is CommonDeviceInterfaces.ComponentsDatabase.PiezoElectricSensor && !SelectedSensorIsCE134)
@@ -1000,31 +1000,31 @@ namespace TorvoZo.ProfileVelneria
                 // type, and any other type is rejected.
                 switch (sensor.Type)
                 {
-                    case SensorType.SensorICP:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
-                    case SensorType.IVP:
+                    case SensorType.ICP_INT_SUPPLY:
                         ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
                     default:
                         throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Sensor.Type");
                 }
-                supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                supplyMode = SensorSupplySelect.CURRENT;
                 supplyValue = piezoElectricSensor.CurrentSupply;
                 inputRangeMin = 1f;
                 inputRangeMax = 21f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.M;
+                sensorUnit = SensorUnits.MV_PER_M_PER_S2;
             }
 
             if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
             {
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = -24f;
                 inputRangeMin = -18.5f;
                 inputRangeMax = -1.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.M;
+                sensorUnit = SensorUnits.MV_PER_M_PER_S2;
             }
 
             if (SelectedSensor is HallSensor)
@@ -1039,13 +1039,13 @@ namespace TorvoZo.ProfileVelneria
                     SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, componentId5);
                     flag = SelectedLoadResistor.IsLoadResistorOn;
                 }
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = hallSensor.VoltageSupply;
                 inputRangeMin = (flag ? hallSensor.DCEuMin : (-25f));
                 inputRangeMax = (flag ? hallSensor.DCEuMax : 25f);
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.NA;
-                checkMethod = (flag ? CheckMethod.TolRulesThresholdMonitoring : CheckMethod.NoCheck);
+                sensorUnit = SensorUnits.NO_UNIT;
+                checkMethod = (flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF);
             }
             if (SelectedSensor is MagneticPickupSensor)
             {
@@ -1073,41 +1073,41 @@ namespace TorvoZo.ProfileVelneria
                 {
                     supplyValue = 0.1f;
                 }
-                supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                supplyMode = SensorSupplySelect.CURRENT;
                 inputRangeMin = -5.5f;
                 inputRangeMax = 10.5f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_STD;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
 
             if (SelectedSensor is LowFreqSeismicSensor)
             {
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = 15f;
                 inputRangeMin = -11f;
                 inputRangeMax = 11f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_STD;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
 
             if (SelectedSensor is IvpSensor)
             {
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = 15f;
                 inputRangeMin = -11f;
                 inputRangeMax = 11f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.MM_PER_S_ASD;
+                sensorUnit = SensorUnits.MV_PER_UM;
             }
 
             if (SelectedSensor is LowFreqElectrodynamicSensor)
             {
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = -24f;
                 inputRangeMin = -11.1f;
                 inputRangeMax = -0.9f;
                 hysteresis = 0.1f;
-                sensorUnit = SensorUnits.MM_PER_S_STD;
+                sensorUnit = SensorUnits.MV_PER_MM_PER_S;
             }
 
             if (SelectedSensor is PiezoElectricICPSensor)
@@ -1115,21 +1115,21 @@ namespace TorvoZo.ProfileVelneria
                 PiezoElectricICPSensor piezoElectricICPSensor = (PiezoElectricICPSensor)SelectedSensor;
                 switch (sensor.Type)
                 {
-                    case SensorType.SensorICP:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
-                    case SensorType.IVP:
+                    case SensorType.ICP_INT_SUPPLY:
                         ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
                     default:
                         throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Sensor.Type");
                 }
-                supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                supplyMode = SensorSupplySelect.CURRENT;
                 supplyValue = piezoElectricICPSensor.CurrentSupply;
                 inputRangeMin = 1f;
                 inputRangeMax = 21f;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.GL;
+                sensorUnit = SensorUnits.MV_PER_MBAR;
             }
 
             if (SelectedSensor is VoltageInputComponent)
@@ -1137,57 +1137,57 @@ namespace TorvoZo.ProfileVelneria
                 VoltageInputComponent voltageInputComponent = (VoltageInputComponent)SelectedSensor;
                 switch (voltageInputComponent.CoarseVoltageRange)
                 {
-                    case CoarseVoltageRangeEnum.SENS_5V:
+                    case CoarseVoltageRangeEnum._0To30Volt:
                         switch (voltageInputComponent.SupplyType)
                         {
-                            case SupplyType.NoSupply:
-                                sensor.Type = SensorType.IVP;
-                                supplyMode = SensorSupplySelect.NoSupply;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                supplyMode = SensorSupplySelect.DISABLED;
                                 supplyValue = 0f;
                                 break;
-                            case SupplyType.Auxiliary24V:
-                                sensor.Type = SensorType.GenericVoltageDC;
-                                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                            case SupplyType.Positve_Supply_Voltage:
+                                sensor.Type = SensorType.HALL;
+                                supplyMode = SensorSupplySelect.VOLTAGE;
                                 supplyValue = 24f;
                                 break;
-                            case SupplyType.SensorCurrent:
-                                sensor.Type = SensorType.IVP;
-                                supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                            case SupplyType.Supply_Current:
+                                sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                supplyMode = SensorSupplySelect.CURRENT;
                                 supplyValue = voltageInputComponent.SupplyCurrent;
                                 break;
                         }
                         break;
-                    case CoarseVoltageRangeEnum.SENS_15V:
+                    case CoarseVoltageRangeEnum._minus15To15Volt:
                         switch (voltageInputComponent.SupplyType)
                         {
-                            case SupplyType.NoSupply:
-                                sensor.Type = SensorType.GenericVoltageAC;
-                                supplyMode = SensorSupplySelect.NoSupply;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.PLUS_MINUS_15V;
+                                supplyMode = SensorSupplySelect.DISABLED;
                                 supplyValue = 0f;
                                 break;
-                            case SupplyType.External30V:
-                                sensor.Type = SensorType.GenericVoltageAC;
-                                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                            case SupplyType.PlusMinus15_Supply_Voltage:
+                                sensor.Type = SensorType.PLUS_MINUS_15V;
+                                supplyMode = SensorSupplySelect.VOLTAGE;
                                 supplyValue = 15f;
                                 break;
-                            case SupplyType.SensorCurrent:
-                                sensor.Type = SensorType.GenericVariableCurrentAC;
-                                supplyMode = SensorSupplySelect.UnlimitedConstantCurrent;
+                            case SupplyType.Supply_Current:
+                                sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
+                                supplyMode = SensorSupplySelect.CURRENT;
                                 supplyValue = voltageInputComponent.SupplyCurrent;
                                 break;
                         }
                         break;
-                    case CoarseVoltageRangeEnum.SENS_30V:
+                    case CoarseVoltageRangeEnum._minus30To0Volt:
                         switch (voltageInputComponent.SupplyType)
                         {
-                            case SupplyType.NoSupply:
-                                sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                                supplyMode = SensorSupplySelect.NoSupply;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.EDDYCURRENT;
+                                supplyMode = SensorSupplySelect.DISABLED;
                                 supplyValue = 0f;
                                 break;
-                            case SupplyType.SensorVoltage:
-                                sensor.Type = SensorType.GenericVoltageEddyCurrent;
-                                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                            case SupplyType.Negativ_Supply_Voltage:
+                                sensor.Type = SensorType.EDDYCURRENT;
+                                supplyMode = SensorSupplySelect.VOLTAGE;
                                 supplyValue = voltageInputComponent.SupplyVoltage;
                                 break;
                         }
@@ -1196,24 +1196,24 @@ namespace TorvoZo.ProfileVelneria
                 inputRangeMin = voltageInputComponent.MinVoltage;
                 inputRangeMax = voltageInputComponent.MaxVoltage;
                 hysteresis = 0.5f;
-                sensorUnit = SensorUnits.NA;
+                sensorUnit = SensorUnits.NO_UNIT;
             }
 
             if (SelectedSensor is StaticPressureSensor)
             {
                 StaticPressureSensor staticPressureSensor = (StaticPressureSensor)SelectedSensor;
-                sensor.Type = SensorType.GenericVoltageDC;
-                supplyMode = SensorSupplySelect.CU50mAVLB_ASX3_4_SN;
+                sensor.Type = SensorType.HALL;
+                supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = staticPressureSensor.VoltageSupply;
                 inputRangeMin = staticPressureSensor.MinVoltage;
                 inputRangeMax = staticPressureSensor.MaxVoltage;
                 hysteresis = 0.1f;
-                sensorUnit = SensorUnits.BAR;
+                sensorUnit = SensorUnits.MV_PER_KPA;
             }
             // Custom values must be read after all the component setters above have run. Those
             // setters set UseCustomSettings to false, which resets the custom ranges. Reading
             // earlier would lose the stored values.
-            EnableCustomSettings = basisInfo.GetValueOrFallback($"SensorInput{ChannelNumber}.CustSetting", defaultValue: false);
+            EnableCustomSettings = basisInfo.GetValueOrFallback($"SensorInput{ChannelNumber}.CustSetting", fallbackValue: false);
             AcMin = basisInfo.GetValueOrFallback($"SensorInput{ChannelNumber}.AC.Min", 0f);
             AcMax = basisInfo.GetValueOrFallback($"SensorInput{ChannelNumber}.AC.Max", 0f);
             DcMin = basisInfo.GetValueOrFallback($"SensorInput{ChannelNumber}.DC.Min", 0f);
@@ -1607,16 +1607,16 @@ namespace TorvoZo.ProfileVelneria
             {
                 switch (((SeismicSensor)SelectedSensor).PreferredMountingDirection)
                 {
-                    case MountingDirection.CableUp:
+                    case MountingDirection.Vertical:
                         MountingAngle = 90.0;
                         break;
-                    case MountingDirection.CableDown:
+                    case MountingDirection.Horizontal:
                         MountingAngle = 0.0;
                         break;
-                    case MountingDirection.Free:
+                    case MountingDirection.Angle45Dec:
                         MountingAngle = 45.0;
                         break;
-                    case MountingDirection.FourDirections:
+                    case MountingDirection.Omnidirectional:
                         MountingAngle = 0.0;
                         break;
                     default:
@@ -1632,7 +1632,7 @@ namespace TorvoZo.ProfileVelneria
             {
                 // Four-direction seismic sensors hide the angle even though UpdateMountingAngle
                 // still sets it to 0.
-                if (SelectedSensor is SeismicSensor && ((SeismicSensor)SelectedSensor).PreferredMountingDirection != MountingDirection.FourDirections)
+                if (SelectedSensor is SeismicSensor && ((SeismicSensor)SelectedSensor).PreferredMountingDirection != MountingDirection.Omnidirectional)
                 {
                     return true;
                 }
@@ -2454,7 +2454,7 @@ namespace TorvoZo.ProfileVelneria
             {
                 checkResult = new CheckResult();
                 string displayName = PropertyHelper.GetDisplayName(() => ExProtection, "TorvoZo");
-                checkResult.Level = CheckLevel.Warning;
+                checkResult.Level = CheckLevel.Warn;
                 checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lblExProtectionDcRange", "TorvoZo"));
                 checkResult.PropertyInfos.Add(PropertyHelper.GetProperty(() => ExProtection));
             }
@@ -2465,7 +2465,7 @@ namespace TorvoZo.ProfileVelneria
         {
             get
             {
-                if (UsesExProtection && SelectedExProtection != null && SelectedExProtection.IsCustomComponent && SelectedExProtection.DisabledDefaultDCRange)
+                if (UsesExProtection && SelectedExProtection != null && SelectedExProtection.IsCustomComponent && !SelectedExProtection.UseDefaultDCRange)
                 {
                     return true;
                 }

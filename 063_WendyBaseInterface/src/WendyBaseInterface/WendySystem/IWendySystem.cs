@@ -6,6 +6,7 @@ using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterfaces.Device;
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using WendyBaseInterface.WendyServices;
@@ -27,6 +28,13 @@ namespace WendyBaseInterface.WendySystem {
       bool HasUserRight(UserRights rightToCheck);
 
       SystemProgramState CurrentSystemProgramState { get; }
+
+      /// <summary>
+      /// The name the system reports of itself; DisplayName falls back to the default name without it.
+      /// </summary>
+      string UserDisplayName { get; set; }
+
+      ObservableCollection<IWendySystemExtension> SystemExtensions { get; }
 
       Task GetExportMaintenanceDataTask(string fileName);
       /// <summary>

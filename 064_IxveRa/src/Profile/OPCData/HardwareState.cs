@@ -39,37 +39,37 @@ namespace IxveRa.Profile.OPCData
             // Keys are built as the given path plus ".Info." plus the point name plus ".DS". For
             // example, a path of "Card1" gives "Card1.Info.CPULoad.DS". Calling the method twice
             // with the same path sets the same keys again.
-            bson.SetElement(path + "CPULoad.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, float>(blockAddressSWState, blk => blk._CPULoad));
-            bson.SetElement(path + "MaxCycleTime.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MaxCycleTime));
-            bson.SetElement(path + "MemoryUsage.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, float>(blockAddressSWState, blk => blk._MemoryUsage));
+            bson.SetElement(path + "CPULoad.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(blockAddressSWState, blk => blk._CPULoad));
+            bson.SetElement(path + "MaxCycleTime.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MaxCycleTime));
+            bson.SetElement(path + "MemoryUsage.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(blockAddressSWState, blk => blk._MemoryUsage));
             // Ethernet, USB, RS485, redundancy and active card all read the same _StatusFlags
             // word. The 2 matches the two-byte ushort width, and the constant picks which flag
             // each point reports.
-            bson.SetElement(path + "EthernetConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.ETHERNET_CONNECTED));
-            bson.SetElement(path + "USBConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.USB_CONNECTED));
-            bson.SetElement(path + "RS485Active.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.RS485SBUSACTIVE));
-            bson.SetElement(path + "RedundancyState.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.REDUNDANCY));
-            bson.SetElement(path + "IsActiveCard.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.RS485SBUSACTIVE));
+            bson.SetElement(path + "EthernetConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.ETHERNET_CONNECTED));
+            bson.SetElement(path + "USBConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.USB_CONNECTED));
+            bson.SetElement(path + "RS485Active.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.RS485SBUSACTIVE));
+            bson.SetElement(path + "RedundancyState.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.REDUNDANCY));
+            bson.SetElement(path + "IsActiveCard.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst.RS485SBUSACTIVE));
             // Each service exposes the same three points: Enabled from the Service_Active flag,
             // Connected from the Service_Connected flag, and ConnectedClients as the plain
             // connection count. Adding a service means repeating that triple with its own
             // ServiceInfo member.
-            bson.SetElement(path + "MachineStudioEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));                         // Service{0-4}Info.serviceFlags      -> .serviceFlags.0
-            bson.SetElement(path + "MachineStudioConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));               // Service{0-4}Info.serviceFlags      -> .serviceFlags.1         
-            bson.SetElement(path + "MachineStudioConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._ConnectionCount));                                                        // Service{0-4}Info.connectionCount
-            bson.SetElement(path + "MobileAppEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));                            // Service{0-4}Info.serviceFlags      -> .serviceFlags.0
-            bson.SetElement(path + "MobileAppConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));                   // Service{0-4}Info.serviceFlags      -> .serviceFlags.1
-            bson.SetElement(path + "MobileAppConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._ConnectionCount));                                                          // Service{0-4}Info.connectionCount
-            bson.SetElement(path + "OpcUaEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
-            bson.SetElement(path + "OpcUaConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
-            bson.SetElement(path + "OpcUaConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._ConnectionCount));
-            bson.SetElement(path + "ModbusTCPEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
-            bson.SetElement(path + "ModbusTCPConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
-            bson.SetElement(path + "ModbusTCPConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._ConnectionCount));
-            bson.SetElement(path + "ModbusRTUEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
-			bson.SetElement(path + "ModbusRTUConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
-			bson.SetElement(path + "ModbusRTUConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._ConnectionCount));
-			bson.SetElement(path + "AutoDiscoveryEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ServiceInfo>(blockAddressSWState, blk => blk._DiscoveryServiceInfo, 2, ServiceInfoConst._Service_Active));
+            bson.SetElement(path + "MachineStudioEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));                         // Service{0-4}Info.serviceFlags      -> .serviceFlags.0
+            bson.SetElement(path + "MachineStudioConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));               // Service{0-4}Info.serviceFlags      -> .serviceFlags.1         
+            bson.SetElement(path + "MachineStudioConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MaschineStudioServiceInfo._ConnectionCount));                                                        // Service{0-4}Info.connectionCount
+            bson.SetElement(path + "MobileAppEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));                            // Service{0-4}Info.serviceFlags      -> .serviceFlags.0
+            bson.SetElement(path + "MobileAppConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));                   // Service{0-4}Info.serviceFlags      -> .serviceFlags.1
+            bson.SetElement(path + "MobileAppConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._MobileAppServiceInfo._ConnectionCount));                                                          // Service{0-4}Info.connectionCount
+            bson.SetElement(path + "OpcUaEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
+            bson.SetElement(path + "OpcUaConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
+            bson.SetElement(path + "OpcUaConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._OpcUAServiceInfo._ConnectionCount));
+            bson.SetElement(path + "ModbusTCPEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
+            bson.SetElement(path + "ModbusTCPConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
+            bson.SetElement(path + "ModbusTCPConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusTCPServiceInfo._ConnectionCount));
+            bson.SetElement(path + "ModbusRTUEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Active));
+			bson.SetElement(path + "ModbusRTUConnected.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._Service_Flags, 2, ServiceInfoConst.Service_Connected));
+			bson.SetElement(path + "ModbusRTUConnectedClients.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._ModbusRTUServiceInfo._ConnectionCount));
+			bson.SetElement(path + "AutoDiscoveryEnabled.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ServiceInfo>(blockAddressSWState, blk => blk._DiscoveryServiceInfo, 2, ServiceInfoConst._Service_Active));
             // The byte field is read through a one-byte width with 255 as the last argument, so
             // every bit of _IsValid takes part instead of one selected flag.
             bson.SetElement(path + "LicenseState.DS", BlockDataSourceHelper.CreateBlockDataSource<LicenseStatusBlock, byte>(blockAddressLicenseState, s => s._IsValid, 1, 255));
@@ -162,10 +162,10 @@ namespace IxveRa.Profile.OPCData
             bson.SetElement(path + "OnlineState.DS", BlockDataSourceHelper.CreateBlockDataSource<VirtualCardInfoBlock, ushort>(blockAddressGeneralVirtualCard, blk => blk._OnlineState, 2, 1));
             // The warning and danger states come from two temperature flags in the same
             // _StatusFlags word that the Info points read, at the same block address (4, 1, 0).
-            bson.SetElement(path + "CardState.Warning.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._TEMPERATURE_WARN));
-            bson.SetElement(path + "CardState.Danger.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._TEMPERATURE_ERROR));
-            bson.SetElement(path + "ChannelOk.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._OKLED));
-            bson.SetElement(path + "Temperature.DS", BlockDataSourceHelper.CreateBlockDataSource<GalvetoComCardStatus, float>(blockAddressSWState, blk => blk._Temperature));
+            bson.SetElement(path + "CardState.Warning.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._TEMPERATURE_WARN));
+            bson.SetElement(path + "CardState.Danger.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._TEMPERATURE_ERROR));
+            bson.SetElement(path + "ChannelOk.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(blockAddressSWState, blk => blk._StatusFlags, 2, ComCardstatusConst._OKLED));
+            bson.SetElement(path + "Temperature.DS", BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(blockAddressSWState, blk => blk._Temperature));
             // The unit id is looked up by its key when the points are declared, not each time the
             // value is read.
             bson.SetElement(path + "Temperature.U", i18nManager.GetUnitId("unit_degree_celsius"));

@@ -1,6 +1,7 @@
 using DravaRia.AtgCommunication;
 using BsonParser;
 using GenericUIModule;
+using WidgetDescription = GenericUIModule.WidgetDescription;
 using System;
 using System.Linq.Expressions;
 

@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.Device;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
@@ -110,7 +110,7 @@ namespace WendyRackModule.Racks.BaseRack
         }
 
         private bool _showDevice = true;
-        private ListViewEnum _viewStyle = ListViewEnum.Device;
+        private ListViewEnum _viewStyle = ListViewEnum.DeviceView;
 
         #region selection
 
@@ -420,11 +420,11 @@ namespace WendyRackModule.Racks.BaseRack
 
             // Enforced claims the slot numbered SlotNo even when it is occupied. Preferred uses
             // that slot only if it exists and is empty.
-            if (dev.PositionQuality == PositionQualityEnum.Enforced)
+            if (dev.PositionQuality == PositionQualityEnum.AutoDetected)
             {
                 s = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
             }
-            else if (dev.PositionQuality == PositionQualityEnum.Preferred)
+            else if (dev.PositionQuality == PositionQualityEnum.UserDefined)
             {
                 s = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
                 if (s == null || s.DeviceInSlot != null)
@@ -442,7 +442,7 @@ namespace WendyRackModule.Racks.BaseRack
                 if (s != null)
                 {
                     dev.SlotNo = (byte)s.SlotId;
-                    dev.PositionQuality = PositionQualityEnum.Preferred;
+                    dev.PositionQuality = PositionQualityEnum.UserDefined;
                 } 
             }
 
@@ -494,12 +494,12 @@ namespace WendyRackModule.Racks.BaseRack
             var system = this.GetParentSystem();
             if (system != null)
             {
-                if (newCardsType.ComCardDeviceType == ComCardDeviceType.C30)
+                if (newCardsType.ComCardDeviceType == ComCardDeviceType.A6500CC)
                 {
-                    return system.SystemDeviceType == SystemDeviceType.SAM30;
+                    return system.SystemDeviceType == SystemDeviceType.SystemForA6500CC;
                 }
 
-                return newCardsType.ComCardDeviceType == ComCardDeviceType.C50 && system.SystemDeviceType == SystemDeviceType.ATC50;
+                return newCardsType.ComCardDeviceType == ComCardDeviceType.A6500CP && system.SystemDeviceType == SystemDeviceType.SystemForA6500CP;
             }
             else if (Devices.Any(x => x is IComCardDeviceType && (x as IComCardDeviceType).ComCardDeviceType != newCardsType.ComCardDeviceType))
             {
@@ -520,7 +520,7 @@ namespace WendyRackModule.Racks.BaseRack
                 {
                     return false;
                 }
-                else if (dev.PositionQuality == PositionQualityEnum.Enforced)
+                else if (dev.PositionQuality == PositionQualityEnum.AutoDetected)
                 {
                     // Enforced devices are accepted without checking for a free slot, because
                     // AddDevice will displace the current occupant.
@@ -574,7 +574,7 @@ namespace WendyRackModule.Racks.BaseRack
                 catch
                 {
                 }
-                return StateEnum.NoData;
+                return StateEnum.NA;
             }
         }
 
@@ -599,7 +599,7 @@ namespace WendyRackModule.Racks.BaseRack
                 catch
                 {
                 }
-                return OnlineStateEnum.NoConnection;
+                return OnlineStateEnum.NA;
             }
         }
 
@@ -615,7 +615,7 @@ namespace WendyRackModule.Racks.BaseRack
                 catch
                 {
                 }
-                return ConfigStateEnum.None;
+                return ConfigStateEnum.NotAvailable;
             }
         }
 
@@ -679,7 +679,7 @@ namespace WendyRackModule.Racks.BaseRack
 
         public bool IsUserAllowedToChangeFirmware()
         {
-            return SystemUserHasRight(UserRights.Admin);
+            return SystemUserHasRight(UserRights.FirmwareUpdates_KeySwitch);
         }
 
         #endregion
@@ -746,11 +746,11 @@ namespace WendyRackModule.Racks.BaseRack
                 _viewStyle = value;
                 switch (value)
                 {
-                    case ListViewEnum.List:
+                    case ListViewEnum.ListView:
                         ShowDevice = false;
                         ShowList = true;
                         break;
-                    case ListViewEnum.Device:
+                    case ListViewEnum.DeviceView:
                         ShowList = false;
                         ShowDevice = true;
                         break;
@@ -765,21 +765,21 @@ namespace WendyRackModule.Racks.BaseRack
         {
             _showListCmd = new DelegateCommand(() =>
             {
-                ViewStyle = ListViewEnum.List;
+                ViewStyle = ListViewEnum.ListView;
             }, () =>
             {
                 // Each command is disabled while its own style is active.
-                return ViewStyle != ListViewEnum.List;
+                return ViewStyle != ListViewEnum.ListView;
 
             });
 
             _showDeviceCmd = new DelegateCommand(() =>
             {
-                ViewStyle = ListViewEnum.Device;
+                ViewStyle = ListViewEnum.DeviceView;
 
             }, () =>
             {
-                return ViewStyle != ListViewEnum.Device;
+                return ViewStyle != ListViewEnum.DeviceView;
 
             });
         }
@@ -898,7 +898,7 @@ namespace WendyRackModule.Racks.BaseRack
             {
                 var d = dropObj as IRackMountedDevice;
                 d.RackNo = this.RackId;
-                d.PositionQuality = PositionQualityEnum.Preferred;
+                d.PositionQuality = PositionQualityEnum.UserDefined;
                 AddDevice(d.CreateVirtualClone());
             }
         }
@@ -1008,8 +1008,8 @@ namespace WendyRackModule.Racks.BaseRack
         private bool CanDelete()
         {
             return this.OnlineState == OnlineStateEnum.Offline ||
-            this.OnlineState == OnlineStateEnum.NotInSystem ||
-            this.OnlineState == OnlineStateEnum.NoConnection;
+            this.OnlineState == OnlineStateEnum.Missing ||
+            this.OnlineState == OnlineStateEnum.NA;
         }
 
         private DelegateCommand _deleteItemCmd;

@@ -144,7 +144,7 @@ namespace WendyRackModule.Racks.BaseRack
                     // The slot id is narrowed to a byte, so ids above 255 wrap around.
                     rackRoce.SlotNo = (byte)SlotId;
                     rackRoce.RackNo = Parent.RackId;
-                    rackRoce.PositionQuality = PositionQualityEnum.ppRack;
+                    rackRoce.PositionQuality = PositionQualityEnum.UserDefined;
                     // The dropped object itself is placed in the rack, not a copy of it.
                     Parent.AddDevice(rackRoce);
                 }
@@ -177,7 +177,7 @@ namespace WendyRackModule.Racks.BaseRack
                 device = device.CreateVirtualClone() as IRackMountedDevice;
                 device.SlotNo = (byte)SlotId;
                 device.RackNo = Parent.RackId;
-                device.PositionQuality = PositionQualityEnum.ppRack;
+                device.PositionQuality = PositionQualityEnum.UserDefined;
                 Parent.AddDevice(device);
             }
 

@@ -96,7 +96,7 @@ namespace WendyRackModule.Racks.FrontTerminatorRack
           dev.RackNo = ((IRackMounted)device).RackNo;
           dev.SlotNo = ((IRackMounted)device).SlotNo;
           // The position is copied, not estimated, so it is marked with high quality.
-          dev.PositionQuality = PositionQualityEnum.High;
+          dev.PositionQuality = PositionQualityEnum.UserDefined;
         }
         // Position fields are set before AddDevice, so the device already carries them when the
         // rack receives it.

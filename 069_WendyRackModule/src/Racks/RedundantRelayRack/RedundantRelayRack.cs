@@ -2,8 +2,6 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
-using GenericUIModule.Attributes;
-using GenericUIModule.GenericProject.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -11,9 +9,7 @@ using WendyBaseInterface;
 using WendyBaseInterface.WendyRack;
 using IxveRa;
 using WendyRackModule.Racks.BaseRack;
-using WendyRackModule.Racks.CKRedundantRelayRack.Pin;
 using WendyRackModule.Racks.RedundantRelayRack;
-using WendyRackModule.Racks.RedundantRelayRack.Pin;
 
 namespace WendyRackModule.Racks.RedundantRelayRack
 {
@@ -118,7 +114,7 @@ namespace WendyRackModule.Racks.RedundantRelayRack
                         newRackMounted.RackNo = ((IRackMounted)device).RackNo;
                         newRackMounted.SlotNo = ((IRackMounted)device).SlotNo;
                         // Marks the cloned card's position as occupied in the virtual rack.
-                        newRackMounted.PositionQuality = PositionQualityEnum.Occupied;
+                        newRackMounted.PositionQuality = PositionQualityEnum.UserDefined;
                     }
                     newRack.AddDevice(newDevice);
                 }

@@ -82,7 +82,7 @@ namespace WendyRackModule.Racks.SystemRack
                     rackMounted.SlotNo = ((IRackMounted)device).SlotNo;
                     // The clone copies the source's rack and slot, so its position is marked as
                     // configured rather than detected.
-                    rackMounted.PositionQuality = PositionQualityEnum.Configured;
+                    rackMounted.PositionQuality = PositionQualityEnum.UserDefined;
                 }
 
                 rack.AddDevice(clone);

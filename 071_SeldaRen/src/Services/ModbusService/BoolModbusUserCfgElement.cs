@@ -1,5 +1,4 @@
 using CommonUIInterface.DragAndDrop;
-using GenericUIModule.CfgElem;
 using GenericUIModule.ViewModels;
 using log4net;
 using Prism.Commands;
@@ -158,7 +157,7 @@ namespace SeldaRen.Services.ModbusService
                 RaisePropertyChanged("Path");
             }
         }
-        public override string ElementType { get => ModbusUserCfgGroupType.Bool.ToString(); }
+        public override string ElementType { get => ModbusUserCfgGroupType.BOOL.ToString(); }
 
         #region IDropable
         public bool AcceptsDrop(object dropObjPreview, Type dropType, DragDropEffects effects)

@@ -8,11 +8,8 @@ using System.Windows.Controls;
 using log4net;
 using CommonUIInterfaces.I18n;
 using System.Reflection;
-using DevExpress.Xpf.Editors;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.Xpf.Editors.Validation;
 using SeldaRen.Services.ModbusService.Profile;
-using SeldaRen.Helper;
 using System.Collections.ObjectModel;
 using Microsoft.Xaml.Behaviors;
 

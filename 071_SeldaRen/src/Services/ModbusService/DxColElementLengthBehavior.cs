@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 
 namespace SeldaRen.Services.ModbusService

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using log4net;
-using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 
 namespace SeldaRen.Services.ModbusService

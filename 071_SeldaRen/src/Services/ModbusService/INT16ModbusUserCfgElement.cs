@@ -79,7 +79,7 @@ namespace SeldaRen.Services.ModbusService
 
         public override string ElementType {
             get {
-                return (ModbusUserCfgGroupType.INT16ModbusUserCfgElement.ToString());
+                return (ModbusUserCfgGroupType.INT16.ToString());
             }
         }
 

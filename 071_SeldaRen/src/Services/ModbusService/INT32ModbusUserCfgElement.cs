@@ -1,5 +1,4 @@
 using CommonUIInterface.DragAndDrop;
-using GenericUIModule.CfgElem;
 using GenericUIModule.ViewModels;
 using Prism.Commands;
 using System;
@@ -84,7 +83,7 @@ namespace SeldaRen.Services.ModbusService
         /// <summary>
         /// Reports Real32 as its group type even though it holds an integer.
         /// </summary>
-        public override string ElementType { get => ModbusUserCfgGroupType.Real32.ToString(); }
+        public override string ElementType { get => ModbusUserCfgGroupType.INT32.ToString(); }
 
         #region IDropable
 

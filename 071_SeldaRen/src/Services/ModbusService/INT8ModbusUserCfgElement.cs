@@ -101,7 +101,7 @@ namespace SeldaRen.Services.ModbusService
         {
             get
             {
-                return (ModbusUserCfgGroupType.INT8ModbusUserCfgElement.ToString());
+                return (ModbusUserCfgGroupType.INT8.ToString());
             }
         }
 

@@ -100,7 +100,7 @@ namespace SeldaRen.Services.ModbusService
 
             // Groups are numbered from 1 and read until the first missing or empty index; a gap
             // ends the scan.
-            while (doc.GetElement($"Modbus.UserConfiguration.Groups.{GroupCnt}")?.Elements.Count > 0)
+            while (doc.GetSubDocument($"Modbus.UserConfiguration.Groups.{GroupCnt}")?.Elements.Count > 0)
             {
                 MuceGroup g = new MuceGroup();
                 g.Id = doc.GetElementValueOrFallback(
@@ -111,7 +111,7 @@ namespace SeldaRen.Services.ModbusService
                 GroupCnt++;
             }
             int MuceCnt = 1;
-            while (doc.GetElement($"Modbus.UserConfiguration.Elements.{MuceCnt}")?.Elements.Count > 0)
+            while (doc.GetSubDocument($"Modbus.UserConfiguration.Elements.{MuceCnt}")?.Elements.Count > 0)
             {
 
                 string Prefix = $"Modbus.UserConfiguration.Elements.{MuceCnt}.";
@@ -163,22 +163,22 @@ namespace SeldaRen.Services.ModbusService
 
                 switch (map.TargetType)
                 {
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.UINT8:
+                    case ModbusDataTypes.UINT8:
                         mbItem.DataType = "UINT8 at Bit " + map.DestinationBit.ToString();
                         break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.INT8:
+                    case ModbusDataTypes.INT8:
                         mbItem.DataType = "INT8 at Bit " + map.DestinationBit.ToString();
                         break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.UINT16: mbItem.DataType = "UINT16"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.INT16: mbItem.DataType = "INT16"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.UINT32: mbItem.DataType = "UINT32"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.INT32: mbItem.DataType = "INT32"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.UINT64: mbItem.DataType = "UINT64"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.INT64: mbItem.DataType = "INT64"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.FLOAT32: mbItem.DataType = "FLOAT32"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.FLOAT64: mbItem.DataType = "FLOAT64"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.STRING: mbItem.DataType = "STRING[" + map.Length.ToString() + "]"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.BOOL:
+                    case ModbusDataTypes.UINT16: mbItem.DataType = "UINT16"; break;
+                    case ModbusDataTypes.INT16: mbItem.DataType = "INT16"; break;
+                    case ModbusDataTypes.UINT32: mbItem.DataType = "UINT32"; break;
+                    case ModbusDataTypes.INT32: mbItem.DataType = "INT32"; break;
+                    case ModbusDataTypes.UINT64: mbItem.DataType = "UINT64"; break;
+                    case ModbusDataTypes.INT64: mbItem.DataType = "INT64"; break;
+                    case ModbusDataTypes.FLOAT32: mbItem.DataType = "FLOAT32"; break;
+                    case ModbusDataTypes.FLOAT64: mbItem.DataType = "FLOAT64"; break;
+                    case ModbusDataTypes.STRING: mbItem.DataType = "STRING[" + map.Length.ToString() + "]"; break;
+                    case ModbusDataTypes.BOOL:
                         // For coils and discrete inputs a BOOL occupies a whole point, so no bit
                         // position is shown.
                         if ((me.Registertype == 0x01) || (me.Registertype == 0x04))
@@ -190,8 +190,8 @@ namespace SeldaRen.Services.ModbusService
                             mbItem.DataType = "BOOL at Bit " + map.DestinationBit.ToString();
                         }
                         break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.BYTEARRAY: mbItem.DataType = "BYTE[" + map.Length.ToString() + "]"; break;
-                    case WendyBaseInterface.Modbus.ModbusDataTypes.TIMEDATA: mbItem.DataType = "TIMEDATA..." + map.Length.ToString();
+                    case ModbusDataTypes.BYTEARRAY: mbItem.DataType = "BYTE[" + map.Length.ToString() + "]"; break;
+                    case ModbusDataTypes.TIMEDATA: mbItem.DataType = "TIMEDATA..." + map.Length.ToString();
 
                         AddTimeDataItems(me, map, list, devs);
 

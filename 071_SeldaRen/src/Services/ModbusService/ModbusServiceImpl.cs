@@ -2,7 +2,6 @@ using GenericUIModule.ViewModels;
 using GenericUIModule.Views;
 using SeldaRen.Services.ModbusService.Profile.Common;
 using SeldaRen.Services.ModbusService.StateMaschine;
-using WendyBaseInterface.TemplateProvider;
 using log4net;
 using Prism.Commands;
 using System;
@@ -18,29 +17,21 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.I18n;
 using CommonUIInterface.MainViewLayout;
-using CommonUIInterface.MainViewMenuLayout;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;
-using CommonUIInterface.ValueConverter;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.DeviceConfig;
-using WendyBaseInterface.FileHandling;
 using WendyBaseInterface.MetaDataHelper;
 using WendyBaseInterface.Modbus;
 
-using WendyBaseInterface.Services.ConfigService;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.WendyData;
 using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
-using SeldaRen.ViewModels;
+using WendyBaseInterface;
 using BsonParser;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using System.Text;
-using WendyBaseInterface.RackSlotProvider;
-using WendycomCardLib;
 
 namespace SeldaRen.Services.ModbusService
 {
@@ -74,7 +65,7 @@ namespace SeldaRen.Services.ModbusService
         private BsonDocument                 _ModbusBsonRoot;
         private bool                         _showDebugStatus           = true;
         protected TabViewModel               _tabs;
-        private   ModbusSyncState            _syncState = ModbusSyncState.NotChecked;
+        private   ModbusSyncState            _syncState = ModbusSyncState.NA;
           #endregion
 
 
@@ -134,7 +125,7 @@ namespace SeldaRen.Services.ModbusService
         /// <inheritdoc cref="ITunableParameter" />
         public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
         {
-            return TunableCheckResult.OK;
+            return TunableCheckResult.TunableChangesOnly;
         }
 
 
@@ -154,7 +145,7 @@ namespace SeldaRen.Services.ModbusService
             var new_service_config = config as AbstractServiceConfig;
             if (new_service_config != null)
             {
-                var data_container = EnhancedDataExechange.GetContainer(AtgContainer.AtgContainersEnum.RunningConfig);
+                var data_container = EnhancedDataExechange.GetContainer(1);
                 // The copy is built from the running container's bytes, so the new service config
                 // is embedded in a separate container and the one just read is left unchanged
                 // until the merge below.
@@ -177,7 +168,7 @@ namespace SeldaRen.Services.ModbusService
         /// <inheritdoc cref="IDevice" />
         public override IDeviceConfig RecvConfig()
         {
-            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(AtgContainer.AtgContainersEnum.RunningConfig),
+            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(1),
                                                               ServiceName, null);
         }
 
@@ -206,7 +197,7 @@ namespace SeldaRen.Services.ModbusService
 
         public override void DeleteConfiguration()
         {
-            var data_container = EnhancedDataExechange.GetContainer(AtgContainer.AtgContainersEnum.RunningConfig);
+            var data_container = EnhancedDataExechange.GetContainer(1);
             var idle_config = new AbstractServiceConfig(ServiceName);
 
             // An empty config under the same service name replaces whatever this service had in
@@ -236,7 +227,7 @@ namespace SeldaRen.Services.ModbusService
             // user has the Configuration right.
             return ((RunningConfig != null) &&
                 !RunningConfig.IsUnconfigured &&
-                System.HasUserRight(UserRights.Configuration));
+                System.HasUserRight(UserRights.WriteCards));
         }
         #endregion
         #region Reporting
@@ -286,7 +277,7 @@ namespace SeldaRen.Services.ModbusService
             {
                 var item_list = new List<ReportModbusItem>();
                 item_list.AddRange(GetModbusConfigData());
-                return (T)(IReportData)new ModbusReportSource(item_list) { ConfigData =
+                return (T)(IReportSource)new ModbusReportSource(item_list) { ConfigData =
                         base.GetReportData<ConfigReportSource>() };
             }
             return default(T);
@@ -321,8 +312,8 @@ namespace SeldaRen.Services.ModbusService
                                 // Only holding and input ranges keep their mappings. The other
                                 // register types are cleared, so the static table built from these
                                 // sets lists holding and input registers only.
-                                if ((rangeInfo != null) && ((rangeInfo.Registertype != (int)RegisterType.Holding) &&
-                                    (rangeInfo.Registertype != (int)RegisterType.Input)))
+                                if ((rangeInfo != null) && ((rangeInfo.Registertype != (int)ModbusRangeRegisterType.InputRegister) &&
+                                    (rangeInfo.Registertype != (int)ModbusRangeRegisterType.Register)))
                                 {
                                     rangeInfo.ModbusMapping.Clear(); //static data must not be shared by custom data
                                 }
@@ -370,7 +361,7 @@ namespace SeldaRen.Services.ModbusService
             return new ReportModbusItem()
             {
                 RegisterMappingCategoryName = I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["lblModbusStaticRegisterGroup"] as string,
-                RegisterMappingCategory = RegisterMappingCategory.StaticRegister,
+                RegisterMappingCategory = 0,
                 GroupNumber = int.MaxValue, //static mappings should be shown last
                 GroupName = x.GroupInfo,
                 Register = x.registerType,
@@ -387,7 +378,7 @@ namespace SeldaRen.Services.ModbusService
             var retVal = new ReportModbusItem();
             
             retVal.RegisterMappingCategoryName = I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["lblInputRegistersAssigned"] as string;
-            retVal.RegisterMappingCategory = RegisterMappingCategory.CustomMapping;
+            retVal.RegisterMappingCategory = -1;
             retVal.GroupNumber = x.GroupCounter;
             retVal.GroupName = x.GroupInfo;
             retVal.Register = x.registerType;
@@ -476,7 +467,7 @@ namespace SeldaRen.Services.ModbusService
         public override void CheckConfigState(){
             // The shown state is the worse of the editor's state and the Modbus state, so being
             // out of sync can raise it to at least Warning but never hides a worse editor state.
-            var otherState=ConfigEditor.GetConfigState(this);var modbusState=SyncState==ModbusSyncState.NotInSync?ConfigStateEnum.Warning:ConfigStateEnum.Clean;ConfigState=GenericUIModule.UiStateAggregator.GetWorstState(otherState,modbusState);}
+            var otherState=ConfigEditor.GetConfigState(this);var modbusState=SyncState==ModbusSyncState.NotInSync?ConfigStateEnum.NotInSync:ConfigStateEnum.Configured;ConfigState=GenericUIModule.UiStateAggregator.GetWorstState(otherState,modbusState);}
 
         /// <summary>
         /// Derived services may override this to use a different block size than

@@ -1,11 +1,8 @@
-using GenericUIModule.DialogService;
 using GenericUIModule.ViewModels;
 using log4net;
 using System.IO.Compression;
 using WendyBaseInterface.Modbus;
 using WendyBaseInterface.WendySystem;
-using WendyBaseInterface.WendyTransferMonitor;
-using MelbeNia.Services.Application.Status;
 using SeldaRen.SdCardEvents;
 
 

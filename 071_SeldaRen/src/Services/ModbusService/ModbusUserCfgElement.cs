@@ -27,7 +27,7 @@ namespace SeldaRen.Services.ModbusService
         }
 
         public override string ElementType {
-            get { return (ModbusUserCfgGroupType.Muce.ToString()); }
+            get { return (ModbusUserCfgGroupType.FREE.ToString()); }
         }
 
         public override string Path { get; internal set; }

@@ -1,9 +1,7 @@
-using SeldaRen.Services.ModbusService.Detection;
 using DevExpress.Xpf.Grid;
 using System.Windows;
 using System.Windows.Controls;
 using SeldaRen.Services.ModbusService.Profile;
-using SeldaRen.Helper;
 
 namespace SeldaRen.Services.ModbusService
 {

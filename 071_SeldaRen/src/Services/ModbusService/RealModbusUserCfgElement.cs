@@ -90,7 +90,7 @@ namespace SeldaRen.Services.ModbusService
         {
             get
             {
-                return (ModbusUserCfgGroupType.RealModbusUserCfgElement.ToString());
+                return (ModbusUserCfgGroupType.FLOAT32.ToString());
             }
         }
 

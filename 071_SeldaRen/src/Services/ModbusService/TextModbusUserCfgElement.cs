@@ -1,5 +1,4 @@
 using CommonUIInterface.DragAndDrop;
-using GenericUIModule.CfgElem;
 using GenericUIModule.ViewModels;
 using Prism.Commands;
 using System;
@@ -56,7 +55,7 @@ namespace SeldaRen.Services.ModbusService
         /// <summary>
         /// Shows the byte length, for example String[30] for 15 registers.
         /// </summary>
-        public override string ElementType { get => $"{ModbusUserCfgGroupType.String}[{_size * 2}]"; }
+        public override string ElementType { get => $"{ModbusUserCfgGroupType.STRING}[{_size * 2}]"; }
         /// <summary>
         /// Inclusive last register; for example, start 100 with size 15 ends at 114.
         /// </summary>

@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
 using SeldaRen.Services.OPCService.Default;
-using DryIocAttributes;
 using SeldaRen.Services.OPCService.Dixon6;
 
 namespace SeldaRen.Services.OPCService

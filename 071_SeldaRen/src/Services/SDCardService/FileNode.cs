@@ -3,7 +3,6 @@ using System.Windows;
 using System.Xml.Serialization;
 using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.TimeZoneSupport;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Navigation;
 using CommonUIInterfaces.I18n;

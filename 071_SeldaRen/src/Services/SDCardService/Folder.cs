@@ -9,7 +9,6 @@ using CommonDeviceInterface.DeviceFunctions;
 using CommonUIInterface.Navigation;
 using CommonUIInterfaces.Regions;
 using Prism.Commands;
-using SeldaRen.ChannelCaptureSDcard;
 using SeldaRen.SdCardEvents;
 
 namespace SeldaRen.Services.SDCardService
@@ -151,6 +150,6 @@ namespace SeldaRen.Services.SDCardService
         /// Deleting needs the delete-trace right; with no system attached the command stays
         /// disabled.
         /// </summary>
-        private bool CanDeleteSdCardFolder() => SdCard.System?.HasUserRight(UserRights.USER_RIGHT_DELETE_TRACE) ?? false;
+        private bool CanDeleteSdCardFolder() => SdCard.System?.HasUserRight(UserRights.DeleteCollectionData) ?? false;
     }
 }

@@ -3,10 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
-using CommonDeviceInterface.Properties;
 using CommonUIInterface.UiTaskHandler;
-using CommonUIInterface.UiViewManager;
-using CommonUIInterfaces.Common.DavFramework;
 using CommonUIInterfaces.UiMessages;
 
 using log4net;

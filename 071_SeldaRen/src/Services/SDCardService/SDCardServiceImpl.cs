@@ -29,7 +29,6 @@ using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
 using SeldaRen.SdCardEvents;
 using SeldaRen.Services.SDCardService.StateMaschine;
-using SeldaRen.Services.SDCardService.View;
 
 namespace SeldaRen.Services.SDCardService
 {
@@ -56,9 +55,9 @@ namespace SeldaRen.Services.SDCardService
         /// type wins over a missing card, so both flags true gives CardInvalid.
         /// </summary>
         public StateEnum State => System.OnlineState != OnlineStateEnum.Offline ?
-            (WrongSdCardType ? StateEnum.CardInvalid : (SdCardNotFound ? StateEnum.Invalid  : StateEnum.NoValue) ) : StateEnum.NoValue;
+            (WrongSdCardType ? StateEnum.Error : (SdCardNotFound ? StateEnum.Invalid  : StateEnum.NA) ) : StateEnum.NA;
 
-        public ConfigStateEnum ConfigState => ConfigStateEnum.Invalid;
+        public ConfigStateEnum ConfigState => ConfigStateEnum.NotAvailable;
         public ObservableCollection<FileNode> FileNodes { get; } = new ObservableCollection<FileNode>();
 		
         /// <summary>

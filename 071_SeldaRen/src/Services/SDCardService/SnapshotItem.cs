@@ -310,7 +310,7 @@ namespace SeldaRen.Services.SDCardService
         }
         public override object Headline1
         {
-            get => Name + " - " + DateAndTimeFormater.ToTimeZoneDateTime(Time, TimeZoneId, DateTimeFormatEnum.WithoutSeconds23);
+            get => Name + " - " + DateAndTimeFormater.ToTimeZoneDateTime(Time, TimeZoneId, DateTimeFormatEnum.DateAndTime);
         }
         ObservableCollection<TriggerInfo> _triggerlist = new ObservableCollection<TriggerInfo>();
         public void OnContentInfoChanged()
@@ -469,7 +469,7 @@ namespace SeldaRen.Services.SDCardService
         bool CanDeleteSnapshotItem()
         {
             // With no system attached the right is treated as missing, so deletion is disabled.
-            var result = SdCard.System?.HasUserRight(UserRights.SL_Data_Delete);
+            var result = SdCard.System?.HasUserRight(UserRights.DeleteCollectionData);
             return result ?? false;
         }
 

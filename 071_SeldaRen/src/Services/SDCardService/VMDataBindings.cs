@@ -7,7 +7,6 @@ using Newtonsoft.Json.Linq;
 using SeldaRen.Services.SnapshotService.Profile.Groups;
 using System.Windows.Media;
 using CommonCalculationInterface;
-using Wendy.SnapshotFile;
 using System.Collections.ObjectModel;
 using CommonUIInterfaces.I18n;
 

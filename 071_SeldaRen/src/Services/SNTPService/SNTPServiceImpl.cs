@@ -85,7 +85,7 @@ namespace SeldaRen.Services.SNTPService
 
     public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
     {
-      return TunableCheckResult.OK;
+      return TunableCheckResult.TunableChangesOnly;
     }
 
     public void SendTuningConfig(IDeviceConfig config, bool rebootAfterSending)
@@ -216,7 +216,7 @@ namespace SeldaRen.Services.SNTPService
     private bool CanForceUpdate()
     {
       //we can't send in offline mode
-      if (((IDevice)System).State == CommonDeviceInterface.Device.StateEnum.offline)
+      if (((IDevice)System).State == CommonDeviceInterface.Device.StateEnum.Offline)
         return false;
 
       //no config? => cant send one...
@@ -224,7 +224,7 @@ namespace SeldaRen.Services.SNTPService
         return false;
 
       // Forcing an update needs the debug-functions user right.
-      if (!System.HasUserRight(CommonDeviceInterface.Device.UserRights.debug_functions_allowed))
+      if (!System.HasUserRight(CommonDeviceInterface.Device.UserRights.AdminWrite))
         return false;
 
       // The update is offered only when the running config at block 11/17 exists and has Enabled
@@ -247,12 +247,12 @@ namespace SeldaRen.Services.SNTPService
       if (ex != null)
       {
         //failed to send...
-        MsgProvider.ShowMsg(DisplayName, I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["msgForceUpdateFailed"] as string, ErrorLevelEnum.Critical, 5);
+        MsgProvider.ShowMsg(DisplayName, I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["msgForceUpdateFailed"] as string, ErrorLevelEnum.Error, 5);
       }
       else
       {
         //send ok, but it will take some time...
-        MsgProvider.ShowMsg(DisplayName, I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["msgForceUpdateOK"] as string, ErrorLevelEnum.Information);
+        MsgProvider.ShowMsg(DisplayName, I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal")["msgForceUpdateOK"] as string, ErrorLevelEnum.Info);
       }
     }
 

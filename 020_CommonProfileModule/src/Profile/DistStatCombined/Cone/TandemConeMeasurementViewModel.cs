@@ -48,7 +48,7 @@ namespace CommonProfileModule.Profile.DistStatCombined.Cone
       {
          List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
 
-         configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", "lblMeasurement", OverviewColumn.Right, MeasureChannel, GroupType.Dav, cmd));
+         configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", "lblMeasurement", OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, cmd));
 
          configGroups.AddRange(RunUpDown.ConfigGroups);
 

@@ -1,4 +1,3 @@
-using CommonDeviceInterface.Common;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using Prism.Events;

@@ -1,13 +1,8 @@
 using CommonDeviceInterface.Profile;
-using CommonProfileModule.Chart;
 using CommonProfileModule.Profile.AcquisitionSetting;
-using CommonProfileModule.Report.Pdf;
 using CommonUIInterface.Wizard;
 using CommonUIInterfaces.I18n;
-using CommonUIInterfaces.UiValue;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyReport;
-using CommonProfileModule.Report.Abstract;
 
 namespace CommonProfileModule.Profile.Dual.AbsoluteBearingVibration {
     /// <summary>

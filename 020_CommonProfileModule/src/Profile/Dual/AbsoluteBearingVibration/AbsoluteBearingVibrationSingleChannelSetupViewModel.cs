@@ -2,7 +2,6 @@ using CommonProfileModule.Profile.AcquisitionSetting;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyReport;
 
 namespace CommonProfileModule.Profile.Dual.AbsoluteBearingVibration {
     /// <summary>

@@ -23,9 +23,6 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Profile.Dual.BAT_DUAL;
-using WendyProfileModule.Profile.Dual.DistStat;
-using WendyProfileModule.Profile.WidgetDescriptions.SuperiorDAV.Generator;
 using WendyProfilModule.Groups;
 
 namespace CommonProfileModule.Profile.Dual.DistStat
@@ -153,20 +150,20 @@ namespace CommonProfileModule.Profile.Dual.DistStat
     {
       return (IEnumerable<ProfileConfigGroup>) new List<ProfileConfigGroup>()
       {
-        this._cfgGroup = (ProfileConfigGroup) new I18nProfileConfigGroup("CommonProfileModule", this.ResKeyGroupName, (Func<object, FrameworkElement>) (x => (FrameworkElement) new DigitalOutputConfigGroupView()
+        (this._cfgGroup = (ProfileConfigGroup) new I18nProfileConfigGroup("CommonProfileModule", this.ResKeyGroupName, (Func<object, FrameworkElement>) (x => (FrameworkElement) new DigitalOutputConfigGroupView()
         {
           DataContext = x
         }), (object) this, (GroupSummary) new DavGroupSummary((object) this, ".*")
         {
-          Column = OverviewColumn.Unit,
+          Column = OverviewColumn.Output,
           Channel = this.MeasureChannel,
-          Type = GroupType.Output
+          Type = GroupType.DigitalOutput
         }, new Func<int, List<ReportItem>>(this.GetReportItems), (Func<IEnumerable<ProfileConfigGroup>>) null)
         {
           // The group's initial check level is the worst level among the available subparts of the
           // feeder selected at creation. HasChanges_PropertyChanged recomputes it later.
           CheckLevel = CheckResult.GetWorst(this._digitalOutputSubpartsDictionary[this.SelectedFeeder].Where<DistStatDigitalOutputSubpartViewModel>((Func<DistStatDigitalOutputSubpartViewModel, bool>) (x => x.FunctionAvailable)).Select<DistStatDigitalOutputSubpartViewModel, CheckLevel>((Func<DistStatDigitalOutputSubpartViewModel, CheckLevel>) (x => x.CheckLevel)))
-        }
+        })
       };
     }
 
@@ -199,7 +196,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       DigitalOut block2 = container.GetBlock<DigitalOut>(this.ba_digitalOutAlert);
       DigitalOut block3 = container.GetBlock<DigitalOut>(this.ba_digitalOutDanger);
       Display block4 = container.GetBlock<Display>(this.ba_ledRed);
-      block1.SetValue("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder", (object) ((IEnumerable<IMeasurement>) this.AvailableFeeder).ToList<IMeasurement>().IndexOf(this.SelectedFeeder));
+      block1.SetValue("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder", ((IEnumerable<IMeasurement>) this.AvailableFeeder).ToList<IMeasurement>().IndexOf(this.SelectedFeeder));
       this.WriteCOKToContainer(container);
       logicBlock1.Type = (ushort) 1;
       logicBlock2.Type = (ushort) 1;

@@ -8,7 +8,6 @@ using CommonDeviceInterface.Profile;
 using CommonProfileModule.Profile.AcquisitionSetting;
 using CommonProfileModule.Profile.Linearization;
 using CommonProfileModule.Profile.RunUpDown;
-using CommonProfileModule.Widget.ConfigWidgets.DistStat;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
@@ -32,7 +31,6 @@ using WendyProfilModule.Groups;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfilModule.Widget.ConfigWidgets;
 
 namespace CommonProfileModule.Profile.Dual.DistStat
 {
@@ -411,7 +409,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         {
             List<ProfileConfigGroup> groups = new List<ProfileConfigGroup>();
             groups.Add(
-                new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", @"CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Right, MeasureChannel, GroupType.Channel, ConfigParaSelectCmd)
+                new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", @"CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, ConfigParaSelectCmd)
                 );
             groups.AddRange(_runUpDownViewModel.ConfigGroups);
 
@@ -762,16 +760,16 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
             // fuer den Widget
             systemStatus = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
-                blk => blk._SystemStatus, 4, mask: systemState.SW_ERR | systemState.HW_ERR | systemState.TEMP_SHUTDOWN | systemState.STATUS_NOT_OPERATIONAL);
+                blk => blk._SystemStatus, 4, bitMask: systemState.SW_ERR | systemState.HW_ERR | systemState.TEMP_SHUTDOWN | systemState.STATUS_NOT_OPERATIONAL);
 
             bypass = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
-                blk => blk._SystemStatus, 4, mask: systemState.BYPASS);
+                blk => blk._SystemStatus, 4, bitMask: systemState.BYPASS);
 
 
             // The channel ok widget uses the same mask that is written into the status manager, so
             // the display and the device agree on what "not ok" means.
             cnnState = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
-                blk => blk._SystemStatus, 4, mask: GetChannelNotOkMask(_channelNumber));
+                blk => blk._SystemStatus, 4, bitMask: GetChannelNotOkMask(_channelNumber));
             switch(_channelNumber)
             {
                 case 1:
@@ -779,31 +777,31 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                         PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus,
                             uint>(_ba_SystemState,
                                 blk => blk._SystemStatus, 4,
-                                mask: systemState.SENSOR_IDX1_NOK | systemState.SENSOR_IDX1_NOK_DELAYED);
+                                bitMask: systemState.SENSOR_IDX1_NOK | systemState.SENSOR_IDX1_NOK_DELAYED);
                     notOkSignal =
                         PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus,
                             uint>(_ba_SystemState,
                                 blk => blk._SystemStatus, 4,
-                                mask: systemState.SIGNAL_DC_IDX1_NOK | systemState.SIGNAL_DC_IDX1_NOK_DELAYED);
+                                bitMask: systemState.SIGNAL_DC_IDX1_NOK | systemState.SIGNAL_DC_IDX1_NOK_DELAYED);
                     break;
                     case 2:
                     notOkChannel =
                         PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus,
                             uint>(_ba_SystemState,
                                 blk => blk._SystemStatus, 4,
-                                mask: systemState.SENSOR_IDX2_NOK | systemState.SENSOR_IDX2_NOK_DELAYED);
+                                bitMask: systemState.SENSOR_IDX2_NOK | systemState.SENSOR_IDX2_NOK_DELAYED);
                     notOkSignal =
                         PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus,
                             uint>(_ba_SystemState,
                                 blk => blk._SystemStatus, 4,
-                                mask: systemState.SIGNAL_DC_IDX2_NOK | systemState.SIGNAL_DC_IDX2_NOK_DELAYED);
+                                bitMask: systemState.SIGNAL_DC_IDX2_NOK | systemState.SIGNAL_DC_IDX2_NOK_DELAYED);
                     break;
             }
             string path = MetaDataGuiPath + @".Widgets.COK";
 
 
             // COK
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path, 1, GuiWidgetOrder.ChannelOk, @"lblChannelOk");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path, 1, GuiWidgetOrder.CHANNELOK, @"lblChannelOk");
             statusMetaData.SetElement(path + @".HeadFlag.TrueColor.C", @"ChNotOk");
             statusMetaData.SetElement(path + @".HeadFlag.FalseColor.C", @"Ok");
             statusMetaData.SetElement(path + @".HeadFlag.State.DS", cnnState);
@@ -846,7 +844,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
             {
                 path = MetaDataGuiPath + @".Widgets.Bypass";
 
-                UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path, 1, GuiWidgetOrder.Bypass, @"lblProtection");
+                UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path, 1, GuiWidgetOrder.GLOBAL_FLAGS, @"lblProtection");
                 statusMetaData.SetElement(path + @".HeadFlag.TrueColor.C", @"ChNotOk");
                 statusMetaData.SetElement(path + @".HeadFlag.FalseColor.C", @"Ok");
                 statusMetaData.SetElement(path + @".HeadFlag.State.DS", bypass);
@@ -860,7 +858,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
 
             path = MetaDataGuiPath + @".Widgets.CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, path, 2, GuiWidgetOrder.Values, @"lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, path, 2, GuiWidgetOrder.SCALAR, @"lblValues");
             statusMetaData.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + @".TT", @"lblSpeed");
 
             BlockDataSource tachoFrequency = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(38, (byte)ChannelNumber, 0),
@@ -890,7 +888,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
             path = $@"GUI.Channels.{ChannelNumber}" + @".TimeDataWidgets.Trend";
             NumericScalarSource distScalarSource = ScalarSources.FirstOrDefault() as NumericScalarSource;
 
-            UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, path, 2, GuiWidgetOrder.AllChannel, @"lblDistanceStatic");
+            UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, path, 2, GuiWidgetOrder.TREND, @"lblDistanceStatic");
             statusMetaData.SetElement(path + @".UnitId.C", distScalarSource.UnitId);
             statusMetaData.SetElement(path + @".ValueRangeMin.C", MinMeasureRange());
             statusMetaData.SetElement(path + @".ValueRangeMax.C", MaxMeasureRange());
@@ -910,7 +908,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
             uint channelBypassMask = ((ChannelNumber == 1) ? 0x01000000u : 0x02000000u);
             BlockDataSource bypassChannel =
             PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
-                blk => blk._SystemStatus, 4, mask: systemState.BYPASS | channelBypassMask);
+                blk => blk._SystemStatus, 4, bitMask: systemState.BYPASS | channelBypassMask);
             elemPath = $@"Data.IO.BypassCH{ChannelNumber}";
             statusMetaData.SetElement(elemPath + @".DS", bypassChannel);
 
@@ -957,15 +955,15 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                 byte eval = 0;
                 if (SelectedEvaluation == _displacementDistance)
                 {
-                    eval = (byte)DistStatEval.Distance;
+                    eval = (byte)1;
                 }
                 else if (SelectedEvaluation == _displacementRodDrop)
                 {
-                    eval = (byte)DistStatEval.RodDrop;
+                    eval = (byte)2;
                 }
                 else if (SelectedEvaluation == _displacementRodGap)
                 {
-                    eval = (byte)DistStatEval.RodGap;
+                    eval = (byte)3;
                 }
                 statusMetaData.SetElement(MetaDataDataPath + @".Evaluation.C", eval);
                 statusMetaData.SetElement(MetaDataDataPath + @".Measurement.PhysicalQuantity.C", (byte)CommonUIInterface.I18n.Units.GetPhysicalQuantity(scalarChangesEntireTable.UnitId).Id);
@@ -1634,7 +1632,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
 
             _measurementNotOkBlockDataSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
-                blk => blk._SystemStatus, 4, mask: GetChannelNotOkMask(_channelNumber));
+                blk => blk._SystemStatus, 4, bitMask: GetChannelNotOkMask(_channelNumber));
 
             InitScalarSources();
         }
@@ -1922,7 +1920,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                         if (_msgProvider != null)
                         {
                             string msgText = PropertyHelper.GetLocalizedString("lblDeviceIsOfflineNoValuesAvailable", @"CommonProfileModule");
-                            _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName: "", msgText, ErrorLevelEnum.Erroneous, 5);
+                            _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName: "", msgText, ErrorLevelEnum.Error, 5);
                         }
                         return false;
                     }
@@ -1946,7 +1944,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                         if (_msgProvider != null)
                         {
                             string msgText = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentDisplacement", @"CommonProfileModule");
-                            _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName : "", msgText, ErrorLevelEnum.Erroneous, 5);
+                            _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName : "", msgText, ErrorLevelEnum.Error, 5);
                         }
                     }
                 }
@@ -1957,7 +1955,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                 if (_msgProvider != null)
                 {
                     string msgText = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentDisplacement", @"CommonProfileModule");
-                    _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName : "", msgText, ErrorLevelEnum.Erroneous, 5);
+                    _msgProvider.ShowMsg(EditorDeviceContext != null ? EditorDeviceContext.DisplayName : "", msgText, ErrorLevelEnum.Error, 5);
                 }
             }
             return false;

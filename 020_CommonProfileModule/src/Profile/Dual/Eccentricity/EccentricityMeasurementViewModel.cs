@@ -276,7 +276,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
         {
             List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
            
-            configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Second, MeasureChannel, GroupType.EnablingAndConfiguration, ConfigParaSelectCmd));
+            configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, ConfigParaSelectCmd));
             return configGroups;
         }
 
@@ -501,7 +501,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             BlockAddress[] orInputAdresses = new BlockAddress[] { inputBlkAdr };
             // A new profile uses only input 130. Older "0.0" and "0.1" profiles also checked 131;
             // ReadFromContainer still accepts both forms.
-            LogicBlockHelper.SetOr(speedRangeOr, LogicBlockHelper.InversionEnum.NotInverted, orInputAdresses);
+            LogicBlockHelper.SetOr(speedRangeOr, LogicBlockHelper.InversionEnum.None, orInputAdresses);
 
             // set notification
             BlockDataSource additionalMeasurementOkBDS = null;
@@ -596,7 +596,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
                     }
             }
             string chNOkPath = MetaDataGuiPath + ".Widgets.COK";
-			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, chNOkPath, 1, GuiWidgetOrder.COK, "lblChannelOk");
+			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, chNOkPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
 			statusMetaData.SetElement(chNOkPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             statusMetaData.SetElement(chNOkPath + ".HeadFlag.FalseColor.C", "Ok");
             statusMetaData.SetElement(chNOkPath + ".HeadFlag.State.DS", channelNOk);
@@ -635,7 +635,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             if (!BypassAffectsCok)
             {
                 string chBypass = MetaDataGuiPath + ".Widgets.Bypass";
-				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, chBypass, 1, GuiWidgetOrder.Bypass, "lblProtection");
+				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, chBypass, 1, GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
                 statusMetaData.SetElement(chBypass + ".HeadFlag.TrueColor.C", "ChNotOk");
                 statusMetaData.SetElement(chBypass + ".HeadFlag.FalseColor.C", "Ok");
                 statusMetaData.SetElement(chBypass + ".HeadFlag.State.DS", bypass);
@@ -647,7 +647,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
 
             // set meta data for values panel-------------------------------------------------------------------------------------------------------------
             string valuePanelMetaPath = MetaDataGuiPath + ".Widgets.CurrentValues";
-			UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, valuePanelMetaPath, 2, GuiWidgetOrder.CurrentValues, "lblValues");
+			UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, valuePanelMetaPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
             string n = "1";
 			statusMetaData.SetElement(valuePanelMetaPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(n) + ".TT", "lblSpeed");
@@ -679,7 +679,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             var scalarSource = ScalarSources.FirstOrDefault() as NumericScalarSource;
             // ScalarSources always holds one NumericScalarSource after construction, so this cast
             // is expected to succeed here.
-            UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, trendMetaPath, 2, GuiWidgetOrder.Trend, scalarSource.DisplayNameStringId);
+            UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, trendMetaPath, 2, GuiWidgetOrder.TREND, scalarSource.DisplayNameStringId);
 			statusMetaData.SetElement(trendMetaPath + ".UnitId.C", scalarSource.UnitId);
 			statusMetaData.SetElement(trendMetaPath + ".ValueRangeMin.C", (double)MeasuringBegin);
 			statusMetaData.SetElement(trendMetaPath + ".ValueRangeMax.C", (double)MeasuringEnd);
@@ -708,7 +708,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
                 // STATUS_NOT_OPERATIONAL is the second condition for this out-of-speed-range
                 // notification.
                 statusMetaData.SetElement($"GUI.Notification.Info.{additionalOkMetaBasePath}.State.{1}.State.DS2", DS2);
-                statusMetaData.SetElement($"GUI.Notification.Info.{additionalOkMetaBasePath}.State.{1}.State.LF", (byte)NotificationState.StarviationNotificationType.TRUE);
+                statusMetaData.SetElement($"GUI.Notification.Info.{additionalOkMetaBasePath}.State.{1}.State.LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
                 statusMetaData.SetElement($"GUI.Notification.Info.{additionalOkMetaBasePath}.State.{1}.State.I", true);
                 statusMetaData.SetElement($"GUI.Notification.Info.{additionalOkMetaBasePath}.Text.TT", additionalOkMetaNotOKBasePath);
             }
@@ -960,12 +960,12 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
                         inputBlkAdr = new BlockAddress(3, (byte)ChannelNumber, 130);
                         inputBlkAdr2 = new BlockAddress(3, (byte)ChannelNumber, 131);
                         BlockAddress[] orInputAdresses = new BlockAddress[] { inputBlkAdr, inputBlkAdr2 };
-                        LogicBlockHelper.CheckOr(speedrange, LogicBlockHelper.InversionEnum.NotInverted, orInputAdresses);
+                        LogicBlockHelper.CheckOr(speedrange, LogicBlockHelper.InversionEnum.None, orInputAdresses);
                         break;
                     case "0.2":
                         inputBlkAdr = new BlockAddress(3, (byte)ChannelNumber, 130);
                         BlockAddress[] orInputAdresses1 = new BlockAddress[] { inputBlkAdr };
-                        LogicBlockHelper.CheckOr(speedrange, LogicBlockHelper.InversionEnum.NotInverted, orInputAdresses1);
+                        LogicBlockHelper.CheckOr(speedrange, LogicBlockHelper.InversionEnum.None, orInputAdresses1);
                         break;
                 }
                 if (IsSelectedKeyTacho)
@@ -1636,7 +1636,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             _scalarValuePP.UnitId = "unit_micrometer";
             _scalarValuePP.RangeMin = 0;
             _scalarValuePP.RangeMax = 200;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_HIGHER_LIMIT;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
             _scalarValuePP.Source = new BlockAddress(3, (byte)ChannelNumber, 2);
 
             _scalarValueMin = new NumericScalarSource("Minimum", "CommonProfileModule", "lblMinimum");
@@ -1644,7 +1644,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             _scalarValueMin.UnitId = "unit_micrometer";
             _scalarValueMin.RangeMin = DefRangeMinMaxBegin;
             _scalarValueMin.RangeMax = DefRangeMinMaxEnd;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_LOWER_LIMIT;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
             _scalarValueMin.Source = new BlockAddress(3, (byte)ChannelNumber, 13);
 
             _scalarValueMax = new NumericScalarSource("Maximum", "CommonProfileModule", "lblMaximum");
@@ -1652,7 +1652,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             _scalarValueMax.UnitId = "unit_micrometer";
             _scalarValueMax.RangeMin = DefRangeMinMaxBegin;
             _scalarValueMax.RangeMax = DefRangeMinMaxEnd;
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_HIGHER_LIMIT;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
             _scalarValueMax.Source = new BlockAddress(3, (byte)ChannelNumber, 14);
 
             UpdateMeasurementValueID();
@@ -1740,22 +1740,22 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             // range.
             _scalarValuePP.RangeMax = MeasuringEnd * 1;
             _scalarValuePP.UnitId = unitId;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_HIGHER_LIMIT;
-            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.CENTER;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
+            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
             _scalarValuePP.DecimalPlaces = 1;
 
             _scalarValueMin.RangeMin = MeasuringBegin;
             _scalarValueMin.RangeMax = MeasuringEnd;
             _scalarValueMin.UnitId = unitId;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_LOWER_LIMIT;
-            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.LEFT;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
             _scalarValueMin.DecimalPlaces = 1;
 
             _scalarValueMax.RangeMin = MeasuringBegin;
             _scalarValueMax.RangeMax = MeasuringEnd;
             _scalarValueMax.UnitId = unitId;
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.ALARM_HIGHER_LIMIT;
-            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.LEFT;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
+            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
             _scalarValueMax.DecimalPlaces = 1;
         }
 

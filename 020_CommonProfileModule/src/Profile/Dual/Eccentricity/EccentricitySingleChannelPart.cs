@@ -17,7 +17,6 @@ using CommonProfileModule.Profile.Linearization;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using log4net;
-using Prism.Common;
 using Prism.Events;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;

@@ -7,7 +7,6 @@ using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
-using DravaRia.I18n;
 using DravaRia.AtgCommunication;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;

@@ -3,13 +3,9 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonUIInterface.Symbols;
 using CommonUIInterfaces.I18n;
 using CommonDAVFramework.Attributes;
 using CommonProfileModule.Common;
-using CommonProfileModule.Execution;
-using CommonProfileModule.Profile.GroupTemplates;
-using CommonProfileModule.Views;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using DryIoc;
@@ -17,13 +13,8 @@ using DryIoc.MefAttributedModel;
 using WendyBaseInterface.WendyProfile;
 using Prism.Mvvm;
 using WendyBaseInterface;
-using WendyDeviceTypes;
 using DravaRia.AtgCommunication;
 using BsonParser;
-using CommonProfileModule.Profile.SubProfiles;
-using CommonProfileModule.Properties;
-using WendyProfileModule.OperationalData;
-using WendyProfileModule.ProfileInitialization;
 using PelraVia.GeneratedCode;
 
 namespace CommonProfileModule.Profile.Dual.NoFunction
@@ -67,7 +58,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
         public NoFunctionMeasurementViewModel(int channelNumber)
         {
             _channelNumber = channelNumber;
-            _measureChannel = ChannelEnum.Dual;
+            _measureChannel = ChannelEnum.ChannelComb;
             Init();
         }
 
@@ -122,7 +113,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
         {          
             // The display name follows the function resource key for this channel, so channels
             // other than 1 and 2 show the text for lblFunctionUnknown.
-            ServiceLocator.Current.GetInstance<Ii18nManager>().RegisterPropertyUpdate<NoFunctionMeasurementViewModel>(this, Consts.MODULE_NAME, ResKeyFunctionName, x => x.DisplayName);
+            ServiceLocator.Current.GetInstance<Ii18nManager>().RegisterPropertyUpdate<NoFunctionMeasurementViewModel>(this, CommonProfileModule.ModuleKey, ResKeyFunctionName, x => x.DisplayName);
 
         }
 
@@ -135,7 +126,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
 
             return new List<ProfileConfigGroup>
             {
-                new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$",      "^Measurement_O$",      Consts.MODULE_NAME, ResKeyMeasurementName,      OverviewColumn.MeasurementDefinitions, MeasureChannel, GroupType.Measurement)
+                new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$",      "^Measurement_O$",      CommonProfileModule.ModuleKey, ResKeyMeasurementName,      OverviewColumn.Processing, MeasureChannel, GroupType.Measuring)
 
             };
 
@@ -270,7 +261,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
         /// </summary>
         private void InitScalarSources()
         {
-            _scalarValueNoFunction = new WendyProfileModule.Interfaces.NumericScalarSource("NoFunction", Consts.MODULE_NAME, "lblNoFunction");
+            _scalarValueNoFunction = new WendyProfileModule.Interfaces.NumericScalarSource("NoFunction", CommonProfileModule.ModuleKey, "lblNoFunction");
 
             _scalarSources.Clear();
             _scalarSources.Add(_scalarValueNoFunction);

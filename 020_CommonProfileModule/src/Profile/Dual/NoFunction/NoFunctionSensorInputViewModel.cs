@@ -4,14 +4,9 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonUIInterface.Symbols;
 using CommonUIInterfaces.I18n;
 using CommonDAVFramework.Attributes;
 using CommonProfileModule.Common;
-using CommonProfileModule.Execution;
-using CommonProfileModule.Profile.GroupTemplates;
-using CommonProfileModule.Profile.SubProfiles;
-using CommonProfileModule.Views;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using DryIoc;
@@ -20,13 +15,8 @@ using Prism.Commands;
 using WendyBaseInterface.WendyProfile;
 using Prism.Mvvm;
 using WendyBaseInterface;
-using WendyDeviceTypes;
 using DravaRia.AtgCommunication;
 using BsonParser;
-using CommonProfileModule.Profile.Sensor;
-using CommonProfileModule.Properties;
-using WendyProfileModule.OperationalData;
-using WendyProfileModule.ProfileInitialization;
 using PelraVia.GeneratedCode;
 
 namespace CommonProfileModule.Profile.Dual.NoFunction
@@ -65,8 +55,8 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
             var groups = new List<ProfileConfigGroup>();
             // The group matches "Input" and "Input_O" exactly and carries the parameter-select
             // command as its only action.
-            var inputConfGroup = new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Input$", "^Input_O$", Consts.MODULE_NAME, ResKeyInputName, 
-                OverviewColumn.ConnectionData, MeasureChannel, GroupType.Topography,  new[] { ConfigParaSelectCmd });
+            var inputConfGroup = new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Input$", "^Input_O$", CommonProfileModule.ModuleKey, ResKeyInputName, 
+                OverviewColumn.Input, MeasureChannel, GroupType.SensorInput,  new[] { ConfigParaSelectCmd });
             groups.Add(inputConfGroup);
             return groups;
 
@@ -225,7 +215,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
 
         public ChannelEnum MeasureChannel
         {
-            get { return ChannelEnum.Dual; }
+            get { return ChannelEnum.ChannelComb; }
         }
 
 

@@ -6,12 +6,9 @@ using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
 using DravaRia.AtgCommunication;
 using ZalmevanBaseInterface;
-using CommonDataTemplates.AtgMetaProduction;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonProfileModule.Profile.Dual;
-using CommonProfileModule.Profile.Dual.Profile;
-using CommonProfileModule.Profile.PartFactories;
 using CommonUIInterface.Wizard;
 using CommonUIInterfaces.I18n;
 using DryIoc;
@@ -21,18 +18,12 @@ using System.ComponentModel.Composition;
 using System.Linq.Expressions;
 using ZalmevanBaseInterface;
 using PelraVia.GeneratedCode;
-using CommonDataTemplates.AtgMetaProduction;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Common;
-using CommonProfileModule.Execution;
 using CommonProfileModule.Profile;
-using CommonProfileModule.Profile.GroupTemplates;
-using CommonProfileModule.Profile.Sensor;
-using CommonProfileModule.Profile.SubProfiles;
-using CommonProfileModule.Utilities;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
 using CommonUIInterfaces.I18n;
@@ -43,14 +34,8 @@ using Prism.Mvvm;
 using BsonParser;
 using DravaRia.AtgCommunication;
 using WendyBaseInterface;
-using WendyDeviceTypes;
-using WendyProfile.Profiles.DigitalInputs;
-using WendyProfileModule.OperationalData;
-using WendyProfileModule.ProfileInitialization;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
-using CommonDAVFramework.DataTemplates.Wizard;
-using CommonDeviceInterfaces.BasicMeasurement;
 using WendyProfileModule.Interfaces;
 
 namespace CommonProfileModule.Profile.Dual.NoFunction
@@ -186,7 +171,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
     public class NoFunctionSingleChannelPartFactory : AbstractCommonSingleChannelPartFactory
     {
         public NoFunctionSingleChannelPartFactory()
-        : base(CommonProfileModule.Common.Consts.MODULE_NAME, "lblNoFunction", NoFunctionSingleChannelPart.PROFILE_PART_NAME, NoFunctionSingleChannelPart.PROFILE_PART_VERSION)
+        : base(CommonProfileModule.ModuleKey, "lblNoFunction", NoFunctionSingleChannelPart.PROFILE_PART_NAME, NoFunctionSingleChannelPart.PROFILE_PART_VERSION)
         {
         }
 

@@ -28,7 +28,7 @@ namespace CommonProfileModule.Profile.SMax.RelativShaftVibration
     {
       // Only eddy-current sensors can be selected; the dynamic eddy-current sensor from the
       // component database is the default.
-      SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.RelativeShaftVibration, (Func<SensorComponent, bool>) (x => x is CommonDeviceInterface.ComponentsDatabase.AbstractEddyCurrentSensor), additionalFilter: (Func<SensorComponent, bool>) null, extraOption: (Func<SensorComponent, bool>) null)
+      SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.ChannelComb, (Func<SensorComponent, bool>) (x => x is CommonDeviceInterface.ComponentsDatabase.AbstractEddyCurrentSensor), checkLowerSensorLimitEnabled: (Func<SensorComponent, bool>) null, checkUpperSensorLimitEnabled: (Func<SensorComponent, bool>) null)
       {
         SelectedSensor = this._componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
         SelectedConverter = this._componentDatabase.DefaultComponent.DefaultConverter,
@@ -44,7 +44,7 @@ namespace CommonProfileModule.Profile.SMax.RelativShaftVibration
     {
       // Channel 2 is bound to channel 1 through firstChannel and uses the same sensor filter and
       // defaults.
-      SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.RelativeShaftVibration, (Func<SensorComponent, bool>) (x => x is CommonDeviceInterface.ComponentsDatabase.AbstractEddyCurrentSensor), firstChannel, (Func<SensorComponent, bool>) null, (Func<SensorComponent, bool>) null)
+      SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, (Func<SensorComponent, bool>) (x => x is CommonDeviceInterface.ComponentsDatabase.AbstractEddyCurrentSensor), firstChannel, (Func<SensorComponent, bool>) null, (Func<SensorComponent, bool>) null)
       {
         SelectedSensor = this._componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
         SelectedConverter = this._componentDatabase.DefaultComponent.DefaultConverter,

@@ -4,11 +4,9 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using GenericUIModule.WidgetDescription;
 using System;
-using WendyMonitorModule.Profile;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using UIMetaDataPaths = GenericUIModule.WidgetDescription.UIMetaDataPaths;
-using WendyProfileModule.StatusText;
 
 namespace CommonProfileModule.Profile.Speed.Functions
 {
@@ -34,7 +32,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             #region LED Widget for Suppression on Status-Page
 
             String widgetBasePath_LED = UIMetaDataPaths.LimitFlagsWidgetPath(scalarMeasurement.MetaDataGuiPath, "1");
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, widgetBasePath_LED, 1, GuiWidgetOrder.LimitLevel, "lblLimitLevel");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, widgetBasePath_LED, 1, GuiWidgetOrder.LIMIT, "lblLimitLevel");
             // Extracts the suppression bit from this monitor's status word; monitor.Index is
             // 1-based, so Index 1 reads _MonitoringStatus[0] and an Index of 0 would fall outside
             // the array.

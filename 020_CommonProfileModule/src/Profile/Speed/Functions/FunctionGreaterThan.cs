@@ -3,15 +3,12 @@ using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.Profile;
-using CommonProfileModule.Profile.Speed.Interfaces;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
 using log4net;
-using WendyProfileModule.ViewModel;
 using PelraVia.DefaultDataDescriptions;
-using WendyProfileModule.GeneratedCode;
 
 namespace CommonProfileModule.Profile.Speed.Functions
 {
@@ -55,10 +52,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // the reset-latch address null.
             switch (number)
             {
-                case 1: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_1; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch1; break;
-                case 2: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_2; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch2; break;
-                case 3: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_4; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch4; break;
-                case 4: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_5; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch5; break;
+                case 1: _tag = 49; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch1; break;
+                case 2: _tag = 50; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch2; break;
+                case 3: _tag = 51; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch4; break;
+                case 4: _tag = 52; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch5; break;
             }
             // Allocates one block in slot 6 tagged with the function tag; ReadFromContainer finds
             // it again by that tag, so the tag chosen for each number must match in both methods.
@@ -93,20 +90,20 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // Without latching the reset source must be address 0, not null; ReadFromContainer
             // compares against new BlockAddress(0).
             monitor.Resetlatchfct = Latch_Active ? ba_FunctionResetLatch : new BlockAddress(0);
-            result = monitor.Address.GetValueAddr(MonitoringInteger.STATUS);
+            result = monitor.Address.GetValueAddr(1);
 
             // container mod: event out
-            GeneratedCode.DataCaptureEvt eventOut = configContainer.GetBlock<GeneratedCode.DataCaptureEvt>((byte)Bob.BLOCK_PROCESS, 1);
+            DataCaptureEvt eventOut = configContainer.GetBlock<DataCaptureEvt>((byte)97, 1);
             // Only output pins 1 to 6 get an event route; any other pin leaves the event block
             // unchanged.
             switch (outputPin)
             {
-                case 1: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM1_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
-                case 2: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM2_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
-                case 3: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM3_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
-                case 4: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM4_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
-                case 5: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM5_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
-                case 6: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM6_ID)] = monitor.Address.GetValueAddr(MonitoringInteger.STATUS); break;
+                case 1: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT1)] = monitor.Address.GetValueAddr(1); break;
+                case 2: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT2)] = monitor.Address.GetValueAddr(1); break;
+                case 3: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT3)] = monitor.Address.GetValueAddr(1); break;
+                case 4: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT4)] = monitor.Address.GetValueAddr(1); break;
+                case 5: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT5)] = monitor.Address.GetValueAddr(1); break;
+                case 6: eventOut.Datasource[EventIdHelper.GetIDEventIndex((uint)EventIdHelper.SPEED_DO_FCT6)] = monitor.Address.GetValueAddr(1); break;
             }
 
             // container mod: meta data
@@ -124,7 +121,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
                 BsonDocument metaDataLimit = ProfileHelper.GetStatusMetaData(configContainer);
                 MonitorStateConst mon = new MonitorStateConst();
 
-                BlockAddress ba_SystemState = CommonProfileModule.ModuleProfile.ba_SystemState;
+                BlockAddress ba_SystemState = new BlockAddress(25, 1, 0);
 
                 // Monitoring status entries are indexed from zero while monitor indices start at
                 // 1, so Index - 1 selects this monitor's entry.
@@ -133,7 +130,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
                 // The device channel is reported as channel 1; any other channel uses its own enum
                 // value.
-                LimitHelper.SetMetaDataLimitSuppression(metaDataLimit, scalarMeasurement.MetaDataGuiPath, m, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelDEVICE ? 1 : (int)scalarMeasurement.MeasureChannel);
+                LimitHelper.SetMetaDataLimitSuppression(metaDataLimit, scalarMeasurement.MetaDataGuiPath, m, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelComb ? 1 : (int)scalarMeasurement.MeasureChannel);
                 ProfileHelper.SetStatusMetaData(configContainer, metaDataLimit);
             }
 
@@ -154,7 +151,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             metaDataLimitAlarm.SetElement(pathLimitAlarm + "Hysteresis.C", hysteresis);
             metaDataLimitAlarm.SetElement(pathLimitAlarm + "Hysteresis.U", i18nManager.GetUnitId(scalarSource.UnitId));
 
-            BlockDataSource is_ = CommonProfileModule.ModuleProfile.ba_SystemState.CreateBlockDataSource<SystemStatus, ushort>(blk =>
+            BlockDataSource is_ = new BlockAddress(25, 1, 0).CreateBlockDataSource<SystemStatus, ushort>(blk =>
                 blk._MonitoringStatus[monitor.Index - 1], 2, mon_old.STATUS_MON_IS_NOK);
 
             metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.DS", is_);
@@ -163,22 +160,22 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // the alarm metadata.
             switch (outputPin)
             {
-                case 1: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM1_ID));
+                case 1: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT1));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
-                case 2: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM2_ID));
+                case 2: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT2));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
-                case 3: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM3_ID));
+                case 3: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT3));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
-                case 4: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM4_ID));
+                case 4: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT4));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
-                case 5: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM5_ID));
+                case 5: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT5));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
-                case 6: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)DataCaptureEvt.Enums.EventGuid.EVENT_SPD_ALARM6_ID));
+                case 6: metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.EVT", EventIdHelper.GetIDEventID((uint)EventIdHelper.SPEED_DO_FCT6));
                     metaDataLimitAlarm.SetElement(pathLimitAlarm + "State.IV", true);
                     break;
             }
@@ -202,10 +199,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             switch (number)
             {
-                case 1: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_1; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch1; break;
-                case 2: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_2; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch2; break;
-                case 3: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_4; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch4; break;
-                case 4: _tag = (ushort)GeneratedCodeHelper.Enums.EnumMonitoringTag.SPD_FUNCTION_5; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch5; break;
+                case 1: _tag = 49; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch1; break;
+                case 2: _tag = 50; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch2; break;
+                case 3: _tag = 51; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch4; break;
+                case 4: _tag = 52; ba_FunctionResetLatch = SpeedDigitalInViewModel._ba_FunctionResetLatch5; break;
             }
             // Takes the first monitor with the tag; if no monitor has the tag, indexing [0] fails.
             MonitoringInteger monitor = ProfileHelper.GetAllocBlocks<MonitoringInteger>(configContainer, 6, x => x.Tag == _tag)[0];

@@ -3,7 +3,6 @@ namespace CommonProfileModule.Profile.Speed.Functions
     #region Using Directives
     using System;
     using BsonParser;
-    using WendyBaseInterface.Resources;
     using WendyProfileModule.Interfaces;
     using WendyProfileModule;
     using DravaRia.AtgCommunication;
@@ -133,7 +132,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             }
             // Only one block is allocated per call; the tag is the key ReadFromContainer searches
             // by.
-            var monitor = ProfileHelper.AllocBlocks<MonitoringInteger>(configContainer, AtgBlockIDsValues.MONITORING_INTEGER_ID, 1, x => { x.Tag = tag; })[0];
+            var monitor = ProfileHelper.AllocBlocks<MonitoringInteger>(configContainer, (byte)6, 1, x => { x.Tag = tag; })[0];
             // When the measurement supports a test value and the test value is enabled, the
             // monitor watches the test source instead of the real one, but only if a test source
             // exists.
@@ -168,27 +167,27 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             // Routes the monitor output into the dynamic data-capture event block. The event slot
             // depends on the output pin (1 to 6); any other pin registers no event.
-            DataCaptureEvt timeLogger = configContainer.GetBlock<DataCaptureEvt>((byte)BlockIDs.DATACAPTUREEVT_ID, (byte)BlockIDs.DataCaptureEvtestIndexes.DYNAMIC);
+            DataCaptureEvt timeLogger = configContainer.GetBlock<DataCaptureEvt>((byte)97, (byte)1);
 
             switch (outputPin)
             {
                 case 1:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_1)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT1)] = monitor.Address.GetValueAddr(1);
                     break;
                 case 2:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_2)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT2)] = monitor.Address.GetValueAddr(1);
                     break;
                 case 3:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_3)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT3)] = monitor.Address.GetValueAddr(1);
                     break;
                 case 4:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_4)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT4)] = monitor.Address.GetValueAddr(1);
                     break;
                 case 5:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_5)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT5)] = monitor.Address.GetValueAddr(1);
                     break;
                 case 6:
-                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIds.EVT_LTA_MONITOR_OUT_6)] = monitor.Address.GetValueAddr(1);
+                    timeLogger.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT6)] = monitor.Address.GetValueAddr(1);
                     break;
             }
 
@@ -201,8 +200,8 @@ namespace CommonProfileModule.Profile.Speed.Functions
                 MonitorStateConst monitorConst = new MonitorStateConst();
                 // The monitoring status array is indexed from zero while block indexes start at
                 // one, hence Index - 1.
-                BlockDataSource statusMonSupp = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], ProfileModuleValues.STATUSMON_VALUE_TYPE_UINT16, monitorConst._STATUS_MON_SUPPR_ACTIVE);
-                LimitHelper.SetMetaDataLimitSuppression(bsonMeta, scalarMeasurement.MetaDataGuiPath, statusMonSupp, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelSum ? 1 : (int)scalarMeasurement.MeasureChannel);
+                BlockDataSource statusMonSupp = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, monitorConst._STATUS_MON_SUPPR_ACTIVE);
+                LimitHelper.SetMetaDataLimitSuppression(bsonMeta, scalarMeasurement.MetaDataGuiPath, statusMonSupp, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelComb ? 1 : (int)scalarMeasurement.MeasureChannel);
                 ProfileHelper.SetStatusMetaData(configContainer, bsonMeta);
             }
 
@@ -224,7 +223,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             var metaConst = new MonitorStateConst();
 
-            BlockDataSource blockDataSourceState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], ProfileModuleValues.STATUSMON_VALUE_TYPE_UINT16, metaConst.STATUS_MON_IS_NOK);
+            BlockDataSource blockDataSourceState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, metaConst.STATUS_MON_IS_NOK);
 
 
             // Alarm state is taken from the "not OK" flag of this block's monitoring status word.
@@ -233,27 +232,27 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_1));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT1));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 2:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_2));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT2));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 3:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_3));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT3));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 4:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_4));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT4));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 5:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_5));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT5));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 6:
-                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIds.EVT_LTA_MONITOR_OUT_6));
+                    additionalMetaData.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT6));
                     additionalMetaData.SetElement(pathPrefix + "State.IV", true);
                     break;
             }
@@ -300,7 +299,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             }
             // Takes the first block with the matching tag. The same tag table as in
             // WriteToContainer is required.
-            MonitoringInteger monitor = ProfileHelper.GetAllocBlocks<MonitoringInteger>(configContainer, AtgBlockIDsValues.MONITORING_INTEGER_ID, x => x.Tag == tag)[0];
+            MonitoringInteger monitor = ProfileHelper.GetAllocBlocks<MonitoringInteger>(configContainer, (byte)6, x => x.Tag == tag)[0];
             if (!ProfileHelper.checkInactive())
             {
                 if (scalarMeasurement is IScalarMeasurementTestValue)
@@ -364,10 +363,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             if (LimitB_Active)
             {
-                BlockDataSource blockDataSourceState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], ProfileModuleValues.STATUSMON_VALUE_TYPE_UINT16, metaConst.STATUS_MON_IS_NOK);
+                BlockDataSource blockDataSourceState = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, metaConst.STATUS_MON_IS_NOK);
                 // Both sources read the same status word for this block. One tests the "not OK"
                 // flag and the other tests the latch flag.
-                BlockDataSource blockDataSourceLatch = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], ProfileModuleValues.STATUSMON_VALUE_TYPE_UINT16, metaConst.STATUS_MON_LATCH_ACTIVE);
+                BlockDataSource blockDataSourceLatch = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, UInt16>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, metaConst.STATUS_MON_LATCH_ACTIVE);
                 alertAlarmBDSUpper = BlockDataSourceHelper.CreateBlockDataSource<MonitoringInteger, Int32>(ba_Monitoring, blk => blk._Threshold._LowerLimitValue);
                 alertHysteresisBDSUpper = BlockDataSourceHelper.CreateBlockDataSource<MonitoringInteger, Int32>(ba_Monitoring, blk => blk._Threshold._LowerHysteresisValue);
 

@@ -4,7 +4,6 @@ using DravaRia.AtgCommunication;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
-using CommonDeviceInterface.FileSystem.AccessAndModificationInterface;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
@@ -87,7 +86,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             monitor.Enablelatching = false;
             monitor.Resetlatchfct = new BlockAddress(0, 0, 0);
             //logic block
-            BlockAddress zeroSpeedChannel = scalarMeasurement.GetDatasource(ChannelEnum.ZeroSpeed);
+            BlockAddress zeroSpeedChannel = ((IDataSourceScalarMeasurement)scalarMeasurement).GetDatasource(10);
             logic.Type = 0;
             logic.Nofusedinputs = 2;
             // Input 0 is value 1 of the monitoring block, meaning its limit-violated output.
@@ -104,12 +103,12 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // source and no State.EVT/IV metadata.
             switch (outputPin)
             {
-                case 1: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARM1_SET)] = logic.Address.GetValueAddr(1); break;
-                case 2: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARM2_SET)] = logic.Address.GetValueAddr(1); break;
-                case 3: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARM3_SET)] = logic.Address.GetValueAddr(1); break;
-                case 4: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARM4_SET)] = logic.Address.GetValueAddr(1); break;
-                case 5: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARMXOR_SET)] = logic.Address.GetValueAddr(1); break;
-                case 6: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.C_TAG_ALARMOR_SET)] = logic.Address.GetValueAddr(1); break;
+                case 1: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT1)] = logic.Address.GetValueAddr(1); break;
+                case 2: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT2)] = logic.Address.GetValueAddr(1); break;
+                case 3: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT3)] = logic.Address.GetValueAddr(1); break;
+                case 4: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT4)] = logic.Address.GetValueAddr(1); break;
+                case 5: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT5)] = logic.Address.GetValueAddr(1); break;
+                case 6: logicOutputs.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT6)] = logic.Address.GetValueAddr(1); break;
             }
             
             // Limit-suppression metadata is written only when suppression is enabled. It is never
@@ -121,7 +120,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
                 MonitorStateConst ct = new MonitorStateConst();
                 // For the zero-speed channel the rim-speed monitor index is used; for every other
                 // channel the channel's own enum value is used as the index.
-                LimitHelper.SetMetaDataLimitSuppression(statusMeta, scalarMeasurement.MetaDataGuiPath, BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, ct.STATUS_MON_SUPPR_ACTIVE), scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ZeroSpeed ? MonitorIndexConst.MON_SPEED_RIM : (int)(scalarMeasurement.MeasureChannel));
+                LimitHelper.SetMetaDataLimitSuppression(statusMeta, scalarMeasurement.MetaDataGuiPath, BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, ct.STATUS_MON_SUPPR_ACTIVE), scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelComb ? 1 : (int)(scalarMeasurement.MeasureChannel));
                 ProfileHelper.SetStatusMetaData(configContainer, statusMeta);
             }
 
@@ -143,32 +142,32 @@ namespace CommonProfileModule.Profile.Speed.Functions
             idStatus.SetElement(pathPrefix + "Limit2.U", i18nManager.GetUnitId(scalarSource.UnitId));
             idStatus.SetElement(pathPrefix + "Hysteresis.C", hysteresis);
             idStatus.SetElement(pathPrefix + "Hysteresis.U", i18nManager.GetUnitId(scalarSource.UnitId));
-            idStatus.SetElement(pathPrefix + "State.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, cl.STATUS_MON_IS_NOK));
+            idStatus.SetElement(pathPrefix + "State.DS", BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState, blk => blk._MonitoringStatus[monitor.Index - 1], 2, cl.STATUS_MON_IS_NOK));
             switch (outputPin)
             {
                 case 1:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARM1_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT1));
                     // IV is set to true for every pin because the alarm output is inverted.
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 2:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARM2_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT2));
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 3:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARM3_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT3));
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 4:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARM4_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT4));
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 5:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARMXOR_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT5));
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
                 case 6:
-                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.C_TAG_ALARMOR_SET));
+                    idStatus.SetElement(pathPrefix + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT6));
                     idStatus.SetElement(pathPrefix + "State.IV", true);
                     break;
             }
@@ -238,7 +237,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             // This must resolve to the same address that was wired into logic input 1 during the
             // write, or the check below throws.
-            BlockAddress zeroSpeedChannel = scalarMeasurement.GetDatasource(ChannelEnum.ZeroSpeed);
+            BlockAddress zeroSpeedChannel = ((IDataSourceScalarMeasurement)scalarMeasurement).GetDatasource(10);
 
             if (!ProfileHelper.checkInactive())
             {
@@ -269,8 +268,8 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // LimitB_Active is always true, so the null values set above are always overwritten.
             if (LimitB_Active)
             {
-                BlockDataSource monActiveBDS = BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, ct.STATUS_MON_IS_NOK);
-                BlockDataSource monLatchActiveBDS = BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, ct.STATUS_MON_LATCH_ACTIVE);
+                BlockDataSource monActiveBDS = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, ct.STATUS_MON_IS_NOK);
+                BlockDataSource monLatchActiveBDS = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba_SystemState, blk => blk._MonitoringStatus[ba_Monitoring.Index - 1], 2, ct.STATUS_MON_LATCH_ACTIVE);
                 // Although this method handles the upper threshold, the alarm for this function is
                 // the lower limit. That is why the lower limit and hysteresis fields are exposed
                 // as the "upper" data sources.

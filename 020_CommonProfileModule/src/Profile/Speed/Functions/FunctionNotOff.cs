@@ -4,9 +4,7 @@ using BsonParser;
 using CommonProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
-using WendyProfileModule.Common.Monitoring.Enumerates;
 using WendyProfileModule.Interfaces;
-using static CommonProfileModule.Profile.Operations.ReadPinFunctionRangeValidator;
 
 namespace CommonProfileModule.Profile.Speed.Functions
 {

@@ -5,7 +5,6 @@ using BsonParser;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 
-using WendyBaseInterface.i18n;
 
 namespace CommonProfileModule.Profile.Speed.Functions
 {

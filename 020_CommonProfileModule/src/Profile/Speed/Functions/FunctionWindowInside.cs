@@ -7,7 +7,6 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using log4net;
 
-using WendyBaseInterface.i18n;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
@@ -77,10 +76,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             // Limits are turned into raw integers with the inverse of the source scale and the
             // source offset, which is the form the monitor compares against.
-            monitor.Threshold.Lowerlimitvalue = ConvertToInt(limitA, 1.0 / scalarSource.Scale, scalarSource.Offset);
-            monitor.Threshold.Lowerhysteresisvalue = ConvertToInt(hysteresis, 1.0 / scalarSource.Scale, scalarSource.Offset);
-            monitor.Threshold.Upperlimitvalue = ConvertToInt(limitB, 1.0 / scalarSource.Scale, scalarSource.Offset);
-            monitor.Threshold.Upperhysteresisvalue = ConvertToInt(hysteresis, 1.0 / scalarSource.Scale, scalarSource.Offset);
+            monitor.Threshold.Lowerlimitvalue = ConvertToInt(limitA, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+            monitor.Threshold.Lowerhysteresisvalue = ConvertToInt(hysteresis, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+            monitor.Threshold.Upperlimitvalue = ConvertToInt(limitB, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+            monitor.Threshold.Upperhysteresisvalue = ConvertToInt(hysteresis, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             // Written so the read-back check on Processvaluemax passes; a different value makes
             // ReadFromContainer throw.
             monitor.Threshold._ProcessValueMax = Int32.MaxValue;
@@ -237,11 +236,11 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             // Limits are read back as raw value times scale, with no offset applied, so a round
             // trip returns the input only when the source offset is zero.
-            limitA = monitor.Threshold.Lowerlimitvalue * scalarSource.Scale;
-            limitB = monitor.Threshold.Upperlimitvalue * scalarSource.Scale;
+            limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
             // Only the upper hysteresis is read back; the write stored the same value for both
             // lower and upper.
-            hysteresis = monitor.Threshold.Upperhysteresisvalue * scalarSource.Scale;
+            hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
             // Alarm delay is not stored, so it always reads back as 0.
             alarmDelay = 0;
             result = monitor.Address.GetValueAddr(1);

@@ -19,10 +19,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
     {
         public FunctionWorkInverse() : base(
             "Inverse",
-            CommonProfileModule.NAME,
+            CommonProfileModule.ModuleKey,
             "lblWorkInverse",
             "lblWorkInverse",
-            FunctionIds.WorkInverse)
+            (ushort)SpeedFunctionIds.WORK_INVERSE)
         {
 
         }
@@ -50,16 +50,16 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (number)
             {
                 case 1:
-                    tag = FunctionHelper.TAG_ALARM1;
+                    tag = 49;
                     break;
                 case 2:
-                    tag = FunctionHelper.TAG_ALARM2;
+                    tag = 50;
                     break;
                 case 3:
-                    tag = FunctionHelper.TAG_ALARM3;
+                    tag = 51;
                     break;
                 case 4:
-                    tag = FunctionHelper.TAG_ALARM4;
+                    tag = 52;
                     break;
             }
 
@@ -79,22 +79,22 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_START)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT1)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
                 case 2:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEED_1)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT2)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
                 case 3:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEED_2)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT3)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
                 case 4:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEING)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT4)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
                 case 5:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_REG_OP)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT5)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
                 case 6:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_ERROR)] = logic_block_inverter.Address.GetValueAddr(1);
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT6)] = logic_block_inverter.Address.GetValueAddr(1);
                     break;
             }
 
@@ -105,7 +105,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             string alarm_metadata = "Data.Alarm" + outputPin + ".";
 
             status.SetElement(alarm_metadata + "DataSource.C", scalarSource.Id);
-            status.SetElement(alarm_metadata + "Function.C", (int)AlarmFunction.WorkInverse);
+            status.SetElement(alarm_metadata + "Function.C", 9);
             // A binary function has no limits or hysteresis, so zeros are stored; the units are
             // still written from the source so every alarm entry has the same shape.
             status.SetElement(alarm_metadata + "Limit.C", 0d);
@@ -120,9 +120,9 @@ namespace CommonProfileModule.Profile.Speed.Functions
             // after that index.
             BlockDataSource statefun_data_source = BlockDataSourceHelper
                 .CreateBlockDataSource<SystemStatus, ushort>(systemStatusAddr,
-                x => x._LogicStatus[logic_block_inverter.Index - FunctionHelper.FIRST_LOGICBLOCK_INSPECTOR],
-                startBit: 2,
-                mask: 0x8000);
+                x => x._LogicStatus[logic_block_inverter.Index - 1],
+                2,
+                 0x8000);
 
             status.SetElement(alarm_metadata + "State.DS", statefun_data_source);
 
@@ -132,27 +132,27 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_START));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT1));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
                 case 2:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEED_1));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT2));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
                 case 3:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEED_2));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT3));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
                 case 4:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEING));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT4));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
                 case 5:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_REG_OP));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT5));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
                 case 6:
-                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_ERROR));
+                    status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT6));
                     status.SetElement(alarm_metadata + "State.IV", true);
                     break;
             }
@@ -169,20 +169,20 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (number)
             {
                 case 1:
-                    tag = FunctionHelper.TAG_ALARM1;
+                    tag = 49;
                     break;
                 case 2:
-                    tag = FunctionHelper.TAG_ALARM2;
+                    tag = 50;
                     break;
                 case 3:
-                    tag = FunctionHelper.TAG_ALARM3;
+                    tag = 51;
                     break;
                 case 4:
-                    tag = FunctionHelper.TAG_ALARM4;
+                    tag = 52;
                     break;
             }
             //  LogicBlock
-            System.Collections.Generic.List<LogicBlock> logics = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, 13, x => x.Tag == tag);
+            LogicBlock[] logics = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, 13, x => x.Tag == tag);
 
             // Throws if no block with this tag was allocated, so a container not written by this
             // function fails here.

@@ -16,10 +16,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
     {
         public FunctionWorkNormal() : base(
             "Normal",
-            CommonProfileModule.NAME,
+            CommonProfileModule.ModuleKey,
             "lblWorkNormal",
             "lblWorkNormal",
-            FunctionIds.WorkNormal)
+            (ushort)SpeedFunctionIds.WORK_NORMAL)
         {
 
         }
@@ -47,22 +47,22 @@ namespace CommonProfileModule.Profile.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_START)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT1)] = scalarSource.Source;
                     break;
                 case 2:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEED_1)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT2)] = scalarSource.Source;
                     break;
                 case 3:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEED_2)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT3)] = scalarSource.Source;
                     break;
                 case 4:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_SPEING)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT4)] = scalarSource.Source;
                     break;
                 case 5:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_REG_OP)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT5)] = scalarSource.Source;
                     break;
                 case 6:
-                    dc.Datasource[EventIdHelper.GetIDEventIndex(SpeedEvents.SPE_IDIV_150_ERROR)] = scalarSource.Source;
+                    dc.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.SPEED_DO_FCT6)] = scalarSource.Source;
                     break;
             }
 
@@ -70,7 +70,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
             string alarm_metadata = "Data.Alarm" + outputPin + ".";
 
             status.SetElement(alarm_metadata + "DataSource.C", scalarSource.Id);
-            status.SetElement(alarm_metadata + "Function.C", (int)AlarmFunction.WorkNormal);
+            status.SetElement(alarm_metadata + "Function.C", 8);
             // A binary function has no limits or hysteresis, so zeros are stored with the source's
             // units to keep the entry's shape.
             status.SetElement(alarm_metadata + "Limit.C", 0d);
@@ -92,27 +92,27 @@ namespace CommonProfileModule.Profile.Speed.Functions
                 switch (outputPin)
                 {
                     case 1:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_START));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT1));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                     case 2:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEED_1));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT2));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                     case 3:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEED_2));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT3));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                     case 4:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_SPEING));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT4));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                     case 5:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_REG_OP));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT5));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                     case 6:
-                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(SpeedEvents.SPE_IDIV_150_ERROR));
+                        status.SetElement(alarm_metadata + "State.EVT", EventIdHelper.GetIDEventID(EventIdHelper.SPEED_DO_FCT6));
                         status.SetElement(alarm_metadata + "State.IV", true);
                         break;
                 }

@@ -11,7 +11,6 @@ using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 using ZalmevanBaseInterface;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonDeviceInterfaces.Channel;
 
 namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibration
 {

@@ -1,7 +1,7 @@
 namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibration
 {
-    using CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
-    using CommonProfileModule.Profile;
+    using global::CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
+    using global::CommonProfileModule.Profile;
 
     using WendyBaseInterface.WendyProfil;
     using WendyBaseInterface.WendyProfile;

@@ -6,8 +6,8 @@ namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibration
 
     using CommonDeviceInterfaces.ComponentsDatabase;
 
-    using CommonProfileModule.Profile;
-    using CommonProfileModule.Profile.Dual;
+    using global::CommonProfileModule.Profile;
+    using global::CommonProfileModule.Profile.Dual;
 
     using CommonUIInterfaces.I18n;
 

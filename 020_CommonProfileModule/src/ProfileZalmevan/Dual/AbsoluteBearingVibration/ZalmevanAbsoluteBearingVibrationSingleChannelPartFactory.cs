@@ -8,8 +8,8 @@ namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibration
 
     using CommonServiceLocator;
 
-    using CommonProfileModule.Profile;
-    using CommonProfileModule.Profile.Dual;
+    using global::CommonProfileModule.Profile;
+    using global::CommonProfileModule.Profile.Dual;
 
     using CommonUIInterfaces.I18n;
     using CommonUIInterface.I18n;

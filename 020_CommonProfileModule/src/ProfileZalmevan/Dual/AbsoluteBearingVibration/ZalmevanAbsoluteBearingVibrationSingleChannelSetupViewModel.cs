@@ -4,7 +4,7 @@ namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibration
 
     using CommonDeviceInterfaces.ComponentsDatabase;
 
-    using CommonProfileModule.Profile.Dual;
+    using global::CommonProfileModule.Profile.Dual;
 
     /// <summary>
     ///     ViewModel von ZalmevanAbsoluteBearingVibrationSingleChannelPart

@@ -4,7 +4,6 @@ using CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
-using CommonDeviceInterfaces.Channel;
 
 namespace CommonProfileModule.ProfileZalmevan.Dual.AbsoluteBearingVibrationLF
 {

@@ -10,15 +10,8 @@ using log4net;
 using CommonDeviceInterface.Profile;
 using WendyProfileModule.Common;
 using CommonProfileModule.Profile;
-using CommonProfileModule.Module;
-using CommonDeviceInterface.Mediation;
-using CommonDeviceInterface.DeviceManager;
 using Prism.Events;
 using DravaRia.AtgCommunication;
-using CommonUIInterface.DAV;
-using CommonProfileModule.Helper;
-using CommonDeviceInterface.TableValue;
-using CommonUIInterface.Profile;
 using CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
@@ -284,11 +277,11 @@ namespace CommonProfileModule.ProfileZalmevan.Dual.ShaftBending
             // The default of 1 keeps a rectangular window.
             if (RotationsPerCycleInstationary != DEFAULT_ROTATIONS_PER_CYCLE_INSTATIONARY)
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, PelraVia.GeneratedCode.WindowTypes.WINDOW_TYPE_TUKEY);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, PelraVia.GeneratedCode.WindowTypes.HANNING);
             }
             else
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, PelraVia.GeneratedCode.WindowTypes.WINDOW_TYPE_RECTANGULAR);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, PelraVia.GeneratedCode.WindowTypes.RECTANGLE);
             }
         }
 

@@ -8,7 +8,7 @@ using WendyBaseInterface.WendyProfile;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteBearingVibration
 {
-    public class Zalmevan2AbsoluteBearingVibrationMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+    public class Zalmevan2AbsoluteBearingVibrationMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
     {
         public Zalmevan2AbsoluteBearingVibrationMeasurementViewModel(WendyBaseInterface.WendyProfil.AbstractSingleChannelPart parent, ISensorInput feeder, byte channelNo)
             : base(parent, feeder, channelNo)

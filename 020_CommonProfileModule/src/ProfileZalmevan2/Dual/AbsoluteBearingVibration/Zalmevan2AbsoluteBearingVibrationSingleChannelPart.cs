@@ -1,12 +1,7 @@
 using DravaRia.AtgCommunication;
-using CommonDAVFramework.Device;
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonDeviceInterface.Decision;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonProfileModule.CharacteristicsInterface;
-using CommonProfileModule.ComponentDatabaseProvider;
-using CommonProfileModule.Conditions;
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.Dual;
 using CommonUIInterface.Wizard;

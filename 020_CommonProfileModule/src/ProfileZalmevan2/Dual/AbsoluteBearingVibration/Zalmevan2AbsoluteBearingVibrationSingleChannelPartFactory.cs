@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using DravaRia.AtgCommunication;
-using CommonDAVFramework.Device;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.Dual;
@@ -14,11 +13,7 @@ using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 using ZalmevanBaseInterface;
-using CommonDAVFramework.Components;
 using System.Collections.Generic;
-using CommonDeviceInterface.Decision;
-using CommonProfileModule.CharacteristicsInterface;
-using CommonProfileModule.Conditions;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteBearingVibration
 {
@@ -45,7 +40,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteBearingVibration
 
         public override bool SupportsDevice(IWendyDevice device)
         {
-            return base.SupportsDevice(device);
+            return (new Zalmevan2MonitorDeviceType()).DeviceTypeEqual(device?.DeviceType) || (new Zalmevan2HW8MonitorDeviceType()).DeviceTypeEqual(device?.DeviceType);
         }
 
         /// <summary>

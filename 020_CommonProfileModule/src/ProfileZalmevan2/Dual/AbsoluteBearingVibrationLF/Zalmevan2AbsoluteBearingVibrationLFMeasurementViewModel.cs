@@ -1,21 +1,13 @@
 using CommonProfileModule.Profile;
 using CommonProfileModule.ProfileZalmevan;
 using CommonProfileModule.ProfileZalmevan.AcquisitionSetting;
-using CommonProfileModule.ProfileZalmevan.Calculation;
-using CommonProfileModule.ProfileZalmevan2.AcquisitionSettings;
-using CommonProfileModule.ProfileZalmevan2.Calculation;
-using CommonProfileModule.ProfileZalmevan2.DataElement;
-using CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteVibration.SRL1;
-using CommonProfileModule.ProfileZalmevan2.Dual.Extension;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyProfile.DataElement;
-using WendyProfileInterfaces.WendyProfile.DataElement;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteBearingVibrationLF
 {
-    public class Zalmevan2AbsoluteBearingVibrationLFMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+    public class Zalmevan2AbsoluteBearingVibrationLFMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
     {
         public Zalmevan2AbsoluteBearingVibrationLFMeasurementViewModel(AbstractSingleChannelPart parent, ISensorInput feeder, byte channelNo)
             : base(parent, feeder, channelNo)

@@ -1,16 +1,10 @@
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.Dual;
-using CommonProfileModule.ProfileZalmevan.SetupPage;
-using CommonProfileModule.ProfileZalmevan2.Calculation;
-using CommonProfileModule.ProfileZalmevan2.DataElement;
-using CommonProfileModule.ProfileZalmevan2.SetupPages;
 using CommonUIInterface.Wizard;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyProfile.DataElement;
 using WendyBaseInterface.WendyProfil;
-using CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteVibration.SRL1;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.AbsoluteBearingVibrationLF
 {

@@ -10,8 +10,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
     using PelraVia.DefaultDataDescriptions;
     using PelraVia.GeneratedCode;
     using BsonParser;
-    using CommonProfileModule.Profile;
-    using CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts;
+    using global::CommonProfileModule.Profile;
+    using global::CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts;
     using CommonAdministrativeInterface.Reporting;
     using CommonDAVFramework.Attributes;
     using CommonDAVFramework.Helper;
@@ -169,8 +169,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                     break;
             }
 
-            this.AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.NPN_C, "CommonProfileModule"));
-            this.AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.PNPN_C, "CommonProfileModule"));
+            this.AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, "CommonProfileModule"));
+            this.AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, "CommonProfileModule"));
             // NPN_C is the first entry and so the default circuit mode.
             this.SelectedCircuitMode = this.AvailableCircuitMode.FirstOrDefault();
 
@@ -195,9 +195,9 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 this,
                 new DavGroupSummary(this, ".*")
                 {
-                    Column = OverviewColumn.C4,
+                    Column = OverviewColumn.Output,
                     Channel = MeasureChannel,
-                    Type = GroupType.Output,
+                    Type = GroupType.DigitalOutput,
                 },
                 GetReportItems);
             list.Add(_cfgGroup);
@@ -396,7 +396,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             // ReadCOKFromContainer rejects any other values.
             digitalOutCOKBlock.Enablebypass = false;
 
-            digitalOutCOKBlock.Circuitmode = CircuitMode.NPN_C;
+            digitalOutCOKBlock.Circuitmode = CircuitMode.CLOSED;
 
             digitalOutCOKBlock.Datasource = ba_channelOkSource;
             // The green LED is on by default. A global card warning makes it blink fast, channel
@@ -428,7 +428,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 throw new ProfileConstandException("DigitalOut.Cok.Enablebypass");
             }
 
-            if (digitalOutCOKBlock.Circuitmode != CircuitMode.NPN_C)
+            if (digitalOutCOKBlock.Circuitmode != CircuitMode.CLOSED)
             {
                 throw new ProfileConstandException("DigitalOut.Cok.Circuitmode");
             }

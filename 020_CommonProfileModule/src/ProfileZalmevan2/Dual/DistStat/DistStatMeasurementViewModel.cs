@@ -475,7 +475,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
         {
             List<ProfileConfigGroup> result = new List<ProfileConfigGroup>();
 
-            result.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, CommonDeviceInterface.Profile.OverviewColumn.Measurement1, MeasureChannel, CommonDeviceInterface.Profile.GroupType.Measurement, new ICommand[] { ConfigParaSelectCmd }));
+            result.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, CommonDeviceInterface.Profile.OverviewColumn.Processing, MeasureChannel, CommonDeviceInterface.Profile.GroupType.Measuring, new ICommand[] { ConfigParaSelectCmd }));
 
             result.AddRange(_runUpDownViewModel.ConfigGroups);
 
@@ -564,40 +564,40 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 // The distance defaults scale from a 3000 rpm reference. At the default nominal
                 // speed of 3000 this gives a sub speed of 250, a tolerance of 50 and an over speed
                 // of 3500. The sub speed never falls below 1.
-                PropertyHelper.ForcePropertyChange<int>(x => SubSpeed = x, Math.Max((int)((NominalSpeed * 250) / 3000), 1));
-                PropertyHelper.ForcePropertyChange<int>(x => SpeedTolerance = x, (int)((NominalSpeed * 50) / 3000));
-                PropertyHelper.ForcePropertyChange<int>(x => OverSpeed = x, Math.Min((int)(NominalSpeed * 1.1666666666666667), 65535));
+                PropertyHelper.ForcePropertyChange(x => SubSpeed = x, Math.Max((int)((NominalSpeed * 250) / 3000), 1));
+                PropertyHelper.ForcePropertyChange(x => SpeedTolerance = x, (int)((NominalSpeed * 50) / 3000));
+                PropertyHelper.ForcePropertyChange(x => OverSpeed = x, Math.Min((int)(NominalSpeed * 1.1666666666666667), 65535));
                 // When the over speed hits the 65535 ceiling, the tolerance is reset to half the
                 // remaining margin. For example, a nominal speed of 60000 gives an over speed of
                 // 65535 and a tolerance of (65535 - 60000) * 0.5 = 2767.
                 if (OverSpeed >= 65535) //zusätzlicher Test auf 65535
                 {
-                    PropertyHelper.ForcePropertyChange<int>(x => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
+                    PropertyHelper.ForcePropertyChange(x => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
                 }
-                PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleInstationary = x, (short)2);
-                PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleStationary = x, (short)4);
+                PropertyHelper.ForcePropertyChange(x => RotationsPerCycleInstationary = x, (short)2);
+                PropertyHelper.ForcePropertyChange(x => RotationsPerCycleStationary = x, (short)4);
                 // FIX_BLOCKLEN_STATIC (10) is used here as the default upper cutoff in hertz.
-                PropertyHelper.ForcePropertyChange<int>(x => UpperCutoffFrequency = x, FIX_BLOCKLEN_STATIC);
-                PropertyHelper.ForcePropertyChange<int>(x => LowerCutoffFrequency = x, 0);
+                PropertyHelper.ForcePropertyChange(x => UpperCutoffFrequency = x, FIX_BLOCKLEN_STATIC);
+                PropertyHelper.ForcePropertyChange(x => LowerCutoffFrequency = x, 0);
             }
 
             if (SelectedEvaluation == _displacementRodDrop || SelectedEvaluation == _displacementRodGap || SelectedEvaluation == _displacementRodDropTriggerMode)
             {
                 // The rod evaluations scale from a 300 rpm reference. At a nominal speed of 300
                 // this gives a sub speed of 60, a tolerance of 50 and an over speed of 800.
-                PropertyHelper.ForcePropertyChange<int>(x => SubSpeed = x, Math.Max((int)((NominalSpeed * 60) / 300), 1));
-                PropertyHelper.ForcePropertyChange<int>(x => SpeedTolerance = x, (int)((NominalSpeed * 50) / 300));
-                PropertyHelper.ForcePropertyChange<int>(x => OverSpeed = x, Math.Min((int)(NominalSpeed * 2.666666666666667), 65535));
+                PropertyHelper.ForcePropertyChange(x => SubSpeed = x, Math.Max((int)((NominalSpeed * 60) / 300), 1));
+                PropertyHelper.ForcePropertyChange(x => SpeedTolerance = x, (int)((NominalSpeed * 50) / 300));
+                PropertyHelper.ForcePropertyChange(x => OverSpeed = x, Math.Min((int)(NominalSpeed * 2.666666666666667), 65535));
                 if (OverSpeed >= 65535) //zusätzlicher Test auf 65535
                 {
-                    PropertyHelper.ForcePropertyChange<int>(x => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
+                    PropertyHelper.ForcePropertyChange(x => SpeedTolerance = x, (int)((OverSpeed - NominalSpeed) * 0.5));
                 }
                 // Triggered rod drop mode uses one rotation per cycle in both states and an upper
                 // cutoff of 2000 Hz. Rod drop and rod gap use 2 and 4 rotations and 10 Hz.
-                PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleInstationary = x, (short)(SelectedEvaluation == _displacementRodDropTriggerMode ? 1 : 2));
-                PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleStationary = x, (short)(SelectedEvaluation == _displacementRodDropTriggerMode ? 1 : 4));
-                PropertyHelper.ForcePropertyChange<double>(x => UpperCutoffFrequency = x, SelectedEvaluation == _displacementRodDropTriggerMode ? 2000 : FIX_BLOCKLEN_STATIC);
-                PropertyHelper.ForcePropertyChange<int>(x => LowerCutoffFrequency = x, 0);
+                PropertyHelper.ForcePropertyChange(x => RotationsPerCycleInstationary = x, (short)(SelectedEvaluation == _displacementRodDropTriggerMode ? 1 : 2));
+                PropertyHelper.ForcePropertyChange(x => RotationsPerCycleStationary = x, (short)(SelectedEvaluation == _displacementRodDropTriggerMode ? 1 : 4));
+                PropertyHelper.ForcePropertyChange(x => UpperCutoffFrequency = x, SelectedEvaluation == _displacementRodDropTriggerMode ? 2000 : FIX_BLOCKLEN_STATIC);
+                PropertyHelper.ForcePropertyChange(x => LowerCutoffFrequency = x, 0);
             }
 
         }
@@ -920,7 +920,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             Ii18nManager i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
 
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
-            statusMetaData.SetElement(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(ChannelNumber), BypassAffectsCok);
+            statusMetaData.SetElement(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(ChannelNumber), BypassAffectsCok);
 
             switch (ChannelNumber)
             {
@@ -961,29 +961,29 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             BlockDataSource SignalDataSource = null;
             BlockDataSource ErrorDelayedDataSource = null;
 
-            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.SW_ERR | systemState.STATUS_NOT_OPERATIONAL);
-            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.HW_ERR);
+            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.SW_ERR | systemState.STATUS_NOT_OPERATIONAL);
+            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.HW_ERR);
 
-            ErrorDelayedDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4,
-                pExpectationValue: systemState.SW_ERR | systemState.HW_ERR | systemState.TEMP_SHUTDOWN | systemState.STATUS_NOT_OPERATIONAL);
+            ErrorDelayedDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4,
+                bitMask: systemState.SW_ERR | systemState.HW_ERR | systemState.TEMP_SHUTDOWN | systemState.STATUS_NOT_OPERATIONAL);
 
-            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.TEMP_ALARM);
-            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.TEMP_SHUTDOWN);
+            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.TEMP_ALARM);
+            BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.TEMP_SHUTDOWN);
 
             //one block source for the channel ok signal
-            COkDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: GetChannelNotOkMask(_channelNumber));
+            COkDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: GetChannelNotOkMask(_channelNumber));
 
             switch (_channelNumber)
             {
                 case 1:
-                    BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.BYPASS_CH1);
-                    SensorDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.SENSOR_IDX1_NOK | systemState.SENSOR_IDX1_NOK_DELAYED);
-                    SignalDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.SIGNAL_DC_IDX1_NOK | systemState.SIGNAL_DC_IDX1_NOK_DELAYED);
+                    BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.BYPASS_CH1);
+                    SensorDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.SENSOR_IDX1_NOK | systemState.SENSOR_IDX1_NOK_DELAYED);
+                    SignalDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.SIGNAL_DC_IDX1_NOK | systemState.SIGNAL_DC_IDX1_NOK_DELAYED);
                     break;
                 case 2:
-                    BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.BYPASS_CH2);
-                    SensorDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.SENSOR_IDX2_NOK | systemState.SENSOR_IDX2_NOK_DELAYED);
-                    SignalDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.SIGNAL_DC_IDX2_NOK | systemState.SIGNAL_DC_IDX2_NOK_DELAYED);
+                    BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.BYPASS_CH2);
+                    SensorDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.SENSOR_IDX2_NOK | systemState.SENSOR_IDX2_NOK_DELAYED);
+                    SignalDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.SIGNAL_DC_IDX2_NOK | systemState.SIGNAL_DC_IDX2_NOK_DELAYED);
                     break;
             }
 
@@ -992,7 +992,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             //------------------------------------------
             var cok = MetaDataGuiPath + ".Widgets.COK";
 
-            WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, cok, columnSpan: 1, pOrder: WidgetDescription.GuiWidgetOrder.CH1_Cok, pTD: "lblChannelOk");
+            WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, cok, priority: 1, order: WidgetDescription.GuiWidgetOrder.CHANNELOK, titleId: "lblChannelOk");
 
             statusMetaData.SetElement(cok + ".HeadFlag.TrueColor.C", "ChNotOk");
             statusMetaData.SetElement(cok + ".HeadFlag.FalseColor.C", "Ok");
@@ -1014,7 +1014,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             else
             {
                 var Bypass = MetaDataGuiPath + ".Widgets.Bypass";
-                WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, Bypass, columnSpan: 1, pOrder: WidgetDescription.GuiWidgetOrder.Bypass, pTD: "lblProtection");
+                WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, Bypass, priority: 1, order: WidgetDescription.GuiWidgetOrder.GLOBAL_FLAGS, titleId: "lblProtection");
 
                 statusMetaData.SetElement(Bypass + ".HeadFlag.TrueColor.C", "ChNotOk");
                 statusMetaData.SetElement(Bypass + ".HeadFlag.FalseColor.C", "Ok");
@@ -1047,14 +1047,14 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
 
             // The live status block (type 49) for this channel supplies the result-valid flag,
             // speed, DC voltage and displacement.
-            var statusDataAddress = new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0);
-            var measurementValidSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, short>(statusDataAddress, blk => blk._IsMeasureResultValid, pTypeLength: 2, pExpectationValue: 1);
+            var statusDataAddress = new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0);
+            var measurementValidSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, short>(statusDataAddress, blk => blk._IsMeasureResultValid, len: 2, bitMask: 1);
 
             if (IsRoddropTriggerMode)
             {
                 var measOK = MetaDataGuiPath + ".Widgets.MeasOK";
 
-                WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, measOK, columnSpan: 1, pOrder: WidgetDescription.GuiWidgetOrder.MeasurementOK, pTD: "lblMeasureResultValid");
+                WidgetDescription.UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, measOK, priority: 1, order: WidgetDescription.GuiWidgetOrder.CHANNELOK, titleId: "lblMeasureResultValid");
 
                 statusMetaData.SetElement(measOK + ".HeadFlag.TrueColor.C", "Ok");
                 statusMetaData.SetElement(measOK + ".HeadFlag.FalseColor.C", "ChNotOk");
@@ -1083,13 +1083,13 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             // create current values widget group
             var currValuesWidget = MetaDataGuiPath + ".Widgets.CurrentValues";
 
-            WidgetDescription.UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, currValuesWidget, columnSpan: 2, pOrder: WidgetDescription.GuiWidgetOrder.CurrValues, pTD: "lblValues");
+            WidgetDescription.UIMetaDataFieldsWidgetPaths.SetUiWidget(statusMetaData, currValuesWidget, priority: 2, order: WidgetDescription.GuiWidgetOrder.SCALAR, titleId: "lblValues");
 
             // add speed data
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSpeed");
             // The tacho frequency is in hertz. A scale of 60 shows it in rpm, and the same source
             // feeds the hertz field unscaled.
-            var speedSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._TachoFrequency);
+            var speedSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._TachoFrequency);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".DS", speedSource);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".S", 60F);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".O", 0F);
@@ -1104,7 +1104,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
 
             // add sensor dc data
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME("3") + ".TT", "lblSensorDc");
-            var sensorDc = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._VoltageDC);
+            var sensorDc = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._VoltageDC);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE("3") + ".DS", sensorDc);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE("3") + ".DP", 2);
             statusMetaData.SetElement(currValuesWidget + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT("3") + ".C", "unit_volt");
@@ -1119,7 +1119,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             // distance when no evaluation is selected.
             var ScalarSource = ScalarSources.FirstOrDefault() as NumericScalarSource;
 
-            WidgetDescription.UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, trendWidget, columnSpan: 2, pOrder: WidgetDescription.GuiWidgetOrder.TrendWidget, pTD: "lblDistanceStatic");
+            WidgetDescription.UIMetaDataTrendWidgetPaths.SetUiWidget(statusMetaData, trendWidget, priority: 2, order: WidgetDescription.GuiWidgetOrder.TREND, titleId: "lblDistanceStatic");
 
             statusMetaData.SetElement(trendWidget + ".UnitId.C", ScalarSource.UnitId);
             statusMetaData.SetElement(trendWidget + ".ValueRangeMin.C", MinMeasureRange());
@@ -1143,7 +1143,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             // This replaces the per-channel bypass source used by the widgets above. The data view
             // needs the general bypass bit together with the channel bit.
             uint bypassChannelMask = ChannelNumber == 1 ? systemState.BYPASS_CH1 : systemState.BYPASS_CH2;
-            BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: systemState.BYPASS | bypassChannelMask);
+            BypassChannelDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: systemState.BYPASS | bypassChannelMask);
 
             statusMetaData.SetElement("Data.IO.BypassCH" + ChannelNumber + ".DS", BypassChannelDataSource);
 
@@ -1262,7 +1262,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
         {
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // A missing element is read as true, so the bypass affects channel ok by default.
-            BypassAffectsCok = statusMetaData.GetElementValueOrFallback(WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(ChannelNumber), true);
+            BypassAffectsCok = statusMetaData.GetElementValueOrFallback(WendyBaseInterface.WidgetPaths.BypassCokHelper.GetBypassAffectsChannelOkBsonPath(ChannelNumber), true);
 
             BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
             StatusManager Status = configContainer.GetBlock<StatusManager>(_ba_statusManager);
@@ -2167,7 +2167,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
 
             // This source tests the same mask as the COK widget, so the bypass setting in force at
             // creation time is included.
-            _measurementNotOkBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, pTypeLength: 4, pExpectationValue: GetChannelNotOkMask(_channelNumber));
+            _measurementNotOkBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState, blk => blk._SystemStatus, len: 4, bitMask: GetChannelNotOkMask(_channelNumber));
 
             InitScalarSources();
         }
@@ -2280,25 +2280,25 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
         private void InitScalarSources()
         {
             _scalarValueDistance = new NumericScalarSource("ValueStatic", "CommonProfileModule", "lblDistance");
-            _scalarValueDistance.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._Displacement);
+            _scalarValueDistance.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._Displacement);
             _scalarValueDistance.UnitId = "unit_millimeter";
             _scalarValueDistance.RangeMin = -500;
             _scalarValueDistance.Source = new BlockAddress((byte)3, (byte)ChannelNumber, 12);
 
             _scalarValueRodDrop = new NumericScalarSource("ValueStatic", "CommonProfileModule", "lblRoddrop");
-            _scalarValueRodDrop.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._Displacement);
+            _scalarValueRodDrop.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._Displacement);
             _scalarValueRodDrop.UnitId = "unit_millimeter";
             _scalarValueRodDrop.RangeMin = -500;
             _scalarValueRodDrop.Source = new BlockAddress((byte)3, (byte)ChannelNumber, 12);
 
             _scalarValueRodGap = new NumericScalarSource("ValueStatic", "CommonProfileModule", "lblRodgap");
-            _scalarValueRodGap.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._Displacement);
+            _scalarValueRodGap.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._Displacement);
             _scalarValueRodGap.UnitId = "unit_millimeter";
             _scalarValueRodGap.RangeMin = -500;
             _scalarValueRodGap.Source = new BlockAddress((byte)3, (byte)ChannelNumber, 12);
 
             _scalarValueRodDropTriggerMode = new NumericScalarSource("ValueStatic", "CommonProfileModule", "lblRoddropTriggerMode");
-            _scalarValueRodDropTriggerMode.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(blockType: 49, channel: (byte)ChannelNumber, index: 0), s => s._Displacement);
+            _scalarValueRodDropTriggerMode.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataStaticExt, float>(new BlockAddress(comp: 49, idx: (byte)ChannelNumber, value: 0), s => s._Displacement);
             _scalarValueRodDropTriggerMode.UnitId = "unit_millimeter";
             _scalarValueRodDropTriggerMode.RangeMin = -500;
             _scalarValueRodDropTriggerMode.Source = new BlockAddress((byte)3, (byte)ChannelNumber, 12);
@@ -2460,7 +2460,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 {
                     // No value is read while the device is not connected. A warning is shown
                     // instead, and false leaves the shift unchanged.
-                    if (wendyDevice.OnlineState != CommonDeviceInterface.Device.OnlineStateEnum.Connected)
+                    if (wendyDevice.OnlineState != CommonDeviceInterface.Device.OnlineStateEnum.Online)
                     {
                         if (_msgProvider != null)
                         {

@@ -159,11 +159,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
 			// metadata unchanged, though it is still written back.
 			if (base.ChannelNo == 1)
 			{
-				statusMetaData.SetElement("Data.General.ProfileId1.C", (object)(ushort)2);
+				statusMetaData.SetElement("Data.General.ProfileId1.C", (ushort)2);
 			}
 			else if (base.ChannelNo == 2)
 			{
-				statusMetaData.SetElement("Data.General.ProfileId2.C", (object)(ushort)2);
+				statusMetaData.SetElement("Data.General.ProfileId2.C", (ushort)2);
 			}
 			ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
 			_sensorInputViewModel.WriteToContainer(configContainer);

@@ -16,7 +16,7 @@ using WendyProfileModule.Interfaces;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure
 {
-    public class DynamicPressureMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+    public class DynamicPressureMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
     {
         protected Evaluation _dynamicPressure0P;
         protected Evaluation _dynamicPressurePP;

@@ -1,9 +1,6 @@
 using DravaRia.AtgCommunication;
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonDeviceInterface.Decision;
 using CommonDeviceInterface.Profile;
-using CommonProfileModule.CharacteristicsInterface;
-using CommonProfileModule.Conditions;
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.Dual;
 using CommonUIInterface.Wizard;

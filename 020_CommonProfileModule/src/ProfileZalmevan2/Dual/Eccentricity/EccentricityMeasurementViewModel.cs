@@ -287,7 +287,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
         protected virtual IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             var groups = new List<ProfileConfigGroup>();
-            groups.Add(new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Column2, this.MeasureChannel, GroupType.Measurement, this.ConfigParaSelectCmd));
+            groups.Add(new WendyDavConfigGroup(this, @"^Measurement$", @"^Measurement_O$", "CommonProfileModule", ResKeyMeasurementName, OverviewColumn.Processing, this.MeasureChannel, GroupType.Measuring, this.ConfigParaSelectCmd));
             return groups;
         }
 
@@ -315,12 +315,12 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
 
         private void ResetSpeedCustomSetting()
         {
-            PropertyHelper.ForcePropertyChange<double>(x => SubSpeed = x, DEFAULT_SUBSPEED);
-            PropertyHelper.ForcePropertyChange<double>(x => OverSpeed = x, DEFAULT_ENDSPEED);
-            PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleInstationary = x, 2);
-            PropertyHelper.ForcePropertyChange<short>(x => RotationsPerCycleStationary = x, 4);
-            PropertyHelper.ForcePropertyChange<int>(x => UpperCutoffFrequency = x, 80);
-            PropertyHelper.ForcePropertyChange<int>(x => LowerCutoffFrequency = x, 0);
+            PropertyHelper.ForcePropertyChange(x => SubSpeed = x, DEFAULT_SUBSPEED);
+            PropertyHelper.ForcePropertyChange(x => OverSpeed = x, DEFAULT_ENDSPEED);
+            PropertyHelper.ForcePropertyChange(x => RotationsPerCycleInstationary = x, 2);
+            PropertyHelper.ForcePropertyChange(x => RotationsPerCycleStationary = x, 4);
+            PropertyHelper.ForcePropertyChange(x => UpperCutoffFrequency = x, 80);
+            PropertyHelper.ForcePropertyChange(x => LowerCutoffFrequency = x, 0);
         }
         private Dictionary<string, bool> _customSettings = new Dictionary<string, bool>();
         public bool HasCustomSettings(string groupName)
@@ -521,7 +521,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             var logicBlocks1 = WendyProfileModule.ProfileHelper.AllocBlocks<LogicBlock>(configContainer, 13, 1, x => x.Tag = tag);
             var speedRangeOr = logicBlocks1[0];
             BlockAddress lowRange2 = new BlockAddress(3, (byte)ChannelNumber, 130);
-            LogicBlockHelper.SetOr(speedRangeOr, LogicBlockHelper.InversionEnum.AllInvert, lowRange2);
+            LogicBlockHelper.SetOr(speedRangeOr, LogicBlockHelper.InversionEnum.Input1, lowRange2);
 
             BsonParser.BlockDataSource additionalMeasurementOkBDS = null;
             AdditionalMeasurementOkSource = null;
@@ -659,7 +659,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             var cokGroupKey = MetaDataGuiPath + ".Widgets.COK";
             UIMetaDataFlagsWidgetPaths.SetUiWidget(
                 statusMetaData, cokGroupKey, 1,
-                GuiWidgetOrder.NONE_CHANNEL_OK, "lblChannelOk");
+                GuiWidgetOrder.CHANNELOK, "lblChannelOk");
 
             statusMetaData.SetElement(cokGroupKey + ".HeadFlag.TrueColor.C", "ChNotOk");
             statusMetaData.SetElement(cokGroupKey + ".HeadFlag.FalseColor.C", "Ok");
@@ -701,7 +701,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
                 var bypassGroupKey = MetaDataGuiPath + ".Widgets.Bypass";
                 UIMetaDataFlagsWidgetPaths.SetUiWidget(
                 statusMetaData, bypassGroupKey, 1,
-                GuiWidgetOrder.NONE_CHANNEL_BYPASS, "lblProtection");
+                GuiWidgetOrder.GLOBAL_FLAGS, "lblProtection");
 
                 statusMetaData.SetElement(bypassGroupKey + ".HeadFlag.TrueColor.C", "ChNotOk");
                 statusMetaData.SetElement(bypassGroupKey + ".HeadFlag.FalseColor.C", "Ok");
@@ -717,7 +717,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
 
             UIMetaDataFieldsWidgetPaths.SetUiWidget(
                 statusMetaData, currentValuesKey, 2,
-                GuiWidgetOrder.NONE_CHANNEL_CURRENT_VALUES, "lblValues");
+                GuiWidgetOrder.SCALAR, "lblValues");
 
             var itemIndex = "1";
             statusMetaData.SetElement(currentValuesKey + UIMetaDataFieldsWidgetPaths.FIELD_NAME(itemIndex) + ".TT", "lblSpeed");
@@ -751,7 +751,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             var settingForScalarValue = ScalarSources.FirstOrDefault() as NumericScalarSource;
             UIMetaDataTrendWidgetPaths.SetUiWidget(
                 statusMetaData, trendKey,
-                2, GuiWidgetOrder.NONE_CHANNEL_TREND, settingForScalarValue.DisplayNameStringId);
+                2, GuiWidgetOrder.TREND, settingForScalarValue.DisplayNameStringId);
 
             statusMetaData.SetElement(trendKey + ".UnitId.C", settingForScalarValue.UnitId);
             statusMetaData.SetElement(trendKey + ".ValueRangeMin.C", MeasuringBegin);
@@ -967,7 +967,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
                 if (profilePartVersion == "0.0")
                 {
                     speedRangeLowMemoryRangeAddress = new BlockAddress(3, (byte)ChannelNumber, 130);
-                    LogicBlockHelper.CheckOr(speedRangeOr1, LogicBlockHelper.InversionEnum.AllInvert, speedRangeLowMemoryRangeAddress);
+                    LogicBlockHelper.CheckOr(speedRangeOr1, LogicBlockHelper.InversionEnum.Input1, speedRangeLowMemoryRangeAddress);
                 }
                 if (IsSelectedKeyTacho)
                 {
@@ -1628,7 +1628,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             _scalarValuePP.UnitId = "unit_micrometer";
             _scalarValuePP.RangeMin = 0;
             _scalarValuePP.RangeMax = 200;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.PositiveAndNegativeAlarm;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
             _scalarValuePP.Source = new BlockAddress(3, (byte)ChannelNumber, 2);//[3.2.0.2]
 
             _scalarValueMin = new NumericScalarSource("Minimum", "CommonProfileModule", "lblMinimum");
@@ -1638,7 +1638,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             _scalarValueMin.UnitId = "unit_micrometer";
             _scalarValueMin.RangeMin = DefRangeMinMaxBegin;
             _scalarValueMin.RangeMax = DefRangeMinMaxEnd;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Off;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
             _scalarValueMin.Source = new BlockAddress(3, (byte)ChannelNumber, 13);
 
 
@@ -1649,7 +1649,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             _scalarValueMax.UnitId = "unit_micrometer";
             _scalarValueMax.RangeMin = DefRangeMinMaxBegin;
             _scalarValueMax.RangeMax = DefRangeMinMaxEnd;
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.PositiveAndNegativeAlarm;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
             _scalarValueMax.Source = new BlockAddress(3, (byte)ChannelNumber, 14);
 
             UpdateMeasurementValueID();
@@ -1730,22 +1730,22 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             _scalarValuePP.RangeMin = 0;
             _scalarValuePP.RangeMax = MeasuringEnd * 1;
             _scalarValuePP.UnitId = unitId;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.PositiveAndNegativeAlarm;
-            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Min;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
+            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
             _scalarValuePP.DecimalPlaces = 1;
 
             _scalarValueMin.RangeMin = MeasuringBegin;
             _scalarValueMin.RangeMax = MeasuringEnd;
             _scalarValueMin.UnitId = unitId;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Off;
-            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.CenterLine;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
             _scalarValueMin.DecimalPlaces = 1;
 
             _scalarValueMax.RangeMin = MeasuringBegin;
             _scalarValueMax.RangeMax = MeasuringEnd;
             _scalarValueMax.UnitId = unitId;
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.PositiveAndNegativeAlarm;
-            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.CenterLine;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
+            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
             _scalarValueMax.DecimalPlaces = 1;
         }
 

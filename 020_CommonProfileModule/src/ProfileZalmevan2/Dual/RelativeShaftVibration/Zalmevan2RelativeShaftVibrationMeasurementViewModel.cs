@@ -13,7 +13,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.RelativeShaftVibration
    /// <summary>
    /// Relative shaft vibration measurement using RelativeShaftVibrationAcq acquisition.
    /// </summary>
-   public class Zalmevan2RelativeShaftVibrationMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+   public class Zalmevan2RelativeShaftVibrationMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
    {
       public Zalmevan2RelativeShaftVibrationMeasurementViewModel(AbstractSingleChannelPart parent, ISensorInput feeder, byte channelNo)
          : base(parent, feeder, channelNo)

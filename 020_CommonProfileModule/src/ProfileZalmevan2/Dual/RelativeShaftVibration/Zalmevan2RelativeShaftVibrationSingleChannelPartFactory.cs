@@ -26,7 +26,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.RelativeShaftVibration
       [System.ComponentModel.Composition.ImportingConstructor]
       public Zalmevan2RelativeShaftVibrationSingleChannelPartFactory(IEventAggregator eventAggregator)
          : base("CommonProfileModule",
-               profilePartTypeKey: "lblRelativShaftVibration",
+               displayNameId: "lblRelativShaftVibration",
                profilePartName: Zalmevan2RelativeShaftVibrationSingleChannelPart.PROFILE_PART_NAME,
                profilePartVersion: Zalmevan2RelativeShaftVibrationSingleChannelPart.PROFILE_PART_VERSION)
       {

@@ -13,7 +13,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.RelativeShaftVibrationLF
    /// <summary>
    /// Low-frequency variant of relative shaft vibration with its own speed limits.
    /// </summary>
-   public class Zalmevan2RelativeShaftVibrationLFMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+   public class Zalmevan2RelativeShaftVibrationLFMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
    {
       public Zalmevan2RelativeShaftVibrationLFMeasurementViewModel(AbstractSingleChannelPart parent, ISensorInput feeder, byte channelNo)
          : base(parent, feeder, channelNo)

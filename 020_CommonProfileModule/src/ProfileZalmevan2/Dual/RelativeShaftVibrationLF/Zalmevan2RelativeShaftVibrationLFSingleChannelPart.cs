@@ -6,15 +6,11 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.Dual;
-using CommonUIInterface.NotificationPopup;
-using CommonUIInterfaces.NotificationPopup;
 using CommonUIInterface.Wizard;
-using DryIocAttributes;
 using Prism.Events;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
-using CommonUIInterfaces.Wizard;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.RelativeShaftVibrationLF
 {

@@ -26,7 +26,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.RelativeShaftVibrationLF
       [System.ComponentModel.Composition.ImportingConstructor]
       public Zalmevan2RelativeShaftVibrationLFSingleChannelPartFactory(IEventAggregator eventAggregator)
          : base("CommonProfileModule",
-               profilePartTypeKey: "lblRelativShaftVibrationLF",
+               displayNameId: "lblRelativShaftVibrationLF",
                profilePartName: Zalmevan2RelativeShaftVibrationLFSingleChannelPart.PROFILE_PART_NAME,
                profilePartVersion: Zalmevan2RelativeShaftVibrationLFSingleChannelPart.PROFILE_PART_VERSION)
       {

@@ -19,7 +19,7 @@ using WendyProfileModule.Interfaces;
 
 namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
 {
-    public class ShaftBendingMeasurementViewModel : Zalmevan2AbstractVibrationMeasurementViewModel
+    public class ShaftBendingMeasurementViewModel : ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel
     {
         #region Fields
 
@@ -75,11 +75,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
 
         private void ResetToDefault()
         {
-            PropertyHelper.ForcePropertyChange<double>(x => this.UpperCutoffFrequency = x, DEFAULT_UPPER_CUTOFF_FREQUENCY);
-            PropertyHelper.ForcePropertyChange<double>(x => this.LowerCutoffFrequency = x, DEFAULT_LOWER_CUTOFF_FREQUENCY);
-            PropertyHelper.ForcePropertyChange<short>(x => this.RotationsPerCycleInstationary = x, DEFAULT_ROTATIONS_PER_CYCLE_INSTATIONARY);
-            PropertyHelper.ForcePropertyChange<double>(x => this.Subspeed = x, DEFAULT_SUBSPEED);
-            PropertyHelper.ForcePropertyChange<float>(x => this.CutOffFrequencyDcRemoval = x, DEFAULT_CUTOFF_FREQUENCY_DC_REMOVAL);
+            PropertyHelper.ForcePropertyChange(x => this.UpperCutoffFrequency = x, DEFAULT_UPPER_CUTOFF_FREQUENCY);
+            PropertyHelper.ForcePropertyChange(x => this.LowerCutoffFrequency = x, DEFAULT_LOWER_CUTOFF_FREQUENCY);
+            PropertyHelper.ForcePropertyChange(x => this.RotationsPerCycleInstationary = x, DEFAULT_ROTATIONS_PER_CYCLE_INSTATIONARY);
+            PropertyHelper.ForcePropertyChange(x => this.Subspeed = x, DEFAULT_SUBSPEED);
+            PropertyHelper.ForcePropertyChange(x => this.CutOffFrequencyDcRemoval = x, DEFAULT_CUTOFF_FREQUENCY_DC_REMOVAL);
         }
 
         protected override ZalmevanAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
@@ -126,7 +126,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
             }
             else
             {
-                RaisePropertyChanged(() => this.SelectedEvaluation);
+                RaisePropertyChanged(nameof(SelectedEvaluation));
             }
         }
 
@@ -257,11 +257,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
             // the default of 1. With exactly 1 rotation the rectangular window is used.
             if (this.RotationsPerCycleInstationary != DEFAULT_ROTATIONS_PER_CYCLE_INSTATIONARY)
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.HanningDiscreteOrder);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.HANNING);
             }
             else
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.RectangularDiscreteOrder);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.RECTANGLE);
             }
         }
 
@@ -466,7 +466,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
             set
             {
                 this._cutOffFrequencyDcRemoval = value;
-                this.RaisePropertyChanged(() => this.CutOffFrequencyDcRemoval);
+                this.RaisePropertyChanged(nameof(CutOffFrequencyDcRemoval));
 
                 // The DC removal cutoff is also used as the lower band limit of the order
                 // analysis, so the two always stay equal.

@@ -26,7 +26,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
       [System.ComponentModel.Composition.ImportingConstructor]
       public ShaftBendingSingleChannelPartFactory(IEventAggregator eventAggregator)
          : base("CommonProfileModule",
-               profilePartTypeKey: "lblShaftBending",
+               displayNameId: "lblShaftBending",
                profilePartName: ShaftBendingSingleChannelPart.PROFILE_PART_NAME,
                profilePartVersion: ShaftBendingSingleChannelPart.PROFILE_PART_VERSION)
       {

@@ -1,6 +1,5 @@
 #region using
 
-using AlarmModule.Profile;
 using DravaRia.AtgCommunication;
 using BsonParser;
 using PelraVia;
@@ -26,6 +25,7 @@ using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfilModule.Groups;
 using WendyProfileModule.Interfaces;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
 
 #endregion
 
@@ -148,7 +148,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             _feeder1 = feeder1;
             _feeder2 = feeder2;
 
-            _measureChannel = CommonDeviceInterface.Profile.ChannelEnum.Combined;
+            _measureChannel = CommonDeviceInterface.Profile.ChannelEnum.ChannelComb;
 
             Init();
         }
@@ -244,7 +244,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             {
                 case nameof(ISensorInputExt.ValidACRangeMin):
                 case nameof(ISensorInputExt.ValidACRangeMax):
-                case nameof(ISensorInput.SelectedSensor):
+                case nameof(SensorInputViewModel.SelectedSensor):
                     // 6. The range of the measurement range field has to be dependent on the select short circuit values of the CC, the crossover range and the max. range
                     RaisePropertyChanged(nameof(MRangeMax));
                     _analysisViewModel2.UpdateBandAnalysisMeasuringRangeMax();
@@ -500,7 +500,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
                 (float)_feeder2.ValidDCRangeMin, (float)_feeder2.ValidDCRangeMax);
 
             // Speedsettings
-            if (SelectedKeySource.Value.Index == (int)DigitalIn.KEY_ID_NONE)
+            if (SelectedKeySource.Value.Index == (int)BlockAddress.INDEX_INACTIVE)
             {
                 // Set Speed without Tacho
                 int adjustedDataWindowLength = SpeedSettingsExtHelper.GetAdjustedTimeBlockLen(acqSetting.DecimationrateAC, SelectedTimeWindow);
@@ -627,7 +627,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
                  x.Value.Index == measVibDyn1.Measvibdyn.Speedsetting.Tachselect.Index &&
                  x.Value.Component == measVibDyn1.Measvibdyn.Speedsetting.Tachselect.Component);
 
-            if (SelectedKeySource.Value.Index == (int)DigitalIn.KEY_ID_NONE)
+            if (SelectedKeySource.Value.Index == (int)BlockAddress.INDEX_INACTIVE)
             {
                 // Set Speed without Tacho
                 int adjustedDataWindowLength = SpeedSettingsExtHelper.GetAdjustedTimeBlockLen(acqSetting.DecimationrateAC, SelectedTimeWindow);
@@ -751,7 +751,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
             // Channel 1 uses Sensor 1
             uiPrefix = "GUI.Channels.1.Widgets.COK1";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, uiPrefix, 1, GuiWidgetOrder.COKX, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, uiPrefix, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             // Head Flag
             meta[uiPrefix + ".HeadFlag.TrueColor.C"] = "ChNotOk";
             meta[uiPrefix + ".HeadFlag.FalseColor.C"] = "Ok";
@@ -791,7 +791,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
             // Channel 2 uses Sensor 2
             uiPrefix = "GUI.Channels.2.Widgets.COK2";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, uiPrefix, 1, GuiWidgetOrder.COKX, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, uiPrefix, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             meta[uiPrefix + ".HeadFlag.TrueColor.C"] = "ChNotOk";
             meta[uiPrefix + ".HeadFlag.FalseColor.C"] = "Ok";
             meta[uiPrefix + ".HeadFlag.State.DS"] = ch2Common;
@@ -830,7 +830,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             //Status widget (Current Values Widget)
             string statusPrefix = "GUI.Channels.Combined.Widgets.CurrentValues";
 
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, statusPrefix, 2, GuiWidgetOrder.CURVALUES, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(meta, statusPrefix, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
             // Current Value 1 - Speed
             meta[statusPrefix + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT"] = "lblSpeed";
@@ -918,7 +918,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
             meta[widgetPrefix + ".UIPriority.C"] = 1;
 
-            meta[widgetPrefix + ".UIOrder.C"] = (int)GuiWidgetOrder.TIMCH1;
+            meta[widgetPrefix + ".UIOrder.C"] = (int)GuiWidgetOrder.ANALYSIS;
 
             meta[widgetPrefix + ".UnitId.C"] = MeasuringRangeUnit;
             meta[widgetPrefix + ".SpectrumRange.C"] = MeasuringRange;
@@ -941,7 +941,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
             meta[widgetPrefix + ".UIPriority.C"] = 1;
 
-            meta[widgetPrefix + ".UIOrder.C"] = (int)GuiWidgetOrder.TIMCH2;
+            meta[widgetPrefix + ".UIOrder.C"] = (int)GuiWidgetOrder.ANALYSIS;
             meta[widgetPrefix + ".UnitId.C"] = MeasuringRangeUnit;
             meta[widgetPrefix + ".SpectrumRange.C"] = MeasuringRange;
             meta[widgetPrefix + ".ValueRangeMin.C"] = MeasuringRange * -1;
@@ -1292,7 +1292,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
                 RaisePropertyChanged(nameof(SelectedKeySource));
                 if (SelectedKeySource.Value.Index ==
-                    (int)DigitalIn.KEY_ID_NONE)
+                    (int)BlockAddress.INDEX_INACTIVE)
                 {
                     UseSpeed = false;
                 }
@@ -1405,7 +1405,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
         /// -10..-2 V at 8 µm/V gives 64.
         /// </summary>
         public virtual double GetValuePeakPeak(bool integrate, double integrationUnitFactor,
-            CommonDeviceInterface.Profile.ChannelEnum channel = CommonDeviceInterface.Profile.ChannelEnum.CH1)
+            CommonDeviceInterface.Profile.ChannelEnum channel = CommonDeviceInterface.Profile.ChannelEnum.Channel1)
         {
             var maxPeakPeak = Math.Round((double)Math.Abs(_feeder1.ValidACRangeMax - _feeder1.ValidACRangeMin) * _feeder1.Volt2SIFactor, 3);
             return maxPeakPeak;
@@ -1620,7 +1620,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
                     var selectedTimeWindowFieldName = PropertyHelper.GetDisplayName(() => SelectedTimeWindow, "DixonProfileModule");
                     checkResult = new CommonDAVFramework.Helper.CheckResult
                     {
-                        Level = CommonDAVFramework.Helper.CheckLevel.Warning,
+                        Level = CommonDAVFramework.Helper.CheckLevel.Warn,
                         Message = string.Format(CommonDAVFramework.Helper.PropertyHelper.GetLocalizedString("lblNotRecommendedTimeWindow", "DixonProfileModule"), selectedTimeWindowFieldName),
                         PropertyInfos =
                         {
@@ -1641,7 +1641,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
             // These checks apply only in custom tacho mode, and they skip the check when nominal
             // minus tolerance is at most 0.
-            if (GetCustomSettings("^Measurement$") && SelectedKeySource.Value.Index != (int)DigitalIn.KEY_ID_NONE)
+            if (GetCustomSettings("^Measurement$") && SelectedKeySource.Value.Index != (int)BlockAddress.INDEX_INACTIVE)
             {
                 var subspeedMax = (_nominalSpeed - speedTolerance);
                 if (subspeedMax > 0 && _subspeed > subspeedMax)
@@ -1670,7 +1670,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
         {
             CommonDAVFramework.Helper.CheckResult checkResult = null;
 
-            if (GetCustomSettings("^Measurement$") && SelectedKeySource.Value.Index != (int)DigitalIn.KEY_ID_NONE)
+            if (GetCustomSettings("^Measurement$") && SelectedKeySource.Value.Index != (int)BlockAddress.INDEX_INACTIVE)
             {
                 var nominalSpeedMin = (_nominalSpeed - speedTolerance);
                 var nominalSpeedMax = (_nominalSpeed + speedTolerance);
@@ -1873,7 +1873,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             var groups = new List<ProfileConfigGroup>
             {
                 new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "DixonProfileModule", "lblMeasurement",
-                                        OverviewColumn.Right, MeasureChannel, GroupType.Measurement)
+                                        OverviewColumn.Processing, MeasureChannel, GroupType.Measuring)
             };
             groups.AddRange(_analysisViewModel1.ConfigGroups);
             groups.AddRange(_analysisViewModel2.ConfigGroups);

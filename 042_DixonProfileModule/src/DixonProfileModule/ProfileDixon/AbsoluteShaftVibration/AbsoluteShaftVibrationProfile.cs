@@ -14,7 +14,7 @@ using DixonProfileModule.Interfaces;
 using DixonProfileModule.Output;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
-using DixonProfileModule.ProfileDixon.OPCData;
+using CommonProfileModule.Profile.OPCData;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using System;
@@ -171,7 +171,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 			BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
 			// Input 1 lists only sensors measuring in millimetres per second. Input 2 lists only
 			// sensors measuring in micrometres.
-			SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.Combined, bypassAffectsCokViewModel, (SensorComponent s) => s.MeasuringUnitId == "unit_millimeter_per_second")
+			SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (SensorComponent s) => s.MeasuringUnitId == "unit_millimeter_per_second")
 			{
 				SelectedSensor = _componentDatabase.DefaultComponent.DefaultSeismicSensor,
 				SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection
@@ -186,7 +186,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 		{
 			BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
 			bypassAffectsCokViewModel.IsEditable = false;
-			SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(2, ChannelEnum.Combined, bypassAffectsCokViewModel, (SensorComponent s) => s.MeasuringUnitId == "unit_micrometer")
+			SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (SensorComponent s) => s.MeasuringUnitId == "unit_micrometer")
 			{
 				SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
 				SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter,
@@ -278,7 +278,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 			BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
 			CapturableChannelsMetaDataPaths.UpdataChannelInfoChannelOk(statusMetaData, 1);
 			CapturableChannelsMetaDataPaths.UpdataChannelInfoChannelOk(statusMetaData, 2);
-			LogEvtHelper.AddUmApplicationIndependantLogEvents(statusMetaData, isUmMounted: false);
+			LogEvtHelper.AddUmApplicationIndependantLogEvents(statusMetaData, false);
 			ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
 		}
 
@@ -436,7 +436,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 		public override void SetHasChanges()
 		{
 			// Marking changes only updates the last change timestamp shown in the basic model.
-			BasicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.ShortDateAndLongTime);
+			BasicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
 		}
 
 		protected override string GetReportProfileNames()

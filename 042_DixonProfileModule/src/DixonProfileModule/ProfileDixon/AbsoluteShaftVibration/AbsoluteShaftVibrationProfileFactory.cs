@@ -1,7 +1,6 @@
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DixonBaseInterface;
-using DixonBaseInterface.Configuration;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Prism.Events;
@@ -9,16 +8,10 @@ using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using System;
-using WendyBaseInterface.Device;
-using FenbeRio.ProfileDixon.DevicePart.DevicePartGroup;
-using WendyProfileModule.Topology;
-using WendyBaseInterface.BlocksInterface;
 using WendyProfileModule;
 using PelraVia.GeneratedCode;
 using DravaRia.AtgCommunication;
 using System.Linq.Expressions;
-using PelraVia.Extensions;
-using FenbeRio.ProfileDixon;
 
 namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 {

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using WendyBaseInterface.Common;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using DixonProfileModule.Common;
 using WendyProfileModule.Common;
 using BobDecimation = PelraVia.GeneratedCode.Decimation;
+using FilterHelper = DixonProfileModule.Common.FilterHelper;
 
 namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
@@ -40,12 +40,12 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// <summary>
         /// Abtastrate vom SourceBlock (MC-Abtastrate).
         /// </summary>
-        public virtual Decimation DecimationrateAC => Decimation.Decimation8000;
+        public virtual Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
 
         /// <summary>
         /// Filter für AC-Anteil.
         /// </summary>
-        protected virtual FilterType FilterTypeAC => FilterType.Highpass;
+        protected virtual FilterType FilterTypeAC => FilterType.BUTT_HIGHPASS;
 
         protected virtual short FilterOrderAC => 4;
 
@@ -66,12 +66,12 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// <summary>
         /// Abtastrate vom SourceBlock (MC-Abtastrate).
         /// </summary>
-        protected virtual Decimation DecimationrateDC => Decimation.Decimation8000;
+        protected virtual Decimation DecimationrateDC => Decimation.FREQ_8000HZ;
 
         /// <summary>
         /// Filter für DC-Anteil.
         /// </summary>
-        protected virtual FilterType FilterTypeDC => FilterType.Lowpass;
+        protected virtual FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected virtual short FilterOrderDC => 4;
 
@@ -98,7 +98,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected virtual short InputOffsetDc => 0;
 
-        protected virtual FilterType MeasurementFilterType => FilterType.Highpass;
+        protected virtual FilterType MeasurementFilterType => FilterType.BUTT_HIGHPASS;
 
         protected virtual short MeasurementFilterOrder => 4;
 
@@ -121,7 +121,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
             // The AC valid voltage range uses the caller's limits with a fixed 0 and ABS check
             // method; CheckAcquisition must pass the same 0 and ABS or the check will not match.
             VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax,
-                0, CheckMethod.ABS);
+                0, CheckMethod.WINDOW_INSIDE);
 
             acquisitionVibDyn.Inputgainac = InputGainAc;
             acquisitionVibDyn.Inputoffsetac = InputOffsetAc;
@@ -132,7 +132,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
             acquisitionVibDyn.Decimationratedc = DecimationrateDC;
 
             VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax,
-                0, CheckMethod.ABS);
+                0, CheckMethod.WINDOW_INSIDE);
 
             acquisitionVibDyn.Inputgaindc = InputGainDc;
             acquisitionVibDyn.Inputoffsetdc = InputOffsetDc;
@@ -167,7 +167,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, 
-                acRangeMax, 0, CheckMethod.ABS);
+                acRangeMax, 0, CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgainac != InputGainAc)
             {
@@ -188,7 +188,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, 
-                dcRangeMax, 0, CheckMethod.ABS);
+                dcRangeMax, 0, CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgaindc != InputGainDc)
             {

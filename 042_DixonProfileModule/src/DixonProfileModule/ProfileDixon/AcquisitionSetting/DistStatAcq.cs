@@ -14,7 +14,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         protected override float CutOffFrequencyDcRemoval => 50;
 
 
-        protected override FilterType FilterTypeDC => FilterType.Lowpass;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderDC => 4;
 
@@ -26,7 +26,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 400f;
 
-        protected override Decimation DecimationrateDC => Decimation.Decimation20000;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_2000HZ;
 
         protected override short InputGainDc => 1;
 
@@ -38,7 +38,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 10.0f;
 
-        protected override FilterType MeasurementFilterType => FilterType.Lowpass;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_LOWPASS;
 
         protected override short MeasurementFilterOrder => 3;
 

@@ -13,7 +13,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// </summary>
         protected override float CutOffFrequencyDcRemoval => 5000;
 
-        protected override FilterType FilterTypeDC => FilterType.Lowpass;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderDC => 3;
 
@@ -25,7 +25,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 400f;
 
-        protected override Decimation DecimationrateDC => Decimation.Decimation20000;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_2000HZ;
 
         protected override short InputGainDc => 1;
 
@@ -37,7 +37,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 10.0f;
 
-        protected override FilterType MeasurementFilterType => FilterType.Highpass;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_HIGHPASS;
 
         protected override short MeasurementFilterOrder => 4;
 

@@ -17,7 +17,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// The AC filter is a low-pass from 0 Hz here, while the base default is a high-pass with a
         /// 5 Hz lower corner.
         /// </summary>
-        protected override FilterType FilterTypeAC => FilterType.Lowpass;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderAC => 4;
 
@@ -27,10 +27,10 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected override float LowerCutOffFrequencyAC => 0.0f;
         public override float UpperCutOffFrequencyAC => 3125f;
-        public override Decimation DecimationrateAC => Decimation.Decimation8000;
+        public override Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
 
 
-        protected override FilterType FilterTypeDC => FilterType.Lowpass;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <summary>
         /// DC filter order 0, while the base and distance settings use order 4 or 3; Set and Check
@@ -46,7 +46,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 1f;
 
-        protected override Decimation DecimationrateDC => Decimation.Decimation100;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         protected override short InputGainAc => 1;
 
@@ -62,7 +62,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 2000f;
 
-        protected override FilterType MeasurementFilterType => FilterType.Highpass;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_HIGHPASS;
 
         protected override short MeasurementFilterOrder => 4;
 

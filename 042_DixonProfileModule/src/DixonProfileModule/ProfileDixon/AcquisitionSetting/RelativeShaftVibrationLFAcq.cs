@@ -13,7 +13,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// </summary>
         protected override float CutOffFrequencyDcRemoval => 0.2f;
 
-        protected override FilterType FilterTypeAC => FilterType.Lowpass;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderAC => 4;
 
@@ -27,10 +27,10 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
         /// Lower AC decimation rate than the 8000 of the standard variant, together with the 800 Hz
         /// AC cutoff.
         /// </summary>
-        public override Decimation DecimationrateAC => Decimation.Decimation3000;
+        public override Decimation DecimationrateAC => Decimation.FREQ_3000HZ;
 
 
-        protected override FilterType FilterTypeDC => FilterType.Lowpass;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         /// <summary>
         /// DC filter order 0, as in the standard relative setting.
@@ -45,7 +45,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 1f;
 
-        protected override Decimation DecimationrateDC => Decimation.Decimation100;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         protected override short InputGainAc => 1;
 
@@ -61,7 +61,7 @@ namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 600f;
 
-        protected override FilterType MeasurementFilterType => FilterType.Highpass;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_HIGHPASS;
 
         protected override short MeasurementFilterOrder => 4;
 

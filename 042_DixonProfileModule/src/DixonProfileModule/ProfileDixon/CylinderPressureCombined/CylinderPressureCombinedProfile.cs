@@ -11,15 +11,13 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
     using CommonUIInterface.Properties;
     using DixonBaseInterface;
     using DixonBaseInterface.Common;
-    using FenbeRio.GeneratedCode;
-    using DixonProfileModule.Common;
-    using DixonProfileModule.Interfaces;
-    using DixonProfileModule.Modbus;
-    using DixonProfileModule.Output;
-    using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
-    using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
-    using DixonProfileModule.ProfileDixon.OPCData;
-    using DixonProfileModule.ProfileDixon.OPCData.Nodes;
+    using global::DixonProfileModule.Common;
+    using global::DixonProfileModule.Interfaces;
+    using global::DixonProfileModule.Modbus;
+    using global::DixonProfileModule.Output;
+    using global::DixonProfileModule.ProfileDixon.DigitalOutputMapping;
+    using global::DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
+    using global::CommonProfileModule.Profile.OPCData;
     using GenericUIModule.WidgetDescription;
     using log4net;
     using Prism.Regions;
@@ -29,13 +27,10 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
     using System.Reflection;
     using WendyBaseInterface.Config;
     using WendyBaseInterface.WendyProfile;
-    using WendyMonitorModule.DataPoint;
     using WendyProfileModule;
     using WendyProfileModule.BasicMetaData;
     using WendyProfileModule.Interfaces;
-    using AtgDataPoint;
     using CommonServiceLocator;
-    using CommonUIInterface.Component;
 
     /// <summary>
     /// Profile for the combined cylinder-pressure card. It owns one sub view model per card section
@@ -128,15 +123,15 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
         /// </summary>
         protected virtual void InitSubviewmodels()
         {
-            this._overviewModel = new WendyOverviewModel(_profile: this);
+            this._overviewModel = new WendyOverviewModel(this);
             this._overviewModel.Profile = this;
 
             this.BasicSetting = new DixonMonitorBasicViewModel(new DixonMonitorCardDeviceType().DisplayName);
             this.BasicSetting.Profile = this;
 
-            this.Input1 = CreateSensorInput(ChannelEnum.ChannelA);
+            this.Input1 = CreateSensorInput(ChannelEnum.Channel1);
             this.Input1.Profile = this;
-            this.Input2 = CreateSensorInput(ChannelEnum.ChannelB);
+            this.Input2 = CreateSensorInput(ChannelEnum.Channel2);
             this.Input2.Profile = this;
 
             //channel 2 is always the same as channel 1
@@ -405,9 +400,9 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
         {
             var metaData = ProfileHelper.GetStatusMetaData(configContainer);
             CardInfoMetaData.WriteUserInfoToContainer(metaData, config);
-            metaData.SetElement("Data.General.ProfileId1.C", DixonProfileModule.Modbus.CylinderPressureCombinedModbusParser.ProfileTypeConst);
-            HardwareState.AddCardInfo(metaData);
-            HardwareState.AddHWStateFields(metaData);
+            metaData.SetElement("Data.General.ProfileId1.C", global::DixonProfileModule.Modbus.CylinderPressureCombinedModbusParser.ProfileTypeConst);
+            HardwareState.AddCardInfo(metaData, "Data");
+            HardwareState.AddHWStateFields(metaData, "Data");
             WriteConfigurationVersion(metaData);
             WritePhysicalQuantity(metaData, "Channel", (ushort)(byte)Units.GetPhysicalQuantity(Input1.UnitId).Id, (ushort)Units.GetPhysicalQuantity(Input2.UnitId).Id);
 
@@ -524,7 +519,7 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
         /// </summary>
         public override IDeviceConfig CreateNewDefaultConfig()
         {
-            var ret = new WendyConfig { ConfigContainer = new AtgContainer { Index = (ushort)PackageType.Config } };
+            var ret = new WendyConfig { ConfigContainer = new AtgContainer { Index = (ushort)1 } };
             return ret;
         }
     }

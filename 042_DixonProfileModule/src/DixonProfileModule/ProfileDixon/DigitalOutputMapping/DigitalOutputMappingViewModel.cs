@@ -8,7 +8,6 @@ using CommonDeviceInterface.Profile;
 using CommonUIInterfaces.I18n;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.Properties;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -18,6 +17,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WendyProfileModule;
 using WendyProfilModule.Groups;
+using DixonProfileModule.Properties;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
 {
@@ -226,7 +226,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
                 }
                 else if (CrossedChannelsWarningVisibility == Visibility.Visible)
                 {
-                    cfgGroup.CheckLevel = CheckLevel.Warning;
+                    cfgGroup.CheckLevel = CheckLevel.Warn;
                 }
                 else
                 {
@@ -385,15 +385,15 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
                     // Any unlisted channel value falls through to the combined "CH1 and 2" label,
                     // so a new enum member is shown as combined until it gets its own case.
                     default:
-                    case ChannelEnum.Ch1Or2:
+                    case ChannelEnum.ChannelComb:
                         key = "lblCH1And2_x";
                         break;
 
-                    case ChannelEnum.Ch1:
+                    case ChannelEnum.Channel1:
                         key = "lblCH1_x";
                         break;
 
-                    case ChannelEnum.Ch2:
+                    case ChannelEnum.Channel2:
                         key = "lblCH2_x";
                         break;
                 }
@@ -432,7 +432,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
         protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             var groups = new List<ProfileConfigGroup>();
-            cfgGroup = new I18nProfileConfigGroup("DixonProfileModule", "lblDigitalOutpus", (o) => new DigitalOutputMappingView() { DataContext = o }, this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Column2, Type = GroupType.ProfileDigitalOutputs, Channel = ChannelEnum.Ch1And2 }, GetReportItems);
+            cfgGroup = new I18nProfileConfigGroup("DixonProfileModule", "lblDigitalOutpus", (o) => new DigitalOutputMappingView() { DataContext = o }, this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Processing, Type = GroupType.DigitalOutputMapping, Channel = ChannelEnum.ChannelComb }, GetReportItems);
             UpdateCfgGroupCheckLevel();
             groups.Add(cfgGroup);
 
@@ -582,9 +582,9 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
                 RaisePropertyChanged(nameof(Row6OverviewItem));
             }
 
-            if (e.PropertyName == nameof(IProfilePart.HasChanges))
+            if (e.PropertyName == nameof(DigitalOutputMappingRow.HasChanges))
             {
-                RaisePropertyChanged(nameof(IProfilePart.HasChanges));
+                RaisePropertyChanged(nameof(DigitalOutputMappingRow.HasChanges));
             }
 
             if(e.PropertyName == nameof(DigitalOutputMappingRow.CheckResultsAvailable))

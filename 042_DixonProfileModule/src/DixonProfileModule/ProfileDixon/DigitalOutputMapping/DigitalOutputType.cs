@@ -1,5 +1,4 @@
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Data;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping

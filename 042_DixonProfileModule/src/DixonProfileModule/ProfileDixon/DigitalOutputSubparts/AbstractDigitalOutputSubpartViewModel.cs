@@ -46,7 +46,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             Number = number;
             // Only output 1 logs on channel ONE; every other number, including 0 or values above
             // 2, logs on channel TWO.
-            logChannelType = (number == 1) ? LogChannelType.ONE : LogChannelType.TWO;
+            logChannelType = (number == 1) ? LogChannelType.Channel1 : LogChannelType.Channel2;
         }
 
         #endregion Constructors

@@ -1,7 +1,6 @@
 using DravaRia.AtgCommunication;
 
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.DefaultViewModels.Base;
 using CommonDAVFramework.Helper;
 
 using CommonDeviceInterface.LogEvent;
@@ -9,6 +8,7 @@ using CommonDeviceInterface.Profile;
 
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
+using IBandAnalysis = DixonProfileModule.Interfaces.IBandAnalysis;
 
 using GenericUIModule.WidgetDescription;
 
@@ -22,6 +22,7 @@ using WendyProfileModule.Interfaces;
 
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 {
@@ -902,7 +903,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 // An alert on any of the eight bands raises the combined alert. No inversion is
                 // applied, so a band that is not in alert contributes false.
-                alertOr.SetOr(
+                LogicBlockHelper.SetOr(alertOr,
                             LogicBlockHelper.InversionEnum.None,
                             alertBand1.Address.GetValueAddr(),
                             alertBand2.Address.GetValueAddr(),
@@ -914,7 +915,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                             alertBand8.Address.GetValueAddr()
                 );
 
-                dangerOr.SetOr(
+                LogicBlockHelper.SetOr(dangerOr,
                             LogicBlockHelper.InversionEnum.None,
                             dangerBand1.Address.GetValueAddr(),
                             dangerBand2.Address.GetValueAddr(),
@@ -975,7 +976,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             // Widget paths hang off the feeder's gap-analysis GUI path. The analysis data paths
             // further down use the feeder's separate data path.
             string bandPrefix = feeder.MetaDataGuiPathAnalysisGap + ".Widgets.BandLimits";
-            UIMetaDataBandsWidgetPaths.SetUiWidget(statusMetaData, bandPrefix, priority, GuiWidgetOrder.Band_Analysis, "lblBands");
+            UIMetaDataBandsWidgetPaths.SetUiWidget(statusMetaData, bandPrefix, priority, GuiWidgetOrder.ANALYSIS_BAND_LIMITS, "lblBands");
 
             statusMetaData.SetElement(bandPrefix + ".MeasRangeMax.C", feeder.BandMeasuringRangeMax);
             statusMetaData.SetElement(bandPrefix + ".MeasRangeMin.C", feeder.BandMeasuringRangeMin);
@@ -1386,7 +1387,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 CheckMonitoring(dangerBand8, feeder.Band8Source,
                     feeder.MeasurementNotOkSource, Band8DangerLimit, 0, LimitSuppressionEnabled);
 
-                alertOr.CheckOr(
+                LogicBlockHelper.CheckOr(alertOr,
                             LogicBlockHelper.InversionEnum.None,
                             alertBand1.Address.GetValueAddr(),
                             alertBand2.Address.GetValueAddr(),
@@ -1398,7 +1399,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                             alertBand8.Address.GetValueAddr()
                 );
 
-                dangerOr.CheckOr(
+                LogicBlockHelper.CheckOr(dangerOr,
                             LogicBlockHelper.InversionEnum.None,
                             dangerBand1.Address.GetValueAddr(),
                             dangerBand2.Address.GetValueAddr(),

@@ -17,14 +17,13 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
     using DixonBaseInterface.Interfaces;
 
-    using DixonProfileModule.Common;
-    using DixonProfileModule.Interfaces;
+    using global::DixonProfileModule.Common;
+    using global::DixonProfileModule.Interfaces;
 
     using GenericUIModule.WidgetDescription;
 
     using DravaRia.AtgCommunication;
 
-    using WendyBaseInterface.Settings;
     using WendyBaseInterface.WendyProfile;
     using WendyProfileModule;
     using WendyProfileModule.Common;
@@ -35,6 +34,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
     using System.ComponentModel;
     using System.Linq;
     using System.Linq.Expressions;
+    using LimitHelper = global::DixonProfileModule.Common.LimitHelper;
 
     /// <summary>
     /// View model for one digital output that raises alert and danger alarms when the energy in any
@@ -389,7 +389,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // below uses this AND output as its status source.
                 LogicBlockHelper.SetAnd(
                     andBlk,
-                    LogicBlockHelper.InversionEnum.NotInverted,
+                    LogicBlockHelper.InversionEnum.None,
                     feeder.IsBandByOrdersValidSource,
                     feeder.MeasurementOkSource);
 
@@ -474,9 +474,9 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 // Alert output = OR of all used alert monitors. If no band is used, both ORs get
                 // empty input arrays.
-                LogicBlockHelper.SetOr(orBlk, LogicBlockHelper.InversionEnum.NotInverted, monitoringSourcesPerChannel.ToArray());
+                LogicBlockHelper.SetOr(orBlk, LogicBlockHelper.InversionEnum.None, monitoringSourcesPerChannel.ToArray());
 
-                LogicBlockHelper.SetOr(orDangerBlk, LogicBlockHelper.InversionEnum.NotInverted, monitoringSourcesDangerChannel.ToArray());
+                LogicBlockHelper.SetOr(orDangerBlk, LogicBlockHelper.InversionEnum.None, monitoringSourcesDangerChannel.ToArray());
 
                 // Output 1 of each OR block is the combined state. The base class and the OPC
                 // metadata use it.
@@ -527,10 +527,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             var path = $"{basePath}.EnergyInBandOrderLimits";
             UIMetaDataBandsWidgetPaths.SetUiWidget(
                 bson: bson,
-                classPath: path,
+                path: path,
                 priority: priority,
-                order: GuiWidgetOrder.BANDS + 5,
-                title: LocalizationLabels[1]);
+                order: GuiWidgetOrder.ANALYSIS_BAND_LIMITS + 5,
+                titleId: LocalizationLabels[1]);
 
             bson.SetElement($"{path}.MeasRangeMax.C", feeder.BandMeasuringRangeMax);
             bson.SetElement($"{path}.MeasRangeMin.C", feeder.BandMeasuringRangeMin);
@@ -697,21 +697,21 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     LimitHelper.SetMetaDataLimitSuppression(
                         bson: bson,
-                        metadataBasePath: feeder.MetaDataGuiPathAnalysisGap,
-                        usedMeasureChannel: UsedMeasureChannel,
-                        number: Number,
-                        monitoring: monitoring,
-                        title: LocalizationLabels[1]);
+                        guiPath: feeder.MetaDataGuiPathAnalysisGap,
+                        measureChannel: UsedMeasureChannel,
+                        channelNumber: Number,
+                        referenceMonitor: monitoring,
+                        lblFlagName: LocalizationLabels[1]);
                 }
             }
 
             path = $"{basePath}.EnergyInBandOrderStatus";
             UIMetaDataFlagsWidgetPaths.SetUiWidget(
                 bson: bson,
-                classPath: path,
+                path: path,
                 priority: priority,
-                order: GuiWidgetOrder.BANDS + 6,
-                title: "lblAnalysis");
+                order: GuiWidgetOrder.ANALYSIS_BAND_LIMITS + 6,
+                titleId: "lblAnalysis");
 
             // A single flag showing whether the band calculation is OK. It is colored Ok when true
             // and Warning when false.
@@ -866,7 +866,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // suppression flag with this value.
                 LimitSuppressionEnabled = cfg.GetValue<bool>($"EIBL-DOut{Number}.LimSupprEnabled");
 
-                LogicBlockHelper.CheckAnd(andBlk, LogicBlockHelper.InversionEnum.NotInverted, feeder.IsBandByOrdersValidSource, feeder.MeasurementOkSource);
+                LogicBlockHelper.CheckAnd(andBlk, LogicBlockHelper.InversionEnum.None, feeder.IsBandByOrdersValidSource, feeder.MeasurementOkSource);
 
                 var monitoringEnableSource = andBlk.Address.GetValueAddr(2);
 
@@ -971,9 +971,9 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     monitoringSourcesDangerChannel.Add(moniDangerBand8.Address.GetValueAddr(1));
                 }
 
-                LogicBlockHelper.CheckOr(orBlk, LogicBlockHelper.InversionEnum.NotInverted, monitoringSourcesAlertChannel.ToArray());
+                LogicBlockHelper.CheckOr(orBlk, LogicBlockHelper.InversionEnum.None, monitoringSourcesAlertChannel.ToArray());
 
-                LogicBlockHelper.CheckOr(orDangerBlk, LogicBlockHelper.InversionEnum.NotInverted, monitoringSourcesDangerChannel.ToArray());
+                LogicBlockHelper.CheckOr(orDangerBlk, LogicBlockHelper.InversionEnum.None, monitoringSourcesDangerChannel.ToArray());
 
                 AlertSource = orBlk.Address.GetValueAddr(1);
                 DangerSource = orDangerBlk.Address.GetValueAddr(1);

@@ -2,14 +2,13 @@ using DravaRia.AtgCommunication;
 using Prism.Mvvm;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
-using CommonAdministrativeInterface.Contract;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.ModuleSettings62;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
+using IBandAnalysis = DixonProfileModule.Interfaces.IBandAnalysis;
 using GenericUIModule.WidgetDescription;
 using CommonUIInterfaces.I18n;
 using System;
@@ -19,12 +18,12 @@ using System.Linq.Expressions;
 using System.Reflection;
 using WendyProfileModule;
 using WendyProfileModule.Common;
-using WendyProfileModule.DefaultDataDescriptions;
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
 using BsonParser;
 using CommonDeviceInterface.LogEvent;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 {
@@ -249,7 +248,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // The alert OR combines the value outputs of the eight alert monitors without
                 // inversion, so any single band over its alert limit raises the combined alert.
                 // CheckOr in ReadFromContainer expects the same inputs in the same order.
-                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.NoInvert,
+                LogicBlockHelper.SetOr(alertOr, LogicBlockHelper.InversionEnum.None,
                         monitoringAlert0.Address.GetValueAddr(),
                         monitoringAlert1.Address.GetValueAddr(),
                         monitoringAlert2.Address.GetValueAddr(),
@@ -260,7 +259,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         monitoringAlert7.Address.GetValueAddr());
 
                 // The danger OR is built the same way from monitors 8–15.
-                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.NoInvert,
+                LogicBlockHelper.SetOr(dangerOr, LogicBlockHelper.InversionEnum.None,
                         monitoringDanger0.Address.GetValueAddr(),
                         monitoringDanger1.Address.GetValueAddr(),
                         monitoringDanger2.Address.GetValueAddr(),
@@ -317,7 +316,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             var path = feeder.MetaDataGuiPathAnalysisGap + ".Widgets.EnergyInBandLimits";
             // LocalizationLabels[1] is the widget title. Reordering the label array changes what
             // is shown.
-            UIMetaDataBandsWidgetPaths.SetUiWidget(bsonMetaData, path, priority, GuiWidgetOrder.EnergyInBandLimits, LocalizationLabels[1]);
+            UIMetaDataBandsWidgetPaths.SetUiWidget(bsonMetaData, path, priority, GuiWidgetOrder.ANALYSIS_BAND_LIMITS, LocalizationLabels[1]);
 
             bsonMetaData.SetElement(path + ".MeasRangeMax.C", feeder.BandMeasuringRangeMax);
             bsonMetaData.SetElement(path + ".MeasRangeMin.C", feeder.BandMeasuringRangeMin);
@@ -646,7 +645,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 CheckMonitoring(monitoringDanger6, feeder.Band7Source, feeder.MeasurementNotOkSource, Band7DangerLimit, 0, LimitSuppressionEnabled);
                 CheckMonitoring(monitoringDanger7, feeder.Band8Source, feeder.MeasurementNotOkSource, Band8DangerLimit, 0, LimitSuppressionEnabled);
 
-                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.NoInvert,
+                LogicBlockHelper.CheckOr(alertOr, LogicBlockHelper.InversionEnum.None,
                         monitoringAlert0.Address.GetValueAddr(),
                         monitoringAlert1.Address.GetValueAddr(),
                         monitoringAlert2.Address.GetValueAddr(),
@@ -656,7 +655,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         monitoringAlert6.Address.GetValueAddr(),
                         monitoringAlert7.Address.GetValueAddr());
 
-                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.NoInvert,
+                LogicBlockHelper.CheckOr(dangerOr, LogicBlockHelper.InversionEnum.None,
                         monitoringDanger0.Address.GetValueAddr(),
                         monitoringDanger1.Address.GetValueAddr(),
                         monitoringDanger2.Address.GetValueAddr(),

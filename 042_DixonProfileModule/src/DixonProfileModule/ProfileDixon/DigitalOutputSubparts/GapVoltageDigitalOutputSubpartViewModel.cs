@@ -18,7 +18,7 @@ using WendyProfileModule.Interfaces;
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 {
     [I18N("DixonProfileModule")]
-    public class GapVoltageDigitalOutputSubpartViewModel : AbstractDigitalOutputSubpartViewModel<DixonProfileModule.Interfaces.IGapVoltageSource, IGapVoltageSettings>
+    public class GapVoltageDigitalOutputSubpartViewModel : AbstractDigitalOutputSubpartViewModel<global::DixonProfileModule.Interfaces.IGapVoltageSource, IGapVoltageSettings>
     {
         private ushort tag;
         private ChangeDetector<GapVoltageDigitalOutputSubpartViewModel> _changeDetector;
@@ -131,8 +131,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // These checks run after the properties are loaded, so they compare the block
                 // against the values just read. A mismatch throws out of ReadFromContainer before
                 // SetOriginals is reached.
-                CheckMonitoring(alertMonitoring, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
-                CheckMonitoring(dangerMonitoring, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
+                CheckMonitoring(alertMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
+                CheckMonitoring(dangerMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
                 // The alert and danger output sources point at value address 1 of each monitoring
                 // block.
                 AlertSource = ((AbstractBlock)alertMonitoring).Address.GetValueAddr((short)1);
@@ -156,8 +156,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 });
                 Monitoring alertMonitoring = array[0];
                 Monitoring dangerMonitoring = array[1];
-                SetMonitoring(alertMonitoring, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
-                SetMonitoring(dangerMonitoring, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
+                SetMonitoring(alertMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
+                SetMonitoring(dangerMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
                 AlertSource = ((AbstractBlock)alertMonitoring).Address.GetValueAddr((short)1);
                 DangerSource = ((AbstractBlock)dangerMonitoring).Address.GetValueAddr((short)1);
                 // Log events and status metadata are written only after both blocks are filled,
@@ -183,7 +183,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
             string text = ((IAnalysisGap)feeder).MetaDataGuiPathAnalysisGap + ".Widgets." + UIMetaDataPaths.GetWidgetName("GapVoltage", "LinGaugeStatic", "DO" + Number);
             string text2 = ((IAnalysisGap)feeder).MetaDataDataPathAnalysisGap + ".GapVoltage.";
-            UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, text, priority, GuiWidgetOrder.GAP_VOLTAGE_DIGITAL_OUTPUT, DisplayNameLblParts[0]);
+            UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, text, priority, GuiWidgetOrder.GAP_VOLTAGE, DisplayNameLblParts[0]);
             if (monitoringBlks != null)
             {
                 // Each alarm level is one block that has both a lower and an upper limit. The Neg
@@ -256,10 +256,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             statusMetaData.SetElement(text + ".MeasRangeMin.C", GapVoltageRangeMin);
             statusMetaData.SetElement(text + ".MeasRangeMin.DP", 0);
             statusMetaData.SetElement(text + ".StartValue.C", GapVoltageRangeMax);
-            statusMetaData.SetElement(text + ".Value.DS", ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
+            statusMetaData.SetElement(text + ".Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
             statusMetaData.SetElement(text + ".Value.DP", 2);
             statusMetaData.SetElement(text + ".Unit.C", "unit_volt");
-            statusMetaData.SetElement(text + ".COK.DS", ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkBlockDataSource);
+            statusMetaData.SetElement(text + ".COK.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkBlockDataSource);
             statusMetaData.SetElement(text2 + "PosAlertLimit.U", "unit_volt");
             statusMetaData.SetElement(text2 + "PosAlertHysteresis.U", "unit_volt");
             statusMetaData.SetElement(text2 + "PosDangerLimit.U", "unit_volt");
@@ -268,7 +268,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             statusMetaData.SetElement(text2 + "NegAlertHysteresis.U", "unit_volt");
             statusMetaData.SetElement(text2 + "NegDangerLimit.U", "unit_volt");
             statusMetaData.SetElement(text2 + "NegDangerHysteresis.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "Value.DS", ((DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
+            statusMetaData.SetElement(text2 + "Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
             ProfileHelper.SetStatusMetaData(container, statusMetaData);
         }
 
@@ -354,7 +354,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         /// Availability follows the feeder's GapVoltageActive property. Other property changes on
         /// the feeder are ignored.
         /// </summary>
-        protected override void RegisterFunctionAvailableChanged(DixonProfileModule.Interfaces.IGapVoltageSource feeder)
+        protected override void RegisterFunctionAvailableChanged(global::DixonProfileModule.Interfaces.IGapVoltageSource feeder)
         {
             ((INotifyPropertyChanged)feeder).PropertyChanged += delegate (object s, PropertyChangedEventArgs e)
             {
@@ -365,7 +365,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             };
         }
 
-        protected override bool IsFunctionAvailable(DixonProfileModule.Interfaces.IGapVoltageSource feeder)
+        protected override bool IsFunctionAvailable(global::DixonProfileModule.Interfaces.IGapVoltageSource feeder)
         {
             return feeder.GapVoltageActive;
         }

@@ -30,6 +30,7 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using System.Reflection;
 using Arithmetic = PelraVia.GeneratedCode.Arithmetic;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
@@ -339,13 +340,13 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             const int i = 0;
             switch (alarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     blk.Threshold[i].Lowerlimitvalue = float.MinValue;
                     blk.Threshold[i].Lowerhysteresisvalue = 0;
                     blk.Threshold[i].Upperlimitvalue = threshold;
                     blk.Threshold[i].Upperhysteresisvalue = hysteresis;
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     blk.Threshold[i].Lowerlimitvalue = threshold;
                     blk.Threshold[i].Lowerhysteresisvalue = hysteresis;
                     blk.Threshold[i].Upperlimitvalue = float.MaxValue;
@@ -382,13 +383,13 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         {
             switch (alarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     blk.Threshold[opModeIndex].Lowerlimitvalue = float.MinValue;
                     blk.Threshold[opModeIndex].Lowerhysteresisvalue = 0;
                     blk.Threshold[opModeIndex].Upperlimitvalue = threshold;
                     blk.Threshold[opModeIndex].Upperhysteresisvalue = hysteresis;
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     blk.Threshold[opModeIndex].Lowerlimitvalue = threshold;
                     blk.Threshold[opModeIndex].Lowerhysteresisvalue = hysteresis;
                     blk.Threshold[opModeIndex].Upperlimitvalue = float.MaxValue;
@@ -429,7 +430,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 throw new ProfileConstandException("Monitoring.Datasource");
             switch (alarmingMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     if (blk.Threshold[i].Lowerhysteresisvalue != 0)
                         throw new ProfileConstandException("Monitoring.Threshold.Lowerhysteresisvalue");
                     if (blk.Threshold[i].Lowerlimitvalue != float.MinValue)
@@ -439,7 +440,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     if (blk.Threshold[i].Upperhysteresisvalue != hysteresis)
                         throw new ProfileConstandException("Monitoring.Threshold.Upperhysteresisvalue");
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     if (blk.Threshold[i].Lowerlimitvalue != threshold)
                         throw new ProfileConstandException("Monitoring.Threshold.Lowerlimitvalue");
                     if (blk.Threshold[i].Lowerhysteresisvalue != hysteresis)
@@ -487,7 +488,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             if (ProfileHelper.checkInactive()) return;
             switch (alarmingMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     if (blk.Threshold[opModeIndex].Lowerhysteresisvalue != 0)
                         throw new ProfileConstandException("Monitoring.Threshold.Lowerhysteresisvalue");
                     if (blk.Threshold[opModeIndex].Lowerlimitvalue != float.MinValue)
@@ -497,7 +498,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     if (blk.Threshold[opModeIndex].Upperhysteresisvalue != hysteresis)
                         throw new ProfileConstandException("Monitoring.Threshold.Upperhysteresisvalue");
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     if (blk.Threshold[opModeIndex].Lowerlimitvalue != threshold)
                         throw new ProfileConstandException("Monitoring.Threshold.Lowerlimitvalue");
                     if (blk.Threshold[opModeIndex].Lowerhysteresisvalue != hysteresis)
@@ -588,7 +589,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 SelectedSource = newSource;
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
+                    case NumericScalarSource.AlarmingMode.Positive:
                         PosAlertAlarmThreshold = monitorPosAlertAlarm.Threshold[0].Upperlimitvalue;
                         PosDangerAlarmThreshold = monitorPosDangerAlarm.Threshold[0].Upperlimitvalue;
                         Hysteresis = monitorPosAlertAlarm.Threshold[0].Upperhysteresisvalue;
@@ -597,7 +598,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         AlertDelayTime = (float)monitorPosAlertAlarm.Delaytimems / 1000.0f;
                         DangerDelayTime = (float)monitorPosDangerAlarm.Delaytimems / 1000.0f;
                         break;
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         NegAlertAlarmThreshold = monitorNegAlertAlarm.Threshold[0].Lowerlimitvalue;
                         NegDangerAlarmThreshold = monitorNegDangerAlarm.Threshold[0].Lowerlimitvalue;
                         Hysteresis = monitorNegAlertAlarm.Threshold[0].Lowerhysteresisvalue;
@@ -606,7 +607,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         AlertDelayTime = (float)monitorNegAlertAlarm.Delaytimems / 1000.0f;
                         DangerDelayTime = (float)monitorNegDangerAlarm.Delaytimems / 1000.0f;
                         break;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         PosAlertAlarmThreshold = monitorPosAlertAlarm.Threshold[0].Upperlimitvalue;
                         PosDangerAlarmThreshold = monitorPosDangerAlarm.Threshold[0].Upperlimitvalue;
                         Hysteresis = monitorPosAlertAlarm.Threshold[0].Upperhysteresisvalue;
@@ -635,16 +636,16 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     // The OR wiring is checked only while checks are active and the feeder has an
                     // extra OK source. The result address, value 2, of logicInvert goes into the
                     // not-OK OR.
-                    LogicBlockHelper.CheckOr(logicInvert, LogicBlockHelper.InversionEnum.NotInverted,  feeder.AdditionalMeasurementOkSource);
+                    LogicBlockHelper.CheckOr(logicInvert, LogicBlockHelper.InversionEnum.None,  feeder.AdditionalMeasurementOkSource);
                     if (LimitSuppressionEnabled)
                     {
-                        LogicBlockHelper.CheckOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.NotInverted,
+                        LogicBlockHelper.CheckOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.None,
                         feeder.MeasurementNotOkSource,
                         logicInvert.Address.GetValueAddr(2));
                     }
                     else
                     {
-                        LogicBlockHelper.CheckOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.NotInverted,
+                        LogicBlockHelper.CheckOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.None,
                         logicInvert.Address.GetValueAddr(2));
                     }
                     supprActiveBA = logicMeasurementNotOkOr.Address.GetValueAddr(1);
@@ -662,12 +663,12 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     {
                         switch (SelectedSource.CurrentAlarmMode)
                         {
-                            case NumericScalarSource.AlarmingMode.Above:
+                            case NumericScalarSource.AlarmingMode.Positive:
                                 OperatingModes[i].AlertAlarmThreshold = monitorPosAlertAlarm.Threshold[i].Upperlimitvalue;
                                 OperatingModes[i].DangerAlarmThreshold = monitorPosDangerAlarm.Threshold[i].Upperlimitvalue;
                                 OperatingModes[i].Hysteresis = monitorPosAlertAlarm.Threshold[i].Upperhysteresisvalue;
                                 break;
-                            case NumericScalarSource.AlarmingMode.Below:
+                            case NumericScalarSource.AlarmingMode.Negative:
                                 OperatingModes[i].AlertAlarmThreshold = monitorNegAlertAlarm.Threshold[i].Lowerlimitvalue;
                                 OperatingModes[i].DangerAlarmThreshold = monitorNegDangerAlarm.Threshold[i].Lowerlimitvalue;
                                 OperatingModes[i].Hysteresis = monitorNegAlertAlarm.Threshold[i].Lowerhysteresisvalue;
@@ -720,30 +721,30 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                         switch (SelectedSource.CurrentAlarmMode)
                         {
-                            case NumericScalarSource.AlarmingMode.Above:
+                            case NumericScalarSource.AlarmingMode.Positive:
                                 for (byte i = 0; i < GlobalOperationModesCount; i++)
                                 {
                                     // Suppression is always expected to be enabled (true) in the
                                     // blocks. The user setting only decides which source feeds the
                                     // status input.
-                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Above, OpModeSwitchItem.MyBlockAddress, i, monitorPosAlertAlarm,
+                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Positive, OpModeSwitchItem.MyBlockAddress, i, monitorPosAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].AlertAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Above, OpModeSwitchItem.MyBlockAddress, i, monitorPosDangerAlarm,
+                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Positive, OpModeSwitchItem.MyBlockAddress, i, monitorPosDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].DangerAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
                                 }
                                 break;
-                            case NumericScalarSource.AlarmingMode.Below:
+                            case NumericScalarSource.AlarmingMode.Negative:
                                 for (byte i = 0; i < GlobalOperationModesCount; i++)
                                 {
-                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Below, OpModeSwitchItem.MyBlockAddress, i, monitorNegAlertAlarm,
+                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Negative, OpModeSwitchItem.MyBlockAddress, i, monitorNegAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].AlertAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Below, OpModeSwitchItem.MyBlockAddress, i, monitorNegDangerAlarm,
+                                    CheckOperationModeMonitoring(NumericScalarSource.AlarmingMode.Negative, OpModeSwitchItem.MyBlockAddress, i, monitorNegDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].DangerAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
@@ -757,40 +758,40 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     {
                         switch (SelectedSource.CurrentAlarmMode)
                         {
-                            case NumericScalarSource.AlarmingMode.Above:
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosAlertAlarm,
+                            case NumericScalarSource.AlarmingMode.Positive:
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, PosAlertAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosDangerAlarm,
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, PosDangerAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
                                 break;
-                            case NumericScalarSource.AlarmingMode.Below:
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegAlertAlarm,
+                            case NumericScalarSource.AlarmingMode.Negative:
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, NegAlertAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegDangerAlarm,
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, NegDangerAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
                                 break;
-                            case NumericScalarSource.AlarmingMode.Both:
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosAlertAlarm,
+                            case NumericScalarSource.AlarmingMode.Dual:
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, PosAlertAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosDangerAlarm,
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, PosDangerAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegAlertAlarm,
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, NegAlertAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                CheckMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegDangerAlarm,
+                                CheckMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, NegDangerAlarmThreshold,
                                         Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
@@ -865,15 +866,15 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // The monitors then watch that OR result.
                 if (feeder.AdditionalMeasurementOkSource != null)
                 {
-                    LogicBlockHelper.SetOr(logicInvert, LogicBlockHelper.InversionEnum.NotInverted, feeder.AdditionalMeasurementOkSource);
+                    LogicBlockHelper.SetOr(logicInvert, LogicBlockHelper.InversionEnum.None, feeder.AdditionalMeasurementOkSource);
                     if (LimitSuppressionEnabled)
                     {
-                        LogicBlockHelper.SetOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.NotInverted,
+                        LogicBlockHelper.SetOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.None,
                                 feeder.MeasurementNotOkSource, logicInvert.Address.GetValueAddr(2));
                     }
                     else
                     {
-                        LogicBlockHelper.SetOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.NotInverted,
+                        LogicBlockHelper.SetOr(logicMeasurementNotOkOr, LogicBlockHelper.InversionEnum.None,
                                 logicInvert.Address.GetValueAddr(2));
                     }
                     supprActiveDataSource = LogicBlockDataSourceHelper.CreateLogicInput1BDS(logicMeasurementNotOkOr.Index);
@@ -886,7 +887,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     {
                         // Both and Above take the positive alert block, because Both also writes
                         // it.
-                        case NumericScalarSource.AlarmingMode.Below:
+                        case NumericScalarSource.AlarmingMode.Negative:
                             _supprMinIndex = monitorNegAlertAlarm.Index;
                             break;
                         default:
@@ -937,7 +938,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         Arithmetic arithmetic = container.GetBlock<Arithmetic>(67, 1);
                         arithmetic.Datasource1 = convBlk.Address.GetValueAddr(1);
                         arithmetic.Constant = 1.0f;
-                        arithmetic.Mode = ArithmeticModes.DS1_PLUS_C1;
+                        arithmetic.Mode = ArithmeticModes.ADD_C;
 
                         OpModeSwitchItem.MySimulatioBlock.Datasource = arithmetic.Address.GetValueAddr(1);
                         OpModeSwitchItem.InputChannelNames = new List<string>() { $"DI {modeIds.FirstOrDefault()}" };
@@ -953,7 +954,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     // matches the read side.
                     switch (SelectedSource.CurrentAlarmMode)
                     {
-                        case NumericScalarSource.AlarmingMode.Above:
+                        case NumericScalarSource.AlarmingMode.Positive:
 
                             for (byte i = 0; i < GlobalOperationModesCount; i++)
                             {
@@ -964,36 +965,36 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                                 // The same monitoring block gets one slot per mode. Latching,
                                 // multiplier, delay and sources are shared across modes, and the
                                 // last iteration's values win, though they are all the same.
-                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Above, OpModeSwitchItem.MyBlockAddress, i, monitorPosAlertAlarm,
+                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Positive, OpModeSwitchItem.MyBlockAddress, i, monitorPosAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].AlertAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Above, OpModeSwitchItem.MyBlockAddress, i, monitorPosDangerAlarm,
+                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Positive, OpModeSwitchItem.MyBlockAddress, i, monitorPosDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].DangerAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
                             }
-                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosAlertAlarm.Address.GetValueAddr(1));
-                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosDangerAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1));
                             break;
-                        case NumericScalarSource.AlarmingMode.Below:
+                        case NumericScalarSource.AlarmingMode.Negative:
                             for (byte i = 0; i < GlobalOperationModesCount; i++)
                             {
                                 if (Log.IsDebugEnabled)
                                 {
                                     Log.DebugFormat(@"#{0}: {1}, tag: {2}, MonExtAlert: {3}, MonExtDanger: {4}", i, OperatingModes[i].ToString(), tag, monitorNegAlertAlarm.Address, monitorNegDangerAlarm.Address);
                                 }
-                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Below, OpModeSwitchItem.MyBlockAddress, i, monitorNegAlertAlarm,
+                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Negative, OpModeSwitchItem.MyBlockAddress, i, monitorNegAlertAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].AlertAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Below, OpModeSwitchItem.MyBlockAddress, i, monitorNegDangerAlarm,
+                                SetOperationModeMonitoring(NumericScalarSource.AlarmingMode.Negative, OpModeSwitchItem.MyBlockAddress, i, monitorNegDangerAlarm,
                                         SelectedSource.Source, supprActiveBA, OperatingModes[i].DangerAlarmThreshold,
                                         OperatingModes[i].Hysteresis, EnableLatching,
                                         ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
                             }
-                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorNegAlertAlarm.Address.GetValueAddr(1));
-                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorNegDangerAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.None, monitorNegAlertAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.None, monitorNegDangerAlarm.Address.GetValueAddr(1));
                             break;
                         default:
                             throw new Exception("Invalid AlarmingMode");
@@ -1005,49 +1006,49 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     // combines the positive and negative result.
                     switch (SelectedSource.CurrentAlarmMode)
                     {
-                        case NumericScalarSource.AlarmingMode.Above:
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosAlertAlarm,
+                        case NumericScalarSource.AlarmingMode.Positive:
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosAlertAlarm,
                                     SelectedSource.Source, supprActiveBA, PosAlertAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosDangerAlarm,
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosDangerAlarm,
                                     SelectedSource.Source, supprActiveBA, PosDangerAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
-                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosAlertAlarm.Address.GetValueAddr(1));
-                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosDangerAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1));
                             break;
-                        case NumericScalarSource.AlarmingMode.Below:
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegAlertAlarm,
+                        case NumericScalarSource.AlarmingMode.Negative:
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegAlertAlarm,
                                     SelectedSource.Source, supprActiveBA, NegAlertAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegDangerAlarm,
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegDangerAlarm,
                                     SelectedSource.Source, supprActiveBA, NegDangerAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
-                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorNegAlertAlarm.Address.GetValueAddr(1));
-                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorNegDangerAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.None, monitorNegAlertAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.None, monitorNegDangerAlarm.Address.GetValueAddr(1));
                             break;
-                        case NumericScalarSource.AlarmingMode.Both:
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosAlertAlarm,
+                        case NumericScalarSource.AlarmingMode.Dual:
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosAlertAlarm,
                                     SelectedSource.Source, supprActiveBA, PosAlertAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Above, monitorPosDangerAlarm,
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Positive, monitorPosDangerAlarm,
                                     SelectedSource.Source, supprActiveBA, PosDangerAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegAlertAlarm,
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegAlertAlarm,
                                     SelectedSource.Source, supprActiveBA, NegAlertAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, AlertDelayTime);
-                            SetMonitoring(NumericScalarSource.AlarmingMode.Below, monitorNegDangerAlarm,
+                            SetMonitoring(NumericScalarSource.AlarmingMode.Negative, monitorNegDangerAlarm,
                                     SelectedSource.Source, supprActiveBA, NegDangerAlarmThreshold,
                                     Hysteresis, EnableLatching,
                                     ba_ResetLatchFct, true, MultiplierValue, DangerDelayTime);
-                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
-                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.NotInverted, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicAlertOr, LogicBlockHelper.InversionEnum.None, monitorPosAlertAlarm.Address.GetValueAddr(1), monitorNegAlertAlarm.Address.GetValueAddr(1));
+                            LogicBlockHelper.SetOr(logicDangerOr, LogicBlockHelper.InversionEnum.None, monitorPosDangerAlarm.Address.GetValueAddr(1), monitorNegDangerAlarm.Address.GetValueAddr(1));
                             break;
                         default:
                             throw new Exception("Invalid AlarmingMode");
@@ -1115,11 +1116,11 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             BsonDocument metaDataDoc = ProfileHelper.GetStatusMetaData(container);
             switch (SelectedSource.CurrentLinGaugeWidgetMode)
             {
-                case NumericScalarSource.LinGaugeWidgetMode.SingleWidget:
+                case NumericScalarSource.LinGaugeWidgetMode.Single:
                     {
                         var uiWidgetPath = LinearGaugeWidgetSinglePathPrefix;
 
-                        UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaDataDoc, uiWidgetPath, priority, GuiWidgetOrder.Measures, SelectedSource.DisplayNameStringId,
+                        UIMetaDataLinGaugeWidgetPaths.SetUiWidget(metaDataDoc, uiWidgetPath, priority, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId,
                                     LinearGaugeWidgetPathPostfix, null, null, null);
                         metaDataDoc.SetElement(uiWidgetPath + ".MeasRangeMax.C", SelectedSource.RangeMax);
                         if (SelectedSource.IsDecimalPlacesSet) metaDataDoc.SetElement(uiWidgetPath + ".MeasRangeMax.DP", SelectedSource.DecimalPlaces);
@@ -1131,10 +1132,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         metaDataDoc.SetElement(uiWidgetPath + ".COK.DS", feeder.MeasurementNotOkBlockDataSource);
                     }
                     break;
-                case NumericScalarSource.LinGaugeWidgetMode.DualWidgets:
+                case NumericScalarSource.LinGaugeWidgetMode.Dual:
                     {
                         var uiWidgetPath = LinearGaugeWidgetDualPathPrefix;
-                        UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaDataDoc, uiWidgetPath, priority, GuiWidgetOrder.Measures, SelectedSource.DisplayNameStringId,
+                        UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(metaDataDoc, uiWidgetPath, priority, GuiWidgetOrder.LIMIT, SelectedSource.DisplayNameStringId,
                                     LinearGaugeWidgetPathPostfix, null, null, null);
                         metaDataDoc.SetElement(uiWidgetPath + ".MeasRangeMin.C", SelectedSource.RangeMin);
                         metaDataDoc.SetElement(uiWidgetPath + ".MeasRangeMax.C", SelectedSource.RangeMax);
@@ -1164,7 +1165,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         {
             return BlockDataSourceHelper.CreateBlockDataSource<SimulationStatus, float>(
                 ba_SimState,
-                (blk) => (float)blk.Value[(int)Dixon3000SimChannel.Ai_Ch_5]);
+                (blk) => (float)blk._Value[(int)SimChannelType.Di_Fct_Operation_Mode - 1]);
         }
 
         /// <summary>
@@ -1206,12 +1207,12 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             switch (SelectedSource.CurrentLinGaugeWidgetMode)
             {
                 // A single gauge supports only Above and Below. Both with a single widget throws.
-                case NumericScalarSource.LinGaugeWidgetMode.SingleWidget:
+                case NumericScalarSource.LinGaugeWidgetMode.Single:
                     {
                         id = LinearGaugeWidgetSinglePathPrefix;
                         switch (SelectedSource.CurrentAlarmMode)
                         {
-                            case NumericScalarSource.AlarmingMode.Above:
+                            case NumericScalarSource.AlarmingMode.Positive:
                                 metaDataDoc.SetElement(id + ".AlertAlarm.State.DS", monitorPosAlarmNokDataSource);
                                 metaDataDoc.SetElement(id + ".AlertAlarm.Latched.DS", monitorPosAlarmLatchedDataSource);
                                 metaDataDoc.SetElement(id + ".AlertAlarm.Threshold.DS", monitorPosAlarmLimitDataSource);
@@ -1221,7 +1222,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                                 metaDataDoc.SetElement(id + ".DangerAlarm.Threshold.DS", monitorPosDangerAlarmLimitDataSource);
                                 metaDataDoc.SetElement(id + ".DangerAlarm.Hysteresis.DS", monitorPosDangerAlarmHystDataSource);
                                 break;
-                            case NumericScalarSource.AlarmingMode.Below:
+                            case NumericScalarSource.AlarmingMode.Negative:
                                 metaDataDoc.SetElement(id + ".AlertAlarm.State.DS", monitorNegAlarmNokDataSource);
                                 metaDataDoc.SetElement(id + ".AlertAlarm.Latched.DS", monitorNegAlarmLatchedDataSource);
                                 metaDataDoc.SetElement(id + ".AlertAlarm.Threshold.DS", monitorNegAlarmLimitDataSource);
@@ -1236,12 +1237,12 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         }
                     }
                     break;
-                case NumericScalarSource.LinGaugeWidgetMode.DualWidgets:
+                case NumericScalarSource.LinGaugeWidgetMode.Dual:
                     {
                         id = LinearGaugeWidgetDualPathPrefix;
                         switch (SelectedSource.CurrentAlarmMode)
                         {
-                            case NumericScalarSource.AlarmingMode.Above:
+                            case NumericScalarSource.AlarmingMode.Positive:
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.State.DS", monitorPosAlarmNokDataSource);
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.Latched.DS", monitorPosAlarmLatchedDataSource);
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.Threshold.DS", monitorPosAlarmLimitDataSource);
@@ -1251,7 +1252,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                                 metaDataDoc.SetElement(id + ".PosDangerAlarm.Threshold.DS", monitorPosDangerAlarmLimitDataSource);
                                 metaDataDoc.SetElement(id + ".PosDangerAlarm.Hysteresis.DS", monitorPosDangerAlarmHystDataSource);
                                 break;
-                            case NumericScalarSource.AlarmingMode.Below:
+                            case NumericScalarSource.AlarmingMode.Negative:
                                 metaDataDoc.SetElement(id + ".NegAlertAlarm.State.DS", monitorNegAlarmNokDataSource);
                                 metaDataDoc.SetElement(id + ".NegAlertAlarm.Latched.DS", monitorNegAlarmLatchedDataSource);
                                 metaDataDoc.SetElement(id + ".NegAlertAlarm.Threshold.DS", monitorNegAlarmLimitDataSource);
@@ -1261,7 +1262,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                                 metaDataDoc.SetElement(id + ".NegDangerAlarm.Threshold.DS", monitorNegDangerAlarmLimitDataSource);
                                 metaDataDoc.SetElement(id + ".NegDangerAlarm.Hysteresis.DS", monitorNegDangerAlarmHystDataSource);
                                 break;
-                            case NumericScalarSource.AlarmingMode.Both:
+                            case NumericScalarSource.AlarmingMode.Dual:
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.State.DS", monitorPosAlarmNokDataSource);
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.Latched.DS", monitorPosAlarmLatchedDataSource);
                                 metaDataDoc.SetElement(id + ".PosAlertAlarm.Threshold.DS", monitorPosAlarmLimitDataSource);
@@ -1308,7 +1309,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // write it creates it.
                 if (!metaDataDoc.PathExist(id))
                 {
-                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaDataDoc, id, 2, GuiWidgetOrder.OperationModeEnum, @"lblOperationMode");
+                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaDataDoc, id, 2, GuiWidgetOrder.VALUES, @"lblOperationMode");
                     var opModeSimulationBDS = GetOperationModeSimulationBDS();
                     var opModeBDSPath = "Data.IO.CurrentOperationMode";
                     metaDataDoc.SetElement(opModeBDSPath + ".DS", opModeSimulationBDS);
@@ -1371,8 +1372,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             // function. Index - 1 turns its 1-based index into an array position.
             var statusFunctionMeasureBda = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(
             ba_SystemState,
-            (blk) => (ushort)blk.FunctionStatus[ProfileFunctions.Ba_GwmFct.Index - 1],
-            StatusFctFlags.ValueAt0, state.STATUS_FUNC_ACTIVE);
+            (blk) => (ushort)blk._FunctionStatus[ProfileFunctions.Ba_GwmFct.Index - 1],
+            2, state.STATUS_FUNC_ACTIVE);
             metaDataDoc.SetElement("Data.IO.LimitMultiplierState.DS", statusFunctionMeasureBda);
 
             var i18nManger = ServiceLocator.Current.GetInstance<Ii18nManager>();
@@ -1383,8 +1384,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 : feeder.MetaDataDataPath + ".Alarm.";
             switch (SelectedSource.CurrentAlarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Positive:
+                case NumericScalarSource.AlarmingMode.Negative:
 
                     switch (Number)
                     {
@@ -1408,7 +1409,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                             break;
                     }
                     break;
-                case NumericScalarSource.AlarmingMode.Both:
+                case NumericScalarSource.AlarmingMode.Dual:
                     switch (Number)
                     {
                         case 1:
@@ -1442,7 +1443,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
             switch (SelectedSource.CurrentAlarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     metaDataDoc.SetElement(alarmBasePath + "Enabled.C",
                             true);
                     metaDataDoc.SetElement(alarmBasePath + "AlertLimit.DS",
@@ -1466,7 +1467,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                             i18nManger.GetUnitId(SelectedSource.UnitId));
                     metaDataDoc.SetElement(alarmBasePath + "AlarmEnabled.C", true);
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     {
                         metaDataDoc.SetElement(alarmBasePath + "Enabled.C", true);
                         metaDataDoc.SetElement(alarmBasePath + "AlertLimit.DS",
@@ -1492,7 +1493,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         metaDataDoc.SetElement(alarmBasePath + "AlarmEnabled.C", true);
                     }
                     break;
-                case NumericScalarSource.AlarmingMode.Both:
+                case NumericScalarSource.AlarmingMode.Dual:
                     {
                         metaDataDoc.SetElement(alarmBasePath + "Enabled.C", true);
 
@@ -1570,8 +1571,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             metaDataDoc.SetElement(alarmBasePath + "AlarmEnabled.C", false);
             switch (SelectedSource.CurrentAlarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Positive:
+                case NumericScalarSource.AlarmingMode.Negative:
                     metaDataDoc.SetElement(alarmBasePath + "AlertLimit.C", 0.0f);
                     metaDataDoc.SetElement(alarmBasePath + "AlertLimit.U",
                             i18nManger.GetUnitId(SelectedSource.UnitId));
@@ -1586,7 +1587,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     metaDataDoc.SetElement(alarmBasePath + "Hysteresis.U",
                             i18nManger.GetUnitId(SelectedSource.UnitId));
                     break;
-                case NumericScalarSource.AlarmingMode.Both:
+                case NumericScalarSource.AlarmingMode.Dual:
                     metaDataDoc.SetElement(alarmBasePath + "PosAlertLimit.C", 0.0f);
                     metaDataDoc.SetElement(alarmBasePath + "PosAlertLimit.U",
                             i18nManger.GetUnitId(SelectedSource.UnitId));
@@ -1690,7 +1691,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     // On the combined channel the label adds the output number, so the two outputs
                     // can be told apart.
-                    if (feeder.MeasureChannel == ChannelEnum.Combined1)
+                    if (feeder.MeasureChannel == ChannelEnum.ChannelComb)
                     {
                         _displayNameLblParts = new string[] { _selectedSource.DisplayNameStringId, $" ({Number})" };
                         DisplayName = $"{_selectedSource.DisplayName} ({Number})";
@@ -1767,13 +1768,13 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     switch (SelectedSource.CurrentAlarmMode)
                     {
-                        case NumericScalarSource.AlarmingMode.Above:
+                        case NumericScalarSource.AlarmingMode.Positive:
                             maxHytDueThresholds = Math.Abs(RangeMin - PosAlertAlarmThreshold);
                             break;
-                        case NumericScalarSource.AlarmingMode.Below:
+                        case NumericScalarSource.AlarmingMode.Negative:
                             maxHytDueThresholds = Math.Abs(RangeMax - NegAlertAlarmThreshold);
                             break;
-                        case NumericScalarSource.AlarmingMode.Both:
+                        case NumericScalarSource.AlarmingMode.Dual:
                             maxHytDueThresholds = Math.Min(Math.Abs(RangeMin - PosAlertAlarmThreshold), Math.Abs(RangeMax - NegAlertAlarmThreshold));
                             break;
                     }
@@ -1913,14 +1914,14 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
+                    case NumericScalarSource.AlarmingMode.Positive:
                         return false;
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         // Negative thresholds are editable only in Below or Both mode, with the
                         // function on and without operating modes. In operating-mode use, the
                         // per-mode rows take their place.
                         return FunctionEnabled && !OperationModesUsed;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return FunctionEnabled && !OperationModesUsed;
                     default:
                         throw new Exception("Invalid AlarmingMode");
@@ -1937,11 +1938,11 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
+                    case NumericScalarSource.AlarmingMode.Positive:
                         return false;
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return !OperationModesUsed;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return !OperationModesUsed;
                     default:
                         throw new Exception("Invalid AlarmingMode");
@@ -1958,11 +1959,11 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
+                    case NumericScalarSource.AlarmingMode.Positive:
                         return OperationModeDisabled;
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return false;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return OperationModeDisabled;
                     default:
                         throw new Exception("Invalid AlarmingMode");
@@ -1978,11 +1979,11 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
+                    case NumericScalarSource.AlarmingMode.Positive:
                         return OperationModesNotUsed;
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return false;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return OperationModesNotUsed;
                     default:
                         throw new Exception("Invalid AlarmingMode");
@@ -2001,10 +2002,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"lblAlertAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"lblUnterervoralarm";
                 }
 
@@ -2021,10 +2022,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"ttAlertAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"ttUnterervoralarm";
 
                 }
@@ -2042,10 +2043,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"lblAlertAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"lblOberervoralarm";
 
                 }
@@ -2063,10 +2064,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"ttAlertAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"ttOberervoralarm";
                 }
 
@@ -2083,10 +2084,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"lblDangerAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"lblUntererhauptalarm";
                 }
 
@@ -2104,10 +2105,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"ttDangerAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"ttUntererhauptalarm";
                 }
 
@@ -2124,10 +2125,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"lblDangerAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"lblObererhauptalarm";
                 }
 
@@ -2144,10 +2145,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
                 switch (SelectedSource.CurrentAlarmMode)
                 {
-                    case NumericScalarSource.AlarmingMode.Above:
-                    case NumericScalarSource.AlarmingMode.Below:
+                    case NumericScalarSource.AlarmingMode.Positive:
+                    case NumericScalarSource.AlarmingMode.Negative:
                         return @"ttDangerAlarm";
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         return @"ttObererhauptalarm";
                 }
 
@@ -2165,7 +2166,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
             get
             {
-                if (UsedMeasureChannel == ChannelEnum.Combined1)
+                if (UsedMeasureChannel == ChannelEnum.ChannelComb)
                 {
                     switch (Number)
                     {
@@ -2185,7 +2186,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         {
             get
             {
-                if (UsedMeasureChannel == ChannelEnum.Combined1)
+                if (UsedMeasureChannel == ChannelEnum.ChannelComb)
                 {
                     switch (Number)
                     {
@@ -2305,7 +2306,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             {
                 if (SelectedSource == null)
                     return false;
-                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Below)
+                if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative)
                     return true;
                 return false;
             }
@@ -2399,15 +2400,15 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             if (!FunctionEnabled || SelectedSource == null || OperationModesUsed) return null;
             switch (SelectedSource.CurrentAlarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Above:
+                case NumericScalarSource.AlarmingMode.Positive:
                     if (PosDangerAlarmThreshold < PosAlertAlarmThreshold)
                         return GetCheckResult(() => PosDangerAlarmThreshold, () => PosAlertAlarmThreshold);
                     break;
-                case NumericScalarSource.AlarmingMode.Below:
+                case NumericScalarSource.AlarmingMode.Negative:
                     if (NegAlertAlarmThreshold < NegDangerAlarmThreshold)
                         return GetCheckResult(() => NegAlertAlarmThreshold, () => NegDangerAlarmThreshold);
                     break;
-                case NumericScalarSource.AlarmingMode.Both:
+                case NumericScalarSource.AlarmingMode.Dual:
                     if (PosDangerAlarmThreshold < PosAlertAlarmThreshold)
                         return GetCheckResult(() => PosDangerAlarmThreshold, () => PosAlertAlarmThreshold);
                     break;
@@ -2419,7 +2420,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         public CheckResult CheckAlertLimitsOfDual()
         {
             if (!FunctionEnabled || SelectedSource == null || OperationModesUsed) return null;
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Both &&
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Dual &&
                 PosAlertAlarmThreshold < NegAlertAlarmThreshold)
                 return GetCheckResult(() => PosAlertAlarmThreshold, () => NegAlertAlarmThreshold);
             return null;
@@ -2429,7 +2430,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         public CheckResult CheckLowerLimitsOfDual()
         {
             if (!FunctionEnabled || SelectedSource == null || OperationModesUsed) return null;
-            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Both &&
+            if (SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Dual &&
                 NegAlertAlarmThreshold < NegDangerAlarmThreshold)
                 return GetCheckResult(() => NegAlertAlarmThreshold, () => NegDangerAlarmThreshold);
             return null;
@@ -2799,7 +2800,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             {
                 if (Output1ViewModel == null || Output3ViewModel == null || OperatingModes == null || OperatingModes.Count == 0)
                     return;
-                var outputModesCheckLevel = OperatingModes.Any(o => o.CheckResultAvailable) ? CheckLevel.Warn : CheckLevel.OK;
+                var outputModesCheckLevel = OperatingModes.Any(o => o.CheckResultAvailable) ? CheckLevel.Warn : CheckLevel.Ok;
                 CheckLevel = CheckResult.GetWorst(Output1ViewModel.CheckLevel, Output3ViewModel.CheckLevel, outputModesCheckLevel);
             }
         }
@@ -2823,7 +2824,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             get
             {
                 if (!FunctionEnabled)
-                    return CheckLevel.OK;
+                    return CheckLevel.Ok;
                 else
                     return base.CheckLevel;
             }

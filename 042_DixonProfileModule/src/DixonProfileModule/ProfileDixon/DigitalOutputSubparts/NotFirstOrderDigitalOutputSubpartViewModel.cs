@@ -7,7 +7,6 @@ using DixonProfileModule.Common;
 using WendyProfileModule.Interfaces;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
-using WendyBaseInterface.LogEvent;
 using WendyBaseInterface.WendyProfile;
 using GenericUIModule.WidgetDescription;
 using BsonParser;
@@ -16,9 +15,8 @@ using WendyProfileModule;
 using CommonDeviceInterface.LogEvent;
 using CommonDeviceInterface.Profile;
 using WendyProfileModule.Common;
-using CommonDeviceInterface.MetaDataMenu;
 using PelraVia.DefaultDataDescriptions;
-using WendyProfileModule.SettingsFrame.OutputSettings.Model;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 {
@@ -243,7 +241,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
 			var widgetRootPath = $@"{feeder.MetaDataGuiPathAnalysisGap}.Widgets.{UIMetaDataPaths.GetWidgetName("NotFirstOrder", "LinGauge", $"DO{Number}")}";
 			UIMetaDataLinGaugeWidgetPaths.SetUiWidget(statusmd, widgetRootPath,
-				priority, GuiWidgetOrder.LinGaugeDigitalOutput,
+				priority, GuiWidgetOrder.LIMIT,
 				WidgetTitle);
 
 			statusmd.SetElement(widgetRootPath + ".MeasRangeMax.C", feeder.NotFirstOrderMeasuringRangeMax);
@@ -288,7 +286,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
 				string alarmRootPath = $@"{feeder.MetaDataGuiPathAnalysisGap}.Widgets.MeasOK";
 				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusmd, alarmRootPath,
-				1, GuiWidgetOrder.MeasuringRangeTripped,
+				1, GuiWidgetOrder.CHANNELOK,
 				"lblMeasureResultValid");
 
 				statusmd.SetElement(alarmRootPath + ".HeadFlag.TrueColor.C", "Ok");

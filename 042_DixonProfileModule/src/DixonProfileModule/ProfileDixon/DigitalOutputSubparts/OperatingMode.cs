@@ -306,11 +306,11 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     // For alarm modes other than minimum or maximum, distanceToAlert stays 0, so
                     // the cap becomes 0.
-                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.MINIMUM_ALARM)
+                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative)
                     {
                         distanceToAlert = Math.Abs(RangeMin - AlertAlarmThreshold);
                     }
-                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.MAXIMUM_ALARM)
+                    if (ParentDigitalOutViewModel.SelectedSource.CurrentAlarmMode == WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Positive)
                     {
                         distanceToAlert = Math.Abs(RangeMax - AlertAlarmThreshold);
                     }

@@ -1,4 +1,3 @@
-using PelraVia.ModuleLogic;
 using GenericUIModule;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts

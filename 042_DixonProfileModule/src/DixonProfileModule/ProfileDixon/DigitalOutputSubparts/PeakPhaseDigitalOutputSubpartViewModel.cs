@@ -13,6 +13,7 @@ using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
+using IOrderAnalysis = DixonProfileModule.Interfaces.IOrderAnalysis;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
@@ -29,6 +30,8 @@ using System.Reflection;
 using DravaRia.AtgCommunication;
 using Prism.Commands;
 using LogicBlock = PelraVia.GeneratedCode.LogicBlock;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
+using OrderAnalysisHelper = DixonProfileModule.Common.OrderAnalysisHelper;
 
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
@@ -121,7 +124,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
       
         public PeakPhaseDigitalOutputSubpartViewModel(IMeasurement feeder, IOutputSettings[] configs, int number) : base(feeder, configs, number)
         {
-            DisplayName = PropertyHelper.GetLocalizedString(DisplayNameLblParts[0]);
+            DisplayName = PropertyHelper.GetLocalizedString(DisplayNameLblParts[0], "DixonProfileModule");
             InitAvailableOrders();
             // The tag and the reset-latch function are set only for Number 1 and 2. Any other
             // Number leaves the tag at 0 and the reset-latch address at its default.
@@ -344,17 +347,17 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 var monitoringDangerPeak2 = monitoringBlocks[DangerMonitoringPeak2];
                 var monitoringDangerPhase2 = monitoringBlocks[DangerMonitoringPhase2];
 
-                LogicBlockHelper.SetOr(orAlertPeak, LogicBlockHelper.InversionEnum.NoInv, monitoringAlertPeak1.Address.GetValueAddr(), monitoringAlertPhase1.Address.GetValueAddr(), monitoringAlertPeak2.Address.GetValueAddr(), monitoringAlertPhase2.Address.GetValueAddr());
-                LogicBlockHelper.SetOr(orAlertPhase, LogicBlockHelper.InversionEnum.NoInv, monitoringDangerPeak1.Address.GetValueAddr(), monitoringDangerPhase1.Address.GetValueAddr(), monitoringDangerPeak2.Address.GetValueAddr(), monitoringDangerPhase2.Address.GetValueAddr());
+                LogicBlockHelper.SetOr(orAlertPeak, LogicBlockHelper.InversionEnum.None, monitoringAlertPeak1.Address.GetValueAddr(), monitoringAlertPhase1.Address.GetValueAddr(), monitoringAlertPeak2.Address.GetValueAddr(), monitoringAlertPhase2.Address.GetValueAddr());
+                LogicBlockHelper.SetOr(orAlertPhase, LogicBlockHelper.InversionEnum.None, monitoringDangerPeak1.Address.GetValueAddr(), monitoringDangerPhase1.Address.GetValueAddr(), monitoringDangerPeak2.Address.GetValueAddr(), monitoringDangerPhase2.Address.GetValueAddr());
                 // Gating with the nominal-speed source means an out-of-limit order raises the
                 // combined alert only while that source is set.
-                LogicBlockHelper.SetAnd(andAlertNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, feeder.RunsAtNominalSpeedSource, orAlertPeak.Address.GetValueAddr());
-                LogicBlockHelper.SetAnd(andDangerNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, feeder.RunsAtNominalSpeedSource, orAlertPhase.Address.GetValueAddr());
-                LogicBlockHelper.SetOr(invertNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, feeder.RunsAtNominalSpeedSource);
+                LogicBlockHelper.SetAnd(andAlertNominalSpeed, LogicBlockHelper.InversionEnum.None, feeder.RunsAtNominalSpeedSource, orAlertPeak.Address.GetValueAddr());
+                LogicBlockHelper.SetAnd(andDangerNominalSpeed, LogicBlockHelper.InversionEnum.None, feeder.RunsAtNominalSpeedSource, orAlertPhase.Address.GetValueAddr());
+                LogicBlockHelper.SetOr(invertNominalSpeed, LogicBlockHelper.InversionEnum.None, feeder.RunsAtNominalSpeedSource);
                 // Combines the value at address 2 of the nominal-speed block with the
                 // measurement-not-ok source. The result is registered as a virtual output and is
                 // also what the limit-suppression metadata points to.
-                LogicBlockHelper.SetOr(orCokNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, invertNominalSpeed.Address.GetValueAddr(2), feeder.MeasurementNotOkSource);
+                LogicBlockHelper.SetOr(orCokNominalSpeed, LogicBlockHelper.InversionEnum.None, invertNominalSpeed.Address.GetValueAddr(2), feeder.MeasurementNotOkSource);
                 VirtualOutHelper.AddBlockAddress(container, orCokNominalSpeed.Address);
 
                 // SelectedOrder1 and SelectedOrder2 must not be null here. Both are set in
@@ -428,7 +431,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 
             //Widget-Eintrag in der GUI
             var widgetPath = $"{feeder.MetaDataGuiPathAnalysisGap}.Widgets.PeakPhaseMonitoring";
-            UIMetaDataPeakPhaseWidgetPaths.SetUiWidget(meta, widgetPath, priority, GuiWidgetOrder.DigitalOutput, "lblPeakPhase");
+            UIMetaDataPeakPhaseWidgetPaths.SetUiWidget(meta, widgetPath, priority, GuiWidgetOrder.ANALYSIS_ORDER_VALUES, "lblPeakPhase");
             
             //Order 1
             meta.SetElement($"{widgetPath}.SelectedOrder1.Name.C", SelectedOrder1.OrderNameId);
@@ -781,10 +784,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 Phase2AlertThreshold = monitoringAlertPhase2.Threshold.Upperlimitvalue;
                 Phase2DangerThreshold = monitoringDangerPhase2.Threshold.Upperlimitvalue;
                 Phase2Hysteresis = monitoringDangerPhase2.Threshold.Upperhysteresisvalue;
-                LogicBlockHelper.CheckOr(orAlertPeak, LogicBlockHelper.InversionEnum.NoInv, monitoringAlertPeak1.Address.GetValueAddr(), monitoringAlertPhase1.Address.GetValueAddr(), monitoringAlertPeak2.Address.GetValueAddr(), monitoringAlertPhase2.Address.GetValueAddr());
-                LogicBlockHelper.CheckOr(orAlertPhase, LogicBlockHelper.InversionEnum.NoInv, monitoringDangerPeak1.Address.GetValueAddr(), monitoringDangerPhase1.Address.GetValueAddr(), monitoringDangerPeak2.Address.GetValueAddr(), monitoringDangerPhase2.Address.GetValueAddr());
-                LogicBlockHelper.CheckAnd(andNominalSpeedAlert, LogicBlockHelper.InversionEnum.NoInv, this.feeder.RunsAtNominalSpeedSource, orAlertPeak.Address.GetValueAddr());
-                LogicBlockHelper.CheckAnd(andNominalSpeedDanger, LogicBlockHelper.InversionEnum.NoInv, this.feeder.RunsAtNominalSpeedSource, orAlertPhase.Address.GetValueAddr());
+                LogicBlockHelper.CheckOr(orAlertPeak, LogicBlockHelper.InversionEnum.None, monitoringAlertPeak1.Address.GetValueAddr(), monitoringAlertPhase1.Address.GetValueAddr(), monitoringAlertPeak2.Address.GetValueAddr(), monitoringAlertPhase2.Address.GetValueAddr());
+                LogicBlockHelper.CheckOr(orAlertPhase, LogicBlockHelper.InversionEnum.None, monitoringDangerPeak1.Address.GetValueAddr(), monitoringDangerPhase1.Address.GetValueAddr(), monitoringDangerPeak2.Address.GetValueAddr(), monitoringDangerPhase2.Address.GetValueAddr());
+                LogicBlockHelper.CheckAnd(andNominalSpeedAlert, LogicBlockHelper.InversionEnum.None, this.feeder.RunsAtNominalSpeedSource, orAlertPeak.Address.GetValueAddr());
+                LogicBlockHelper.CheckAnd(andNominalSpeedDanger, LogicBlockHelper.InversionEnum.None, this.feeder.RunsAtNominalSpeedSource, orAlertPhase.Address.GetValueAddr());
 
                 // When the container holds fewer than six tagged logic blocks, the inverter and
                 // CoK blocks and the virtual-output sources are not checked.
@@ -793,8 +796,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     orCokNominalSpeed = logicBlocks[5];
                     invertNominalSpeed = logicBlocks[4];
                     VirtualOutHelper.CheckDataSources(container);
-                    LogicBlockHelper.CheckOr(invertNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, this.feeder.RunsAtNominalSpeedSource);
-                    LogicBlockHelper.CheckOr(orCokNominalSpeed, LogicBlockHelper.InversionEnum.NoInv, invertNominalSpeed.Address.GetValueAddr(2), this.feeder.MeasurementNotOkSource);
+                    LogicBlockHelper.CheckOr(invertNominalSpeed, LogicBlockHelper.InversionEnum.None, this.feeder.RunsAtNominalSpeedSource);
+                    LogicBlockHelper.CheckOr(orCokNominalSpeed, LogicBlockHelper.InversionEnum.None, invertNominalSpeed.Address.GetValueAddr(2), this.feeder.MeasurementNotOkSource);
 
                 }
 
@@ -1243,9 +1246,9 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 var dangerPropertyInfo = PropertyHelper.GetProperty(dangerPropertySource);
                 result.PropertyInfos.Add(alertPropertyInfo);
                 result.PropertyInfos.Add(dangerPropertyInfo);
-                var displayNameAlert = PropertyHelper.GetDisplayName(alertPropertySource);
-                var displayNameDanger = PropertyHelper.GetDisplayName(dangerPropertySource);
-                result.Message = string.Format(PropertyHelper.GetLocalizedString("lblMustBeGreaterThanOrEqualTo"), displayNameDanger, displayNameAlert);
+                var displayNameAlert = PropertyHelper.GetDisplayName(alertPropertySource, "DixonProfileModule");
+                var displayNameDanger = PropertyHelper.GetDisplayName(dangerPropertySource, "DixonProfileModule");
+                result.Message = string.Format(PropertyHelper.GetLocalizedString("lblMustBeGreaterThanOrEqualTo", "DixonProfileModule"), displayNameDanger, displayNameAlert);
 
                 return result;
             }
@@ -1321,7 +1324,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     if (wendyMonitorDevice.OnlineState != OnlineStateEnum.Online) {
                         if (_msgProvider != null)
                         {
-                            string onlyOnlineMessage = PropertyHelper.GetLocalizedString("lblDeviceIsOfflineNoValuesAvailable");
+                            string onlyOnlineMessage = PropertyHelper.GetLocalizedString("lblDeviceIsOfflineNoValuesAvailable", "DixonProfileModule");
                             _msgProvider.Value.ShowMsg((EditorDeviceContext != null) ? EditorDeviceContext.DisplayName : "", onlyOnlineMessage, ErrorLevelEnum.Error, 10);
                         }
                         return false ;
@@ -1336,7 +1339,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         if (  OrderResultValid == null || OrderResultValid.Value == 0d) {
                             if (_msgProvider != null)
                             {
-                                string onlyOnlineMessage = PropertyHelper.GetLocalizedString("lblPhaseBaselineCouldNotBeDetermined");
+                                string onlyOnlineMessage = PropertyHelper.GetLocalizedString("lblPhaseBaselineCouldNotBeDetermined", "DixonProfileModule");
                                 _msgProvider.Value.ShowMsg((EditorDeviceContext != null) ? EditorDeviceContext.DisplayName : "", onlyOnlineMessage, ErrorLevelEnum.Error, 10);
                             }
                             return false ;
@@ -1352,7 +1355,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                         {
                             if (_msgProvider != null)
                             {
-                                string errorMessage = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentPhase");
+                                string errorMessage = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentPhase", "DixonProfileModule");
                                 _msgProvider.Value.ShowMsg((EditorDeviceContext != null) ? EditorDeviceContext.DisplayName : "", errorMessage, ErrorLevelEnum.Error, 10);
                             }
                         }
@@ -1363,7 +1366,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             {
                 if (_msgProvider != null)
                 {
-                    string errorMessage = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentPhase");
+                    string errorMessage = PropertyHelper.GetLocalizedString("lblErrorReadingCurrentPhase", "DixonProfileModule");
                     _msgProvider.Value.ShowMsg((EditorDeviceContext != null) ? EditorDeviceContext.DisplayName : "", errorMessage, ErrorLevelEnum.Error, 10);
                 }
             }

@@ -10,6 +10,7 @@ using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
+using IPeakVueAnalysis = DixonProfileModule.Interfaces.IPeakVueAnalysis;
 using GenericUIModule.WidgetDescription;
 using System;
 using System.ComponentModel;
@@ -18,6 +19,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
 {
@@ -246,7 +248,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
             //PeakVue Widget-Definition
             string pathBase = ((IAnalysisGap)feeder).MetaDataGuiPathAnalysisGap + ".Widgets." + UIMetaDataPaths.GetWidgetName("PeakVue", "LinGauge", "DO" + Number);
 
-            UIMetaDataLinGaugeWidgetPaths.SetUiWidget(statusMetaData, pathBase, priority, GuiWidgetOrder.PeakVue, "lblPeakVue");
+            UIMetaDataLinGaugeWidgetPaths.SetUiWidget(statusMetaData, pathBase, priority, GuiWidgetOrder.ANALYSIS, "lblPeakVue");
             statusMetaData.SetElement(pathBase + ".MeasRangeMax.C", feeder.PeakVueMeasuringRangeMax);
             statusMetaData.SetElement(pathBase + ".MeasRangeMin.C", feeder.PeakVueMeasuringRangeMin);
             statusMetaData.SetElement(pathBase + ".Value.DS", feeder.PeakVueBlockDataSource);

@@ -18,10 +18,8 @@ using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
 using DixonProfileModule.Common;
-using DixonBaseInterface.SurgeModule;
 using DixonProfileModule.ProfileDixon.Linearization;
-using DixonProfileModule.ProfileDixon.OPCData;
-using DixonProfileModule.ProfileDixon.AutomaticSwitchOff;
+using CommonProfileModule.Profile.OPCData;
 using WendyProfileModule.BasicMetaData;
 using GenericUIModule.WidgetDescription;
 using log4net;
@@ -31,7 +29,7 @@ using System.ComponentModel;
 using System.Reflection;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.Profile.UpUsageDetectionModule;
+using DcVoltagesHelper = DixonProfileModule.Common.DcVoltagesHelper;
 
 namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
@@ -105,9 +103,9 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
             this.DigitalInPins.HideLimitLevelMultiplier();
             this.DigitalInPins.HideOperationMode();
 
-            this.Linearization1 = new LinearizationViewModel(1, ChannelEnum.COMBINED, this._input1);
+            this.Linearization1 = new LinearizationViewModel(1, ChannelEnum.ChannelComb, this._input1);
             this.Linearization1.Profile = this;
-            this.Linearization2 = new LinearizationViewModel(2, ChannelEnum.COMBINED, this._input2);
+            this.Linearization2 = new LinearizationViewModel(2, ChannelEnum.ChannelComb, this._input2);
             this.Linearization2.Profile = this;
 
             this.MeasurementViewModel = this.CreateMeasurement(this._input1, this._input2, this.Linearization1, this.Linearization2);
@@ -162,7 +160,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
             // Defaults are applied only after every sub-view-model exists and is wired, because
             // the digital output defaults depend on the measurement range set here and the change
             // handlers above must already be attached.
-            MeasurementViewModel.UpdateMeasuringRange(MeasurementViewModel.MeasuringBegin, MeasurementViewModel.MeasuringEnd);
+            MeasurementViewModel.UpdateMeasuringRange(MeasurementViewModel.MeasuringBegin, MeasurementViewModel.MeasuringEnd, MeasurementViewModel.MeasuringShift);
             DigitalOut1.SetDefaultLimits();
             DigitalOut2.SetDefaultLimits();
 
@@ -374,7 +372,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         private void WriteStatusManagerToContainer(AtgContainer configContainer)
         {
             SystemStateConst constSysState = new SystemStateConst();
-            StatusManager settingStatusManager = configContainer.GetBlock<StatusManager>(BlockNumberEnum.STATUSMANAGER_4, 1);
+            StatusManager settingStatusManager = configContainer.GetBlock<StatusManager>(BlockAddress.COMPONENT_STATUSMANAGER, 1);
             settingStatusManager.Temperaturealarm = 70;
             settingStatusManager.Temperatureshutdown = 85;
 
@@ -388,7 +386,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// </summary>
         private void ReadStatusManagerFromContainer(AtgContainer configContainer)
         {
-            configContainer.GetBlock<StatusManager>(BlockNumberEnum.STATUSMANAGER_4, 1);
+            configContainer.GetBlock<StatusManager>(BlockAddress.COMPONENT_STATUSMANAGER, 1);
             WendyProfileModule.ProfileHelper.checkInactive();
         }
 
@@ -415,7 +413,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// </summary>
         protected virtual void ReadMetaDataFromContainer(AtgContainer configContainer)
         {
-            BasisInfo bi = configContainer.GetBlock<BasisInfo>(BlockNumberEnum.BASIS_INFO_10, 1);
+            BasisInfo bi = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             if (WendyProfileModule.ProfileHelper.checkInactive())
             {
                 return;
@@ -438,7 +436,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// </summary>
         private void WriteMetaDataToContainer(AtgContainer configContainer)
         {
-            BasisInfo bi = configContainer.GetBlock<BasisInfo>(BlockNumberEnum.BASIS_INFO_10, 1);
+            BasisInfo bi = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             bi.SetValue("Profile.Name", this.ProfileName);
             bi.SetValue("Profile.Version", ProfileVersion);
             MyAssemblyInfo mai = new MyAssemblyInfo();
@@ -466,7 +464,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// </summary>
         private void ReadHeaderFromContainer(AtgContainer configContainer)
         {
-            Header hd = configContainer.GetBlock<Header>(BlockNumberEnum.HEADER_17, 1);
+            Header hd = configContainer.GetBlock<Header>(BlockAddress.COMPONENT_BLOCK_HEADER, 1);
             if (WendyProfileModule.ProfileHelper.checkInactive())
             {
                 return;
@@ -483,7 +481,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
 
         private void WriteHeaderToContainer(AtgContainer configContainer)
         {
-            Header hd = configContainer.GetBlock<Header>(BlockNumberEnum.HEADER_17, 1);
+            Header hd = configContainer.GetBlock<Header>(BlockAddress.COMPONENT_BLOCK_HEADER, 1);
             hd.Selectedapplicationtype = 1;
             hd.Outputvalidtime_Sec = 12;
         }
@@ -586,10 +584,10 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// </summary>
         public override void SetHasChanges()
         {
-            this.BasicSetting.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DefaultDateTimeOutputWithTime);
+            this.BasicSetting.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
         }
 
-        public static BlockAddress BA_TemperaturAlarm = new BlockAddress(BlockNumberEnum.STATUSMANAGER_4, 1, 32);
+        public static BlockAddress BA_TemperaturAlarm = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 32);
 
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     }

@@ -1,7 +1,5 @@
 using DravaRia.AtgCommunication;
 using CommonDAVFramework;
-using DixonProfileModule.ProfileDixon.PeakVue;
-using DixonProfileModule.ProfileDixon.StatMax;
 using WendyProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.DistStatCombined

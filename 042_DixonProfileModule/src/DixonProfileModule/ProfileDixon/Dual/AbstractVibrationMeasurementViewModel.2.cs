@@ -12,7 +12,7 @@ using WendyProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.Dual
 {
-  public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IMeasurement, IMeasurementChannelSpecificSubpart, IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, IProfilePart, IChannelOk, ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
+  public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IMeasurement, IMeasurementChannelSpecificSubpart, global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, IProfilePart, IChannelOk, ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
   {
     [CrossCheckMethod]
     public CheckResult CheckSubspeedSetting()

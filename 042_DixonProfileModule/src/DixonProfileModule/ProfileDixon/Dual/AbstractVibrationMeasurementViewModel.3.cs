@@ -8,26 +8,18 @@ using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
 using DixonBaseInterface;
-using FenbeRio.Export;
-using DixonProfileModule.Dbm.Dual;
-using DixonProfileModule.Dbm.Feeder;
 using DixonProfileModule.Interfaces;
 using Prism.Events;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
-using WendyMonitorModule.Export;
-using WendyMonitorModule.Interfaces;
-using WendyMonitorModule.ViewModels;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.ProfileSV.Ebd;
-using AnalysisBandSource = DixonProfileModule.Dbm.Dual.AnalysisBandSource;
 
 namespace DixonProfileModule.ProfileDixon.Dual
 {
     /// <summary>
     ///     Bildet die Basis des Profils zur Berücksichtigung der Analysezuordnung vom Rechte/Linke-Seite.
     /// </summary>
-    public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IMeasurementChannelSpecificSubpart, IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis
+    public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IMeasurementChannelSpecificSubpart, global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis
     {
         #region IBandAnalysis (Only Dixon)
 
@@ -39,7 +31,7 @@ namespace DixonProfileModule.ProfileDixon.Dual
         {
             // All eight band sources share the one Band1 status block address for this channel;
             // the band is chosen only by the index into _PeakValues.
-            var channelSpecificAddress = new BlockAddress((byte)AnalysisBandSource.Band1, (byte)ChannelNumber);
+            var channelSpecificAddress = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)ChannelNumber);
 
             // Index 0 to 7 of _PeakValues maps to band 1 to 8, so the block's peak array must hold
             // at least eight entries.
@@ -238,12 +230,12 @@ namespace DixonProfileModule.ProfileDixon.Dual
         {
             // The returned PeakVue value is read from the status block at the channel's own
             // number, while the raw signal source below uses a shifted index.
-            var returnValueSource = new BlockAddress((byte)AnalysisPeakVueSource.Value, (byte)ChannelNumber);
+            var returnValueSource = new BlockAddress((byte)BlockAddress.COMPONENT_PEAKVUE_STATUS, (byte)ChannelNumber);
 
             // The PeakVue detector input is addressed at channel number plus two, not at the
             // channel number itself, unlike the status value source above. For channel 0 this
             // gives detector index 2.
-            _peakVueSource = new BlockAddress((byte)SensorInputSource.PeakVueDetector, (byte)(this.ChannelNumber + 2), (short)VibrationDetectorSensorInputDataIndex.Signal);
+            _peakVueSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, (byte)(this.ChannelNumber + 2), (short)VibrationDetectorSensorInputDataIndex.Signal);
 
             // Reads only the zero-to-peak field, so PeakVueBlockDataSource reports that value
             // regardless of any other evaluation setting.
@@ -312,19 +304,19 @@ namespace DixonProfileModule.ProfileDixon.Dual
         {
             // The status block address is the same for every evaluation; only the field read from
             // it and the FIFO index differ per case.
-            var returnValueSource = new BlockAddress((byte)AnalysisTrackingSource.Status, (byte)ChannelNumber);
+            var returnValueSource = new BlockAddress((byte)BlockAddress.COMPONENT_NOT_1ST_ORDER_STATE, (byte)ChannelNumber);
 
             switch (_analysisViewModel.NotFirstOrderEvaluation)
             {
                 case NotFirstOrderEvalEnum.Zero2Peak:
-                    NotFirstOrderDataSource = new BlockAddress((byte)SensorInputSource.AnalysisFifoTracking, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.Zero2Peak);
+                    NotFirstOrderDataSource = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_NOT_1ST_ORDER, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.Zero2Peak);
 
                     NotFirstOrderBlockDataSource =
                         BlockDataSourceHelper.CreateBlockDataSource<AnalysisTrackingStatus, float>(returnValueSource,
                             blk => blk._Zero2Peak);
                     break;
                 case NotFirstOrderEvalEnum.Rms:
-                    NotFirstOrderDataSource = new BlockAddress((byte)SensorInputSource.AnalysisFifoTracking, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.RMS);
+                    NotFirstOrderDataSource = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_NOT_1ST_ORDER, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.RMS);
 
                     NotFirstOrderBlockDataSource =
                         BlockDataSourceHelper.CreateBlockDataSource<AnalysisTrackingStatus, float>(returnValueSource,
@@ -334,7 +326,7 @@ namespace DixonProfileModule.ProfileDixon.Dual
                 // Any unknown or unlisted evaluation value falls back to Peak2Peak, so the sources
                 // are never left null after this method runs.
                 default:
-                    NotFirstOrderDataSource = new BlockAddress((byte)SensorInputSource.AnalysisFifoTracking, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.Peak2Peak);
+                    NotFirstOrderDataSource = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_NOT_1ST_ORDER, (byte)ChannelNumber, (short)AnalysisTrackingFifoIndex.Peak2Peak);
 
                     NotFirstOrderBlockDataSource =
                         BlockDataSourceHelper.CreateBlockDataSource<AnalysisTrackingStatus, float>(returnValueSource,

@@ -2,9 +2,7 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using DixonProfileModule.Common;
-using DixonProfileModule.Control.StatusGroupBox;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.ProfileDixon.Common;
 using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using DravaRia.AtgCommunication;
 using CommonDAVFramework;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Interfaces;
-using static DixonProfileModule.ProfileDixon.Common.ViewResponseEnum;
 
 namespace DixonProfileModule.ProfileDixon.Dual
 {
@@ -25,7 +22,7 @@ namespace DixonProfileModule.ProfileDixon.Dual
 	/// </summary>
 	public abstract partial class AbstractVibrationMeasurementViewModel
 		: BindableBase, IResetCustomSetting, IScalarMeasurement, IMeasurementChannelSpecificSubpart,
-			IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis, IGapVoltageSource,
+			global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis, IGapVoltageSource,
 			INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, IProfilePart, IChannelOk,
 			ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
 	{

@@ -108,7 +108,7 @@ namespace DixonProfileModule.ProfileDixon.Linearization
         public event Action PointPositionChanged;
 
         public LinearizationViewModel(ISensorInput sensorInput)
-            : this(1, ChannelEnum.Ch1, sensorInput, 32)
+            : this(1, ChannelEnum.Channel1, sensorInput, 32)
         {
         }
 
@@ -367,9 +367,9 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             };
             LinearizationViewModel viewModel = this;
             DavGroupSummary davGroupSummary = new DavGroupSummary(this, ".*");
-            davGroupSummary.Column = OverviewColumn.Right;
+            davGroupSummary.Column = OverviewColumn.Processing;
             davGroupSummary.Channel = MeasureChannel;
-            davGroupSummary.Type = GroupType.Linearization;
+            davGroupSummary.Type = GroupType.LinearisationInput;
             list2.Add(new I18nProfileConfigGroup(moduleName, resourceKey, viewFactory, viewModel, davGroupSummary, GetReportItems, null));
             return list;
         }
@@ -540,7 +540,7 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             {
                 // The group is marked as an error if any point has check results. This only
                 // happens after ConfigGroups has been built once.
-                CheckLevel checkLevel = (Points.Any((LinearizationPoint x) => x.CheckResultsAvailable) ? CheckLevel.Error : CheckLevel.None);
+                CheckLevel checkLevel = (Points.Any((LinearizationPoint x) => x.CheckResultsAvailable) ? CheckLevel.Error : CheckLevel.Ok);
                 foreach (ProfileConfigGroup configGroup in _configGroups)
                 {
                     configGroup.CheckLevel = checkLevel;

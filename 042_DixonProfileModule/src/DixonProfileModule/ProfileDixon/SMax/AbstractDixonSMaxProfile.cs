@@ -14,8 +14,7 @@ using DixonProfileModule.Interfaces;
 using DixonProfileModule.Output;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
-using DixonProfileModule.ProfileDixon.OPCData;
-using DixonProfileModule.SubProfiles.Common;
+using CommonProfileModule.Profile.OPCData;
 using GenericUIModule.WidgetDescription;
 using System.Collections.Generic;
 using DravaRia.AtgCommunication;
@@ -418,7 +417,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
 		public DigitalOutputViewModel DigitalOut1 { get; private set; }
 		public DigitalOutputViewModel DigitalOut2 { get; private set; }
 
-		public DixonProfileModule.ProfileDixon.DigitalOutputMapping.DigitalOutputMappingViewModel DigitalOutputMapping { get; private set; }
+		public global::DixonProfileModule.ProfileDixon.DigitalOutputMapping.DigitalOutputMappingViewModel DigitalOutputMapping { get; private set; }
 
 		public DigitalInViewModel DigitalInPins { get; protected set; }
 

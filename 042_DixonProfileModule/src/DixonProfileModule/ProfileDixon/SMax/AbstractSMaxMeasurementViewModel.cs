@@ -10,37 +10,32 @@ using PelraVia.DefaultDataDescriptions;
 using CommonAdministrativeInterface;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDeviceInterface.Channels;
-using CommonDeviceInterface.Math;
-using CommonDeviceInterface.Parameter;
 using CommonDeviceInterface.Profile;
 using DixonBaseInterface;
-using DixonBaseInterface.DixonAcquisitionAndMeasurement;
-using FenbeRio;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
 using log4net;
 using Prism.Mvvm;
-using WendyBaseInterface.WendyProfile.MeasurementTypes;
 using WendyMonitorModule;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using WendyProfilModule.Groups;
-using CommonAdministrativeInterface.Constants;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfile;
 using CommonUIInterface.I18n;
 using GenericUIModule.WidgetDescription;
 using GenericUIModule;
 using DixonProfileModule.ProfileDixon.AcquisitionSetting;
-using DixonProfileModule.ProfileDixon.RunUpDown;
+using CommonProfileModule.Profile.RunUpDown;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
+using DixonProfileModule.Properties;
+using SpeedsettingsHelper = WendyProfileModule.Common.SpeedsettingsHelper;
 
 namespace DixonProfileModule.ProfileDixon.SMax
 {
     [I18NAttribute("DixonProfileModule")]
-    public abstract class AbstractSMaxMeasurementViewModel : BindableBase, IProfilePart, IMeasurementWithChannelSubparts, IScalarMeasurement, INominalSpeed,ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
+    public abstract class AbstractSMaxMeasurementViewModel : BindableBase, IProfilePart, IMeasurementWithChannelSubparts, IScalarMeasurement, INominalSpeed,ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement, IMeasurementParent
     {
         public RunUpDownViewModel RunUpDownViewModel { get; set; }
 
@@ -264,9 +259,9 @@ namespace DixonProfileModule.ProfileDixon.SMax
                     "^Measurement_O$",
                     "DixonProfileModule",
                     "lblMeasurement",
-                    OverviewColumn.Center,
+                    OverviewColumn.Processing,
                     MeasureChannel,
-                    GroupType.MeasModule)
+                    GroupType.Measuring)
             };
 
             configGroups.AddRange(RunUpDownViewModel.ConfigGroups);
@@ -276,7 +271,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
             return configGroups;
         }
 
-        public ChannelEnum MeasureChannel { get { return ChannelEnum.Channel_COMB; } }
+        public ChannelEnum MeasureChannel { get { return ChannelEnum.ChannelComb; } }
 
         protected void InitBlockAddress()
         {
@@ -509,7 +504,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
 
         protected virtual double GetVolt2SiFactorByChannel(ChannelEnum channel) => _feeder1.Volt2SIFactor;
 
-        public double GetValuePeakPeak(bool integrate, double integrationUnitFactor, ChannelEnum channel = ChannelEnum.Channel_1)
+        public double GetValuePeakPeak(bool integrate, double integrationUnitFactor, ChannelEnum channel = ChannelEnum.Channel1)
         {
             var volt2SiFactor = GetVolt2SiFactorByChannel(channel);
             return GetValuePeakPeak(integrate, integrationUnitFactor, volt2SiFactor);
@@ -544,8 +539,8 @@ namespace DixonProfileModule.ProfileDixon.SMax
         {
             // The smaller factor of the two channels is used, so the resulting range fits the
             // channel with the narrower span.
-            var volt2SiFactor1 = GetVolt2SiFactorByChannel(ChannelEnum.Channel_1);
-            var volt2SiFactor2 = GetVolt2SiFactorByChannel(ChannelEnum.Channel_2);
+            var volt2SiFactor1 = GetVolt2SiFactorByChannel(ChannelEnum.Channel1);
+            var volt2SiFactor2 = GetVolt2SiFactorByChannel(ChannelEnum.Channel2);
             var volt2SiFactor = Math.Min(volt2SiFactor1, volt2SiFactor2);
             var integrate = NeedsIntegration();
             var integrationUnitFactor = IntegrationUnitFactor();
@@ -870,7 +865,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
                             var lowerCutoffFrequencyName = PropertyHelper.GetDisplayName(() => LowerCutoffFrequency, "DixonProfileModule");
                             checkResult = new CheckResult
                             {
-                                Level = CheckLevel.Warning,
+                                Level = CheckLevel.Warn,
                                 Message = string.Format(PropertyHelper.GetLocalizedString(nameof(Resources.lblNotRecommendedTimeWindow), "DixonProfileModule"), lowerCutoffFrequencyName)
                             };
                             checkResult.PropertyInfos.Add(PropertyHelper.GetProperty(() => LowerCutoffFrequency));
@@ -1113,7 +1108,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
                 var widgetId = 1;
 
                 var widgetPath = "GUI.Channels.1.Widgets" + ".COK1";
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath, 1, GuiWidgetOrder.CardHead, "lblChannelOk");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
 
                 metaData.SetElement(widgetPath + ".HeadFlag.TrueColor.C", "ChNotOk");
                 metaData.SetElement(widgetPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -1160,7 +1155,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
                 widgetId = 1;
 
                 widgetPath = "GUI.Channels.2.Widgets" + ".COK2";
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath, 1, GuiWidgetOrder.CardHead, "lblChannelOk");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
                 metaData.SetElement(widgetPath + ".HeadFlag.TrueColor.C", "ChNotOk");
                 metaData.SetElement(widgetPath + ".HeadFlag.FalseColor.C", "Ok");
                 metaData.SetElement(widgetPath + ".HeadFlag.State.DS", blockDataSourceExtNotOkCh2);
@@ -1202,7 +1197,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
                 metaData.SetElement(widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(fieldId, 2) + ".C", "Ok");
 
                 var widgetPath1 = "GUI.Channels.Combined.Widgets" + ".CurrentValues";
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath1, 2, GuiWidgetOrder.MFD_CurrentValues, "lblValues");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath1, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
                 var stateSource = BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(24, 1, 0), (StatusData s) => s._TachoFrequency);
 
@@ -2254,8 +2249,8 @@ namespace DixonProfileModule.ProfileDixon.SMax
             double integrationUnitFactor = IntegrationUnitFactor();
             // Scaling factors per channel already include the unit factor. For a sensor in g
             // measured as velocity, each factor is multiplied by 9.81.
-            var volt2SiFactor1 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel_1) * integrationUnitFactor);
-            var volt2SiFactor2 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel_2) * integrationUnitFactor);
+            var volt2SiFactor1 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel1) * integrationUnitFactor);
+            var volt2SiFactor2 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel2) * integrationUnitFactor);
 
             var setting = GetAcquisitionSetting(SelectedEvaluation);
             
@@ -2312,7 +2307,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
             // Selected simulated sources are pointed at the block of their channel: combined
             // sources at the combined block, the 1/1b/1c types at channel 1 and the 2/2b/2c types
             // at channel 2.
-            simManager.getEnumeratorOfSelectedSources(SimChannelType.Me_Ch_2to1).ForEach(x => x.setDataSource(configContainer, _ba_MeasureVibDynComb));
+            simManager.getEnumeratorOfSelectedSources(SimChannelType.Me_Ch_C).ForEach(x => x.setDataSource(configContainer, _ba_MeasureVibDynComb));
             simManager.getEnumeratorOfSelectedSources(SimChannelType.Me_Ch_1, SimChannelType.Me_Ch_1b, SimChannelType.Me_Ch_1c).ForEach(x => x.setDataSource(configContainer, _ba_MeasureVibDyn1));
             simManager.getEnumeratorOfSelectedSources(SimChannelType.Me_Ch_2, SimChannelType.Me_Ch_2b, SimChannelType.Me_Ch_2c).ForEach(x => x.setDataSource(configContainer, _ba_MeasureVibDyn2));
             
@@ -2386,8 +2381,8 @@ namespace DixonProfileModule.ProfileDixon.SMax
 
             double integrationUnitFactor = IntegrationUnitFactor();
 
-            var volt2SiFactor1 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel_1) * integrationUnitFactor);
-            var volt2SiFactor2 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel_2) * integrationUnitFactor);
+            var volt2SiFactor1 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel1) * integrationUnitFactor);
+            var volt2SiFactor2 = (float)(GetVolt2SiFactorByChannel(ChannelEnum.Channel2) * integrationUnitFactor);
 
             var setting = GetAcquisitionSetting(SelectedEvaluation);
             setting.CheckAcquisition(measureVibDynExt1.Acqvibdyn, _feeder1.Source, (float)_feeder1.ValidACRangeMin, (float)_feeder1.ValidACRangeMax, (float)_feeder1.ValidDCRangeMin, (float)_feeder1.ValidDCRangeMax); // fixed

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.ProfileDixon.Shared;
-using DixonProfileModule.Services.Interfaces;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Interfaces;
 

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using CommonDAVFramework;
-using CommonDAVFramework.BaseData;
-using CommonDAVFramework.DAL;
 using DravaRia;
 using DravaRia.AtgCommunication;
-using CommonDAVFramework.Gui;
 using WendyProfileModule.Interfaces;
-using CommonDeviceInterface.BaseData;
-using CommonDeviceInterface.Communication;
 using Prism.Mvvm;
 using Prism.Commands;
 using CommonAdministrativeInterface;
@@ -23,17 +18,7 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonServiceLocator;
 using CommonDeviceInterface;
 using WendyProfileModule;
-using WendyBaseInterface.Data;
-using WendyProfileModule.Tools;
-using WendyProfileModule.MeasurementParameters;
-using WendyProfileModule.MeasurementParameters.Alarms;
-using WendyMonitorModule.ProfileWendy;
-using WendyProfileModule.Interfaces.Modbus;
-using FenbeRio.Parameter.MeasurementParameterPoints;
 using System.Linq.Expressions;
-using FenbeRio.Parameter;
-using DixonBaseInterface.Data;
-using CommonDeviceInterface.FgsComponents;
 using DixonProfileModule.Interfaces;
 using System.ComponentModel;
 
@@ -282,27 +267,27 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void InitOrderValueSources()
         {
-            var falBa = new BlockAddress((byte)BlockEnum.StatusDynShaftData, ChannelNumber, 0);
+            var falBa = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSDATA, ChannelNumber, 0);
             NaOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[0]._Order._Mag);
+                falBa, s => s._OrderResult._Order[0]._Mag);
             NaOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[0]._Order._Phase);
+                falBa, s => s._OrderResult._Order[0]._Phase);
             NbOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[1]._Order._Mag);
+                falBa, s => s._OrderResult._Order[1]._Mag);
             NbOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[1]._Order._Phase);
+                falBa, s => s._OrderResult._Order[1]._Phase);
             NcOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[2]._Order._Mag);
+                falBa, s => s._OrderResult._Order[2]._Mag);
             NcOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[2]._Order._Phase);
+                falBa, s => s._OrderResult._Order[2]._Phase);
             NdOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[3]._Order._Mag);
+                falBa, s => s._OrderResult._Order[3]._Mag);
             NdOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[3]._Order._Phase);
+                falBa, s => s._OrderResult._Order[3]._Phase);
             NeOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[4]._Order._Mag);
+                falBa, s => s._OrderResult._Order[4]._Mag);
             NeOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
-                falBa, s => s._OrderResult[4]._Order._Phase);
+                falBa, s => s._OrderResult._Order[4]._Phase);
             IsOrderResultValidValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(
                 falBa, s => s._IsOrderResultValid);
         }
@@ -476,14 +461,14 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void InitBandValueSources()
         {
-            _band1Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 1);
-            _band2Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 2);
-            _band3Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 3);
-            _band4Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 4);
-            _band5Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 5);
-            _band6Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 6);
-            _band7Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 7);
-            _band8Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 8);
+            _band1Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 1);
+            _band2Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 2);
+            _band3Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 3);
+            _band4Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 4);
+            _band5Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 5);
+            _band6Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 6);
+            _band7Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 7);
+            _band8Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 8);
 
             InitBandValueBlockDataSources();
         }
@@ -495,7 +480,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         protected virtual void InitBandValueBlockDataSources()
         {
-            var falBa = new BlockAddress((byte)BlockEnum.StatusAnalysis, ChannelNumber, 0);
+            var falBa = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_STATUS, ChannelNumber, 0);
             _band1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusAnalysis, float>(falBa, blk => blk._PeakValues[0]);
             _band2BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusAnalysis, float>(falBa, blk => blk._PeakValues[1]);
             _band3BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusAnalysis, float>(falBa, blk => blk._PeakValues[2]);
@@ -543,8 +528,8 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void InitPeakVueValueSources()
         {
-            var peakVueBa = new BlockAddress((byte)BlockEnum.StatusDataPeakVue, ChannelNumber, 0);
-            PeakVueDataSource = new BlockAddress((byte)(BlockEnum.TMessageWithMeasuredData), (byte)(ChannelNumber + 2), 4);
+            var peakVueBa = new BlockAddress((byte)BlockAddress.COMPONENT_PEAKVUE_STATUS, ChannelNumber, 0);
+            PeakVueDataSource = new BlockAddress((byte)(BlockAddress.COMPONENT_MEASUREMENT), (byte)(ChannelNumber + 2), 4);
             PeakVueBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataPeakVue, float>(peakVueBa, blk => blk._Zero2Peak);
         }
 
@@ -595,7 +580,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void UpdateNotFirstOrderSources()
         {
-            var notFirstOrderBa = new BlockAddress((byte)BlockEnum.AnalysisTrackingStatus, ChannelNumber, 0);
+            var notFirstOrderBa = new BlockAddress((byte)BlockAddress.COMPONENT_NOT_1ST_ORDER_STATE, ChannelNumber, 0);
             switch (_analysisViewModel.NotFirstOrderEvaluation)
             {
                 case NotFirstOrderEvalEnum.Zero2Peak:
@@ -690,17 +675,17 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void InitBandByOrdersValueSources()
         {
-            _bandByOrders1Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 1);
-            _bandByOrders2Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 2);
-            _bandByOrders3Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 3);
-            _bandByOrders4Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 4);
-            _bandByOrders5Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 5);
-            _bandByOrders6Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 6);
-            _bandByOrders7Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 7);
-            _bandByOrders8Source = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 8);
-            _isBandByOrdersValidSource = new BlockAddress((byte)BlockEnum.StatusDynSpectrum, ChannelNumber, 16);
+            _bandByOrders1Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 1);
+            _bandByOrders2Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 2);
+            _bandByOrders3Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 3);
+            _bandByOrders4Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 4);
+            _bandByOrders5Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 5);
+            _bandByOrders6Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 6);
+            _bandByOrders7Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 7);
+            _bandByOrders8Source = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 8);
+            _isBandByOrdersValidSource = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS, ChannelNumber, 16);
 
-            var falBa = new BlockAddress((byte)BlockEnum.StatusAnalysis, ChannelNumber, 0);
+            var falBa = new BlockAddress((byte)BlockAddress.COMPONENT_ANALYSIS_STATUS, ChannelNumber, 0);
             _bandByOrders1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(falBa, blk => blk._BandValues[0]);
             _bandByOrders2BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(falBa, blk => blk._BandValues[1]);
             _bandByOrders3BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(falBa, blk => blk._BandValues[2]);
@@ -830,7 +815,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
             {
                 if (_gapVoltageSource == null)
                 {
-                    _gapVoltageSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftVoltageDC);
+                    _gapVoltageSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftVoltageDC);
                 }
                 return _gapVoltageSource;
             }
@@ -847,7 +832,7 @@ namespace DixonProfileModule.ProfileDixon.SMax
             {
                 if (_gapVoltageBlockDataSource == null)
                 {
-                    _gapVoltageBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, float>(new BlockAddress((byte)BlockEnum.StatusDynShaftData, ChannelNumber, 0), s => s._VoltageDC);
+                    _gapVoltageBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, float>(new BlockAddress((byte)BlockAddress.COMPONENT_STATUSDATA, ChannelNumber, 0), s => s._VoltageDC);
                 }
                 return _gapVoltageBlockDataSource;
             }
@@ -1021,35 +1006,35 @@ namespace DixonProfileModule.ProfileDixon.SMax
         /// </summary>
         private void InitBlockAddress()
         {
-            _ba_BasisInfo = new BlockAddress((byte)BlockEnum.BasisInfo, 1, 0);
-            _ba_NoTach = new BlockAddress((byte)BlockEnum.NoTach, 0, 0);
-            _ba_Tach1 = new BlockAddress((byte)BlockEnum.Tach, 1, 0);
-            _ba_Tach2 = new BlockAddress((byte)BlockEnum.Tach, 2, 0);
-            _ba_statusManager = new BlockAddress((byte)BlockEnum.StatusManager, 1, 0);
-            _ba_SystemState = new BlockAddress((byte)BlockEnum.SystemState, 1, 0);
-            _ba_MeasureVibDyn = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, 0);
-            _ba_MeasureVibDyn_Speed = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, 1);
-            RunsAtNominalSpeedSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftRunsAtNominalSpeed);
-            _ba_NaOrderPeakSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues1X);
-            _ba_NaOrderPhaseSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases1X);
-            _ba_NaOrderPeakRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues1XRef);
-            _ba_NaOrderPhaseRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases1XRef);
-            _ba_NbOrderPeakSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues2X);
-            _ba_NbOrderPhaseSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases2X);
-            _ba_NbOrderPeakRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues2XRef);
-            _ba_NbOrderPhaseRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases2XRef);
-            _ba_NcOrderPeakSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues3X);
-            _ba_NcOrderPhaseSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases3X);
-            _ba_NcOrderPeakRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues3XRef);
-            _ba_NcOrderPhaseRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases3XRef);
-            _ba_NdOrderPeakSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues4X);
-            _ba_NdOrderPhaseSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases4X);
-            _ba_NdOrderPeakRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues4XRef);
-            _ba_NdOrderPhaseRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases4XRef);
-            _ba_NeOrderPeakSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues5X);
-            _ba_NeOrderPhaseSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases5X);
-            _ba_NeOrderPeakRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues5XRef);
-            _ba_NeOrderPhaseRefSource = new BlockAddress((byte)BlockEnum.TMessageWithMeasuredData, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases5XRef);
+            _ba_BasisInfo = new BlockAddress((byte)BlockAddress.COMPONENT_METADATA, 1, 0);
+            _ba_NoTach = new BlockAddress((byte)BlockAddress.COMPONENT_UNDEFINED, 0, 0);
+            _ba_Tach1 = new BlockAddress((byte)BlockAddress.COMPONENT_TACH_IN, 1, 0);
+            _ba_Tach2 = new BlockAddress((byte)BlockAddress.COMPONENT_TACH_IN, 2, 0);
+            _ba_statusManager = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, 1, 0);
+            _ba_SystemState = new BlockAddress((byte)BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
+            _ba_MeasureVibDyn = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, 0);
+            _ba_MeasureVibDyn_Speed = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, 1);
+            RunsAtNominalSpeedSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftRunsAtNominalSpeed);
+            _ba_NaOrderPeakSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues1X);
+            _ba_NaOrderPhaseSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases1X);
+            _ba_NaOrderPeakRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues1XRef);
+            _ba_NaOrderPhaseRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases1XRef);
+            _ba_NbOrderPeakSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues2X);
+            _ba_NbOrderPhaseSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases2X);
+            _ba_NbOrderPeakRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues2XRef);
+            _ba_NbOrderPhaseRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases2XRef);
+            _ba_NcOrderPeakSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues3X);
+            _ba_NcOrderPhaseSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases3X);
+            _ba_NcOrderPeakRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues3XRef);
+            _ba_NcOrderPhaseRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases3XRef);
+            _ba_NdOrderPeakSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues4X);
+            _ba_NdOrderPhaseSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases4X);
+            _ba_NdOrderPeakRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues4XRef);
+            _ba_NdOrderPhaseRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases4XRef);
+            _ba_NeOrderPeakSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues5X);
+            _ba_NeOrderPhaseSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases5X);
+            _ba_NeOrderPeakRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftValues5XRef);
+            _ba_NeOrderPhaseRefSource = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNumber, (int)DataGroup01.SMAX_MessageStatusDataDynShaftPhases5XRef);
         }
     }
 }

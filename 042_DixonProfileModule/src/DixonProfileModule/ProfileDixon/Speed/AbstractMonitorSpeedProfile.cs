@@ -518,6 +518,20 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.Channel2, LogEventDefs.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT);
     }
 
+    /// <summary>
+    /// Adds the speed card's own commands (reset rotation direction, test values) to the card
+    /// commands the base writes.
+    /// </summary>
+    protected override void WriteSwFunctionsToMetaData(AtgContainer configContainer)
+    {
+        base.WriteSwFunctionsToMetaData(configContainer);
+        BsonParser.BsonDocument bson = WendyProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
+        WriteSwFunctionResetRotationalDirection(bson);
+        AddActivateTestValue1(bson, "GUI.EnhancedCardCommmands");
+        AddDeactivateTestValue1(bson, "GUI.EnhancedCardCommmands");
+        WendyProfileModule.ProfileHelper.SetStatusMetaData(configContainer, bson);
+    }
+
     protected virtual void WriteSwFunctionResetRotationalDirection(BsonParser.BsonDocument bson)
     {
     }
@@ -566,8 +580,8 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
     private void WriteBasisInfoToContainer(AtgContainer configContainer)
     {
         BasisInfo block = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-        block.SetValue("Profile.Name", base.ProfileName);
-        block.SetValue("Profile.Version", base.ProfileVersion);
+        block.SetValue("Profile.Name", ProfileName);
+        block.SetValue("Profile.Version", ProfileVersion);
         MyAssemblyInfo myAssemblyInfo = new MyAssemblyInfo();
         // The configuration version is taken from this assembly's informational version.
         block.SetValue("Profile.ConfigurationVersion", myAssemblyInfo.InformationalVersion);
@@ -579,8 +593,8 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         WendyProfileModule.BasicMetaData.CardInfoMetaData.WriteUserInfoToContainer(statusMetaData, config);
         // ProfileId1 is fixed to 100 for this profile.
         statusMetaData.SetElement("Data.General.ProfileId1.C", (ushort)100);
-        global::DixonProfileModule.ProfileDixon.OPCData.HardwareState.AddCardInfo(statusMetaData, "Data");
-        global::DixonProfileModule.ProfileDixon.OPCData.HardwareState.AddHWStateFields(statusMetaData, "Data");
+        global::CommonProfileModule.Profile.OPCData.HardwareState.AddCardInfo(statusMetaData, "Data");
+        global::CommonProfileModule.Profile.OPCData.HardwareState.AddHWStateFields(statusMetaData, "Data");
         WriteConfigurationVersion(statusMetaData);
         // The physical quantity id of each input's unit is stored, one per channel.
         WritePhysicalQuantity(statusMetaData, "Channel", (ushort)Units.GetPhysicalQuantity(Input1.UnitId).Id, (ushort)Units.GetPhysicalQuantity(Input2.UnitId).Id);
@@ -672,7 +686,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         block.Ledout[2].Datasource = ((!Measurement1.ChannelOff) ? Measurement1.MeasurementNotOkSource : new BlockAddress(0, 0, 0));
         DigitalOut block2 = configContainer.GetBlock<DigitalOut>(_ba_DigitalOut3);
         block2.Datasource = (Measurement1.ChannelOff ? new BlockAddress(0, 0, 0) : Measurement1.MeasurementOkSource);
-        block2.Circuitmode = CircuitMode.NO;
+        block2.Circuitmode = CircuitMode.OPEN;
         block2.Enableinvertout = false;
         block2.Invertoutfct = SpeedDigitalInViewModel._ba_FunctionOff;
         Display block3 = configContainer.GetBlock<Display>(_ba_Led2);
@@ -683,7 +697,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         block3.Ledout[2].Datasource = ((!Measurement2.ChannelOff) ? Measurement2.MeasurementNotOkSource : new BlockAddress(0, 0, 0));
         DigitalOut block4 = configContainer.GetBlock<DigitalOut>(_ba_DigitalOut6);
         block4.Datasource = (Measurement2.ChannelOff ? new BlockAddress(0, 0, 0) : Measurement2.MeasurementOkSource);
-        block4.Circuitmode = CircuitMode.NO;
+        block4.Circuitmode = CircuitMode.OPEN;
         block4.Enableinvertout = false;
         block4.Invertoutfct = SpeedDigitalInViewModel._ba_FunctionOff;
         // Log events are added only when an output has a real source. Each output gets two
@@ -750,14 +764,14 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         BasisInfo block = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
         if (block.PathExist("Profile.Name"))
         {
-            if (block.GetValue<string>("Profile.Name") != base.ProfileName)
+            if (block.GetValue<string>("Profile.Name") != ProfileName)
             {
                 throw new WendyBaseInterface.WendyProfile.ProfileConstandException("Profile.Name");
             }
         }
         else
         {
-            throw new WendyBaseInterface.WendyProfile.ProfileLoadException("Profile name missing: " + base.ProfileName);
+            throw new WendyBaseInterface.WendyProfile.ProfileLoadException("Profile name missing: " + ProfileName);
         }
         if (block.PathExist("Profile.Version"))
         {
@@ -768,7 +782,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
         }
         else
         {
-            throw new WendyBaseInterface.WendyProfile.ProfileLoadException("Profile version missing: " + base.ProfileVersion);
+            throw new WendyBaseInterface.WendyProfile.ProfileLoadException("Profile version missing: " + ProfileVersion);
         }
         Header block2 = configContainer.GetBlock<Header>(_ba_Header);
         // These must be the values WriteHeaderToContainer writes: application type 2 and output

@@ -15,7 +15,6 @@ using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
 using DixonProfileModule.Common;
-using DixonProfileModule.ProfileDixon.Speed.DashboardWidgets;
 using DixonProfileModule.ProfileDixon.Speed.Functions;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;
@@ -183,8 +182,8 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             cmd = new InnerActionCmd();
 
-            _InputMode = InputModeSelect.DYNAMIC_INPUT;
-            _MeasureMode = MeasureModeSelect.MEASURE_NRPERR;
+            _InputMode = InputModeSelect.DYNAMIC;
+            _MeasureMode = MeasureModeSelect.N_PER_ROTATION;
             _NumberOfTeeth = 60;
             _Averaging = 1;
             _MaximumSpeed = 20000;
@@ -230,7 +229,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // static input mode, only while the device is online, and never for a Hall sensor.
             cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () =>
             {
-                return Inputmode == InputModeSelect.STATIC_INPUT && parent.EditorDeviceContext.OnlineState == OnlineStateEnum.DIGITAL && !isHallSensor();
+                return Inputmode == InputModeSelect.STATIC && parent.EditorDeviceContext.OnlineState == OnlineStateEnum.Online && !isHallSensor();
             }));
 
             // InitScalarSources reads the _ba_ addresses, so InitBlockAddresses must run first.
@@ -442,7 +441,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             {
                 if (_cfgGroup == null)
                 {
-                    _cfgGroup = new WendyDavConfigGroup(this, MEASUREMENT_GROUP, MEASUREMENT_GROUP_CUSTOM, "DixonProfileModule", DisplayNameStringId_Key, OverviewColumn.Measurement1, MeasureChannel, GroupType.MeasurementGroup, cmd);
+                    _cfgGroup = new WendyDavConfigGroup(this, MEASUREMENT_GROUP, MEASUREMENT_GROUP_CUSTOM, "DixonProfileModule", DisplayNameStringId_Key, OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, cmd);
                 }
 
                 return _cfgGroup;
@@ -501,14 +500,14 @@ namespace DixonProfileModule.ProfileDixon.Speed
             _ba_StatusManager_DelayedSensError = new BlockAddress(4, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_SENS_DELAYED_ERROR + (ChannelNo - 1 + 16)));
             // Value offsets inside the speed block: 1 speed, 4 acceleration, 6 sensor max, 10
             // standstill, 11 rotation direction, 12 gap warning.
-            _ba_MeasureSpeed = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo);
-            _ba_speed = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 1);
-            _ba_acc = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 4);
-            _ba_standstill = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 10);
-            _ba_rotdir = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 11);
-            _ba_gapwarning = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 12);
-            _ba_sensMax = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED, ChannelNo, 6);
-            _ba_TestManager = new BlockAddress((byte)CommonBlocks.TEST_VALUE_MANAGER, ChannelNo);
+            _ba_MeasureSpeed = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo);
+            _ba_speed = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 1);
+            _ba_acc = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 4);
+            _ba_standstill = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 10);
+            _ba_rotdir = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 11);
+            _ba_gapwarning = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 12);
+            _ba_sensMax = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, ChannelNo, 6);
+            _ba_TestManager = new BlockAddress((byte)BlockAddress.COMPONENT_TESTVALUE_MANAGER, ChannelNo);
             
             // The logic block tag identifies this channel's logic blocks in the container. Only
             // channels 1 and 2 set it here; otherwise the tag keeps its current value.
@@ -560,7 +559,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             // The displayed value is read from the extended speed block, while Source keeps the
             // address in the plain speed block.
-            speed.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo), blk => blk._Speed);
+            speed.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo), blk => blk._Speed);
 
             acc = new NumericScalarSource("Acceleration", "DixonProfileModule", "lblAcceleration")
             {
@@ -572,7 +571,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 Scale = 1d / 1000d
 
             };
-            acc.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo), blk => blk._Acceleration);
+            acc.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo), blk => blk._Acceleration);
 
             standstill = new BinaryScalarSource("Standstill", "DixonProfileModule", "lblStandstill")
             {
@@ -581,13 +580,13 @@ namespace DixonProfileModule.ProfileDixon.Speed
             };
 
             // Bit value read from one byte, one bit wide.
-            standstill.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo), blk => blk._Standstill, (ushort)1, 1);
+            standstill.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo), blk => blk._Standstill, (ushort)1, 1);
             gapwarning = new BinaryScalarSource("GapWarning", "DixonProfileModule", "lblGapWarning")
             {
                 Id = (ushort)((ChannelNo - 1) * 4 + 4),
                 Source = _ba_gapwarning
             };
-            gapwarning.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo), blk => blk._GapWarning, (ushort)1, 1);
+            gapwarning.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo), blk => blk._GapWarning, (ushort)1, 1);
 
             // The wrappers must be built after speed and acc are fully configured, because they
             // wrap those instances.
@@ -605,7 +604,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             };
 
             gapVoltageSource.ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, Int16>(
-                new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo),
+                new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo),
                 blk => blk._SensMax);
             
             scalarOff = new OffScalarSource("Off", "DixonProfileModule", "lblOff")
@@ -675,7 +674,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // Pushes the current ranges to the sources before anything reads them.
             UpdateRanges();
 
-            var measurementStorageDst = configContainer.GetBlock<BasisInfo>(BlockConstants.BasisInfo, 1);
+            var measurementStorageDst = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             measurementStorageDst.SetValue(string.Format(MEASUREMENT_CUSTOM, ChannelNo), GetCustomSettings(MEASUREMENT_GROUP));
 
             // In redundant mode only channel 1 writes the display ranges. Channel 2 leaves the
@@ -718,7 +717,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 // Two logic blocks are allocated with this channel's tag. Index 0 combines sensor
                 // error with standstill. Index 1 combines channel NOK with that result.
                 // ReadFromContainer expects exactly this order and these settings.
-                var logicBlkLst = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, BlockConstants.Logic, 2, x => { x.Tag = tag; });
+                var logicBlkLst = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, BlockAddress.COMPONENT_LOGIC, 2, x => { x.Tag = tag; });
 
                 var logicBlkSensError = logicBlkLst[0];
                 // Value 1 of the first block is the input of the second block, so this address
@@ -748,7 +747,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
                 // A second pair with the same layout is allocated for the delayed status. The tag
                 // order gives 4 blocks per channel in total.
-                var logicBlkLstDelayed = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, BlockConstants.Logic, 2, x => { x.Tag = tag; });
+                var logicBlkLstDelayed = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, BlockAddress.COMPONENT_LOGIC, 2, x => { x.Tag = tag; });
 
                 var logicBlkDelayedSensError = logicBlkLstDelayed[0];
                 _ba_LogicBlockDelayedSensError = logicBlkDelayedSensError.Address.GetValueAddr(1);
@@ -801,7 +800,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             // Tag 113 is used for channel 1 and tag 114 for any other channel. The monitor reads
             // value 1 of the test value manager.
-            var monitorDataSpeed = ProfileHelper.AllocBlocks<PelraVia.GeneratedCode.MonitoringInteger>(configContainer, PelraVia.GeneratedCode.BlockConstants.Monitoring, 1, x => { x.Tag = (ChannelNo == 1) ? (ushort)113 : (ushort)114; });
+            var monitorDataSpeed = ProfileHelper.AllocBlocks<PelraVia.GeneratedCode.MonitoringInteger>(configContainer, BlockAddress.COMPONENT_MONITORING, 1, x => { x.Tag = (ChannelNo == 1) ? (ushort)113 : (ushort)114; });
             monitorDataSpeed[0].Datasource = blockTvManagerInt32.Address.GetValueAddr(1);
 
             measurementStorageDst.SetValue(string.Format(TESTVALUETOCURRENTOUT, ChannelNo), TestvalueToCurrentOut_Enabled);
@@ -809,7 +808,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // A switched-off channel gets no dashboard metadata.
             if (!ChannelOff)
             {
-                BlockAddress ba_SpeedMeasurementState = new BlockAddress((byte)CommonBlocks.MEASURE_SPEED_EXT, ChannelNo);
+                BlockAddress ba_SpeedMeasurementState = new BlockAddress((byte)BlockAddress.COMPONENT_SPEEDSTATUSDATA, ChannelNo);
 
                 WriteMetadataToContainer<StatusDataSpeedExt>(configContainer, ba_SpeedMeasurementState);
             }
@@ -935,7 +934,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             }
 
             var channelOkWidgetsId = MetaDataGuiPath + ".Widgets." + "COK";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, channelOkWidgetsId, 1, GuiWidgetOrder.Widget_ChannelOK, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, channelOkWidgetsId, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             metaData.SetElement(channelOkWidgetsId + ".HeadFlag.TrueColor.C", "ChNotOk");
             metaData.SetElement(channelOkWidgetsId + ".HeadFlag.FalseColor.C", "Ok");
             metaData.SetElement(channelOkWidgetsId + ".HeadFlag.State.DS", statusCh1BDS);
@@ -1013,7 +1012,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             metaData.SetElement(channelOkWidgetsId + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(counter, 2) + ".C", "Ok");
 
             var warningFlagsId = MetaDataGuiPath + ".Widgets." + "WarningFlags";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, warningFlagsId, 1, GuiWidgetOrder.Widget_WarningFlags, "lblWarningFlags");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, warningFlagsId, 1, GuiWidgetOrder.WARNING_FLAGS, "lblWarningFlags");
             // Warning flag numbering starts at 2.
             fieldNo = 1;
             fieldNo++;
@@ -1033,7 +1032,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // enabled.
             fieldNo = 0;
             var statusFlagsId = MetaDataGuiPath + ".Widgets." + "StatusFlagsSpeed";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, statusFlagsId, 1, GuiWidgetOrder.Widget_StatusFlags, "lblStatusFlags");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, statusFlagsId, 1, GuiWidgetOrder.STATUS_FLAGS, "lblStatusFlags");
             if (Testvalue_Enabled)
             {
                 fieldNo++;
@@ -1065,7 +1064,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             fieldNo = 1;
             var statusValuesId = MetaDataGuiPath + ".Widgets." + "StatusValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, statusValuesId, 2, GuiWidgetOrder.Widget_StatusValues, "lblStatusValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, statusValuesId, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
             fieldNo++;
             counter = fieldNo.ToString();
             metaData.SetElement(statusValuesId + UIMetaDataFieldsWidgetPaths.FIELD_NAME(counter) + ".TT", "lblSpeed");
@@ -1119,7 +1118,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             metaData.SetElement(statusValuesId + UIMetaDataFieldsWidgetPaths.FIELD_UNIT(counter) + ".C", "unit_volt");
 
             // Trigger levels are shown only in static input mode, the only mode that uses them.
-            if (Inputmode == InputModeSelect.STATIC_INPUT)
+            if (Inputmode == InputModeSelect.STATIC)
             {
                 fieldNo++;
                 counter = fieldNo.ToString();
@@ -1408,7 +1407,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 Log.Debug(">" + System.Reflection.MethodBase.GetCurrentMethod().Name + "(configContainer.Index: " + configContainer.Index + ", channelNo: " + ChannelNo + ")");
             }
 
-            var measurementStorageSrc = configContainer.GetBlock<BasisInfo>(BlockConstants.BasisInfo, 1);
+            var measurementStorageSrc = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             SetCustomSettings(MEASUREMENT_GROUP, measurementStorageSrc.GetValue<bool>(string.Format(MEASUREMENT_CUSTOM, ChannelNo)));
 
             // The ranges are read before ReadMeasureSpeedFromContainer, and UpdateRanges at the
@@ -1421,7 +1420,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             {
                 // The logic blocks are found by this channel's tag. Their order must match the
                 // allocation order in WriteToContainer.
-                var logicBlk = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, BlockConstants.Logic, x => { return x.Tag == tag; });
+                var logicBlk = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, BlockAddress.COMPONENT_LOGIC, x => { return x.Tag == tag; });
                 if (!ProfileHelper.checkInactive() && logicBlk.Length != 4)
                 {
                     throw new ProfileConstandException("logicBlk.Length");
@@ -1610,12 +1609,12 @@ namespace DixonProfileModule.ProfileDixon.Speed
             Standstilltime = 10;
             Transmissionratio = 1;
             Offstracking = false;
-            Prefrotdirection = WorkmodeSelect.WORKMODE_DEFAULT;
-            Resrotdirection = ResetRotationLevelSelect.HIGH_LEVEL;
+            Prefrotdirection = WorkmodeSelect.NORMAL;
+            Resrotdirection = ResetRotationLevelSelect.HIGH;
             Pulseoutactiv = true;
             ActivateAdvancedSynchronization = true;
-            Pulseoutfunction = ImpulseOutputSelect.IMPULSE_NXPERR;
-            Pulseoutinvers = WorkmodeSelect.WORKMODE_DEFAULT;
+            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
+            Pulseoutinvers = WorkmodeSelect.NORMAL;
             MinRangeSpeed = 0;
             MaxRangeSpeed = 20000;
             MinRangeAcc = -10000;
@@ -1639,12 +1638,12 @@ namespace DixonProfileModule.ProfileDixon.Speed
             PropertyHelper.ForcePropertyChange(x => Accdampingtime = x, 0.1);
             PropertyHelper.ForcePropertyChange(x => Standstilltime = x, (ushort)10);
             PropertyHelper.ForcePropertyChange(x => Transmissionratio = x, 1);
-            Prefrotdirection = WorkmodeSelect.WORKMODE_DEFAULT;
-            Resrotdirection = ResetRotationLevelSelect.HIGH_LEVEL;
+            Prefrotdirection = WorkmodeSelect.NORMAL;
+            Resrotdirection = ResetRotationLevelSelect.HIGH;
             Pulseoutactiv = true;
             ActivateAdvancedSynchronization = true;
-            Pulseoutfunction = ImpulseOutputSelect.IMPULSE_NXPERR;
-            Pulseoutinvers = WorkmodeSelect.WORKMODE_DEFAULT;
+            Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
+            Pulseoutinvers = WorkmodeSelect.NORMAL;
             PropertyHelper.ForcePropertyChange(x => MinRangeSpeed = x, 0);
             // The maximum display speed is reset to the current Maximumspeed, not to a constant.
             PropertyHelper.ForcePropertyChange(x => MaxRangeSpeed = x, Maximumspeed);
@@ -2051,7 +2050,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         /// </summary>
         private bool TriggerLimitActive
         {
-            get { return Inputmode == InputModeSelect.STATIC_INPUT && !ChannelOff; }
+            get { return Inputmode == InputModeSelect.STATIC && !ChannelOff; }
         }
 
         private bool SymmetryActive
@@ -2063,7 +2062,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             // Active when measure mode is fixed one tooth or glitch suppression is on. It is never
             // active while the channel is off or for redundant channel 2.
-            get { return (Measuremode == MeasureModeSelect.MEASURE_FIXED_ONE_TEETH) || Glitchsuppression ? (!ChannelOff ? !IsRedundantChannel2 : false) : false; }
+            get { return (Measuremode == MeasureModeSelect.ONCE_PER_ROTATION) || Glitchsuppression ? (!ChannelOff ? !IsRedundantChannel2 : false) : false; }
         }
 
         protected bool CustomSettingsActive
@@ -2366,7 +2365,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             double c2 = calc2(c1);
             // Static input allows an effective frequency up to 20000. Dynamic input allows up to
             // 40000.
-            if (Inputmode == InputModeSelect.STATIC_INPUT && c2 > 20000)
+            if (Inputmode == InputModeSelect.STATIC && c2 > 20000)
             {
                 cr = new CheckResult();
                 cr.Message = string.Format(PropertyHelper.GetLocalizedString("lblSymmetryTooLowC2Static", "DixonProfileModule"));
@@ -2376,7 +2375,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             }
 
             //Check symmetry for min sample frequency of 20kHz
-            if (Inputmode == InputModeSelect.DYNAMIC_INPUT && c2 > 40000)
+            if (Inputmode == InputModeSelect.DYNAMIC && c2 > 40000)
             {
                 cr = new CheckResult();
                 cr.Message = string.Format(PropertyHelper.GetLocalizedString("lblSymmetryTooLowC2Dynamic", "DixonProfileModule"), calcSymmetry(c1));
@@ -2438,7 +2437,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             // Advanced synchronization conflicts with the one-pulse-per-revolution output when
             // there is more than one tooth.
-            if (ActivateAdvancedSynchronization && Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.IMPULSE_ONXPERR)
+            if (ActivateAdvancedSynchronization && Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)
             {
                 cr = new CheckResult();
                 cr.Message = PropertyHelper.GetLocalizedString("msgSyncPulseConfilict1", "DixonProfileModule");
@@ -2455,7 +2454,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             CheckResult cr = null;
 
-            if (ActivateAdvancedSynchronization && Pulseoutinvers == WorkmodeSelect.WORKMODE_REVERSED)
+            if (ActivateAdvancedSynchronization && Pulseoutinvers == WorkmodeSelect.INVERSE)
             {
                 string name = PropertyHelper.GetDisplayName(() => ActivateAdvancedSynchronization, "DixonProfileModule");
                 string name2 = PropertyHelper.GetDisplayName(() => Pulseoutinvers, "DixonProfileModule");

@@ -6,7 +6,6 @@ using DixonProfileModule.Interfaces;
 using DixonProfileModule.Common;
 using CommonUIInterfaces.I18n;
 using WendyBaseInterface.WendyProfile;
-using WendyProfileModule.ViewModels;
 using WendyProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.Speed

@@ -1,7 +1,6 @@
 using CommonDeviceInterface.Profile;
 using WendyProfilModule.Groups;
 using WendyProfileModule.Common;
-using WendyProfileModule.ViewModels;
 using System.Collections.Generic;
 using DravaRia.AtgCommunication;
 
@@ -38,7 +37,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             // Uses channel value 100 to match the redundant profile's GetChannelEnumValue and
             // group type 12. The patterns select the Delta and Delta_O settings.
-            WendyDavConfigGroup configGroup = new WendyDavConfigGroup(this, "^Delta$", "^Delta_O$", "DixonProfileModule", DisplayNameId, OverviewColumn.FirstColumn, (ChannelEnum)100, (GroupType)12);
+            WendyDavConfigGroup configGroup = new WendyDavConfigGroup(this, "^Delta$", "^Delta_O$", "DixonProfileModule", DisplayNameId, OverviewColumn.Processing, (ChannelEnum)100, (GroupType)12);
             _configGroups.Add(configGroup);
         }
 

@@ -19,7 +19,6 @@ using WendyProfilModule.Groups;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using GenericUIModule.WidgetDescription;
-using ValidatorAttribute = CommonDAVFramework.Attributes.ValidatorAttribute;
 
 namespace DixonProfileModule.ProfileDixon.Speed
 {
@@ -111,8 +110,8 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             this._configGroups = new List<ProfileConfigGroup>();
             var cgSpeed = new WendyDavConfigGroup(this, "^Delta$", "^Delta_O$",
-                "DixonProfileModule", this.DisplayNameId, OverviewColumn.Column1,
-                (ChannelEnum)this.feederMeasurement.ChannelNo, GroupType.ProfileConfigGroup);
+                "DixonProfileModule", this.DisplayNameId, OverviewColumn.Processing,
+                (ChannelEnum)this.feederMeasurement.ChannelNo, GroupType.Measuring);
             this._configGroups.Add(cgSpeed);
         }
 
@@ -334,7 +333,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             BsonDocument metaData = ProfileHelper.GetStatusMetaData(configContainer);
 
             DeltaValueDetectionBlock deltaValueDetectionBlock =
-                configContainer.GetBlock<DeltaValueDetectionBlock>((byte)BlockType.DeltaValueDetection, this.feederMeasurement.ChannelNo);
+                configContainer.GetBlock<DeltaValueDetectionBlock>(BlockAddress.COMPONENT_DELTA_DETECTION_BLOCK, this.feederMeasurement.ChannelNo);
 
             // The device stores speeds scaled by 1000, so 3200 rpm is written as 3200000;
             // ReadFromContainer divides by the same factor, and any fraction below 1 rpm read from
@@ -354,15 +353,15 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             // Channel 1 uses DeltaRPMExceeded1 and every other channel number uses
             // DeltaRPMExceeded2.
-            var EventId = (ushort)(this.feederMeasurement.ChannelNo == 1 ? EventID.DeltaRPMExceeded1 : EventID.DeltaRPMExceeded2);
+            var EventId = (ushort)(this.feederMeasurement.ChannelNo == 1 ? EventIdHelper.SPEED_DELTA_RPM_CH1 : EventIdHelper.SPEED_DELTA_RPM_CH2);
             configContainer
-                .GetBlock<DataCaptureEvt>((byte)BlockType.DataCaptureEvt, 1)
+                .GetBlock<DataCaptureEvt>(BlockAddress.COMPONENT_EVENT_MGR, 1)
                 .Datasource[EventIdHelper.GetIDEventIndex(EventId)] =
                 deltaValueDetectionBlock.Address.GetValueAddr(1);
 
             //Write State evt DataSource
             BlockAddress systemStatusExtBlockAddress =
-                new BlockAddress((byte)BlockType.SystemStatusExt, 1, 0);
+                new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
             BlockDataSource statusDS =
                 BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(
                     systemStatusExtBlockAddress,
@@ -412,10 +411,10 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, widgetPath
                 , 2
-                , GuiWidgetOrder.UseGroupOrder, "lblDeltaRPMTriggerValues");
+                , GuiWidgetOrder.DELTA_RPM_VALUES, "lblDeltaRPMTriggerValues");
 
             BlockDataSource deltaRpmTriggerMax = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(
-                new BlockAddress((byte)BlockType.StatusDataSpeedExt, this.feederMeasurement.ChannelNo, 0),
+                new BlockAddress(BlockAddress.COMPONENT_SPEEDSTATUSDATA, this.feederMeasurement.ChannelNo, 0),
                 (s) => s._DeltaRPMTriggerMax);
             metaData.SetElement(
                 widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT",
@@ -434,7 +433,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // This source reads the lower delta trigger value, not a jam value; it fills the
             // second field of the widget.
             BlockDataSource jamTriggerMin = BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(
-                new BlockAddress((byte)BlockType.StatusDataSpeedExt, this.feederMeasurement.ChannelNo, 0),
+                new BlockAddress(BlockAddress.COMPONENT_SPEEDSTATUSDATA, this.feederMeasurement.ChannelNo, 0),
                 (s) => s._DeltaRPMTriggerMin);
             metaData.SetElement(
                 widgetPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("2") + ".TT",
@@ -471,7 +470,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         public void ReadFromContainer(AtgContainer configContainer)
         {
             DeltaValueDetectionBlock deltaValueDetectionBlock =
-                configContainer.GetBlock<DeltaValueDetectionBlock>((byte)BlockType.DeltaValueDetection, this.feederMeasurement.ChannelNo);
+                configContainer.GetBlock<DeltaValueDetectionBlock>(BlockAddress.COMPONENT_DELTA_DETECTION_BLOCK, this.feederMeasurement.ChannelNo);
 
             if (deltaValueDetectionBlock == null)
             {

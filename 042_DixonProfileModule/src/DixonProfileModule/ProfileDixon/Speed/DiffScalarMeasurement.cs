@@ -4,14 +4,12 @@ using System.ComponentModel;
 using System.Linq;
 using CommonDeviceInterface.Profile;
 using CommonUIInterfaces.I18n;
-using DixonBaseInterface.FlashProfile;
 using PelraVia.GeneratedCode;
 using Prism.Mvvm;
 using CommonServiceLocator;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
-using DravaRia.StringID;
 using BsonParser;
 
 namespace DixonProfileModule.ProfileDixon.Speed
@@ -58,7 +56,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             this.feederMeasurement1 = feeder1;
             this.feederMeasurement2 = feeder2;
-            MeasureChannel = ChannelEnum.SPEED_DIFF;
+            MeasureChannel = ChannelEnum.ChannelComb;
             InitBlockAddresses();
             // The empty property name subscribes to every change, so ViewModel_PropertyChanged
             // filters by name itself.
@@ -68,7 +66,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // Diff Speed is displayed in per 1000 RPM -- see rhe scale value of 0.001
             diffspeed = new NumericScalarSource("Ch 1/2", "DixonProfileModule", "lblCh1Ch2")
             {
-                Id = (ushort)AtgProfile.SpeedDiff,
+                Id = 9,
                 Source = _ba_diffspeed,
                 RangeMin = 0,
                 RangeMax = float.MaxValue,
@@ -153,18 +151,18 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             _ba_diffspeed = new BlockAddress(0x3, 1, 3);
             
-            _ba_StatusManager = new BlockAddress((byte)BlockType.BLOCK_TYPE_STATUS_MANAGER, 1, 0);
+            _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 0);
             
-            _ba_SystemState = new BlockAddress((byte)BlockType.BLOCK_TYPE_SYSTEM_STATUS, 1, 0);
+            _ba_SystemState = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
             
             // Not-OK entries sit 16 above the matching OK entry in the status manager block.
-            _ba_StatusManager_NokValue = new BlockAddress((byte)BlockType.BLOCK_TYPE_STATUS_MANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + 16));
-            _ba_StatusManager_OkValue = new BlockAddress((byte)BlockType.BLOCK_TYPE_STATUS_MANAGER, 1, AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2);
+            _ba_StatusManager_NokValue = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + 16));
+            _ba_StatusManager_OkValue = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2);
            
             // The delayed entries are shifted by IDX_STATUS_DELAYED_CH_OFFSET, and the delayed
             // not-OK entry is then a further 16 above.
-            _ba_StatusManager_DelayedNokValue = new BlockAddress((byte)BlockType.BLOCK_TYPE_STATUS_MANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET + 16));
-            _ba_StatusManager_DelayedOkValue = new BlockAddress((byte)BlockType.BLOCK_TYPE_STATUS_MANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET));
+            _ba_StatusManager_DelayedNokValue = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET + 16));
+            _ba_StatusManager_DelayedOkValue = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(AbstractMonitorSpeedProfile.IDX_STATUS_DIFF_CH1_CH2 + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET));
             
             // The mask is built from the feeders' bypass settings as they are at construction.
             // WriteToContainer rebuilds this source so later bypass changes are picked up.

@@ -1,7 +1,5 @@
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.Profile.BlockFunctions;
 using DixonProfileModule.ProfileDixon.Speed.Functions;
-using DixonProfileModule.Profile.BlockFunctions.Functions;
 
 namespace DixonProfileModule.ProfileDixon.Speed
 {
@@ -13,7 +11,6 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
     using CommonDAVFramework.Attributes;
 
-    using FenbeRio.ProfileDixon.Speed;
 
     /// <summary>
     /// The dixon speed digital in view model.
@@ -54,26 +51,26 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // every later address.
             byte ctr = 1;
 
-            _ba_FunctionAuthend = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionBypass = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetMaxSpeed1 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetMaxSpeed2 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetRotationalDirection = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionTestValue1Active = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionTestValue2Active = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionTestValue1Deactive = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionTestValue2Deactive = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetLatch1 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetLatch2 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetLatch4 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetLatch5 = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_FunctionResetLatchAll = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_SnapShot = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_EvtTrigger = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
+            _ba_FunctionAuthend = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionBypass = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetMaxSpeed1 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetMaxSpeed2 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetRotationalDirection = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionTestValue1Active = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionTestValue2Active = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionTestValue1Deactive = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionTestValue2Deactive = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetLatch1 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetLatch2 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetLatch4 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetLatch5 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_FunctionResetLatchAll = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_SnapShot = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_EvtTrigger = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
             // External blocking takes the last two indices, 17 for channel 1 and 18 for channel 2,
             // after the sixteen functions above.
-            _ba_ExternBlockingCh1Fct = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
-            _ba_ExternBlockingCh2Fct = new BlockAddress(ProfileBlocks.FctDout, ctr++, 1);
+            _ba_ExternBlockingCh1Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
+            _ba_ExternBlockingCh2Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, ctr++, 1);
 
             // The off function uses an all-zero address rather than a slot in the FctDout block.
             _ba_FunctionOff = new BlockAddress(0, 0, 0);
@@ -102,7 +99,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             // The label key, the number 21 and the flag are passed to the function property as
             // given; channel 2 uses 22.
-            ExternBlockingFctCh1 = new DixonMonitorFunctionProperty(FunctionId.ExternBlockingCh1, _ba_ExternBlockingCh1Fct, nameof(DixonProfileModule), "lblBypassCh1", 21, true);
+            ExternBlockingFctCh1 = new DixonMonitorFunctionProperty(FunctionId.BYPASS_CH1, _ba_ExternBlockingCh1Fct, nameof(DixonProfileModule), "lblBypassCh1", 21, true);
             // A weak event handler, so the view model does not keep the function property alive;
             // an empty property name subscribes to every property change.
             System.ComponentModel.PropertyChangedEventManager.AddHandler(ExternBlockingFctCh1, _bypass_PropertyChanged, System.String.Empty);
@@ -112,7 +109,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // find the channel 1 blocking function.
             ProfileFunctions.Ba_ExternBlockingFctCh1 = _ba_ExternBlockingCh1Fct;
 
-            ExternBlockingFctCh2 = new DixonMonitorFunctionProperty(FunctionId.ExternBlockingCh2, _ba_ExternBlockingCh2Fct, nameof(DixonProfileModule), "lblBypassCh2", 22, true);
+            ExternBlockingFctCh2 = new DixonMonitorFunctionProperty(FunctionId.BYPASS_CH2, _ba_ExternBlockingCh2Fct, nameof(DixonProfileModule), "lblBypassCh2", 22, true);
             System.ComponentModel.PropertyChangedEventManager.AddHandler(ExternBlockingFctCh2, _bypass_PropertyChanged, System.String.Empty);
             allFunctions.Add(ExternBlockingFctCh2);
 

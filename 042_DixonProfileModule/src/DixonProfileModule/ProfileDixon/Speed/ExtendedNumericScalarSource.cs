@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using WendyProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
-using DravaRia.StringID;
 using BsonParser;
 using System.ComponentModel;
 

@@ -5,7 +5,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
     using CommonDAVFramework.Helper;
 
     using CommonDeviceInterface.ComponentsDatabase;
-    using DixonProfileModule.ProfileDixon.Speed.Functions;
+    using global::DixonProfileModule.ProfileDixon.Speed.Functions;
 
     using WendyProfileModule.Interfaces;
 
@@ -77,7 +77,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     // A new result replaces any base result, so only the gap-voltage message is
                     // reported.
                     result = new CheckResult();
-                    result.Message = PropertyHelper.GetLocalizedString("lblGapVoltageEddyCurrentOnly", ModuleName);
+                    result.Message = PropertyHelper.GetLocalizedString("lblGapVoltageEddyCurrentOnly", DixonProfileModule.ModuleKey);
                     result.PropertyInfos.Add(PropertyHelper.GetProperty(() => this.SelectedDataSource));
                 }
             }

@@ -237,13 +237,13 @@ namespace DixonProfileModule.ProfileDixon.Speed {
         {
             if(chNo == 1 )
             {
-                return ChannelEnum.CHANNEL1;
+                return ChannelEnum.Channel1;
             }
             else if( chNo == 2 )
             {
-                return ChannelEnum.CHANNEL2;
+                return ChannelEnum.Channel2;
             }
-            return ChannelEnum.UNKNOWN_CHANNEL;
+            return ChannelEnum.NoChannel;
         }
 
         #endregion AbstractSpeedProfile

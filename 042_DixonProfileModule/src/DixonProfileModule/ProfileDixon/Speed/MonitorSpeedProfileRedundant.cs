@@ -220,10 +220,10 @@ namespace DixonProfileModule.ProfileDixon.Speed
         /// </summary>
         protected override void WriteTestValueEvents(BsonDocument bson)
         {
-            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.Local, LogEvent.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED);
-            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.Local, LogEvent.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT);
-            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.Local, LogEvent.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED);
-            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.Local, LogEvent.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT);
+            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.ChannelCombined, LogEvent.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED);
+            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.ChannelCombined, LogEvent.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT);
+            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.ChannelCombined, LogEvent.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED);
+            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.ChannelCombined, LogEvent.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT);
 
         }
 

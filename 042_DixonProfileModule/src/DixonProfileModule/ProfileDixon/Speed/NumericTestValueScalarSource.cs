@@ -2,7 +2,6 @@ using PelraVia.GeneratedCode;
 using System;
 using WendyProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
-using DravaRia.StringID;
 using BsonParser;
 using System.ComponentModel;
 

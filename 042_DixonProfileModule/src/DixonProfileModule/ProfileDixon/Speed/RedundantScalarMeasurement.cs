@@ -4,8 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Linq.Expressions;
 
-using DravaRia.I18n;
-using DravaRia.AtgSystem;
 using DravaRia.AtgCommunication;
 
 using Prism.Mvvm;
@@ -30,7 +28,6 @@ using DixonProfileModule.ProfileDixon.Speed.Functions;
 using DixonProfileModule.Common;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
-using DravaRia.AtgAdministration;
 
 namespace DixonProfileModule.ProfileDixon.Speed
 {
@@ -102,7 +99,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             measurement2 = _measurement2;
             measurement2.IsNotRedundant = false;
             measurement2.ChannelOff = false;
-            MeasureChannel = ChannelEnum.CH0;
+            MeasureChannel = ChannelEnum.ChannelComb;
             displayNameId = "lblRedundancy";
 
             // Only the first channel is watched; its settings are pushed to the second, so the
@@ -483,7 +480,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                                     status_meta_data,
                                     meta_data_status_values_path,
                                     uidWidgetOrder++,
-                                    GuiWidgetOrder.StatusValues,
+                                    GuiWidgetOrder.STATUS_VALUES,
                                     "lblStatusValues");
 
             uidWidgetOrderString = uidWidgetOrder++.ToString(); //Speed with name Speed

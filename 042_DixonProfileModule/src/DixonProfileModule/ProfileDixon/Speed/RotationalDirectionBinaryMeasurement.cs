@@ -8,7 +8,6 @@ using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using DixonProfileModule.ProfileDixon.Speed;
-using DixonProfileModule.ProfileDixon.Speed.Measurements;
 using Prism.Mvvm;
 using WendyProfileModule.Interfaces;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using CommonDeviceInterface.Profile;
 using DixonProfileModule.ProfileDixon.Speed.Functions;
-using WendyProfileModule.Helper;
 using WendyProfileModule.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.Speed
@@ -44,11 +43,11 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // switched off; a null source is not reported.
             if (SelectedFeeder is SpeedMeasurementViewModel measurement && measurement.ChannelOff && SelectedSource != null && !(SelectedSource is OffScalarSource))
             {
-                PropertyHelper.GetDisplayName(() => SelectedSource, ModuleName);
+                PropertyHelper.GetDisplayName(() => SelectedSource, DixonProfileModule.ModuleKey);
                 result = new CheckResult()
                 {
                     Level = CheckLevel.Error,
-                    Message = string.Format(PropertyHelper.GetLocalizedString("lblDataSourceOff", DixonProfileModule.ModuleName),
+                    Message = string.Format(PropertyHelper.GetLocalizedString("lblDataSourceOff", DixonProfileModule.ModuleKey),
                         CurrentOutNumber)
                 };
                 result.PropertyInfos.Add(PropertyHelper.GetProperty(() => SelectedSource));

@@ -7,27 +7,18 @@ using System.Reflection;
 using System.Windows;
 using PelraVia.GeneratedCode;
 using BsonParser;
-using BsonParser.Json;
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Attributes;
-using CommonDevice.Profiles;
 using CommonDeviceInterface.Profile;
 using CommonUIInterfaces.I18n;
-using FenbeRio.Interfaces;
-using FenbeRio.Messages;
 using DixonProfileModule.Common;
-using DixonProfileModule.Common.Hierarchie;
-using DixonProfileModule.ProfileDixon.Interfaces.SwitchProfiles;
-using DixonProfileModule.ProfileDixon.OPCData;
-using DixonProfileModule.ProfileDixon.VIProfile;
+using CommonProfileModule.Profile.OPCData;
 using CommonServiceLocator;
 using WendyProfileModule;
 using WendyProfileModule.Common;
-using WendyProfileModule.IpcMessage;
-using WendyProfileModule.MonitoringProfile;
 using DixonProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;
-using FenbeRio.Monitoring;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
 
 namespace DixonProfileModule.ProfileDixon.Speed
 {
@@ -353,7 +344,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             // Bypass defaults to DI2 and cannot start as OFF. Its address is also published as the
             // external blocking function.
-            Bypass = new DixonMonitorFunctionProperty(FunctionId.ConstantValueForFilterSignals,
+            Bypass = new DixonMonitorFunctionProperty(FunctionId.BYPASS,
                 _ba_FunctionBypass, "DixonProfileModule", "lblBypass", 20, true) { UseDin2 = true, UseOff = false };
             // A weak event manager registration is used, so this handler does not keep the Bypass
             // object alive. An empty property name subscribes to all property changes.
@@ -388,53 +379,53 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             #region Common settings
 
-            Identify = new DixonMonitorFunctionProperty(FunctionId.Authend,
+            Identify = new DixonMonitorFunctionProperty(FunctionId.AUTHEND,
                 _ba_FunctionAuthend, "DixonProfileModule", "lblIdentify", 10);
-            ResetMaxSpeed1 = new DixonMonitorFunctionProperty(FunctionId.RefreshMinMax,
+            ResetMaxSpeed1 = new DixonMonitorFunctionProperty(FunctionId.RESET_MAX_MEASUREMENT1,
                 _ba_FunctionResetMaxSpeed1, "DixonProfileModule", "lblResetminmaxvaluesmeasurement1", 30);
-            ResetMaxSpeed2 = new DixonMonitorFunctionProperty(FunctionId.RefreshMinMax2,
+            ResetMaxSpeed2 = new DixonMonitorFunctionProperty(FunctionId.RESET_MAX_MEASUREMENT2,
                 _ba_FunctionResetMaxSpeed2, "DixonProfileModule", "lblResetminmaxvaluesmeasurement2", 31);
             // ResetRotationalDirection defaults to DI5.
-            ResetRotationalDirection = new DixonMonitorFunctionProperty(FunctionId.RefreshRevDir,
+            ResetRotationalDirection = new DixonMonitorFunctionProperty(FunctionId.RESET_ROTATION_DIRECTION,
                 _ba_FunctionResetRotationalDirection, "DixonProfileModule", "lblResetrotationdirectionBtn", 32)
             { UseDin5 = true, UseOff = false };
 
             // TestValue1Active defaults to DI4. Its label depends on IsRedundant at creation time.
-            TestValue1Active = new DixonMonitorFunctionProperty(FunctionId.AddFailureMode,
+            TestValue1Active = new DixonMonitorFunctionProperty(FunctionId.TESTVALUE1_ACTIVE,
                 _ba_FunctionTestValue1Active, "DixonProfileModule", ActivateTestValueLabel, 33)
             { UseDin4 = true, UseOff = false };
             // TestValue2Active defaults to DI1.
-            TestValue2Active = new DixonMonitorFunctionProperty(FunctionId.AddFailureModeEx,
+            TestValue2Active = new DixonMonitorFunctionProperty(FunctionId.TESTVALUE2_ACTIVE,
                 _ba_FunctionTestValue2Active, "DixonProfileModule", "lblActivatetestvalue2", 34)
             { UseDin1 = true, UseOff = false };
             // This function and the other functions marked AddToDigitalIn = false are still added
             // to the list below. They are only left out of the report items.
-            TestValue1Deactive = new DixonMonitorFunctionProperty(FunctionId.RemoveFailureModeActive,
+            TestValue1Deactive = new DixonMonitorFunctionProperty(FunctionId.TESTVALUE1_DEACTIVE,
                 _ba_FunctionTestValue1Deactive, "DixonProfileModule", DeactivateTestValueLabel) { AddToDigitalIn = false };
-            TestValue2Deactive = new DixonMonitorFunctionProperty(FunctionId.RemoveFailureModeSpare,
+            TestValue2Deactive = new DixonMonitorFunctionProperty(FunctionId.TESTVALUE2_DEACTIVE,
                 _ba_FunctionTestValue2Deactive, "DixonProfileModule", "lblDeactivatetestvalue2") { AddToDigitalIn = false };
 
 
             // The latch resets all default to DI3 together.
-            ResetLatchOut1 = new DixonMonitorFunctionProperty(FunctionId.ResetTestOutput,
+            ResetLatchOut1 = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1,
                 _ba_FunctionResetLatch1, "DixonProfileModule", "lblResetlatchout1", 51)
             { UseDin3 = true, UseOff = false };
-            ResetLatchOut2 = new DixonMonitorFunctionProperty(FunctionId.ResetTestOutput2,
+            ResetLatchOut2 = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2,
                 _ba_FunctionResetLatch2, "DixonProfileModule", "lblResetlatchout2", 52)
             { UseDin3 = true, UseOff = false };
-            ResetLatchOut4 = new DixonMonitorFunctionProperty(FunctionId.ResetTestOutput4,
+            ResetLatchOut4 = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT4,
                 _ba_FunctionResetLatch4, "DixonProfileModule", "lblResetlatchout4", 54)
             { UseDin3 = true, UseOff = false };
-            ResetLatchOut5 = new DixonMonitorFunctionProperty(FunctionId.ResetTestOutput5,
+            ResetLatchOut5 = new DixonMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT5,
                 _ba_FunctionResetLatch5, "DixonProfileModule", "lblResetlatchout5", 55)
             { UseDin3 = true, UseOff = false };
-            ResetLatchAll = new DixonMonitorFunctionProperty(FunctionId.ResetTestOutputAll,
+            ResetLatchAll = new DixonMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL,
                 _ba_FunctionResetLatchAll, "DixonProfileModule", "lblResetlatchall") { AddToDigitalIn = false };
-            SnapShot = new DixonMonitorFunctionProperty(FunctionId.SnapShot,
+            SnapShot = new DixonMonitorFunctionProperty(FunctionId.GET_SNAPSHOT,
                 _ba_SnapShot, "DixonProfileModule", "lblSnapShot") { AddToDigitalIn = false };
             // The event trigger carries its own change handler, which keeps OFF and the inputs
             // exclusive.
-            _evtTrigger = new FunctionPropertyTrigger(FunctionId.EventTrigger,
+            _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER,
                 _ba_EvtTrigger, "DixonProfileModule", "lblDigitalinaseventtrigger", 100);
             _evtTrigger.PropertyChanged += _evtTrigger_PropertyChanged;
 
@@ -540,9 +531,9 @@ namespace DixonProfileModule.ProfileDixon.Speed
             DixonMonitorFunctionProperty fct2 = fct;
             // Only these three function ids take the simulation path. The others map straight from
             // the UseDin flags to a digital input address.
-            if (fct.FunctionId == FunctionId.ConstantValueForFilterSignals
-                || fct.FunctionId == FunctionId.SetSensorsPhysUnitType
-                || fct.FunctionId == FunctionId.SetSensorsPhysUnitType2)
+            if (fct.FunctionId == FunctionId.BYPASS
+                || fct.FunctionId == FunctionId.BYPASS_CH1
+                || fct.FunctionId == FunctionId.BYPASS_CH2)
             {
                 try
                 {
@@ -551,7 +542,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     if (fct2.UseDin1)
                     {
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalIn, 1, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Ch_1;
                         fct2.SimItem.InputChannelNames = new List<string> { "DI 1" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -559,7 +550,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     else if (fct2.UseDin2)
                     {
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalIn, 2, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Ch_2;
                         fct2.SimItem.InputChannelNames = new List<string> { "DI 2" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -567,7 +558,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     else if (fct2.UseDin3)
                     {
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalIn, 3, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 3, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Ch_3;
                         fct2.SimItem.InputChannelNames = new List<string> { "DI 3" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -575,7 +566,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     else if (fct2.UseDin4)
                     {
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalIn, 4, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 4, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Ch_4;
                         fct2.SimItem.InputChannelNames = new List<string> { "DI 4" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -583,7 +574,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     else if (fct2.UseDin5)
                     {
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalIn, 5, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 5, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Ch_5;
                         fct2.SimItem.InputChannelNames = new List<string> { "DI 5" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -593,7 +584,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                         // The Modbus/OPC UA source uses the simulation item's own channel as its
                         // index, cast to a byte.
                         fct2.SimItem.MySimulatioBlock.Datasource = new DravaRia.AtgCommunication.BlockAddress(
-                            BlockIds.BlockId_DigitalInOpcUa, (byte)fct2.SimItem.Channel, 1);
+                            DravaRia.AtgCommunication.BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)fct2.SimItem.Channel, 1);
                         fct2.SimItem.InputChannelType = SimChannelType.Di_Modbus;
                         fct2.SimItem.InputChannelNames = new List<string> { "Modbus/OPC UA" };
                         fct2.SimItem.Evaluation = fct.DisplayNameId;
@@ -623,23 +614,23 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 {
                     if (fct2.UseDin1)
                     {
-                        return new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 1, 1);
+                        return new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
                     }
                     if (fct2.UseDin2)
                     {
-                        return new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 2, 1);
+                        return new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
                     }
                     if (fct2.UseDin3)
                     {
-                        return new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 3, 1);
+                        return new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 3, 1);
                     }
                     if (fct2.UseDin4)
                     {
-                        return new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 4, 1);
+                        return new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 4, 1);
                     }
                     if (fct2.UseDin5)
                     {
-                        return new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 5, 1);
+                        return new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 5, 1);
                     }
                 }
             }
@@ -662,13 +653,13 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 fctMonitor.UseDin5 = false;
                 fctMonitor.UseOff = false;
 
-                if (fct.FunctionId == FunctionId.ConstantValueForFilterSignals
-                    || fct.FunctionId == FunctionId.SetSensorsPhysUnitType
-                    || fct.FunctionId == FunctionId.SetSensorsPhysUnitType2)
+                if (fct.FunctionId == FunctionId.BYPASS
+                    || fct.FunctionId == FunctionId.BYPASS_CH1
+                    || fct.FunctionId == FunctionId.BYPASS_CH2)
                 {
                     // An OPC UA data source whose index maps to channel 0 is read back as OFF. Any
                     // other channel is read back as Modbus.
-                    if (fctMonitor.SimItem != null && fctMonitor.SimItem.MySimulatioBlock.Datasource.Component == BlockIds.BlockId_DigitalInOpcUa)
+                    if (fctMonitor.SimItem != null && fctMonitor.SimItem.MySimulatioBlock.Datasource.Component == DravaRia.AtgCommunication.BlockAddress.COMPONENT_SOFTWARE_INPUT)
                     {
                         if ((ushort)SimChannelConverter.GetChannelFromIndex(fctMonitor.SimItem.MySimulatioBlock.Datasource.Index) == 0)
                         {
@@ -711,7 +702,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 {
                     // Only a digital input block with index 1 to 5 selects an input. Any other
                     // block or index is read back as OFF.
-                    if (addr.Component == BlockIds.BlockId_DigitalIn)
+                    if (addr.Component == DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT)
                     {
                         switch (addr.Index)
                         {
@@ -756,7 +747,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             foreach (DixonMonitorFunctionProperty f in allAvailableFunctions.OfType<DixonMonitorFunctionProperty>().Where(x => x.SimulatedFunction).ToList())
             {
                 SoftwareSwitch switchChannel = configContainer.GetBlock<SoftwareSwitch>(new DravaRia.AtgCommunication.BlockAddress(
-                                BlockIds.BlockId_DigitalInSoftwareBasedSys, f.SimItem.Index, 0));
+                                DravaRia.AtgCommunication.BlockAddress.COMPONENT_SOFTWARE_SWITCH, f.SimItem.Index, 0));
                 f.SimItem.MySimulatioBlock = switchChannel;
             }
         }
@@ -775,7 +766,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     // This writes back to the same software switch block that
                     // ReadSimulationFromContainer attached, and copies only the data source.
                     SoftwareSwitch swChannel = configContainer.GetBlock<SoftwareSwitch>(new DravaRia.AtgCommunication.BlockAddress(
-                        BlockIds.BlockId_DigitalInSoftwareBasedSys, f.SimItem.Index, 0));
+                        DravaRia.AtgCommunication.BlockAddress.COMPONENT_SOFTWARE_SWITCH, f.SimItem.Index, 0));
                     swChannel.Datasource = f.SimItem.MySimulatioBlock.Datasource;
                 }
 
@@ -819,8 +810,8 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // methods must change together.
             for (byte indexDi = 1; indexDi <= 5; indexDi++)
             {
-                DigitalIn diChannel = configContainer.GetBlock<DigitalIn>(new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn,                    indexDi, 0));
-                diChannel.Pintype = PinType.DigitalIoStd;
+                DigitalIn diChannel = configContainer.GetBlock<DigitalIn>(new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT,                    indexDi, 0));
+                diChannel.Pintype = PinType.INPUT;
                 diChannel.Polarity = true;
                 diChannel.Debouncetimems = DebounceTimeMs;
             }
@@ -840,39 +831,39 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 if (!fct.UseOff)
                 {
                     BsonDocument controlDocument = ProfileHelper.GetStatusMetaData(configContainer);
-                    DataCaptureEvt evt = configContainer.GetBlock<DataCaptureEvt>(BlockIds.BlockId_DataCaptureEvt,                        1);
+                    DataCaptureEvt evt = configContainer.GetBlock<DataCaptureEvt>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_EVENT_MGR,                        1);
                     // Each selected input adds its event to the status metadata and points the
                     // matching event data source slot at that input. Several inputs can be active
                     // at once, unlike the other functions.
                     if (fct.UseDin1)
                     {
                         // DI1, Event 0
-                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 1, EventIdHelper.GetIDEventID(BlockIds.BlockId_EvtDigitalIn1));
-                        evt.Datasource[EventIdHelper.GetIDEventIndex(BlockIds.BlockId_EvtDigitalIn1)] = new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 1, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 1, EventIdHelper.GetIDEventID(EventIdHelper.DIGITAL_IN_1));
+                        evt.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.DIGITAL_IN_1)] = new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
                     }
                     if (fct.UseDin2)
                     {
                         // DI2, Event 1
-                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 2, EventIdHelper.GetIDEventID(BlockIds.BlockId_EvtDigitalIn2));
-                        evt.Datasource[EventIdHelper.GetIDEventIndex(BlockIds.BlockId_EvtDigitalIn2)] = new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 2, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 2, EventIdHelper.GetIDEventID(EventIdHelper.DIGITAL_IN_2));
+                        evt.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.DIGITAL_IN_2)] = new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
                     }
                     if (fct.UseDin3)
                     {
                         // DI3, Event 2
-                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 3, EventIdHelper.GetIDEventID(BlockIds.BlockId_EvtDigitalIn3));
-                        evt.Datasource[EventIdHelper.GetIDEventIndex(BlockIds.BlockId_EvtDigitalIn3)] = new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 3, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 3, EventIdHelper.GetIDEventID(EventIdHelper.DIGITAL_IN_3));
+                        evt.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.DIGITAL_IN_3)] = new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 3, 1);
                     }
                     if (fct.UseDin4)
                     {
                         // DI4, Event 3
-                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 4, EventIdHelper.GetIDEventID(BlockIds.BlockId_EvtDigitalIn4));
-                        evt.Datasource[EventIdHelper.GetIDEventIndex(BlockIds.BlockId_EvtDigitalIn4)] = new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 4, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 4, EventIdHelper.GetIDEventID(EventIdHelper.DIGITAL_IN_4));
+                        evt.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.DIGITAL_IN_4)] = new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 4, 1);
                     }
                     if (fct.UseDin5)
                     {
                         // DI5, Event 4
-                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 5, EventIdHelper.GetIDEventID(BlockIds.BlockId_EvtDigitalIn5));
-                        evt.Datasource[EventIdHelper.GetIDEventIndex(BlockIds.BlockId_EvtDigitalIn5)] = new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn, 5, 1);
+                        HardwareState.AddEventTriggerToDigitalIn(controlDocument, "Data", 5, EventIdHelper.GetIDEventID(EventIdHelper.DIGITAL_IN_5));
+                        evt.Datasource[EventIdHelper.GetIDEventIndex(EventIdHelper.DIGITAL_IN_5)] = new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT, 5, 1);
                     }
                     ProfileHelper.SetStatusMetaData(configContainer, controlDocument);
                     // The base write for the trigger comes after the metadata is stored, and only
@@ -897,12 +888,12 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
             for (byte indexDi = 1; indexDi <= 5; indexDi++)
             {
-                DigitalIn diChannel = configContainer.GetBlock<DigitalIn>(new DravaRia.AtgCommunication.BlockAddress(BlockIds.BlockId_DigitalIn,                    indexDi, 0));
+                DigitalIn diChannel = configContainer.GetBlock<DigitalIn>(new DravaRia.AtgCommunication.BlockAddress(DravaRia.AtgCommunication.BlockAddress.COMPONENT_DIGITAL_INPUT,                    indexDi, 0));
 
                 // Any input whose fixed settings differ from those written by
                 // WriteDigitalInputsToContainer makes the whole read fail with
                 // ProfileConstandException.
-                if (diChannel.Pintype != PinType.DigitalIoStd)
+                if (diChannel.Pintype != PinType.INPUT)
                 {
                     throw new ProfileConstandException("DigitalIn.Pintype");
                 }
@@ -929,7 +920,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 {
                     // A function block that still holds NullOperation, or a command id of 0, is
                     // accepted as not yet written. Any other mismatch is rejected.
-                    if ((function.Funcid != fct.FunctionId) && (function.Funcid != FunctionId.NullOperation))
+                    if ((function.Funcid != fct.FunctionId) && (function.Funcid != FunctionId.OFF))
                     {
                         throw new ProfileConstandException("Function.Funcid");
                     }
@@ -939,14 +930,14 @@ namespace DixonProfileModule.ProfileDixon.Speed
                     }
                 }
 
-                DataCaptureEvt evt = configContainer.GetBlock<DataCaptureEvt>(BlockIds.BlockId_DataCaptureEvt,                    1);
+                DataCaptureEvt evt = configContainer.GetBlock<DataCaptureEvt>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_EVENT_MGR,                    1);
                 // The trigger's inputs are taken only from which event data source slots are set.
                 // The function block is used only for the checks above.
-                trigger.UseDin1 = CheckBlockAddress(evt, BlockIds.BlockId_EvtDigitalIn1);
-                trigger.UseDin2 = CheckBlockAddress(evt, BlockIds.BlockId_EvtDigitalIn2);
-                trigger.UseDin3 = CheckBlockAddress(evt, BlockIds.BlockId_EvtDigitalIn3);
-                trigger.UseDin4 = CheckBlockAddress(evt, BlockIds.BlockId_EvtDigitalIn4);
-                trigger.UseDin5 = CheckBlockAddress(evt, BlockIds.BlockId_EvtDigitalIn5);
+                trigger.UseDin1 = CheckBlockAddress(evt, EventIdHelper.DIGITAL_IN_1);
+                trigger.UseDin2 = CheckBlockAddress(evt, EventIdHelper.DIGITAL_IN_2);
+                trigger.UseDin3 = CheckBlockAddress(evt, EventIdHelper.DIGITAL_IN_3);
+                trigger.UseDin4 = CheckBlockAddress(evt, EventIdHelper.DIGITAL_IN_4);
+                trigger.UseDin5 = CheckBlockAddress(evt, EventIdHelper.DIGITAL_IN_5);
                 // OFF is derived: it is true exactly when no input was found.
                 trigger.UseOff = (!trigger.UseDin1 && !trigger.UseDin2 && !trigger.UseDin3 && !trigger.UseDin4 && !trigger.UseDin5);
             }

@@ -73,30 +73,30 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
                 // Every priority slot is cleared to pattern 0 and an empty source first, so no
                 // wiring left over from an earlier configuration stays active beside the new one.
-                led.Ledout[(int)LedPriority.LED_PRIORITY_LOW].Ledpattern = 0;
-                led.Ledout[(int)LedPriority.LED_PRIORITY_LOW].Datasource = new BlockAddress(0, 0, 0);
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Ledpattern = 0;
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Datasource = new BlockAddress(0, 0, 0);
 
-                led.Ledout[(int)LedPriority.LED_PRIORITY_MID].Ledpattern = 0;
-                led.Ledout[(int)LedPriority.LED_PRIORITY_MID].Datasource = new BlockAddress(0, 0, 0);
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Ledpattern = 0;
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Datasource = new BlockAddress(0, 0, 0);
 
-                led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Ledpattern = 0;
-                led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource = new BlockAddress(0, 0, 0);
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Ledpattern = 0;
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource = new BlockAddress(0, 0, 0);
                 // Only the high-priority slot is driven: it switches the LED on while the
                 // channel's "measurement not OK" source is set. CheckLed expects this exact layout
                 // when the device configuration is read back.
-                led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Ledpattern = ledState._LED_CHAN_ON;
+                led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Ledpattern = ledState._LED_CHAN_ON;
                 // With speed measurements, the LED follows the feeder whose ChannelNo matches (LED
                 // 3 to channel 1, LED 4 to channel 2). First throws if no feeder has that channel
                 // number.
                 if (feederMeasurements.Any(m => m is AbstractSpeedMeasurementViewModel))
                 {
-                    led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource = feederMeasurements.Select(m => (AbstractSpeedMeasurementViewModel)m).First(s => s.ChannelNo == channelNo).MeasurementNotOkSource;
+                    led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource = feederMeasurements.Select(m => (AbstractSpeedMeasurementViewModel)m).First(s => s.ChannelNo == channelNo).MeasurementNotOkSource;
                 }
                 else
                 {
                     // Without speed measurements, both LEDs fall back to the first feeder, so
                     // feederMeasurements must not be empty.
-                    led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource = feederMeasurements.First().MeasurementNotOkSource;
+                    led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource = feederMeasurements.First().MeasurementNotOkSource;
                 }
             }
         }
@@ -112,11 +112,11 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 AbstractSpeedMeasurementViewModel feeder = feederMeasurements.Select(m => (AbstractSpeedMeasurementViewModel)m).First(s => s.ChannelNo == 1);
                 // An LED counts as selected only when its high-priority source is that channel's
                 // not-OK source. Any other wiring reads back as false and skips CheckLed.
-                Led1 = led3.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource.Equals(feeder.MeasurementNotOkSource);
+                Led1 = led3.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource.Equals(feeder.MeasurementNotOkSource);
             }
             else
             {
-                Led1 = led3.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource.Equals(feederMeasurements.First().MeasurementNotOkSource);
+                Led1 = led3.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource.Equals(feederMeasurements.First().MeasurementNotOkSource);
             }
             // Fixed values are checked only for LEDs this object claims, so a foreign LED setup is
             // never rejected.
@@ -126,11 +126,11 @@ namespace DixonProfileModule.ProfileDixon.Speed
             if (feederMeasurements.Any(m => m is AbstractSpeedMeasurementViewModel))
             {
                 AbstractSpeedMeasurementViewModel feeder = feederMeasurements.Select(m => (AbstractSpeedMeasurementViewModel)m).First(s => s.ChannelNo == 2);
-                Led2 = led4.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource.Equals(feeder.MeasurementNotOkSource);
+                Led2 = led4.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource.Equals(feeder.MeasurementNotOkSource);
             }
             else
             {
-                Led2 = led4.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Datasource.Equals(feederMeasurements.First().MeasurementNotOkSource);
+                Led2 = led4.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Datasource.Equals(feederMeasurements.First().MeasurementNotOkSource);
             }
             if (Led2) CheckLed(led4, 2, basisInfo);
 
@@ -166,21 +166,21 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 // is enforced for it.
                 if (!channelOff)
                 {
-                    if (led.Ledout[(int)LedPriority.LED_PRIORITY_LOW].Ledpattern != ledState._LED_CHAN_OFF)
+                    if (led.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Ledpattern != ledState._LED_CHAN_OFF)
                         throw new ProfileConstandException("Led.Ledout[LED_PRIORITY_LOW].Ledpattern");
-                    if (led.Ledout[(int)LedPriority.LED_PRIORITY_LOW].Datasource != new BlockAddress(0, 0, 0))
+                    if (led.Ledout[(int)ProfileHelper.LED_PRIORITY_LOW].Datasource != new BlockAddress(0, 0, 0))
                         throw new ProfileConstandException("Led.Ledout[LED_PRIORITY_LOW].Datasource");
 
                     // Configurations whose profile version reads "0.0" skip the mid and high
                     // checks and are held only to the low-slot values.
                     if (basisInfo.GetValue<string>("Profile.Version") != "0.0")
                     {
-                        if (led.Ledout[(int)LedPriority.LED_PRIORITY_MID].Ledpattern != ledState._LED_CHAN_OFF)
+                        if (led.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Ledpattern != ledState._LED_CHAN_OFF)
                             throw new ProfileConstandException("Led.Ledout[LED_PRIORITY_MID].Ledpattern");
-                        if (led.Ledout[(int)LedPriority.LED_PRIORITY_MID].Datasource != new BlockAddress(0, 0, 0))
+                        if (led.Ledout[(int)ProfileHelper.LED_PRIORITY_MID].Datasource != new BlockAddress(0, 0, 0))
                             throw new ProfileConstandException("Led.Ledout[LED_PRIORITY_MID].Datasource");
 
-                        if (led.Ledout[(int)LedPriority.LED_PRIORITY_HIGH].Ledpattern != ledState._LED_CHAN_ON)
+                        if (led.Ledout[(int)ProfileHelper.LED_PRIORITY_HIGH].Ledpattern != ledState._LED_CHAN_ON)
                             throw new ProfileConstandException("Led.Ledout[LED_PRIORITY_HIGH].Ledpattern");
                     }
                 }

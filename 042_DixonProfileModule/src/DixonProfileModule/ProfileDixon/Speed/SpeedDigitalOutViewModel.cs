@@ -14,7 +14,6 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
-using FenbeRio.Scripting.Interfaces;
 using log4net;
 using Prism.Mvvm;
 using WendyProfileModule;
@@ -176,7 +175,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             _configGroups = new List<ProfileConfigGroup>();
             cfgGroup = new I18nProfileConfigGroup("DixonProfileModule", "lblDigitalOutputs",
                 x => new SpeedDigitalOutConfigView { DataContext = x }, this,
-                new DavGroupSummary(this, ".*") { Column = OverviewColumn.RIGHT, Type = GroupType.WENDY_GENERATED_BELT_FEEDER_DIGITAL_OUT, Channel = ChannelEnum.CH_1 },GetReportItems);
+                new DavGroupSummary(this, ".*") { Column = OverviewColumn.Output, Type = GroupType.DigitalOutput, Channel = ChannelEnum.Channel1 },GetReportItems);
             _configGroups.Add(cfgGroup);
         }
 
@@ -390,7 +389,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // Reading ConfigGroups first makes sure cfgGroup has been created before its check
             // level is set.
             if (ConfigGroups.FirstOrDefault()!=null)
-                cfgGroup.CheckLevel = CheckResultsAvailable ? CheckLevel.ERROR : CheckLevel.VALID;
+                cfgGroup.CheckLevel = CheckResultsAvailable ? CheckLevel.Error : CheckLevel.Ok;
         }
 
         /// <summary>

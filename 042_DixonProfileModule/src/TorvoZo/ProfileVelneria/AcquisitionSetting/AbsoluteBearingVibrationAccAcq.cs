@@ -1,12 +1,12 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
-    /// Absolute bearing vibration acceleration profile, full band: Hz48000 with an AC band up to
+    /// Absolute bearing vibration acceleration profile, full band: FREQ_48000HZ with an AC band up to
     /// 18750.
     /// </summary>
-    public class AbsoluteBearingVibrationAccAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class AbsoluteBearingVibrationAccAcq : DixonAbstractVibDynAcquisitionSetting
     {
         protected override float CutOffFrequencyDcRemoval
         {
@@ -17,7 +17,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType FilterTypeAC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderAC
@@ -42,18 +42,18 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float UpperCutOffFrequencyAC
         {
-            // 18750 is under the 24000 Nyquist limit of Hz48000 and matches MeasureFreqRangeMax.
+            // 18750 is under the 24000 Nyquist limit of FREQ_48000HZ and matches MeasureFreqRangeMax.
             get { return 18750; }
         }
 
         public override Decimation DecimationrateAC
         {
-            get { return Decimation.Hz48000; }
+            get { return Decimation.FREQ_48000HZ; }
         }
 
         protected override FilterType FilterTypeDC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderDC
@@ -84,7 +84,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override Decimation DecimationrateDC
         {
-            get { return Decimation.NoDecimation; }
+            get { return Decimation.FREQ_100HZ; }
         }
 
         protected override short InputGainAc
@@ -109,7 +109,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override ushort BlockLen
         {
-            // One-second block at Hz48000: 48000 samples give 1 Hz resolution, 10 times finer than
+            // One-second block at FREQ_48000HZ: 48000 samples give 1 Hz resolution, 10 times finer than
             // the 10 lower bound.
             get { return 48000; }
         }
@@ -126,7 +126,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType MeasurementFilterType
         {
-            get { return FilterType.Bessel; }
+            get { return FilterType.BUTT_BANDPASS; }
         }
 
         protected override short MeasurementFilterOrder

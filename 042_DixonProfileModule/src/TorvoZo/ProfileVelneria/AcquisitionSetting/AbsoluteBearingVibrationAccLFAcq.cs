@@ -1,12 +1,12 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
-    /// Low-frequency variant of the bearing acceleration profile: Hz3000 rate with an AC band up to
+    /// Low-frequency variant of the bearing acceleration profile: FREQ_3000HZ rate with an AC band up to
     /// 800.
     /// </summary>
-    public class AbsoluteBearingVibrationAccLFAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class AbsoluteBearingVibrationAccLFAcq : DixonAbstractVibDynAcquisitionSetting
     {
         protected override float CutOffFrequencyDcRemoval
         {
@@ -16,7 +16,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType FilterTypeAC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderAC
@@ -41,18 +41,18 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float UpperCutOffFrequencyAC
         {
-            // 800 is below the 1500 Nyquist limit of Hz3000 and above the 600 upper measure bound.
+            // 800 is below the 1500 Nyquist limit of FREQ_3000HZ and above the 600 upper measure bound.
             get { return 800; }
         }
 
         public override Decimation DecimationrateAC
         {
-            get { return Decimation.Hz3000; }
+            get { return Decimation.FREQ_3000HZ; }
         }
 
         protected override FilterType FilterTypeDC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderDC
@@ -83,7 +83,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override Decimation DecimationrateDC
         {
-            get { return Decimation.NoDecimation; }
+            get { return Decimation.FREQ_100HZ; }
         }
 
         protected override short InputGainAc
@@ -108,7 +108,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override ushort BlockLen
         {
-            // 15000 samples at Hz3000 give a 5 s block with 0.2 Hz resolution, finer than the 1
+            // 15000 samples at FREQ_3000HZ give a 5 s block with 0.2 Hz resolution, finer than the 1
             // lower measure bound.
             get { return 15000; }
         }
@@ -125,7 +125,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType MeasurementFilterType
         {
-            get { return FilterType.Bessel; }
+            get { return FilterType.BUTT_BANDPASS; }
         }
 
         protected override short MeasurementFilterOrder

@@ -1,18 +1,18 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Fixed settings for one sensor type; every value is a constant, so the set and check paths
     /// compare against the same numbers.
     /// </summary>
-    public class AbsoluteBearingVibrationDispAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class AbsoluteBearingVibrationDispAcq : DixonAbstractVibDynAcquisitionSetting
     {
         #region AC Acquisition Setting
 
         protected override float CutOffFrequencyDcRemoval => 0.2f;
 
-        protected override FilterType FilterTypeAC => FilterType.ButterWorth;
+        protected override FilterType FilterTypeAC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderAC => 4;
 
@@ -28,13 +28,13 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
         /// </summary>
         public override float UpperCutOffFrequencyAC => 3125;
 
-        public override Decimation DecimationrateAC => Decimation.ID0256_002000HZ_800us_80_0_HZ;
+        public override Decimation DecimationrateAC => Decimation.FREQ_8000HZ;
 
         #endregion
 
         #region DC Acquisition Setting
 
-        protected override FilterType FilterTypeDC => FilterType.ButterWorth;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderDC => 0;
 
@@ -46,7 +46,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 1;
 
-        protected override Decimation DecimationrateDC => Decimation.ID0255_20HZ_50ms_80_00000_HZ;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -72,7 +72,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 2000f;
 
-        protected override FilterType MeasurementFilterType => FilterType.BadWorth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         protected override short MeasurementFilterOrder => 3;
 

@@ -1,18 +1,18 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Low-frequency variant: a narrower AC band with a longer block than the non-LF displacement
     /// setting.
     /// </summary>
-    public class AbsoluteBearingVibrationDispLFAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class AbsoluteBearingVibrationDispLFAcq : DixonAbstractVibDynAcquisitionSetting
     {
 		#region Acquisition Setting
 
 		protected override float CutOffFrequencyDcRemoval => 0.2f;
 
-		protected override FilterType FilterTypeAC => FilterType.ButterWorth;
+		protected override FilterType FilterTypeAC => FilterType.BUTT_LOWPASS;
 
 		protected override short FilterOrderAC => 4;
 
@@ -27,9 +27,9 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 		/// </summary>
 		public override float UpperCutOffFrequencyAC => 800;
 
-		public override Decimation DecimationrateAC => Decimation.ID0256_008000HZ_125us_80_0_HZ;
+		public override Decimation DecimationrateAC => Decimation.FREQ_3000HZ;
 
-		protected override FilterType FilterTypeDC => FilterType.ButterWorth;
+		protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
 		protected override short FilterOrderDC => 0;
 
@@ -44,7 +44,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 		/// <summary>
 		/// Unlike the other bearing settings, this one uses a different DC decimation entry.
 		/// </summary>
-		protected override Decimation DecimationrateDC => Decimation.ID0252_200HZ_5ms_80_00000_HZ;
+		protected override Decimation DecimationrateDC => Decimation.FREQ_10HZ;
 
 		protected override short InputGainAc => 1;
 
@@ -67,7 +67,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 600;
 
-        protected override FilterType MeasurementFilterType => FilterType.BadWorth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         protected override short MeasurementFilterOrder => 4;
 

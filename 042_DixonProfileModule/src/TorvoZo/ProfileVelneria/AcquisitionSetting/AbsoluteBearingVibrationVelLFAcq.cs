@@ -1,17 +1,17 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Low-frequency velocity variant with the same AC filter as the displacement LF setting.
     /// </summary>
-    public class AbsoluteBearingVibrationVelLFAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class AbsoluteBearingVibrationVelLFAcq : DixonAbstractVibDynAcquisitionSetting
     {
 		#region Acquisition Setting
 
 		protected override float CutOffFrequencyDcRemoval => 0.2f;
 
-		protected override FilterType FilterTypeAC => FilterType.ButterWorth;
+		protected override FilterType FilterTypeAC => FilterType.BUTT_LOWPASS;
 
 		protected override short FilterOrderAC => 4;
 
@@ -23,9 +23,9 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
 		public override float UpperCutOffFrequencyAC => 800;
 
-		public override Decimation DecimationrateAC => Decimation.ID0256_008000HZ_125us_80_0_HZ;
+		public override Decimation DecimationrateAC => Decimation.FREQ_3000HZ;
 
-		protected override FilterType FilterTypeDC => FilterType.ButterWorth;
+		protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
 		protected override short FilterOrderDC => 0;
 
@@ -37,7 +37,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
 		protected override float UpperCutOffFrequencyDC => 1;
 
-		protected override Decimation DecimationrateDC => Decimation.ID0255_20HZ_50ms_80_00000_HZ;
+		protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
 		protected override short InputGainAc => 1;
 
@@ -63,7 +63,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 600;
 
-        protected override FilterType MeasurementFilterType => FilterType.BadWorth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         protected override short MeasurementFilterOrder => 4;
 

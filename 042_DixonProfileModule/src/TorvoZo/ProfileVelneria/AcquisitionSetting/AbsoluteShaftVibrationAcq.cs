@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using PelraVia.GeneratedCode;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Derives from the generic base rather than the Velneria one and adds per-channel measurement
@@ -17,7 +17,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override float CutOffFrequencyDcRemoval =>1;
 
-        protected override FilterType FilterTypeAC =>  FilterType.ButterWorth;
+        protected override FilterType FilterTypeAC =>  FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderAC  => 4;
 
@@ -29,13 +29,13 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float UpperCutOffFrequencyAC =>800;
 
-        public override Decimation DecimationrateAC => Decimation.ID0253_3692HZ_271us_80_0_HZ;
+        public override Decimation DecimationrateAC => Decimation.FREQ_3692HZ;
 
         #endregion
 
         #region DC Acquisition Setting
 
-        protected override FilterType FilterTypeDC => FilterType.ButterWorth;
+        protected override FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected override short FilterOrderDC => 0;
 
@@ -47,7 +47,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC => 1;
 
-        protected override Decimation DecimationrateDC => Decimation.ID0255_20HZ_50ms_80_00000_HZ;
+        protected override Decimation DecimationrateDC => Decimation.FREQ_100HZ;
 
         #endregion
 
@@ -67,7 +67,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float MeasureFreqRangeMax => 500;
 
-        protected override FilterType MeasurementFilterType => FilterType.BadWorth;
+        protected override FilterType MeasurementFilterType => FilterType.BUTT_BANDPASS;
 
         /// <summary>
         /// Order 0 applies to the measurement filter here; channel setup below writes its own
@@ -90,7 +90,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             measurementVibDyn.Integration = 1;
             // The no-filter type is passed together with all-zero parameters, and
             // CheckMeasurementCh1 expects exactly the same values.
-            FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings, FilterType.None, 0, 0, 0, 0, 0);
+            FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings, FilterType.BUTT_HIGHPASS, 0, 0, 0, 0, 0);
             measurementVibDyn.Referencevalue = 0;
             measurementVibDyn.Sensitivityfactorvolttosi = factorVoltToSi;
 
@@ -102,7 +102,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
                     Ordernumber = 0,
                     Refvaluepeak = 0,
                     Refvaluephase = 0,
-                    Windowtype = WindowTypes.Hanning
+                    Windowtype = WindowTypes.HANNING
                 };
             }
         }
@@ -124,7 +124,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             }
 
             // Order analysis entries are not checked, only the fields written before the loop.
-            FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings, FilterType.None, 0, 0, 0, 0, 0);
+            FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings, FilterType.BUTT_HIGHPASS, 0, 0, 0, 0, 0);
 
             if (measurementVibDyn.Referencevalue != 0)
             {
@@ -148,7 +148,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             measurementVibDyn.Integration = 0;
             // Damping is stored as a scaled short: for example 0.707 becomes 707. Values above
             // 32.767 overflow the short.
-            FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings, FilterType.None, 2, 0, (short)Math.Round(damping * 1000), cutoffFrequency, 0);
+            FilterHelper.SetFilter(measurementVibDyn.Bandwidthsettings, FilterType.BUTT_HIGHPASS, 2, 0, (short)Math.Round(damping * 1000), cutoffFrequency, 0);
             measurementVibDyn.Referencevalue = 0;
             measurementVibDyn.Sensitivityfactorvolttosi = factorVoltToSi;
 
@@ -179,7 +179,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
             // The damping must be rounded the same way as in the setter, or equal inputs would
             // fail the check.
-            FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings, FilterType.None, 2, 0, (short)Math.Round(damping * 1000), cutoffFrequency, 0);
+            FilterHelper.CheckFilter(measurementVibDyn.Bandwidthsettings, FilterType.BUTT_HIGHPASS, 2, 0, (short)Math.Round(damping * 1000), cutoffFrequency, 0);
 
             if (measurementVibDyn.Referencevalue != 0)
             {

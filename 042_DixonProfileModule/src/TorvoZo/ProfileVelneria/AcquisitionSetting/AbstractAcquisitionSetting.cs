@@ -1,7 +1,7 @@
 using PelraVia.GeneratedCode;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// These defaults apply only where a subclass does not override them.

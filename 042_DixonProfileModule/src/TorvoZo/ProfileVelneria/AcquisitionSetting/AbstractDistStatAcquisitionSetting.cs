@@ -3,10 +3,11 @@ using CommonDeviceInterface;
 using DravaRia.AtgCommunication;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using WendyProfileModule.Common;
+using FilterHelper = DixonProfileModule.Common.FilterHelper;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Defaults for static distance acquisition; each Set method has a Check method that compares
@@ -22,9 +23,9 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
         
         protected virtual short InputOffsetDc =>  0;
 
-        protected virtual Decimation DecimationrateDC => Decimation.ID0256_002000HZ_800us_80_0_HZ;
+        protected virtual Decimation DecimationrateDC => Decimation.FREQ_8000HZ;
         
-        protected virtual FilterType FilterTypeDC => FilterType.ButterWorth;
+        protected virtual FilterType FilterTypeDC => FilterType.BUTT_LOWPASS;
 
         protected virtual short FilterOrderDC =>  4;
 
@@ -41,7 +42,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         #region Measurement
 
-        protected virtual FilterType MeasurementFilterType => FilterType.ButterWorth;
+        protected virtual FilterType MeasurementFilterType => FilterType.BUTT_LOWPASS;
 
         protected virtual  short MeasurementFilterOrder =>  4;
 
@@ -67,9 +68,9 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
             acquisitionStatic.Decimationratedc = DecimationrateDC;
 
-            // Out-of-range input is handled by clipping with a zero margin; the check below uses
+            // The valid DC window is checked with a zero hysteresis; the check below uses
             // the same arguments.
-            VoltageRangeHelper.SetVoltageRange(acquisitionStatic.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0, CheckMethod.clipping);
+            VoltageRangeHelper.SetVoltageRange(acquisitionStatic.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0, CheckMethod.WINDOW_INSIDE);
         }
 
         /// <summary>
@@ -113,7 +114,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
                 throw new ProfileConstandException("AcquisitionVibDyn.Decimationratedc");
             }
 
-            VoltageRangeHelper.CheckVoltageRange(acquisitionStatic.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0, CheckMethod.clipping);
+            VoltageRangeHelper.CheckVoltageRange(acquisitionStatic.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0, CheckMethod.WINDOW_INSIDE);
         }
 
 

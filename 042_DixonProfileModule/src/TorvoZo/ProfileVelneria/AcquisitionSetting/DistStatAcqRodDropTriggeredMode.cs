@@ -1,6 +1,6 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Rod-drop triggered profile. It overrides only DC-side and measurement properties, so any AC
@@ -16,7 +16,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType FilterTypeDC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderDC
@@ -41,14 +41,14 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override float UpperCutOffFrequencyDC
         {
-            // DC lowpass upper cutoff of 20000 paired with Hz24000 decimation. Changing one
+            // DC lowpass upper cutoff of 20000 paired with FREQ_24000HZ decimation. Changing one
             // without the other changes the band relation.
             get { return 20000; }
         }
 
         protected override Decimation DecimationrateDC
         {
-            get { return Decimation.Hz24000; }
+            get { return Decimation.FREQ_24000HZ; }
         }
 
         protected override short InputGainDc
@@ -63,7 +63,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override ushort BlockLen
         {
-            // Block length 256. At Hz24000 that is about 10.7 ms of samples.
+            // Block length 256. At FREQ_24000HZ that is about 10.7 ms of samples.
             get { return 256; }
         }
 
@@ -79,7 +79,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType MeasurementFilterType
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short MeasurementFilterOrder

@@ -1,11 +1,11 @@
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
-    /// Dynamic pressure profile: wide AC band at Hz48000 with a 0.5 DC-removal cutoff.
+    /// Dynamic pressure profile: wide AC band at FREQ_48000HZ with a 0.5 DC-removal cutoff.
     /// </summary>
-    public class DynamicPressureAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class DynamicPressureAcq : DixonAbstractVibDynAcquisitionSetting
     {
         protected override float CutOffFrequencyDcRemoval
         {
@@ -14,7 +14,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType FilterTypeAC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderAC
@@ -39,19 +39,19 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override float UpperCutOffFrequencyAC
         {
-            // AC upper cutoff 18750 is 48000 × 0.390625, below the 24000 Nyquist limit of Hz48000.
+            // AC upper cutoff 18750 is 48000 × 0.390625, below the 24000 Nyquist limit of FREQ_48000HZ.
             // MeasureFreqRangeMax uses the same value.
             get { return 18750; }
         }
 
         public override Decimation DecimationrateAC
         {
-            get { return Decimation.Hz48000; }
+            get { return Decimation.FREQ_48000HZ; }
         }
 
         protected override FilterType FilterTypeDC
         {
-            get { return  FilterType.Butterworth; }
+            get { return  FilterType.BUTT_LOWPASS; }
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override Decimation DecimationrateDC
         {
-            get { return Decimation.NoDecimation; }
+            get { return Decimation.FREQ_100HZ; }
         }
 
         protected override short InputGainAc
@@ -110,7 +110,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override ushort BlockLen
         {
-            // 48000 samples at Hz48000 is one second per block. ushort limits this value to 65535.
+            // 48000 samples at FREQ_48000HZ is one second per block. ushort limits this value to 65535.
             get { return 48000; }
         }
 
@@ -126,7 +126,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType MeasurementFilterType
         {
-            get { return FilterType.Bessel; }
+            get { return FilterType.BUTT_BANDPASS; }
         }
 
         protected override short MeasurementFilterOrder

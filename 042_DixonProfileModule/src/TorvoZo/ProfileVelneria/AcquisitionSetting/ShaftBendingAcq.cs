@@ -1,17 +1,18 @@
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
+using FilterHelper = DixonProfileModule.Common.FilterHelper;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Shaft bending profile. It is the only one shown whose DC-removal cutoff can be changed at
     /// runtime through SetCutoffFrequencyDcRemoval.
     /// </summary>
-    public class ShaftBendingAcq : VelneriaAbstractVibDynAcquisitionSetting
+    public class ShaftBendingAcq : DixonAbstractVibDynAcquisitionSetting
     {
         protected override float CutOffFrequencyDcRemoval
         {
@@ -36,7 +37,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType FilterTypeAC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderAC
@@ -66,13 +67,13 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public override Decimation DecimationrateAC
         {
-            // Hz2526 with BlockLen 50520 gives 20 seconds per block, 50520 / 2526 = 20.
-            get { return Decimation.Hz2526; }
+            // FREQ_2526HZ with BlockLen 50520 gives 20 seconds per block, 50520 / 2526 = 20.
+            get { return Decimation.FREQ_2526HZ; }
         }
 
         protected override FilterType FilterTypeDC
         {
-            get { return  FilterType.Butterworth; }
+            get { return  FilterType.BUTT_LOWPASS; }
         }
 
         protected override short FilterOrderDC
@@ -102,7 +103,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override Decimation DecimationrateDC
         {
-            get { return Decimation.NoDecimation; }
+            get { return Decimation.FREQ_100HZ; }
         }
 
         protected override short InputGainAc
@@ -146,7 +147,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected override FilterType MeasurementFilterType
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected override short MeasurementFilterOrder
@@ -201,7 +202,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0,
-                                                 CheckMethod.Fullcheck);
+                                                 CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgainac != InputGainAc)
             {
@@ -225,7 +226,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0,
-                                                 CheckMethod.Fullcheck);
+                                                 CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgaindc != InputGainDc)
             {

@@ -2,19 +2,20 @@ using System.Linq;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
+using FilterHelper = DixonProfileModule.Common.FilterHelper;
 
-namespace TorvoZo.ProfileVelneria.AcquisitionSetting
+namespace DixonProfileModule.ProfileDixon.AcquisitionSetting
 {
     /// <summary>
     /// Base profile for vibration/dynamic channels: subclasses override the property defaults, and
     /// SetAcquisition and CheckAcquisition read the same properties, so a channel set by this class
     /// passes its own check.
     /// </summary>
-    public abstract class VelneriaAbstractVibDynAcquisitionSetting : AbstractAcquisitionSetting
+    public abstract class DixonAbstractVibDynAcquisitionSetting : AbstractAcquisitionSetting
     {
         /// <summary>
         /// Default DC-removal cutoff of 10, written to Cutofffrequencydc by SetAcquisition.
@@ -42,12 +43,12 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         public virtual Decimation DecimationrateAC
         {
-            get { return Decimation.Hz8000; }
+            get { return Decimation.FREQ_8000HZ; }
         }
 
         protected virtual FilterType FilterTypeAC
         {
-            get { return FilterType.Bessel; }
+            get { return FilterType.BUTT_BANDPASS; }
         }
 
         protected virtual short FilterOrderAC
@@ -83,12 +84,12 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected virtual Decimation DecimationrateDC
         {
-            get { return Decimation.Hz8000; }
+            get { return Decimation.FREQ_8000HZ; }
         }
 
         protected virtual FilterType FilterTypeDC
         {
-            get { return FilterType.Butterworth; }
+            get { return FilterType.BUTT_LOWPASS; }
         }
 
         protected virtual short FilterOrderDC
@@ -140,7 +141,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
 
         protected virtual FilterType MeasurementFilterType
         {
-            get { return FilterType.Bessel; }
+            get { return FilterType.BUTT_BANDPASS; }
         }
 
         protected virtual short MeasurementFilterOrder
@@ -174,7 +175,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             // AC and DC ranges come from the caller and not from the profile, so CheckAcquisition
             // needs the same min/max values to pass.
             VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0,
-                                               CheckMethod.Fullcheck);
+                                               CheckMethod.WINDOW_INSIDE);
 
             acquisitionVibDyn.Inputgainac = InputGainAc;
             acquisitionVibDyn.Inputoffsetac = InputOffsetAc;
@@ -186,7 +187,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             acquisitionVibDyn.Decimationratedc = DecimationrateDC;
 
             VoltageRangeHelper.SetVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0,
-                                               CheckMethod.Fullcheck);
+                                               CheckMethod.WINDOW_INSIDE);
 
             acquisitionVibDyn.Inputgaindc = InputGainDc;
             acquisitionVibDyn.Inputoffsetdc = InputOffsetDc;
@@ -224,7 +225,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangeac, acRangeMin, acRangeMax, 0,
-                                                 CheckMethod.Fullcheck);
+                                                 CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgainac != InputGainAc)
             {
@@ -248,7 +249,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
             }
 
             VoltageRangeHelper.CheckVoltageRange(acquisitionVibDyn.Validvoltagerangedc, dcRangeMin, dcRangeMax, 0,
-                                                 CheckMethod.Fullcheck);
+                                                 CheckMethod.WINDOW_INSIDE);
 
             if (acquisitionVibDyn.Inputgaindc != InputGainDc)
             {
@@ -293,7 +294,7 @@ namespace TorvoZo.ProfileVelneria.AcquisitionSetting
         /// Replaces every slot with a fresh OrderAnalysisExt with zero order and references. The
         /// count comes from the existing collection, so an empty collection stays empty.
         /// </summary>
-        public virtual void InitOrderAnalysis(MeasurementVibDynExt measurementVibDyn, WindowTypes WindowTypeValue = WindowTypes.Hamming)
+        public virtual void InitOrderAnalysis(MeasurementVibDynExt measurementVibDyn, WindowTypes WindowTypeValue = WindowTypes.HAMMING)
         {
             for (int i = 0; i < measurementVibDyn.Orderanalysis.Count(); i++)
             {

@@ -11,27 +11,24 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
-using CommonUIInterface.Constants;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Dual.CylinderPressure;
-using GenericUIModule.CommonUiHelper;
-using GenericUIModule.Components;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Dual.CylinderPressure;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
-using WendyProfilModule.Config;
 using WendyProfilModule.Groups;
 using WendyProfileModule.Common;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
 // ReSharper disable StringLiteralTypo
 
 
-namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
+namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
 {
     [I18NAttribute("TorvoZo")]
     public class CylinderPressureMeasurementViewModel : BindableBase, IScalarMeasurement, IMeasurement, INotifyPropertyChanged, IProfilePart, IResetCustomSetting
@@ -160,7 +157,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             {
                 case nameof(senderField.ValidDCRangeMin):
                 case nameof(senderField.ValidDCRangeMax):
-                case nameof(senderField.SelectedSensor):
+                case nameof(SensorInputViewModel.SelectedSensor):
                     UpdateRangeMaxAndUnit();
                     break;
             }
@@ -229,13 +226,13 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
                     "^Measurement_O$",
                     "TorvoZo",
                     "lblMeasurement",
-                    OverviewColumn.Column1,
+                    OverviewColumn.Processing,
                     this.MeasureChannel,
-                    GroupType.Measure)
+                    GroupType.Measuring)
             };
         }
 
-        public ChannelEnum MeasureChannel => ChannelEnum.Combined;
+        public ChannelEnum MeasureChannel => ChannelEnum.ChannelComb;
 
         /// <summary>
         /// Fixed block addresses on the card. They are all assigned here, so any member that reads
@@ -336,13 +333,13 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             switch (Input1)
             {
                 case ChamberEnum.Chamber1:
-                    Input2 = ChamberEnum.Chamber2.GetEnumItemDisplayName().GetLocalizedString("TorvoZo");
+                    Input2 = PropertyHelper.GetLocalizedString(PropertyHelper.GetEnumItemDisplayName(ChamberEnum.Chamber2), "TorvoZo");
                     break;
                 case ChamberEnum.Chamber2:
-                    Input2 = ChamberEnum.Chamber1.GetEnumItemDisplayName().GetLocalizedString("TorvoZo");
+                    Input2 = PropertyHelper.GetLocalizedString(PropertyHelper.GetEnumItemDisplayName(ChamberEnum.Chamber1), "TorvoZo");
                     break;
                 default:
-                    Input2 = ChamberEnum.Chamber2.GetEnumItemDisplayName().GetLocalizedString("TorvoZo");
+                    Input2 = PropertyHelper.GetLocalizedString(PropertyHelper.GetEnumItemDisplayName(ChamberEnum.Chamber2), "TorvoZo");
                     break;
             }
         }
@@ -725,14 +722,14 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             if (ConnectionRodLength <= StrokeLength)
             {
                 var descriptionDomain = "TorvoZo";
-                var nameConnectionRodLength = PropertyHelper.GetDisplayName(propertyName: () => ConnectionRodLength, domain: descriptionDomain);
-                var nameStrokeLength = PropertyHelper.GetDisplayName(propertyName: () => StrokeLength, domain: descriptionDomain);
+                var nameConnectionRodLength = PropertyHelper.GetDisplayName(propertyExpression: () => ConnectionRodLength, moduleKey: descriptionDomain);
+                var nameStrokeLength = PropertyHelper.GetDisplayName(propertyExpression: () => StrokeLength, moduleKey: descriptionDomain);
                 result = new CheckResult
                 {
                     Message = string.Format(PropertyHelper.GetLocalizedString("lblMustBeGreaterThan", descriptionDomain), nameConnectionRodLength, nameStrokeLength),
                 };
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => ConnectionRodLength));
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => StrokeLength));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => ConnectionRodLength));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => StrokeLength));
 
                 return result;
             }
@@ -751,14 +748,14 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             if (PistonRodDiameter >= PistonDiameter)
             {
                 var descriptionDomain = "TorvoZo";
-                var namePistonDiameter = PropertyHelper.GetDisplayName(propertyName: () => PistonDiameter, domain: descriptionDomain);
-                var namePistonRodDiameter = PropertyHelper.GetDisplayName(propertyName: () => PistonRodDiameter, domain: descriptionDomain);
+                var namePistonDiameter = PropertyHelper.GetDisplayName(propertyExpression: () => PistonDiameter, moduleKey: descriptionDomain);
+                var namePistonRodDiameter = PropertyHelper.GetDisplayName(propertyExpression: () => PistonRodDiameter, moduleKey: descriptionDomain);
                 result = new CheckResult
                 {
                     Message = string.Format(PropertyHelper.GetLocalizedString("lblMustBeGreaterThan", descriptionDomain), namePistonDiameter, namePistonRodDiameter),
                 };
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => PistonDiameter));
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => PistonRodDiameter));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => PistonDiameter));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => PistonRodDiameter));
 
                 return result;
             }
@@ -776,14 +773,14 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             if (TailRodDiameter >= PistonDiameter)
             {
                 var descriptionDomain = "TorvoZo";
-                var namePistonDiameter = PropertyHelper.GetDisplayName(propertyName: () => PistonDiameter, domain: descriptionDomain);
-                var nameTailRodDiameter = PropertyHelper.GetDisplayName(propertyName: () => TailRodDiameter, domain: descriptionDomain);
+                var namePistonDiameter = PropertyHelper.GetDisplayName(propertyExpression: () => PistonDiameter, moduleKey: descriptionDomain);
+                var nameTailRodDiameter = PropertyHelper.GetDisplayName(propertyExpression: () => TailRodDiameter, moduleKey: descriptionDomain);
                 result = new CheckResult
                 {
                     Message = string.Format(PropertyHelper.GetLocalizedString("lblMustBeGreaterThan", descriptionDomain), namePistonDiameter, nameTailRodDiameter),
                 };
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => PistonDiameter));
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => TailRodDiameter));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => PistonDiameter));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => TailRodDiameter));
 
                 return result;
             }
@@ -815,18 +812,18 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             {
                 result = new CheckResult
                 {
-                    Message = string.Format("lblNoDigitalInForKey1Selected".GetLocalizedString("TorvoZo")),
+                    Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey1Selected", "TorvoZo")),
                 };
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => SelectedKeySource));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => SelectedKeySource));
             }
             else if (SelectedKeySource.Value == _ba_Tach2
                      && !usePin2)
             {
                 result = new CheckResult
                 {
-                    Message = string.Format("lblNoDigitalInForKey2Selected".GetLocalizedString("TorvoZo")),
+                    Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey2Selected", "TorvoZo")),
                 };
-                result.PropertyInfos.Add(PropertyHelper.GetProperty(propertyName: () => SelectedKeySource));
+                result.PropertyInfos.Add(PropertyHelper.GetProperty(selector: () => SelectedKeySource));
             }
 
             return result;
@@ -1007,7 +1004,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             // channel Widgets
             //
             var lblChamber1 = "GUI.Channels.Combined.Widgets.Chamber1";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChamber1, 2, GuiWidgetOrder.MeasurementValues, "lblChamber1");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChamber1, 2, GuiWidgetOrder.SCALAR, "lblChamber1");
             doc.SetElement($"{lblChamber1}{UIMetaDataFieldsWidgetPaths.FIELD_NAME("1")}.TT", "lblSuctionPressure");
             doc.SetElement($"{lblChamber1}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DS", suctionPressureChamber1);
             doc.SetElement($"{lblChamber1}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DP", 1);
@@ -1048,7 +1045,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             doc.SetElement($"{lblChamber1}{UIMetaDataFieldsWidgetPaths.FIELD_UNIT("8")}.C", "unit_grad");
 
             var lblChamber2 = "GUI.Channels.Combined.Widgets.Chamber2";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChamber2, 2, GuiWidgetOrder.MeasurementValues, "lblChamber2");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChamber2, 2, GuiWidgetOrder.SCALAR, "lblChamber2");
             doc.SetElement($"{lblChamber2}{UIMetaDataFieldsWidgetPaths.FIELD_NAME("1")}.TT", "lblSuctionPressure");
             doc.SetElement($"{lblChamber2}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DS", suctionPressureChamber2);
             doc.SetElement($"{lblChamber2}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DP", 1);
@@ -1087,7 +1084,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             doc.SetElement($"{lblChamber2}{UIMetaDataFieldsWidgetPaths.FIELD_UNIT("8")}.C", "unit_grad");
 
             var lblRod = "GUI.Channels.Combined.Widgets.Rod";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblRod, 2, GuiWidgetOrder.MeasurementValues, "lblRodLoad");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblRod, 2, GuiWidgetOrder.SCALAR, "lblRodLoad");
             doc.SetElement($"{lblRod}{UIMetaDataFieldsWidgetPaths.FIELD_NAME("1")}.TT", "lblMaxRodLoad");
             doc.SetElement($"{lblRod}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DS", MaxRodLoad);
             doc.SetElement($"{lblRod}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DP", 2);
@@ -1115,7 +1112,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
 
             var lblCurrentValues = $"{this.MetaDataGuiPath}.Widgets.CurrentValues";
 
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblCurrentValues, 2, GuiWidgetOrder.MeasurementValues, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblCurrentValues, 2, GuiWidgetOrder.SCALAR, "lblValues");
             doc.SetElement($"{lblCurrentValues}{UIMetaDataFieldsWidgetPaths.FIELD_NAME("1")}.TT", "lblSpeed");
             doc.SetElement($"{lblCurrentValues}{UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1")}.DS", speedValue);
             // Scale 60 and offset 0 turn the tacho frequency into rpm. For example, 4.5 Hz is
@@ -1161,7 +1158,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             BlockDataSource internBypassState1 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, mask.BYPASS);
 
             var lblChannelOk = "GUI.Channels.1.Widgets.COK1";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChannelOk, 1, GuiWidgetOrder.ChannelOk, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChannelOk, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             doc.SetElement($"{lblChannelOk}.HeadFlag.TrueColor.C", @"ChNotOk");
             doc.SetElement($"{lblChannelOk}.HeadFlag.FalseColor.C", @"Ok");
             doc.SetElement($"{lblChannelOk}.HeadFlag.State.DS", channelNOkChannelOKWidget);
@@ -1206,7 +1203,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             doc.SetElement($"{lblChannelOk}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(indexString, 2)}.C", @"Ok");
 
             var lblChannelOk2 = "GUI.Channels.2.Widgets.COK2";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChannelOk2, 1, GuiWidgetOrder.ChannelOk, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, lblChannelOk2, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             doc.SetElement($"{lblChannelOk2}.HeadFlag.TrueColor.C", @"ChNotOk");
             doc.SetElement($"{lblChannelOk2}.HeadFlag.FalseColor.C", @"Ok");
             doc.SetElement($"{lblChannelOk2}.HeadFlag.State.DS", channelNOkChannelOKWidget2);
@@ -1251,7 +1248,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
 
 
             var test = $"{this.MetaDataGuiPath}.Widgets.MeasOK";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(doc, test, 1, GuiWidgetOrder.MeasurementOk, "lblMeasureResultValid");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(doc, test, 1, GuiWidgetOrder.CHANNELOK, "lblMeasureResultValid");
             doc.SetElement($"{test}.HeadFlag.TrueColor.C", @"Ok");
             doc.SetElement($"{test}.HeadFlag.FalseColor.C", @"ChNotOk");
             doc.SetElement($"{test}.HeadFlag.State.DS", channelValidData);
@@ -1275,7 +1272,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             doc.SetElement($"{string.Format("GUI.Notification.Info.{0}.Order", dataItemName)}.C", 600);
 
             var trend = $"GUI.Channels.Combined.TimeDataWidgets.Trend";
-            UIMetaDataTrendWidgetPaths.SetUiWidget(doc, trend, 2, GuiWidgetOrder.Trend, "");
+            UIMetaDataTrendWidgetPaths.SetUiWidget(doc, trend, 2, GuiWidgetOrder.TREND, "");
             // ScalarSources holds exactly one source after UpdateScalarSource. The trend widget
             // takes its unit, display range and value from it, and it must be a
             // NumericScalarSource here, or the property reads fail.
@@ -1435,7 +1432,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             // Requires a selected evaluation, because it reads Unit_id directly.
             doc.SetElement($"{channel}.Measurement.PhysicalQuantity.C", (byte)Units.GetPhysicalQuantity(SelectedEvaluation.Unit_id).Id);
             // Card name and machine fall back to "-" when the profile has no basic view model.
-            var basicProfile = BasicViewModelHelper.GetBasicViewModel<VelneriaMonitorBasicViewModel>(Profile.ConfigGroups);
+            var basicProfile = BasicViewModelHelper.GetBasicViewModel<DixonMonitorBasicViewModel>(Profile.ConfigGroups);
             string cardName = basicProfile?.CardName ?? "-";
             string machine = basicProfile?.Machine ?? "-";
 
@@ -1496,8 +1493,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarDischargePressure1.ValueSource = GetSimulationModeValueSource(sim);
             _scalarDischargePressure1.UnitId = "unit_kPa";
             _scalarDischargePressure1.RangeMin = 0;
-            _scalarDischargePressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarDischargePressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarDischargePressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarDischargePressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarDischargePressure1.Id = 36;
             _scalarDischargePressure1.Source = sim.getBlock();
@@ -1507,8 +1504,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarSuctionPressure1.ValueSource = GetSimulationModeValueSource(sim2);
             _scalarSuctionPressure1.UnitId = "unit_kPa";
             _scalarSuctionPressure1.RangeMin = 0;
-            _scalarSuctionPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarSuctionPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarSuctionPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarSuctionPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarSuctionPressure1.Id = 37;
             _scalarSuctionPressure1.Source = sim2.getBlock();
@@ -1518,10 +1515,10 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarMaximumPressure1.ValueSource = GetSimulationModeValueSource(sim3);
             _scalarMaximumPressure1.UnitId = "unit_kPa";
             _scalarMaximumPressure1.RangeMin = 0;
-            // Maximum-type results use a min/max gauge and raise no alarm. Minimum-type results
+            // Maximum-type results use a single gauge and alarm on the high side. Minimum-type results
             // alarm on the low side.
-            _scalarMaximumPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarMaximumPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.None;
+            _scalarMaximumPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarMaximumPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
             _scalarMaximumPressure1.Id = 38;
             _scalarMaximumPressure1.Source = sim3.getBlock();
@@ -1531,8 +1528,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarMinimumPressure1.ValueSource = GetSimulationModeValueSource(sim4);
             _scalarMinimumPressure1.UnitId = "unit_kPa";
             _scalarMinimumPressure1.RangeMin = 0;
-            _scalarMinimumPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarMinimumPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Min;
+            _scalarMinimumPressure1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarMinimumPressure1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
 
             _scalarMinimumPressure1.Id = 39;
             _scalarMinimumPressure1.Source = sim4.getBlock();
@@ -1542,8 +1539,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarCompressionRatio1.ValueSource = GetSimulationModeValueSource(sim5);
             _scalarCompressionRatio1.UnitId = "unit_none";
             _scalarCompressionRatio1.RangeMin = 0;
-            _scalarCompressionRatio1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarCompressionRatio1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarCompressionRatio1.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarCompressionRatio1.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarCompressionRatio1.Id = 40;
             _scalarCompressionRatio1.Source = sim5.getBlock();
@@ -1555,8 +1552,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarDischargePressure2.ValueSource = GetSimulationModeValueSource(sim6);
             _scalarDischargePressure2.UnitId = "unit_kPa";
             _scalarDischargePressure2.RangeMin = 0;
-            _scalarDischargePressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarDischargePressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarDischargePressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarDischargePressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarDischargePressure2.Id = 41;
             _scalarDischargePressure2.Source = sim6.getBlock();
@@ -1566,8 +1563,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarSuctionPressure2.ValueSource = GetSimulationModeValueSource(sim7);
             _scalarSuctionPressure2.UnitId = "unit_kPa";
             _scalarSuctionPressure2.RangeMin = 0;
-            _scalarSuctionPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarSuctionPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarSuctionPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarSuctionPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarSuctionPressure2.Id = 42;
             _scalarSuctionPressure2.Source = sim7.getBlock();
@@ -1577,8 +1574,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarMaximumPressure2.ValueSource = GetSimulationModeValueSource(sim8);
             _scalarMaximumPressure2.UnitId = "unit_kPa";
             _scalarMaximumPressure2.RangeMin = 0;
-            _scalarMaximumPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarMaximumPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.None;
+            _scalarMaximumPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarMaximumPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
             _scalarMaximumPressure2.Id = 43;
             _scalarMaximumPressure2.Source = sim8.getBlock();
@@ -1588,8 +1585,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarMinimumPressure2.ValueSource = GetSimulationModeValueSource(sim9);
             _scalarMinimumPressure2.UnitId = "unit_kPa";
             _scalarMinimumPressure2.RangeMin = 0;
-            _scalarMinimumPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarMinimumPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Min;
+            _scalarMinimumPressure2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarMinimumPressure2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
 
             _scalarMinimumPressure2.Id = 44;
             _scalarMinimumPressure2.Source = sim9.getBlock();
@@ -1600,8 +1597,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarCompressionRatio2.ValueSource = GetSimulationModeValueSource(sim10);
             _scalarCompressionRatio2.UnitId = "unit_none";
             _scalarCompressionRatio2.RangeMin = 0;
-            _scalarCompressionRatio2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Numeric;
-            _scalarCompressionRatio2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Numeric;
+            _scalarCompressionRatio2.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
+            _scalarCompressionRatio2.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
 
             _scalarCompressionRatio2.Id = 45;
             _scalarCompressionRatio2.Source = sim10.getBlock();
@@ -1612,8 +1609,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarPeakRodCompression.ValueSource = GetSimulationModeValueSource(sim11);
             _scalarPeakRodCompression.UnitId = "unit_kilonewton";
             _scalarPeakRodCompression.RangeMin = 0;
-            _scalarPeakRodCompression.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarPeakRodCompression.CurrentAlarmMode = NumericScalarSource.AlarmingMode.None;
+            _scalarPeakRodCompression.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarPeakRodCompression.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
             _scalarPeakRodCompression.Id = 46;
             _scalarPeakRodCompression.Source = sim11.getBlock();
@@ -1623,8 +1620,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarPeakRodTension.ValueSource = GetSimulationModeValueSource(sim12);
             _scalarPeakRodTension.UnitId = "unit_kilonewton";
             _scalarPeakRodTension.RangeMin = 0;
-            _scalarPeakRodTension.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarPeakRodTension.CurrentAlarmMode = NumericScalarSource.AlarmingMode.None;
+            _scalarPeakRodTension.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarPeakRodTension.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
             _scalarPeakRodTension.Id = 47;
             _scalarPeakRodTension.Source = sim12.getBlock();
@@ -1634,8 +1631,8 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             _scalarDegreeOfRodReversal.ValueSource = GetSimulationModeValueSource(sim13);
             _scalarDegreeOfRodReversal.UnitId = "unit_grad";
             _scalarDegreeOfRodReversal.RangeMin = 0;
-            _scalarDegreeOfRodReversal.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMax;
-            _scalarDegreeOfRodReversal.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Min;
+            _scalarDegreeOfRodReversal.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
+            _scalarDegreeOfRodReversal.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
 
             _scalarDegreeOfRodReversal.Id = 48;
             _scalarDegreeOfRodReversal.Source = sim13.getBlock();
@@ -1965,13 +1962,13 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
                         // The offset is written negated, so the card adds it in order to remove
                         // the sensor offset.
                         measureConfig.Acqchamber1.Voltageoffset = -(float)_feeder1.VoltageOffset;
-                        measureConfig.Acqchamber1.Validvoltagerange.SetVoltageRange((float)_feeder1.ValidDCRangeMin, (float)_feeder1.ValidDCRangeMax, 0.0f);
+                        VoltageRangeHelper.SetVoltageRange(measureConfig.Acqchamber1.Validvoltagerange, (float)_feeder1.ValidDCRangeMin, (float)_feeder1.ValidDCRangeMax, 0.0f);
                         SetFilter(measureConfig.Acqchamber1.Antialiasingfilter, cutoffFreq);
                         measureConfig.Acqchamber2.Datasource = _feeder2.Source;
                         measureConfig.Acqchamber2.Sensitivityfactorvolttosi = (float)_feeder2.Volt2SIFactor;
                         measureConfig.Acqchamber2.Voltageoffset = -(float)_feeder2.VoltageOffset;
 
-                        measureConfig.Acqchamber2.Validvoltagerange.SetVoltageRange((float)_feeder2.ValidDCRangeMin, (float)_feeder2.ValidDCRangeMax, 0.0f);
+                        VoltageRangeHelper.SetVoltageRange(measureConfig.Acqchamber2.Validvoltagerange, (float)_feeder2.ValidDCRangeMin, (float)_feeder2.ValidDCRangeMax, 0.0f);
                         SetFilter(measureConfig.Acqchamber2.Antialiasingfilter, cutoffFreq);
                         break;
                     }
@@ -1980,12 +1977,12 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
                         measureConfig.Acqchamber1.Datasource = _feeder2.Source;
                         measureConfig.Acqchamber1.Sensitivityfactorvolttosi = (float)_feeder2.Volt2SIFactor;
                         measureConfig.Acqchamber1.Voltageoffset = -(float)_feeder2.VoltageOffset;
-                        measureConfig.Acqchamber1.Validvoltagerange.SetVoltageRange((float)_feeder2.ValidDCRangeMin, (float)_feeder2.ValidDCRangeMax, 0.0f);
+                        VoltageRangeHelper.SetVoltageRange(measureConfig.Acqchamber1.Validvoltagerange, (float)_feeder2.ValidDCRangeMin, (float)_feeder2.ValidDCRangeMax, 0.0f);
                         SetFilter(measureConfig.Acqchamber1.Antialiasingfilter, cutoffFreq);
                         measureConfig.Acqchamber2.Datasource = _feeder1.Source;
                         measureConfig.Acqchamber2.Sensitivityfactorvolttosi = (float)_feeder1.Volt2SIFactor;
                         measureConfig.Acqchamber2.Voltageoffset = -(float)_feeder1.VoltageOffset;
-                        measureConfig.Acqchamber2.Validvoltagerange.SetVoltageRange((float)_feeder1.ValidDCRangeMin, (float)_feeder1.ValidDCRangeMax, 0.0f);
+                        VoltageRangeHelper.SetVoltageRange(measureConfig.Acqchamber2.Validvoltagerange, (float)_feeder1.ValidDCRangeMin, (float)_feeder1.ValidDCRangeMax, 0.0f);
                         SetFilter(measureConfig.Acqchamber2.Antialiasingfilter, cutoffFreq);
                         break;
                     }
@@ -1993,18 +1990,18 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
 
             measureConfig.Decimationrate = decimation;
             // One trigger per revolution on a single-tooth key, with a timeout of 10.
-            measureConfig.Speedsettings.Tachmode = TachModeEnum.Trigger;
+            measureConfig.Speedsettings.Tachmode = TachModeEnum.TACH_MODE_KEY;
             measureConfig.Speedsettings.Numberofteeth = 1;
             measureConfig.Speedsettings.Timeout = 10;
 
-            measureConfig.Speedsettings.Speedstarttriggermodedefault.SetTriggerMode(TriggerModeTypesExt.ChOk, 10000);
-            measureConfig.Speedsettings.Speedstarttriggermode[0].SetTriggerMode(TriggerModeTypesExt.Timeout, 1, 1);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermodedefault, TriggerModeTypesExt.FIXTIME, 10000, 0);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermode[0], TriggerModeTypesExt.KEYTRIGGER_NX, 1, 1);
             // Only trigger slot 0 has a count of 1. Slots 1 to 4 use int.MaxValue, so they do not
             // limit anything in practice.
-            measureConfig.Speedsettings.Speedstarttriggermode[1].SetTriggerMode(TriggerModeTypesExt.Timeout, 1, int.MaxValue);
-            measureConfig.Speedsettings.Speedstarttriggermode[2].SetTriggerMode(TriggerModeTypesExt.Timeout, 1, int.MaxValue);
-            measureConfig.Speedsettings.Speedstarttriggermode[3].SetTriggerMode(TriggerModeTypesExt.Timeout, 1, int.MaxValue);
-            measureConfig.Speedsettings.Speedstarttriggermode[4].SetTriggerMode(TriggerModeTypesExt.Timeout, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermode[1], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermode[2], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermode[3], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measureConfig.Speedsettings.Speedstarttriggermode[4], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
 
 
             measureConfig.Speedsettings.Tachselect = SelectedKeySource.Value;
@@ -2084,7 +2081,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
         /// </summary>
         private static void SetFilter(DigitalFilter filter, float cutoffFreq)
         {
-            filter.Type = FilterType.LowPass;
+            filter.Type = FilterType.BUTT_LOWPASS;
             filter.Cutofffrequencyhigh = cutoffFreq;
             filter.Cutofffrequencylow = 0;
             filter.Order = 3;
@@ -2094,7 +2091,7 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
         /// <summary>
         /// Chooses the smallest rate step that still gives at least 0.5° per sample at the nominal
         /// speed. For example, 270 rpm is 1620 °/s, which needs 3240 samples, so the result is
-        /// D4000. Above 24 000 samples the result is D48000.
+        /// FREQ_4000HZ. Above 24 000 samples the result is FREQ_48000HZ.
         /// </summary>
         private Decimation chooseDecimationrate(double speed)
         {
@@ -2103,15 +2100,15 @@ namespace TorvoZo.ProfileVelneria.CylinderPressureCombined
             const double degreePerSegmentMin = 0.5;
 
             double maxSamples = rotationAngle / degreePerSegmentMin;
-            if (maxSamples <= 1000) { return Decimation.D1000; }
-            if (maxSamples <= 2000) { return Decimation.D2000; }
-            if (maxSamples <= 3000) { return Decimation.D3000; }
-            if (maxSamples <= 4000) { return Decimation.D4000; }
-            if (maxSamples <= 6000) { return Decimation.D6000; }
-            if (maxSamples <= 8000) { return Decimation.D8000; }
-            if (maxSamples <= 12000) { return Decimation.D12000; }
-            if (maxSamples <= 24000) { return Decimation.D24000; }
-            return Decimation.D48000;
+            if (maxSamples <= 1000) { return Decimation.FREQ_1000HZ; }
+            if (maxSamples <= 2000) { return Decimation.FREQ_2000HZ; }
+            if (maxSamples <= 3000) { return Decimation.FREQ_3000HZ; }
+            if (maxSamples <= 4000) { return Decimation.FREQ_4000HZ; }
+            if (maxSamples <= 6000) { return Decimation.FREQ_6000HZ; }
+            if (maxSamples <= 8000) { return Decimation.FREQ_8000HZ; }
+            if (maxSamples <= 12000) { return Decimation.FREQ_12000HZ; }
+            if (maxSamples <= 24000) { return Decimation.FREQ_24000HZ; }
+            return Decimation.FREQ_48000HZ;
         }
         /// <summary>
         /// Divides the integer value of the enum by 2.56, so this relies on the enum values being

@@ -12,7 +12,7 @@ using CommonDAVFramework.Helper;
 using CommonUIInterface.Extensions;
 using CommonUIInterfaces.I18n;
 using CommonDAVFramework.ViewModel;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using GenericUIModule.WidgetDescription;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
@@ -21,7 +21,7 @@ using WendyProfileModule.Common;
 using ProfileHelper = WendyProfileModule.ProfileHelper;
 using CommonServiceLocator;
 
-namespace TorvoZo.ProfileVelneria.DigitalOutputMapping
+namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
 {
     [I18N("TorvoZo")]
     public class DigitalOutputMappingRow : BindableBase
@@ -100,10 +100,10 @@ namespace TorvoZo.ProfileVelneria.DigitalOutputMapping
 
         void SetDefaultValues()
         {
-            AvailableCircuitModes.Add(new CircuitModeI18NWrapper(CircuitMode.NO, "TorvoZo"));
-            AvailableCircuitModes.Add(new CircuitModeI18NWrapper(CircuitMode.NC, "TorvoZo"));
+            AvailableCircuitModes.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, "TorvoZo"));
+            AvailableCircuitModes.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, "TorvoZo"));
 
-            // NO is added first, so it is the default mode until a read replaces it.
+            // OPEN is added first, so it is the default mode until a read replaces it.
             SelectedCircuitMode = AvailableCircuitModes.FirstOrDefault();
         }
 
@@ -131,7 +131,7 @@ namespace TorvoZo.ProfileVelneria.DigitalOutputMapping
 
         public bool IsEditable { get; }
 
-        [Cardinality(ParameterCardinality.AlphaNumeric)]
+        [Cardinality(64, "ascii")]
         [Group("Name")]
         public string OutputUserDefinedWidgetLabel
         {
@@ -291,8 +291,8 @@ namespace TorvoZo.ProfileVelneria.DigitalOutputMapping
                 // One log event watches the output's data source. Event flag 1 logs the "on" id
                 // and flag 2 the "off" id for this pin.
                 BlockAddress logEvent = Common.LogEvtHelper.AddLogEvt(container, dout.Datasource);
-                Common.LogEvtHelper.AddLogEvt(bson, logEvent, 3, LogChannelType.Event_Flags, Common.LogEvtHelper.GetEventIdDoOn(OutputPin), 1, 0);
-                Common.LogEvtHelper.AddLogEvt(bson, logEvent, 3, LogChannelType.Event_Flags, Common.LogEvtHelper.GetEventIdDoOff(OutputPin), 2, 0);
+                Common.LogEvtHelper.AddLogEvt(bson, logEvent, 3, LogChannelType.NA, Common.LogEvtHelper.GetEventIdDoOn(OutputPin), 1, 0);
+                Common.LogEvtHelper.AddLogEvt(bson, logEvent, 3, LogChannelType.NA, Common.LogEvtHelper.GetEventIdDoOff(OutputPin), 2, 0);
 
             }
 
@@ -305,13 +305,13 @@ namespace TorvoZo.ProfileVelneria.DigitalOutputMapping
             DigitalOutStateConst cnst = new DigitalOutStateConst();
             BlockAddress ba = baSystemState;
             // Pins are 1-based and the status array is 0-based, so pin 1 reads element 0. The flag
-            // is true when the status equals STATUS_DIG_OUT_LOGIC_ON.
-            return BlockDataSourceHelper.CreateBlockDataSourceValue<SystemStatus>(ba, blk => blk._DigitalOutStatus[OutputPin - 1], sizeof(ushort), cnst.STATUS_DIG_OUT_LOGIC_ON);
+            // is true while the STATUS_DIG_OUT_LOGIC_ON bit of the status is set.
+            return BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(ba, blk => blk._DigitalOutStatus[OutputPin - 1], sizeof(ushort), cnst.STATUS_DIG_OUT_LOGIC_ON);
         }
 
         public virtual void WriteDoWidgetHeader(BsonDocument bson)
         {
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, DoWidgetPathPrefix, 1, GuiWidgetOrder.DigitalOutColumn, "lblDO_CustomName", OutputPin.ToString(), OutputUserDefinedWidgetLabel);
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, DoWidgetPathPrefix, 1, GuiWidgetOrder.DIGITAL_OUTPUT_FLAGS, "lblDO_CustomName", OutputPin.ToString(), OutputUserDefinedWidgetLabel);
             bson.SetElement(DoWidgetPathPrefix + ".HeadFlag.TrueColor.C", "Blue");
             bson.SetElement(DoWidgetPathPrefix + ".HeadFlag.FalseColor.C", "Gray");
             bson.SetElement(DoWidgetPathPrefix + ".HeadFlag.State.DS", GetDoBlockDataSource());

@@ -19,12 +19,11 @@ using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.DistStat;
-using TorvoZo.ProfileVelneria.Linearization;
-using TorvoZo.ProfileVelneria.RunUpDown;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
+using DixonProfileModule.ProfileDixon.Linearization;
+using CommonProfileModule.Profile.RunUpDown;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using Prism.Mvvm;
@@ -32,10 +31,11 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
 
 #endregion
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
     [I18N("TorvoZo")]
     public abstract partial class AbstractStatCombinedMeasurementViewModel : BindableBase, IScalarMeasurement, ITandemMeasurementWithChannelSubparts
@@ -184,7 +184,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
         /// Fixed to the combined channel; the constructor assigns the same value again, so this
         /// type never reports channel 1 or 2.
         /// </summary>
-        private readonly ChannelEnum _measureChannel = ChannelEnum.Channel_C;
+        private readonly ChannelEnum _measureChannel = ChannelEnum.ChannelComb;
 
         private readonly SimulationModeManager simManager = new SimulationModeManager(true);
 
@@ -285,10 +285,10 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
                 Source = simItem.getBlock(),
                 MetaDataGuiPath = "GUI.Channels.1",
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Id = 1
             };
 
@@ -301,10 +301,10 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
                 Source = simItem.getBlock(),
                 MetaDataGuiPath = "GUI.Channels.2",
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Id = 2
             };
 
@@ -320,8 +320,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 3
             };
@@ -335,8 +335,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 4
             };
@@ -350,8 +350,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 5
             };
@@ -365,8 +365,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 6
             };
@@ -380,8 +380,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 7
             };
@@ -397,8 +397,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = _feeder1.UnitId,
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 SelectableForDigitalOutputs = true,
                 MetaDataGuiPath = "GUI.Channels.Combined",
@@ -417,8 +417,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = _feeder1.UnitId,
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 SelectableForDigitalOutputs = true,
                 MetaDataGuiPath = "GUI.Channels.Combined",
@@ -434,8 +434,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = _feeder1.UnitId,
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 10
             };
@@ -449,8 +449,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = _feeder1.UnitId,
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 11
             };
@@ -464,8 +464,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = _feeder1.UnitId,
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 12
             };
@@ -479,8 +479,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 ValueSource = GetSimulationModeValueSource(simItem),
                 UnitId = "unit_millimeter",
                 RangeMin = 0,
-                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Off,
-                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Off,
+                CurrentAlarmMode = WendyProfileModule.Interfaces.NumericScalarSource.AlarmingMode.Negative,
+                CurrentLinGaugeWidgetMode = WendyProfileModule.Interfaces.NumericScalarSource.LinGaugeWidgetMode.Unknown,
                 Source = simItem.getBlock(),
                 Id = 13
             };
@@ -654,27 +654,27 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
         protected PelraVia.GeneratedCode.CalculationTypeExt CalctypeFromEvaluation()
         {
             if (SelectedEvaluation == _Tandem)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Tandem;
+                return PelraVia.GeneratedCode.CalculationTypeExt.TANDEM;
             else if (SelectedEvaluation == _Cone1)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Cone1;
+                return PelraVia.GeneratedCode.CalculationTypeExt.CONE1;
             else if (SelectedEvaluation == _Cone2)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Cone2;
+                return PelraVia.GeneratedCode.CalculationTypeExt.CONE2;
             else if (SelectedEvaluation == _Cone3_DoubleCone1)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_DoubleCone1;
+                return PelraVia.GeneratedCode.CalculationTypeExt.CONE3;
             else if (SelectedEvaluation == _DoubleCone2)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_DoubleCone2;
+                return PelraVia.GeneratedCode.CalculationTypeExt.DOUBLE_CONE;
             else if (SelectedEvaluation == _MinMax)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_MinMax;
+                return PelraVia.GeneratedCode.CalculationTypeExt.MIN_MAX;
             else if (SelectedEvaluation == _Add)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Addition;
+                return PelraVia.GeneratedCode.CalculationTypeExt.ADD;
             else if (SelectedEvaluation == _Sub)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Subtraction;
+                return PelraVia.GeneratedCode.CalculationTypeExt.SUB;
             else if (SelectedEvaluation == _Diff)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Difference;
+                return PelraVia.GeneratedCode.CalculationTypeExt.DIFF;
             else if (SelectedEvaluation == _Tandem2)
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Tandem2;
+                return PelraVia.GeneratedCode.CalculationTypeExt.TANDEM2;
             else
-                return PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Tandem;
+                return PelraVia.GeneratedCode.CalculationTypeExt.TANDEM;
         }
         /// <summary>
         /// Inverse of CalctypeFromEvaluation. An unknown type read from a container becomes Tandem,
@@ -682,16 +682,16 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
         /// </summary>
         protected Evaluation EvaluationFromCalctype(PelraVia.GeneratedCode.CalculationTypeExt calcType)
         {
-            if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Tandem) return _Tandem;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Cone1) return _Cone1;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Cone2) return _Cone2;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_DoubleCone1) return _Cone3_DoubleCone1;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_DoubleCone2) return _DoubleCone2;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_MinMax) return _MinMax;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Addition) return _Add;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Subtraction) return _Sub;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Difference) return _Diff;
-            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.StatCombChannel_Tandem2) return _Tandem2;
+            if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.TANDEM) return _Tandem;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.CONE1) return _Cone1;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.CONE2) return _Cone2;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.CONE3) return _Cone3_DoubleCone1;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.DOUBLE_CONE) return _DoubleCone2;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.MIN_MAX) return _MinMax;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.ADD) return _Add;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.SUB) return _Sub;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.DIFF) return _Diff;
+            else if (calcType == PelraVia.GeneratedCode.CalculationTypeExt.TANDEM2) return _Tandem2;
             else return _Tandem;
         }
 

@@ -10,11 +10,9 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.DistStat;
-using TorvoZo.ProfileVelneria.DistStatCombined.ExtensionMethods;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
@@ -23,7 +21,7 @@ using WendyProfileModule.Interfaces;
 
 #endregion
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
     public abstract partial class AbstractStatCombinedMeasurementViewModel
     {
@@ -167,7 +165,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             switch (acq.Calctype)
             {
 
-                case CalculationTypeExt.StatCombChannel_DoubleCone2:
+                case CalculationTypeExt.DOUBLE_CONE:
                     {
                         angle2 = RampAngle1;
                         break;
@@ -197,8 +195,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             statusManager.Internalstate[5].Internalstatusmask = (int)(GetChannelNOkDelayedOnlyMask(1) | GetChannelNOkDelayedOnlyMask(2));
 
 
-            datalogReq1.SetDataLogReq(new BlockAddress(3, 1, 12));
-            datalogReq2.SetDataLogReq(new BlockAddress(3, 2, 12));
+            DataLogReqHelper.SetDataLogReq(datalogReq1, new BlockAddress(3, 1, 12));
+            DataLogReqHelper.SetDataLogReq(datalogReq2, new BlockAddress(3, 2, 12));
 
 
             RunUpDown.WriteToContainer(configContainer, this, _ba_MeasureStatic1_Speed);
@@ -338,8 +336,8 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
                 }
             }
 
-            datalogReq1.CheckDataLogReq(new BlockAddress(3, 1, 12));
-            datalogReq2.CheckDataLogReq(new BlockAddress(3, 2, 12));
+            DataLogReqHelper.CheckDataLogReq(datalogReq1, new BlockAddress(3, 1, 12));
+            DataLogReqHelper.CheckDataLogReq(datalogReq2, new BlockAddress(3, 2, 12));
 
             RunUpDown.ReadFromContainer(configContainer, this, _ba_MeasureStatic1_Speed);
            

@@ -21,11 +21,10 @@ using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.DistStat;
-using TorvoZo.ProfileVelneria.Linearization;
-using TorvoZo.ProfileVelneria.RunUpDown;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Linearization;
+using CommonProfileModule.Profile.RunUpDown;
 using GenericUIModule.WidgetDescription;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
@@ -34,7 +33,7 @@ using WendyProfileModule.Interfaces;
 
 #endregion
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
     public abstract partial class AbstractStatCombinedMeasurementViewModel
     {
@@ -68,7 +67,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             _linViewModel2 = linViewModel2;
             _linViewModel1.PointPositionChanged += LinViewModel1_Points_CollectionChanged;
             _linViewModel2.PointPositionChanged += LinViewModel2_Points_CollectionChanged;
-            _measureChannel = ChannelEnum.Channel_C;
+            _measureChannel = ChannelEnum.ChannelComb;
             // Run-up/down uses the same channel as this measurement, and its change flag feeds
             // into HasChanges.
             RunUpDown = new RunUpDownViewModel(1, MeasureChannel);
@@ -989,7 +988,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             // Each OK widget lists optional protection first, then sensor, signal and card health;
             // the field numbering moves up by one when bypass does not affect COK, so no gap is
             // left.
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 1, GuiWidgetOrder.COK_1, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             doc.SetElement(metaDataPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             doc.SetElement(metaDataPath + ".HeadFlag.FalseColor.C", "Ok");
             doc.SetElement(metaDataPath + ".HeadFlag.State" + xds, source1String);
@@ -1031,7 +1030,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             doc.SetElement("GUI.Channels.2.Name.TT", "lblChannel2");
             doc.SetElement("GUI.Channels.2.PointId.C", this._feeder2.PointId);
             metaDataPath = "GUI.Channels.2.Widgets" + ".COK2";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 1, GuiWidgetOrder.COK_2, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             doc.SetElement(metaDataPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             doc.SetElement(metaDataPath + ".HeadFlag.FalseColor.C", "Ok");
             doc.SetElement(metaDataPath + ".HeadFlag.State" + xds, source2String);
@@ -1070,7 +1069,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
 
             //Channel Combined
             metaDataPath = "GUI.Channels.Combined.Widgets" + ".CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 2, GuiWidgetOrder.CurrentValues, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(doc, metaDataPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
 
             index = "1";
             doc.SetElement(metaDataPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(index) + ".TT", "lblSpeed");
@@ -1131,7 +1130,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
             foreach (WendyProfileModule.Interfaces.NumericScalarSource trendSource in this.ScalarSources.Where(x => !(x is OffScalarSource)))
             {
                 var indexM = timetrench + ".Trend" + trendIndex;
-                UIMetaDataTrendWidgetPaths.SetUiWidgetWithConstandName(doc, indexM, 2, GuiWidgetOrder.TimeTrend, trendSource.DisplayName);
+                UIMetaDataTrendWidgetPaths.SetUiWidgetWithConstandName(doc, indexM, 2, GuiWidgetOrder.TREND, trendSource.DisplayName);
                 doc.SetElement(indexM + ".UnitId.C", trendSource.UnitId);
                 doc.SetElement(indexM + ".ValueRangeMin.C", this.MeasuringBegin);
                 doc.SetElement(indexM + ".ValueRangeMax.C", this.MeasuringEnd);
@@ -1245,7 +1244,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
 
             // --------- Card Info Notification -----------------------
 
-            var basicViewModel = BasicViewModelHelper.GetBasicViewModel<VelneriaMonitorBasicViewModel>(this.Profile.ConfigGroups);
+            var basicViewModel = BasicViewModelHelper.GetBasicViewModel<DixonMonitorBasicViewModel>(this.Profile.ConfigGroups);
             var deviceName = basicViewModel == null ? "-" : basicViewModel.CardName;
             var machineName = basicViewModel == null ? "-" : basicViewModel.Machine;
 

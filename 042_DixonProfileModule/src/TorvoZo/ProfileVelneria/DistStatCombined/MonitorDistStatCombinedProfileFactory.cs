@@ -8,7 +8,6 @@ using Prism.Events;
 using CommonDeviceInterfaces.Device;
 using CommonDeviceInterface;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.Measurement;
 
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
@@ -18,7 +17,6 @@ using CommonDAVFramework.Helper;
 
 using CommonServiceLocator;
 
-using DeviceInterfaces.Device;
 
 using DravaRia;
 using DravaRia.AtgCommunication;
@@ -27,25 +25,14 @@ using BsonParser;
 
 using WendyProfileModule.Interfaces;
 using WendyProfilModule.Groups;
-using WendyProfilModule.Distboxes.InputProvider;
-using WendyBaseInterface.Device;
-using CommonQuery;
 using CommonUIInterfaces.UiMessages;
-using VelneriaBaseInterface;
-using WendyProfilModule.Common;
+using DixonBaseInterface;
 
-using TorvoZo.Infrastructure;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Common;
-using TorvoZo.ProfileVelneria.DistStatCombined.Cone;
-using TorvoZo.ProfileVelneria.LabelFrames;
-using TorvoZo.ProfileVelneria.WizardPages;
-using TorvoZo.ProfileVelneria.ManyValues;
-using TorvoZo.ProfileVelneria.EdgePosition;
-using TorvoZo.ProfileVelneria.HotSpotPosition;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
 using WendyBaseInterface.Config;
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
     /// <summary>
     /// Exported under both factory types so it can be found as a plain profile factory and as a
@@ -142,7 +129,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined
         public override bool SupportsDevice(IDevice device)
         {
             // With a null device, both comparisons receive null via the ?. operator.
-            return new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()

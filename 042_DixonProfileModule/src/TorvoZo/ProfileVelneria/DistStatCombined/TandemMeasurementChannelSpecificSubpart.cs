@@ -20,27 +20,21 @@ using CommonDeviceInterface.Profile;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 
-using CommonQuery;
 
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 
 using WendyProfileModule.Interfaces;
-using WendyProfilModule.Distboxes.InputProvider;
 using WendyProfilModule.Groups;
-using WendyProfilModule.Widgets;
 
-using TorvoZo.Interfaces;
-using TorvoZo.Infrastructure;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.Common;
-using TorvoZo.ProfileVelneria.Safety;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined
+namespace DixonProfileModule.ProfileDixon.DistStatCombined
 {
     /// <summary>
     /// Per-channel view of the shared tandem measurement: gap voltage data belongs to one channel,

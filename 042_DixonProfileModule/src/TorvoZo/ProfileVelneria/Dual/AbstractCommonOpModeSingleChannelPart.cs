@@ -1,10 +1,9 @@
 using CommonDeviceInterface.Profile;
-using TorvoZo.ProfileVelneria.Dual.Eccentricity;
-using TorvoZo.ProfileVelneria.DigitalOutputSubparts;
-using TorvoZo.ProfileVelneria.OperationModeSettings;
+using DixonProfileModule.ProfileDixon.Dual.Eccentricity;
+using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using WendyProfileModule.Interfaces;
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
     /// <summary>
     /// Connects SensorInput with main operation mode, digital in see OperationSettings/BasicOperationModeSettingsPart

@@ -6,36 +6,25 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterface.Profile;
 using log4net;
 using WendyProfileModule.Interfaces;
-using TorvoZo.Common.Constants;
-using TorvoZo.Common;
-using TorvoZo.Common.Shaft;
-using WendyBaseInterface.Attributes;
+using DixonProfileModule.Common;
 using WendyProfileModule.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.RunUpDown;
-using TorvoZo.ProfileVelneria.Analysis;
-using WendyBaseInterface.Profile;
-using TorvoZo.Common.Commands;
+using DixonProfileModule.Interfaces;
+using CommonProfileModule.Profile.RunUpDown;
 using WendyBaseInterface.WendyProfile;
-using CommonUIInterface.UserControls;
 using System.Collections;
-using VelneriaBaseInterface;
-using TorvoZo.Common.Commands.VibDyn;
+using DixonBaseInterface;
 using BsonParser;
 using DravaRia.AtgCommunication;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using BsonParser.GeneratedCode;
-using PelraVia.CommunicationBlock;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using PelraVia.GeneratedCode;
 
-using TorvoZo.Common.Attributes;
 using PelraVia.DefaultDataDescriptions;
+using static DixonProfileModule.Common.StatusHelper;
 using Prism.Mvvm;
-using Prism.Services.Dialogs;
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
-    public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IMeasurementChannelSpecificSubpart, IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
+    public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IMeasurementChannelSpecificSubpart, global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
     {
         #region Profile
 
@@ -128,10 +117,10 @@ namespace TorvoZo.ProfileVelneria.Dual
             switch (ChannelNumber)
             {
                 case 1:
-                    configGroups.Add(new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement1", OverviewColumn.First, (ChannelEnum)(ushort)ChannelNumber, GroupType.MeasurementWithSource));
+                    configGroups.Add(new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement1", OverviewColumn.Processing, (ChannelEnum)(ushort)ChannelNumber, GroupType.Measuring));
                     break;
                 case 2:
-                    configGroups.Add(new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement2", OverviewColumn.First, (ChannelEnum)(ushort)ChannelNumber, GroupType.MeasurementWithSource));
+                    configGroups.Add(new WendyProfilModule.Groups.WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement2", OverviewColumn.Processing, (ChannelEnum)(ushort)ChannelNumber, GroupType.Measuring));
                     break;
             }
 
@@ -312,6 +301,20 @@ namespace TorvoZo.ProfileVelneria.Dual
 
         #endregion Metadata
         #region ScalarSources
+
+        /// <summary>
+        /// Status sources of the simulated values and of the simulation-active mask; a card whose
+        /// simulation block differs (Dixon6) overrides them.
+        /// </summary>
+        public virtual BlockDataSource GetSimulationModeValueSource(SimulationModeItem simItem)
+        {
+            return global::DixonProfileModule.Common.StatusHelper.GetSimulationModeValueSource(simItem);
+        }
+
+        protected virtual BlockDataSource GetActiveMaskSimModeByIndex(int index)
+        {
+            return global::DixonProfileModule.Common.StatusHelper.GetActiveMaskSimModeByIndex(index);
+        }
 
         #region init
         /// <summary>
@@ -558,6 +561,105 @@ namespace TorvoZo.ProfileVelneria.Dual
         /// here when it changes.
         /// </summary>
         public bool OrderAnalysisActiv { get { return _analysisViewModel.OrderAnalysisActiv; } }
+
+        /// <summary>
+        /// Order slots 0 to 4 of the status block map to orders a to e. Each slot has a magnitude
+        /// and a phase source.
+        /// </summary>
+        private void InitOrderValueSources()
+        {
+            BlockAddress statusData = new BlockAddress((byte)24, (byte)ChannelNumber, 0);
+            _naOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[0]._Mag);
+            _naOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[0]._Phase);
+            _nbOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[1]._Mag);
+            _nbOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[1]._Phase);
+            _ncOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[2]._Mag);
+            _ncOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[2]._Phase);
+            _ndOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[3]._Mag);
+            _ndOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[3]._Phase);
+            _neOrderPeakValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[4]._Mag);
+            _neOrderPhaseValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._OrderResult._Order[4]._Phase);
+            _isOrderResultValidValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusData, double>(statusData, s => s._IsOrderResultValid, 2, 1);
+        }
+
+        public BlockAddress RunsAtNominalSpeedSource => _runsAtNominalSpeedSource;
+
+        public BlockAddress NaOrderPeakSource => _ba_NaOrderPeakSource;
+        public BlockAddress NaOrderPhaseSource => _ba_NaOrderPhaseSource;
+        public double NaOrderPeakRefValue { get { return _naOrderPeakRefValue; } set { _naOrderPeakRefValue = value; } }
+        public double NaOrderPhaseRefValue { get { return _naOrderPhaseRefValue; } set { _naOrderPhaseRefValue = value; } }
+        public BlockAddress NaOrderPeakRefSource => _ba_NaOrderPeakRefSource;
+        public BlockAddress NaOrderPhaseRefSource => _ba_NaOrderPhaseRefSource;
+        public BlockDataSource NaOrderPeakValueSource => _naOrderPeakValueSource;
+        public BlockDataSource NaOrderPhaseValueSource => _naOrderPhaseValueSource;
+
+        public BlockAddress NbOrderPeakSource => _ba_NbOrderPeakSource;
+        public BlockAddress NbOrderPhaseSource => _ba_NbOrderPhaseSource;
+        public double NbOrderPeakRefValue { get { return _nbOrderPeakRefValue; } set { _nbOrderPeakRefValue = value; } }
+        public double NbOrderPhaseRefValue { get { return _nbOrderPhaseRefValue; } set { _nbOrderPhaseRefValue = value; } }
+        public BlockAddress NbOrderPeakRefSource => _ba_NbOrderPeakRefSource;
+        public BlockAddress NbOrderPhaseRefSource => _ba_NbOrderPhaseRefSource;
+        public BlockDataSource NbOrderPeakValueSource => _nbOrderPeakValueSource;
+        public BlockDataSource NbOrderPhaseValueSource => _nbOrderPhaseValueSource;
+
+        public BlockAddress NcOrderPeakSource => _ba_NcOrderPeakSource;
+        public BlockAddress NcOrderPhaseSource => _ba_NcOrderPhaseSource;
+        public double NcOrderPeakRefValue { get { return _ncOrderPeakRefValue; } set { _ncOrderPeakRefValue = value; } }
+        public double NcOrderPhaseRefValue { get { return _ncOrderPhaseRefValue; } set { _ncOrderPhaseRefValue = value; } }
+        public BlockAddress NcOrderPeakRefSource => _ba_NcOrderPeakRefSource;
+        public BlockAddress NcOrderPhaseRefSource => _ba_NcOrderPhaseRefSource;
+        public BlockDataSource NcOrderPeakValueSource => _ncOrderPeakValueSource;
+        public BlockDataSource NcOrderPhaseValueSource => _ncOrderPhaseValueSource;
+
+        public BlockAddress NdOrderPeakSource => _ba_NdOrderPeakSource;
+        public BlockAddress NdOrderPhaseSource => _ba_NdOrderPhaseSource;
+        public double NdOrderPeakRefValue { get { return _ndOrderPeakRefValue; } set { _ndOrderPeakRefValue = value; } }
+        public double NdOrderPhaseRefValue { get { return _ndOrderPhaseRefValue; } set { _ndOrderPhaseRefValue = value; } }
+        public BlockAddress NdOrderPeakRefSource => _ba_NdOrderPeakRefSource;
+        public BlockAddress NdOrderPhaseRefSource => _ba_NdOrderPhaseRefSource;
+        public BlockDataSource NdOrderPeakValueSource => _ndOrderPeakValueSource;
+        public BlockDataSource NdOrderPhaseValueSource => _ndOrderPhaseValueSource;
+
+        public BlockAddress NeOrderPeakSource => _ba_NeOrderPeakSource;
+        public BlockAddress NeOrderPhaseSource => _ba_NeOrderPhaseSource;
+        public double NeOrderPeakRefValue { get { return _neOrderPeakRefValue; } set { _neOrderPeakRefValue = value; } }
+        public double NeOrderPhaseRefValue { get { return _neOrderPhaseRefValue; } set { _neOrderPhaseRefValue = value; } }
+        public BlockAddress NeOrderPeakRefSource => _ba_NeOrderPeakRefSource;
+        public BlockAddress NeOrderPhaseRefSource => _ba_NeOrderPhaseRefSource;
+        public BlockDataSource NeOrderPeakValueSource => _neOrderPeakValueSource;
+        public BlockDataSource NeOrderPhaseValueSource => _neOrderPhaseValueSource;
+
+        public BlockDataSource IsOrderResultValidValueSource => _isOrderResultValidValueSource;
+
+        public double PeakMeasuringRangeMin => 0;
+
+        public double PeakMeasuringRangeMax => MeasuringRange;
+
+        public string PeakUnitId => SelectedEvaluation?.Unit_id;
+
+        /// <summary>
+        /// The card's numeric code of an evaluation; derived measurements with their own codes
+        /// override it.
+        /// </summary>
+        protected virtual byte GetEvalId(Evaluation selectedEvaluation) => selectedEvaluation.EvaluationId;
+
+        /// <summary>
+        /// Band n uses sub-address n, from 1 to 8; the live values come from
+        /// InitBandValueBlockDataSources.
+        /// </summary>
+        private void InitBandValueSources()
+        {
+            _band1Source = new BlockAddress((byte)5, (byte)ChannelNumber, 1);
+            _band2Source = new BlockAddress((byte)5, (byte)ChannelNumber, 2);
+            _band3Source = new BlockAddress((byte)5, (byte)ChannelNumber, 3);
+            _band4Source = new BlockAddress((byte)5, (byte)ChannelNumber, 4);
+            _band5Source = new BlockAddress((byte)5, (byte)ChannelNumber, 5);
+            _band6Source = new BlockAddress((byte)5, (byte)ChannelNumber, 6);
+            _band7Source = new BlockAddress((byte)5, (byte)ChannelNumber, 7);
+            _band8Source = new BlockAddress((byte)5, (byte)ChannelNumber, 8);
+
+            InitBandValueBlockDataSources();
+        }
         #endregion
     }
 }

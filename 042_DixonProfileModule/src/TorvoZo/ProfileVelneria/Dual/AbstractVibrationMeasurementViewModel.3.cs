@@ -5,7 +5,7 @@ using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using Prism.Mvvm;
 using System.Reflection;
 using System.Windows;
@@ -16,11 +16,10 @@ using WendyProfileModule.Interfaces;
 
 #pragma warning disable 1591
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
-    [I18NAttribute("TorvoZo")]
     public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement,
-        IMeasurementChannelSpecificSubpart, IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis,
+        IMeasurementChannelSpecificSubpart, global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis,
         IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis, IProfilePart, IChannelOk, 
         ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement
     {
@@ -155,7 +154,7 @@ namespace TorvoZo.ProfileVelneria.Dual
             set
             {
                 _profile = value;
-                if (value is VelneriaMonitorDualProfile device)
+                if (value is DixonMonitorDualProfile device)
                 {
                     device.DigitalIn.Key1Fct.PropertyChanged += (s, e) => RaisePropertyChanged(nameof(SelectedKeySource));
                     device.DigitalIn.Key2Fct.PropertyChanged += (s, e) => RaisePropertyChanged(nameof(SelectedKeySource));
@@ -173,6 +172,6 @@ namespace TorvoZo.ProfileVelneria.Dual
         /// The card-wide warning is the temperature alarm address from the dual profile. It is the
         /// same for both channels.
         /// </summary>
-        public BlockAddress GlobalCardWarning => VelneriaMonitorDualProfile.BA_TemperaturAlarm;
+        public BlockAddress GlobalCardWarning => DixonMonitorDualProfile.BA_TemperaturAlarm;
     }
 }

@@ -5,9 +5,9 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.RunUpDown;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using CommonProfileModule.Profile.RunUpDown;
 using Prism.Mvvm; 
 using System;
 using System.Collections.Generic;
@@ -18,14 +18,14 @@ using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Interfaces;
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
     [I18N("TorvoZo")]
     public abstract partial class AbstractVibrationMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, 
 
         // subinterfaces
         IMeasurementChannelSpecificSubpart,
-        IOrderAnalysis, IAnalysisGap, IBandAnalysis, ICommonBandAnalysis, IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis,
+        global::DixonProfileModule.Interfaces.IOrderAnalysis, IAnalysisGap, global::DixonProfileModule.Interfaces.IBandAnalysis, ICommonBandAnalysis, global::DixonProfileModule.Interfaces.IPeakVueAnalysis, IGapVoltageSource, INominalSpeed, INotFirstOrderAnalysis, IBandByOrderAnalysis,
 
         IProfilePart, IChannelOk,
         ISubOverSpeedMRangeMeasurement, ISubOverSpeedMeasurement

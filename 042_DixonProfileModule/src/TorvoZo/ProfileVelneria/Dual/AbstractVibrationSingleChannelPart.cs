@@ -1,18 +1,18 @@
 using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using TorvoZo.Output;
-using TorvoZo.ProfileVelneria.DigitalOutputMapping;
-using TorvoZo.ProfileVelneria.DigitalOutputSubparts;
+using DixonProfileModule.Output;
+using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
+using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using WendyProfileModule.Interfaces;
 using System;
 using System.Collections.Generic;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
     /// <summary>
     /// This is one channel of the dual vibration monitor. It owns the sensor input, measurement,

@@ -5,7 +5,7 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
 using CommonUIInterface.Wizard;
-using TorvoZo.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
@@ -16,7 +16,7 @@ using System.Linq;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 
-namespace TorvoZo.ProfileVelneria.Dual
+namespace DixonProfileModule.ProfileDixon.Dual
 {
     [I18N("TorvoZo")]
     public abstract class AbstractVibrationSingleChannelSetupViewModel : Prism.Mvvm.BindableBase, IWizardSubPage, INotifyPropertyChanged

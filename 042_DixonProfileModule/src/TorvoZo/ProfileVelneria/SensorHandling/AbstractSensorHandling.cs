@@ -2,7 +2,7 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 
-namespace TorvoZo.ProfileVelneria.SensorHandling
+namespace DixonProfileModule.ProfileDixon.SensorHandling
 {
     /// <summary>
     /// Each handler covers one sensor type and turns a sensor plus its converter into input scaling

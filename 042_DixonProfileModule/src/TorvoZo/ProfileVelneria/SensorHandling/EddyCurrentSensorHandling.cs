@@ -2,7 +2,7 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 
-namespace TorvoZo.ProfileVelneria.SensorHandling
+namespace DixonProfileModule.ProfileDixon.SensorHandling
 {
     /// <summary>
     /// Eddy current probes report displacement in micrometers. The valid DC range is entirely

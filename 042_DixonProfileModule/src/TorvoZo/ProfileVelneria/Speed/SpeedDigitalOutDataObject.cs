@@ -1,9 +1,8 @@
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
 using CommonServiceLocator;
-using TorvoZo.VelneriaMonitorAttitudeMeasurements;
-using TorvoZo.Common;
-using TorvoZo.ProfileVelneria.Speed.Functions;
+using DixonProfileModule.Common;
+using DixonProfileModule.ProfileDixon.Speed.Functions;
 using log4net;
 using DravaRia.AtgCommunication;
 using System.Linq;
@@ -15,7 +14,6 @@ using System.Windows;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
 using CommonUIInterfaces.I18n;
-using TorvoZo.ProfileVelneria.Speed.ScalarSources;
 using Prism.Mvvm;
 using System;
 using System.Reflection;
@@ -25,7 +23,7 @@ using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
 using CommonUIInterface.Extensions;
 
-namespace TorvoZo.ProfileVelneria.Speed
+namespace DixonProfileModule.ProfileDixon.Speed
 {
     /// <summary>
     /// Settings for one digital output: chosen data source, switching function, limits A and B,
@@ -54,6 +52,69 @@ namespace TorvoZo.ProfileVelneria.Speed
         private BlockAddress _ba_basisInfo;
         protected IScalarMeasurement[] feederMeasurements;
         protected ChangeDetector<SpeedDigitalOutDataObject> _changeDetector;
+
+        /// <summary>
+        /// One row of the speed digital outputs: number 1..4 is the output (pins 1, 2, 4 and 5),
+        /// checked only while IsDigitalOut is true; transferID is the row's place in the output
+        /// list.
+        /// </summary>
+        public SpeedDigitalOutDataObject(byte transferID, byte number, IScalarMeasurement[] feeder, bool isRedundantProfile)
+        {
+            if (IsDigitalOut)
+            {
+                if (number <= 0 || number > maxCntOfSpeedDigitalOutDataObject)
+                {
+                    Log.Error("Invalid SpeedDigitalOutDataObject Number!");
+                    throw new ArgumentException("Invalid SpeedDigitalOutDataObject Number!");
+                }
+
+                if (feeder.Length < 1)
+                {
+                    Log.Error("There should be at least one feeder!");
+                    throw new ArgumentException("There should be at least one feeder!");
+                }
+            }
+
+            TransferID = transferID;
+            IsRedundantProfile = isRedundantProfile;
+            _number = number;
+            feederMeasurements = feeder;
+            _i18nManager = new Lazy<Ii18nManager>(() => ServiceLocator.Current.GetInstance<Ii18nManager>());
+            _resources = new Lazy<I18NResourceDictionary>(() => new I18NResourceDictionary() { ModuleId = "TorvoZo" });
+            _stdFunctions = new List<AbstractFunction>();
+            _availableDataSources = new ObservableCollection<Tuple<IScalarMeasurement, AbstractScalarSource>>();
+            _availableFunctions = new ObservableCollection<AbstractFunction>();
+            _availableCircuitMode = new ObservableCollection<CircuitModeI18NWrapper>();
+            foreach (IScalarMeasurement sm in feederMeasurements)
+            {
+                PropertyChangedEventManager.AddHandler(sm, Item_PropertyChanged, "");
+            }
+
+            // Output 3 is pin 4 and output 4 is pin 5: pin 3 is the channel-OK output.
+            switch (_number)
+            {
+                case 1:
+                    OutputPin = 1;
+                    break;
+                case 2:
+                    OutputPin = 2;
+                    break;
+                case 3:
+                case 4:
+                    OutputPin = (byte)(_number + 1);
+                    break;
+            }
+
+            // Functions come before the data sources, because selecting a source rebuilds the
+            // offered functions; the value getter/setters before the defaults that set them.
+            InitStdFunctions();
+            InitDataSources();
+            InitBlockAddrs();
+            InitNumericValueGetterSetter();
+            SetDefaultValues();
+            Header = string.Format(Resources["lblDout_X"] as string, OutputPin);
+            InitChangeDetector();
+        }
 
         protected Ii18nManager I18nManager
         {
@@ -112,8 +173,8 @@ namespace TorvoZo.ProfileVelneria.Speed
             HysteresisNum.Value = "1";
             Led1 = false;
             Led2 = false;
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.ENERGIZED, "TorvoZo"));
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.NORMALLY_ENERGIZED, "TorvoZo"));
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, "TorvoZo"));
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, "TorvoZo"));
             SelectedCircuitMode = AvailableCircuitMode.FirstOrDefault();
         }
 
@@ -362,8 +423,8 @@ namespace TorvoZo.ProfileVelneria.Speed
             if (digital_out.Datasource.Component != 0 && digital_out.Datasource.Index != 0)
             {
                 var block = LogEvtHelper.AddLogEvt(configContainer, digital_out.Datasource);
-                LogEvtHelper.AddLogEvt(configContainer, block, 3, LogChannelType.UCH, LogEvtHelper.GetEventIdDoOn(OutputPin), 1);
-                LogEvtHelper.AddLogEvt(configContainer, block, 3, LogChannelType.UCH, LogEvtHelper.GetEventIdDoOff(OutputPin), 2);
+                LogEvtHelper.AddLogEvt(configContainer, block, 3, LogChannelType.NA, LogEvtHelper.GetEventIdDoOn(OutputPin), 1);
+                LogEvtHelper.AddLogEvt(configContainer, block, 3, LogChannelType.NA, LogEvtHelper.GetEventIdDoOff(OutputPin), 2);
             }
             
 
@@ -607,10 +668,10 @@ namespace TorvoZo.ProfileVelneria.Speed
             {
                 case 1:
                 case 2:
-                    return VelneriaSpeedDigitalInViewModel._ba_ExternBlockingCh1Fct;
+                    return DixonSpeedDigitalInViewModel._ba_ExternBlockingCh1Fct;
                 case 3:
                 case 4:
-                    return VelneriaSpeedDigitalInViewModel._ba_ExternBlockingCh2Fct;
+                    return DixonSpeedDigitalInViewModel._ba_ExternBlockingCh2Fct;
                 default:
                     return SpeedDigitalInViewModel._ba_FunctionBypass;
             }

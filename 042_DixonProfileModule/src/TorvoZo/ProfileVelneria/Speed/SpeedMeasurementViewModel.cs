@@ -4,25 +4,21 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using DravaRia.AtgCommunication;
-using DravaRia.Helper.Wpf;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.UICommands;
-using CommonDeviceInterface.Helper;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using Prism.Events;
 using WendyBaseInterface.WendyProfile;
 using CommonDeviceInterface.ComponentsDatabase;
-using WendyBaseInterface.UserLevel;
 using WendyProfileModule;
 
 #endregion
 
-namespace TorvoZo.ProfileVelneria.Speed
+namespace DixonProfileModule.ProfileDixon.Speed
 {
     [I18N("TorvoZo")]
     public class SpeedMeasurementViewModel : AbstractSpeedMeasurementViewModelWithBypassCok
@@ -203,9 +199,9 @@ namespace TorvoZo.ProfileVelneria.Speed
             ms.Maximumspeed = Maximumspeed*1000;
             ms.Up_Tr_Thr_Limit = Up_Tr_Thr_Limit;
             ms.Lo_Tr_Thr_Limit = Lo_Tr_Thr_Limit;
-            // Offstracking is only sent when the input mode is V. In any other mode it is written
+            // Offstracking is only sent when the input mode is STATIC. In any other mode it is written
             // as false, whatever the view shows.
-            ms.Offstracking = Inputmode == InputModeSelect.V && Offstracking;
+            ms.Offstracking = Inputmode == InputModeSelect.STATIC && Offstracking;
             ms.Glitchsuppression = Glitchsuppression;
             ms.Datasource = _feeder.Source;
             ms.Symmetry = Symmetry;
@@ -241,17 +237,17 @@ namespace TorvoZo.ProfileVelneria.Speed
                 ms.Resrotdirection = viewModel.Resrotdirection;
                 ms.Pulseoutactiv = viewModel.Pulseoutactiv;
                 // This is the reverse of the read mapping. With synchronization on, the plain
-                // codes are written unchanged. With it off, they become EQUIDISTANT1/2. Any other
+                // codes are written unchanged. With it off, they become the _WITHOUTSYNC codes. Any other
                 // Pulseoutfunction value is not written, so the block keeps its previous value.
                 if (viewModel.ActivateAdvancedSynchronization)
                 {
                     switch (viewModel.Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.SUM_PULSE_PLAIN:
-                            ms.Pulseoutfunction = ImpulseOutputSelect.SUM_PULSE_PLAIN;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                             break;
-                        case ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN:
-                            ms.Pulseoutfunction = ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            ms.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                             break;
                     }
                 }
@@ -259,11 +255,11 @@ namespace TorvoZo.ProfileVelneria.Speed
                 {
                     switch (viewModel.Pulseoutfunction)
                     {
-                        case ImpulseOutputSelect.SUM_PULSE_PLAIN:
-                            ms.Pulseoutfunction = ImpulseOutputSelect.EQUIDISTANT1;
+                        case ImpulseOutputSelect.N_PER_ROTATION:
+                            ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC;
                             break;
-                        case ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN:
-                            ms.Pulseoutfunction = ImpulseOutputSelect.EQUIDISTANT2;
+                        case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            ms.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC;
                             break;
                     }
                 }
@@ -275,7 +271,7 @@ namespace TorvoZo.ProfileVelneria.Speed
                 // These fixed values must match the checks in
                 // ReadOptionalMeasureSpeedFromContainer. If one of them changes, a profile written
                 // without custom settings will fail to read back with a ProfileConstandException.
-                ms.Inputedge = InputEdgeSelect.RISING;
+                ms.Inputedge = InputEdgeSelect.POSITIVE_EDGE;
                 ms.Averaging = true;
                 ms.Gap_Thr_Limit = viewModel.GetDefaultGapThreshold();
                 ms.Accdampingtime = 0.1;
@@ -283,12 +279,12 @@ namespace TorvoZo.ProfileVelneria.Speed
                 ms.Transmissionratio = 0;
                 ms.Transmissionrationumerator = 1;
                 ms.Transmissionratiodenominator = 1;
-                ms.Prefrotdirection = WorkmodeSelect.POSITIVE;
-                ms.Resrotdirection = ResetRotationLevelSelect.RESET_1;
+                ms.Prefrotdirection = WorkmodeSelect.NORMAL;
+                ms.Resrotdirection = ResetRotationLevelSelect.HIGH;
                 ms.Pulseoutactiv = true;
-                ms.Pulseoutfunction = ImpulseOutputSelect.SUM_PULSE_PLAIN;
+                ms.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                 ms.Peakvalueactiv = viewModel.Peakvalueactiv;
-                ms.Pulseoutinvers = WorkmodeSelect.POSITIVE;
+                ms.Pulseoutinvers = WorkmodeSelect.NORMAL;
             }
         }
         #endregion
@@ -413,25 +409,25 @@ namespace TorvoZo.ProfileVelneria.Speed
                 viewModel.Resrotdirection = ms.Resrotdirection;
                 viewModel.Pulseoutactiv = ms.Pulseoutactiv;
                 // The device stores four pulse-output codes, but the view shows two plus the
-                // ActivateAdvancedSynchronization flag. EQUIDISTANT1/2 come back as
-                // SUM_PULSE_PLAIN/VIRTUAL_NSENS_PLAIN with the flag off. Any other stored code
+                // ActivateAdvancedSynchronization flag. The _WITHOUTSYNC codes come back as
+                // N_PER_ROTATION/ONCE_PER_ROTATION with the flag off. Any other stored code
                 // leaves both view properties unchanged.
                 switch (ms.Pulseoutfunction)
                 {
-                    case ImpulseOutputSelect.SUM_PULSE_PLAIN:
-                        viewModel.Pulseoutfunction = ImpulseOutputSelect.SUM_PULSE_PLAIN;
+                    case ImpulseOutputSelect.N_PER_ROTATION:
+                        viewModel.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = true;
                         break;
-                    case ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN:
-                        viewModel.Pulseoutfunction = ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN;
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION:
+                        viewModel.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = true;
                         break;
-                    case ImpulseOutputSelect.EQUIDISTANT1:
-                        viewModel.Pulseoutfunction = ImpulseOutputSelect.SUM_PULSE_PLAIN;
+                    case ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
+                        viewModel.Pulseoutfunction = ImpulseOutputSelect.N_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = false;
                         break;
-                    case ImpulseOutputSelect.EQUIDISTANT2:
-                        viewModel.Pulseoutfunction = ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN;
+                    case ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
+                        viewModel.Pulseoutfunction = ImpulseOutputSelect.ONCE_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = false;
                         break;
                 }
@@ -440,7 +436,7 @@ namespace TorvoZo.ProfileVelneria.Speed
                 // is assigned, so the result depends on the order in which Numberofteeth and
                 // Pulseoutinvers were read. Moving the assignment above this check changes when
                 // ActivateAdvancedSynchronization is cleared.
-                if (viewModel.Pulseoutinvers == WorkmodeSelect.NEGATIVE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == ImpulseOutputSelect.VIRTUAL_NSENS_PLAIN))
+                if (viewModel.Pulseoutinvers == WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     viewModel.ActivateAdvancedSynchronization = false;
                 }
@@ -453,7 +449,7 @@ namespace TorvoZo.ProfileVelneria.Speed
                 // field. Checking is skipped when ProfileHelper.checkInactive() is true.
                 if (!ProfileHelper.checkInactive())
                 {
-                    if (ms.Inputedge != InputEdgeSelect.RISING)
+                    if (ms.Inputedge != InputEdgeSelect.POSITIVE_EDGE)
                     {
                         throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                     }
@@ -490,12 +486,12 @@ namespace TorvoZo.ProfileVelneria.Speed
                         throw new ProfileConstandException("MeasureSpeedExt.Transmissionratiodenominator");
                     }
 
-                    if (ms.Prefrotdirection != WorkmodeSelect.POSITIVE)
+                    if (ms.Prefrotdirection != WorkmodeSelect.NORMAL)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
                     }
 
-                    if (ms.Resrotdirection != ResetRotationLevelSelect.RESET_1)
+                    if (ms.Resrotdirection != ResetRotationLevelSelect.HIGH)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                     }
@@ -505,12 +501,12 @@ namespace TorvoZo.ProfileVelneria.Speed
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
                     }
 
-                    if (ms.Pulseoutfunction != ImpulseOutputSelect.SUM_PULSE_PLAIN)
+                    if (ms.Pulseoutfunction != ImpulseOutputSelect.N_PER_ROTATION)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
                     }
 
-                    if (ms.Pulseoutinvers != WorkmodeSelect.POSITIVE)
+                    if (ms.Pulseoutinvers != WorkmodeSelect.NORMAL)
                     {
                         throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
                     }
@@ -703,8 +699,8 @@ namespace TorvoZo.ProfileVelneria.Speed
 
             // Forces a change notification even when the value is already 1, so that bound views
             // and the change detector see the default.
-            PropertyHelper.ForcePropertyChange<ushort>(x => Transmissionrationumerator = x, 1);
-            PropertyHelper.ForcePropertyChange<ushort>(x => Transmissionratiodenominator = x, 1);
+            PropertyHelper.ForcePropertyChange(x => Transmissionrationumerator = x, 1);
+            PropertyHelper.ForcePropertyChange(x => Transmissionratiodenominator = x, 1);
         }
 
         #endregion

@@ -2,10 +2,10 @@ using PelraVia.GeneratedCode;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using System;
 
-namespace TorvoZo.ProfileVelneria.SpeedHW8
+namespace DixonProfileModule.ProfileDixon.SpeedHW8
 {
 
     public class HW8SensorInputViewModel : SensorInputViewModel
@@ -25,8 +25,8 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             var mpuSensor = SelectedSensor as MagneticPickupSensor;
             // Overrides the type on the passed sensor so the device receives the HW8 variant of
             // the MPU type.
-            s.Type = SensorType.MPUHW8;
-            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.Literal_01mA, mpuSensor.SensingCurrent, 0.025f, 8.000f, 0.005f, SensorUnits.Hertz, CheckMethod.UseMpuRvalue);
+            s.Type = SensorType.MAGNETIC_INT_SUPPLY;
+            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.CURRENT, mpuSensor.SensingCurrent, 0.025f, 8.000f, 0.005f, SensorUnits.NO_UNIT, CheckMethod.WINDOW_INSIDE);
         }
     }
 }

@@ -1,10 +1,6 @@
 using PelraVia.GeneratedCode;
-using GalvetoProfileModule;
-using GalvetoProfileModule.Common;
-using GalvetoProfileModule.Constants;
-using GalvetoProfileModule.Interfaces.SwFunctions;
-using GalvetoProfileModule.SwFunctions;
-using GalvetoProfileModule.SwFunctions.OdFunctions;
+using WendyProfileModule.Common;
+using WendyProfileModule;
 using DravaRia.AtgCommunication;
 using PelraVia.DefaultDataDescriptions;
 using BsonParser;
@@ -13,29 +9,25 @@ using CommonDeviceInterface.LogEvent;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterface.Extensions;
-using TorvoZo.ProfileVelneria.Speed;
-using TorvoZo.SwFunctions;
+using DixonProfileModule.ProfileDixon.Speed;
+using DixonProfileModule.SwFunctions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using GalvetoProfileModule.Interfaces;
-using GalvetoProfileModule.MeasureQuantifier;
-using GalvetoProfileModule.Reporting;
+using WendyProfileModule.Interfaces;
 using System.ComponentModel.Composition;
 using CommonDeviceInterfaces.Device;
-using TorvoZo.Profile.LogPost;
-using GalvetoBaseInterface.Behavior;
-using GalvetoBaseInterface.Config;
-using VelneriaBaseInterface;
+using WendyBaseInterface.Config;
+using DixonBaseInterface;
 using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using System.Windows;
 using Prism.Events;
 
-namespace TorvoZo.ProfileVelneria.SpeedHW8
+namespace DixonProfileModule.ProfileDixon.SpeedHW8
 {
-    public class MonitorSpeedHW8Profile : TorvoZo.ProfileVelneria.Speed.AbstractMonitorSpeedProfile
+    public class MonitorSpeedHW8Profile : global::DixonProfileModule.ProfileDixon.Speed.AbstractMonitorSpeedProfile
     {
 
         /* note: When changing profile version, add the value to IsValidProfileVersion(version) ! */
@@ -52,14 +44,14 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         /// These stay null until CreateAdditionalViewModels runs, which is why HasChanges and
         /// CreateConfigGroups check them before use.
         /// </summary>
-        public global::TorvoZo.ProfileVelneria.Speed.DeltaRPMViewModel DeltaRPM1 { get; protected set; }
-        public global::TorvoZo.ProfileVelneria.Speed.DeltaRPMViewModel DeltaRPM2 { get; protected set; }
+        public global::DixonProfileModule.ProfileDixon.Speed.DeltaRPMViewModel DeltaRPM1 { get; protected set; }
+        public global::DixonProfileModule.ProfileDixon.Speed.DeltaRPMViewModel DeltaRPM2 { get; protected set; }
 
         public MonitorSpeedHW8Profile() : base() { }
 
         protected override SpeedDigitalOutViewModel CreateDigitalOutputViewModel(SpeedDigitalInViewModel _digitalInPins, List<IScalarMeasurement> DataSources, SensorInputViewModel _input1, SensorInputViewModel _input2)
         {
-            return new global::TorvoZo.ProfileVelneria.Speed.SpeedDigitalOutViewModel(_digitalInPins, _input1, _input2, DataSources);
+            return new global::DixonProfileModule.ProfileDixon.Speed.SpeedDigitalOutViewModel(_digitalInPins, _input1, _input2, DataSources);
         }
 
         /// <summary>
@@ -176,11 +168,11 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
 
         protected override SpeedDigitalInViewModel GetDigitalInViewModel()
         {
-            return new TorvoZo.ProfileVelneria.Speed.VelneriaSpeedDigitalInViewModel(false);
+            return new global::DixonProfileModule.ProfileDixon.Speed.DixonSpeedDigitalInViewModel(false);
         }
 
         /// <summary>
-        /// Only channels 1 and 2 exist. Any other number maps to ChannelEnum.None rather than
+        /// Only channels 1 and 2 exist. Any other number maps to ChannelEnum.NoChannel rather than
         /// throwing.
         /// </summary>
         protected override ChannelEnum GetChannelEnumValue(int chNo)
@@ -188,11 +180,11 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             switch (chNo)
             {
                 case 1:
-                    return ChannelEnum.Channel_1;
+                    return ChannelEnum.Channel1;
                 case 2:
-                    return ChannelEnum.Channel_2;
+                    return ChannelEnum.Channel2;
                 default:
-                    return ChannelEnum.None;
+                    return ChannelEnum.NoChannel;
             }
         }
 
@@ -257,8 +249,8 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             // The delta RPM models need the measurements, which exist by this point. Their
             // property changes feed HasChanges through weak event handlers.
             base.CreateAdditionalViewModels();
-            DeltaRPM1 = new global::TorvoZo.ProfileVelneria.Speed.DeltaRPMViewModel(this.Measurement1);
-            DeltaRPM2 = new global::TorvoZo.ProfileVelneria.Speed.DeltaRPMViewModel(this.Measurement2);
+            DeltaRPM1 = new global::DixonProfileModule.ProfileDixon.Speed.DeltaRPMViewModel(this.Measurement1);
+            DeltaRPM2 = new global::DixonProfileModule.ProfileDixon.Speed.DeltaRPMViewModel(this.Measurement2);
             PropertyChangedEventManager.AddHandler(this.DeltaRPM1, this.HasChanges_PropertyChanged, "");
             PropertyChangedEventManager.AddHandler(this.DeltaRPM2, this.HasChanges_PropertyChanged, "");
         }
@@ -314,7 +306,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
             MonitorSpeedHW8Profile profile = null;
-            AbstractGalvetoConfig galvetoConfig = config as AbstractGalvetoConfig;
+            AbstractWendyConfig galvetoConfig = config as AbstractWendyConfig;
             if (galvetoConfig != null)
             {
                 DravaRia.AtgCommunication.BasisInfo block = galvetoConfig.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(10, 1);
@@ -351,7 +343,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         public override bool SupportsDevice(IDevice device)
         {
             // The null-conditional passes a null device type through to DeviceTypeEqual.
-            return (new VelneriaMonitorCardHW8DeviceType()).DeviceTypeEqual(device?.DeviceType);
+            return (new DixonMonitorCardHW8DeviceType()).DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()

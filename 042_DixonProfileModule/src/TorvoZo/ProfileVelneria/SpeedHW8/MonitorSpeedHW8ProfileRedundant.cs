@@ -9,10 +9,10 @@ using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.Extensions;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface;
-using TorvoZo.Common;
-using TorvoZo.ProfileVelneria.Speed;
-using TorvoZo.SwFunctions;
+using DixonBaseInterface;
+using DixonProfileModule.Common;
+using DixonProfileModule.ProfileDixon.Speed;
+using DixonProfileModule.SwFunctions;
 using System.ComponentModel.Composition;
 using Prism.Events;
 using System;
@@ -20,11 +20,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using GalvetoBaseInterface.Config;
-using GalvetoProfileModule.Interfaces;
-using GalvetoProfileModule.Reporting;
+using WendyProfileModule.Interfaces;
+using WendyBaseInterface.Config;
 
-namespace TorvoZo.ProfileVelneria.SpeedHW8
+namespace DixonProfileModule.ProfileDixon.SpeedHW8
 {
     public class MonitorSpeedHW8ProfileRedundant : MonitorSpeedHW8Profile
     {
@@ -133,7 +132,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         /// </summary>
         protected override ChannelEnum GetChannelEnumValue(int chNo)
         {
-            return ChannelEnum.Channel_1_2;
+            return ChannelEnum.ChannelComb;
         }
 
         public override string ProfileName => PROFILE_NAME_REDUNDANT;
@@ -198,15 +197,15 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
 
         /// <summary>
         /// Test value activated and deactivated events are logged for sources 54 and 55 on the
-        /// unique channel.
+        /// combined channel.
         /// </summary>
         protected override void WriteTestValueEvents(BsonDocument bson)
         {
-            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.UniqueChannel, LogEventDefs.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED, 0);
-            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.UniqueChannel, LogEventDefs.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT, 0);
+            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.ChannelCombined, LogEventDefs.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED, 0);
+            LogEvtHelper.AddProfileIndependEvent(bson, 54, 3, LogChannelType.ChannelCombined, LogEventDefs.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT, 0);
 
-            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.UniqueChannel, LogEventDefs.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED, 0);
-            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.UniqueChannel, LogEventDefs.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT, 0);
+            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.ChannelCombined, LogEventDefs.UM_TESTVALUE_ACTIVATED.Id, LogEvtState.ENTERED, 0);
+            LogEvtHelper.AddProfileIndependEvent(bson, 55, 3, LogChannelType.ChannelCombined, LogEventDefs.UM_TESTVALUE_DEACTIVATED.Id, LogEvtState.LEFT, 0);
         }
 
         protected override void AddActivateTestValue1(BsonDocument bson, string path)
@@ -250,7 +249,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
             MonitorSpeedHW8ProfileRedundant profile = null;
-            AbstractGalvetoConfig galvetoConfig = config as AbstractGalvetoConfig;
+            AbstractWendyConfig galvetoConfig = config as AbstractWendyConfig;
             if (galvetoConfig != null)
             {
                 DravaRia.AtgCommunication.BasisInfo block = galvetoConfig.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(10, 1);
@@ -282,7 +281,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
 
         public override bool SupportsDevice(IDevice device)
         {
-            return (new VelneriaMonitorCardHW8DeviceType()).DeviceTypeEqual(device?.DeviceType);
+            return (new DixonMonitorCardHW8DeviceType()).DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()

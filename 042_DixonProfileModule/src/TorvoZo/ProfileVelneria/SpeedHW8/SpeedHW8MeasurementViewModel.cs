@@ -2,8 +2,8 @@ using System;
 using System.Linq.Expressions;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Speed;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Speed;
 using DravaRia.AtgCommunication;
 using System.ComponentModel;
 using CommonDeviceInterface.Profile;
@@ -11,7 +11,7 @@ using CommonDeviceInterface.ComponentsDatabase;
 using WendyBaseInterface.WendyProfile;
 using BsonParser;
 
-namespace TorvoZo.ProfileVelneria.SpeedHW8
+namespace DixonProfileModule.ProfileDixon.SpeedHW8
 {
     [I18N("TorvoZo")]
     public class SpeedHW8MeasurementViewModel : AbstractSpeedMeasurementViewModelWithBypassCok
@@ -112,9 +112,9 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             speed.Maximumspeed = Maximumspeed * 1000;
             speed.Up_Tr_Thr_Limit = Up_Tr_Thr_Limit;
             speed.Lo_Tr_Thr_Limit = Lo_Tr_Thr_Limit;
-            // Offstracking is stored as true only in INPUT mode; in any other input mode false is
+            // Offstracking is stored as true only in STATIC mode; in any other input mode false is
             // written, whatever the view model holds.
-            speed.Offstracking = Inputmode == PelraVia.GeneratedCode.InputModeSelect.INPUT && Offstracking;
+            speed.Offstracking = Inputmode == PelraVia.GeneratedCode.InputModeSelect.STATIC && Offstracking;
             speed.Glitchsuppression = Glitchsuppression;
             speed.Datasource = ((ISensorInput)_feeder).Source;
             speed.Symmetry = Symmetry;
@@ -152,29 +152,29 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
                 ms.Resrotdirection = viewModel.Resrotdirection;
                 ms.Pulseoutactiv = viewModel.Pulseoutactiv;
                 // Advanced synchronization decides how the pulse function is encoded: with it on,
-                // SPEED_FORWARD/SPEED_BACKWARD are written as they are; with it off they become ON
-                // and OFF. Any other Pulseoutfunction value is not written here, so the block
+                // N_PER_ROTATION/ONCE_PER_ROTATION are written as they are; with it off they become their
+                // _WITHOUTSYNC codes. Any other Pulseoutfunction value is not written here, so the block
                 // keeps what it held before.
                 if (viewModel.ActivateAdvancedSynchronization)
                 {
                     switch (viewModel.Pulseoutfunction)
                     {
-                        case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD:
-                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD;
+                        case PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION:
+                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION;
                             break;
-                        case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD:
-                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD;
+                        case PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION;
                             break;
 
                     }
                 } else {
                     switch (viewModel.Pulseoutfunction)
                     {
-                        case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD:
-                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.ON;
+                        case PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION:
+                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC;
                             break;
-                        case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD:
-                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.OFF;
+                        case PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION:
+                            ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC;
                             break;
                     }
                 }
@@ -183,7 +183,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             }
             else
             {
-                ms.Inputedge = PelraVia.GeneratedCode.InputEdgeSelect.POSITIVE;//0
+                ms.Inputedge = PelraVia.GeneratedCode.InputEdgeSelect.POSITIVE_EDGE;//0
                 ms.Averaging = true;
                 ms.Gap_Thr_Limit = viewModel.GetDefaultGapThreshold();
                 ms.Accdampingtime = 0.1;
@@ -191,12 +191,12 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
                 ms.Transmissionratio = 0;
                 ms.Transmissionrationumerator = 1;
                 ms.Transmissionratiodenominator = 1;
-                ms.Prefrotdirection = PelraVia.GeneratedCode.WorkmodeSelect.NON_INVERTED;
-                ms.Resrotdirection = PelraVia.GeneratedCode.ResetRotationLevelSelect.NEGATIVE;
+                ms.Prefrotdirection = PelraVia.GeneratedCode.WorkmodeSelect.NORMAL;
+                ms.Resrotdirection = PelraVia.GeneratedCode.ResetRotationLevelSelect.HIGH;
                 ms.Pulseoutactiv = true;
-                ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD;
+                ms.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION;
                 ms.Peakvalueactiv = viewModel.Peakvalueactiv;
-                ms.Pulseoutinvers = PelraVia.GeneratedCode.WorkmodeSelect.NON_INVERTED;
+                ms.Pulseoutinvers = PelraVia.GeneratedCode.WorkmodeSelect.NORMAL;
             }
         }
 
@@ -305,32 +305,32 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
                 viewModel.Resrotdirection = ms.Resrotdirection;
                 viewModel.Pulseoutactiv = ms.Pulseoutactiv;
                 // Pulse output mapping on read is the inverse of the write:
-                // SPEED_FORWARD/SPEED_BACKWARD mean advanced synchronization was on, while ON maps
-                // back to SPEED_FORWARD and OFF to SPEED_BACKWARD with it off. Any other stored
+                // N_PER_ROTATION/ONCE_PER_ROTATION mean advanced synchronization was on, while the _WITHOUTSYNC codes map
+                // back to them with it off. Any other stored
                 // value leaves Pulseoutfunction and ActivateAdvancedSynchronization unchanged.
                 switch (ms.Pulseoutfunction)
                 {
-                    case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD:
-                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD;
+                    case PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION:
+                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = true;
                         break;
-                    case PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD:
-                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD;
+                    case PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION:
+                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = true;
                         break;
-                    case PelraVia.GeneratedCode.ImpulseOutputSelect.ON:
-                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD;
+                    case PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION_WITHOUTSYNC:
+                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = false;
                         break;
-                    case PelraVia.GeneratedCode.ImpulseOutputSelect.OFF:
-                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD;
+                    case PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION_WITHOUTSYNC:
+                        viewModel.Pulseoutfunction = PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION;
                         viewModel.ActivateAdvancedSynchronization = false;
                         break;
                 }
                 // This check reads Pulseoutinvers before it is loaded from the block below, so it
                 // sees the value the view model already held, not the stored one. Moving the
                 // assignment above it changes which setting can turn advanced synchronization off.
-                if (viewModel.Pulseoutinvers == PelraVia.GeneratedCode.WorkmodeSelect.INVERTED || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_BACKWARD))
+                if (viewModel.Pulseoutinvers == PelraVia.GeneratedCode.WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     viewModel.ActivateAdvancedSynchronization = false;
                 }
@@ -338,7 +338,7 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
             }
             else if (!WendyProfileModule.ProfileHelper.checkInactive())
             {
-                if (ms.Inputedge != PelraVia.GeneratedCode.InputEdgeSelect.POSITIVE)
+                if (ms.Inputedge != PelraVia.GeneratedCode.InputEdgeSelect.POSITIVE_EDGE)
                 {
                     throw new ProfileConstandException("MeasureSpeedExtExt.Inputedge");
                 }
@@ -370,11 +370,11 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Transmissionratiodenominator");
                 }
-                if (ms.Prefrotdirection != PelraVia.GeneratedCode.WorkmodeSelect.NON_INVERTED)
+                if (ms.Prefrotdirection != PelraVia.GeneratedCode.WorkmodeSelect.NORMAL)
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Prefrotdirection");
                 }
-                if (ms.Resrotdirection != PelraVia.GeneratedCode.ResetRotationLevelSelect.NEGATIVE)
+                if (ms.Resrotdirection != PelraVia.GeneratedCode.ResetRotationLevelSelect.HIGH)
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Resrotdirection");
                 }
@@ -382,11 +382,11 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutactiv");
                 }
-                if (ms.Pulseoutfunction != PelraVia.GeneratedCode.ImpulseOutputSelect.SPEED_FORWARD)
+                if (ms.Pulseoutfunction != PelraVia.GeneratedCode.ImpulseOutputSelect.N_PER_ROTATION)
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutfunction");
                 }
-                if (ms.Pulseoutinvers != PelraVia.GeneratedCode.WorkmodeSelect.NON_INVERTED)
+                if (ms.Pulseoutinvers != PelraVia.GeneratedCode.WorkmodeSelect.NORMAL)
                 {
                     throw new ProfileConstandException("MeasureSpeedExt.Pulseoutinvers");
                 }
@@ -566,8 +566,8 @@ namespace TorvoZo.ProfileVelneria.SpeedHW8
         {
             base.ResetPropertyDefaults();
 
-            PropertyHelper.ForcePropertyChange<ushort>(x => Transmissionrationumerator = x, (ushort)1);
-            PropertyHelper.ForcePropertyChange<ushort>(x => Transmissionratiodenominator = x, (ushort)1);
+            PropertyHelper.ForcePropertyChange(x => Transmissionrationumerator = x, (ushort)1);
+            PropertyHelper.ForcePropertyChange(x => Transmissionratiodenominator = x, (ushort)1);
         }
 
         [Order(160)]

@@ -91,7 +91,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
       Service.EnhancedDataExechange.GetContainerAsync((UInt16)1, OnContainerReceived);
 
       // enter online state
-      Service.OnlineState = OnlineStateEnum.CommunicationOk;
+      Service.OnlineState = OnlineStateEnum.Pending;
     }
 
     /// <summary>

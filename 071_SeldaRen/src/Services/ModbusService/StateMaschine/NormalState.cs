@@ -97,14 +97,14 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
           string remote = "";
           if (MbStatusNodeElement != null)
           {
-              TextStatusValueElement ownHash = MbStatusNodeElement[GenericUIModule.WidgetDescription.UIMetaDataPaths.DataHashTable(device.RackNo, device.SlotNo)] as TextStatusValueElement;
+              TextStatusValueElement ownHash = MbStatusNodeElement[GenericUIModule.WidgetDescription.UIMetaDataPaths.DataHashTable(((IRackMounted)device).RackNo, ((IRackMounted)device).SlotNo)] as TextStatusValueElement;
               if (ownHash!= null)
             { 
                 own = ownHash.Value;
-                Log.DebugFormat("own Hash for dev {0} (R{1}S{2:00}): {3}",  device.DisplayName, device.RackNo, device.SlotNo,own);
+                Log.DebugFormat("own Hash for dev {0} (R{1}S{2:00}): {3}",  device.DisplayName, ((IRackMounted)device).RackNo, ((IRackMounted)device).SlotNo,own);
             }
             else
-                Log.WarnFormat("No own hash for device {0} (R{1}S{2:00}) found!", device.DisplayName,  device.RackNo, device.SlotNo);
+                Log.WarnFormat("No own hash for device {0} (R{1}S{2:00}) found!", device.DisplayName,  ((IRackMounted)device).RackNo, ((IRackMounted)device).SlotNo);
           }
           
           if (StatusNodeElement != null)
@@ -113,10 +113,10 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
               if (remoteHash != null)
               {
                   remote = remoteHash.Value;
-                  Log.DebugFormat("remote Hash for dev {0} (R{1}S{2:00}): {3}", device.DisplayName, device.RackNo, device.SlotNo, remote);
+                  Log.DebugFormat("remote Hash for dev {0} (R{1}S{2:00}): {3}", device.DisplayName, ((IRackMounted)device).RackNo, ((IRackMounted)device).SlotNo, remote);
               }
-              else if (device.ConfigState != ConfigStateEnum.Virtual)
-                Log.WarnFormat("No remote hash for device {0} (R{1}S{2:00}) found!", device.DisplayName, device.RackNo, device.SlotNo);
+              else if (device.ConfigState != ConfigStateEnum.NotAvailable)
+                Log.WarnFormat("No remote hash for device {0} (R{1}S{2:00}) found!", device.DisplayName, ((IRackMounted)device).RackNo, ((IRackMounted)device).SlotNo);
           }
           Log.DebugFormat("remoteHash: {0}, ownHash: {1}", remote, own);
 
@@ -172,7 +172,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
 
           // An automatic update needs the UnlockSetup right plus no password protection, a
           // logged-in card user, or an FTDI connection.
-          if ((Service.System.HasUserRight(UserRights.UnlockSetup)) &&
+          if ((Service.System.HasUserRight(UserRights.WriteCards)) &&
               ((!Service.System.IsPwdProtected ||
                   (Service.System.CurrentUser is Authentication.ComCardUserInfo {IsLoggedIn: true})) ||
                Service.System.IsConnectedViaFtdi()))

@@ -106,7 +106,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
 
     public override void EnterState()
     {
-      Service.OnlineState = OnlineStateEnum.Connected;
+      Service.OnlineState = OnlineStateEnum.Pending;
 
       IEnumerable<BlockAddress> addr = new List<BlockAddress>();
       if (Service.StatusRoot != null)

@@ -1,16 +1,11 @@
 using DravaRia.AtgCommunication;
 using BsonParser;
-using PelraVia.BobProfile.AdditionalProfileConfiguration;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Device.Converter;
-using CommonMessages.Message;
-using CommonMessages.Tag;
 using CommonUIInterface.Parameter;
 using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.UiMessages;
-using DryIoc.Factories;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;
 using System;
@@ -22,14 +17,8 @@ using WendyBaseInterface.StateMachine.StateMachineEvents;
 using MelbeNia;
 using IxveRa;
 using WendyProfileModule;
-using WendyProtocol.SFTPProtocol;
 using WendyRackModule.Racks.BaseRack;
-using WendyRackModule.Racks.BobRack;
-using WendyRackModule.Racks.ComRack;
-using WendyRackModule.Racks.MucRack;
-using SeldaRen.Services.Modbus;
 using SeldaRen.Services.ModbusService.Profile.Common;
-using SeldaRen.Services.ModbusService.Profile.ModbusService;
 
 namespace SeldaRen.Services.ModbusService.StateMaschine
 {
@@ -200,7 +189,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             // Only a card in Connected state is used. A configured but offline card counts as a
             // failure.
             var device = allBobBaseDevice.FirstOrDefault(x =>
-                x.SlotNo == slotNo && x.RackNo == rackNo && x.OnlineState == OnlineStateEnum.Connected);
+                x.SlotNo == slotNo && x.RackNo == rackNo && x.OnlineState == OnlineStateEnum.Online);
             // The +5 skips the "Data." prefix itself. "Rack.Data.Temp" gives "Temp", which is then
             // looked up under the Data node.
             string propPath = path.Substring(path.IndexOf("Data.") + 5); // without "Data"
@@ -216,7 +205,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                         if (!DataTypeEqual(dataNode[propPath],
                                 dataType))
                         {
-                            StateProvider?.SetState(StateEnum.Failed);
+                            StateProvider?.SetState(StateEnum.Error);
                             // data types are not equal -> cannot create modbus mapping
                         }
                         else
@@ -228,10 +217,10 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                 // each width.
                                 switch (dataType)
                                 {
-                                    case ModbusUserCfgGroupType.STD_COIL:
+                                    case ModbusUserCfgGroupType.BOOL:
                                         groupRange.AddBooleanMapping(addr, uid, rackNo, slotNo, (ushort)bitPos);
                                         break;
-                                    case ModbusUserCfgGroupType.STD_UINT8:
+                                    case ModbusUserCfgGroupType.INT8:
                                         if (unsigned)
                                         {
                                             groupRange.AddUInt8Mapping(addr, uid, rackNo, slotNo, 1f, 0f, (ushort)bitPos);
@@ -241,7 +230,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                             groupRange.AddInt8Mapping(addr, uid, rackNo, slotNo, (ushort)bitPos);
                                         }
                                         break;
-                                    case ModbusUserCfgGroupType.STD_UINT16:
+                                    case ModbusUserCfgGroupType.INT16:
                                         if (unsigned)
                                         {
                                             groupRange.AddUInt16Mapping(addr, uid, rackNo, slotNo);
@@ -251,7 +240,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                             groupRange.AddInt16Mapping(addr, uid, rackNo, slotNo);
                                         }
                                         break;
-                                    case ModbusUserCfgGroupType.STD_UINT32:
+                                    case ModbusUserCfgGroupType.INT32:
                                         if (unsigned)
                                         {
                                             groupRange.AddUInt32Mapping(addr, uid, rackNo, slotNo);
@@ -261,13 +250,12 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                             groupRange.AddInt32Mapping(addr, uid, rackNo, slotNo);
                                         }
                                         break;
-                                    case ModbusUserCfgGroupType.STD_FLOAT32:
+                                    case ModbusUserCfgGroupType.FLOAT32:
                                         groupRange.AddFloat32Mapping(addr, uid, rackNo, slotNo);
                                         break;
                                     // 64-bit types pass DataTypeEqual but get no mapping. They
                                     // only take up address space in the range.
-                                    case ModbusUserCfgGroupType.STD_UINT64:
-                                    case ModbusUserCfgGroupType.STD_INT64:
+                                    case ModbusUserCfgGroupType.INT64:
                                         break;
                                     case ModbusUserCfgGroupType.STRING:
                                         // The configured len is doubled before it is passed on. A
@@ -280,47 +268,47 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                     }
                     else
                     {
-                        StateProvider?.SetState(StateEnum.Failed);
+                        StateProvider?.SetState(StateEnum.Error);
                     }
                 }
             }
             else
             {
-                StateProvider?.SetState(StateEnum.Failed);
+                StateProvider?.SetState(StateEnum.Error);
             }
         }
 
         /// <summary>
         /// Checks that a status element can back the given Modbus type. Each integer group accepts
-        /// the signed and the unsigned type of the same width, for example STD_UINT16 accepts both
+        /// the signed and the unsigned type of the same width, for example INT16 accepts both
         /// ushort and short. Types not listed return false.
         /// </summary>
         public static bool DataTypeEqual(AbstractStatusElement abstractStatusElement, ModbusUserCfgGroupType dataType)
         {
             switch ((ModbusUserCfgGroupType)dataType)
             {
-                case ModbusUserCfgGroupType.STD_COIL:
+                case ModbusUserCfgGroupType.BOOL:
                     return abstractStatusElement is BoolStatusValueElement;
-                case ModbusUserCfgGroupType.STD_FLOAT32:
+                case ModbusUserCfgGroupType.FLOAT32:
                     if (abstractStatusElement is NumericStatusValueElement numericStatusElement32Int)
                         return numericStatusElement32Int.NumDataType.Equals(typeof(float));
                     return false;
-                case ModbusUserCfgGroupType.STD_UINT8:
+                case ModbusUserCfgGroupType.INT8:
                     if (abstractStatusElement is NumericStatusValueElement numericStatusElement8Int)
                         return numericStatusElement8Int.NumDataType == typeof(byte) ||
                                numericStatusElement8Int.NumDataType == typeof(sbyte);
                     return false;
-                case ModbusUserCfgGroupType.STD_UINT16:
+                case ModbusUserCfgGroupType.INT16:
                     if (abstractStatusElement is NumericStatusValueElement numericStatusElement16Int)
                         return numericStatusElement16Int.NumDataType == typeof(ushort) ||
                                numericStatusElement16Int.NumDataType == typeof(short);
                     return false;
-                case ModbusUserCfgGroupType.STD_UINT32:
+                case ModbusUserCfgGroupType.INT32:
                     if (abstractStatusElement is NumericStatusValueElement numericStatusElement32)
                         return numericStatusElement32.NumDataType == typeof(uint) ||
                                numericStatusElement32.NumDataType == typeof(int);
                     return false;
-                case ModbusUserCfgGroupType.STD_UINT64:
+                case ModbusUserCfgGroupType.INT64:
                     if (abstractStatusElement is NumericStatusValueElement numericStatusElement64)
                         return numericStatusElement64.NumDataType == typeof(ulong) ||
                                numericStatusElement64.NumDataType == typeof(long);
@@ -344,7 +332,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         {
             List<ModbusRange> res = new List<ModbusRange>();
             // Recalculating is set first. Any failure in AddMapping then replaces it with Failed.
-            StateProvider?.SetState(StateEnum.Recalculating);
+            StateProvider?.SetState(StateEnum.Busy);
             int i = 1;
             // Despite the names, maxModbusAddress ends up holding the lowest start address and
             // minModbusAddress the highest end address.
@@ -353,9 +341,9 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             int addressAreaLen = 0;
 
             //Get max and min modbus address in modbusUserConfig
-            if (doc.GetElement("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
+            if (doc.GetSubDocument("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
             {
-                while (doc.GetElement("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
+                while (doc.GetSubDocument("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
                 {
                     var elementPrefix = "Modbus.UserConfiguration.Elements." + i + ".";
                     int addr = doc.GetElementValue<int>(elementPrefix + "addr");
@@ -394,7 +382,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             // Second pass over the same elements, now that StartAddr is known and relative
             // addresses can be computed.
             i = 1;
-            while (doc.GetElement("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
+            while (doc.GetSubDocument("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
             {
                 AddMapping(mappingCustomRange, "Modbus.UserConfiguration.Elements." + i + ".", doc, allBobBaseDevice, StateProvider);
                 i++;
@@ -482,7 +470,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                      slotNo++)
                 {
                     var device = allBobBaseDevice?.FirstOrDefault(x =>
-                        x.SlotNo == slotNo && x.RackNo == rackNo && x.OnlineState == OnlineStateEnum.Connected);
+                        x.SlotNo == slotNo && x.RackNo == rackNo && x.OnlineState == OnlineStateEnum.Online);
 
                     // Slots without a connected card, or without a DataHash text value, get an
                     // empty hash. This overwrites any hash stored there before.
@@ -536,9 +524,10 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                     // Declared inside the loop, so every slot starts from 14. It is changed to 12
                     // further down only for the last group of ranges.
                     ushort registerAreaSizForDevice = 14; // covers 14 addresses (for Modbus Registers)
+                    ushort oneSegmentedSpace, segmentOffset;
 
                     var device = allBobBaseDevice.FirstOrDefault(x =>
-                        x.SlotNo == slotNo && x.RackNo == rackNo && (forReport || x.OnlineState == OnlineStateEnum.Connected));
+                        x.SlotNo == slotNo && x.RackNo == rackNo && (forReport || x.OnlineState == OnlineStateEnum.Online));
                     if (device != null)
                     {
                         if (device.StatusRoot is StatusNodeElement statusRoot &&
@@ -550,8 +539,8 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                             wmp.Parse(set, dataNode);
                         }
 
-                        ushort oneSegmentedSpace = 300;
-                        ushort segmentOffset = 0;
+                        oneSegmentedSpace = 300;
+                        segmentOffset = 0;
 
                         set.BasicCardRange.InUse = true;
                         // 300 registers per slot from 0. Rack 2 slot 3 is index 16, so it starts

@@ -15,7 +15,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
     {
       // Raising the config event from EnterState makes the status tree build at once, without
       // waiting for an outside config change.
-      Service.OnlineState = OnlineStateEnum.VirtualOnline;
+      Service.OnlineState = OnlineStateEnum.Virtual;
       this.Context.OnStateMachineEvent(new OnRunningConfigChangedEvent(Service.RunningConfig));
     }
 

@@ -1,5 +1,4 @@
 using DravaRia.AtgCommunication;
-using DravaRia.Logger;
 using DravaRia.TunableParameters;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
@@ -83,7 +82,7 @@ namespace SeldaRen.Services.OPCService.Default
             // Tuning does not apply without a configured running config.
             if (RunningConfig == null || RunningConfig.IsUnconfigured)
             {
-                return TunableCheckResult.notApplicable;
+                return TunableCheckResult.NonTunableChanges;
             }
 
             AbstractServiceConfig cfg = config as AbstractServiceConfig;
@@ -102,14 +101,14 @@ namespace SeldaRen.Services.OPCService.Default
                     (container.Logintype == curContainer.Logintype)
                    )
                 {
-                    return TunableCheckResult.affectedChanges;
+                    return TunableCheckResult.TunableChangesOnly;
                 }
             }
             else
             {
-                return TunableCheckResult.notApplicable;
+                return TunableCheckResult.NonTunableChanges;
             }
-            return TunableCheckResult.notApplicable;
+            return TunableCheckResult.NonTunableChanges;
         }
 
         public void SendTuningConfig(IDeviceConfig config, Boolean rebootAfterSending)
@@ -191,13 +190,12 @@ namespace SeldaRen.Services.OPCService.Default
         public override bool HasConfirmedDeleteConfiguration()
         {
             ResourceDictionary strings = I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal");
-            // Returns true when the user clicks Cancel, not when they confirm the delete and
-            // reboot.
+
             return MsgProvider.ShowModalMsg(strings["lblConfirm"] as string,
                                               strings["msgAreYouSureToDeleteConfigAndReboot"] as string,
-                                              ButtonSetEnum.DeleteCancel,
-                                              ErrorLevelEnum.warning,
-                                              new ButtonStrings("lblDeleteAndReboot", "lblCancel", null, null, I18nMgr)) == ResultEnum.CancelClick;
+                                              ButtonSetEnum.YesNo,
+                                              ErrorLevelEnum.Warning,
+                                              new ButtonStrings("lblDeleteAndReboot", "lblCancel", null, null, I18nMgr)) == ResultEnum.Yes;
         }
 
         /// <summary>
@@ -226,7 +224,7 @@ namespace SeldaRen.Services.OPCService.Default
         {
             // Only operational cards receive the reboot. When the list is non-null but empty, no
             // command is sent, yet the final wait still happens.
-            IEnumerable<WendyComCardDevice> onlineComCards = System?.GetAllDevice()?.OfType<WendyComCardDevice>()?.Where(x => x.OnlineState == OnlineStateEnum.Operational);
+            IEnumerable<WendyComCardDevice> onlineComCards = System?.GetAllDevice()?.OfType<WendyComCardDevice>()?.Where(x => x.OnlineState == OnlineStateEnum.Online);
             if (onlineComCards != null)
             {
                 foreach (WendyComCardDevice cc in onlineComCards)

@@ -3,7 +3,6 @@ using DravaRia.TunableParameters;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterfaces.Device;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.DeviceCommandExecution;
 using WendyBaseInterface.WendySystem;
 using SeldaRen.Services.OPCService.Default;
 
@@ -18,7 +17,7 @@ namespace SeldaRen.Services.OPCService.Dixon6
         public override TunableCheckResult CheckTunableChanges(IDeviceConfig config)
         {
             if (null == RunningConfig || RunningConfig.IsUnconfigured) 
-                return TunableCheckResult.NEED_RESTART;
+                return TunableCheckResult.NonTunableChanges;
 
             AbstractServiceConfig serviceConfig = config as AbstractServiceConfig;
             if (null != serviceConfig)
@@ -36,11 +35,11 @@ namespace SeldaRen.Services.OPCService.Dixon6
 
                 if (NetworkservicerunningConfig.Port == NetworkserviceConfig.Port && OpcConfigurationConfig.Logintype == 0)
                 {
-                    return TunableCheckResult.CAN_CHANGE_TUNABLES;
+                    return TunableCheckResult.TunableChangesOnly;
                 }
             }
 
-            return TunableCheckResult.NEED_RESTART;
+            return TunableCheckResult.NonTunableChanges;
         }
 
         protected override void InnerSendConfig(IDeviceConfig config)

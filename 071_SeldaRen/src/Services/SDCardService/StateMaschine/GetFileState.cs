@@ -3,12 +3,10 @@ using System;
 using WendyBaseInterface.WendyProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using SeldaRen.SdCardEvents;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using DravaRia.Threading;
 using System.IO;
-using ZallenixLogging;
 using System.Threading;
 
 namespace SeldaRen.Services.SDCardService.StateMaschine

@@ -1,11 +1,10 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using System;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using SeldaRen.SdCardEvents;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
-using WendyBaseInterface.WendyProtocol.CsCommandProtocol;
 
 namespace SeldaRen.Services.SDCardService.StateMaschine
 {
@@ -63,7 +62,7 @@ namespace SeldaRen.Services.SDCardService.StateMaschine
 	        // status is pending.
 	        this.Service.SdCardNotFound = false;
             this.Service.WrongSdCardType = false;
-            this.Service.EnhancedDataExechange.GetBlockAsync((byte)BlockType.StatusForLocalPC, (byte)WSTBufferLayer.WSTShadowOutput, OnBlockRecv);
+            this.Service.EnhancedDataExechange.GetBlockAsync(BlockAddress.COMPONENT_STATUSMANAGER, (byte)IxveRa.StandardComponentIndex.WendyStatus, OnBlockRecv);
         }
 
         void OnBlockRecv(Exception ex, AbstractBlock block)

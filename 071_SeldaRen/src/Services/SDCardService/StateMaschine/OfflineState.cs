@@ -16,7 +16,7 @@ namespace SeldaRen.Services.SDCardService.StateMaschine
 
         public override void EnterState()
         {
-            this.Service.ZallenixSocket = null;
+            this.Service.AtgSocket = null;
 
             // FileNodes is cleared on the GUI thread, presumably because it is bound to the UI.
             UiTaskHandler.DoInGUISync(()=> {

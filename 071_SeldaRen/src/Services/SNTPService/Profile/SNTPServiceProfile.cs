@@ -151,11 +151,11 @@ namespace SeldaRen.Services.SNTPService.Profile
 			serviceDataPath = uiPath + ".SNTPClientSrv";
             // All three widgets use the same header order. The offsets +10, +10 and +20 added
             // inside the helpers decide their relative position.
-            addServiceBDS(bson, serviceDataPath, "lblSNTPClient", Helper.WidgetOrders.header_SNTPClient, SNTPStatus_ServiceActive_BDS, SNTPStatus_ServiceConnected_BDS);
+            addServiceBDS(bson, serviceDataPath, "lblSNTPClient", GuiWidgetOrder.COMCARD_SNTP, SNTPStatus_ServiceActive_BDS, SNTPStatus_ServiceConnected_BDS);
             serviceDataPath = uiPath + ".SNTPClientSrv2";
-            addErrorBDS(bson, serviceDataPath, "lblSNTPState", Helper.WidgetOrders.header_SNTPClient, SNTPStatus_ServiceError_BDS);
+            addErrorBDS(bson, serviceDataPath, "lblSNTPState", GuiWidgetOrder.COMCARD_SNTP, SNTPStatus_ServiceError_BDS);
             serviceDataPath = uiPath + ".SNTPClientSrv3";
-            addFieldWidgets(bson, serviceDataPath, "lblSNTPTimeInfo", Helper.WidgetOrders.header_SNTPClient, SNTPStatus_LastUpdateTime_BDS, WendyComCardStatus_CurrentTime_BDS);
+            addFieldWidgets(bson, serviceDataPath, "lblSNTPTimeInfo", GuiWidgetOrder.COMCARD_SNTP, SNTPStatus_LastUpdateTime_BDS, WendyComCardStatus_CurrentTime_BDS);
         }
 
         private void addServiceBDS(BsonDocument bson, string serviceDataPath, string name, GuiWidgetOrder widgetOrder, BlockDataSource ActiveBDS, BlockDataSource ConnectedBDS)

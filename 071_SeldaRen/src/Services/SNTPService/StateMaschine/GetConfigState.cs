@@ -48,7 +48,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
     public override void EnterState()
     {
       Service.EnhancedDataExechange.GetContainerAsync(1, OnContainerReceived);
-      Service.OnlineState = OnlineStateEnum.getting_config;
+      Service.OnlineState = OnlineStateEnum.Pending;
     }
 
     /// <summary>

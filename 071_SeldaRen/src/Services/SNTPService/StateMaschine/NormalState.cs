@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.WendyProtocol.DataExchangeProtocol;
 
 namespace SeldaRen.Services.SNTPService.StateMaschine
 {
@@ -54,7 +53,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
 
     public override void EnterState()
     {
-      Service.OnlineState = OnlineStateEnum.online;
+      Service.OnlineState = OnlineStateEnum.Online;
     }
 
     public AbstractState OnUpdateRequested(OnUpdateRequestedEvent evt)

@@ -15,7 +15,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
     {
       // The socket is dropped so that the next connection starts with a new one.
       Service.AtgSocket = null;
-      Service.OnlineState = OnlineStateEnum.offline;
+      Service.OnlineState = OnlineStateEnum.Offline;
     }
   }
 }

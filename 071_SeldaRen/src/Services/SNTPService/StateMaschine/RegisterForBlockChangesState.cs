@@ -101,7 +101,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
 
     public override void EnterState()
     {
-      Service.OnlineState = OnlineStateEnum.getting_config;
+      Service.OnlineState = OnlineStateEnum.Pending;
       IEnumerable<BlockAddress> statusBlks = new List<BlockAddress>();
       if (Service.StatusRoot != null)
         statusBlks = NeededBlockHelper.GetNeededBlocksInactive(Service.StatusRoot);

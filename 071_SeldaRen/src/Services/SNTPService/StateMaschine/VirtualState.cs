@@ -8,7 +8,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
   {
     public override void EnterState()
     {
-      Service.OnlineState = OnlineStateEnum.UI_Only;
+      Service.OnlineState = OnlineStateEnum.Virtual;
       // With no device, the status is built from the running config through this event.
       Context.OnStateMachineEvent(new OnRunningConfigChangedEvent(Service.RunningConfig));
     }

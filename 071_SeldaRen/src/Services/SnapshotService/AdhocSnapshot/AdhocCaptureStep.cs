@@ -156,7 +156,7 @@ namespace SeldaRen.Services.SnapshotService.AdhocSnapshot
 
                 PelraVia.GeneratedCode.SnapshotInfo block = null;
                 try {
-                    block = parent.EnhancedDataExechange.GetBlock((byte)PelraVia.GeneratedCode.BOB_BlockId_List_CmdBlk.BOB_BlockId_SnapShot, (byte)PelraVia.GeneratedCode.BOB_PartId_List_CmdBlk.BOB_PartId_SnapShot_ProgressReport) as PelraVia.GeneratedCode.SnapshotInfo;
+                    block = parent.EnhancedDataExechange.GetBlock(DravaRia.AtgCommunication.BlockAddress.COMPONENT_STATUSMANAGER, (byte)10) as PelraVia.GeneratedCode.SnapshotInfo;
                     reportFailCount = 0;
                 }
                 catch 
@@ -183,10 +183,10 @@ namespace SeldaRen.Services.SnapshotService.AdhocSnapshot
                         lastProcessChangedTime = DateTime.Now;
                     }
 
-                    if (block.State == PelraVia.GeneratedCode.SnapshotState.Idle)
+                    if (block.State == PelraVia.GeneratedCode.SnapshotState.IDLE)
                     {
                         // Read result
-                        if(block.Lastrunresult == PelraVia.GeneratedCode.SnapshotResult.Success)
+                        if(block.Lastrunresult == PelraVia.GeneratedCode.SnapshotResult.SUCCESS)
                         {
                             e.Result = true;
                         }

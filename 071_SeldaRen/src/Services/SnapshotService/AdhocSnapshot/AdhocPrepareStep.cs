@@ -158,7 +158,7 @@ namespace SeldaRen.Services.SnapshotService.AdhocSnapshot
                 PelraVia.GeneratedCode.SnapshotInfo block = null;
                 try
                 {
-                    block = parent.EnhancedDataExechange.GetBlock((byte)eBlockTypes.SNAPSHOT_INFO, 10) as PelraVia.GeneratedCode.SnapshotInfo;
+                    block = parent.EnhancedDataExechange.GetBlock(DravaRia.AtgCommunication.BlockAddress.COMPONENT_STATUSMANAGER, 10) as PelraVia.GeneratedCode.SnapshotInfo;
                     failCount = 0;
                 }
                 catch (Exception ex)
@@ -173,9 +173,9 @@ namespace SeldaRen.Services.SnapshotService.AdhocSnapshot
                     Thread.Sleep(1000);
                 }
 
-                // Progress is reported only while the device is in READ_BUSY; other states just
+                // Progress is reported only while the device is in WAITING (buffering for the trigger); other states just
                 // wait another second.
-                if (block != null && block.State == PelraVia.GeneratedCode.SnapshotState.SNAPSHOT_STATE_READ_BUSY)
+                if (block != null && block.State == PelraVia.GeneratedCode.SnapshotState.WAITING)
                 {
                     if (block.Availablepretime >= setupAdhocGroupCmd.CaptureDuration)
                     {

@@ -48,7 +48,7 @@ public class NormalState : AbstractSnapshotBaseState
 
     public override void EnterState()
     {
-        Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Attached;
+        Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
 
         timer = new Timer();
         timer.Elapsed += new ElapsedEventHandler(UpdateConfigState);
@@ -181,7 +181,7 @@ public class NormalState : AbstractSnapshotBaseState
 
                                     // Unlike channels, a null event list raises no warning. A
                                     // match also needs CheckLevel None.
-                                    if (availableEvents != null && availableEvents.Any(x => x.Rack == rackNo && x.Slot == slotNo && x.EventId == eventId && x.CheckLevel == CommonDAVFramework.Helper.CheckLevel.None) == false)
+                                    if (availableEvents != null && availableEvents.Any(x => x.Rack == rackNo && x.Slot == slotNo && x.EventId == eventId && x.CheckLevel == CommonDAVFramework.Helper.CheckLevel.Ok) == false)
                                     {
                                         if (Log.IsDebugEnabled)
                                         {

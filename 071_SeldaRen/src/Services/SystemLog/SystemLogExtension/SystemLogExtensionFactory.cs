@@ -2,19 +2,19 @@ using System.ComponentModel.Composition;
 
 using CommonDeviceInterfaces.Device;
 
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface.WendySystem;
 
 namespace SeldaRen.Services.SystemLog.SystemLogExtension
 {
-    [Export(typeof(IGalvetoSystemExtensionFactory))]
-    public class SystemLogExtensionFactory : IGalvetoSystemExtensionFactory
+    [Export(typeof(IWendySystemExtensionFactory))]
+    public class SystemLogExtensionFactory : IWendySystemExtensionFactory
     {
         /// <summary>
         /// Sorts after the service list, which has UiOrder 10.
         /// </summary>
         public int UiOrder => 30;
 
-        public IGalvetoSystemExtension CreateService(IGalvetoSystem parent)
+        public IWendySystemExtension CreateService(IWendySystem parent)
         {
             if (parent != null)
             {

@@ -22,14 +22,14 @@ using log4net;
 using Prism.Events;
 using Prism.Mvvm;
 
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedNotificationProtocol;
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.WendyProtocol.EnhancedNotificationProtocol;
+using WendyBaseInterface.WendySystem;
 
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedCommandExecutionProtocol;
+using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using System.Linq.Expressions;
 using System.Windows.Data;
 using System.ComponentModel;
@@ -38,7 +38,7 @@ using CommonUIInterface.Navigation;
 
 namespace SeldaRen.Services.SystemLog.SystemLogExtension
 {
-    public class SystemLogExtensionImpl : BindableBase, IGalvetoSystemExtension, IAdditionalRibbonItems, IMainRegionViewModel, ILoggedInUser, ICleanUp
+    public class SystemLogExtensionImpl : BindableBase, IWendySystemExtension, IAdditionalRibbonItems, IMainRegionViewModel, ILoggedInUser, ICleanUp
     {
         private string _displayName;
         private FrameworkElement _view;
@@ -48,7 +48,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
         private IEnhancedDataExechange _enhancedDataExechange;
         private IEnhancedNotification _notification;
         private IEnhancedCommandExecution _commandExecution;
-        private StateEnum _state = StateEnum.HIDDEN;
+        private StateEnum _state = StateEnum.NA;
 
         public ObservableCollection<SystemLogItem> LogList
         {
@@ -75,7 +75,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
         /// Communication services are wired before the state machine exists. Events raised in that
         /// gap are dropped by the null-conditional in OnStateMachineEvent.
         /// </summary>
-        public SystemLogExtensionImpl(IGalvetoSystem parent)
+        public SystemLogExtensionImpl(IWendySystem parent)
         {
             this.System = parent;
             ServiceLocator.Current.GetInstance<Ii18nManager>().RegisterPropertyUpdate<SystemLogExtensionImpl>(this, "SharedDictionaries_Gobal", "lblSystemMessages",
@@ -99,14 +99,14 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
             LogListView.Refresh();
         }
 
-        public IGalvetoSystem System { get; }
+        public IWendySystem System { get; }
 
-        public bool CanCreateVirtualClone(IGalvetoSystem parent)
+        public bool CanCreateVirtualClone(IWendySystem parent)
         {
             return false;
         }
 
-        public IGalvetoSystemExtension CreateVirtualClone(IGalvetoSystem parent)
+        public IWendySystemExtension CreateVirtualClone(IWendySystem parent)
         {
             return null;
         }
@@ -130,7 +130,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
         {
             get
             {
-                return ConfigStateEnum.NONE;
+                return ConfigStateEnum.NotAvailable;
             }
         }
 
@@ -261,7 +261,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
 
 
 
-        private void Notification_OnLogEvent(object sender, GalvetoLogEvent e)
+        private void Notification_OnLogEvent(object sender, WendyLogEvent e)
         {
             this.OnStateMachineEvent(new OnLogEventEvent(e));
         }
@@ -319,15 +319,15 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
 
         private void Notification_BlockRemoved(object sender, BlockRemovedEventArgs e)
         {
-            this.OnStateMachineEvent(new OnBlockRemovedEvent(e.Component, e.Index));
+            this.OnStateMachineEvent(new OnBlockRemovedEvent((byte)e.Component, (byte)e.Index));
         }
 
-        private void Notification_OnSystemEvent(object sender, GalvetoEvent e)
+        private void Notification_OnSystemEvent(object sender, WendyEvent e)
         {
             this.OnStateMachineEvent(new OnSystemEventEvent(e));
         }
 
-        private void Notification_OnCardEvent(object sender, GalvetoCardEvent e)
+        private void Notification_OnCardEvent(object sender, WendyCardEvent e)
         {
             this.OnStateMachineEvent(new OnCardEventEvent(e));
         }

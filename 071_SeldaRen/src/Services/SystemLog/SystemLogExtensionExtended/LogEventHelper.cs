@@ -22,9 +22,9 @@ using ServiceLocator = CommonServiceLocator.ServiceLocator;
 using System.Reflection;
 using System.Threading.Tasks;
 
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
-using GalvetoBaseInterface.Config;
+using WendyBaseInterface;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.Config;
 
 public class LogEventHelper
 {
@@ -93,7 +93,7 @@ public class LogEventHelper
             try
             {
                 var allDataLog = await dataExechange.GetFileDataAsync(logFilePath);
-                LogSource logSource = logFilePath.EndsWith(".log") ? LogSource.PlainFile : LogSource.ZipFile;
+                LogSource logSource = logFilePath.EndsWith(".log") ? LogSource.LogFile : LogSource.ZipFile;
 
                 var allData = allDataLog;
                 if (logSource == LogSource.ZipFile)
@@ -145,7 +145,7 @@ public class LogEventHelper
     }
 
     public static async Task WriteDevSystemInfoToFile(IEnhancedDataExechange? dataExechangeActiveCC, byte? slotNoActiveCC, IEnhancedDataExechange? dataExechangePassiveCC, byte? slotNoPassiveCC, string fileName,
-        GalvetoSystemDevice systemDevice)
+        WendySystemDevice systemDevice)
     {
         // Missing slot numbers give folder names with "Unknown", e.g. "activeCC_SlotUnknown\".
         string activeCCPath = "activeCC_Slot" + (slotNoActiveCC != null ? slotNoActiveCC.ToString() : "Unknown") + "\\";
@@ -169,13 +169,13 @@ public class LogEventHelper
                     {
                         foreach (IDevice rackDevice in rack.Devices)
                         {
-                            if (rackDevice is not GalvetoBaseDevice gbDevice)
+                            if (rackDevice is not WendyBaseDevice gbDevice)
                             {
                                 continue;
                             }
 
                             AtgContainer configContainer = null;
-                            if (gbDevice.RunningConfigGen is AbstractGalvetoConfig galvetoConfig)
+                            if (gbDevice.RunningConfigGen is AbstractWendyConfig galvetoConfig)
                             {
                                 configContainer = galvetoConfig.ConfigContainer;
                             }
@@ -275,7 +275,7 @@ public class LogEventHelper
         }
     }
 
-    private static void WriteSystemInventoryReportToFile(ZipArchive archive, GalvetoSystemDevice systemDevice, string fileName)
+    private static void WriteSystemInventoryReportToFile(ZipArchive archive, WendySystemDevice systemDevice, string fileName)
     {
         if(systemDevice is IReportable systemReportable && systemReportable.IsSupportedReportType<SystemInventoryReportSource>())
         {
@@ -284,9 +284,9 @@ public class LogEventHelper
             {
                 // Outside these three online states the report is skipped silently and the archive
                 // has no PDF.
-                if (!(systemDevice.OnlineState == OnlineStateEnum.Online_Normal 
-                    || systemDevice.OnlineState == OnlineStateEnum.Online_Command_in_Progress 
-                    || systemDevice.OnlineState == OnlineStateEnum.Online_System_Update_in_Progress_Primary))
+                if (!(systemDevice.OnlineState == OnlineStateEnum.Online 
+                    || systemDevice.OnlineState == OnlineStateEnum.Pending 
+                    || systemDevice.OnlineState == OnlineStateEnum.OnlineBootloader))
                 {
                     return;
                 }

@@ -2,17 +2,17 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended;
 
 using System.ComponentModel.Composition;
 
-using GalvetoBaseInterface.GalvetoSystem;
+using WendyBaseInterface.WendySystem;
 
-[Export(typeof(IGalvetoSystemExtensionFactory))]
-public class SystemLogExtensionExtendedFactory : IGalvetoSystemExtensionFactory
+[Export(typeof(IWendySystemExtensionFactory))]
+public class SystemLogExtensionExtendedFactory : IWendySystemExtensionFactory
 {
     /// <summary>
     /// Position of this extension among the others in the UI.
     /// </summary>
     public int UiOrder => 30;
 
-    public IGalvetoSystemExtension? CreateService(IGalvetoSystem parent)
+    public IWendySystemExtension? CreateService(IWendySystem parent)
     {
         if(parent is not null && !parent.Key.IsVirtual && parent.InterfaceVersion is not null 
             && parent.InterfaceVersion.Major == 1 && parent.InterfaceVersion.Minor >= 3 && parent.InterfaceVersion.Minor <= 5 && parent.InterfaceVersion.Build == 0 && parent.InterfaceVersion.Revision == 0)

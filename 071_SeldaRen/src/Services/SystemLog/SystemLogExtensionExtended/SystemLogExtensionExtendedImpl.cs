@@ -35,13 +35,12 @@ using CommonUIInterface.Navigation;
 using System.Windows.Data;
 using CommonUIInterface.Collection;
 using CommonUIInterface.GlobalResources;
-using WendyBaseInterface.WendyProtocol.WendyCommonProtocol.RemoteProcedureCall;
 using CommonUIInterface.BusyIndicator;
-using static SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedLostEventsView;
+using SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedLostEventsView;
 using CommonUIInterface.Comparer;
 using CommonUIInterfaces.UiMessages;
 using static CommonDAVFramework.Helper.PropertyHelper;
-using DevExpress.Mvvm.Native;
+using StateMachineEvents = WendyBaseInterface.StateMachine.StateMachineEvents;
 using System.Diagnostics;
 using CommonUIInterface.AppHandling;
 
@@ -201,7 +200,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
         /// Gets the config state.
         /// </summary>
         /// <value>The config state.</value>
-        public ConfigStateEnum ConfigState => ConfigStateEnum.ConfigStateUnknown;
+        public ConfigStateEnum ConfigState => ConfigStateEnum.Unknown;
 
         /// <summary>
         /// CanExecuteChanged is raised on the GUI thread, because this setter can be called from
@@ -254,7 +253,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
             MissingEvents = MissingEvents.Distinct().ToList();
             var lostEvents = new LostEventsView();
             lostEvents.DataContext = this;
-            msgProvider.Value.ShowNonModalMsg(i18nManager.GetResourceDictionary("SeldaRen")["titleSystemEventsLost"] as string, lostEvents, ButtonSetEnum.OK, ErrorLevelEnum.Warning);
+            msgProvider.Value.ShowNonModalMsg(i18nManager.GetResourceDictionary("SeldaRen")["titleSystemEventsLost"] as string, lostEvents, ButtonSetEnum.Ok, ErrorLevelEnum.Warning);
             LostEvents = false;
             State = StateEnum.Ok;
 
@@ -479,7 +478,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
 
                 for (int i = 0; i < eventsToAdd.Count - 1; i++) {
                     if (containsLogBeforeSDCardLogs == false && eventsToAdd[i + 1].SeqNr > eventsToAdd[i].SeqNr && eventsToAdd[i + 1].SeqNr - eventsToAdd[i].SeqNr != 1) {
-                        State = StateEnum.SevereError;
+                        State = StateEnum.Warning;
                         LostEvents = true;
                         // The flag is checked again on the GUI thread, so the message is skipped
                         // if ShowLostEvents cleared it in between.
@@ -735,9 +734,9 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
         /// </summary>
         public void UpdateState() {
             if (WrongSdCardType)
-                State = StateEnum.SevereFault;
+                State = StateEnum.Error;
             else if (SdCardNotFound || LostEvents)
-                State = StateEnum.SevereError;
+                State = StateEnum.Warning;
             else
                 State = StateEnum.Ok;
         }
@@ -777,7 +776,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
 
         public bool IsDefaultViewVisible {
             get {
-                return !System.HasUserRight(UserRights.TestMasterRight);
+                return !System.HasUserRight(UserRights.AdminWrite);
             }
         }
         public IUserInfo CurrentUser => ((ILoggedInUser)System).CurrentUser;

@@ -14,7 +14,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
     using CommonDeviceInterface.LogEvent;
     using DevExpress.Xpf.Grid;
 
-    using SeldaRen.Services.SystemLog.SystemLogExtension;
+    using global::SeldaRen.Services.SystemLog.SystemLogExtension;
 
     /// <summary>
     /// Log item with event number, channel, rack, slot and extended id; its Message is built from
@@ -23,12 +23,19 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
     public class SystemLogItemExtended : SystemLogItem
     {
         /// <summary>
-        /// Runs once before first use, so the definition byte table exists before any
-        /// UpdateMessageAndChannelName call.
+        /// Builds the definition byte table from the global dictionary on the first
+        /// UpdateMessageAndChannelName call, unless UpdateTranslations has built it already; items
+        /// are read from a file before the dictionary is needed.
         /// </summary>
-        static SystemLogItemExtended()
+        private static void EnsureTranslations()
         {
-            UpdateTranslations(ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>().GetResourceDictionary("SharedDictionaries_Gobal"));
+            lock (translationsLock)
+            {
+                if (RawEventDefinitionBytes == null)
+                {
+                    UpdateTranslations(ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>().GetResourceDictionary("SharedDictionaries_Gobal"));
+                }
+            }
         }
 
         /// <summary>
@@ -72,6 +79,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
 
         public void UpdateMessageAndChannelName()
         {
+            EnsureTranslations();
             try
             {
                 // An EventNr with no definition throws KeyNotFoundException here and falls into
@@ -91,7 +99,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                 Message = string.Format(_globalRes["lblErrorParsingSystemEvent"] as string, EventNr, ExtendedId, paramString);
             }
             // Runs after the try/catch, so the channel name is set even when parsing failed.
-            Channel = ChannelToDisplayNameConv.Convert(ChannelNo, null, null, null) as string;
+            Channel = (ChannelToDisplayNameConv ??= new Converter.ChannelToDisplayNameConverter()).Convert(ChannelNo, null, null, null) as string;
         }
 
         /// <summary>
@@ -163,7 +171,8 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
             }
         }
 
-        private static readonly Converter.ChannelToDisplayNameConverter ChannelToDisplayNameConv = new Converter.ChannelToDisplayNameConverter();
+        private static Converter.ChannelToDisplayNameConverter ChannelToDisplayNameConv;
+        private static readonly object translationsLock = new object();
         private string _channel;
         private DateTime? _localTime;
 

@@ -1,9 +1,7 @@
-using Atg.Logging;
 using CommonDeviceInterface.Profile;
 using CommonUIInterface.Wizard;
 using DixonProfileModule.Common;
 using DixonProfileModule.ProfileDixon.AcquisitionSetting;
-using DryIoc.Attributes;
 using System;
 using System.Collections.Generic;
 using WendyBaseInterface.WendyProfil;

@@ -1,5 +1,4 @@
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonUIInterfaces.RibbonSelection;
 
 namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibration
 {

@@ -5,9 +5,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF
     using WendyBaseInterface.WendyProfil;
     using WendyBaseInterface.WendyProfile;
 
-    using DixonProfileModule.Common;
-    using DixonProfileModule.Interfaces;
-    using DixonProfileModule.ProfileDixon.AcquisitionSetting;
+    using global::DixonProfileModule.Common;
+    using global::DixonProfileModule.Interfaces;
+    using global::DixonProfileModule.ProfileDixon.AcquisitionSetting;
 
 	/// <summary>
 	/// Channel type for low-frequency absolute bearing vibration; picks acquisition settings, time

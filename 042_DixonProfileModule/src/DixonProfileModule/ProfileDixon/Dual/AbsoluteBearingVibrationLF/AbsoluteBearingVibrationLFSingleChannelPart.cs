@@ -5,7 +5,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF
 	using WendyBaseInterface.WendyProfil;
 	using WendyBaseInterface.WendyProfile;
 
-	using DixonProfileModule.Interfaces;
+	using global::DixonProfileModule.Interfaces;
 
 	using WendyProfileModule;
 

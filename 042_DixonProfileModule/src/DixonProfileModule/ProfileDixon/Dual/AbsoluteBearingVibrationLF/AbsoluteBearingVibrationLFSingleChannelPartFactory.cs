@@ -4,7 +4,6 @@ namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF
 	using System.ComponentModel.Composition;
 
 	using DravaRia.AtgCommunication;
-	using CommonDeviceInterfaces.Profile;
 	using CommonServiceLocator;
 	using CommonUIInterface.I18n;
 	using CommonUIInterfaces.I18n;
@@ -13,7 +12,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF
 	using WendyBaseInterface.WendyProfile;
 
 	using DixonBaseInterface;
-	using DixonProfileModule.Interfaces;
+	using global::DixonProfileModule.Interfaces;
 
 	using WendyProfileModule;
 

@@ -2,10 +2,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF
 {
 	using System;
 	using CommonDeviceInterfaces.ComponentsDatabase;
-	using DixonProfileModule.Interfaces;
+	using global::DixonProfileModule.Interfaces;
 	using WendyBaseInterface.WendyProfil;
 
-	using DixonProfileModule.ProfileDixon.SensorType;
 
 
 	public class AbsoluteBearingVibrationLFSingleChannelSetupViewModel : AbstractVibrationSingleChannelSetupViewModel

@@ -7,10 +7,8 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
-using CommonUIInterface.Columns;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using FenbeRio.Plugins.WECHA;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
 using GenericUIModule.WidgetDescription;
@@ -23,10 +21,9 @@ using System.Linq.Expressions;
 using WendyBaseInterface.WendyProfile;
 using WendyProfilModule.Groups;
 using WendyProfileModule.Common;
-using WendyProfileModule.Groups;
 using WendyProfileModule.Interfaces;
-using GuiWidgetOrder = GenericUIModule.WidgetDescription.GuiWidgetOrderChRelated;
 using Wendy = WendyProfileModule.ProfileHelper;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
 
 namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
 {
@@ -722,10 +719,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             switch (_channelNumber)
             {
                 case 1:
-                    _measureChannel = ChannelEnum.CH1;
+                    _measureChannel = ChannelEnum.Channel1;
                     break;
                 case 2:
-                    _measureChannel = ChannelEnum.CH2;
+                    _measureChannel = ChannelEnum.Channel2;
                     break;
                 default:
                     throw new Exception("Invalid channel number");
@@ -752,7 +749,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             {
                 // Sensor changes alter the valid window or the sensitivity, which feed the range
                 // limit.
-                case nameof(feeder.SelectedSensor):
+                case nameof(SensorInputViewModel.SelectedSensor):
                 case nameof(feeder.ValidDCRangeMin):
                 case nameof(feeder.ValidDCRangeMax):
                     UpdateRangeMaxAndUnit();
@@ -782,16 +779,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                 new BlockAddress(3, (byte)ChannelNumber, 6)
                 );
             _scalarDischargePressure1 = new(
-                uniqueName: "DischargePressure1",
-                moduleName: "DixonProfileModule",
-                displayName: "lblDischargePressureChamber1")
+                name: "DischargePressure1",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblDischargePressureChamber1")
             {
                 ValueSource = GetSimulationModeValueSource(simModeDischargePressure1),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 36,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarDischargePressure1.Source = simModeDischargePressure1.getBlock();
 
@@ -803,16 +800,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                 new BlockAddress(3, (byte)ChannelNumber, 7)
                 );
             _scalarSuctionPressure1 = new(
-                uniqueName: "SuctionPressure1",
-                moduleName: "DixonProfileModule",
-                displayName: "lblSuctionPressureChamber1")
+                name: "SuctionPressure1",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblSuctionPressureChamber1")
             {
                 ValueSource = GetSimulationModeValueSource(simModeSuctionPressure1),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 37,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarSuctionPressure1.Source = simModeSuctionPressure1.getBlock();
 
@@ -824,15 +821,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     new BlockAddress(3, (byte)ChannelNumber, 2)
                     );
             _scalarMaximumPressure1 = new(
-                uniqueName: "MaximumPressure1",
-                moduleName: "DixonProfileModule",
-                displayName: "lblMaximumPressureChamber1")
+                name: "MaximumPressure1",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblMaximumPressureChamber1")
             {
                 ValueSource = GetSimulationModeValueSource(simModeMaximumPressure1),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 38,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarmHighWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive,
             };
             _scalarMaximumPressure1.Source = simModeMaximumPressure1.getBlock();
 
@@ -843,15 +840,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kPa",
                     new BlockAddress(3, (byte)ChannelNumber, 4));
             _scalarMinimumPressure1 = new(
-                uniqueName: "MinimumPressure1",
-                moduleName: "DixonProfileModule",
-                displayName: "lblMinimumPressureChamber1")
+                name: "MinimumPressure1",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblMinimumPressureChamber1")
             {
                 ValueSource = GetSimulationModeValueSource(simModeMinimumPressure1),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 39,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarmLowWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative,
             };
             _scalarMinimumPressure1.Source = simModeMinimumPressure1.getBlock();
 
@@ -862,16 +859,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_none",
                     new BlockAddress(3, (byte)ChannelNumber, 8));
             _scalarCompressionRatio1 = new(
-                uniqueName: "CompressionRatio1",
-                moduleName: "DixonProfileModule",
-                displayName: "lblCompressionRatioChamber1")
+                name: "CompressionRatio1",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblCompressionRatioChamber1")
             {
                 ValueSource = GetSimulationModeValueSource(simModeCompressionRatio1),
                 UnitId = "unit_none",
                 RangeMin = 0,
                 Id = 40,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarCompressionRatio1.Source = simModeCompressionRatio1.getBlock();
 
@@ -882,16 +879,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kPa",
                     new BlockAddress(3, (byte)ChannelNumber, 13));
             _scalarDischargePressure2 = new(
-                uniqueName: "DischargePressure2",
-                moduleName: "DixonProfileModule",
-                displayName: "lblDischargePressureChamber2")
+                name: "DischargePressure2",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblDischargePressureChamber2")
             {
                 ValueSource = GetSimulationModeValueSource(simModeDischargePressure2),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 41,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarDischargePressure2.Source = simModeDischargePressure2.getBlock();
 
@@ -902,16 +899,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kPa",
                     new BlockAddress(3, (byte)ChannelNumber, 14));
             _scalarSuctionPressure2 = new(
-                uniqueName: "SuctionPressure2",
-                moduleName: "DixonProfileModule",
-                displayName: "lblSuctionPressureChamber2")
+                name: "SuctionPressure2",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblSuctionPressureChamber2")
             {
                 ValueSource = GetSimulationModeValueSource(simModeSuctionPressure2),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 42,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarSuctionPressure2.Source = simModeSuctionPressure2.getBlock();
 
@@ -922,15 +919,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kPa",
                     new BlockAddress(3, (byte)ChannelNumber, 9));
             _scalarMaximumPressure2 = new(
-                uniqueName: "MaximumPressure2",
-                moduleName: "DixonProfileModule",
-                displayName: "lblMaximumPressureChamber2")
+                name: "MaximumPressure2",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblMaximumPressureChamber2")
             {
                 ValueSource = GetSimulationModeValueSource(simModeMaximumPressure2),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 43,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarmHighWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive,
             };
             _scalarMaximumPressure2.Source = simModeMaximumPressure2.getBlock();
 
@@ -941,15 +938,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kPa",
                     new BlockAddress(3, (byte)ChannelNumber, 11));
             _scalarMinimumPressure2 = new(
-                uniqueName: "MinimumPressure2",
-                moduleName: "DixonProfileModule",
-                displayName: "lblMinimumPressureChamber2")
+                name: "MinimumPressure2",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblMinimumPressureChamber2")
             {
                 ValueSource = GetSimulationModeValueSource(simModeMinimumPressure2),
                 UnitId = "unit_kPa",
                 RangeMin = 0,
                 Id = 44,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarmLowWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative,
             };
             _scalarMinimumPressure2.Source = simModeMinimumPressure2.getBlock();
 
@@ -960,16 +957,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_none",
                     new BlockAddress(3, (byte)ChannelNumber, 8));
             _scalarCompressionRatio2 = new(
-                uniqueName: "CompressionRatio2",
-                moduleName: "DixonProfileModule",
-                displayName: "lblCompressionRatioChamber2")
+                name: "CompressionRatio2",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblCompressionRatioChamber2")
             {
                 ValueSource = GetSimulationModeValueSource(simModeCompressionRatio2),
                 UnitId = "unit_none",
                 RangeMin = 0,
                 Id = 45,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Fill,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighLowBoth,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual,
             };
             _scalarCompressionRatio2.Source = simModeCompressionRatio2.getBlock();
 
@@ -980,15 +977,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kilonewton",
                     new BlockAddress(3, (byte)ChannelNumber, 16));
             _scalarPeakRodCompression = new(
-                uniqueName: "PeakRodCompression",
-                moduleName: "DixonProfileModule",
-                displayName: "lblPeakRodCompression")
+                name: "PeakRodCompression",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblPeakRodCompression")
             {
                 ValueSource = GetSimulationModeValueSource(simModePeakRodCompression),
                 UnitId = "unit_kilonewton",
                 RangeMin = 0,
                 Id = 46,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarmHighWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive,
             };
             _scalarPeakRodCompression.Source = simModePeakRodCompression.getBlock();
 
@@ -999,15 +996,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_kilonewton",
                     new BlockAddress(3, (byte)ChannelNumber, 18));
             _scalarPeakRodTension = new(
-                uniqueName: "PeakRodTension",
-                moduleName: "DixonProfileModule",
-                displayName: "lblPeakRodTension")
+                name: "PeakRodTension",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblPeakRodTension")
             {
                 ValueSource = GetSimulationModeValueSource(simModePeakRodTension),
                 UnitId = "unit_kilonewton",
                 RangeMin = 0,
                 Id = 47,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarmHighWarning,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive,
             };
             _scalarPeakRodTension.Source = simModePeakRodTension.getBlock();
 
@@ -1018,16 +1015,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     "unit_grad",
                     new BlockAddress(3, (byte)ChannelNumber, 20));
             _scalarDegreeOfRodReversal = new(
-                uniqueName: "DegreeOfRodReversal",
-                moduleName: "DixonProfileModule",
-                displayName: "lblDegreeOfRodReversal")
+                name: "DegreeOfRodReversal",
+                moduleId: "DixonProfileModule",
+                displayNameStringId: "lblDegreeOfRodReversal")
             {
                 ValueSource = GetSimulationModeValueSource(simModeDegreeOfRodReversal),
                 UnitId = "unit_grad",
                 RangeMin = 0,
                 Id = 48,
-                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Pointer,
-                CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarmLowWarning,
+                CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single,
+                CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative,
             };
             _scalarDegreeOfRodReversal.Source = simModeDegreeOfRodReversal.getBlock();
 
@@ -1343,11 +1340,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             {
                 case 1:
                     profileConfigGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", nameof(DixonProfileModule),
-                        "lblMeasurement1", OverviewColumn.Col2, (ChannelEnum)(ushort)this.ChannelNumber));
+                        "lblMeasurement1", OverviewColumn.Processing, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Measuring));
                     break;
                 case 2:
                     profileConfigGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", nameof(DixonProfileModule),
-                        "lblMeasurement2", OverviewColumn.Col2, (ChannelEnum)(ushort)this.ChannelNumber));
+                        "lblMeasurement2", OverviewColumn.Processing, (ChannelEnum)(ushort)this.ChannelNumber, GroupType.Measuring));
                     break;
             }
 
@@ -1664,11 +1661,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             {
                 case ChamberEnum.Chamber1:
                     chamberUiPath = $@"{uiPath}.Chamber1";
-                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, chamberUiPath, 2, GuiWidgetOrder.Chamber, "lblChamber1");
+                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, chamberUiPath, 2, GuiWidgetOrder.SCALAR, "lblChamber1");
                     break;
                 case ChamberEnum.Chamber2:
                     chamberUiPath = $@"{uiPath}.Chamber2";
-                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, chamberUiPath, 2, GuiWidgetOrder.Chamber, "lblChamber2");
+                    UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, chamberUiPath, 2, GuiWidgetOrder.SCALAR, "lblChamber2");
                     break;
             }
             metaData.SetElement(chamberUiPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSuctionPressure");
@@ -1702,7 +1699,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             metaData.SetElement(chamberUiPath + UIMetaDataFieldsWidgetPaths.FIELD_UNIT("8") + ".C", "unit_grad");
 
             var RodUiPath = $@"{uiPath}.Rod";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, RodUiPath, 2, GuiWidgetOrder.Rod, "lblRodLoad");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, RodUiPath, 2, GuiWidgetOrder.SCALAR, "lblRodLoad");
             metaData.SetElement(RodUiPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblMaxRodLoad");
             metaData.SetElement(RodUiPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".DS", maxRodLoadDataSource);
             metaData.SetElement(RodUiPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".DP", 2);
@@ -1725,7 +1722,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             metaData.SetElement(RodUiPath + UIMetaDataFieldsWidgetPaths.FIELD_UNIT("5") + ".C", "unit_grad");
 
             var valuesUiPath = $@"{MetaDataGuiPath}.Widgets.CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, valuesUiPath, 2, GuiWidgetOrder.Values, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, valuesUiPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
             metaData.SetElement(valuesUiPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblSpeed");
             metaData.SetElement(valuesUiPath + UIMetaDataFieldsWidgetPaths.FIELD_VALUE("1") + ".DS", speedDataSource);
             // The tacho frequency is in Hz and is scaled by 60 to rpm. Example: 4.5 Hz shows as
@@ -1772,7 +1769,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             }
             
             var cokGuiPath = $@"{MetaDataGuiPath}.Widgets.COK";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, cokGuiPath, 1, GuiWidgetOrder.COK, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(metaData, cokGuiPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             metaData.SetElement(cokGuiPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             metaData.SetElement(cokGuiPath + ".HeadFlag.FalseColor.C", "Ok");
             metaData.SetElement(cokGuiPath + ".HeadFlag.State.DS", ch1StateDataSource);
@@ -1825,7 +1822,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
 
             // flags
             var measOkGuiPath = $@"{MetaDataGuiPath}.Widgets.MeasOK";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, measOkGuiPath, priority: 1, order: GuiWidgetOrder.MeasOk, headFlagTextResourceKey: "lblMeasureResultValid");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(metaData, measOkGuiPath, priority: 1, order: GuiWidgetOrder.CHANNELOK, titleId: "lblMeasureResultValid");
             metaData.SetElement(measOkGuiPath + ".HeadFlag.TrueColor.C", "Ok");
             metaData.SetElement(measOkGuiPath + ".HeadFlag.FalseColor.C", "ChNotOk");
             metaData.SetElement(measOkGuiPath + ".HeadFlag.State.DS", isResultValidDataSource);
@@ -1939,10 +1936,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             }
 
             // Requires Profile to be set before writing. Missing basic details show as "-".
-            var detail = Profile.ConfigGroups.GetBasicViewModel<ViewModels.DixonMonitorBasicViewModel>();
+            var detail = BasicViewModelHelper.GetBasicViewModel<DixonMonitorBasicViewModel>(Profile.ConfigGroups);
             var cardNameText = detail?.CardName ?? "-";
             var machineText = detail?.Machine ?? "-";
-            metaData.SetChannelInfo((byte)ChannelNumber, feeder.PointId, cardNameText, machineText, MeasurementDisplayName,
+            CapturableChannelsMetaDataPaths.SetChannelInfo(metaData, (byte)ChannelNumber, feeder.PointId, cardNameText, machineText, MeasurementDisplayName,
                 (float)feeder.Volt2SIFactor, feeder.UnitId, Units.GetPhysicalQuantity(feeder.UnitId).Name, $@"Data.Channel{ChannelNumber}.ChannelOK");
             // Simulation metadata uses the range of the selected numeric source, which
             // UpdateMeasuringRange keeps equal to MeasuringRange.
@@ -2041,7 +2038,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             AcquisitionElementChamberToConfig.Voltageoffset = -feeder.VoltageOffset;
             AcquisitionElementChamberToConfig.Sensitivityfactorvolttosi = (float)feeder.Volt2SIFactor;
             // Readings outside the feeder's valid DC window are flagged as too low or too high.
-            VoltageRangeHelper.SetVoltageRange(AcquisitionElementChamberToConfig.Validvoltagerange, (float)feeder.ValidDCRangeMin, (float)feeder.ValidDCRangeMax, 0, CheckMethod.TooLowOrTooHigh);
+            VoltageRangeHelper.SetVoltageRange(AcquisitionElementChamberToConfig.Validvoltagerange, (float)feeder.ValidDCRangeMin, (float)feeder.ValidDCRangeMax, 0, CheckMethod.WINDOW_INSIDE);
             // filter
             SetFilter(AcquisitionElementChamberToConfig.Antialiasingfilter, cutoffFreq);
 
@@ -2058,15 +2055,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             measurement.Decimationrate = decimationrate;
 
             // speedsettings
-            measurement.Speedsettings.Tachmode = TachModeEnum.TriggerModes;
+            measurement.Speedsettings.Tachmode = TachModeEnum.TACH_MODE_KEY;
             measurement.Speedsettings.Numberofteeth = 1;
             measurement.Speedsettings.Timeout = 10;
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermodedefault, TriggerModeTypesExt.TriggerContinuous, 10000, 0);
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[0], TriggerModeTypesExt.TriggerSingle, 1, 1);
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[1], TriggerModeTypesExt.TriggerSingle, 1, int.MaxValue);
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[2], TriggerModeTypesExt.TriggerSingle, 1, int.MaxValue);
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[3], TriggerModeTypesExt.TriggerSingle, 1, int.MaxValue);
-            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[4], TriggerModeTypesExt.TriggerSingle, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermodedefault, TriggerModeTypesExt.FIXTIME, 10000, 0);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[0], TriggerModeTypesExt.KEYTRIGGER_NX, 1, 1);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[1], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[2], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[3], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
+            SpeedSettingsExtHelper.SetTriggerMode(measurement.Speedsettings.Speedstarttriggermode[4], TriggerModeTypesExt.KEYTRIGGER_NX, 1, int.MaxValue);
             measurement.Speedsettings.Tachselect = this.SelectedKeySource.Value;
             measurement.Pistonangle = (float)PistonAngle;
             // The areas are in mm² from millimetre diameters. The default piston gives about 70
@@ -2121,7 +2118,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
         /// </summary>
         private static void SetFilter(DigitalFilter filter, float cutoffFreq)
         {
-            filter.Type = FilterType.LowPass;
+            filter.Type = FilterType.BUTT_LOWPASS;
             filter.Cutofffrequencyhigh = cutoffFreq;
             filter.Cutofffrequencylow = 0;
             filter.Order = 3;
@@ -2142,15 +2139,15 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
             var scanTime = totalHz / bandwith;
             // without decimation, we collect 60[s/min]*48000 points per minute, so we need to to speed*60*48000/TotalHz >= scantime
 
-            if (scanTime <= 1000) { return PelraVia.GeneratedCode.Decimation._1000; }
-            if (scanTime <= 2000) { return PelraVia.GeneratedCode.Decimation._2000; }
-            if (scanTime <= 3000) { return PelraVia.GeneratedCode.Decimation._3000; }
-            if (scanTime <= 4000) { return PelraVia.GeneratedCode.Decimation._4000; }
-            if (scanTime <= 6000) { return PelraVia.GeneratedCode.Decimation._6000; }
-            if (scanTime <= 8000) { return PelraVia.GeneratedCode.Decimation._8000; }
-            if (scanTime <= 12000) { return PelraVia.GeneratedCode.Decimation._12000; }
-            if (scanTime <= 24000) { return PelraVia.GeneratedCode.Decimation._24000; }
-            return PelraVia.GeneratedCode.Decimation._48000;
+            if (scanTime <= 1000) { return PelraVia.GeneratedCode.Decimation.FREQ_1000HZ; }
+            if (scanTime <= 2000) { return PelraVia.GeneratedCode.Decimation.FREQ_2000HZ; }
+            if (scanTime <= 3000) { return PelraVia.GeneratedCode.Decimation.FREQ_3000HZ; }
+            if (scanTime <= 4000) { return PelraVia.GeneratedCode.Decimation.FREQ_4000HZ; }
+            if (scanTime <= 6000) { return PelraVia.GeneratedCode.Decimation.FREQ_6000HZ; }
+            if (scanTime <= 8000) { return PelraVia.GeneratedCode.Decimation.FREQ_8000HZ; }
+            if (scanTime <= 12000) { return PelraVia.GeneratedCode.Decimation.FREQ_12000HZ; }
+            if (scanTime <= 24000) { return PelraVia.GeneratedCode.Decimation.FREQ_24000HZ; }
+            return PelraVia.GeneratedCode.Decimation.FREQ_48000HZ;
         }
         /// <summary>
         /// The cutoff is the integer value of the decimation enum divided by 2.56, leaving headroom

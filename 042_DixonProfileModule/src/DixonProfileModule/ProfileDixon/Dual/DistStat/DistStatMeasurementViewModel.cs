@@ -1,7 +1,7 @@
 namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 {
 	using DravaRia.AtgCommunication;
-	using SimulationModeManager = CommonDAVFramework.Helper.SimulationModeManager;
+	using SimulationModeManager = global::DixonProfileModule.ProfileDixon.SimulationModeManager;
 	using PelraVia.GeneratedCode;
 	using BsonParser;
 	using CommonDAVFramework.Attributes;
@@ -12,14 +12,12 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 	using CommonDeviceInterfaces.Device;
 	using CommonUIInterfaces.I18n;
 	using CommonUIInterfaces.UiMessages;
-	using DixonProfileModule.Common;
-	using DixonProfileModule.Interfaces;
-	using DixonProfileModule.ProfileDixon;
-	using DixonProfileModule.ProfileDixon.AcquisitionSetting;
-	using DixonProfileModule.ProfileDixon.Linearization;
-	using DixonProfileModule.ProfileDixon.Measurement;
-	using DixonProfileModule.ProfileDixon.RunUpDown;
-	using DixonProfileModule.Properties;
+	using global::DixonProfileModule.Common;
+	using global::DixonProfileModule.Interfaces;
+	using global::DixonProfileModule.ProfileDixon;
+	using global::DixonProfileModule.ProfileDixon.AcquisitionSetting;
+	using global::DixonProfileModule.ProfileDixon.Linearization;
+	using global::CommonProfileModule.Profile.RunUpDown;
 	using GenericUIModule.ViewModels;
 	using GenericUIModule.WidgetDescription;
 	using Prism.Commands;
@@ -36,6 +34,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 	using WendyProfileModule;
 	using WendyProfileModule.Common;
 	using WendyProfileModule.Interfaces;
+	using DcVoltagesHelper = global::DixonProfileModule.Common.DcVoltagesHelper;
+	using StatusHelper = global::DixonProfileModule.Common.StatusHelper;
 	
 	[I18N("DixonProfileModule")]
 	public class DistStatMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IGapVoltageSource, IAnalysisGap, IChannelOk, ISubOverSpeedMeasurement
@@ -330,11 +330,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 	
 		protected virtual void InitEvaluations()
 		{
-			_displacementDistance = new Evaluation("DixonProfileModule", "lblDistance", "unit_millimeter", (byte)DixonProfile.EvaluationIDs.Distance);
-			_displacementRodDrop = new Evaluation("DixonProfileModule", "lblRoddrop", "unit_millimeter", (byte)DixonProfile.EvaluationIDs.RodDrop);
-			_displacementRodGap = new Evaluation("DixonProfileModule", "lblRodgap", "unit_millimeter", (byte)DixonProfile.EvaluationIDs.RodGap);
-			_displacementRodDropTriggerMode = new Evaluation("DixonProfileModule", "lblRoddropTriggerMode", "unit_millimeter", (byte)DixonProfile.EvaluationIDs.RodDropTriggerMode);
-			_voltageInputValue = new Evaluation("DixonProfileModule", "lblValue", _feeder.UnitId, (byte)DixonProfile.EvaluationIDs.Value);
+			_displacementDistance = new Evaluation("DixonProfileModule", "lblDistance", "unit_millimeter", (byte)EvaluationIDs.DISTANCE);
+			_displacementRodDrop = new Evaluation("DixonProfileModule", "lblRoddrop", "unit_millimeter", (byte)EvaluationIDs.RODDROP);
+			_displacementRodGap = new Evaluation("DixonProfileModule", "lblRodgap", "unit_millimeter", (byte)EvaluationIDs.RODGAP);
+			_displacementRodDropTriggerMode = new Evaluation("DixonProfileModule", "lblRoddropTriggerMode", "unit_millimeter", (byte)EvaluationIDs.RODDROP_TRIGGERED);
+			_voltageInputValue = new Evaluation("DixonProfileModule", "lblValue", _feeder.UnitId, (byte)EvaluationIDs.EVID_SPEED);
 		}
 	
 		protected virtual void UpdateAvailableEvaluations(string sensorUnit)
@@ -448,9 +448,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				"^Measurement_O$",
 				"DixonProfileModule",
 				ResKeyMeasurementName,
-				OverviewColumn.Column2,
+				OverviewColumn.Processing,
 				MeasureChannel,
-				GroupType.Measurement,
+				GroupType.Measuring,
 				new ICommand[] { ConfigParaSelectCmd }));
 			pcg.AddRange(_runUpDownViewModel.ConfigGroups);
 			return pcg;
@@ -727,23 +727,23 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			measureStatic.Measstatic.Invert = Invert ? (byte)1 : (byte)0;
 			// Distance is the fallback id, so a voltage-input evaluation or an unmatched one
 			// writes the distance evaluation to the device.
-			EvaluationIDs evaluationId = EvaluationIDs.Distance;
+			EvaluationIDs evaluationId = EvaluationIDs.DISTANCE;
 	
 			if (SelectedEvaluation == _displacementDistance || SelectedEvaluation == _voltageInputValue)
 			{
-				evaluationId = EvaluationIDs.Distance;
+				evaluationId = EvaluationIDs.DISTANCE;
 			}
 			else if (SelectedEvaluation == _displacementRodDrop)
 			{
-				evaluationId = EvaluationIDs.RodDrop;
+				evaluationId = EvaluationIDs.RODDROP;
 			}
 			else if (SelectedEvaluation == _displacementRodGap)
 			{
-				evaluationId = EvaluationIDs.RodGap;
+				evaluationId = EvaluationIDs.RODGAP;
 			}
 			else if (SelectedEvaluation == _displacementRodDropTriggerMode)
 			{
-				evaluationId = EvaluationIDs.RodDropTriggerMode;
+				evaluationId = EvaluationIDs.RODDROP_TRIGGERED;
 			}
 	
 			measureStatic.Evaluationid = evaluationId;
@@ -898,7 +898,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				var uiPath = MetaDataGuiPath + ".Widgets.COK";
 				UIMetaDataFieldsWidgetPaths.SetUiWidget(mdCh, uiPath,
 						1,
-						GuiWidgetOrder.ChOkLight,
+						GuiWidgetOrder.CHANNELOK,
 						"lblChannelOk");
 				mdCh.SetElement(uiPath + ".HeadFlag.TrueColor.C", "ChNotOk");
 				mdCh.SetElement(uiPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -969,7 +969,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				var RestValidUiPath = MetaDataGuiPath + ".Widgets.MeasOK";
 				UIMetaDataFlagsWidgetPaths.SetUiWidget(mdCh, RestValidUiPath,
 						1,
-						GuiWidgetOrder.MeasurementResultValid,
+						GuiWidgetOrder.CHANNELOK,
 						"lblMeasureResultValid");
 				mdCh.SetElement(RestValidUiPath + ".HeadFlag.TrueColor.C", "Ok");
 				mdCh.SetElement(RestValidUiPath + ".HeadFlag.FalseColor.C", "ChNotOk");
@@ -998,7 +998,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				var uiPath = MetaDataGuiPath + ".Widgets.CurrentValues";
 				UIMetaDataFieldsWidgetPaths.SetUiWidget(mdCh, uiPath,
 						2,
-						GuiWidgetOrder.CurrentValues,
+						GuiWidgetOrder.SCALAR,
 						"lblValues");
 	
 				int fieldCount = 0;
@@ -1030,7 +1030,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				// ScalarSources always holds exactly one source after UpdateScalarSource, so the
 				// first entry is the active evaluation's value.
 				NumericScalarSource measurementScalar = Enumerable.FirstOrDefault(ScalarSources) as NumericScalarSource;
-				UIMetaDataTrendWidgetPaths.SetUiWidget(mdCh, trendUiPathPrefix, 2, GuiWidgetOrder.Trend, "lblDistanceStatic");
+				UIMetaDataTrendWidgetPaths.SetUiWidget(mdCh, trendUiPathPrefix, 2, GuiWidgetOrder.TREND, "lblDistanceStatic");
 				mdCh.SetElement(trendUiPathPrefix + ".UnitId.C", measurementScalar.UnitId);
 				mdCh.SetElement(trendUiPathPrefix + ".ValueRangeMin.C", MinMeasureRange());
 				mdCh.SetElement(trendUiPathPrefix + ".ValueRangeMax.C", MaxMeasureRange());
@@ -1137,7 +1137,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 	
 		protected virtual BlockDataSource GetActiveMaskSimModeByIndex(int index)
 		{
-			return DixonProfileModule.Common.StatusHelper.GetActiveMaskSimModeByIndex(index);
+			return global::DixonProfileModule.Common.StatusHelper.GetActiveMaskSimModeByIndex(index);
 		}
 	
 		public virtual LinTable GetLinTable(AtgContainer configContainer)
@@ -2042,8 +2042,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarValueDistance.UnitId = "unit_millimeter";
 			_scalarValueDistance.RangeMin = -500;
 			_scalarValueDistance.Source = siDistance.getBlock();
-			_scalarValueDistance.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.AutoOff;
-			_scalarValueDistance.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Ignore;
+			_scalarValueDistance.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
+			_scalarValueDistance.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 	
 			var siRodDrop = simManager.createNewItem(channelType, "lblRoddrop", "unit_millimeter", new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
 			_scalarValueRodDrop = new NumericScalarSource("ValueStatic", "DixonProfileModule", "lblRoddrop");
@@ -2051,8 +2051,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarValueRodDrop.UnitId = "unit_millimeter";
 			_scalarValueRodDrop.RangeMin = -500;
 			_scalarValueRodDrop.Source = siRodDrop.getBlock();
-			_scalarValueRodDrop.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.AutoOff;
-			_scalarValueRodDrop.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Ignore;
+			_scalarValueRodDrop.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
+			_scalarValueRodDrop.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 	
 			var siRodGap = simManager.createNewItem(channelType, "lblRodgap", "unit_millimeter", new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
 			_scalarValueRodGap = new NumericScalarSource("ValueStatic", "DixonProfileModule", "lblRodgap");
@@ -2060,8 +2060,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarValueRodGap.UnitId = "unit_millimeter";
 			_scalarValueRodGap.RangeMin = -500;
 			_scalarValueRodGap.Source = siRodGap.getBlock();
-			_scalarValueRodGap.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.AutoOff;
-			_scalarValueRodGap.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Ignore;
+			_scalarValueRodGap.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
+			_scalarValueRodGap.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
 			var siRodDropTriggerMode = simManager.createNewItem(channelType, "lblRoddropTriggerMode", "unit_millimeter", new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
 			_scalarValueRodDropTriggerMode = new NumericScalarSource("ValueStatic", "DixonProfileModule", "lblRoddropTriggerMode");
@@ -2069,8 +2069,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarValueRodDropTriggerMode.UnitId = "unit_millimeter";
 			_scalarValueRodDropTriggerMode.RangeMin = -500;
 			_scalarValueRodDropTriggerMode.Source = siRodDropTriggerMode.getBlock();
-			_scalarValueRodDropTriggerMode.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.AutoOff;
-			_scalarValueRodDropTriggerMode.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Ignore;
+			_scalarValueRodDropTriggerMode.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
+			_scalarValueRodDropTriggerMode.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
 			var siVoltageInput = simManager.createNewItem(channelType, "lblValue", _feeder.UnitId, new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
 			_scalarVoltageInput = new NumericScalarSource("ValueStaticVoltageInput", "DixonProfileModule", "lblValue");
@@ -2078,8 +2078,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarVoltageInput.UnitId = _feeder.UnitId;
 			_scalarVoltageInput.RangeMin = -500;
 			_scalarVoltageInput.Source = siVoltageInput.getBlock();
-			_scalarVoltageInput.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.AutoOff;
-			_scalarVoltageInput.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Ignore;
+			_scalarVoltageInput.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
+			_scalarVoltageInput.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 			// This selects the source for the current evaluation and registers it with the
 			// simulation manager.
 			UpdateScalarSource();
@@ -2087,7 +2087,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 	
 		public virtual BlockDataSource GetSimulationModeValueSource(SimulationModeItem simItem)
 		{
-			return DixonProfileModule.Common.StatusHelper.GetSimulationModeValueSource(simItem);
+			return global::DixonProfileModule.Common.StatusHelper.GetSimulationModeValueSource(simItem);
 		}	
 
 		/// <summary>
@@ -2294,11 +2294,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 					switch (ChannelNumber)
 					{
 						case 1:
-							return ChannelEnum.ChannelAll1;
+							return ChannelEnum.Channel1;
 						case 2:
-							return ChannelEnum.ChannelAll2;
+							return ChannelEnum.Channel2;
 						default:
-							return ChannelEnum.ChannelAll1;
+							return ChannelEnum.Channel1;
 					}
 				}
 			}

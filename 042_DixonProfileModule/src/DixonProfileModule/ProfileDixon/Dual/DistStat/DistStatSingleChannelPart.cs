@@ -3,7 +3,6 @@ using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.Localization;
 using DixonProfileModule.Output;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;

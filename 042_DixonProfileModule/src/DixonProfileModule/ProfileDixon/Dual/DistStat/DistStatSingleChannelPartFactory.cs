@@ -1,6 +1,5 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.IO;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterface.Wizard;

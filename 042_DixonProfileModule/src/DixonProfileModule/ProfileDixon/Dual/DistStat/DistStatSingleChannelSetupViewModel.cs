@@ -14,7 +14,6 @@ using CommonUIInterface.Wizard;
 using Prism.Commands;
 using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
-using DixonProfileModule.Localization;
 
 namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 {
@@ -199,7 +198,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
                 // Tconv with its ID.
                 if (SelectedConverter == null || _componentDatabase.GetComponent<Tconv>(c => c.ID == SelectedConverter.ID).FirstOrDefault() == null)
                 {
-                    var conv = _componentDatabase.DefaultComponent.DefaultConverter;
+                    AbstractConverterComponent conv = _componentDatabase.DefaultComponent.DefaultConverter;
                     if (typeof (Tconv).IsAssignableFrom(typeof (ICONConverter)))
                     {
                         conv = _componentDatabase.DefaultComponent.DefaultICONConverterStatic;

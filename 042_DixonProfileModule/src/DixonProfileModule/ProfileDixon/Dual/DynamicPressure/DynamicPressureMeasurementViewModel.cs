@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using CommonDeviceInterface.ComponentsDatabase;
 using DixonBaseInterface.Common;
-using FenbeRio.ObservationRule.FastChannel;
-using FenbeRio.ObservedData.ObservedData.FastChannel;
 using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using CommonDeviceInterface.Profile;
 using DixonProfileModule.ProfileDixon.AcquisitionSetting;
-using DixonProfileModule.ProfileDixon.DynamicPressure;
-using DixonProfileModule.ProfileDixon.ProfileComponent;
 using WendyBaseInterface.WendyProfile;
 using WendyMonitorModule;
 using WendyProfileModule.Interfaces;
+using static DixonProfileModule.Common.StatusHelper;
 
 namespace DixonProfileModule.ProfileDixon.Dual.DynamicPressure
 {

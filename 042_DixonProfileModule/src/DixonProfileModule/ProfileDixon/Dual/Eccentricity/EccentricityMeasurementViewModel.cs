@@ -9,7 +9,6 @@ using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
-using CommonDAVFramework.Types;
 using Prism.Commands;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
@@ -29,12 +28,12 @@ using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using DixonProfileModule.ProfileDixon.Linearization;
 using CommonServiceLocator;
 using System.Reflection;
-using DixonProfileModule.Common.Uics;
 using System.Windows.Markup.Primitives;
 using PelraVia.DefaultDataDescriptions;
 using GenericUIModule.ViewModels;
 using CommonDeviceInterfaces.Device;
 using WendyMonitorModule;
+using DixonProfileModule.Properties;
 
 namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 {                
@@ -44,7 +43,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
     /// builds the status metadata used by displays, trends and simulation.
     /// </summary>
     [I18N("DixonProfileModule")]
-    public class EccentricityMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IGapVoltageSource, IAnalysisGap, ISubOverSpeedMeasurement
+    public class EccentricityMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement, IGapVoltageSource, IAnalysisGap, ISubOverSpeedMeasurement, IChannelOk
     {
         #region Fields
 
@@ -492,7 +491,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
         {
             List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
 
-            configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", Resources.ResourceKeys.Dll.Name, ResKeyMeasurementName, OverviewColumn.Column2, MeasureChannel, GroupType.Overview, ConfigParaSelectCmd));
+            configGroups.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", Resources.ResourceKeys.Dll.Name, ResKeyMeasurementName, OverviewColumn.Processing, MeasureChannel, GroupType.Overview, ConfigParaSelectCmd));
             return configGroups;
         }
 
@@ -821,10 +820,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             statusManager.Internalstate[GetStatusManagerIndexDelayed(ChannelNumber) - 1].Internalstatusmask = (int)GetChannelNOkDelayedOnlyMask(ChannelNumber);
 
             // Set OK Calculation
-            LogicBlock lb = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, (byte)(BlockChain.DigitalRules), 1, x=>x.Tag = tag)[0];
+            LogicBlock lb = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, (byte)(BlockAddress.COMPONENT_LOGIC), 1, x=>x.Tag = tag)[0];
 
             BlockAddress holdDamageSource = new BlockAddress(3, (byte)ChannelNumber, 130);
-            WendyProfileModule.Common.LogicBlockHelper.SetOr(lb, WendyProfileModule.Common.LogicBlockHelper.InversionEnum.NoInvert, holdDamageSource);
+            WendyProfileModule.Common.LogicBlockHelper.SetOr(lb, WendyProfileModule.Common.LogicBlockHelper.InversionEnum.None, holdDamageSource);
             BsonParser.BlockDataSource tachoErrorSource = null;
             
             AdditionalMeasurementOkSource = null;
@@ -838,7 +837,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
                 tachoErrorSource = LogicBlockDataSourceHelper.CreateLogicResultBDS(lb.Index);
 
                 // Set Tacho Input
-                ProfileHelper.AllocBlocks<Monitoring>(configContainer, (byte)BlockChain.Monitorings, 1, x => x.Tag = tag)[0].Statussource = was;
+                ProfileHelper.AllocBlocks<Monitoring>(configContainer, (byte)BlockAddress.COMPONENT_MONITORING, 1, x => x.Tag = tag)[0].Statussource = was;
             }
 
             // Write additional Meta Data info for derived classes 
@@ -920,7 +919,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 
             // general widget..
             var gwcoPath = MetaDataGuiPath + ".Widgets.COK";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, gwcoPath, 1, GuiWidgetOrder.ChannelOk, "lblChannelOk");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, gwcoPath, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             // general widget Head Flag C OK (red if not OK), fields from Generator Bypass/No Gap/Sensor/Signal
             bson.SetElement(gwcoPath + ".HeadFlag.TrueColor.C", "ChNotOk");
             bson.SetElement(gwcoPath + ".HeadFlag.FalseColor.C", "Ok");
@@ -988,7 +987,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 
             // general widget
             string widgetMetaPath = MetaDataGuiPath + ".Widgets.CurrentValues";
-            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetMetaPath, 2, GuiWidgetOrder.CardStatus, "lblValues");
+            UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, widgetMetaPath, 2, GuiWidgetOrder.SCALAR, "lblValues");
       
             // Current Values, fields for Speed, Rotational Frequency, DcVoltage 
             string fieldNumber;
@@ -1022,7 +1021,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             var trendPath = string.Format(MetaDataGuiPath + ".TimeDataWidgets", _channelNumber) + ".Trend";
             // The trend shows the single source of the current evaluation.
             NumericScalarSource primaryScalarSource = this.ScalarSources.FirstOrDefault() as NumericScalarSource;
-            UIMetaDataTrendWidgetPaths.SetUiWidget(bson, trendPath, 2, GuiWidgetOrder.Trend, primaryScalarSource.DisplayNameStringId);
+            UIMetaDataTrendWidgetPaths.SetUiWidget(bson, trendPath, 2, GuiWidgetOrder.TREND, primaryScalarSource.DisplayNameStringId);
             bson.SetElement(trendPath + ".UnitId.C", primaryScalarSource.UnitId);
             bson.SetElement(trendPath + ".ValueRangeMin.C", MeasuringBegin);
             bson.SetElement(trendPath + ".ValueRangeMax.C", MeasuringEnd);
@@ -1134,7 +1133,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             // Without a basic view model, card and machine are shown as "-".
             var cardInfoCard = (basicViewModel != null) ? basicViewModel.CardName : "-";
             var cardInfoMachine = (basicViewModel != null) ? basicViewModel.Machine : "-";
-            bson.SetChannelInfo((Byte)_channelNumber, _feeder.PointId, cardInfoCard, cardInfoMachine, MeasurementDisplayName, (float)_feeder.Volt2SIFactor, USED_UNIT, CommonUIInterface.I18n.Units.GetPhysicalQuantity(USED_UNIT).Name, "Data.Channel" + _channelNumber + ".ChannelOK");
+            CapturableChannelsMetaDataPaths.SetChannelInfo(bson, (Byte)_channelNumber, _feeder.PointId, cardInfoCard, cardInfoMachine, MeasurementDisplayName, (float)_feeder.Volt2SIFactor, USED_UNIT, CommonUIInterface.I18n.Units.GetPhysicalQuantity(USED_UNIT).Name, "Data.Channel" + _channelNumber + ".ChannelOK");
 
             #region Simulation
 
@@ -1265,10 +1264,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             {
                 // The block is found by the tag that WriteToContainer assigned. Indexing [0]
                 // expects at least one match.
-                LogicBlock lb = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, (byte)(BlockChain.DigitalRules), x => x.Tag == tag)[0];
+                LogicBlock lb = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, (byte)(BlockAddress.COMPONENT_LOGIC), x => x.Tag == tag)[0];
 
                 BlockAddress holdDamageSource = new BlockAddress(3, (byte)ChannelNumber, 130);
-                WendyProfileModule.Common.LogicBlockHelper.CheckOr(lb, WendyProfileModule.Common.LogicBlockHelper.InversionEnum.NoInvert, holdDamageSource);
+                WendyProfileModule.Common.LogicBlockHelper.CheckOr(lb, WendyProfileModule.Common.LogicBlockHelper.InversionEnum.None, holdDamageSource);
 
                 if (IsSelectedKeyTacho)
                 {
@@ -2059,7 +2058,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             _scalarValuePP.UnitId = USED_UNIT;
             _scalarValuePP.RangeMin = 0;
             _scalarValuePP.RangeMax = 200;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarm;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
             _scalarValuePP.Source = (BlockAddress)simModeItem_VPP.getBlock();
 
             SimulationModeItem simModeItem_VMin = simManager.createNewItem(channelTypeResults, "lblMinimum", USED_UNIT,
@@ -2071,7 +2070,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             _scalarValueMin.UnitId = USED_UNIT;
             _scalarValueMin.RangeMin = DefRangeMinMaxBegin;
             _scalarValueMin.RangeMax = DefRangeMinMaxEnd;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarm;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
             _scalarValueMin.Source = (BlockAddress)simModeItem_VMin.getBlock();
 
             SimulationModeItem simModeItem_VMax = simManager.createNewItem(channelTypeResults, "lblMaximum", USED_UNIT,
@@ -2083,7 +2082,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             _scalarValueMax.UnitId = USED_UNIT;
             _scalarValueMax.RangeMin = DefRangeMinMaxBegin; 
             _scalarValueMax.RangeMax = DefRangeMinMaxEnd;    
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarm;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
             _scalarValueMax.Source = (BlockAddress)simModeItem_VMax.getBlock();
 
             UpdateMeasurementValueID();
@@ -2197,22 +2196,22 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             _scalarValuePP.RangeMin = 0;      
             _scalarValuePP.RangeMax = MeasuringEnd *1;
             _scalarValuePP.UnitId = USED_UNIT;
-            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarm;
-            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMaxFixed;
+            _scalarValuePP.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
+            _scalarValuePP.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
             _scalarValuePP.DecimalPlaces = 1;
            
             _scalarValueMin.RangeMin = MeasuringBegin;
             _scalarValueMin.RangeMax = MeasuringEnd;
             _scalarValueMin.UnitId = USED_UNIT;
-            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.LowAlarm;
-            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMaxFollowingFromMinToMax;
+            _scalarValueMin.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Negative;
+            _scalarValueMin.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
             _scalarValueMin.DecimalPlaces = 1;
 
             _scalarValueMax.RangeMin = MeasuringBegin;
             _scalarValueMax.RangeMax = MeasuringEnd;
             _scalarValueMax.UnitId = USED_UNIT;
-            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.HighAlarm;
-            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.MinMaxFollowingFromMinToMax;
+            _scalarValueMax.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
+            _scalarValueMax.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Single;
             _scalarValueMax.DecimalPlaces = 1;
         }
 

@@ -250,7 +250,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             // including when it is null.
             if (!this.AvailableEvaluations.Contains(this.SelectedEvaluation))
             {
-                return new CheckResult() { Message = "lblSelectEvaluation".GetLocalizedString("DixonProfileModule"), PropertyInfos = { PropertyHelper.GetProperty<Evaluation>(() => this.SelectedEvaluation) } };
+                return new CheckResult() { Message = PropertyHelper.GetLocalizedString("lblSelectEvaluation", "DixonProfileModule"), PropertyInfos = { PropertyHelper.GetProperty<Evaluation>(() => this.SelectedEvaluation) } };
             }
 
             return null;

@@ -21,6 +21,7 @@ using log4net;
 using System.Reflection;
 using PelraVia.DefaultDataDescriptions;
 using WendyMonitorModule;
+using static DixonProfileModule.Common.StatusHelper;
 
 namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
 {
@@ -56,7 +57,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
         /// Gap voltage activity is set once for the current sensor and then refreshed whenever the
         /// feeder's ranges or related settings change.
         /// </summary>
-        public ShaftBendingMeasurementViewModel(AbstractSingleChannelPart parent, DixonProfileModule.Interfaces.ISensorInputExt feeder, byte channelNo)
+        public ShaftBendingMeasurementViewModel(WendyBaseInterface.WendyProfil.AbstractSingleChannelPart parent, global::DixonProfileModule.Interfaces.ISensorInputExt feeder, byte channelNo)
             : base(parent, feeder, channelNo)
         {
             UpdateGapVoltageActive();
@@ -257,11 +258,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
             // instationary cycle is set, and a rectangular window otherwise.
             if (RotationsPerCycleInstationary != DEFAULT_ROTATIONS_PER_CYCLE_INSTATIONARY)
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.Hanning);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.HANNING);
             }
             else
             {
-                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.Rectangular);
+                acqSetting.SetOrderAnalysisWindowType(m.Measvibdyn, WindowTypes.RECTANGLE);
             }
 
         }
@@ -403,7 +404,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
                 // Setting this also moves the lower band limit of the analysis, so Analysis must
                 // already exist whenever this setter runs.
                 _cutOffFrequencyDcRemoval = value;
-                RaisePropertyChanged(() => CutOffFrequencyDcRemoval);
+                RaisePropertyChanged(nameof(CutOffFrequencyDcRemoval));
                 Analysis.BandRangeRangeMin = value;
             }
         }
@@ -421,7 +422,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
                 string cutOffProperty = PropertyHelper.GetDisplayName(() => CutOffFrequencyDcRemoval, "DixonProfileModule");
                 return new CheckResult
                 {
-                    Level = CheckLevel.Warning,
+                    Level = CheckLevel.Warn,
                     Message = string.Format(PropertyHelper.GetLocalizedString("lblNotRecommendedTimeWindow", "DixonProfileModule"), cutOffProperty),
                     PropertyInfos = { PropertyHelper.GetProperty(() => CutOffFrequencyDcRemoval), PropertyHelper.GetProperty(() => SelectedTimeWindow) }
                 };
@@ -475,7 +476,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.ShaftBending
             set
             {
                 _gapVoltageActive = value;
-                RaisePropertyChanged(GetPropName(() => GapVoltageActive));
+                RaisePropertyChanged(nameof(GapVoltageActive));
             }
         }
 

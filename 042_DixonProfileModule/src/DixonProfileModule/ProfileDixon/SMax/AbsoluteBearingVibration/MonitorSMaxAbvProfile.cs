@@ -10,7 +10,6 @@ using DravaRia.AtgCommunication;
 using WendyBaseInterface.Config;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using WendyMonitorModule.RunUp;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
@@ -70,9 +69,9 @@ namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
             // A seismic sensor is offered only when its preferred mounting is horizontal ±45° with
             // angular offset. Voltage inputs must be custom components.
-            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel,
+            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
                 (Func<SensorComponent, bool>)(x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor ||
-                (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.HorizontalPlusOrMinus45DegreesWithAngularOffset) || (x.IsCustomComponent && x is VoltageInputComponent)));
+                (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Angle45Dec) || (x.IsCustomComponent && x is VoltageInputComponent)));
             // No converter is set here, unlike the shaft vibration profiles. The defaults are set
             // before SetOriginals, so they become the baseline.
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricSensor;
@@ -89,9 +88,9 @@ namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
             // This uses the same filter as channel 1, and the channel is linked to the first
             // channel.
-            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel,
+            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
                 (Func<SensorComponent, bool>)(x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor ||
-                (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.HorizontalPlusOrMinus45DegreesWithAngularOffset) ||
+                (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Angle45Dec) ||
                 (x.IsCustomComponent && x is VoltageInputComponent)), firstChannel);
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricSensor;
             sensorInputViewModel.SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection;
@@ -122,10 +121,10 @@ namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration
                         case MountingDirection.Horizontal:
                             sensorInput.MountingAngle = 90;
                             break;
-                        case MountingDirection.HorizontalPlusOrMinus45DegreesWithAngularOffset:
+                        case MountingDirection.Angle45Dec:
                             sensorInput.MountingAngle = 45;
                             break;
-                        case MountingDirection.HorizontalPlusOrMinus45DegreesWithAngularOffsetAndPhysicalOffset:
+                        case MountingDirection.Omnidirectional:
                             sensorInput.MountingAngle = 45;
                             break;
                         case MountingDirection.Vertical:

@@ -10,7 +10,6 @@ using DravaRia.AtgCommunication;
 using WendyBaseInterface.Config;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using WendyMonitorModule.RunUp;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
@@ -72,7 +71,7 @@ namespace DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
             // The filter admits any eddy-current sensor. A voltage input is admitted only when it
             // is a custom component.
-            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)));
+            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)));
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic;
             sensorInputViewModel.SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter;
             sensorInputViewModel.SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection;
@@ -87,7 +86,7 @@ namespace DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
-            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)), firstChannel);
+            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)), firstChannel);
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic;
             sensorInputViewModel.SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter;
             sensorInputViewModel.SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection;

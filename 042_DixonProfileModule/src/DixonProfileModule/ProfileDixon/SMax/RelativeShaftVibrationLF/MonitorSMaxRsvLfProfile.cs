@@ -10,7 +10,6 @@ using DravaRia.AtgCommunication;
 using WendyBaseInterface.Config;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using WendyMonitorModule.RunUp;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
@@ -68,7 +67,7 @@ namespace DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
             // Accepts eddy-current sensors, and voltage inputs only when they are custom
             // components.
-            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)));
+            SensorInputViewModel sensorInputViewModel = new SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)));
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic;
             sensorInputViewModel.SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter;
             sensorInputViewModel.SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection;
@@ -82,7 +81,7 @@ namespace DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
-            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.Profile_ChannelEnum_N_A, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)), firstChannel);
+            SensorInputSecondSensorViewModel sensorInputViewModel = new SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, (Func<SensorComponent, bool>)(x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent)), firstChannel);
             sensorInputViewModel.SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic;
             sensorInputViewModel.SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter;
             sensorInputViewModel.SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection;

@@ -4,14 +4,10 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using WendyProfileModule;
-using WendyProfileModule.Behaviors;
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;
-using WendyProfileModule.Calculations;
 using CommonDeviceInterface.Profile;
-using WendyWS.PData.Metadata;
 using GenericUIModule.WidgetDescription;
-using DixonBaseInterface.Constants;
 using DixonProfileModule.Common;
 
 namespace DixonProfileModule.ProfileDixon.Speed.Functions
@@ -40,7 +36,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             var path_LimitSuppression = UIMetaDataPaths.LimitFlagsWidgetPath(scalarMeasurement.MetaDataGuiPath,
                 @"1");
 
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bsonDocument, path_LimitSuppression, 1, GuiWidgetOrder.FlagsSuppressionSide2, @"lblLimitLevel");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bsonDocument, path_LimitSuppression, 1, GuiWidgetOrder.LIMIT, @"lblLimitLevel");
 
             var DSMonitoring =
                 MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(monitor.Index);
@@ -100,9 +96,9 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             string lPath = "";
             // The widget name carries "DO" plus the gauge number. Each digital output therefore
             // gets a separate gauge under the same measurement path.
-            lPath = path + "." + UIMetaDataPaths.GetWidgetName(scalarSource.Name, UIWidgetNames.LinGaugeStatic, "DO" + gaugeNumber);
+            lPath = path + "." + UIMetaDataPaths.GetWidgetName(scalarSource.Name, UIMetaDataLinGaugeStaticWidgetPaths.UI_TYPE_NAME_FIELDS, "DO" + gaugeNumber);
 
-            bsonDocument.SetElement(lPath + ".UIType.Name.C", UIWidgetNames.LinGaugeStatic);
+            bsonDocument.SetElement(lPath + ".UIType.Name.C", UIMetaDataLinGaugeStaticWidgetPaths.UI_TYPE_NAME_FIELDS);
             bsonDocument.SetElement(lPath + ".UIType.Version.C", 1);
             bsonDocument.SetElement(lPath + ".UIPriority.C", 1);
             // Gauges are ordered after the fixed widgets. For example, gauge 3 gets order 103.
@@ -135,7 +131,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             }
 
             // For gap voltage the gauge starts at RangeMax. All other sources start at RangeMin.
-            double StartValue = (scalarSource.Name == MeasurementScalarIDs.GapVoltage) ? ((NumericScalarSource)scalarSource).RangeMax : ((NumericScalarSource)scalarSource).RangeMin;
+            double StartValue = (scalarSource.Name == "GapVoltage") ? ((NumericScalarSource)scalarSource).RangeMax : ((NumericScalarSource)scalarSource).RangeMin;
 
             bsonDocument.SetElement(lPath + ".StartValue.C", StartValue);
             bsonDocument.SetElement(lPath + ".MeasRangeMax.C", ((NumericScalarSource)scalarSource).RangeMax);

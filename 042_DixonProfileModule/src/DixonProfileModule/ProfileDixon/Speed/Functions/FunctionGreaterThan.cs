@@ -5,7 +5,6 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using WendyProfileModule;
-using WendyProfileModule.Behaviors;
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;
 using CommonDeviceInterface.Profile;
@@ -154,7 +153,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
 				var DSMonitoring = global::DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(monitor.Index);
 
 				LimitHelper.SetMetaDataLimitSuppression(bsonDocument, scalarMeasurement.MetaDataGuiPath, scalarMeasurement.MeasureChannel,
-					scalarMeasurement.MeasureChannel == ChannelEnum.Overall ? 1 : (int)scalarMeasurement.MeasureChannel, DSMonitoring, @"lblActive", null, true);
+					scalarMeasurement.MeasureChannel == ChannelEnum.ChannelComb ? 1 : (int)scalarMeasurement.MeasureChannel, DSMonitoring, @"lblActive", null, true);
 
 				ProfileHelper.SetStatusMetaData(configContainer, bsonDocument);
 			}

@@ -1,8 +1,6 @@
-using DixonBaseInterface.Constants;
 
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;
-using WendyProfileModule.Calculations;
 using WendyProfileModule;
 
 namespace DixonProfileModule.ProfileDixon.Speed.Functions

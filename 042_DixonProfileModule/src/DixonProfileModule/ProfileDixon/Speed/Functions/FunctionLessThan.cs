@@ -9,6 +9,7 @@ using WendyProfileModule.Interfaces;
 using WendyProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
 using DixonProfileModule.Common;
+using LimitHelper = DixonProfileModule.Common.LimitHelper;
 
 namespace DixonProfileModule.ProfileDixon.Speed.Functions
 {
@@ -157,7 +158,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
                 // Metadata is read, changed and written back as a whole, so each block must save
                 // its change before the next one reads it.
                 BsonParser.BsonDocument meta = ProfileHelper.GetStatusMetaData(configContainer);
-                LimitHelper.SetMetaDataLimitSuppression(meta, scalarMeasurement.MetaDataGuiPath, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.AllChannels ? 0x01 : (int)scalarMeasurement.MeasureChannel, MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(monitor.Index), "lblActive");
+                LimitHelper.SetMetaDataLimitSuppression(meta, scalarMeasurement.MetaDataGuiPath, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.ChannelComb ? 0x01 : (int)scalarMeasurement.MeasureChannel, MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(monitor.Index), "lblActive");
                 ProfileHelper.SetStatusMetaData(configContainer, meta);
             }
 

@@ -1,6 +1,3 @@
-using CommonDAVFramework.GeneratedCode;
-using EmptyProfileModul;
-using CommonDeviceInterface.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.Speed.Functions
 {
@@ -164,14 +161,14 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             {
                 BsonParser.BsonDocument statusDoc = WendyProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
 
-                BsonParser.BlockDataSource suppressionActiveBDS = DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(
+                BsonParser.BlockDataSource suppressionActiveBDS = global::DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringSupprActiveBDS(
                     monitor.Index);
 
                 // Channel "Beides" is reported as channel 1. Any other channel is passed through
                 // as its own integer value.
-                DixonProfileModule.Common.LimitHelper.SetMetaDataLimitSuppression(statusDoc, scalarMeasurement.MetaDataGuiPath,
+                global::DixonProfileModule.Common.LimitHelper.SetMetaDataLimitSuppression(statusDoc, scalarMeasurement.MetaDataGuiPath,
                     scalarMeasurement.MeasureChannel,
-                    scalarMeasurement.MeasureChannel == CommonDeviceInterface.Profile.ChannelEnum.Beides ? 1 : (int)scalarMeasurement.MeasureChannel,
+                    scalarMeasurement.MeasureChannel == CommonDeviceInterface.Profile.ChannelEnum.ChannelComb ? 1 : (int)scalarMeasurement.MeasureChannel,
                     suppressionActiveBDS, "lblActive");
 
                 WendyProfileModule.ProfileHelper.SetStatusMetaData(configContainer, statusDoc);
@@ -199,7 +196,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             statusMetaData.SetElement(outputPath + "Hysteresis.U", i18nManager.GetUnitId(scalarSource.UnitId));
             
             BsonParser.BlockDataSource statusBDS =
-                DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(monitor.Index);
+                global::DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(monitor.Index);
 
             statusMetaData.SetElement(outputPath + "State.DS", statusBDS);
             // The State.EVT and State.IV entries use the same pin-to-event mapping as the capture
@@ -283,13 +280,13 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             {
                 if (scalarMeasurement is WendyProfileModule.Interfaces.IScalarMeasurementTestValue)
                 {
-                    BsonParser.BlockDataSource bds = (((WendyProfileModule.Interfaces.IScalarMeasurementTestValue)scalarMeasurement).TestValueEnabled
+                    DravaRia.AtgCommunication.BlockAddress bds = (((WendyProfileModule.Interfaces.IScalarMeasurementTestValue)scalarMeasurement).TestValueEnabled
                             && scalarSource.TestSource != null) ?
                         scalarSource.TestSource : scalarSource.Source;
                 }
                 else
                 {
-                    BsonParser.BlockDataSource bds = scalarSource.Source;
+                    DravaRia.AtgCommunication.BlockAddress bds = scalarSource.Source;
                 }
                 if (monitor.Statussource != scalarMeasurement.MeasurementNotOkSource)
                 {
@@ -382,9 +379,9 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             if (LimitB_Active)
             {
                 BsonParser.BlockDataSource statusBDS =
-                    DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(ba_Monitoring.Index);
+                    global::DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(ba_Monitoring.Index);
 
-                BsonParser.BlockDataSource latchActiveBDS = DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(
+                BsonParser.BlockDataSource latchActiveBDS = global::DixonProfileModule.Common.MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(
                     ba_Monitoring.Index);
 
 

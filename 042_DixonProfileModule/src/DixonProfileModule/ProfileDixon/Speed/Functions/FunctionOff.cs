@@ -1,6 +1,3 @@
-using CommonDAVFramework.GeneratedCode;
-using EmptyProfileModul;
-using CommonDeviceInterface.Interfaces;
 
 namespace DixonProfileModule.ProfileDixon.Speed.Functions
 {

@@ -81,7 +81,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             BlockAddress functionAddress = GetFunctionAddress(number);
 
             // Get Block
-            MonitoringInteger monitor = ProfileHelper.AllocBlocks<MonitoringInteger>(configContainer, (byte)eBobMonitoringBlockID.MonitoringInteger, 1,
+            MonitoringInteger monitor = ProfileHelper.AllocBlocks<MonitoringInteger>(configContainer, (byte)BlockAddress.COMPONENT_MONITORING, 1,
                 block =>
                 {
                     block.Tag = tag;
@@ -115,26 +115,26 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
 
             // Only output pins 1 to 6 are routed to an alarm event; any other pin leaves the event
             // data sources unchanged but still gets metadata written under its prefix.
-            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)eBobDataBlockId.DataCaptureEvt, 1);
+            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1);
             switch (outputPin)
             {
                 case 1:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT1)] = monitor.Address.GetValueAddr();
                     break;
                 case 2:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT2)] = monitor.Address.GetValueAddr();
                     break;
                 case 3:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT3)] = monitor.Address.GetValueAddr();
                     break;
                 case 4:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT4)] = monitor.Address.GetValueAddr();
                     break;
                 case 5:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT5)] = monitor.Address.GetValueAddr();
                     break;
                 case 6:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT)] = monitor.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT6)] = monitor.Address.GetValueAddr();
                     break;
             }
 
@@ -158,27 +158,27 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT1));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 2:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT2));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 3:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT3));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 4:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT4));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 5:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT5));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 6:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT6));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
             }
@@ -211,7 +211,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             BlockAddress functionAddress = GetFunctionAddress(number);
 
             // Get Block
-            MonitoringInteger monitor = ProfileHelper.GetAllocBlocks<MonitoringInteger>(configContainer, (byte)eBobMonitoringBlockID.MonitoringInteger,
+            MonitoringInteger monitor = ProfileHelper.GetAllocBlocks<MonitoringInteger>(configContainer, (byte)BlockAddress.COMPONENT_MONITORING,
                 block =>
                 {
                     return block.Tag == tag;

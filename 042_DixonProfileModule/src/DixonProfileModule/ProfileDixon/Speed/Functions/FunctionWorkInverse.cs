@@ -53,7 +53,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             }
 
             // Get Block
-            LogicBlock logicBlock = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, (byte)eBobLogicBlockId.LogicBlock, 1,
+            LogicBlock logicBlock = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, (byte)BlockAddress.COMPONENT_LOGIC, 1,
               block =>
               {
                   block.Tag = tag;
@@ -65,26 +65,26 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
 
             result = logicBlock.Address.GetValueAddr();
 
-            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)eBobDataBlockId.DataCaptureEvt, 1);
+            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1);
             switch (outputPin)
             {
                 case 1:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT1)] = logicBlock.Address.GetValueAddr();
                     break;
                 case 2:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT2)] = logicBlock.Address.GetValueAddr();
                     break;
                 case 3:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT3)] = logicBlock.Address.GetValueAddr();
                     break;
                 case 4:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT4)] = logicBlock.Address.GetValueAddr();
                     break;
                 case 5:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT5)] = logicBlock.Address.GetValueAddr();
                     break;
                 case 6:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT)] = logicBlock.Address.GetValueAddr();
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT6)] = logicBlock.Address.GetValueAddr();
                     break;
             }
 
@@ -105,27 +105,27 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             switch (outputPin)
             {
                 case 1:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT1));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 2:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT2));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 3:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT3));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 4:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT4));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 5:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT5));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
                 case 6:
-                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT));
+                    metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT6));
                     metaData.SetElement(prefix + "State.IV", true);
                     break;
             }
@@ -158,7 +158,7 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             }
 
             // Get Block
-            LogicBlock logicBlock = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, (byte)eBobLogicBlockId.LogicBlock,
+            LogicBlock logicBlock = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, (byte)BlockAddress.COMPONENT_LOGIC,
                 block =>
                 {
                     return block.Tag == tag;

@@ -33,26 +33,26 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
         {
             result = scalarSource.Source;
 
-            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)eBobDataBlockId.DataCaptureEvt, 1);
+            DataCaptureEvt configEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1);
             switch (outputPin)
             {
                 case 1:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT1)] = scalarSource.Source;
                     break;
                 case 2:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT2)] = scalarSource.Source;
                     break;
                 case 3:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT3)] = scalarSource.Source;
                     break;
                 case 4:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT4)] = scalarSource.Source;
                     break;
                 case 5:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT5)] = scalarSource.Source;
                     break;
                 case 6:
-                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT)] = scalarSource.Source;
+                    configEvt.Datasource[EventIdHelper.GetIDEventIndex((UInt32)EventIdHelper.SPEED_DO_FCT6)] = scalarSource.Source;
                     break;
             }
 
@@ -75,27 +75,27 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
                 switch (outputPin)
                 {
                     case 1:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM1_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT1));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                     case 2:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM2_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT2));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                     case 3:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM3_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT3));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                     case 4:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM4_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT4));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                     case 5:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM5_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT5));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                     case 6:
-                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)eIDEventID.ID_EVENT_ALARM6_OUT));
+                        metaData.SetElement(prefix + "State.EVT", EventIdHelper.GetIDEventID((UInt32)EventIdHelper.SPEED_DO_FCT6));
                         metaData.SetElement(prefix + "State.IV", true);
                         break;
                 }

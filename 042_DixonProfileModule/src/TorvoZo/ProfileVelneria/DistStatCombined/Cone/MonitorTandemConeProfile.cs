@@ -2,25 +2,18 @@ using System.ComponentModel.Composition;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 
-using CommonQuery;
-using Sch;
-using WendyProfilModule.Distboxes.InputProvider;
-using TorvoZo.ProfileVelneria.Linearization;
+using DixonProfileModule.ProfileDixon.Linearization;
 using WendyBaseInterface.WendyProfile;
-using TorvoZo.ProfileVelneria.Common;
 using BsonParser;
 using log4net;
-using WendyBaseInterface.Attributs;
 using CommonDeviceInterface;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Displacement.Common;
-using TorvoZo.ProfileVelneria.Displacement;
+using DixonProfileModule.Interfaces;
 using WendyProfileModule.Interfaces;
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined.Cone
+namespace DixonProfileModule.ProfileDixon.DistStatCombined.Cone
 {
     [I18N("TorvoZo")]
     public class MonitorTandemConeProfile : AbstractStatCombinedProfile
@@ -65,7 +58,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined.Cone
             BypassAffectsCokViewModel b1 = new BypassAffectsCokViewModel(channelNo, true);
             // Only eddy current, inductive, LVDT and voltage input components can be selected; the
             // lower and upper limit checks depend on the tandem state when they run.
-            SensorInputStaticViewModel s1 = new SensorInputStaticViewModel(channelNo, ChannelEnum.NotAssigned, b1, 
+            SensorInputStaticViewModel s1 = new SensorInputStaticViewModel(channelNo, ChannelEnum.ChannelComb, b1, 
                 x => x is AbstractEddyCurrentSensor || x is InductiveSensor || x is LVDTSensor || x is VoltageInputComponent,
                 x => CheckLowerSensorLimit(x),
                 x => CheckUpperSensorLimit(x))

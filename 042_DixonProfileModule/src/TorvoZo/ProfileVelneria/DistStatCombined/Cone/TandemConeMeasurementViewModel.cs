@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Windows;
 
-using CommonQuery;
 
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
@@ -11,20 +10,12 @@ using GenericUIModule.ViewModels;
 using Prism.Commands;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface;
-using WendyBaseInterface.Device;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Common;
-using TorvoZo.ProfileVelneria.Linearization;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Linearization;
 using WendyProfilModule.Groups;
-using WendyProfilModule.Distboxes.InputProvider;
 using System.Windows.Controls;
-using TorvoZo.ProfileVelneria.BlockInput;
-using TorvoZo.Infrastructure;
 using WendyProfileModule.Interfaces;
-using WendyProfilModule.Widgets;
-using CommonDAVFramework.UIElements.BaseDataElements;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.Common.RunUpDown;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using CommonDeviceInterfaces.Device;
 using CommonDeviceInterface.Profile;
 using BsonParser;
@@ -32,7 +23,7 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.ComponentsDatabase;
 
-namespace TorvoZo.ProfileVelneria.DistStatCombined.Cone
+namespace DixonProfileModule.ProfileDixon.DistStatCombined.Cone
 {   
     [I18N("TorvoZo")]
     public class TandemConeMeasurementViewModel : AbstractStatCombinedMeasurementViewModel, IResetCustomSetting  
@@ -63,7 +54,7 @@ namespace TorvoZo.ProfileVelneria.DistStatCombined.Cone
             var ret = new List<ProfileConfigGroup>();
             // The group matches items by the "^Measurement$" and "^Measurement_O$" patterns and
             // carries cmd, so the intersection point action is handled within this group.
-            ret.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement", OverviewColumn.Middle, MeasureChannel, GroupType.Measurement, cmd));
+            ret.Add(new WendyDavConfigGroup(this, "^Measurement$", "^Measurement_O$", "TorvoZo", "lblMeasurement", OverviewColumn.Processing, MeasureChannel, GroupType.Measuring, cmd));
             ret.AddRange(RunUpDown.ConfigGroups);
             return ret;
         }

@@ -1,15 +1,11 @@
 using DravaRia.AtgCommunication;
-using DravaRia.AtgCommunication.Block;
 using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterfaces.Dav;
-using VelneriaBaseInterface;
-using TorvoZo.Limits;
-using TorvoZo.Output;
-using TorvoZo.ProfileVelneria.DigitalOutputMapping;
-using TorvoZo.ProfileVelneria.DigitalOutputSubparts;
-using TorvoZo.ProfileVelneria.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Output;
+using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
+using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using System.Linq;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
@@ -21,10 +17,9 @@ using System.ComponentModel;
 using System.Reflection;
 using WendyBaseInterface.WendyProfil;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
-using TorvoZo.Alarm;
+using DixonProfileModule.Interfaces;
 
-namespace TorvoZo.ProfileVelneria.Dual.CylinderPressure
+namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
 {
     /// <summary>
     /// Channel part for reciprocating-compressor cylinder pressure. It owns the sensor input,
@@ -114,8 +109,8 @@ namespace TorvoZo.ProfileVelneria.Dual.CylinderPressure
             string pretfilename = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
             string pretfileversion = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
 
-            basisInfo.SetValue<string>(pretfilename, ProfilePartName);
-            basisInfo.SetValue<string>(pretfileversion, ProfilePartVersion);
+            basisInfo.SetValue(pretfilename, ProfilePartName);
+            basisInfo.SetValue(pretfileversion, ProfilePartVersion);
 
             BsonDocument statusmetadata = ProfileHelper.GetStatusMetaData(configContainer);
 

@@ -1,14 +1,13 @@
 using DravaRia.AtgCommunication;
-using DravaRia.AtgCommunication.Block;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using Prism.Events;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-namespace TorvoZo.ProfileVelneria.Dual.CylinderPressure
+namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
 {
     [Export(typeof(AbstractCommonSingleChannelPartFactory))]
     public class CylinderPressureSingleChannelPartFactory : AbstractCommonSingleChannelPartFactory
@@ -85,8 +84,8 @@ namespace TorvoZo.ProfileVelneria.Dual.CylinderPressure
         /// </summary>
         public override bool SupportsDevice(WendyBaseInterface.IWendyDevice device)
         {
-            return new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)  ||
-                   new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)  ||
+                   new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractCommonSingleChannelPart Create(byte channelNo, AbstractDigitalInViewModel _feederDI, IBasicOperationModeSettings _basicFeeder)

@@ -1,13 +1,13 @@
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-namespace TorvoZo.ProfileVelneria.Dual.DynamicPressure
+namespace DixonProfileModule.ProfileDixon.Dual.DynamicPressure
 {
     /// <summary>
     /// Exported through MEF so the host can discover this factory among the other single-channel
@@ -18,7 +18,7 @@ namespace TorvoZo.ProfileVelneria.Dual.DynamicPressure
     {
         [ImportingConstructor]
         public DynamicPressureSingleChannelPartFactory(IEventAggregator eventAggregator)
-            : base("TorvoZo", "lblDynamicPressure", "VelneriaDynamicPressure", "0.1")
+            : base("TorvoZo", "lblDynamicPressure", DynamicPressureSingleChannelPart.PROFILE_PART_NAME, "0.1")
         {
             // Re-subscribed on the UI thread so the evaluation list is rebuilt in the new language
             // whenever the culture changes.
@@ -41,8 +41,8 @@ namespace TorvoZo.ProfileVelneria.Dual.DynamicPressure
 
         public override bool SupportsDevice(WendyBaseInterface.IWendyDevice device)
         {
-            return new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
-                   new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+                   new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using System;
 
-namespace TorvoZo.ProfileVelneria.Dual.DynamicPressure
+namespace DixonProfileModule.ProfileDixon.Dual.DynamicPressure
 {
     public class DynamicPressureSingleChannelSetupViewModel : AbstractVibrationSingleChannelSetupViewModel
     {

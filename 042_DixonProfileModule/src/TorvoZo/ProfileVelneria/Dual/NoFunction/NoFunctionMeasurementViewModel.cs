@@ -1,14 +1,11 @@
 using DravaRia.AtgCommunication;
 using BsonParser;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterfaces.Database;
-using CommonDeviceInterfaces.Profile;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using CommonUIInterface.ViewModelHelper;
-using VelneriaBaseInterface;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using System.ComponentModel;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
@@ -19,7 +16,7 @@ using Prism.Mvvm;
 using WendyProfileModule.Interfaces;
 using WendyProfileModule.Common;
 
-namespace TorvoZo.ProfileVelneria.Dual.NoFunction
+namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
 {
      [I18N("TorvoZo")]
     public class NoFunctionMeasurementViewModel : BindableBase, IResetCustomSetting, IScalarMeasurement
@@ -48,7 +45,7 @@ namespace TorvoZo.ProfileVelneria.Dual.NoFunction
         {
             _channelNumber = channelNumber;
             // Undefined channel, so the config group is not tied to a real input.
-            _measureChannel = ChannelEnum.Undefined;
+            _measureChannel = ChannelEnum.NoChannel;
             Init();
         }
         
@@ -100,9 +97,9 @@ namespace TorvoZo.ProfileVelneria.Dual.NoFunction
                     "^Measurement_O$",
                     "TorvoZo",
                     ResKeyMeasurementName,
-                    OverviewColumn.Right,
+                    OverviewColumn.Processing,
                     MeasureChannel,
-                    GroupType.OkSeparator
+                    GroupType.Measuring
                     )
             };
         }

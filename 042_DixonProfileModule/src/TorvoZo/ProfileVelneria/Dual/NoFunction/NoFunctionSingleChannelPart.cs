@@ -1,4 +1,4 @@
-using TorvoZo.ProfileVelneria.DigitalOutputMapping;
+using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using System.Collections.Generic;
 using CommonUIInterface.Wizard;
 using DravaRia.AtgCommunication;
@@ -7,11 +7,11 @@ using CommonDeviceInterface.Profile;
 using WendyBaseInterface.WendyProfil;
 using Prism.Events;
 using CommonDAVFramework.Attributes;
-using TorvoZo.Common;
+using DixonProfileModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 
-namespace TorvoZo.ProfileVelneria.Dual.NoFunction
+namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
 {
     /// <summary>
     /// Profile part for a channel set to no function: it has no sensor input, no digital outputs

@@ -1,12 +1,12 @@
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using System.ComponentModel.Composition;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual.NoFunction
+namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
 {
     [Export(typeof(AbstractCommonSingleChannelPartFactory))]
     public class NoFunctionSingleChannelPartFactory : AbstractCommonSingleChannelPartFactory
@@ -26,11 +26,11 @@ namespace TorvoZo.ProfileVelneria.Dual.NoFunction
 
         public override bool SupportsDevice(IWendyDevice device)
         {
-            if (new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType))
+            if (new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType))
             {
                 return true;
             }
-            if (new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
+            if (new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
             {
                 return true;
             }

@@ -1,7 +1,7 @@
 using CommonUIInterface.Wizard;
 using Prism.Mvvm;
 
-namespace TorvoZo.ProfileVelneria.Dual.NoFunction
+namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
 {
     /// <summary>
     /// Wizard page with nothing to set: Next is always enabled and Apply does nothing.

@@ -3,20 +3,20 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using System.Collections.Generic;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration
 {
     /// <summary>
     /// Relative shaft vibration measurement: gap voltage is shown only for eddy-current sensors,
     /// with a fixed acquisition setting and a fixed set of analyses.
     /// </summary>
-    public class RelativeShaftVibrationMeasurementViewModel : VelneriaAbstractVibrationMeasurementViewModel, IGapVoltageSource, IAnalysisGap
+    public class RelativeShaftVibrationMeasurementViewModel : DixonAbstractVibrationMeasurementViewModel, IGapVoltageSource, IAnalysisGap
     {
         private bool _gapVoltageActive;
         private BlockAddress _gapVoltageSource;
@@ -30,7 +30,7 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
             feeder.RangesAndCoChanged += UpdateGapVoltageActive;
         }
 
-        protected override VelneriaAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
+        protected override DixonAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
         {
             // The evaluation argument is ignored; every evaluation shares one acquisition setting.
             return new RelativeShaftVibrationAcq(); // /!\ Always same acq regardless selected Evaluation
@@ -38,7 +38,7 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
 
         protected override AbstractAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
         {
-            return new VelneriaAnalysisViewModel(channelNumber, feeder, false, this, AnalysisEnum.BandAnalysis,
+            return new DixonAnalysisViewModel(channelNumber, feeder, false, this, AnalysisEnum.BandAnalysis,
                                                 AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis, AnalysisEnum.NotFirstOrderAnalysis);
         }
 

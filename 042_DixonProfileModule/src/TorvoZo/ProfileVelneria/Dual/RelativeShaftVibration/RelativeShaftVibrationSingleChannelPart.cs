@@ -3,17 +3,15 @@ using PelraVia.DefaultDataDescriptions;
 using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterfaces.MeasuringPoints;
 using CommonUIInterface.Wizard;
-using VelneriaBaseInterface;
-using TorvoZo.GenericUI;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration
 {
     public class RelativeShaftVibrationSingleChannelPart : AbstractVibrationOpModeSingleChannelPart
     {

@@ -5,16 +5,16 @@ using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using log4net;
 using Prism.Events;
-using TorvoZo.Interfaces;
+using DixonProfileModule.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
 using System.Windows;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration
 {
     [Export(typeof(AbstractCommonSingleChannelPartFactory))]
     public class RelativeShaftVibrationSingleChannelPartFactory : AbstractVibrationSingleChannelPartFactory
@@ -72,7 +72,7 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
         public override bool SupportsDevice(IWendyDevice device)
         {
             // The null-conditional lets a null device just compare against a null type.
-            return VelneriaDeviceType.VelneriaMonitorCard.DeviceTypeEqual(device?.DeviceType) || VelneriaDeviceType.VelneriaMonitorCardHW8.DeviceTypeEqual(device?.DeviceType);
+            return new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public void SetSupportedEvaluations()

@@ -3,7 +3,7 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 using WendyBaseInterface.WendyProfil;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration
 {
    public class RelativeShaftVibrationSingleChannelSetupViewModel : AbstractVibrationSingleChannelSetupViewModel
     {

@@ -3,23 +3,22 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.DigitalOutputMapping;
-using TorvoZo.Scalars;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
+using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using System.Collections.Generic;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibrationLF
 {
     /// <summary>
     /// Measurement view model for a low-frequency relative shaft vibration channel; gap voltage is
     /// offered only while an eddy-current sensor is selected.
     /// </summary>
-    public class RelativeShaftVibrationLFMeasurementViewModel : VelneriaAbstractVibrationMeasurementViewModel
+    public class RelativeShaftVibrationLFMeasurementViewModel : DixonAbstractVibrationMeasurementViewModel
     {
         private bool _gapVoltageActive;
         private BlockAddress _gapVoltageSource;
@@ -46,7 +45,7 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
             RunUpDown.SpeedLimitMax = 118;
         }
 
-        protected override VelneriaAbstractVibDynAcquisitionSetting GetAcquisitionSetting(WendyBaseInterface.WendyProfile.Evaluation evaluation)
+        protected override DixonAbstractVibDynAcquisitionSetting GetAcquisitionSetting(WendyBaseInterface.WendyProfile.Evaluation evaluation)
         {
             return new RelativeShaftVibrationLFAcq();
         }
@@ -55,7 +54,7 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
         {
             // The trailing flags list the analyses this channel offers: band, energy in band,
             // order and not-first-order.
-            return new VelneriaAnalysisViewModel(channelNumber, feeder, false, this, AnalysisEnum.BandAnalysis, AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis, AnalysisEnum.NotFirstOrderAnalysis);
+            return new DixonAnalysisViewModel(channelNumber, feeder, false, this, AnalysisEnum.BandAnalysis, AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis, AnalysisEnum.NotFirstOrderAnalysis);
         }
 
         private void UpdateGapVoltageActive()

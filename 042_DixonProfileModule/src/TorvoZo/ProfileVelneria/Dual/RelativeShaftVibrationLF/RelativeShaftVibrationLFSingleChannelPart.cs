@@ -2,13 +2,13 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.Interfaces;
-using TorvoZo.ProfileVelneria.Dual.RelativeShaftVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibrationLF
 {
     /// <summary>
     /// Profile part for the low-frequency relative shaft vibration mode; writes version 0.2 and

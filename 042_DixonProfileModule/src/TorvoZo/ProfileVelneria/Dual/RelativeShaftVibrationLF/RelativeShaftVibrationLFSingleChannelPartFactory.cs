@@ -3,8 +3,8 @@ using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface;
-using TorvoZo.Interfaces;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
 using Prism.Events;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -14,7 +14,7 @@ using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibrationLF
 {
     /// <summary>
     /// Exported through MEF as a single-channel part factory, so it is found without being
@@ -71,11 +71,11 @@ namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
         public override bool SupportsDevice(IWendyDevice device)
         {
             // Device is null-conditional, so a null device reaches DeviceTypeEqual as null.
-            if (new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType))
+            if (new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType))
             {
                 return true;
             }
-            if (new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
+            if (new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType))
             {
                 return true;
             }

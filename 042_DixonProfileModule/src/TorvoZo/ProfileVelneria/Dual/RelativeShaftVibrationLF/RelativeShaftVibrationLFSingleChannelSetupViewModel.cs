@@ -3,7 +3,7 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 using WendyProfileModule;
 
-namespace TorvoZo.ProfileVelneria.Dual.RelativeShaftVibrationLF
+namespace DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibrationLF
 {
     public class RelativeShaftVibrationLFSingleChannelSetupViewModel : AbstractVibrationSingleChannelSetupViewModel
     {

@@ -1,11 +1,11 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using TorvoZo.ProfileVelneria.SensorHandling;
+using DixonProfileModule.ProfileDixon.SensorHandling;
 
-namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF
 {
     [CommonDAVFramework.Attributes.I18NAttribute("TorvoZo")]
-    public class MonitorSMaxAbvLfProfile : AbstractVelneriaSMaxProfile
+    public class MonitorSMaxAbvLfProfile : AbstractDixonSMaxProfile
     {
         /// <summary>
         /// Identifier stored in and compared against saved configurations; changing it makes
@@ -55,6 +55,18 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         }
 
         /// <summary>
+        /// Sensors offered on the lower (first) and the upper (second) input; a card that accepts
+        /// more sensors overrides them.
+        /// </summary>
+        protected virtual System.Func<SensorComponent, bool> LowerInputLimitationsOverride =>
+                x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || x is LowFreqSeismicSensor
+                    || (x is LowFreqElectrodynamicSensor && ((LowFreqElectrodynamicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || (x.IsCustomComponent && x is CommonDeviceInterface.ComponentsDatabase.VoltageInputComponent);
+
+        protected virtual System.Func<SensorComponent, bool> UpperInputLimitationsOverride =>
+                x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || x is LowFreqSeismicSensor
+                    || (x is LowFreqElectrodynamicSensor && ((LowFreqElectrodynamicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || (x.IsCustomComponent && x is CommonDeviceInterface.ComponentsDatabase.VoltageInputComponent);
+
+        /// <summary>
         /// The filter accepts seismic and low-frequency electrodynamic sensors only when their
         /// preferred mounting direction is vertical. Custom voltage-input components are accepted
         /// as well.
@@ -62,9 +74,8 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         protected override SensorInputViewModel CreateSensorInput1()
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);  // bypass decision is done in UI, not in profile.
-            var sensorInput = new SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.Undefined, bypassAffectsCokViewModel,
-                x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || x is LowFreqSeismicSensor
-                    || (x is LowFreqElectrodynamicSensor && ((LowFreqElectrodynamicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || (x.IsCustomComponent && x is CommonDeviceInterface.ComponentsDatabase.VoltageInputComponent))
+            var sensorInput = new SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
+                LowerInputLimitationsOverride)
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricSensor,
                 SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection
@@ -85,9 +96,8 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);  // bypass decision is done in UI, not in profile.
-            var sensorInput = new SensorInputSecondSensorViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.Undefined, bypassAffectsCokViewModel,
-                x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || (x is SeismicSensor && ((SeismicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || x is LowFreqSeismicSensor
-                    || (x is LowFreqElectrodynamicSensor && ((LowFreqElectrodynamicSensor)x).PreferredMountingDirection == MountingDirection.Vertical) || (x.IsCustomComponent && x is CommonDeviceInterface.ComponentsDatabase.VoltageInputComponent), firstChannel)
+            var sensorInput = new SensorInputSecondSensorViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
+                UpperInputLimitationsOverride, firstChannel)
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricSensor,
                 SelectedExProtection = _componentDatabase.DefaultComponent.DefaultExProtection
@@ -115,16 +125,16 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
                             sensorInputViewModel.MountingAngle = 90;
                             break;
                         case MountingDirection.Vertical:
-                            // Vertical and diagonal mounting share the same 45 degree default.
+                            // Vertical and 45° mounting share the same 45 degree default.
                             sensorInputViewModel.MountingAngle = 45;
                             break;
-                        case MountingDirection.Diagonal:
+                        case MountingDirection.Angle45Dec:
                             sensorInputViewModel.MountingAngle = 45;
                             break;
-                        case MountingDirection.Axial:
+                        case MountingDirection.Omnidirectional:
                             sensorInputViewModel.MountingAngle = 0;
                             break;
-                        // Any direction not listed here falls back to 0, the same as axial.
+                        // Any direction not listed here falls back to 0, the same as omnidirectional.
                         default:
                             sensorInputViewModel.MountingAngle = 0;
                             break;

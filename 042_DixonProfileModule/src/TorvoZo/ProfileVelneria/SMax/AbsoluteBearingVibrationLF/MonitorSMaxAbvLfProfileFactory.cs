@@ -1,22 +1,21 @@
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonDeviceInterface.DeviceType;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
-using VelneriaBaseInterface;
-using TorvoZo.ProfileVelneria;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using WendyBaseInterface.Config;
 
-namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF
 {
     [Export(typeof(AbstractConfigProfileFactory))]
-    [Export(typeof(ProfileVelneria.AbstractCombinedConfigProfileFactory))]
-    public class MonitorSMaxAbvLfProfileFactory : ProfileVelneria.AbstractCombinedConfigProfileFactory
+    [Export(typeof(ProfileDixon.AbstractCombinedConfigProfileFactory))]
+    public class MonitorSMaxAbvLfProfileFactory : ProfileDixon.AbstractCombinedConfigProfileFactory
     {
         /// <summary>
         /// Ranks this factory against other factories; the value is fixed at 4 here.
@@ -97,8 +96,8 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         {
             // Either monitor card hardware type is supported. A null device yields a null device
             // type, which both checks are given.
-            return new VelneriaMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
-                || new VelneriaMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new DixonMonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
+                || new DixonMonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()

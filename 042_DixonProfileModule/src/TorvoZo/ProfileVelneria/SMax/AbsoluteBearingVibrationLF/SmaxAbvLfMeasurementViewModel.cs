@@ -1,10 +1,10 @@
 using CommonDeviceInterface.Profile;
-using TorvoZo.Common;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
+using DixonProfileModule.Common;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using System.Collections.Generic;
 using WendyBaseInterface.WendyProfile;
 
-namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF
 {
     [CommonDAVFramework.Attributes.I18NAttribute("TorvoZo")]
     public class SmaxAbvLfMeasurementViewModel : AbstractSMaxMeasurementViewModel, WendyBaseInterface.WendyProfile.IResetCustomSetting
@@ -27,7 +27,7 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         /// The voltage-input evaluations reuse the acceleration acquisition setting. An evaluation
         /// not listed here returns null.
         /// </summary>
-        protected override VelneriaAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
+        protected override DixonAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
         {
             if (evaluation == _acceleration0P || evaluation == _accelerationPP)
             {
@@ -48,9 +48,9 @@ namespace TorvoZo.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
             return null;
         }
 
-        protected override VelneriaAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
+        protected override DixonAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
         {
-            return new VelneriaAnalysisViewModel(channelNumber, feeder, true, this, AnalysisEnum.BandAnalysis, AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis, AnalysisEnum.PeakVueAnalysis);
+            return new DixonAnalysisViewModel(channelNumber, feeder, true, this, AnalysisEnum.BandAnalysis, AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis, AnalysisEnum.PeakVueAnalysis);
         }
 
         public override string MeasurementKey { get { return "lblSMaxAbsoluteBearingVibrationLf"; } }

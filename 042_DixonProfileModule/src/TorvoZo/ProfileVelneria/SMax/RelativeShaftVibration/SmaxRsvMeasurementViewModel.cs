@@ -1,22 +1,16 @@
 #region using
 
 using System.Collections.Generic;
-using CommonAdministrativeInterface.Configuration;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.DAV.Monitoring.FileIO;
-using TorvoZo.Common;
-using TorvoZo.Interfaces;
-using TorvoZo.Mode;
-using TorvoZo.ProfileVelneria.AcquisitionSetting;
-using TorvoZo.ProfileVelneria.SMax.RelativeShaftVibration.Preferences;
-using TorvoZo.ProfileVelneria.Preferences;
+using DixonProfileModule.Common;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.AcquisitionSetting;
 using log4net;
-using WendyBaseInterface.Chronometry;
 using WendyBaseInterface.WendyProfile;
 
 #endregion
 
-namespace TorvoZo.ProfileVelneria.SMax.RelativeShaftVibration
+namespace DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration
 {
     [I18N("TorvoZo")]
     public class SmaxRsvMeasurementViewModel : AbstractSMaxMeasurementViewModel, IResetCustomSetting
@@ -40,7 +34,7 @@ namespace TorvoZo.ProfileVelneria.SMax.RelativeShaftVibration
 
         #region Private Members
 
-        protected override VelneriaAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
+        protected override DixonAbstractVibDynAcquisitionSetting GetAcquisitionSetting(Evaluation evaluation)
         {
             // The evaluation argument is not used, and every call yields a new
             // RelativeShaftVibrationAcq instance.
@@ -51,11 +45,11 @@ namespace TorvoZo.ProfileVelneria.SMax.RelativeShaftVibration
 
         #region Protected Members
 
-        protected override VelneriaAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
+        protected override DixonAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
         {
             // Every channel gets the same three analyses, with its channel number and feeder
             // passed through unchanged.
-            return new VelneriaAnalysisViewModel(channelNumber, feeder, true, this, AnalysisEnum.BandAnalysis,
+            return new DixonAnalysisViewModel(channelNumber, feeder, true, this, AnalysisEnum.BandAnalysis,
                 AnalysisEnum.EnergyInBandAnalysis, AnalysisEnum.OrderAnalysis);
         }
 

@@ -9,7 +9,6 @@ using Prism.Mvvm;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using CommonUIInterfaces.I18n;
 using System.Collections.Generic;
-using CommonUIInterface.Helper;
 using System.Windows;
 using CommonDAVFramework.ViewModel;
 using DravaRia.AtgCommunication;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using PelraVia;
 using PelraVia.GeneratedCode;
 using BsonParser;
@@ -152,20 +152,20 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable
             bson.SetElement("UI.GUI.Channels.1.Name.TT", "lblStates");
 
             pathUi = basePathUi + ".ModbusTCPSrv";
-            BlockDataSource cbdsTcpConnectionCount = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._ConnectionCount);
-            BlockDataSource cbdsTcpServiceFlags = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._Service_Flags, 2, sRes.Service_Active);
-            BlockDataSource cbdsTcpServiceConnected = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._Service_Flags, 2, sRes.Service_Connected);
+            BlockDataSource cbdsTcpConnectionCount = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._ConnectionCount);
+            BlockDataSource cbdsTcpServiceFlags = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._Service_Flags, 2, sRes.Service_Active);
+            BlockDataSource cbdsTcpServiceConnected = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusTCPServiceInfo._Service_Flags, 2, sRes.Service_Connected);
 
-            ServiceMetadataHelper.WriteServiceInfo(bson, pathUi, "lblModbusTCPService", GuiWidgetOrder.dbg_Center_000, cbdsTcpConnectionCount, cbdsTcpServiceFlags, cbdsTcpServiceConnected, "Fields");
+            ServiceMetadataHelper.WriteServiceInfo(bson, pathUi, "lblModbusTCPService", GuiWidgetOrder.COMCARD_MODBUS_TCP, cbdsTcpConnectionCount, cbdsTcpServiceFlags, cbdsTcpServiceConnected, "Fields");
 
             // The RTU entry reuses the same variables and block address but reads the RTU service
             // info fields and uses a later widget order.
             pathUi = basePathUi + ".ModbusRTUSrv";
-            cbdsTcpConnectionCount = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._ConnectionCount);
-            cbdsTcpServiceFlags = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._Service_Flags, 2, sRes.Service_Active);
-            cbdsTcpServiceConnected = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._Service_Flags, 2, sRes.Service_Connected);
+            cbdsTcpConnectionCount = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._ConnectionCount);
+            cbdsTcpServiceFlags = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._Service_Flags, 2, sRes.Service_Active);
+            cbdsTcpServiceConnected = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._ModbusRTUServiceInfo._Service_Flags, 2, sRes.Service_Connected);
 
-            ServiceMetadataHelper.WriteServiceInfo(bson, pathUi, "lblModbusRTUService", GuiWidgetOrder.dbg_Center_100, cbdsTcpConnectionCount, cbdsTcpServiceFlags, cbdsTcpServiceConnected, "Fields");
+            ServiceMetadataHelper.WriteServiceInfo(bson, pathUi, "lblModbusRTUService", GuiWidgetOrder.COMCARD_MODBUS_RTU, cbdsTcpConnectionCount, cbdsTcpServiceFlags, cbdsTcpServiceConnected, "Fields");
         }
 
         private void InitSubparts()

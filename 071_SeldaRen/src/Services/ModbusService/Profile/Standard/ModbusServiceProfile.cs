@@ -117,10 +117,10 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard
 
         ServiceMetadataHelper.WriteServiceHeader(
                                         bson: svrConfig.ConfigBson,
-                                        id: "lblModbusService",
-                                        name: ModbusServiceSettings.ProfileName,
-                                        time: config.LastChangeDate,
-                                        user: config.LastChangeBy);
+                                        serviceNameId: "lblModbusService",
+                                        profileName: ModbusServiceSettings.ProfileName,
+                                        lastChange: config.LastChangeDate,
+                                        lastChangeBy: config.LastChangeBy);
       }
     }
     private void WriteServiceInfos(BsonDocument bson)
@@ -134,58 +134,58 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard
       bson.SetElement(path: $"UI.GUI.Channels.1.Name.TT", value: $"lblStates");
       path = $"{rootpath}.ModbusTCPSrv";
       // The connection count is read unmasked from status block (4,1,0).
-      var count = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-        address: new BlockAddress(4, 1, 0),
-        field: x => x._ModbusTCPServiceInfo._ConnectionCount,
-        bitmask: null,
-        client: null);
+      var count = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+        ba: new BlockAddress(4, 1, 0),
+        exp: x => x._ModbusTCPServiceInfo._ConnectionCount,
+        len: null,
+        bitMask: null);
 
       // Active and Connected both test bit 0x0002 of the service flags, each paired with a
       // different constant.
-      var state = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-       address: new BlockAddress(4, 1, 0),
-       field: x => x._ModbusTCPServiceInfo._Service_Flags,
-        bitmask: 0x0002,
-        client: serviceInfoConst.Service_Active);
+      var state = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+       ba: new BlockAddress(4, 1, 0),
+       exp: x => x._ModbusTCPServiceInfo._Service_Flags,
+        len: 0x0002,
+        bitMask: serviceInfoConst.Service_Active);
 
-      var connected = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-        address: new BlockAddress(4, 1, 0),
-        field: x => x._ModbusTCPServiceInfo._Service_Flags,
-        bitmask: 0x0002,
-        client: serviceInfoConst.Service_Connected);
+      var connected = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+        ba: new BlockAddress(4, 1, 0),
+        exp: x => x._ModbusTCPServiceInfo._Service_Flags,
+        len: 0x0002,
+        bitMask: serviceInfoConst.Service_Connected);
 
       ServiceMetadataHelper.WriteServiceInfo(bson: bson,
-                                                  path: path,
-                                                  textcode: "lblModbusTCPService",
-                                                  order: GuiWidgetOrder.ModbusTCPService,
+                                                  serviceDataPath: path,
+                                                  name: "lblModbusTCPService",
+                                                  widgetOrder: GuiWidgetOrder.COMCARD_MODBUS_TCP,
                                                   count,
                                                   state,
                                                   connected);
 
       path = $"{rootpath}.ModbusRTUSrv";
-      count = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-        address: new BlockAddress(4, 1, 0),
-        field: x => x._ModbusRTUServiceInfo._ConnectionCount,
-        bitmask: null,
-        client: null);
+      count = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+        ba: new BlockAddress(4, 1, 0),
+        exp: x => x._ModbusRTUServiceInfo._ConnectionCount,
+        len: null,
+        bitMask: null);
 
-      state = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-       address: new BlockAddress(4, 1, 0),
-       field: x => x._ModbusRTUServiceInfo._Service_Flags,
-        bitmask: 0x0002,
-        client: serviceInfoConst.Service_Active);
+      state = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+       ba: new BlockAddress(4, 1, 0),
+       exp: x => x._ModbusRTUServiceInfo._Service_Flags,
+        len: 0x0002,
+        bitMask: serviceInfoConst.Service_Active);
 
 
-      connected = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
-        address: new BlockAddress(4, 1, 0),
-        field: x => x._ModbusRTUServiceInfo._Service_Flags,
-        bitmask: 0x0002,
-        client: serviceInfoConst.Service_Connected);
+      connected = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(
+        ba: new BlockAddress(4, 1, 0),
+        exp: x => x._ModbusRTUServiceInfo._Service_Flags,
+        len: 0x0002,
+        bitMask: serviceInfoConst.Service_Connected);
 
       ServiceMetadataHelper.WriteServiceInfo(bson: bson,
-                             path: path,
-                             textcode: "lblModbusRTUService",
-                             order: GuiWidgetOrder.ModbusRTUService,
+                             serviceDataPath: path,
+                             name: "lblModbusRTUService",
+                             widgetOrder: GuiWidgetOrder.COMCARD_MODBUS_RTU,
                              count,
                              state,
                              connected);

@@ -2,11 +2,9 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using BsonParser;
 using CommonUIInterface.UiTaskHandler;
-using GenericUIModule.CommonViews;
 using GenericUIModule.ViewModels;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.StatusParser;
-using WendyBaseInterface.WendyTreeViews.StatusView;
 using SeldaRen.Services.OPCService.Default;
 
 namespace SeldaRen.Services.OPCService.Common.StateMachine

@@ -6,7 +6,6 @@ using GenericUIModule.ViewModels;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.StatusParser;
-using WendyBaseInterface.WendyTreeViews.StatusView;
 
 namespace SeldaRen.Services.OPCService.Common.StateMachine
 {
@@ -56,7 +55,7 @@ namespace SeldaRen.Services.OPCService.Common.StateMachine
             // The callback arrives asynchronously and reports its result back as a state machine
             // event. It does not change state directly.
             Service.EnhancedDataExechange.GetContainerAsync(1, OnContainerReceived);
-            Service.OnlineState = OnlineStateEnum.Connected;
+            Service.OnlineState = OnlineStateEnum.Pending;
         }
         private void OnContainerReceived(Exception ex, AtgContainer container)
         {

@@ -3,7 +3,6 @@ using GenericUIModule.ViewModels;
 using WendyBaseInterface.StateMachine;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.StatusParser;
-using WendyBaseInterface.WendyTreeViews.StatusView;
 
 namespace SeldaRen.Services.OPCService.Common.StateMachine
 {

@@ -23,7 +23,7 @@ namespace SeldaRen.Services.OPCService.Common.StateMachine
         // enter/leave logic of State
         public override void EnterState()
         {
-            Service.OnlineState = OnlineStateEnum.Ready;
+            Service.OnlineState = OnlineStateEnum.Online;
         }
 
         public override AbstractState OnBlockChanged(OnBlockChangedEvent evt)

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using WendyBaseInterface.StatusParser;
 using WendyBaseInterface.Config;
 using System.Linq;
-using DravaRia.Logger;
 using WendyBaseInterface;
 
 namespace SeldaRen.Services.OPCService.Common.StateMachine

@@ -8,7 +8,6 @@ using DeviceUtilityConfigureModule.Helper;
 using GenericUIModule.WidgetDescription;
 using PelraVia.GeneratedCode;
 using static PelraVia.DefaultDataDescriptions.BlockDataSourceHelper;
-using SeldaRen.Helpers;
 using PelraVia.DefaultDataDescriptions;
 using DravaRia.AtgCommunication;
 using SeldaRen.Services.OPCService.Default.Profile.Groups;
@@ -138,13 +137,13 @@ namespace SeldaRen.Services.OPCService.Default.Profile
 
             // OPC UA Service Status Block 1
             servicePath = TTRootServices + ".OpcUASrv";
-            var OpcUaConnectCount = CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._ConnectionCount, null, null);
+            var OpcUaConnectCount = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._ConnectionCount, null, null);
             // Both flag sources read the same _Service_Flags field and differ only in the bit
             // value taken from ServiceInfoConst.
             var OpcUaSrvFlags_Active = CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._Service_Flags, (ushort)2, (uint)values.Service_Active);
             var OpcUaSrvFlags_Connect = CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._Service_Flags, (ushort)2, (uint)values.Service_Connected);
 
-            ServiceMetadataHelper.WriteServiceInfo(bson, servicePath, "lblOPCUAService", GuiWidgetOrder.OpcUaService, OpcUaConnectCount, OpcUaSrvFlags_Active, OpcUaSrvFlags_Connect, "Fields");
+            ServiceMetadataHelper.WriteServiceInfo(bson, servicePath, "lblOPCUAService", GuiWidgetOrder.COMCARD_OPC_UA, OpcUaConnectCount, OpcUaSrvFlags_Active, OpcUaSrvFlags_Connect, "Fields");
         }
 
         private void InitSubparts()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BobUtil;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DeviceUtilityConfigureModule.Helper;
@@ -133,7 +132,7 @@ namespace SeldaRen.Services.OPCService.Dixon6.Profile
             BlockDataSource opcConnectionCount = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._ConnectionCount);
             BlockDataSource opcStyle = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)info.Service_Active);
             BlockDataSource opcService = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1, 0), s => s._OpcUAServiceInfo._Service_Flags, 2, (uint)info.Service_Connected);
-            ServiceMetadataHelper.WriteServiceInfo(bson, opc, "lblOPCUAService", GuiWidgetOrder.ORDER300, opcConnectionCount, opcStyle, opcService, "Fields");
+            ServiceMetadataHelper.WriteServiceInfo(bson, opc, "lblOPCUAService", GuiWidgetOrder.COMCARD_OPC_UA, opcConnectionCount, opcStyle, opcService, "Fields");
         }
 
         private void HasChanges_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

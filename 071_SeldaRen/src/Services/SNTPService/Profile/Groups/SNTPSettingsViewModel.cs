@@ -9,11 +9,9 @@ using PelraVia.GeneratedCode;
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Misc;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterface.Service;
-using CommonUIInterface.Attributes;
 using CommonUIInterface.BusyIndicator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
@@ -247,7 +245,7 @@ namespace SeldaRen.Services.SNTPService.Profile.Groups
                 var group = this.ConfigGroups.FirstOrDefault();
                 // Testing needs synchronisation switched on, no failed checks, and a real
                 // (non-virtual) device; a missing group or profile disables it.
-                return this.Enabled && group?.CheckLevel == CheckLevel.Unchecked && this?.Profile?.EditorDeviceContext?.Key?.IsVirtual == false;
+                return this.Enabled && group?.CheckLevel == CheckLevel.Unknown && this?.Profile?.EditorDeviceContext?.Key?.IsVirtual == false;
             }
             else
             {
@@ -283,7 +281,7 @@ namespace SeldaRen.Services.SNTPService.Profile.Groups
             }
             else
             {
-                this.MsgProvider.ShowMsg(this.ConfigGroups.First().DisplayName, i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["msgTestSNTPConnectionOK"] as string, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Success);
+                this.MsgProvider.ShowMsg(this.ConfigGroups.First().DisplayName, i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["msgTestSNTPConnectionOK"] as string, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Info);
             }
         }
 
@@ -471,7 +469,7 @@ namespace SeldaRen.Services.SNTPService.Profile.Groups
             // The interval value is taken as seconds and turned into whole hours, except
             // EVERY_DAY, which counts as 86400 seconds (24 hours). Example: 21600 seconds gives 6
             // hours.
-            uint spanHours = (uint)(interval == TimeIntervalValues.EVERY_DAY ? 86400 : (int)interval) / 3600;
+            uint spanHours = (uint)(interval == TimeIntervalValues.DAILY ? 86400 : (int)interval) / 3600;
 
             // Steps forward in whole intervals until the first time is not in the past. Example:
             // sync 02:00, 6 hours, now 09:15 gives 14:00, 20:00, 02:00.

@@ -737,7 +737,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
                                     SelectedKey = key,
                                     Card = $"R{rack}_S{slot}_ch{ch}",
                                     Measurement = "",
-                                    CheckLevel = CheckLevel.Green,
+                                    CheckLevel = CheckLevel.Ok,
                                 };
                                 allChannels.Add(chItem);
                             }

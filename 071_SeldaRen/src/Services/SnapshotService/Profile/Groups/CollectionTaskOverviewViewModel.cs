@@ -19,8 +19,8 @@ using GenericUIModule.WidgetDescription;
 using Prism.Commands;
 using Prism.Mvvm;
 using WendyBaseInterface.Config;
-using WendyProfileModule.SwFunctions;
 using WendyProfilModule.Groups;
+using WendyProfileModule.SwFunctions;
 
 namespace SeldaRen.Services.SnapshotService.Profile.Groups
 {
@@ -241,9 +241,9 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 
                     })
                     {
-                        Channel = ChannelEnum.a,
-                        Type = GroupType.BASIC,
-                        Column = OverviewColumn.Right
+                        Channel = ChannelEnum.NoChannel,
+                        Type = GroupType.Basic,
+                        Column = OverviewColumn.Output
                     }, null,
                         () => _basisSettings.ConfigGroups.Concat(TriggerSettings.ConfigGroups));
                     _cfgGroup.SetDisplayName(DisplayName);

@@ -104,7 +104,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 							}
 						case "Event":
 							{
-								var eventTrigger = new EventTrigger(this._parent) { Profile = this.Profile };
+								var eventTrigger = new TriggerSettings.EventTrigger(this._parent) { Profile = this.Profile };
 								eventTrigger.ReadToConfig(config, pathElement);
 								eventTrigger.PropertyChanged += this.Trigger_PropertyChanged;
 								this.TriggerList.Add(eventTrigger);
@@ -203,7 +203,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 		private void AddEventTrigger()
 		{
 			var deviceContext = this.Profile.EditorDeviceContext;
-			var newTrigger = new EventTrigger(this._parent) { Profile = this.Profile };
+			var newTrigger = new TriggerSettings.EventTrigger(this._parent) { Profile = this.Profile };
 			this.ListHasChanged = true;
 			foreach (var group in newTrigger.ConfigGroups)
 			{
@@ -284,7 +284,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 
 			var group = new I18nProfileConfigGroup("SeldaRen", "lblTrigger",
 			x => new CollectionTaskTriggerListView { DataContext = x }, this,
-			new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.Config, Type = GroupType.C, Column = OverviewColumn.Center }, this.GetReportItems);
+			new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.NoChannel, Type = GroupType.Undefined, Column = OverviewColumn.Processing }, this.GetReportItems);
 			ret.Add(group);
 
 			return ret;

@@ -4,20 +4,15 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Device.Channel;
-using CommonDeviceInterface.Device.Measurements.Keys;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
-using DevExpress.Data;
 using DeviceUtilityConfigureModule.Helper;
-using GenericUIModule.Profile.Groups;
 using log4net;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
-using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -26,18 +21,11 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Windows;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Device;
-using WendyBaseInterface.HardwareManagement;
-using WendyBaseInterface.Profile;
 using WendyBaseInterface.WendyProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
-using WendyBaseInterface.WendyProtocol.LinearMeasurementSystemProtocol;
-using MelbeNia.RackSlotChanSelector.VM;
 using MelbeNia.TcpPortHelper;
-using IxveRa.Services.CommonCardManagementService;
 using WendyProfilModule.Groups;
 using SeldaRen.Services.ModbusService.Profile.Common;
-using WendyProfile = WendyProfilModule.Profile.WendyProfile;
 
 namespace SeldaRen.Services.SnapshotService.Profile.Groups
 {
@@ -137,7 +125,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
         public void WriteToContainer(AbstractServiceConfig container)
         {
             byte containerID = 16;
-            IConfigBlock containerBlock = container.ConfigContainer.GetBlock<NetworkServiceCfg>(11, containerID);
+            var containerBlock = container.ConfigContainer.GetBlock<NetworkServiceCfg>(11, containerID);
 
             if (containerBlock == null)
             {
@@ -165,7 +153,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
         public void ReadFromContainer(AbstractServiceConfig container)
         {
             byte containerID = 16;
-            IConfigBlock containerBlock = container.ConfigContainer.GetBlock<NetworkServiceCfg>(11, containerID);
+            var containerBlock = container.ConfigContainer.GetBlock<NetworkServiceCfg>(11, containerID);
 
             if (containerBlock == null)
             {
@@ -235,9 +223,9 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
             Func<object, FrameworkElement> contentBuilder = x => new ServiceSettingsView { DataContext = x };
             var generalGroup = new I18nProfileConfigGroup(profileName, header, contentBuilder, this, new DavGroupSummary(this, ".*")
             {
-                Column = OverviewColumn.PortUsage,
-                Channel = ChannelEnum.None,
-                Type = GroupType.Service
+                Column = OverviewColumn.Output,
+                Channel = ChannelEnum.NoChannel,
+                Type = GroupType.Undefined
             }
             );
             // Shifts the group's UI order by the offset. Set UIOrderOffset before ConfigGroups is

@@ -63,16 +63,15 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 			{
 				if (this._service is not null)
 				{
-					// The subscription filters on "HasValidLicense", but the handler reads
-					// HasValidLicence; the filter name must match the name the service raises.
-					PropertyChangedEventManager.RemoveHandler(this._service, this._service_PropertyChanged, "HasValidLicense");
+
+					PropertyChangedEventManager.RemoveHandler(this._service, this._service_PropertyChanged, nameof(SnapshotServiceImpl.HasValidLicence));
 				}
 
 				this._service = value;
 
 				if (this._service is not null)
 				{
-					PropertyChangedEventManager.AddHandler(this._service, this._service_PropertyChanged, "HasValidLicense");
+					PropertyChangedEventManager.AddHandler(this._service, this._service_PropertyChanged, nameof(SnapshotServiceImpl.HasValidLicence));
 					this._service_PropertyChanged(null, null);
 				}
 			}
@@ -134,7 +133,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 							DataContext = x
 						},
 						this,
-						new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.Config, Type = GroupType.C, Column = OverviewColumn.Center });
+						new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.NoChannel, Type = GroupType.Undefined, Column = OverviewColumn.Processing });
 		}
 
 		protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()

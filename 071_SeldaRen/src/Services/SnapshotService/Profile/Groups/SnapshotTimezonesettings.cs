@@ -9,7 +9,6 @@ using Prism.Mvvm;
 using System.ComponentModel;
 using System;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Helper;
 using WendyBaseInterface.WendyProfile;
 using WendyProfilModule.Groups;
 using SeldaRen.Services.SnapshotService.Profile.TimeZone;
@@ -108,7 +107,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
 
 			// Binds the properties with Group("TimeZone") into the "lblTimeZone" group on the left
 			// overview column.
-			var timeZoneGr = new WendyDavConfigGroup(this, "^TimeZone$", "^TimeZone_O$", "SeldaRen", "lblTimeZone", OverviewColumn.Left, ChannelEnum.Config, GroupType.C);
+			var timeZoneGr = new WendyDavConfigGroup(this, "^TimeZone$", "^TimeZone_O$", "SeldaRen", "lblTimeZone", OverviewColumn.Input, ChannelEnum.NoChannel, GroupType.Undefined);
 			ret.Add(timeZoneGr);
 
 			return ret;

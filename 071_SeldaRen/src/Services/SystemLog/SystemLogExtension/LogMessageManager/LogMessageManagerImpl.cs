@@ -1,7 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Collections.Generic;
 
-using GalvetoBaseInterface.LogMessages;
+using WendyBaseInterface.LogMessages;
 
 namespace SeldaRen.Services.SystemLog.SystemLogExtension.LogMessageManager
 {

@@ -19,7 +19,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension.StateMaschine
         public override void EnterState()
         {
             // Entering this state is what reports Maintenance to the service.
-            Service.State = StateEnum.Maintenance;
+            Service.State = StateEnum.OnlineNeedsMaintenance;
         }
     }
 }

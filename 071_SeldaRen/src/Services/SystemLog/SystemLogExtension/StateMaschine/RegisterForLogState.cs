@@ -11,7 +11,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension.StateMaschine
         {
             // The callback runs asynchronously and reports back through the state machine, not by
             // returning a state.
-            Service.EnhancedDataExechange.RegisterEventsAsync(EventTypes.Log | EventTypes.SystemLog, RegisterEventsCallback);
+            Service.EnhancedDataExechange.RegisterEventsAsync(EventTypes.Event, RegisterEventsCallback);
         }
 
         public AbstractState OnEventsRegistered(OnEventsRegisteredEvent evt)

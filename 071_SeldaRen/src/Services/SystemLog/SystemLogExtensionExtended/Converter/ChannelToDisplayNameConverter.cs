@@ -29,27 +29,27 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.Converter
             var ct = (LogChannelType)value;
             switch (ct)
             {
-                case LogChannelType.Invalid:
+                case LogChannelType.NA:
                     return "-";
-                case LogChannelType.OkCombiner:
+                case LogChannelType.ChannelCombined:
                     return dict.Value["lblChannelOKCombined"];
-                case LogChannelType.Various:
+                case LogChannelType.ChannelVarious:
                     return dict.Value["lblVarious"];
-                case LogChannelType.Ch1A:
+                case LogChannelType.Channel1A:
                     return "1A";
-                case LogChannelType.Ch1B:
+                case LogChannelType.Channel1B:
                     return "1B";
-                case LogChannelType.Ch2A:
+                case LogChannelType.Channel2A:
                     return "2A";
-                case LogChannelType.Ch2B:
+                case LogChannelType.Channel2B:
                     return "2B";
-                case LogChannelType.Ch3A:
+                case LogChannelType.Channel3A:
                     return "3A";
-                case LogChannelType.Ch3B:
+                case LogChannelType.Channel3B:
                     return "3B";
-                case LogChannelType.Ch4A:
+                case LogChannelType.Channel4A:
                     return "4A";
-                case LogChannelType.Ch4B:
+                case LogChannelType.Channel4B:
                     return "4B";
                 // This is reached only by defined members that have no case above, which are shown
                 // by their enum name.

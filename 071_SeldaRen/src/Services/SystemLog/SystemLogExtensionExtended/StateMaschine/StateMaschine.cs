@@ -302,7 +302,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
         }
         public override void EnterState()
         {
-            Service.State = StateEnum.Import;
+            Service.State = StateEnum.Busy;
 
             // LogFilesLoadedEvt carries the loaded items; LogFilesLoadFailedEvt leads to offline.
             var getLogFilesTask =  LogEventHelper.GetLogItems(Service.EnhancedDataExechange, 20000);
@@ -362,7 +362,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
 
         public override void EnterState()
         {
-            Service.State = StateEnum.Normal;
+            Service.State = StateEnum.Ok;
         }
     }
 
@@ -375,7 +375,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
         }
         public override void EnterState()
         {
-            Service.State = StateEnum.Maintenance;
+            Service.State = StateEnum.OnlineNeedsMaintenance;
         }
     }
 
@@ -404,7 +404,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
         public override void EnterState()
         {
             Service.EnhancedDataExechange.RegisterEventsAsync(
-                EventTypes.MAINTENANCE_LOG_EVENTS
+                EventTypes.ExtendedLog
                 , RegisterEventsCallback);
         }
         private void RegisterEventsCallback(EventTypes evtType, Exception ex)
@@ -445,7 +445,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
         }
         public override void EnterState()
         {
-            Service.State = StateEnum.WaitStorageDevice;
+            Service.State = StateEnum.Pending;
             Service.SdCardNotFound = true;
         }
     }
@@ -582,7 +582,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
         }
         public override void EnterState()
         {
-            Service.State = StateEnum.InvalidStorageDevice;
+            Service.State = StateEnum.Invalid;
             Service.WrongSdCardType = true;
         }
     }

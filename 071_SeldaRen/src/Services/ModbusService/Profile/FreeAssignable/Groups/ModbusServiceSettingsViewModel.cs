@@ -11,21 +11,14 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using CommonAdministrativeInterface.BobClient;
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDeviceInterface.Attributes;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.OverviewPage;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Image;
-using CommonProjectInterface.MvvmTransfer;
 using CommonUIInterface.Collection;
 using CommonUIInterfaces.I18n;
-using CommonAdministrativeInterface.Reporting.GenericSchema;
-using CommonDeviceInterfaces.Profile;
 using CommonUIInterfaces.UiMessages;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Grid;
@@ -34,19 +27,15 @@ using GenericUIModule.ViewModels;
 using log4net;
 using Prism.Commands;
 using Prism.Mvvm;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.Modbus.ModbusGalvetoService;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
-using GalvetoProfilModule.Groups;
-using SeldaRen.Communication;
+using WendyBaseInterface;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyProfilModule.Groups;
 using SeldaRen.Services.ModbusService.Profile.Common;
 using MelbeNia.TcpPortHelper;
 using PelraVia.GeneratedCode;
 using DravaRia.AtgCommunication;
-using GalvetoBaseInterface.GalvetoProfile;
-using GalvetoBaseInterface.Modbus;
-using GalvetoBaseInterface.Modbus.ModbusSwImpl;
-using GalvetoBaseInterface.GalvetoEssentials;
+using WendyBaseInterface.WendyProfile;
+using WendyBaseInterface.Modbus;
 
 #endregion Using directives
 
@@ -424,7 +413,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
 
                 if (_muces.All(g => g.ValidityState == MuceState.Valid))
                 {
-                    _modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Valid;
+                    _modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Ok;
                     return;
                 }
 
@@ -437,7 +426,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                     return;
                 }
 
-                _modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Warning;
+                _modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Warn;
             }
             finally
             {
@@ -678,7 +667,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                     Length = EndRegister - CurrentStartRegister + 1
                 };
                 dlg.DataContext = vm;
-                if (uiMsg.ShowModalMsg((string)i18nString["lblMoveGroup"], dlg) != ResultEnum.Ok)
+                if (uiMsg.ShowModalMsg((string)i18nString["lblMoveGroup"], dlg, ButtonSetEnum.OkCancel) != ResultEnum.Ok)
                 {
                     return;
                 }
@@ -801,7 +790,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
 
             int groupIdOfSplittedGroup = _selectedMuces[0].GroupId;
 
-            if (uiMsg.ShowModalMsg((string)i18nString["lblSplitGroup"], dlg) == ResultEnum.Ok)
+            if (uiMsg.ShowModalMsg((string)i18nString["lblSplitGroup"], dlg, ButtonSetEnum.OkCancel) == ResultEnum.Ok)
             {
                 var mg = BuildNewGroup(vm);
 
@@ -1010,7 +999,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             var editDialog = new EditModbusUserGroupTitle(this);
             _dlgAddModbusUserConfigGroup = editDialog;
             editDialog.ResultReady = true;
-            if (uiMsg.ShowModalMsg((string)i18nString["lblEditModbusUserGroupTitle"], editDialog) == ResultEnum.Ok)
+            if (uiMsg.ShowModalMsg((string)i18nString["lblEditModbusUserGroupTitle"], editDialog, ButtonSetEnum.OkCancel) == ResultEnum.Ok)
             {
                 group.Title = AddModbusUserCfgGroupTitle;
                 // First() throws if the group has no elements. An existing group always has at
@@ -1298,7 +1287,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                     int32.Parent = this;
                     elements.Add(int32);
                     break;
-                case ModbusUserCfgGroupType.REAL:
+                case ModbusUserCfgGroupType.FLOAT32:
                     RealModbusUserCfgElement real = new RealModbusUserCfgElement(new GenericUIModule.ViewModels.NumericStatusValueElement(path, null, Double.NaN, typeof(float), 3, 0));
                     real.Path = path;
                     real.IsValid = true;
@@ -1326,14 +1315,14 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
         /// An element exists only if an online device sits in its rack and slot and its status tree
         /// holds the path after "Data.". Any parse failure counts as missing.
         /// </summary>
-        private bool CheckExistency(IEnumerable<GalvetoBaseDevice> allBaseDevices, string path)
+        private bool CheckExistency(IEnumerable<WendyBaseDevice> allBaseDevices, string path)
         {
             try
             {
                 string pathcopy = String.Copy(path);
                 Byte rackNo = MucePath.GetRackNo(pathcopy);
                 Byte slotNo = MucePath.GetSlotNo(pathcopy);
-                GalvetoBaseDevice baseDevice = allBaseDevices.FirstOrDefault(x => (x.SlotNo == slotNo) && (x.RackNo == rackNo) && (x.OnlineState == OnlineStateEnum.Online));
+                WendyBaseDevice baseDevice = allBaseDevices.FirstOrDefault(x => (x.SlotNo == slotNo) && (x.RackNo == rackNo) && (x.OnlineState == OnlineStateEnum.Online));
                 string relativePath = path.Substring(path.IndexOf("Data.") + 5);
                 if (baseDevice == null)
                 {
@@ -1391,7 +1380,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                 int cnt = 1;
                 // Groups and elements are read from index 1 upwards until the first index that has
                 // no children.
-                while (doc.GetElement($"Modbus.UserConfiguration.Groups.{cnt}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"Modbus.UserConfiguration.Groups.{cnt}")?.Elements.Count > 0)
                 {
                     MuceGroup newGroup = new MuceGroup();
                     newGroup.Id = doc.GetElementValueOrFallback($"Modbus.UserConfiguration.Groups.{cnt}.id", 0);
@@ -1400,7 +1389,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                     cnt++;
                 }
                 cnt = 1;
-                while (doc.GetElement($"Modbus.UserConfiguration.Elements.{cnt}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"Modbus.UserConfiguration.Elements.{cnt}")?.Elements.Count > 0)
                 {
                     string p = $"Modbus.UserConfiguration.Elements.{cnt}.";
                     AddMuce(localMuces, doc, p);
@@ -1469,15 +1458,15 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
         {
             List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
 
-            configGroups.Add(new GalvetoDavConfigGroup(
+            configGroups.Add(new WendyDavConfigGroup(
                 this,
                 "^ServiceSettings$",
                 "^ServiceSettings_O$",
                 "SeldaRen",
                 "lblModbusTcpSetting",
-                OverviewColumn.Left,
-                ChannelEnum.None,
-                GroupType.Misc));
+                OverviewColumn.Input,
+                ChannelEnum.NoChannel,
+                GroupType.Undefined));
             configGroups.Add(new I18nProfileConfigGroup("SeldaRen", "lblInputRegister", ModbusInputRegisterView, new ModbusUserDefGroupSummary()));
             _modbusUserConfigurationConfigGroup = configGroups.Last();
             _modbusUserConfigurationConfigGroup.UiNeedsHorizontalScrollbar = false;
@@ -1842,7 +1831,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             }
             if (Profile.EditorDeviceContext is ModbusServiceImpl)
             {
-                var allBaseDevices = (Profile.EditorDeviceContext as ModbusServiceImpl).System.GetAllDevice().OfType<GalvetoBaseDevice>();
+                var allBaseDevices = (Profile.EditorDeviceContext as ModbusServiceImpl).System.GetAllDevice().OfType<WendyBaseDevice>();
 
                 foreach (var muce in _muces)
                 {

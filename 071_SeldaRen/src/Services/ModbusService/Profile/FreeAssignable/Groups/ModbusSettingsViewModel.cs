@@ -4,8 +4,6 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterface.Service;
-using CommonUIInterface.ViewModels;
-using GenericUIModule.CommonViews;
 using GenericUIModule.ViewModels;
 using Prism.Mvvm;
 using System;
@@ -116,40 +114,40 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             switch (ModbusConfig.Modbuscommoncfg.Unmappedregisterreadresponse)
             {
                 case 0:
-                    Unmappedregisterreadresponse = UnmappedRegisterReadResponse.ErrorResponse;
+                    Unmappedregisterreadresponse = UnmappedRegisterReadResponse.ZeroFill;
                     break;
                 case 1:
-                    Unmappedregisterreadresponse = UnmappedRegisterReadResponse.ValueZero;
+                    Unmappedregisterreadresponse = UnmappedRegisterReadResponse.IllegalDataAddr;
                     break;
             }
             switch (ModbusConfig.Modbuscommoncfg.Unmappedregisterwriteresponse)
             {
                 case 0:
-                    Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.ErrorResponse;
+                    Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.Ok;
                     break;
                 case 1:
-                    Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.Ok;
+                    Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.IllegalDataAddr;
                     break;
             }
             switch (ModbusConfig.Modbusrtucfg.Busspeed)
             {
                 case 9600:
-                    BusSpeed = BusSpeedEnum.Kbd_9_6;
+                    BusSpeed = BusSpeedEnum.B9600;
                     break;
                 case 19200:
-                    BusSpeed = BusSpeedEnum.Kbd_19_2;
+                    BusSpeed = BusSpeedEnum.B19200;
                     break;
                 case 38400:
-                    BusSpeed = BusSpeedEnum.Kbd_38_4;
+                    BusSpeed = BusSpeedEnum.B38400;
                     break;
             }
             switch (ModbusConfig.Modbusrtucfg.Mode)
             {
                 case 0:
-                    Mode = RtuModeEnum.ASCII;
+                    Mode = RtuModeEnum.OnlyActiveCardResponses;
                     break;
                 case 1:
-                    Mode = RtuModeEnum.RTU;
+                    Mode = RtuModeEnum.BothCardResponses;
                     break;
             }
             switch (ModbusConfig.Modbusrtucfg.Parity)
@@ -182,8 +180,8 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
         {
             return new List<ProfileConfigGroup>
             {
-                new WendyDavConfigGroup(this, @"^ModbusSettings$", @"^ModbusSettings_O$", "SeldaRen", "lblModbus", OverviewColumn.None, GroupType.Advanced),
-                new WendyDavConfigGroup(this, @"^ModbusSettingsRTU$", @"^ModbusSettingsRTU_O$", "SeldaRen", "lblModbusRTU", OverviewColumn.None, GroupType.Advanced),
+                new WendyDavConfigGroup(this, @"^ModbusSettings$", @"^ModbusSettings_O$", "SeldaRen", "lblModbus", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined),
+                new WendyDavConfigGroup(this, @"^ModbusSettingsRTU$", @"^ModbusSettingsRTU_O$", "SeldaRen", "lblModbusRTU", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined),
             };
         }
 
@@ -269,7 +267,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
         }
 
 
-        private BusSpeedEnum _busSpeed = BusSpeedEnum.Kbd_19_2;
+        private BusSpeedEnum _busSpeed = BusSpeedEnum.B19200;
         [DisplayName("lblModbusRTUBusSpeed")]
         [Description("ttModbusRTUBusSpeed")]
         [Group("ModbusSettingsRTU"), Order(140)]
@@ -280,7 +278,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             set { _busSpeed = value; RaisePropertyChanged(nameof(BusSpeed)); }
         }
 
-        private RtuModeEnum _mode = RtuModeEnum.RTU;
+        private RtuModeEnum _mode = RtuModeEnum.BothCardResponses;
         [DisplayName("lblModbusRTUMode")]
         [Description("ttModbusRTUMode")]
         [Group("ModbusSettingsRTU"), Order(145)]

@@ -5,9 +5,7 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonProjectInterface.Plugin.Profile.Page;
 using CommonServiceLocator;
-using CommonUIInterface.Attributes;
 using CommonUIInterface.Collection;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
@@ -15,7 +13,6 @@ using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.Grid;
 using DeviceUtilityConfigureModule.Helper;
-using GenericUIModule.Helper;
 using GenericUIModule.ViewModels;
 using ZalmevanBaseInterface;
 using PelraVia.GeneratedCode;
@@ -36,12 +33,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.Modbus;
-using GalvetoBaseInterface.GalvetoProfile;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface;
+using WendyBaseInterface.Modbus;
+using WendyBaseInterface.WendyProfile;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using MelbeNia.TcpPortHelper;
-using GalvetoProfilModule.Groups;
+using WendyProfilModule.Groups;
 using DravaRia.AtgCommunication;
 
 namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
@@ -410,7 +407,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     return;
                 }
 
-                this._modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Warning;
+                this._modbusUserConfigurationConfigGroup.CheckLevel = CheckLevel.Warn;
             } finally {
                 if (Log.IsDebugEnabled) {
                     Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
@@ -424,7 +421,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
         /// </summary>
         private void MucePropertyChanged(object sender, PropertyChangedEventArgs e) {
             if (sender is TextModbusUserCfgElement) {
-                if (e.PropertyName.Equals(nameof(AbstractUnknownDataModbusUserCfgElement.Size))) {
+                if (e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.Size))) {
                     this.DoRemappingOfRegisterLayout();
                 }
             }
@@ -487,8 +484,8 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
 
             if (e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.GroupId))
                 || e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.StartRegister))
-                || e.PropertyName.Equals(nameof(AbstractUnknownDataModbusUserCfgElement.Size))) {
-                if (e.PropertyName.Equals(nameof(AbstractUnknownDataModbusUserCfgElement.Size))) {
+                || e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.Size))) {
+                if (e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.Size))) {
                     this.DoRemappingOfRegisterLayout();
                 }
                 if (e.PropertyName.Equals(nameof(AbstractModbusUserCfgElement.StartRegister)) && sender is AbstractModbusUserCfgElement) {
@@ -584,7 +581,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 viewmodel.startRegister = CurrentStartRegister;
                 viewmodel.Length = EndRegister - CurrentStartRegister + 1;
                 dialog.DataContext = viewmodel;
-                if (msgProvider.ShowModalMsg(resDict[@"lblMoveGroup"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) != ResultEnum.Yes) {
+                if (msgProvider.ShowModalMsg(resDict[@"lblMoveGroup"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) != ResultEnum.Ok) {
                     return;
                 }
 
@@ -681,7 +678,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             dialog.DataContext = viewmodel;
             var GroupIdOfSplittedGroup = this._selectedMuces[0].GroupId;
 
-            if (msgProvider.ShowModalMsg(resDict[@"lblSplitGroup"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) == ResultEnum.Yes) {
+            if (msgProvider.ShowModalMsg(resDict[@"lblSplitGroup"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) == ResultEnum.Ok) {
                 MuceGroup mg = BuildNewGroup(viewmodel);
 
                 // Because Ids follow register order, every group with a higher Id than the new one
@@ -836,7 +833,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             this._dlgAddModbusUserConfigGroup = dialog;
             dialog.ResultReady = true;
 
-            if (msgProvider.ShowModalMsg(resDict[@"lblEditModbusUserGroupTitle"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) == ResultEnum.Yes) {
+            if (msgProvider.ShowModalMsg(resDict[@"lblEditModbusUserGroupTitle"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info) == ResultEnum.Ok) {
                 selectedGroup.Title = this.AddModbusUserCfgGroupTitle;
                 this._muces.Where(i => i.GroupId == this.SelectedGroupId).First().ForceGroupIdUpdate();
             }
@@ -1019,7 +1016,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 doc.SetElement(prefix + @"len", musc.Size);
                 // The field "unsigned" holds the opposite of Signed. Types that cannot be unsigned
                 // are saved as false.
-                doc.SetElement(prefix + @"unsigned", musc is ICanBeUnsigned ? !(musc as ICanBeUnsigned)?.Signed : false);
+                doc.SetElement(prefix + @"unsigned", musc is ICanBeUnsigned ? !((ICanBeUnsigned)musc).Signed : false);
                 doc.SetElement(prefix + @"group", musc.GroupId);
                 index++;
             }
@@ -1056,7 +1053,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             // signed, group 0.
             var dp = new { path = doc.GetElementValueOrFallback<string>((Prefix + @"path"), @"Racks"), addr = doc.GetElementValueOrFallback<int>(Prefix + @"addr", 0), bitpos = doc.GetElementValueOrFallback<byte>(Prefix + @"bitpos", 0), len = doc.GetElementValueOrFallback<int>(Prefix + @"len", 0), unsigned = doc.GetElementValueOrFallback<bool>(Prefix + @"unsigned", false), group = doc.GetElementValueOrFallback<int>(Prefix + @"group", 0) };
             switch (curMucType) {
-                case ModbusUserCfgGroupType.BOOLEAN:
+                case ModbusUserCfgGroupType.BOOL:
                     BoolModbusUserCfgElement curBoolModbusUserCfgElement = new BoolModbusUserCfgElement(new BoolStatusValueElement(dp.path));
                     curBoolModbusUserCfgElement.Path = dp.path;
                     curBoolModbusUserCfgElement.IsValid = true;
@@ -1068,7 +1065,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     break;
                 case ModbusUserCfgGroupType.INT8:
                     Type _dataTypeInt8 = dp.unsigned ? typeof(byte) : typeof(sbyte);
-                    INT8ModbusUserCfgElement curINT8ModbusUserCfgElement = new INT8ModbusUserCfgElement(new NumericStatusValueElement(path: dp.path, type: _dataTypeInt8, displayAccuracy: 3));
+                    INT8ModbusUserCfgElement curINT8ModbusUserCfgElement = new INT8ModbusUserCfgElement(new NumericStatusValueElement(dp.path, null, 0, _dataTypeInt8, 3));
                     curINT8ModbusUserCfgElement.Path = dp.path;
                     curINT8ModbusUserCfgElement.IsValid = true;
                     curINT8ModbusUserCfgElement.StartRegister = dp.addr;
@@ -1079,7 +1076,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     break;
                 case ModbusUserCfgGroupType.INT16:
                     Type _dataTypeInt16 = dp.unsigned ? typeof(UInt16) : typeof(Int16);
-                    INT16ModbusUserCfgElement curINT16ModbusUserCfgElement = new INT16ModbusUserCfgElement(new NumericStatusValueElement(path: dp.path, type: _dataTypeInt16, displayAccuracy: 3));
+                    INT16ModbusUserCfgElement curINT16ModbusUserCfgElement = new INT16ModbusUserCfgElement(new NumericStatusValueElement(dp.path, null, 0, _dataTypeInt16, 3));
                     curINT16ModbusUserCfgElement.Path = dp.path;
                     curINT16ModbusUserCfgElement.IsValid = true;
                     curINT16ModbusUserCfgElement.StartRegister = dp.addr;
@@ -1089,7 +1086,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     break;
                 case ModbusUserCfgGroupType.INT32:
                     Type _dataTypeInt32 = dp.unsigned ? typeof(UInt32) : typeof(Int32);
-                    INT32ModbusUserCfgElement curINT32ModbusUserCfgElement = new INT32ModbusUserCfgElement(new NumericStatusValueElement(path: dp.path, type: _dataTypeInt32, displayAccuracy: 3));
+                    INT32ModbusUserCfgElement curINT32ModbusUserCfgElement = new INT32ModbusUserCfgElement(new NumericStatusValueElement(dp.path, null, 0, _dataTypeInt32, 3));
                     curINT32ModbusUserCfgElement.Path = dp.path;
                     curINT32ModbusUserCfgElement.IsValid = true;
                     curINT32ModbusUserCfgElement.StartRegister = dp.addr;
@@ -1097,7 +1094,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     curINT32ModbusUserCfgElement.Parent = this;
                     elements.Add(curINT32ModbusUserCfgElement);
                     break;
-                case ModbusUserCfgGroupType.REAL:
+                case ModbusUserCfgGroupType.FLOAT32:
                     RealModbusUserCfgElement curRealModbusUserCfgElement = new RealModbusUserCfgElement(new NumericStatusValueElement(dp.path, null, double.NaN, typeof(float), 3u, 0u));
                     curRealModbusUserCfgElement.Path = dp.path;
                     curRealModbusUserCfgElement.IsValid = true;
@@ -1107,7 +1104,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                     elements.Add(curRealModbusUserCfgElement);
                     break;
                 case ModbusUserCfgGroupType.STRING:
-                    var curTextModbusUserCfgElement = new TextModbusUserCfgElement(new TextStatusValueElement(path: dp.path));
+                    var curTextModbusUserCfgElement = new TextModbusUserCfgElement(new TextStatusValueElement(dp.path, null, ""));
                     curTextModbusUserCfgElement.Path = dp.path;
                     curTextModbusUserCfgElement.IsValid = true;
                     // Size is only read back for strings. The other types get their size from
@@ -1125,15 +1122,15 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
         /// Returns true only if an identified device with the rack and slot from the path has the
         /// data node after "Data.". Any parse or lookup error is logged and gives false.
         /// </summary>
-        private bool CheckExistency(System.Collections.Generic.IEnumerable<GalvetoBaseDevice> allBaseDevices, string path) {
+        private bool CheckExistency(System.Collections.Generic.IEnumerable<WendyBaseDevice> allBaseDevices, string path) {
             try {
                 byte racknumber = MucePath.GetRackNo(path);
                 byte slotnumber = MucePath.GetSlotNo(path);
 
-                GalvetoBaseDevice foundCurrentDevice = allBaseDevices
+                WendyBaseDevice foundCurrentDevice = allBaseDevices
                             .FirstOrDefault(x => x.SlotNo == slotnumber
                             && x.RackNo == racknumber
-                            && x.OnlineState == OnlineStateEnum.Identified);
+                            && x.OnlineState == OnlineStateEnum.Online);
 
                 // The part of the path after "Data." is the key under the device's Data node. The
                 // offset 5 is the length of "Data.".
@@ -1181,7 +1178,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 int index = 1;
                 // Groups are numbered from 1 with no gaps. Reading stops at the first index whose
                 // element is missing or empty, so everything after a gap is ignored.
-                while (doc.GetElement($"{@"Modbus.UserConfiguration.Groups"}.{index}")?.Elements.Count > 0) {
+                while (doc.GetSubDocument($"{@"Modbus.UserConfiguration.Groups"}.{index}")?.Elements.Count > 0) {
                     var curGroup = new MuceGroup();
                     curGroup.Id = doc.GetElementValueOrFallback<int>($"{@"Modbus.UserConfiguration.Groups"}.{index}.id", 0);
                     curGroup.Title = doc.GetElementValueOrFallback<string>($"{@"Modbus.UserConfiguration.Groups"}.{index}.title", "no title");
@@ -1190,7 +1187,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 }
 
                 index = 1;
-                while (doc.GetElement($"{@"Modbus.UserConfiguration.Elements"}.{index}")?.Elements.Count > 0) {
+                while (doc.GetSubDocument($"{@"Modbus.UserConfiguration.Elements"}.{index}")?.Elements.Count > 0) {
                     var prefix = $"{@"Modbus.UserConfiguration.Elements"}.{index}.";
                     this.AddMuce(curMucs, doc, prefix);
                     index++;
@@ -1253,7 +1250,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
         protected IEnumerable<CommonDeviceInterface.Profile.ProfileConfigGroup> CreateConfigGroups() {
             List<ProfileConfigGroup> result = new List<ProfileConfigGroup>();
 
-            result.Add(new GalvetoDavConfigGroup(this, "^ServiceSettings$", "^ServiceSettings_O$", "SeldaRen", "lblModbusTcpSetting", OverviewColumn.PCPassword, ChannelEnum.NotAssigned, GroupType.Communication));
+            result.Add(new WendyDavConfigGroup(this, "^ServiceSettings$", "^ServiceSettings_O$", "SeldaRen", "lblModbusTcpSetting", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined));
             result.Add(new I18nProfileConfigGroup("SeldaRen", "lblInputRegister", this.ModbusInputRegisterView, new global::SeldaRen.Services.ModbusService.Profile.Common.ModbusUserDefGroupSummary()));
 
             // The input-register page is the last group added, and DoSetCheckLevel writes its
@@ -1271,7 +1268,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
         public UserControl ModbusInputRegisterView {
             get {
                 if (this._modbusInputRegisterView == null) {
-                    this._modbusInputRegisterView = new global::SeldaRen.Services.ModbusService.Profile.Standard.View.ModbusUserConfigView(this);
+                    this._modbusInputRegisterView = new global::SeldaRen.Services.ModbusService.ModbusUserConfigView(this);
                     (this.targeGrid.View as DevExpress.Xpf.Grid.TableView).BestFitColumns();
                 }
                 return this._modbusInputRegisterView;
@@ -1355,7 +1352,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             if (this.Profile?.EditorDeviceContext != null && this.ServiceEnabled) {
                 var seenProtoollers = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange as IEnhancedDataExechange;
                 var curProp = PropertyHelper.GetProperty<ushort>(() => this.Port);
-                System.Byte[] except2KnownProtoolTypes = new System.Byte[] { (System.Byte)ChannelEnum.Modbus };
+                System.Byte[] except2KnownProtoolTypes = new System.Byte[] { 13 };
                 var check = TcpPortServiceHelper.CheckPortUsageOfOtherServices(seenProtoollers, curProp, this.Port, i18nString, except2KnownProtoolTypes);
                 return check;
             }
@@ -1607,7 +1604,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
 
             if (this._profile.EditorDeviceContext is ModbusServiceImpl) {
                 var rootSystem = (this._profile.EditorDeviceContext as ModbusServiceImpl).System as CommonDeviceInterfaces.Device.IDeviceContainer;
-                var baseDevices = rootSystem.GetAllDevice().OfType<GalvetoBaseDevice>();
+                var baseDevices = rootSystem.GetAllDevice().OfType<WendyBaseDevice>();
 
                 // Points whose path has no matching identified device are marked Missing. The
                 // check level is updated afterwards.

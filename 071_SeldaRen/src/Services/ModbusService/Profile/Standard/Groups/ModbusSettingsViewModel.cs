@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using MelbeNia.Properties;
-using SeldaRen.Resources;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
@@ -12,7 +10,6 @@ using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Service;
 using WendyProfilModule.Groups;
-using CommonUIInterface.Helper;
 using Action = System.Action;
 using Prism.Mvvm;
 
@@ -128,13 +125,13 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
                 {
                     case 0:
                         {
-                            Unmappedregisterreadresponse = UnmappedRegisterReadResponse.UnmappedRegisterReadResponse_NoResponse;
+                            Unmappedregisterreadresponse = UnmappedRegisterReadResponse.ZeroFill;
                             break;
                         }
 
                     case 1:
                         {
-                            Unmappedregisterreadresponse = UnmappedRegisterReadResponse.UnmappedRegisterReadResponse_ExceptionResponse;
+                            Unmappedregisterreadresponse = UnmappedRegisterReadResponse.IllegalDataAddr;
                             break;
                         }
                 }
@@ -143,13 +140,13 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
                 {
                     case 0:
                         {
-                            Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.UnmappedRegisterWriteResponse_NoResponses;
+                            Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.Ok;
                             break;
                         }
 
                     case 1:
                         {
-                            Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.UnmappedRegisterWriteResponse_ExceptioResponse;
+                            Unmappedregisterwriteresponse = UnmappedRegisterWriteResponse.IllegalDataAddr;
                             break;
                         }
                 }
@@ -158,19 +155,19 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
                 {
                     case 9600:
                         {
-                            BusSpeed = BusSpeedEnum.Speed_9600;
+                            BusSpeed = BusSpeedEnum.B9600;
                             break;
                         }
 
                     case 19200:
                         {
-                            BusSpeed = BusSpeedEnum.Speed_19200;
+                            BusSpeed = BusSpeedEnum.B19200;
                             break;
                         }
 
                     case 38400:
                         {
-                            BusSpeed = BusSpeedEnum.Speed_38400;
+                            BusSpeed = BusSpeedEnum.B38400;
                             break;
                         }
                 }
@@ -179,13 +176,13 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
                 {
                     case 0:
                         {
-                            Mode = RtuModeEnum.Modbus_RTU;
+                            Mode = RtuModeEnum.OnlyActiveCardResponses;
                             break;
                         }
 
                     case 1:
                         {
-                            Mode = RtuModeEnum.Modbus_ASCII;
+                            Mode = RtuModeEnum.BothCardResponses;
                             break;
                         }
                 }
@@ -194,7 +191,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
                 {
                     case 0:
                         {
-                            Parity = BusParityEnum.Space;
+                            Parity = BusParityEnum.None;
                             break;
                         }
 
@@ -236,8 +233,8 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
             // exactly.
             return new List<ProfileConfigGroup>
             {
-                new WendyDavConfigGroup(this, "^ModbusSettings$", "^ModbusSettings_O$", nameof(SeldaRen), "lblModbus", OverviewColumn.Services, ChannelEnum.Global, GroupType.Custom),
-                new WendyDavConfigGroup(this, "^ModbusSettingsRTU$", "^ModbusSettingsRTU_O$", nameof(SeldaRen), "lblModbusRTU", OverviewColumn.Services, ChannelEnum.Global, GroupType.Custom)
+                new WendyDavConfigGroup(this, "^ModbusSettings$", "^ModbusSettings_O$", nameof(SeldaRen), "lblModbus", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Custom),
+                new WendyDavConfigGroup(this, "^ModbusSettingsRTU$", "^ModbusSettingsRTU_O$", nameof(SeldaRen), "lblModbusRTU", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Custom)
 
             };
         }
@@ -365,7 +362,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
             return "true";
         }
 
-        private BusSpeedEnum _busSpeed = BusSpeedEnum.Speed_19200;
+        private BusSpeedEnum _busSpeed = BusSpeedEnum.B19200;
 
         [DisplayName("lblModbusRTUBusSpeed")]
         [Description("ttModbusRTUBusSpeed")]
@@ -382,7 +379,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups
             }
         }
 
-        private RtuModeEnum _mode = RtuModeEnum.Modbus_ASCII;
+        private RtuModeEnum _mode = RtuModeEnum.BothCardResponses;
 
         [DisplayName("lblModbusRTUMode")]
         [Description("ttModbusRTUMode")]

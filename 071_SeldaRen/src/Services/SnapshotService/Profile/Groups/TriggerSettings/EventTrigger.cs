@@ -1,7 +1,6 @@
 using BsonParser;
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.Application;
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface.Profile; // ProfileConfigGroup, UserNamedProfileConfigGroup, GroupSummary
@@ -121,7 +120,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
                                 Slot = slot,
                                 EventId = eventId,
                                 Name = "",
-                                CheckLevel = CheckLevel.Warning,
+                                CheckLevel = CheckLevel.Warn,
                             };
 
                             PropertyChangedEventManager.AddHandler(item, EventViewModel_PropertyChanged, nameof(EventItem.CheckLevel));
@@ -164,7 +163,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
                     }
                     else
                     {
-                        item.CheckLevel = CheckLevel.Warning;
+                        item.CheckLevel = CheckLevel.Warn;
                     }
                 }
             }

@@ -13,7 +13,6 @@ using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using Prism.Events;
 using WendyBaseInterface.Config;
-using SeldaRen.Services.SnapshotService.Profile.Groups.Generator;
 using System.Linq.Expressions;
 using System.Reflection;
 using CommonAdministrativeInterface.Reporting;
@@ -46,14 +45,14 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
 
         private readonly ObservableCollection<TimeIntervalValues> _availableRepeatIntervals = new ObservableCollection<TimeIntervalValues>
         {
-            TimeIntervalValues.NoRepeat,
-            TimeIntervalValues.Hour1,
-            TimeIntervalValues.Hour2,
-            TimeIntervalValues.Hour3,
-            TimeIntervalValues.Hour4,
-            TimeIntervalValues.Hour6,
-            TimeIntervalValues.Hour8,
-            TimeIntervalValues.Hour12
+            TimeIntervalValues.DAILY,
+            TimeIntervalValues.ONE_HOUR,
+            TimeIntervalValues.TWO_HOURS,
+            TimeIntervalValues.THREE_HOURS,
+            TimeIntervalValues.FOUR_HOURS,
+            TimeIntervalValues.SIX_HOURS,
+            TimeIntervalValues.EIGHT_HOURS,
+            TimeIntervalValues.TWELVE_HOURS
         };
         private bool _isDaily = true;
         private bool _isWeekly, _isMonthly, _isMonthly_dom = false, _isMonthly_dow = true;
@@ -235,7 +234,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
             // Hours between previewed runs: NoRepeat counts as 86400 seconds, so one day, and
             // other intervals are divided by 3600 in integer math. For example, Hour6 as 21600
             // gives 6 and Hour12 as 43200 gives 12. This assumes the enum values are seconds.
-            var hrs = (uint)(interval == TimeIntervalValues.NoRepeat ? 86400 : (int)interval) / 3600u;
+            var hrs = (uint)(interval == TimeIntervalValues.DAILY ? 86400 : (int)interval) / 3600u;
             // Rolls today's run time forward in whole steps until it is no longer in the past. At
             // 12:00 with a 6 hour step and a current time of 14:30, this gives 18:00, then 00:00
             // and 06:00 of the next day.

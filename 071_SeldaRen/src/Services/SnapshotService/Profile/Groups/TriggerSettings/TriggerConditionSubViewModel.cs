@@ -1,7 +1,6 @@
 using CommonAdministrativeInterface.Reporting;
 using CommonDAVFramework;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Messages;
 using CommonDAVFramework.ViewModel;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;

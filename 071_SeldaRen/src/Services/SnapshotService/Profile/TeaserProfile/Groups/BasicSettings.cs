@@ -14,9 +14,9 @@ using System.Windows;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Helper;
 using WendyProfilModule.Groups;
 using static PelraVia.DefaultDataDescriptions.BlockDataSourceHelper;
+using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using System.Linq;
 using DravaRia.AtgCommunication;
@@ -241,7 +241,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile.Groups
                     // or the Description setter, decides when the view factory and summary are
                     // bound.
                     this._cfgGroup = new UserNamedProfileConfigGroup(x => new BasicSettingsView { DataContext = x }, this,
-                        new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.None, Type = GroupType.General, Column = OverviewColumn.Right },
+                        new WendyGroupSummary(new List<SimpleSummaryProp>()) { Channel = ChannelEnum.NoChannel, Type = GroupType.Basic, Column = OverviewColumn.Output },
                         GetReportItemList, null);
                     _cfgGroup.SetDisplayName(Description);
                     _cfgGroup.UiOrder = 1000;
@@ -329,7 +329,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile.Groups
                 // SubCmds
                 string uiMetaDataPathPrefix = @"UI.GUI.EnhancedCardCommmands.Trigger.SubCmds";
                 // Uses the same block address as the group widget in WriteUIMetaData_New.
-                var dataSource = CreateBlockDataSource(new BlockAddress(4, 0x0B, 0x0000), (SnapshotInfo x) => x._Enabled, 1, 1);
+                var dataSource = BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(4, 0x0B, 0x0000), (SnapshotInfo x) => x._Enabled, 1, 1);
                 // The trigger sub-command is labelled with the current Description.
                 SwFunctionsDescriptions.AddTrigger(meta, uiMetaDataPathPrefix, Description, 1, dataSource);
 
@@ -349,23 +349,23 @@ namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile.Groups
                 meta.SetElement(addGroupToDevice + ".Name.C", Description);
 
                 //channel count //readable
-                var itemDS_NumberChannels = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._NumberChannels);
+                var itemDS_NumberChannels = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._NumberChannels);
 
                 //state //readable
-                var itemDS_State = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => (byte) x._State);
+                var itemDS_State = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => (byte) x._State);
 
                 //capture progress //readable
-                var itemDS_CaptureDone = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._CaptureDone);
+                var itemDS_CaptureDone = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._CaptureDone);
 
                 //collection progress //readable
-                var itemDS_TransferDone = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._TransferDone);
+                var itemDS_TransferDone = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._TransferDone);
 
                 //last runtime //readable
-                var itemDS_LastRuntime = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._LastRun,
-                    registerSize: 12);
+                var itemDS_LastRuntime = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._LastRun,
+                    len: 12);
 
                 //last run result //readable
-                var itemDS_LastRunResult = CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._LastRunResult);
+                var itemDS_LastRunResult = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotInfo x) => x._LastRunResult);
 
                 // Active reflects Enabled at the time of writing, not later edits.
                 meta.SetElement(addGroupToDevice + ".Active.C", Enabled);
@@ -390,8 +390,8 @@ namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile.Groups
 
                 // The history list reads from a different block than the group widget.
                 setBlockAddress = new BlockAddress(4, 4, 0x0000);
-                var itemDS_TotalItems = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._TotalItems);
-                var itemDS_UsedItems = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._UsedItems);
+                var itemDS_TotalItems = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._TotalItems);
+                var itemDS_UsedItems = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._UsedItems);
                 // The zone of the machine writing the config is stored, not one taken from the
                 // device.
                 meta.SetElement(addGroupToDevice + ".TimeZoneId.C", TimeZoneInfo.Local.Id);
@@ -402,22 +402,22 @@ namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile.Groups
                 // fields.
                 for (int i = 0; i < 10; i++)
                 {
-                    var itemDS_Description = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Description,
-                        registerSize: 72);
-                    var itemDS_DirectoryPath = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._DirectoryPath,
-                        registerSize: 56);
-                    var itemDS_Group = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Group);
-                    var itemDS_ID = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._ID);
-                    var itemDS_NumberChannels = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._NumberChannels);
-                    var itemDS_NumberChannelsOK = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._NumberChannelsOK);
-                    var itemDS_Result = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Result);
-                    var itemDS_Time_Year = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Year);
-                    var itemDS_Time_Month = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Month);
-                    var itemDS_Time_Day = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Day);
-                    var itemDS_Time_Hour = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Hour);
-                    var itemDS_Time_Min = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Min);
-                    var itemDS_Time_Sec = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Sec);
-                    var itemDS_Time_MicroSec = CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._MicroSec);
+                    var itemDS_Description = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Description,
+                        len: 72);
+                    var itemDS_DirectoryPath = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._DirectoryPath,
+                        len: 56);
+                    var itemDS_Group = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Group);
+                    var itemDS_ID = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._ID);
+                    var itemDS_NumberChannels = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._NumberChannels);
+                    var itemDS_NumberChannelsOK = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._NumberChannelsOK);
+                    var itemDS_Result = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Result);
+                    var itemDS_Time_Year = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Year);
+                    var itemDS_Time_Month = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Month);
+                    var itemDS_Time_Day = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Day);
+                    var itemDS_Time_Hour = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Hour);
+                    var itemDS_Time_Min = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Min);
+                    var itemDS_Time_Sec = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._Sec);
+                    var itemDS_Time_MicroSec = BlockDataSourceHelper.CreateBlockDataSource(setBlockAddress, (SnapshotHistory x) => x._Items[i]._Time._MicroSec);
                     UiMetaDataSnapshotListWidgetPaths.SetItem_Description(meta, addGroupToDevice, i, itemDS_Description);
                     UiMetaDataSnapshotListWidgetPaths.SetItem_DirectoryPath(meta, addGroupToDevice, i, itemDS_DirectoryPath);
                     UiMetaDataSnapshotListWidgetPaths.SetItem_Group(meta, addGroupToDevice, i, itemDS_Group);

@@ -1,0 +1,25 @@
+using System.Windows;
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Grid.DragDrop;
+
+namespace SeldaRen.Services.ModbusService
+{
+    /// <summary>
+    /// The element that follows the pointer while a row of the source tree is dragged.
+    /// </summary>
+    public class CustomDataControlDragElement : IDragElement
+    {
+        public CustomDataControlDragElement(DragDropManagerBase manager, Point offset, FrameworkElement owner)
+        {
+            Manager = manager;
+            Offset = offset;
+            Owner = owner;
+        }
+
+        public DragDropManagerBase Manager { get; }
+
+        public Point Offset { get; }
+
+        public FrameworkElement Owner { get; }
+    }
+}

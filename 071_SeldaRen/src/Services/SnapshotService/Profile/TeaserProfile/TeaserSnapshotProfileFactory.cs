@@ -1,0 +1,48 @@
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.Device;
+using System.ComponentModel.Composition;
+using WendyBaseInterface.Config;
+
+namespace SeldaRen.Services.SnapshotService.Profile.TeaserProfile
+{
+    /// <summary>
+    /// Factory of the snapshot service profile without collection tasks; exported under both
+    /// factory types so MEF consumers of either contract find it.
+    /// </summary>
+    [Export(typeof(AbstractConfigProfileFactory))]
+    [Export(typeof(AbstractSimpleConfigProfileFactory))]
+    public class TeaserSnapshotProfileFactory : AbstractSimpleConfigProfileFactory
+    {
+        public TeaserSnapshotProfileFactory() : base("SeldaRen", "lblAnyChannelGrab")
+        {
+        }
+
+        public override uint ProfileVersionPriority => 1;
+
+        public override string ProfileName4Remoting => "Teaser Snapshot Profile";
+
+        public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
+        {
+            // Only a service config that names this profile and version is taken.
+            AbstractServiceConfig sc = config as AbstractServiceConfig;
+            if (sc == null || sc.ConfigBson.GetElementValueOrFallback("Info.Profile.Name", "") != TeaserSnapshotProfile.PROFILE_NAME || sc.ConfigBson.GetElementValueOrFallback("Info.Profile.Version", "") != TeaserSnapshotProfile.PROFILE_VERSION_0_0)
+            {
+                return null;
+            }
+
+            var profile = new TeaserSnapshotProfile();
+            profile.ReadFromContainer(sc);
+            return profile;
+        }
+
+        public override bool SupportsDevice(IDevice device)
+        {
+            return device is SnapshotServiceImpl;
+        }
+
+        public override AbstractConfigProfile CreateNew()
+        {
+            return new TeaserSnapshotProfile();
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using CommonDeviceInterface.Profile;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using CommonDeviceInterfaces.Device;
+using CommonProfileModule.Profile.AbsoluteShaftVibration;
+using CommonProfileModule.Profile.SMax.AbsoluteBearingVibration;
+using CommonProfileModule.ProfileZalmevan2.SMax.RelativShaftVibration;
+using CommonProjectInterface.Project;
+using CommonUIInterfaces.I18n;
+using DravaRia;
+using DravaRia.AtgCommunication;
+using DryIoc;
+using I18NModule;
+using MelbeNia;
+using MelbeNia.UnsupportedDevice;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
+using PelraVia.GeneratedCode;
+using WendyBaseInterface;
+using WendyBaseInterface.Config;
+using WendyBaseInterface.WendyProfile;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+
+namespace DeviceUtility.Tests.CommonProfile
+{
+    /// <summary>
+    /// The monitor cards of the first family: 065's device creation for a scanned slot with its
+    /// fallback, and the checks by which 020's profiles refuse a container that is not theirs.
+    /// The profiles and their view models cannot be made here: their constructors register their
+    /// names with the i18n manager (a contract with WPF ResourceDictionaries), their sub view
+    /// models listen through WPF's PropertyChangedEventManager, and the device types and device
+    /// factories of 004/007 do the same. So the round trips of the profiles (default config,
+    /// write, read back by a new profile) and the range checks of their view models are checked by
+    /// reading; here the profiles' read runs on profiles left unconstructed, up to the checks that
+    /// come before any view model, and the factory manager gets its factories as the import would
+    /// hand them.
+    /// </summary>
+    [TestClass]
+    public class CommonProfileTests
+    {
+        private IContainer _container;
+        private Mock<IEnhancedDataExechange> _data;
+        private Info _info;
+
+        [TestInitialize]
+        public void CreateContainer()
+        {
+            var container = AppContainer.Create();
+            container.RegisterInstance(new Mock<IProjectManager>().Object);
+            // Every configuration takes these two from the locator when it is made; they need WPF
+            // here, and nothing on these paths calls them.
+            container.RegisterInstance(new Mock<IDatabase>().Object);
+            container.RegisterInstance<Ii18nManager>((I18nManagerImpl)RuntimeHelpers.GetUninitializedObject(typeof(I18nManagerImpl)));
+            // The card's info block (20, 1) as the link reads it from the slot.
+            _info = new Info();
+            _data = new Mock<IEnhancedDataExechange>();
+            _data.Setup(x => x.GetBlock(20, 1)).Returns(_info);
+            container.RegisterInstance(_data.Object);
+            _container = container;
+        }
+
+        /// <summary>
+        /// The program's manager with the device factories its import hands it (the program's own
+        /// factories make WPF device types); it is also the manager that an unsupported device
+        /// scans its slot again with.
+        /// </summary>
+        private GalvetoDeviceFactoryManager Manager(params IWendyDeviceFactory[] factories)
+        {
+            var manager = new GalvetoDeviceFactoryManager();
+            typeof(GalvetoDeviceFactoryManager).GetField("melvazoFactories", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(manager, new List<IWendyDeviceFactory>(factories));
+            _container.RegisterInstance<IWendyDeviceFactoryManager>(manager);
+            return manager;
+        }
+
+        [TestMethod]
+        public void ScannedSlot_TheFirstFactoryThatAcceptsTheCardCreatesIt()
+        {
+            var socket = new Mock<IAtgSocket>().Object;
+            var key = new AtgDeviceKey(7, 0);
+            var device = new Mock<IWendyDevice>().Object;
+            var other = new Mock<IWendyDeviceFactory>();
+            var accepting = new Mock<IWendyDeviceFactory>();
+            accepting.Setup(x => x.CanCreateDevice(socket, 1, 4, key, _info)).Returns(true);
+            accepting.Setup(x => x.CreateDevice(socket, 1, 4, key)).Returns(device);
+            var later = new Mock<IWendyDeviceFactory>();
+
+            Assert.AreSame(device, Manager(other.Object, accepting.Object, later.Object).CreateDevice(socket, 1, 4, key));
+            // The info block was read once through the slot's socket and handed to each factory.
+            _data.VerifySet(x => x.Socket = socket);
+            _data.Verify(x => x.GetBlock(20, 1), Times.Once());
+            other.Verify(x => x.CanCreateDevice(socket, 1, 4, key, _info));
+            later.Verify(x => x.CanCreateDevice(It.IsAny<IAtgSocket>(), It.IsAny<byte>(), It.IsAny<byte>(), It.IsAny<IDeviceKey>(), It.IsAny<AbstractBlock>()), Times.Never());
+        }
+
+        [TestMethod]
+        public void UnknownCard_BecomesAnUnsupportedDevice_WithTheReason()
+        {
+            var socket = new Mock<IAtgSocket>().Object;
+            var key = new AtgDeviceKey(200, 3);
+            var refusing = new Mock<IWendyDeviceFactory>();
+
+            var manager = Manager(refusing.Object);
+            var unknown = (UnsupportedWendyDevice)manager.CreateDevice(socket, 2, 5, key);
+            Assert.AreEqual(UnsupportedDeviceState.UnknownDeviceType, unknown.UDState);
+            Assert.AreSame(manager, unknown.WendyDeviceFactoryManager);
+            Assert.AreEqual((byte)2, unknown.RackNo);
+            Assert.AreEqual((byte)5, unknown.SlotNo);
+            Assert.AreEqual(key, unknown.Key);
+
+            // A factory that fails on the card: the slot keeps a device, with a limited connection.
+            var failing = new Mock<IWendyDeviceFactory>();
+            failing.Setup(x => x.CanCreateDevice(socket, 2, 5, key, _info)).Throws(new InvalidOperationException("no answer"));
+            Assert.AreEqual(UnsupportedDeviceState.LimitedConnection, ((UnsupportedWendyDevice)Manager(failing.Object, refusing.Object).CreateDevice(socket, 2, 5, key)).UDState);
+
+            // Without a socket no factory is asked.
+            var noSocket = (UnsupportedWendyDevice)Manager(failing.Object).CreateDevice(null, 2, 5, key);
+            Assert.AreEqual(UnsupportedDeviceState.NoSocket, noSocket.UDState);
+            failing.Verify(x => x.CanCreateDevice(null, It.IsAny<byte>(), It.IsAny<byte>(), It.IsAny<IDeviceKey>(), It.IsAny<AbstractBlock>()), Times.Never());
+        }
+
+        /// <summary>
+        /// A container as a profile writes it: name and version in BasisInfo (10, 1), the header
+        /// (17, 1) with application type 1 and an output valid time of 12 s.
+        /// </summary>
+        private static WendyConfig Config(string name, string version, ushort applicationType = 1, ushort outputValidTime = 12)
+        {
+            var config = new WendyConfig { ConfigContainer = new AtgContainer { Index = 1 } };
+            var basisInfo = config.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+            basisInfo.SetValue("Profile.Name", name);
+            basisInfo.SetValue("Profile.Version", version);
+            var header = config.ConfigContainer.GetBlock<Header>(17, 1);
+            header.Selectedapplicationtype = applicationType;
+            header.Outputvalidtime_Sec = outputValidTime;
+            return config;
+        }
+
+        private static string Rejected(AbstractConfigProfile profile, IDeviceConfig config)
+        {
+            return Assert.ThrowsException<ProfileConstandException>(() => profile.ReadFromContainer(config)).Message;
+        }
+
+        [TestMethod]
+        public void ProfileRead_RejectsTheContainerOfAnotherProfileVersionOrHeader()
+        {
+            var smax = (WendyMonitorSMaxAbvProfile)RuntimeHelpers.GetUninitializedObject(typeof(WendyMonitorSMaxAbvProfile));
+            var zalmevan2Smax = (Zalmevan2MonitorSMaxRsvProfile)RuntimeHelpers.GetUninitializedObject(typeof(Zalmevan2MonitorSMaxRsvProfile));
+            var shaft = (AbsoluteShaftVibrationProfile)RuntimeHelpers.GetUninitializedObject(typeof(AbsoluteShaftVibrationProfile));
+
+            // The Wendy SMax container is not the Zalmevan2 profile's, nor the shaft profile's.
+            StringAssert.Contains(Rejected(zalmevan2Smax, Config("WendyRelativeShaftVibrationSmax", "0.0")), "\"Profile.Name\"");
+            StringAssert.Contains(Rejected(shaft, Config("WendyAbsoluteBearingVibrationSmax", "0.0")), "\"Profile.Name\"");
+            StringAssert.Contains(Rejected(smax, Config("WendyAbsoluteBearingVibrationSmax", "0.1")), "\"Profile.Version\"");
+            // Header values other than those the profiles write.
+            StringAssert.Contains(Rejected(smax, Config("WendyAbsoluteBearingVibrationSmax", "0.0", applicationType: 2)), "\"Header.Applicationtype\"");
+            StringAssert.Contains(Rejected(zalmevan2Smax, Config("Zalmevan2RelativeShaftVibrationSmax", "0.0", outputValidTime: 10)), "\"Header.Outputvalidtime_Sec\"");
+            StringAssert.Contains(Rejected(shaft, Config("WendyAbsoluteShaftVibration", "0.0", applicationType: 0)), "\"Header.Applicationtype\"");
+        }
+    }
+}
