@@ -25,6 +25,8 @@ namespace RalveZo
         public static readonly BlockAddress<ComCardProIPConfig> IpConfigLan1 = new BlockAddress<ComCardProIPConfig>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_IP_CONFIG);
         public static readonly BlockAddress<NetworkServiceCfg> ModbusHolding = new BlockAddress<NetworkServiceCfg>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_MODBUS_HOLDING_SETTINGS);
         public static readonly BlockAddress<ComCardProIPConfig> IpConfigLan2 = new BlockAddress<ComCardProIPConfig>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_COM_CARD_PRO_IP_CONFIG_LAN_2);
+        public static readonly BlockAddress<NetworkServiceCfg> ModbusTcpLan1 = new BlockAddress<NetworkServiceCfg>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_MODBUS_TCP_SETTINGS);
+        public static readonly BlockAddress<NetworkServiceCfg> ModbusTcpLan2 = new BlockAddress<NetworkServiceCfg>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_MODBUS_TCP_SETTINGS_LAN_2);
         public static readonly BlockAddress<NetworkServiceCfg> OpcUaNetworkConfigLan1 = new BlockAddress<NetworkServiceCfg>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_OPC_UA_NETWORK_SETTINGS_LAN1);
         public static readonly BlockAddress<NetworkServiceCfg> OpcUaNetworkConfigLan2 = new BlockAddress<NetworkServiceCfg>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_OPC_UA_NETWORK_SETTINGS_LAN2);
         public static readonly BlockAddress<ComCardProOpcConfiguration> OpcUaSecurityConfigLan1 = new BlockAddress<ComCardProOpcConfiguration>(BlockAddress.COMPONENT_CC_NETWORK_CONF, BlockAddress.INDEX_OPC_UA_SECURITY_SETTINGS_LAN1);

@@ -6,12 +6,11 @@ using CommonUIInterfaces.I18n;
 using CommonDeviceInterface.Service;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterface.Scope;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using BraroTo;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 using ObriVex;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using log4net;
 
 

@@ -43,7 +43,7 @@ namespace QuariLix
             // then returns null.
             _brush_card = grd["brush_card"] as Brush;
             // Icon handler for this device type. It returns the same brush for every device.
-            _navigationManager.AddGetIconHandle<Velneria3TempProcDevice>((x) => _brush_card);
+            _navigationManager.AddGetIconHandle<Dixon3TempProcDevice>((x) => _brush_card);
         }
     }
 }

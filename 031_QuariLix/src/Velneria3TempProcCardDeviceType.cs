@@ -1,6 +1,6 @@
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 
 namespace QuariLix
 {
@@ -8,9 +8,9 @@ namespace QuariLix
     /// Device type for this card variant; the base constructor takes the type name and two resource
     /// keys.
     /// </summary>
-    public class Velneria3TempProcCardDeviceType : VelneriaDeviceType
+    public class Dixon3TempProcCardDeviceType : DixonDeviceType
     {
-        public Velneria3TempProcCardDeviceType() : base("A6500-TP-D3", "lblATG_TP_VELNERIA3", "lblTempProcessCard_A6500_TP_D3")
+        public Dixon3TempProcCardDeviceType() : base("A6500-TP-D3", "lblATG_TP_VELNERIA3", "lblTempProcessCard_A6500_TP_D3")
         {
             // Type and subtype numbers identify this variant among the device types.
             TypeNo = 115;
@@ -25,7 +25,7 @@ namespace QuariLix
 
         public override BaseDeviceTypeEnum BaseType
         {
-            get { return BaseDeviceTypeEnum.Card; }
+            get { return BaseDeviceTypeEnum.DEVICETYPE_TP; }
         }
     }
 }

@@ -10,15 +10,15 @@ namespace QuariLix
     /// <summary>
     /// Temperature-processing card that accepts only interface version 1.4.0.0.
     /// </summary>
-    public class Velneria3TempProcDevice : VelneriaTempProcDevice
+    public class Dixon3TempProcDevice : DixonTempProcDevice
     {
-        public Velneria3TempProcDevice()
+        public Dixon3TempProcDevice()
         {
             // Weak subscription to "State" changes of the state aggregator, so the aggregator does
             // not keep this device alive.
             PropertyChangedEventManager.AddHandler(_stateAggregator, StateAggregator_PropertyChanged, "State");
 
-            this.DeviceType = new Velneria3TempProcCardDeviceType();
+            this.DeviceType = new Dixon3TempProcCardDeviceType();
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace QuariLix
         /// </summary>
         public override IDevice CreateVirtualClone()
         {
-            var vd = new Velneria3TempProcDevice
+            var vd = new Dixon3TempProcDevice
             {
                 Key = new AtgDeviceKey(XmlKey.Modultype, XmlKey.Subtype)
             };

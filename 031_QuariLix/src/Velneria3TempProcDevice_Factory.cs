@@ -15,7 +15,7 @@ namespace QuariLix
     /// </summary>
     [Export(typeof(IDeviceFactory))]
     [Export(typeof(IWendyDeviceFactory))]
-    public class Velneria3TempProcDevice_Factory : IDeviceFactory, IWendyDeviceFactory
+    public class Dixon3TempProcDevice_Factory : IDeviceFactory, IWendyDeviceFactory
     {
         /// <summary>
         /// Shared instance of module type numbers, read through the static field by every factory.
@@ -27,11 +27,11 @@ namespace QuariLix
         /// for a description equal to it.
         /// </summary>
         private readonly DeviceSuportDescription deviceDescription = new DeviceSuportDescription(
-            new Velneria3TempProcCardDeviceType(), WendyGroups.CardGroup, 1, "ico_card");
+            new Dixon3TempProcCardDeviceType(), WendyGroups.CardGroup, 1, "ico_card");
 
         private readonly List<DeviceSuportDescription> _supportedDevices = new List<DeviceSuportDescription>();
 
-        public Velneria3TempProcDevice_Factory()
+        public Dixon3TempProcDevice_Factory()
         {
             _supportedDevices.Add(deviceDescription);
         }
@@ -49,7 +49,7 @@ namespace QuariLix
         {
             if (deviceSuportDescription.Equals(deviceDescription))
             {
-                return new Velneria3TempProcDevice
+                return new Dixon3TempProcDevice
                 {
                     Key = new AtgDeviceKey(ModuleTypes.Tempproccard, 0)
                 };
@@ -61,7 +61,7 @@ namespace QuariLix
         {
             if (deviceSuportDescription.Equals(deviceDescription))
             {
-                return typeof (Velneria3TempProcDevice);
+                return typeof (Dixon3TempProcDevice);
             }
             return null;
         }
@@ -96,13 +96,13 @@ namespace QuariLix
         /// </summary>
         public IWendyDevice CreateDevice(IAtgSocket atgSocket, byte rack, byte slot, IDeviceKey key)
         {
-            return new Velneria3TempProcDevice
+            return new Dixon3TempProcDevice
             {
                 RackNo = rack,
                 SlotNo = slot,
                 Key = key,
                 AtgSocket = atgSocket,
-                PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.Lower
+                PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected
             };
         }
     }

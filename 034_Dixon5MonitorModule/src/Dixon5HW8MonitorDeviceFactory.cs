@@ -114,7 +114,7 @@ namespace Dixon5MonitorModule
 
         /// <summary>
         /// Does no checks of its own. Socket, rack, slot and key are stored as given, and the
-        /// position is marked Identified.
+        /// position is marked AutoDetected.
         /// </summary>
         public IWendyDevice CreateDevice(IAtgSocket atgSocket, byte rack, byte slot, IDeviceKey key)
         {
@@ -124,7 +124,7 @@ namespace Dixon5MonitorModule
                 SlotNo = slot,
                 Key = key,
                 AtgSocket = atgSocket,
-                PositionQuality = PositionQualityEnum.Identified
+                PositionQuality = PositionQualityEnum.AutoDetected
             };
         }
     }

@@ -107,7 +107,7 @@ namespace Dixon5MonitorModule
     }
 
     /// <summary>
-    /// Does no checks of its own, and the position is marked Identified.
+    /// Does no checks of its own, and the position is marked AutoDetected.
     /// </summary>
     public IWendyDevice CreateDevice(IAtgSocket bobSocket, byte rack, byte slot, IDeviceKey key)
     {
@@ -117,7 +117,7 @@ namespace Dixon5MonitorModule
         SlotNo = slot,
         Key = key,
         AtgSocket = bobSocket,
-        PositionQuality = PositionQualityEnum.Identified
+        PositionQuality = PositionQualityEnum.AutoDetected
       };
     }
   }

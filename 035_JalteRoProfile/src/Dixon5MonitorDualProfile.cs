@@ -1,4 +1,4 @@
-using CommonDeviceInterface.Channel;
+using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
 using GalriLio.ProfileDixon;
 

@@ -6,7 +6,6 @@ using System.Reflection;
 
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using CommonUIInterface.Commands;
 
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.Attributes;
@@ -15,7 +14,6 @@ using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 
-using DixonBaseInterface.ProfileDixon;
 using DixonProfileModule.ProfileDixon;
 
 using log4net;
@@ -41,7 +39,7 @@ namespace JalteRo.Profile
         /// Written as Filterparameter and compared exactly on read, so changing this value makes
         /// stored configurations with glitch suppression fail the Filterparameter check.
         /// </summary>
-        protected readonly float EXTRA_SENSOR_DC_FILTER_COEFFICIENT = 0.875f;
+        protected const float EXTRA_SENSOR_DC_FILTER_COEFFICIENT = 0.875f;
 
         #region Glitch suppression
         private bool _glitchSuppressionEnabled;
@@ -77,7 +75,7 @@ namespace JalteRo.Profile
             var bi = container.GetBlock<BasisInfo>(_ba_BasisInfo);
             // Every BasisInfo key carries the channel number so that channels stored in the same
             // container do not overwrite each other.
-            bi.SetValue<string>(@"PointId" + ChannelNumber.ToString(), PointId);
+            bi.SetValue(@"PointId" + ChannelNumber.ToString(), PointId);
 
             // Without a selected sensor, the SensorACFilter block keeps its previous contents;
             // only PointId, the bypass settings and the barrier are written.
@@ -91,7 +89,7 @@ namespace JalteRo.Profile
                 float max = 0;
                 float hys = 0;
                 SensorUnits units = 0;
-                CheckMethod chkMode = CheckMethod.Blockaussteuerung;
+                CheckMethod chkMode = CheckMethod.WINDOW_INSIDE;
 
                 bi.SetValue(string.Format(@"SensorInput{0}.CustSetting", ChannelNumber), EnableCustomSettings);
                 bi.SetValue(string.Format(@"SensorInput{0}.AC.Min", ChannelNumber), Convert.ToSingle(AcMin));
@@ -118,8 +116,8 @@ namespace JalteRo.Profile
                         bi.SetValue(@"ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
                         AddUsedComponent(container, SelectedConverter);
                         bi.SetValue(@"SensorSupplyBoost" + ChannelNumber.ToString(), SensorSupplyBoost);
-                        sensor.Type = SensorType.VoltageInput;
-                        supSel = SensorSupplySelect.Sel24V;
+                        sensor.Type = SensorType.EDDYCURRENT;
+                        supSel = SensorSupplySelect.VOLTAGE;
                         // With the supply boost on, the supply is fixed at -26 instead of the
                         // converter's own supply voltage.
                         supVal = SensorSupplyBoost? -26 :SelectedConverter.SupplyVoltage;
@@ -128,7 +126,7 @@ namespace JalteRo.Profile
                         min = SelectedConverter.LowerVoltageLimit - 0.5f;
                         max = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hys = 0.5f;
-                        units = SensorUnits.mm_s2;
+                        units = SensorUnits.MV_PER_UM;
                     }
                 }
                 if(SelectedSensorIsCE134)
@@ -138,13 +136,13 @@ namespace JalteRo.Profile
                         bi.SetValue(@"Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
                         bi.SetValue(@"ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
                         AddUsedComponent(container, SelectedConverter);
-                        sensor.Type = SensorType.PiezoOutput2Wire;
-                        supSel = SensorSupplySelect.Sel0V;
+                        sensor.Type = SensorType.ICP_INT_SUPPLY;
+                        supSel = SensorSupplySelect.DISABLED;
                         supVal = SelectedConverter.SupplyVoltage;
                         min = SelectedConverter.LowerVoltageLimit - 0.5f;
                         max = SelectedConverter.UpperVoltageLimit + 0.5f;
                         hys = 0.5f;
-                        units = SensorUnits.ms2;
+                        units = SensorUnits.MV_PER_M_PER_S2;
                     }
                 }
                 // Inductive and LVDT converters are stored by name only, with no ID key and no
@@ -152,24 +150,24 @@ namespace JalteRo.Profile
                 if (SelectedSensor is InductiveSensor && SelectedConverter != null)
                 {
                     bi.SetValue(@"Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
-                    sensor.Type = SensorType.Inductive;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.HALL;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = SelectedConverter.SupplyVoltage;
                     min = SelectedConverter.LowerVoltageLimit - 0.5f;
                     max = SelectedConverter.UpperVoltageLimit + 0.5f;
                     hys = 0.5f;
-                    units = SensorUnits.mm_s2;
+                    units = SensorUnits.MV_PER_UM;
                 }
                 if (SelectedSensor is LVDTSensor && SelectedConverter != null)
                 {
                     bi.SetValue(@"Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
-                    sensor.Type = SensorType.Inductive;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.HALL;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = SelectedConverter.SupplyVoltage;
                     min = SelectedConverter.LowerVoltageLimit - 0.5f;
                     max = SelectedConverter.UpperVoltageLimit + 0.5f;
                     hys = 0.5f;
-                    units = SensorUnits.mm_s2;
+                    units = SensorUnits.MV_PER_UM;
                 }
                 // CE134 is excluded because this branch runs after the CE134 one and would
                 // otherwise overwrite its converter-based values.
@@ -182,37 +180,37 @@ namespace JalteRo.Profile
                     switch ((ConnectionTypeEnum)ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.PiezoOutput3Wire;
+                            sensor.Type = SensorType.ICP;
                             break;
-                        case ConnectionTypeEnum.ThreeWire:
-                            sensor.Type = SensorType.PiezoOutput2Wire;
+                        case ConnectionTypeEnum.FourWire:
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                         default:
                             break;
                     }
 
                     var comp = ((PiezoElectricSensor)SelectedSensor);
-                    supSel = SensorSupplySelect.Sel_0_20mA;
+                    supSel = SensorSupplySelect.CURRENT;
                     supVal = comp.CurrentSupply;
                     min = 1;
                     max = 21;
                     hys = 0.5f;
-                    units = SensorUnits.ms2;
+                    units = SensorUnits.MV_PER_M_PER_S2;
                 }
                 if (SelectedSensor is VoltageDrivenPiezoElectricSensor )
                 {
-                    sensor.Type = SensorType.VoltageInput;
+                    sensor.Type = SensorType.EDDYCURRENT;
                     var comp = ((VoltageDrivenPiezoElectricSensor)SelectedSensor);
-                    supSel = SensorSupplySelect.Sel24V;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = -24;
                     min = -18.5f;
                     max = -1.5f; 
                     hys = 0.5f;
-                    units = SensorUnits.ms2;
+                    units = SensorUnits.MV_PER_M_PER_S2;
                 }
                 if (SelectedSensor is HallSensor)
                 {
-                    sensor.Type = SensorType.Inductive;
+                    sensor.Type = SensorType.HALL;
                     var comp = ((HallSensor)SelectedSensor);
                     var isLoadResistorOn = false;
                     // With no load resistor, or one that is off, the range is ±25 and no check is
@@ -226,13 +224,13 @@ namespace JalteRo.Profile
                         isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
                     }
 
-                    supSel = SensorSupplySelect.Sel24V;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = comp.VoltageSupply;
                     min = isLoadResistorOn ? comp.DCEuMin : -25;
                     max = isLoadResistorOn ? comp.DCEuMax : 25;
                     hys = 0.5f;
-                    units = SensorUnits.Mils;
-                    chkMode = isLoadResistorOn ? CheckMethod.BlocktoPanel : CheckMethod.None;
+                    units = SensorUnits.NO_UNIT;
+                    chkMode = isLoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
                 }
                 if (SelectedSensor is SeismicSensor)
                 {
@@ -250,53 +248,53 @@ namespace JalteRo.Profile
                     switch ((ConnectionTypeEnum)ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.SeismicIepe;
+                            sensor.Type = SensorType.SEISMIC;
                             break;
-                        case ConnectionTypeEnum.ThreeWire:
-                            sensor.Type = isMinAt0 ? SensorType.SeismicIepe : SensorType.AdditionalSensorInput10V;
+                        case ConnectionTypeEnum.FourWire:
+                            sensor.Type = isMinAt0 ? SensorType.SEISMIC : SensorType.SEISMIC_INT_SUPPLY;
                             break;
                         default:
                             break;
                     }
 
-                    supSel = SensorSupplySelect.Sel_0_20mA;
+                    supSel = SensorSupplySelect.CURRENT;
                     bi.SetValue(@"SensorMountingAngle" + ChannelNumber.ToString(), MountingAngle);
                     min = -5.5f;
                     max = 10.5f;
                     hys = 0.5f;
-                    units = SensorUnits.mm_s;
+                    units = SensorUnits.MV_PER_MM_PER_S;
                 }
                 if (SelectedSensor is LowFreqSeismicSensor)
                 {
-                    sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = 15;
                     min = -11;
                     max = 11;
                     hys = 0.5f;
-                    units = SensorUnits.mm_s;
+                    units = SensorUnits.MV_PER_MM_PER_S;
                 }
                 // IVP and low-frequency seismic sensors share a fixed 15 supply and a ±11 range;
                 // they differ only in the unit.
                 if (SelectedSensor is IvpSensor)
                 {
-                    sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = 15;
                     min = -11;
                     max = 11;
                     hys = 0.5f;
-                    units = SensorUnits.mm_s2;
+                    units = SensorUnits.MV_PER_UM;
                 }
                 if (SelectedSensor is LowFreqElectrodynamicSensor)
                 {
-                    sensor.Type = SensorType.VoltageInput;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.EDDYCURRENT;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = -24;
                     min = -11.1f;
                     max = -0.9f;
                     hys = 0.1f;
-                    units = SensorUnits.mm_s;
+                    units = SensorUnits.MV_PER_MM_PER_S;
                 }
                 if (SelectedSensor is PiezoElectricICPSensor)
                 {
@@ -305,20 +303,20 @@ namespace JalteRo.Profile
                     switch ((ConnectionTypeEnum)ConnectionType)
                     {
                         case ConnectionTypeEnum.TwoWire:
-                            sensor.Type = SensorType.PiezoOutput3Wire;
+                            sensor.Type = SensorType.ICP;
                             break;
-                        case ConnectionTypeEnum.ThreeWire:
-                            sensor.Type = SensorType.PiezoOutput2Wire;
+                        case ConnectionTypeEnum.FourWire:
+                            sensor.Type = SensorType.ICP_INT_SUPPLY;
                             break;
                         default:
                             break;
                     }
-                    supSel = SensorSupplySelect.Sel_0_20mA;
+                    supSel = SensorSupplySelect.CURRENT;
                     supVal = comp.CurrentSupply;
                     min = 1;
                     max = 21;
                     hys = 0.5f;
-                    units = SensorUnits.micron;
+                    units = SensorUnits.MV_PER_MBAR;
                 }
                 // The sensor type and supply follow the coarse range and the supply type. A
                 // combination not listed leaves Type unchanged and the supply at zero, while min
@@ -329,61 +327,61 @@ namespace JalteRo.Profile
                     var ranges = comp.CoarseVoltageRange;
                     switch (ranges)
                     {
-                        case CoarseVoltageRangeEnum.Voltage_0_10:
+                        case CoarseVoltageRangeEnum._0To30Volt:
                             switch (comp.SupplyType)
                             {
-                                case SupplyType.Sel0V:
-                                    sensor.Type = SensorType.PiezoOutput2Wire;
-                                    supSel = SensorSupplySelect.Sel0V;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                    supSel = SensorSupplySelect.DISABLED;
                                     supVal = 0;
                                     break;
-                                case SupplyType.Sel24V:
-                                    sensor.Type = SensorType.Inductive;
-                                    supSel = SensorSupplySelect.Sel24V;
+                                case SupplyType.Positve_Supply_Voltage:
+                                    sensor.Type = SensorType.HALL;
+                                    supSel = SensorSupplySelect.VOLTAGE;
                                     supVal = 24;
                                     break;
-                                case SupplyType.DeviceCurrent:
-                                    sensor.Type = SensorType.PiezoOutput2Wire;
-                                    supSel = SensorSupplySelect.Sel_0_20mA;
+                                case SupplyType.Supply_Current:
+                                    sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                    supSel = SensorSupplySelect.CURRENT;
                                     supVal = comp.SupplyCurrent;
                                     break;
                                 default:
                                     break;
                             }
                             break;
-                        case CoarseVoltageRangeEnum.Voltage_minus5_5:
+                        case CoarseVoltageRangeEnum._minus15To15Volt:
                             switch ((SupplyType)comp.SupplyType)
                             {
-                                case SupplyType.Sel0V:
-                                    sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                                    supSel = SensorSupplySelect.Sel0V;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                                    supSel = SensorSupplySelect.DISABLED;
                                     supVal = 0;
                                     break;
-                                case SupplyType.Sel15V:
-                                    sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                                    supSel = SensorSupplySelect.Sel24V;
+                                case SupplyType.PlusMinus15_Supply_Voltage:
+                                    sensor.Type = SensorType.PLUS_MINUS_15V;
+                                    supSel = SensorSupplySelect.VOLTAGE;
                                     supVal = 15;
                                     break;
-                                case SupplyType.DeviceCurrent:
-                                    sensor.Type = SensorType.AdditionalSensorInput10V;
-                                    supSel = SensorSupplySelect.Sel_0_20mA;
+                                case SupplyType.Supply_Current:
+                                    sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
+                                    supSel = SensorSupplySelect.CURRENT;
                                     supVal = comp.SupplyCurrent;
                                     break;
                                 default:
                                     break;
                             }
                             break;
-                        case CoarseVoltageRangeEnum.Voltage_minus5_5_10_10:
+                        case CoarseVoltageRangeEnum._minus30To0Volt:
                             switch ((SupplyType)comp.SupplyType)
                             {
-                                case SupplyType.Sel0V:
-                                    sensor.Type = SensorType.VoltageInput;
-                                    supSel = SensorSupplySelect.Sel0V;
+                                case SupplyType.Disabled_Supply:
+                                    sensor.Type = SensorType.EDDYCURRENT;
+                                    supSel = SensorSupplySelect.DISABLED;
                                     supVal = 0;
                                     break;
-                                case SupplyType.Bipolar:
-                                    sensor.Type = SensorType.VoltageInput;
-                                    supSel = SensorSupplySelect.Sel24V;
+                                case SupplyType.Negativ_Supply_Voltage:
+                                    sensor.Type = SensorType.EDDYCURRENT;
+                                    supSel = SensorSupplySelect.VOLTAGE;
                                     supVal = comp.SupplyVoltage;
                                     break;
                                 default:
@@ -396,18 +394,18 @@ namespace JalteRo.Profile
                     min = comp.MinVoltage;
                     max = comp.MaxVoltage;
                     hys = 0.5f;
-                    units = SensorUnits.Mils;
+                    units = SensorUnits.NO_UNIT;
                 }
                 if (SelectedSensor is StaticPressureSensor)
                 {
                     var comp = (SelectedSensor as StaticPressureSensor);
-                    sensor.Type = SensorType.Inductive;
-                    supSel = SensorSupplySelect.Sel24V;
+                    sensor.Type = SensorType.HALL;
+                    supSel = SensorSupplySelect.VOLTAGE;
                     supVal = comp.VoltageSupply;
                     min = comp.MinVoltage;
                     max = comp.MaxVoltage;
                     hys = 0.1f;
-                    units = SensorUnits.bar;
+                    units = SensorUnits.MV_PER_KPA;
                 }
                 // GetMPUValuesSensorACFilter also sets the block type to MPUInput, on read as well
                 // as on write.
@@ -450,12 +448,12 @@ namespace JalteRo.Profile
                 SensorFilterMode filterMode;
                 if (GlitchSuppressionEnabled)
                 {
-                    filterMode = SensorFilterMode.XAvarageFilter;
+                    filterMode = SensorFilterMode.EXTRA_FILTER_MODE;
                     extraSensorDcFilterParameter = EXTRA_SENSOR_DC_FILTER_COEFFICIENT;
                 }
                 else
                 {
-                    filterMode = SensorFilterMode.ShortFFT;
+                    filterMode = SensorFilterMode.DEFAULT_MODE;
                 }
 
                 SetSensor(sensor, supSel, supVal, min, max, hys, units, chkMode, filterMode, extraSensorDcFilterParameter);
@@ -505,7 +503,7 @@ namespace JalteRo.Profile
             float max = 0;
             float hys = 0;
             SensorUnits units = 0;
-            CheckMethod chkMode = CheckMethod.Blockaussteuerung;
+            CheckMethod chkMode = CheckMethod.WINDOW_INSIDE;
 
             if (SelectedSensor is EddyCurrentSensor || (SelectedSensor as IEZEddyCurrentSensor) !=null)
             {
@@ -515,12 +513,12 @@ namespace JalteRo.Profile
                 SensorSupplyBoost = bi.GetValueOrFallback<bool>(@"SensorSupplyBoost" + ChannelNumber.ToString(), false);
                 SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, convUid);
 
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = SensorSupplyBoost ? -26 : SelectedConverter.SupplyVoltage;
                 min = SelectedConverter.LowerVoltageLimit - 0.5f;
                 max = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hys = 0.5f;
-                units = SensorUnits.mm_s2;
+                units = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensorIsCE134)
             {
@@ -529,12 +527,12 @@ namespace JalteRo.Profile
 
                 SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, convUid);
 
-                supSel = SensorSupplySelect.Sel0V;
+                supSel = SensorSupplySelect.DISABLED;
                 supVal = SensorSupplyBoost ? -26 : SelectedConverter.SupplyVoltage;
                 min = SelectedConverter.LowerVoltageLimit - 0.5f;
                 max = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hys = 0.5f;
-                units = SensorUnits.ms2;
+                units = SensorUnits.MV_PER_M_PER_S2;
             }
             if (SelectedSensor is InductiveSensor)
             {
@@ -546,12 +544,12 @@ namespace JalteRo.Profile
                 // together with the stored name.
                 SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(convUid, convName);
 
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = SelectedConverter.SupplyVoltage;
                 min = SelectedConverter.LowerVoltageLimit - 0.5f;
                 max = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hys = 0.5f;
-                units = SensorUnits.mm_s2;
+                units = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is LVDTSensor)
             {
@@ -560,12 +558,12 @@ namespace JalteRo.Profile
 
                 SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(convUid, convName);
 
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = SelectedConverter.SupplyVoltage;
                 min = SelectedConverter.LowerVoltageLimit - 0.5f;
                 max = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hys = 0.5f;
-                units = SensorUnits.mm_s2;
+                units = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is PiezoElectricSensor && !SelectedSensorIsCE134)
             {
@@ -575,11 +573,11 @@ namespace JalteRo.Profile
                 // mapping in WriteToContainer. Any other stored type throws.
                 switch (sensor.Type)
                 {
-                    case SensorType.PiezoOutput3Wire:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
-                    case SensorType.PiezoOutput2Wire:
-                        ConnectionType = ConnectionTypeEnum.ThreeWire;
+                    case SensorType.ICP_INT_SUPPLY:
+                        ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
                     default:
                         {
@@ -587,22 +585,22 @@ namespace JalteRo.Profile
                         }
                 }
 
-                supSel = SensorSupplySelect.Sel_0_20mA;
+                supSel = SensorSupplySelect.CURRENT;
                 supVal = comp.CurrentSupply;
                 min = 1;
                 max = 21; 
                 hys = 0.5f;
-                units = SensorUnits.ms2;
+                units = SensorUnits.MV_PER_M_PER_S2;
             }
             if (SelectedSensor is VoltageDrivenPiezoElectricSensor )
             {
                 var comp = ((VoltageDrivenPiezoElectricSensor)SelectedSensor);
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = -24;
                 min = -18.5f;
                 max = -1.5f; 
                 hys = 0.5f;
-                units = SensorUnits.ms2;
+                units = SensorUnits.MV_PER_M_PER_S2;
             }
 
             if (SelectedSensor is HallSensor)
@@ -620,13 +618,13 @@ namespace JalteRo.Profile
                     isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
                 }
 
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = comp.VoltageSupply;
                 min = isLoadResistorOn ? comp.DCEuMin : -25;
                 max = isLoadResistorOn ? comp.DCEuMax : 25;
                 hys = 0.5f;
-                units = SensorUnits.Mils;
-                chkMode = isLoadResistorOn ? CheckMethod.BlocktoPanel : CheckMethod.None;
+                units = SensorUnits.NO_UNIT;
+                chkMode = isLoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
 
             }
             if (SelectedSensor is MagneticPickupSensor)
@@ -656,39 +654,39 @@ namespace JalteRo.Profile
                 {
                     supVal = 0.1f;
                 }
-                supSel = SensorSupplySelect.Sel_0_20mA;
+                supSel = SensorSupplySelect.CURRENT;
                 min = -5.5f;
                 max = 10.5f;
                 hys = 0.5f;
-                units = SensorUnits.mm_s;
+                units = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is LowFreqSeismicSensor)
             {
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = 15;
                 min = -11;
                 max = 11;
                 hys = 0.5f;
-                units = SensorUnits.mm_s;
+                units = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is IvpSensor)
             {
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = 15;
                 min = -11;
                 max = 11;
                 hys = 0.5f;
-                units = SensorUnits.mm_s2;
+                units = SensorUnits.MV_PER_UM;
             }
             if (SelectedSensor is LowFreqElectrodynamicSensor)
             {
                 var comp = ((LowFreqElectrodynamicSensor)SelectedSensor);
-                supSel = SensorSupplySelect.Sel24V;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = -24;
                 min = -11.1f;
                 max = -0.9f;
                 hys = 0.1f;
-                units = SensorUnits.mm_s;
+                units = SensorUnits.MV_PER_MM_PER_S;
             }
             if (SelectedSensor is PiezoElectricICPSensor)
             {
@@ -696,11 +694,11 @@ namespace JalteRo.Profile
 
                 switch (sensor.Type)
                 {
-                    case SensorType.PiezoOutput3Wire:
+                    case SensorType.ICP:
                         ConnectionType = ConnectionTypeEnum.TwoWire;
                         break;
-                    case SensorType.PiezoOutput2Wire:
-                        ConnectionType = ConnectionTypeEnum.ThreeWire;
+                    case SensorType.ICP_INT_SUPPLY:
+                        ConnectionType = ConnectionTypeEnum.FourWire;
                         break;
                     default:
                         {
@@ -708,12 +706,12 @@ namespace JalteRo.Profile
                         }
                 }
 
-                supSel = SensorSupplySelect.Sel_0_20mA;
+                supSel = SensorSupplySelect.CURRENT;
                 supVal = comp.CurrentSupply;
                 min = 1;
                 max = 21;
                 hys = 0.5f;
-                units = SensorUnits.micron;
+                units = SensorUnits.MV_PER_MBAR;
             }
             // This assigns sensor.Type on the loaded block, as WriteToContainer does; CheckSensor
             // does not compare Type.
@@ -723,61 +721,61 @@ namespace JalteRo.Profile
                 var ranges = comp.CoarseVoltageRange;
                 switch (ranges)
                 {
-                    case CoarseVoltageRangeEnum.Voltage_0_10:
+                    case CoarseVoltageRangeEnum._0To30Volt:
                         switch (comp.SupplyType)
                         {
-                            case SupplyType.Sel0V:
-                                sensor.Type = SensorType.PiezoOutput2Wire;
-                                supSel = SensorSupplySelect.Sel0V;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                supSel = SensorSupplySelect.DISABLED;
                                 supVal = 0;
                                 break;
-                            case SupplyType.Sel24V:
-                                sensor.Type = SensorType.Inductive;
-                                supSel = SensorSupplySelect.Sel24V;
+                            case SupplyType.Positve_Supply_Voltage:
+                                sensor.Type = SensorType.HALL;
+                                supSel = SensorSupplySelect.VOLTAGE;
                                 supVal = 24;
                                 break;
-                            case SupplyType.DeviceCurrent:
-                                sensor.Type = SensorType.PiezoOutput2Wire;
-                                supSel = SensorSupplySelect.Sel_0_20mA;
+                            case SupplyType.Supply_Current:
+                                sensor.Type = SensorType.ICP_INT_SUPPLY;
+                                supSel = SensorSupplySelect.CURRENT;
                                 supVal = comp.SupplyCurrent;
                                 break;
                             default:
                                 break;
                         }
                         break;
-                    case CoarseVoltageRangeEnum.Voltage_minus5_5:
+                    case CoarseVoltageRangeEnum._minus15To15Volt:
                         switch ((SupplyType)comp.SupplyType)
                         {
-                            case SupplyType.Sel0V:
-                                sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                                supSel = SensorSupplySelect.Sel0V;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.PLUS_MINUS_15V;
+                                supSel = SensorSupplySelect.DISABLED;
                                 supVal = 0;
                                 break;
-                            case SupplyType.Sel15V:
-                                sensor.Type = SensorType.AdditionalSensorInput1020mA;
-                                supSel = SensorSupplySelect.Sel24V;
+                            case SupplyType.PlusMinus15_Supply_Voltage:
+                                sensor.Type = SensorType.PLUS_MINUS_15V;
+                                supSel = SensorSupplySelect.VOLTAGE;
                                 supVal = 15;
                                 break;
-                            case SupplyType.DeviceCurrent:
-                                sensor.Type = SensorType.AdditionalSensorInput10V;
-                                supSel = SensorSupplySelect.Sel_0_20mA;
+                            case SupplyType.Supply_Current:
+                                sensor.Type = SensorType.SEISMIC_INT_SUPPLY;
+                                supSel = SensorSupplySelect.CURRENT;
                                 supVal = comp.SupplyCurrent;
                                 break;
                             default:
                                 break;
                         }
                         break;
-                    case CoarseVoltageRangeEnum.Voltage_minus5_5_10_10:
+                    case CoarseVoltageRangeEnum._minus30To0Volt:
                         switch ((SupplyType)comp.SupplyType)
                         {
-                            case SupplyType.Sel0V:
-                                sensor.Type = SensorType.VoltageInput;
-                                supSel = SensorSupplySelect.Sel0V;
+                            case SupplyType.Disabled_Supply:
+                                sensor.Type = SensorType.EDDYCURRENT;
+                                supSel = SensorSupplySelect.DISABLED;
                                 supVal = 0;
                                 break;
-                            case SupplyType.Bipolar:
-                                sensor.Type = SensorType.VoltageInput;
-                                supSel = SensorSupplySelect.Sel24V;
+                            case SupplyType.Negativ_Supply_Voltage:
+                                sensor.Type = SensorType.EDDYCURRENT;
+                                supSel = SensorSupplySelect.VOLTAGE;
                                 supVal = comp.SupplyVoltage;
                                 break;
                             default:
@@ -790,19 +788,19 @@ namespace JalteRo.Profile
                 min = comp.MinVoltage;
                 max = comp.MaxVoltage;
                 hys = 0.5f;
-                units = SensorUnits.Mils;
+                units = SensorUnits.NO_UNIT;
             }
 
             if (SelectedSensor is StaticPressureSensor)
             {
                 var comp = (SelectedSensor as StaticPressureSensor);
-                sensor.Type = SensorType.Inductive;
-                supSel = SensorSupplySelect.Sel24V;
+                sensor.Type = SensorType.HALL;
+                supSel = SensorSupplySelect.VOLTAGE;
                 supVal = comp.VoltageSupply;
                 min = comp.MinVoltage;
                 max = comp.MaxVoltage;
                 hys = 0.1f;
-                units = SensorUnits.bar;
+                units = SensorUnits.MV_PER_KPA;
             }
 
             // These reads must stay before the custom-setting override and the filter selection
@@ -819,7 +817,7 @@ namespace JalteRo.Profile
             // Glitch suppression is not stored as its own key; it is inferred from the stored
             // filter mode. With any mode other than XAvarageFilter the expected mode becomes
             // ShortFFT, so a block holding a third mode fails the Filtermode check.
-            GlitchSuppressionEnabled = sensor.Filtermode == SensorFilterMode.XAvarageFilter;
+            GlitchSuppressionEnabled = sensor.Filtermode == SensorFilterMode.EXTRA_FILTER_MODE;
 
             if (EnableCustomSettings && acDcOptRangeEnable)
             {
@@ -842,12 +840,12 @@ namespace JalteRo.Profile
             SensorFilterMode filterMode;
             if (GlitchSuppressionEnabled)
             {
-                filterMode = SensorFilterMode.XAvarageFilter;
+                filterMode = SensorFilterMode.EXTRA_FILTER_MODE;
                 extraSensorDcFilterParameter = EXTRA_SENSOR_DC_FILTER_COEFFICIENT;
             }
             else
             {
-                filterMode = SensorFilterMode.ShortFFT;
+                filterMode = SensorFilterMode.DEFAULT_MODE;
             }
 
             // ReadFromContainer rebuilds the expected values the same way WriteToContainer does,
@@ -880,8 +878,8 @@ namespace JalteRo.Profile
         /// </summary>
         protected virtual Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod> GetMPUValuesSensorACFilter(SensorACFilter s)
         {
-            s.Type = SensorType.MPUInput;
-            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.Sel0V, 0, float.MinValue, float.MaxValue, 0, SensorUnits.Mils, CheckMethod.None);
+            s.Type = SensorType.MAGNETIC;
+            return new Tuple<SensorSupplySelect, float, float, float, float, SensorUnits, CheckMethod>(SensorSupplySelect.DISABLED, 0, float.MinValue, float.MaxValue, 0, SensorUnits.NO_UNIT, CheckMethod.OFF);
         }
 
         /// <summary>
@@ -906,7 +904,7 @@ namespace JalteRo.Profile
             sensor.Supply.Supplyvalue = supplyValue;
             VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
             // The second voltage range gets the same limits but never a check method.
-            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.None);
+            VoltageRangeHelper.SetVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             sensor.Sensorunitselect = sensorUnit;
             sensor.Filtermode = filterMode;
             sensor.Filterparameter = filterParameter;
@@ -958,7 +956,7 @@ namespace JalteRo.Profile
 
             
             VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange1, inputRangeMin, inputRangeMax, hysteresis, checkMethod);
-            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.None);
+            VoltageRangeHelper.CheckVoltageRange(sensor.Voltagerange2, inputRangeMin, inputRangeMax, hysteresis, CheckMethod.OFF);
             if (sensor.Sensorunitselect != sensorUnit)
             {
                 throw new ProfileConstandException("Sensor.Sensorunitselect");

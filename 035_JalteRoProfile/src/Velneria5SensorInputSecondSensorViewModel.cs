@@ -3,8 +3,8 @@ using System.ComponentModel;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
 
 namespace JalteRo.Profile
 {
@@ -13,15 +13,15 @@ namespace JalteRo.Profile
     /// setting over whenever channel 1 raises a change for it.
     /// </summary>
     [I18N(nameof(JalteRo))]
-    public class Velneria5SensorInputSecondSensorViewModel : Velneria5SensorInputViewModel
+    public class Dixon5SensorInputSecondSensorViewModel : Dixon5SensorInputViewModel
     {
         /// <summary>
         /// Held for the life of this object; the event subscription below ties this instance to the
         /// first channel.
         /// </summary>
-        private readonly Velneria5SensorInputViewModel _firstChannel;
+        private readonly Dixon5SensorInputViewModel _firstChannel;
 
-        public Velneria5SensorInputSecondSensorViewModel(int         channelNumber, ChannelEnum measureChannel,
+        public Dixon5SensorInputSecondSensorViewModel(int         channelNumber, ChannelEnum measureChannel,
                                                       IBypassAffectsCokViewModel bypassAffectsCokViewModel, Func<SensorComponent, bool> sensorFilter,
                                                       SensorInputViewModel firstChannel, Func<SensorComponent, bool> checkLowerSensorLimitEnabled = null,
                                                       Func<SensorComponent, bool> checkUpperSensorLimitEnabled = null) :
@@ -29,9 +29,9 @@ namespace JalteRo.Profile
         {
             IsEditable                     =  false;
             // The "as" cast yields null for any first channel that is not a
-            // Velneria5SensorInputViewModel, and the next line then throws, so callers must pass
+            // Dixon5SensorInputViewModel, and the next line then throws, so callers must pass
             // that type.
-            _firstChannel                  =  firstChannel as Velneria5SensorInputViewModel;
+            _firstChannel                  =  firstChannel as Dixon5SensorInputViewModel;
             _firstChannel.PropertyChanged += FirstChannel_PropertyChanged;
         }
 

@@ -117,7 +117,7 @@ namespace Dixon6MonitorModule
                 SlotNo = slot,
                 Key = key,
                 AtgSocket = bobSocket,
-                PositionQuality = PositionQualityEnum.Good
+                PositionQuality = PositionQualityEnum.AutoDetected
             };
         }
     }

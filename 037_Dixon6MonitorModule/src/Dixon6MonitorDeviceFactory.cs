@@ -115,7 +115,7 @@ namespace Dixon6MonitorModule
                 SlotNo = slot,
                 Key = key,
                 AtgSocket = bobSocket,
-                PositionQuality = PositionQualityEnum.Good
+                PositionQuality = PositionQualityEnum.AutoDetected
             };
         }
     }

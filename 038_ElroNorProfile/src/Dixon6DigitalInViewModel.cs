@@ -3,7 +3,6 @@ using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using DixonProfileModule;
-using DixonProfileModule.BobBlocksDixon;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using ElroNor.Common;
@@ -54,8 +53,8 @@ namespace ElroNor.Profile
             // The base list comes first and the two reset functions are appended at its end, so
             // base function order and positions stay unchanged.
             ObservableCollection<DixonMonitorFunctionProperty> col = base.CreateAllAvailableFunctions();
-            this._resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.PUResetOK1, _ba_ResetLatchChannelOk1Fct, "ElroNor", "lblResetLatchChannelOk1", 80u, true);
-            this._resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.PUResetOK2, _ba_ResetLatchChannelOk2Fct, "ElroNor", "lblResetLatchChannelOk2", 81u, true);
+            this._resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK1, _ba_ResetLatchChannelOk1Fct, "ElroNor", "lblResetLatchChannelOk1", 80u, true);
+            this._resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK2, _ba_ResetLatchChannelOk2Fct, "ElroNor", "lblResetLatchChannelOk2", 81u, true);
             col.Add(this._resetLatchChannelOk1Fct);
             col.Add(this._resetLatchChannelOk2Fct);
             // Both reset functions are set not to be assignable to the first digital input; this

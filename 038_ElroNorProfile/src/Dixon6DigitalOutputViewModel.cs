@@ -17,15 +17,15 @@ namespace ElroNor.Profile
         }
 
         /// <summary>
-        /// Builds the threshold subpart for one feeder measurement. A CokBound feeder is enabled
-        /// only on digital output 1; feeders on every other channel are enabled on any output. For
-        /// example, output 2 with a CokBound feeder gets FunctionEnabled set to false.
+        /// Builds the threshold subpart for one feeder measurement. A combined-channel feeder is
+        /// enabled only on digital output 1; feeders on every other channel are enabled on any output.
+        /// For example, output 2 with a combined-channel feeder gets FunctionEnabled set to false.
         /// </summary>
         protected override MultiThresholdDigitalOutputSubpartViewModel CreateMultiThresholdDigitalOutputSubpartViewModel(IMeasurement feeder)
         {
             var subpart = new Dixon6MultiThresholdDigitalOutputSubpartViewModel(feeder, configs, _digitalOutNumber, feederDI, _basicFeeder)
             {
-                FunctionEnabled = (_digitalOutNumber == 1) || feeder.MeasureChannel != CommonDeviceInterface.Profile.ChannelEnum.CokBound
+                FunctionEnabled = (_digitalOutNumber == 1) || feeder.MeasureChannel != CommonDeviceInterface.Profile.ChannelEnum.ChannelComb
             };
             return subpart;
         }

@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DixonBaseInterface.Interfaces;
-using DixonBaseInterface.Profile;
 using DixonProfileModule.Common;
 using DixonProfileModule.ProfileDixon;
 using WendyBaseInterface.Config;

@@ -2,9 +2,6 @@ using System;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using DixonBaseInterface.Interfaces;
-using DixonBaseInterface.Profile;
-using DixonProfileModule.EvaluationFW.Factories;
-using DixonProfileModule.Profile.Custom;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
 using log4net;
@@ -29,38 +26,37 @@ namespace ElroNor.Profile
 			SimChannelType schan;
 			switch (FunctionId)
 			{
-				case FunctionId.MaxMin1NoFilter:
-					schan = SimChannelType.MaxMinhwf;
+				case FunctionId.RESET_LATCH_OUT1:
+					schan = SimChannelType.Di_Fct_ResetLatch_1;
 					break;
-				case FunctionId.MaxMin2NoFilter:
-					schan = SimChannelType.MaxMin1swf;
+				case FunctionId.RESET_LATCH_OUT2:
+					schan = SimChannelType.Di_Fct_ResetLatch_2;
 					break;
-				case FunctionId.MaxMinHwfLight:
-					schan = SimChannelType.MaxMin2swf;
+				case FunctionId.AUTHEND:
+					schan = SimChannelType.Di_Fct_Authend;
 					break;
-				// Both deceleration variants, with and without quality, share one simulation
-				// channel.
-				case FunctionId.DecelerationMinMax5:
-				case FunctionId.DecelerationMinMax5_Qual:
-					schan = SimChannelType.Decelhwf;
+				// The card-wide bypass and the channel 1 bypass share one simulation channel.
+				case FunctionId.BYPASS:
+				case FunctionId.BYPASS_CH1:
+					schan = SimChannelType.Di_Fct_Bypass_1;
 					break;
-				case FunctionId.DecelMax5:
-					schan = SimChannelType.DecelMax;
+				case FunctionId.BYPASS_CH2:
+					schan = SimChannelType.Di_Fct_Bypass_2;
 					break;
-				case FunctionId.DecelMin5:
-					schan = SimChannelType.DecelMin;
+				case FunctionId.OPERATING_MODE:
+					schan = SimChannelType.Di_Fct_Operation_Mode;
 					break;
-				case FunctionId.MinMax:
-					schan = SimChannelType.NoTrend;
+				case FunctionId.GWM:
+					schan = SimChannelType.Di_Fct_GWM;
 					break;
-				case FunctionId.KTypeMeasure:
-					schan = SimChannelType.Ktype;
+				case FunctionId.DI_AS_TRIGGER:
+					schan = SimChannelType.Di_Fct_EventTrigger;
 					break;
-				case FunctionId.A33_CalculationTime:
-					schan = SimChannelType.CalculationTime;
+				case FunctionId.RESET_LATCH_COK1:
+					schan = SimChannelType.Di_Fct_ResetLatchChannelOk_1;
 					break;
-				case FunctionId.A32_Integration2DigitHighSpeed:
-					schan = SimChannelType.IntegrationCount;
+				case FunctionId.RESET_LATCH_COK2:
+					schan = SimChannelType.Di_Fct_ResetLatchChannelOk_2;
 					break;
 				default:
 					Log.Error(String.Format("No SimChannel defined for passed FunctionId {0}!", FunctionId));

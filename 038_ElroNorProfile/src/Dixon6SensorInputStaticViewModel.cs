@@ -107,7 +107,7 @@ namespace ElroNor.Profile
 					VoltageRangeMin = -0.5f; // enough to show MSI min
 					VoltageRangeMax = 30.5f; // enough to show MSI max
 
-					if (i2Converter.WorkMode == IconConverterMode.mode20mA)
+					if (i2Converter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE)
 					{
 
 						// Sensitivity in mA/mm. E.g. Sensitivity 2, TransmissionRatio 1000,
@@ -150,7 +150,7 @@ namespace ElroNor.Profile
 
 					// The 4-20 mA mode uses the fixed 16 mA span; a range of 0..16 mm gives -16/16
 					// = -1 mm/mA.
-					if (i2Converter.WorkMode == IconConverterMode.mode4_20mA)
+					if (i2Converter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18)
 					{
 						//according to VRIconAnalog1335.jar:
 						var fiducialMeasurementRange = 20.0f - 4.0f; //[mA]
@@ -201,7 +201,7 @@ namespace ElroNor.Profile
 						
 						// Other work modes match neither branch and end in false with the ranges
 						// already partly set.
-						if (i2Converter.WorkMode == IconConverterMode.mode20mA)
+						if (i2Converter.WorkMode == IconConverterMode.DYNAMIC_VOLTAGE)
 						{
 							var iconSensitivityCal =
 								SelectedSensor.Sensitivity * i2Converter.TransmissionRatio /
@@ -235,7 +235,7 @@ namespace ElroNor.Profile
 							return true;
 						}
 
-						if (i2Converter.WorkMode == IconConverterMode.mode4_20mA)
+						if (i2Converter.WorkMode == IconConverterMode.FIX_VOLTAGE_2_18)
 						{
 							float fiducialMeasurementRange = 16.0f;//according to VRIconAnalog1335.jar
 							var iconRange = (lvdtSensor.MRangeMax - lvdtSensor.MRangeMin) * -1; //[mm]

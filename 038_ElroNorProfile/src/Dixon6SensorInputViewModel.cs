@@ -3,10 +3,8 @@ using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDeviceInterface.ComponentsDatabase;
-using CommonDeviceInterface.Interfaces;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using Dixon6MonitorModule.Monitor;
 using DixonBaseInterface.Interfaces;
 using DixonProfileModule.Interfaces;
 using System;
@@ -121,7 +119,7 @@ namespace ElroNor.Profile
         // Piezo sensors show the sensitivity in the sensor's own unit. The Kistler chain shows it
         // in the converter's unit.
         if (SelectedSensor is PiezoElectricSensor || SelectedSensor is PiezoElectricICPSensor || SelectedSensor is VoltageDrivenPiezoElectricSensor)
-          return SelectedSensor.SensitivityUnitId;
+          return SelectedSensor.UnitId;
         if (SelectedSensor is KistlerVoltageInputComponent && SelectedConverter is KistlerConverter selectedConverter)
           return selectedConverter.UnitId;
         return "unit_none";
@@ -246,13 +244,13 @@ namespace ElroNor.Profile
       {
         // These defaults are what SetSensor receives for a sensor type that none of the branches
         // below matches.
-        SensorSupplySelect sensorSupplySelect = SensorSupplySelect.None;
+        SensorSupplySelect sensorSupplySelect = SensorSupplySelect.DISABLED;
         float supplyVoltage = 0.0f;
         float limitLower = 0.0f;
         float limitUpper = 0.0f;
         float hysteresis = 0.0f;
-        SensorUnits unitSelected = SensorUnits.NoUnit;
-        CheckMethod checkReactionType = CheckMethod.Both;
+        SensorUnits unitSelected = SensorUnits.NO_UNIT;
+        CheckMethod checkReactionType = CheckMethod.WINDOW_INSIDE;
         // All custom values are stored on every write, even when custom settings are off. This
         // lets them come back when the option is re-enabled.
         basisInfo.SetValue("SensorInput" + ChannelNumber.ToString() + ".CustSetting", EnableCustomSettings);
@@ -280,8 +278,8 @@ namespace ElroNor.Profile
             basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
             AddUsedComponent(container, (BaseComponent) SelectedConverter);
             basisInfo.SetValue("SensorSupplyBoost" + ChannelNumber.ToString(), SensorSupplyBoost);
-            sensorBlock.Type = SensorType.ElectrodynamicSensor;
-            sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+            sensorBlock.Type = SensorType.EDDYCURRENT;
+            sensorSupplySelect = SensorSupplySelect.VOLTAGE;
             // When the boost is on, the supply is a fixed -26 instead of the converter's own
             // supply voltage.
             supplyVoltage = SensorSupplyBoost ? -26f : SelectedConverter.SupplyVoltage;
@@ -290,7 +288,7 @@ namespace ElroNor.Profile
             limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
             limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
             hysteresis = 0.5f;
-            unitSelected = SensorUnits.Micrometer;
+            unitSelected = SensorUnits.MV_PER_UM;
           }
         }
         // This runs after the eddy-current branch. For a CE134 sensor it sets the ICP type, no
@@ -300,37 +298,37 @@ namespace ElroNor.Profile
           basisInfo.SetValue("Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
           basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
           AddUsedComponent(container, (BaseComponent) SelectedConverter);
-          sensorBlock.Type = SensorType.ICPSensor;
-          sensorSupplySelect = SensorSupplySelect.None;
+          sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+          sensorSupplySelect = SensorSupplySelect.DISABLED;
           supplyVoltage = SelectedConverter.SupplyVoltage;
           limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
           limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Volt;
+          unitSelected = SensorUnits.MV_PER_M_PER_S2;
         }
         if (SelectedSensor is InductiveSensor && SelectedConverter != null)
         {
           // Only the converter name is stored here, not its ID. ReadFromContainer looks this
           // converter up in the component database by ID and name.
           basisInfo.SetValue("Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
-          sensorBlock.Type = SensorType.SeismicDirectCoupled;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.HALL;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = SelectedConverter.SupplyVoltage;
           limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
           limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Micrometer;
+          unitSelected = SensorUnits.MV_PER_UM;
         }
         if (SelectedSensor is LVDTSensor && SelectedConverter != null)
         {
           basisInfo.SetValue("Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
-          sensorBlock.Type = SensorType.SeismicDirectCoupled;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.HALL;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = SelectedConverter.SupplyVoltage;
           limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
           limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Micrometer;
+          unitSelected = SensorUnits.MV_PER_UM;
         }
         // The CE134 case is excluded because it is handled above through its converter. Here the
         // connection type picks between ICP (current) and charge (voltage).
@@ -338,36 +336,36 @@ namespace ElroNor.Profile
         {
           switch (ConnectionType)
           {
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Current:
-              sensorBlock.Type = SensorType.ICPSensor;
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire:
+              sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
               break;
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Voltage:
-              sensorBlock.Type = SensorType.Charge;
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.TwoWire:
+              sensorBlock.Type = SensorType.ICP;
               break;
           }
           // The negative supply uses the sensor's constant current, with a fixed 1..21 V bias
           // window.
           PiezoElectricSensor selectedSensor = (PiezoElectricSensor) SelectedSensor;
-          sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+          sensorSupplySelect = SensorSupplySelect.CURRENT;
           supplyVoltage = selectedSensor.CurrentSupply;
           limitLower = 1f;
           limitUpper = 21f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Volt;
+          unitSelected = SensorUnits.MV_PER_M_PER_S2;
         }
         if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
         {
-          sensorBlock.Type = SensorType.ElectrodynamicSensor;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.EDDYCURRENT;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = -24f;
           limitLower = -18.5f;
           limitUpper = -1.5f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Volt;
+          unitSelected = SensorUnits.MV_PER_M_PER_S2;
         }
         if (SelectedSensor is HallSensor)
         {
-          sensorBlock.Type = SensorType.SeismicDirectCoupled;
+          sensorBlock.Type = SensorType.HALL;
           HallSensor selectedSensor = (HallSensor) SelectedSensor;
           // Without a switched-on load resistor, the limits open to ±25 and no check reaction is
           // configured.
@@ -379,14 +377,14 @@ namespace ElroNor.Profile
             AddUsedComponent(container, (BaseComponent) SelectedLoadResistor);
             flag = SelectedLoadResistor.IsLoadResistorOn;
           }
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = selectedSensor.VoltageSupply;
           limitLower = flag ? selectedSensor.DCEuMin : -25f;
           limitUpper = flag ? selectedSensor.DCEuMax : 25f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.NoUnit;
+          unitSelected = SensorUnits.NO_UNIT;
           // With the load resistor on, only the DC output is checked.
-          checkReactionType = flag ? CheckMethod.DCOut : CheckMethod.None;
+          checkReactionType = flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
         }
         if (SelectedSensor is SeismicSensor)
         {
@@ -402,88 +400,88 @@ namespace ElroNor.Profile
           basisInfo.SetValue("SensorConnectionType" + ChannelNumber.ToString(), (int) ConnectionType);
           switch (ConnectionType)
           {
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Voltage:
-              sensorBlock.Type = SensorType.Seismic;
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.TwoWire:
+              sensorBlock.Type = SensorType.SEISMIC;
               break;
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Current:
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire:
               // When the current was clamped, a current-connected sensor is still written as a
               // plain seismic type.
               if (flag)
               {
-                sensorBlock.Type = SensorType.Seismic;
+                sensorBlock.Type = SensorType.SEISMIC;
                 break;
               }
-              sensorBlock.Type = SensorType.CurrentSensor;
+              sensorBlock.Type = SensorType.SEISMIC_INT_SUPPLY;
               break;
           }
-          sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+          sensorSupplySelect = SensorSupplySelect.CURRENT;
           // The mounting angle and connection type are persisted so that the lifting current can
           // be recalculated on load.
           basisInfo.SetValue("SensorMountingAngle" + ChannelNumber.ToString(), MountingAngle);
           limitLower = -5.5f;
           limitUpper = 10.5f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Millimeter;
+          unitSelected = SensorUnits.MV_PER_MM_PER_S;
         }
         if (SelectedSensor is LowFreqSeismicSensor)
         {
-          sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = 15f;
           limitLower = -11f;
           limitUpper = 11f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Millimeter;
+          unitSelected = SensorUnits.MV_PER_MM_PER_S;
         }
         if (SelectedSensor is IvpSensor)
         {
-          sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = 15f;
           limitLower = -11f;
           limitUpper = 11f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Micrometer;
+          unitSelected = SensorUnits.MV_PER_UM;
         }
         if (SelectedSensor is LowFreqElectrodynamicSensor)
         {
-          sensorBlock.Type = SensorType.ElectrodynamicSensor;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.EDDYCURRENT;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = -24f;
           limitLower = -11.1f;
           limitUpper = -0.9f;
           hysteresis = 0.1f;
-          unitSelected = SensorUnits.Millimeter;
+          unitSelected = SensorUnits.MV_PER_MM_PER_S;
         }
         if (SelectedSensor is PiezoElectricICPSensor)
         {
           PiezoElectricICPSensor selectedSensor = (PiezoElectricICPSensor) SelectedSensor;
           switch (ConnectionType)
           {
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Current:
-              sensorBlock.Type = SensorType.ICPSensor;
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire:
+              sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
               break;
-            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Voltage:
-              sensorBlock.Type = SensorType.Charge;
+            case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.TwoWire:
+              sensorBlock.Type = SensorType.ICP;
               break;
           }
-          sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+          sensorSupplySelect = SensorSupplySelect.CURRENT;
           supplyVoltage = selectedSensor.CurrentSupply;
           limitLower = 1f;
           limitUpper = 21f;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.Acceleration;
+          unitSelected = SensorUnits.MV_PER_MBAR;
         }
         if (SelectedSensor is KistlerVoltageInputComponent)
         {
           basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
-          sensorBlock.Type = SensorType.ICPSensor;
-          sensorSupplySelect = SensorSupplySelect.None;
+          sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+          sensorSupplySelect = SensorSupplySelect.DISABLED;
           supplyVoltage = 0.0f;
           limitLower = SelectedConverter.LowerVoltageLimit;
           limitUpper = SelectedConverter.UpperVoltageLimit;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.NoUnit;
+          unitSelected = SensorUnits.NO_UNIT;
         }
         // The coarse range and the supply type choose the block type and the supply together. A
         // combination not listed here keeps the block's current Type.
@@ -493,57 +491,57 @@ namespace ElroNor.Profile
           CoarseVoltageRangeEnum coarseVoltageRange = selectedSensor.CoarseVoltageRange;
           switch (coarseVoltageRange)
           {
-            case CoarseVoltageRangeEnum.Coarse_30V:
+            case CoarseVoltageRangeEnum._0To30Volt:
               switch (selectedSensor.SupplyType)
               {
-                case SupplyType.None:
-                  sensorBlock.Type = SensorType.ICPSensor;
-                  sensorSupplySelect = SensorSupplySelect.None;
+                case SupplyType.Disabled_Supply:
+                  sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+                  sensorSupplySelect = SensorSupplySelect.DISABLED;
                   supplyVoltage = 0.0f;
                   break;
-                case SupplyType.Supply24V:
-                  sensorBlock.Type = SensorType.SeismicDirectCoupled;
-                  sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+                case SupplyType.Positve_Supply_Voltage:
+                  sensorBlock.Type = SensorType.HALL;
+                  sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                   supplyVoltage = 24f;
                   break;
-                case SupplyType.AdjustableSupply:
-                  sensorBlock.Type = SensorType.ICPSensor;
-                  sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+                case SupplyType.Supply_Current:
+                  sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+                  sensorSupplySelect = SensorSupplySelect.CURRENT;
                   supplyVoltage = selectedSensor.SupplyCurrent;
                   break;
               }
               break;
-            case CoarseVoltageRangeEnum.Coarse_18V:
+            case CoarseVoltageRangeEnum._minus15To15Volt:
               switch (selectedSensor.SupplyType)
               {
-                case SupplyType.None:
-                  sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-                  sensorSupplySelect = SensorSupplySelect.None;
+                case SupplyType.Disabled_Supply:
+                  sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+                  sensorSupplySelect = SensorSupplySelect.DISABLED;
                   supplyVoltage = 0.0f;
                   break;
-                case SupplyType.Supply15V:
-                  sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-                  sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+                case SupplyType.PlusMinus15_Supply_Voltage:
+                  sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+                  sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                   supplyVoltage = 15f;
                   break;
-                case SupplyType.AdjustableSupply:
-                  sensorBlock.Type = SensorType.CurrentSensor;
-                  sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+                case SupplyType.Supply_Current:
+                  sensorBlock.Type = SensorType.SEISMIC_INT_SUPPLY;
+                  sensorSupplySelect = SensorSupplySelect.CURRENT;
                   supplyVoltage = selectedSensor.SupplyCurrent;
                   break;
               }
               break;
-            case CoarseVoltageRangeEnum.Coarse_10V:
+            case CoarseVoltageRangeEnum._minus30To0Volt:
               switch (selectedSensor.SupplyType)
               {
-                case SupplyType.None:
-                  sensorBlock.Type = SensorType.ElectrodynamicSensor;
-                  sensorSupplySelect = SensorSupplySelect.None;
+                case SupplyType.Disabled_Supply:
+                  sensorBlock.Type = SensorType.EDDYCURRENT;
+                  sensorSupplySelect = SensorSupplySelect.DISABLED;
                   supplyVoltage = 0.0f;
                   break;
-                case SupplyType.SupplyN5V:
-                  sensorBlock.Type = SensorType.ElectrodynamicSensor;
-                  sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+                case SupplyType.Negativ_Supply_Voltage:
+                  sensorBlock.Type = SensorType.EDDYCURRENT;
+                  sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                   supplyVoltage = selectedSensor.SupplyVoltage;
                   break;
               }
@@ -553,18 +551,18 @@ namespace ElroNor.Profile
           limitLower = selectedSensor.MinVoltage;
           limitUpper = selectedSensor.MaxVoltage;
           hysteresis = 0.5f;
-          unitSelected = SensorUnits.NoUnit;
+          unitSelected = SensorUnits.NO_UNIT;
         }
         if (SelectedSensor is StaticPressureSensor)
         {
           StaticPressureSensor selectedSensor = (StaticPressureSensor) SelectedSensor;
-          sensorBlock.Type = SensorType.SeismicDirectCoupled;
-          sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+          sensorBlock.Type = SensorType.HALL;
+          sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = selectedSensor.VoltageSupply;
           limitLower = selectedSensor.MinVoltage;
           limitUpper = selectedSensor.MaxVoltage;
           hysteresis = 0.1f;
-          unitSelected = SensorUnits.Pascal;
+          unitSelected = SensorUnits.MV_PER_KPA;
         }
         if (SelectedSensor is MagneticPickupSensor)
         {
@@ -594,11 +592,11 @@ namespace ElroNor.Profile
         // back from Filtermode.
         if (GlitchSuppressionEnabled)
         {
-          mode = SensorFilterMode.DCCheckCorrectLongTerm;
+          mode = SensorFilterMode.EXTRA_FILTER_MODE;
           filterCoefficient = Dixon6SensorInputViewModel.EXTRA_SENSOR_DC_FILTER_COEFFICIENT;
         }
         else
-          mode = SensorFilterMode.DCCheckCorrectShortTerm;
+          mode = SensorFilterMode.DEFAULT_MODE;
         SetSensor(sensorBlock, sensorSupplySelect, supplyVoltage, limitLower, limitUpper, hysteresis, unitSelected, checkReactionType, mode, filterCoefficient);
       }
       if (SelectedExProtection != null)
@@ -625,37 +623,37 @@ namespace ElroNor.Profile
       // of throwing on the parse.
       SelectedSensor = GetUsedComponent<SensorComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("SensorID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
       SelectedExProtection = GetUsedComponent<ExProtectionComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("ExProtectionID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
-      SensorSupplySelect sensorSupplySelect = SensorSupplySelect.None;
+      SensorSupplySelect sensorSupplySelect = SensorSupplySelect.DISABLED;
       float supplyVoltage = 0.0f;
       float limitLower = 0.0f;
       float limitUpper = 0.0f;
       float hysteresis = 0.0f;
-      SensorUnits sensorUnits = SensorUnits.NoUnit;
+      SensorUnits sensorUnits = SensorUnits.NO_UNIT;
       // These locals rebuild the expected block values. CheckSensor then compares them against the
       // stored block.
-      CheckMethod checkMethod = CheckMethod.Both;
+      CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
       if (SelectedSensor is EddyCurrentSensor || SelectedSensor is IEZEddyCurrentSensor)
       {
         SensorSupplyBoost = basisInfo.GetValueOrFallback<bool>("SensorSupplyBoost" + ChannelNumber.ToString(), false);
         SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = SensorSupplyBoost ? -26f : SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
         limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Micrometer;
+        sensorUnits = SensorUnits.MV_PER_UM;
       }
       if (SelectedSensorIsCE134)
       {
         SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
-        sensorSupplySelect = SensorSupplySelect.None;
+        sensorSupplySelect = SensorSupplySelect.DISABLED;
         // This reuses the SensorSupplyBoost value already on the view model; it is not read from
         // the container for this sensor.
         supplyVoltage = SensorSupplyBoost ? -26f : SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
         limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Volt;
+        sensorUnits = SensorUnits.MV_PER_M_PER_S2;
       }
       if (SelectedSensor is InductiveSensor)
       {
@@ -663,23 +661,23 @@ namespace ElroNor.Profile
         // The converter is resolved from the component database by ID and stored name, not from
         // the container's list of used components.
         SelectedConverter = (AbstractConverterComponent) _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
         limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Micrometer;
+        sensorUnits = SensorUnits.MV_PER_UM;
       }
       if (SelectedSensor is LVDTSensor)
       {
         string valueOrFallback = basisInfo.GetValueOrFallback<string>("Converter" + ChannelNumber.ToString(), (string) null);
         SelectedConverter = (AbstractConverterComponent) _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
         limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Micrometer;
+        sensorUnits = SensorUnits.MV_PER_UM;
       }
       if (SelectedSensor is PiezoElectricSensor && !SelectedSensorIsCE134)
       {
@@ -688,30 +686,30 @@ namespace ElroNor.Profile
         // charge is rejected with an exception.
         switch (sensorBlock.Type)
         {
-          case SensorType.ICPSensor:
-            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Current;
+          case SensorType.ICP_INT_SUPPLY:
+            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire;
             break;
-          case SensorType.Charge:
-            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Voltage;
+          case SensorType.ICP:
+            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.TwoWire;
             break;
           default:
             throw new ProfileConstandException("Sensor.Type");
         }
-        sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+        sensorSupplySelect = SensorSupplySelect.CURRENT;
         supplyVoltage = selectedSensor.CurrentSupply;
         limitLower = 1f;
         limitUpper = 21f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Volt;
+        sensorUnits = SensorUnits.MV_PER_M_PER_S2;
       }
       if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
       {
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = -24f;
         limitLower = -18.5f;
         limitUpper = -1.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Volt;
+        sensorUnits = SensorUnits.MV_PER_M_PER_S2;
       }
       if (SelectedSensor is HallSensor)
       {
@@ -725,13 +723,13 @@ namespace ElroNor.Profile
           SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, usedLoadResistorGuid);
           flag = SelectedLoadResistor.IsLoadResistorOn;
         }
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = selectedSensor.VoltageSupply;
         limitLower = flag ? selectedSensor.DCEuMin : -25f;
         limitUpper = flag ? selectedSensor.DCEuMax : 25f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.NoUnit;
-        checkMethod = flag ? CheckMethod.DCOut : CheckMethod.None;
+        sensorUnits = SensorUnits.NO_UNIT;
+        checkMethod = flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
       }
       if (SelectedSensor is SeismicSensor)
       {
@@ -744,70 +742,70 @@ namespace ElroNor.Profile
         // Same clamp as on write, so the values compared by CheckSensor match.
         if ((double) supplyVoltage <= 0.09999999403953552)
           supplyVoltage = 0.1f;
-        sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+        sensorSupplySelect = SensorSupplySelect.CURRENT;
         limitLower = -5.5f;
         limitUpper = 10.5f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Millimeter;
+        sensorUnits = SensorUnits.MV_PER_MM_PER_S;
       }
       if (SelectedSensor is LowFreqSeismicSensor)
       {
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = 15f;
         limitLower = -11f;
         limitUpper = 11f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Millimeter;
+        sensorUnits = SensorUnits.MV_PER_MM_PER_S;
       }
       if (SelectedSensor is IvpSensor)
       {
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = 15f;
         limitLower = -11f;
         limitUpper = 11f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Micrometer;
+        sensorUnits = SensorUnits.MV_PER_UM;
       }
       if (SelectedSensor is LowFreqElectrodynamicSensor)
       {
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = -24f;
         limitLower = -11.1f;
         limitUpper = -0.9f;
         hysteresis = 0.1f;
-        sensorUnits = SensorUnits.Millimeter;
+        sensorUnits = SensorUnits.MV_PER_MM_PER_S;
       }
       if (SelectedSensor is PiezoElectricICPSensor)
       {
         PiezoElectricICPSensor selectedSensor = (PiezoElectricICPSensor) SelectedSensor;
         switch (sensorBlock.Type)
         {
-          case SensorType.ICPSensor:
-            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Current;
+          case SensorType.ICP_INT_SUPPLY:
+            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire;
             break;
-          case SensorType.Charge:
-            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.Voltage;
+          case SensorType.ICP:
+            ConnectionType = DixonProfileModule.ProfileDixon.ConnectionTypeEnum.TwoWire;
             break;
           default:
             throw new ProfileConstandException("Sensor.Type");
         }
-        sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+        sensorSupplySelect = SensorSupplySelect.CURRENT;
         supplyVoltage = selectedSensor.CurrentSupply;
         limitLower = 1f;
         limitUpper = 21f;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.Acceleration;
+        sensorUnits = SensorUnits.MV_PER_MBAR;
       }
       if (SelectedSensor is KistlerVoltageInputComponent)
       {
         SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
-        sensorBlock.Type = SensorType.ICPSensor;
-        sensorSupplySelect = SensorSupplySelect.None;
+        sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+        sensorSupplySelect = SensorSupplySelect.DISABLED;
         supplyVoltage = 0.0f;
         limitLower = SelectedConverter.LowerVoltageLimit;
         limitUpper = SelectedConverter.UpperVoltageLimit;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.NoUnit;
+        sensorUnits = SensorUnits.NO_UNIT;
       }
       if (SelectedSensor is VoltageInputComponent)
       {
@@ -815,57 +813,57 @@ namespace ElroNor.Profile
         CoarseVoltageRangeEnum coarseVoltageRange = selectedSensor.CoarseVoltageRange;
         switch (coarseVoltageRange)
         {
-          case CoarseVoltageRangeEnum.Coarse_30V:
+          case CoarseVoltageRangeEnum._0To30Volt:
             switch (selectedSensor.SupplyType)
             {
-              case SupplyType.None:
-                sensorBlock.Type = SensorType.ICPSensor;
-                sensorSupplySelect = SensorSupplySelect.None;
+              case SupplyType.Disabled_Supply:
+                sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+                sensorSupplySelect = SensorSupplySelect.DISABLED;
                 supplyVoltage = 0.0f;
                 break;
-              case SupplyType.Supply24V:
-                sensorBlock.Type = SensorType.SeismicDirectCoupled;
-                sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+              case SupplyType.Positve_Supply_Voltage:
+                sensorBlock.Type = SensorType.HALL;
+                sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                 supplyVoltage = 24f;
                 break;
-              case SupplyType.AdjustableSupply:
-                sensorBlock.Type = SensorType.ICPSensor;
-                sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+              case SupplyType.Supply_Current:
+                sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
+                sensorSupplySelect = SensorSupplySelect.CURRENT;
                 supplyVoltage = selectedSensor.SupplyCurrent;
                 break;
             }
             break;
-          case CoarseVoltageRangeEnum.Coarse_18V:
+          case CoarseVoltageRangeEnum._minus15To15Volt:
             switch (selectedSensor.SupplyType)
             {
-              case SupplyType.None:
-                sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-                sensorSupplySelect = SensorSupplySelect.None;
+              case SupplyType.Disabled_Supply:
+                sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+                sensorSupplySelect = SensorSupplySelect.DISABLED;
                 supplyVoltage = 0.0f;
                 break;
-              case SupplyType.Supply15V:
-                sensorBlock.Type = SensorType.SeismicLowFrequencySensor;
-                sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+              case SupplyType.PlusMinus15_Supply_Voltage:
+                sensorBlock.Type = SensorType.PLUS_MINUS_15V;
+                sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                 supplyVoltage = 15f;
                 break;
-              case SupplyType.AdjustableSupply:
-                sensorBlock.Type = SensorType.CurrentSensor;
-                sensorSupplySelect = SensorSupplySelect.SupplyNegative;
+              case SupplyType.Supply_Current:
+                sensorBlock.Type = SensorType.SEISMIC_INT_SUPPLY;
+                sensorSupplySelect = SensorSupplySelect.CURRENT;
                 supplyVoltage = selectedSensor.SupplyCurrent;
                 break;
             }
             break;
-          case CoarseVoltageRangeEnum.Coarse_10V:
+          case CoarseVoltageRangeEnum._minus30To0Volt:
             switch (selectedSensor.SupplyType)
             {
-              case SupplyType.None:
-                sensorBlock.Type = SensorType.ElectrodynamicSensor;
-                sensorSupplySelect = SensorSupplySelect.None;
+              case SupplyType.Disabled_Supply:
+                sensorBlock.Type = SensorType.EDDYCURRENT;
+                sensorSupplySelect = SensorSupplySelect.DISABLED;
                 supplyVoltage = 0.0f;
                 break;
-              case SupplyType.SupplyN5V:
-                sensorBlock.Type = SensorType.ElectrodynamicSensor;
-                sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+              case SupplyType.Negativ_Supply_Voltage:
+                sensorBlock.Type = SensorType.EDDYCURRENT;
+                sensorSupplySelect = SensorSupplySelect.VOLTAGE;
                 supplyVoltage = selectedSensor.SupplyVoltage;
                 break;
             }
@@ -874,18 +872,18 @@ namespace ElroNor.Profile
         limitLower = selectedSensor.MinVoltage;
         limitUpper = selectedSensor.MaxVoltage;
         hysteresis = 0.5f;
-        sensorUnits = SensorUnits.NoUnit;
+        sensorUnits = SensorUnits.NO_UNIT;
       }
       if (SelectedSensor is StaticPressureSensor)
       {
         StaticPressureSensor selectedSensor = (StaticPressureSensor) SelectedSensor;
-        sensorBlock.Type = SensorType.SeismicDirectCoupled;
-        sensorSupplySelect = SensorSupplySelect.SupplyPositiv;
+        sensorBlock.Type = SensorType.HALL;
+        sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = selectedSensor.VoltageSupply;
         limitLower = selectedSensor.MinVoltage;
         limitUpper = selectedSensor.MaxVoltage;
         hysteresis = 0.1f;
-        sensorUnits = SensorUnits.Pascal;
+        sensorUnits = SensorUnits.MV_PER_KPA;
       }
       if (SelectedSensor is MagneticPickupSensor)
       {
@@ -909,7 +907,7 @@ namespace ElroNor.Profile
       AcDcMax = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Max", (object) ChannelNumber), 0.0f);
       AcDcHysteresis = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Hysteresis", (object) ChannelNumber), 0.0f);
       // Glitch suppression is derived from the stored filter mode, not from its own key.
-      GlitchSuppressionEnabled = sensorBlock.Filtermode == SensorFilterMode.DCCheckCorrectLongTerm;
+      GlitchSuppressionEnabled = sensorBlock.Filtermode == SensorFilterMode.EXTRA_FILTER_MODE;
       ChannelOkLatchingEnabled = basisInfo.GetValueOrFallback<bool>(string.Format("SensorInput{0}.COkLatchingEnabled", (object) ChannelNumber), false);
       // Without a stored override, the sensor's catalogue sensitivity is used. The setter also
       // refreshes the volt-to-SI factor.
@@ -923,12 +921,12 @@ namespace ElroNor.Profile
       SensorFilterMode mode;
       if (GlitchSuppressionEnabled)
       {
-        mode = SensorFilterMode.DCCheckCorrectLongTerm;
+        mode = SensorFilterMode.EXTRA_FILTER_MODE;
         filterCoefficient = Dixon6SensorInputViewModel.EXTRA_SENSOR_DC_FILTER_COEFFICIENT;
       }
       else
       {
-        mode = SensorFilterMode.DCCheckCorrectShortTerm;
+        mode = SensorFilterMode.DEFAULT_MODE;
         filterCoefficient = 0.0f;
       }
       // Verifies that the stored block matches what the current selection would produce.
@@ -1337,7 +1335,7 @@ namespace ElroNor.Profile
       {
         BaseComponent selectedExProtection = (BaseComponent) SelectedExProtection;
         // Only a custom barrier that disables the default DC range replaces the DC limits.
-        if (selectedExProtection != null && selectedExProtection.IsCustomComponent && SelectedExProtection.DisabledDefaultDCRange)
+        if (selectedExProtection != null && selectedExProtection.IsCustomComponent && !SelectedExProtection.UseDefaultDCRange)
         {
           _validDCRangeMax = SelectedExProtection.DCRangeMax;
           _validDCRangeMin = SelectedExProtection.DCRangeMin;

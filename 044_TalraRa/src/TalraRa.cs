@@ -13,7 +13,6 @@ using CommonUIInterface;
 
 using Prism.Ioc;
 using Prism.Modularity;
-using TalraRa.View;
 
 using System.Windows;
 using GenericUIModule.Views;
@@ -73,7 +72,7 @@ namespace TalraRa
 
 			// Every relay card device gets the same icon brush. If the resource is missing or is
 			// not a Brush, that brush is null.
-			NavigationManager.AddGetIconHandle<VelneriaRelayCardDevice>(x => _brush_card);
+			NavigationManager.AddGetIconHandle<DixonRelayCardDevice>(x => _brush_card);
 		}
 		#endregion
 	}

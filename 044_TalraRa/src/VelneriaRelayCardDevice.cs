@@ -9,7 +9,7 @@ using CommonDeviceInterface.DeviceFunctions;
 
 using WendyBaseInterface;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.Communication.ConfigContainer;
+using JalbeVex;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 
@@ -24,9 +24,8 @@ using CommonUIInterface.MainViewLayout;
 using System.Windows;
 
 using GenericUIModule.Views;
-using TalraRa.View;
+using JalbeVex.View;
 using GenericUIModule;
-using WendyBaseInterface.Communication.TCPCommunication;
 
 namespace TalraRa
 {
@@ -34,19 +33,19 @@ namespace TalraRa
 	/// Device model for the relay card in one rack slot. It has no tunable parameters, so tuning
 	/// requests fall back to a plain config send.
 	/// </summary>
-	public class VelneriaRelayCardDevice : WendyBaseDevice<AbstractWendyConfig>, ITunableComCardParameter, ITabView
+	public class DixonRelayCardDevice : WendyBaseDevice<AbstractWendyConfig>, ITunableComCardParameter, ITabView, CommonDeviceInterface.Device.IOnlineViewableDevice
 	{
 		private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		protected TabViewModel _tabs;
 
-		public VelneriaRelayCardDevice()
+		public DixonRelayCardDevice()
 		{
 			// The handler is added before the device type is set and before any status arrives.
 			// The first parsed status therefore already reaches InnerState. The weak event manager
 			// keeps the aggregator from holding this device alive.
 			PropertyChangedEventManager.AddHandler(_stateAggregator, StateAggregator_PropertyChanged, "State");
-			this.DeviceType = new VelneriaBaseInterface.VelneriaRelayCardDeviceType();
+			this.DeviceType = new DixonBaseInterface.DixonRelayCardDeviceType();
 		}
 
 		#region Overrides of WendyBaseDevice<object>
@@ -66,7 +65,7 @@ namespace TalraRa
 
 		protected override object CreateView()
 		{
-			return new View.RelayCardView() { DataContext = this };
+			return new RelayCardView() { DataContext = this };
 		}
 
 		protected override object CreatePreView()
@@ -103,19 +102,19 @@ namespace TalraRa
 			{
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Get current ConfigContainer ({0}) from RC", ConfigContainer.CONFIG_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Get current ConfigContainer ({0}) from RC", ConfigBsonHelper.ConfigContainerIndex);
 				}
-				AtgContainer relayConfigContainer = this.EnhancedDataExechange.GetContainer(ConfigContainer.CONFIG_CONTAINER_INDEX);
+				AtgContainer relayConfigContainer = this.EnhancedDataExechange.GetContainer(ConfigBsonHelper.ConfigContainerIndex);
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Merging ConfigContainer ({0})", ConfigContainer.CONFIG_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Merging ConfigContainer ({0})", ConfigBsonHelper.ConfigContainerIndex);
 				}
 				relayConfigContainer.MergeBlockRevision(cfg.ConfigContainer);
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Increment Block Revision in ConfigContainer ({0})", ConfigContainer.CONFIG_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Increment Block Revision in ConfigContainer ({0})", ConfigBsonHelper.ConfigContainerIndex);
 				}
 				// The increment follows the merge, so each outgoing revision ends up one above the
 				// revision the card holds.
@@ -123,7 +122,7 @@ namespace TalraRa
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Set ConfigContainer ({0})", ConfigContainer.CONFIG_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Set ConfigContainer ({0})", ConfigBsonHelper.ConfigContainerIndex);
 				}
 
 				// These fixed pauses space out the container transfers and hold the calling thread
@@ -133,26 +132,26 @@ namespace TalraRa
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Get current MetaContainer ({0}) from RC", ConfigContainer.META_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Get current MetaContainer ({0}) from RC", ConfigBsonHelper.MetadataContainerIndex);
 				}
 				System.Threading.Thread.Sleep(1000);
-				AtgContainer relayMetaContainer = this.EnhancedDataExechange.GetContainer(ConfigContainer.META_CONTAINER_INDEX);
+				AtgContainer relayMetaContainer = this.EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex);
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Merging MetaContainer ({0})", ConfigContainer.META_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Merging MetaContainer ({0})", ConfigBsonHelper.MetadataContainerIndex);
 				}
 				relayMetaContainer.MergeBlockRevision(cfg.MetaContainer);
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Increment Block Revision in MetaContainer ({0})", ConfigContainer.META_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Increment Block Revision in MetaContainer ({0})", ConfigBsonHelper.MetadataContainerIndex);
 				}
 				cfg.MetaContainer.IncrementAllBlockRevision();
 
 				if (log.IsDebugEnabled)
 				{
-					log.DebugFormat("Send Config to RC: Set MetaContainer ({0})", ConfigContainer.META_CONTAINER_INDEX);
+					log.DebugFormat("Send Config to RC: Set MetaContainer ({0})", ConfigBsonHelper.MetadataContainerIndex);
 				}
 				System.Threading.Thread.Sleep(1000);
 				this.EnhancedDataExechange.SetContainer(cfg.MetaContainer);
@@ -172,8 +171,8 @@ namespace TalraRa
 			{
 				return new WendyRelayConfig()
 				{
-					ConfigContainer = this.EnhancedDataExechange.GetContainer(ConfigContainer.CONFIG_CONTAINER_INDEX),
-					MetaContainer = this.EnhancedDataExechange.GetContainer(ConfigContainer.META_CONTAINER_INDEX)
+					ConfigContainer = this.EnhancedDataExechange.GetContainer(ConfigBsonHelper.ConfigContainerIndex),
+					MetaContainer = this.EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex)
 				};
 			}
 
@@ -201,7 +200,7 @@ namespace TalraRa
 
 				AtgContainer metaContainer = new AtgContainer
 				{
-					Index = ConfigContainer.META_CONTAINER_INDEX
+					Index = ConfigBsonHelper.MetadataContainerIndex
 				};
 
 				metaContainer.SetBlock(new BlockAddress(10, 2, 0), new MetaDataZip16k());
@@ -242,7 +241,7 @@ namespace TalraRa
 		/// </summary>
 		public override CommonDeviceInterfaces.Device.IDevice CreateVirtualClone()
 		{
-			VelneriaRelayCardDevice clone = new VelneriaRelayCardDevice();
+			DixonRelayCardDevice clone = new DixonRelayCardDevice();
 			clone.Key = new AtgDeviceKey(this.XmlKey.Modultype, this.XmlKey.Subtype);
 			if (this.RunningConfigGen != null)
 			{
@@ -269,7 +268,7 @@ namespace TalraRa
 		/// </summary>
 		public TunableCheckResult CheckTunableChanges(CommonDeviceInterfaces.Device.IDeviceConfig config)
 		{
-			return TunableCheckResult.NoChanges;
+			return TunableCheckResult.Equal;
 		}
 
 		public void SendTuningConfig(CommonDeviceInterfaces.Device.IDeviceConfig config, bool rebootAfterSending)
@@ -289,7 +288,7 @@ namespace TalraRa
 
 		public bool IsComCardCompatibleToDevice()
 		{
-			return VelneriaBaseInterface.VelneriaCompabilityHelper.IsEveryComCardInCorrespondingSystemCompatible(this);
+			return DixonBaseInterface.DixonCompabilityHelper.IsEveryComCardInCorrespondingSystemCompatible(this);
 		}
 
 		#endregion
@@ -297,7 +296,7 @@ namespace TalraRa
 		#region User rights
 		public override bool IsUserAllowedToConfigure()
 		{
-			return this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.Card);
+			return this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.WriteCards_KeySwitch);
 		}
 
 		/// <summary>
@@ -310,7 +309,7 @@ namespace TalraRa
 
 		public override bool IsUserAllowedToDeleteConfiguration()
 		{
-			return this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.Card);
+			return this.SystemUserHasRight(CommonDeviceInterface.Device.UserRights.WriteCards_KeySwitch);
 		}
 		#endregion
 
@@ -330,7 +329,7 @@ namespace TalraRa
 					_tabs = new TabViewModel {
                         new LazyTabItem<GenericStatusView>(this, "lblOverview"),
                         new LazyTabItem<GenericDetailsView>(this, "lblDetails"),
-                        new LazyTabItem<View.DeveloperCfgView>(this, "lblDeveloperCfgView")
+                        new LazyTabItem<DeveloperCfgView>(this, "lblDeveloperCfgView")
                         { 
                             DeveloperModeRequired = true 
                         },

@@ -7,7 +7,7 @@ using CommonDeviceInterfaces.Device;
 using CommonDeviceInterface.DeviceFunctions;
 
 using DravaRia;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using PelraVia.GeneratedCode;
@@ -22,16 +22,16 @@ namespace TalraRa
 	/// </summary>
 	[Export(typeof(IDeviceFactory))]
     [Export(typeof(IWendyDeviceFactory))]
-	public class VelneriaRelayCardFactory : IDeviceFactory, IWendyDeviceFactory
+	public class DixonRelayCardFactory : IDeviceFactory, IWendyDeviceFactory
 	{
 		#region Additional Attributes
 		private readonly ModuleTypes moduleTypes = new ModuleTypes();
-		private DeviceSuportDescription velneriaRelayCard = new DeviceSuportDescription(new VelneriaBaseInterface.VelneriaRelayCardDeviceType(), WendyGroups.CardGroup, 1, "ico_card");
+		private DeviceSuportDescription velneriaRelayCard = new DeviceSuportDescription(new DixonBaseInterface.DixonRelayCardDeviceType(), WendyGroups.CardGroup, 1, "ico_card");
 		private List<DeviceSuportDescription> _supportedDevices = new List<DeviceSuportDescription>();
 		#endregion
 
 		#region CTor
-		public VelneriaRelayCardFactory()
+		public DixonRelayCardFactory()
 		{
 			_supportedDevices.Add(velneriaRelayCard);
 		}
@@ -53,7 +53,7 @@ namespace TalraRa
 			// description returns null.
 			if (deviceSuportDescription.Equals(velneriaRelayCard))
 			{
-				return new VelneriaRelayCardDevice()
+				return new DixonRelayCardDevice()
 				{
 					XmlKey = new AtgDeviceKey(moduleTypes.Wendyrelaycard, 0)
 				};
@@ -64,7 +64,7 @@ namespace TalraRa
 		public Type GetDeviceType(DeviceSuportDescription deviceSuportDescription)
 		{
 			if (deviceSuportDescription.Equals(velneriaRelayCard))
-				return typeof(VelneriaRelayCardDevice);
+				return typeof(DixonRelayCardDevice);
 							
 			return null;
 		}
@@ -107,7 +107,7 @@ namespace TalraRa
 		/// </summary>
 		IWendyDevice IWendyDeviceFactory.CreateDevice(IAtgSocket bobSocket, byte rack, byte slot, IDeviceKey key)
 		{
-			return new VelneriaRelayCardDevice()
+			return new DixonRelayCardDevice()
 			{
 				RackNo = rack,
 				SlotNo = slot,

@@ -44,7 +44,7 @@ namespace GalveTo
             // The brush is resolved once; if the key is missing or is not a Brush, the icon
             // handler returns null.
             _brush_card = _grd["brush_card"] as Brush;
-            _navigationManager.AddGetIconHandle<VelneriaTempProcDevice>((x) => _brush_card);
+            _navigationManager.AddGetIconHandle<DixonTempProcDevice>((x) => _brush_card);
         }
     }
 }

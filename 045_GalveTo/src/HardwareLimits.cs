@@ -1,5 +1,4 @@
 using BsonParser;
-using CommonProjectInterface.HwConfiguration;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
 using WendyProfileModule;

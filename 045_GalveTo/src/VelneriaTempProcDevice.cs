@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.MainViewLayout;
-using CommonUIInterface.ConfigurationManager;
-using CommonUIInterface.UiUndoManager;
 using CommonUIInterfaces.I18n;
 using Prism.Ioc;
 using Prism.Modularity;
 using GalveTo.View;
 using System.Windows;
-using GalveTo.ViewModels;
 using GenericUIModule;
 using GenericUIModule.ViewModels;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
@@ -20,21 +17,17 @@ using WendyBaseInterface.Config;
 using WendyBaseInterface;
 using GalveTo.StateMachine;
 using WendyProfileModule;
-using CommonUIInterface.UndoRedoManager;
 using System.ComponentModel;
 using DravaRia.TunableParameters;
 using FenbeRio.ConfigDifference;
 using System.Xml.Serialization;
 using GalveTo.ConfigDifference;
-using CommonUIInterfaces.NLS;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
-using VelneriaBaseInterface;
-using CommonProjectInterface.HwConfiguration;
+using DixonBaseInterface;
 using CommonUIInterface.Navigation;
 using CommonDeviceInterface.Device;
-using VelneriaBaseInterface.VelneriaProtocol.EnhancedDataExechangeProtocol;
-using VelneriaBaseInterface.VelneriaProtocol.EnhancedCommandExecutionProtocol;
+using DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol;
 
 namespace GalveTo
 {
@@ -43,13 +36,13 @@ namespace GalveTo
     /// reads, deletes and resets its configuration, and gates those actions on the IoConfiguration
     /// right.
     /// </summary>
-    public class VelneriaTempProcDevice : WendyBaseDevice<WendyBaseInterface.Config.AbstractWendyConfig>, ITunableParamatersDevice,
+    public class DixonTempProcDevice : WendyBaseDevice<WendyBaseInterface.Config.AbstractWendyConfig>, ITunableParamatersDevice,
         IRequiresSpecificComCard, ITabView
     {
         protected TabViewModel _tabs;
 
 
-        public VelneriaTempProcDevice()
+        public DixonTempProcDevice()
         {
             // The aggregator is created before the handler is attached so that every later State
             // change reaches InnerState; the weak event manager keeps the aggregator from holding
@@ -57,7 +50,7 @@ namespace GalveTo
             _stateAggregator = new UiStateAggregator();
             PropertyChangedEventManager.AddHandler(_stateAggregator, StateAggregator_PropertyChanged, nameof(UiStateAggregator.State));
 
-            DeviceType = new VelneriaBaseInterface.VelneriaTempProcCardDeviceType();
+            DeviceType = new DixonBaseInterface.DixonTempProcCardDeviceType();
         }
 
         protected UiStateAggregator _stateAggregator;
@@ -91,7 +84,7 @@ namespace GalveTo
 
         protected override object CreateView()
         {
-            return new global::GalveTo.View.VelneriaTempProcCardView() { DataContext = this };
+            return new global::GalveTo.View.DixonTempProcCardView() { DataContext = this };
         }
 
         protected override object CreatePreView()
@@ -128,7 +121,7 @@ namespace GalveTo
         {
             // Reading is only possible once the card is initialized; in every other online state
             // this returns null, and callers must handle that.
-            if (OnlineState == OnlineStateEnum.Initialized)
+            if (OnlineState == OnlineStateEnum.Online)
             {
                 // Container index 1 holds the card configuration; DeleteConfiguration overwrites
                 // the same index.
@@ -163,7 +156,7 @@ namespace GalveTo
         {
             // The clone gets only the key and a copy of the running configuration; it has no
             // socket, rack or slot.
-            var clone = new VelneriaTempProcDevice()
+            var clone = new DixonTempProcDevice()
             {
                 Key = new DravaRia.AtgDeviceKey(XmlKey.Modultype, XmlKey.Subtype),
             };
@@ -203,29 +196,29 @@ namespace GalveTo
 
         protected override void InitDataExechange()
         {
-            EnhancedDataExechange = CommonServiceLocator.ServiceLocator.Current.GetInstance<IVelneriaDataExechange>();
+            EnhancedDataExechange = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDixonDataExechange>();
 
         }
 
 
         public void SendTuningConfigBlocks(IEnumerable<DravaRia.AtgCommunication.AbstractBlock> tunableBlocksToSend)
         {
-            // If EnhancedDataExechange is not an IVelneriaDataExechange, the helper receives null.
-            ConfigUpdateHelper.SendTuningConfigBlocks(this.EnhancedDataExechange as VelneriaBaseInterface.VelneriaProtocol.EnhancedDataExechangeProtocol.IVelneriaDataExechange, tunableBlocksToSend);
+            // If EnhancedDataExechange is not an IDixonDataExechange, the helper receives null.
+            ConfigUpdateHelper.SendTuningConfigBlocks(this.EnhancedDataExechange as DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol.IDixonDataExechange, tunableBlocksToSend);
         }
 
         public Tuple<TunableCheckResult, IEnumerable<Tuple<short, DravaRia.AtgCommunication.AbstractBlock>>> CheckTunableChanges(IDeviceConfig currentConfig, IDeviceConfig newConfig)
         {
-            // Both configs must be WendyConfig; otherwise the result is ErrorCheckingTunable with
+            // Both configs must be WendyConfig; otherwise the result is NonTunableChanges with
             // a null block list.
             if (currentConfig is WendyConfig currentWendyConfig && newConfig is WendyConfig newWendyConfig)
             {
                 var currentBlocks = currentWendyConfig.ConfigContainer;
                 var newBlocks = newWendyConfig.ConfigContainer;
                 // Only blocks on the card's white list count as tunable.
-                return ConfigUpdateHelper.CheckTunableChanges(currentBlocks, newBlocks, VelneriaTempProcWhiteList.WhiteList);
+                return ConfigUpdateHelper.CheckTunableChanges(currentBlocks, newBlocks, DixonTempProcWhiteList.WhiteList);
             }
-            return Tuple.Create(TunableCheckResult.ErrorCheckingTunable, (IEnumerable<Tuple<short, DravaRia.AtgCommunication.AbstractBlock>>)null);
+            return Tuple.Create(TunableCheckResult.NonTunableChanges, (IEnumerable<Tuple<short, DravaRia.AtgCommunication.AbstractBlock>>)null);
         }
 
 
@@ -241,24 +234,24 @@ namespace GalveTo
 
         public bool IsComCardCompatibleToDevice()
         {
-            return VelneriaCompabilityHelper.IsEveryComCardInCorrespondingSystemCompatible(this);
+            return DixonCompabilityHelper.IsEveryComCardInCorrespondingSystemCompatible(this);
         }
 
         public override bool IsUserAllowedToConfigure()
         {
-            // Configure, delete and reset all require the same IoConfiguration right.
-            return SystemUserHasRight(UserRights.IoConfiguration);
+            // Configure, delete and reset all require the same WriteCards_KeySwitch right.
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
 
         }
 
         public override bool IsUserAllowedToDeleteConfiguration()
         {
-            return SystemUserHasRight(UserRights.IoConfiguration);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         public override bool IsUserAllowedToReset()
         {
-            return SystemUserHasRight(UserRights.IoConfiguration);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
     }
 }

@@ -5,7 +5,7 @@ using WendyBaseInterface;
 using CommonDeviceInterfaces.Device;
 using DravaRia.AtgCommunication;
 using GenericUIModule;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using WendyProfileModule;
 
 namespace GalveTo
@@ -16,16 +16,16 @@ namespace GalveTo
     /// </summary>
     [Export(typeof(CommonDeviceInterfaces.Device.IDeviceFactory))]
     [Export(typeof(WendyBaseInterface.IWendyDeviceFactory))]
-	public class VelneriaTempProcDevice_Factory : CommonDeviceInterfaces.Device.IDeviceFactory, WendyBaseInterface.IWendyDeviceFactory
+	public class DixonTempProcDevice_Factory : CommonDeviceInterfaces.Device.IDeviceFactory, WendyBaseInterface.IWendyDeviceFactory
 	{
 		/// <summary>
 		/// Listed in the Obsolete group with the "ico_card" icon key.
 		/// </summary>
-		readonly DeviceSuportDescription deviceDescription = new DeviceSuportDescription(new VelneriaTempProcCardDeviceType(), WendyGroups.Obsolete, 1, "ico_card");
+		readonly DeviceSuportDescription deviceDescription = new DeviceSuportDescription(new DixonTempProcCardDeviceType(), WendyGroups.Obsolete, 1, "ico_card");
 		readonly List<DeviceSuportDescription> _supportedDevices = new List<DeviceSuportDescription>();
 		public static PelraVia.GeneratedCode.ModuleTypes ModuleTypes = new PelraVia.GeneratedCode.ModuleTypes();
 
-		public VelneriaTempProcDevice_Factory()
+		public DixonTempProcDevice_Factory()
 		{
 			_supportedDevices.Add(deviceDescription);
 		}
@@ -38,7 +38,7 @@ namespace GalveTo
 			// GetDeviceType follows the same rule.
 			if (deviceSuportDescription.Equals(deviceDescription))
 			{
-				return new VelneriaTempProcDevice()
+				return new DixonTempProcDevice()
 				{
 					Key = new DravaRia.AtgDeviceKey(ModuleTypes.Tempproccard, 0),
 				};
@@ -50,7 +50,7 @@ namespace GalveTo
 		{
 			if (deviceSuportDescription.Equals(deviceDescription))
 			{
-				return typeof(VelneriaTempProcDevice);
+				return typeof(DixonTempProcDevice);
 			}
 			return null;
 		}
@@ -80,13 +80,13 @@ namespace GalveTo
 		/// </summary>
 		public IWendyDevice CreateDevice(IAtgSocket atgSocket, byte rack, byte slot, IDeviceKey key)
 		{
-			return new VelneriaTempProcDevice()
+			return new DixonTempProcDevice()
 			{
 				RackNo = rack,
 				SlotNo = slot,
 				Key = key,
 				AtgSocket = atgSocket,
-				PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AddOnCabinet,
+				PositionQuality = CommonDeviceInterface.Device.PositionQualityEnum.AutoDetected,
 			};
 		}
 

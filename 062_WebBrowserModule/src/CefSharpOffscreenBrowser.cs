@@ -404,7 +404,7 @@ namespace WebBrowserModule
             Image bitmapImage = null;
             using (var stream = new MemoryStream(imageBytes))
             {
-                bitmapImage = Image.FromStream(stream);
+                bitmapImage = new Bitmap(Image.FromStream(stream));
             }
             if (Log.IsDebugEnabled) Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
             return bitmapImage;

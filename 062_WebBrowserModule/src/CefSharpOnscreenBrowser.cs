@@ -307,7 +307,7 @@ namespace WebBrowserModule
                 if (ShowOnlineView)
                 {
                     //switch to read-only view or hide online data if now not connected, or if a config change occured before while we were not connected, hide online data and show the read-only view
-                    if (RelayCardDevice.OnlineState == OnlineStateEnum.UNCONNECTED || ConfigChangedWhileInEditOrOnlineView)
+                    if (RelayCardDevice.OnlineState == OnlineStateEnum.Offline || ConfigChangedWhileInEditOrOnlineView)
                     {
                         SetViewMode(RelayCardEditorViewMode.READ_ONLY_VIEW);
                     }
@@ -316,7 +316,7 @@ namespace WebBrowserModule
                         SetViewMode(RelayCardEditorViewMode.ONLINE_VIEW);
                     }
 
-                    ShowCardNotConnectedNotification = RelayCardDevice.OnlineState == OnlineStateEnum.UNCONNECTED;
+                    ShowCardNotConnectedNotification = RelayCardDevice.OnlineState == OnlineStateEnum.Offline;
                 }
             }
             else if (e.PropertyName == "LatestLogicStatusJson")
@@ -362,8 +362,8 @@ namespace WebBrowserModule
             // device fails the RUNNING check.
             return ConfigChangedWhileInEditOrOnlineView == false && //always allow switching from view mode to online view until the config has changed once in edit or online view
                    CurrentProfile?.HasLogicRelevantChanges == false && //only allow switching from view mode to online view if there have been no changes made to the profile's device config so far
-                       RelayCardDevice?.ConfigState != ConfigStateEnum.START_BLOCK_CHANGED && //an ODG can only be in online view if the start block is correct
-                       RelayCardDevice?.OnlineState == OnlineStateEnum.RUNNING; //only show online data if card is connected
+                       RelayCardDevice?.ConfigState != ConfigStateEnum.NotInSync && //an ODG can only be in online view if the start block is correct
+                       RelayCardDevice?.OnlineState == OnlineStateEnum.Online; //only show online data if card is connected
         }
 
         private bool _showOnlineView;

@@ -5,7 +5,6 @@ using CommonUIInterface.GlobalResources;
 using System.Windows.Media;
 using Prism.Ioc;
 using Prism.Modularity;
-using CommonCommunication.Wpf;
 using System.Windows;
 
 namespace JalbeVex

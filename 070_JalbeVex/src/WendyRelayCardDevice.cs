@@ -5,26 +5,17 @@ using System.Xml.Serialization;
 using CommonAdministrativeInterface.Reporting;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
-using CommonDeviceInterface.DeviceInformation;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Wizzard;
-using CommonProjectInterface.ValueProvider;
 using CommonUIInterface;
 using CommonUIInterface.MainViewLayout;
-using CommonUIInterface.UIValues;
 using GenericUIModule.Views;
 using log4net;
 using WendyBaseInterface;
-using WendyBaseInterface.CommunicationModel;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Report.Maintenance;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.Varnish;
 using WendyBaseInterface.WendyProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
-using WendyBaseInterface.WendyProtocol.Logger;
 using System.Windows;
-using WendyBaseInterface.WendyProtocol.Monitoring;
 using JalbeVex.RelayStateMachine;
 using JalbeVex.View;
 using GenericUIModule;
@@ -33,22 +24,16 @@ using CommonUIInterface.Navigation;
 using CommonUIInterface.GlobalResources;
 using Prism.Ioc;
 using Prism.Modularity;
-using CommonCommunication.Wpf;
+using DravaRia;
 using DravaRia.TunableParameters;
 
-using System.Runtime.Remoting.Messaging;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DravaRia.Stack;
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
-using WendyBaseInterface.Analytics;
-using WendyBaseInterface.Analytics.Collections;
-using WendyBaseInterface.Analytics.MetaData;
 
 namespace JalbeVex
 {
-    using DeviceStatus = CommonDeviceInterface.DeviceInformation.Status;
     using ResultEnum = CommonUIInterfaces.UiMessages.ResultEnum;
 
     public class WendyRelayCardDevice : WendyBaseDevice<AbstractWendyConfig>, ITunableComCardParameter, ITabView
@@ -198,7 +183,7 @@ namespace JalbeVex
         public override IDeviceConfig RecvConfig()
         {
             // Returns null when the card is not active, so callers must handle a missing config.
-            if (OnlineState == OnlineStateEnum.Active)
+            if (OnlineState == OnlineStateEnum.Online)
             {
                 return new WendyRelayConfig
                 {
@@ -328,7 +313,7 @@ namespace JalbeVex
         public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
         {
             // Always reports that no reset is needed, whatever the config holds.
-            return TunableCheckResult.NoReset;
+            return TunableCheckResult.TunableChangesOnly;
         }
 
         /// <summary>
@@ -346,12 +331,12 @@ namespace JalbeVex
 
         public override bool IsUserAllowedToConfigure()
         {
-            return SystemUserHasRight(UserRights.NetworkProtocols);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         public override bool IsUserAllowedToDeleteConfiguration()
         {
-            return SystemUserHasRight(UserRights.NetworkProtocols);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         public override bool IsUserAllowedToReset()

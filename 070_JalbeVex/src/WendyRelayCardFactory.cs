@@ -4,11 +4,9 @@ using System.ComponentModel.Composition;
 using DravaRia;
 using WendyBaseInterface;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Messages;
 using WendyBaseInterface.Config;
 using DravaRia.AtgCommunication;
 using WendyBaseInterface.WendyProtocol;
-using WendyBaseInterface.Device;
 using PelraVia.GeneratedCode;
 namespace JalbeVex
 {

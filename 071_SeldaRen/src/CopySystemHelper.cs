@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
+using WendyBaseInterface.WendySystem;
 using SeldaRen.Services;
 
 namespace SeldaRen
@@ -40,7 +41,7 @@ namespace SeldaRen
         /// method returns before any card is configured. Each card or service that throws is
         /// collected by display name and reported in one message at the end.
         /// </summary>
-        public static void PasteSystem(WendySystemDevice copySystem, WendySystemDevice targetSystem)
+        public static void PasteSystem(IWendySystem copySystem, IWendySystem targetSystem)
         {
             IConfigProfileManager _configProfileManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IConfigProfileManager>();
             if (targetSystem != null)
@@ -203,7 +204,7 @@ namespace SeldaRen
         /// devices with the same types in the same order. Every card in every source rack must also
         /// match the target slot's type and SlotNo.
         /// </summary>
-        public static bool SystemCopyIsPossible(WendySystemDevice copySystem, WendySystemDevice targetSystem)
+        public static bool SystemCopyIsPossible(IWendySystem copySystem, IWendySystem targetSystem)
         {
             if (copySystem != null && targetSystem != null && targetSystem.OnlineState == OnlineStateEnum.Online)
             {

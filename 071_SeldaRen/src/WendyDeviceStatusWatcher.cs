@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyServices;
+using WendyBaseInterface.WendySystem;
 using GenericUIModule.ViewModels;
 using CommonUIInterface.UiTaskHandler;
 using System.ComponentModel;
@@ -17,9 +18,9 @@ namespace SeldaRen
     public class WendyDeviceStatusWatcher
     {
 
-        private readonly WendySystemDevice _parent;
+        private readonly IWendySystem _parent;
 
-        public WendyDeviceStatusWatcher(WendyBaseDevice watchedDevice, WendySystemDevice parent)
+        public WendyDeviceStatusWatcher(WendyBaseDevice watchedDevice, IWendySystem parent)
         {
             _parent = parent;
             this.WatchedDevice = watchedDevice;

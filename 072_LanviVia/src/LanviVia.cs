@@ -5,7 +5,6 @@ using System.Windows.Media;
 using CommonUIInterface.Navigation;
 using CommonUIInterfaces.I18n;
 using CommonUIInterface.GlobalResources;
-using CommonUIInterfaces.General;
 
 namespace LanviVia
 {

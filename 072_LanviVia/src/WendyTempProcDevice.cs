@@ -10,7 +10,6 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.MainViewLayout;
 using GenericUIModule;
-using GenericUIModule.Controls;
 using GenericUIModule.Views;
 using log4net;
 using WendyBaseInterface;
@@ -18,7 +17,6 @@ using WendyBaseInterface.Config;
 using WendyProfileModule;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
-using WendyBaseInterface.WendyUtilities;
 using LanviVia.StateMachine;
 
 namespace LanviVia
@@ -164,18 +162,18 @@ namespace LanviVia
 
         public override bool IsUserAllowedToConfigure()
         {
-            // Configure, delete and reset all need the same Configuration right.
-            return SystemUserHasRight(UserRights.Configuration);
+            // Configure, delete and reset all need the same WriteCards_KeySwitch right.
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         public override bool IsUserAllowedToDeleteConfiguration()
         {
-            return SystemUserHasRight(UserRights.Configuration);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
 
         public override bool IsUserAllowedToReset()
         {
-            return SystemUserHasRight(UserRights.Configuration);
+            return SystemUserHasRight(UserRights.WriteCards_KeySwitch);
         }
     }
 }

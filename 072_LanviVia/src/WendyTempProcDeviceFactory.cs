@@ -6,10 +6,8 @@ using CommonDeviceInterfaces.Device;
 using CommonProjectInterface.Project;
 using CommonUIInterface.MainViewLayout;
 using CommonUIInterface.Navigation;
-using CommonUIInterface.UINotification;
 using CommonUIInterfaces.I18n;
 using GenericUIModule;
-using GenericUIModule.Controls;
 using GenericUIModule.ViewModels;
 using GenericUIModule.Views;
 using log4net;
@@ -38,7 +36,6 @@ namespace LanviVia {
     using GenericUIModule.Views;
     using Prism.Modularity;
     using CommonUIInterface.MainViewLayout;
-    using WendyProfileModule.Profile;
     using WendyProfileModule;
     using CommonDeviceInterfaces.Device;
     using DravaRia.AtgCommunication;
@@ -118,8 +115,8 @@ namespace LanviVia {
 
         public IWendyDevice CreateDevice(IAtgSocket atgSocket, byte rack, byte slot, IDeviceKey key)
         {
-            // PositionQuality Inc marks a device created from a detected rack and slot.
-            return new WendyTempProcDevice {RackNo = rack, SlotNo = slot, Key = key, AtgSocket = atgSocket, PositionQuality = PositionQualityEnum.Inc};
+            // PositionQuality AutoDetected marks a device created from a detected rack and slot.
+            return new WendyTempProcDevice {RackNo = rack, SlotNo = slot, Key = key, AtgSocket = atgSocket, PositionQuality = PositionQualityEnum.AutoDetected};
         }
     }
 }

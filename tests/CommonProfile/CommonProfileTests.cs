@@ -149,6 +149,10 @@ namespace DeviceUtility.Tests.CommonProfile
             var smax = (WendyMonitorSMaxAbvProfile)RuntimeHelpers.GetUninitializedObject(typeof(WendyMonitorSMaxAbvProfile));
             var zalmevan2Smax = (Zalmevan2MonitorSMaxRsvProfile)RuntimeHelpers.GetUninitializedObject(typeof(Zalmevan2MonitorSMaxRsvProfile));
             var shaft = (AbsoluteShaftVibrationProfile)RuntimeHelpers.GetUninitializedObject(typeof(AbsoluteShaftVibrationProfile));
+            // Their finalizers dispose what their constructors made, which did not run.
+            GC.SuppressFinalize(smax);
+            GC.SuppressFinalize(zalmevan2Smax);
+            GC.SuppressFinalize(shaft);
 
             // The Wendy SMax container is not the Zalmevan2 profile's, nor the shaft profile's.
             StringAssert.Contains(Rejected(zalmevan2Smax, Config("WendyRelativeShaftVibrationSmax", "0.0")), "\"Profile.Name\"");

@@ -8,10 +8,10 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterfaces.Breadcrumb;
 using CommonUIInterfaces.Profile;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using WendyBaseInterface;
 
-namespace BrinoLia.ProfileVelneria
+namespace BrinoLia.ProfileDixon
 {
     /// <summary>
     /// NonShared gives every import its own descriptor, so each one keeps its own filtered list and

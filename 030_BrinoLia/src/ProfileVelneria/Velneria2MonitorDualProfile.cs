@@ -1,18 +1,17 @@
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterfaces.Breadcrumb;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.Dual;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Dual;
 
-namespace BrinoLia.ProfileVelneria
+namespace BrinoLia.ProfileDixon
 {
     /// <summary>
     /// Passes both single-channel part factories to the base; the order of the two inputs is kept
     /// as given.
     /// </summary>
-    public class Velneria2MonitorDualProfile : VelneriaMonitorDualProfile
+    public class Dixon2MonitorDualProfile : DixonMonitorDualProfile
     {
-        public Velneria2MonitorDualProfile(AbstractCommonSingleChannelPartFactory inputMeasure1,
+        public Dixon2MonitorDualProfile(AbstractCommonSingleChannelPartFactory inputMeasure1,
             AbstractCommonSingleChannelPartFactory inputMeasure2) : base(inputMeasure1, inputMeasure2)
         {
         }

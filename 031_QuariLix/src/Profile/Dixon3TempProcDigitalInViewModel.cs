@@ -14,7 +14,6 @@ using BsonParser;
 
 using GalveTo.Profile;
 
-using WendyBaseInterface.Hardware;
 using WendyBaseInterface.WendyProfile;
 
 using WendyProfileModule;
@@ -23,6 +22,7 @@ using WendyProfileModule.Interfaces;
 
 using Binding = System.Windows.Data.Binding;
 using DixonProfileModule.ProfileDixon;
+using FunctionPropertyTrigger = DixonProfileModule.ProfileDixon.FunctionPropertyTrigger;
 using System.Collections.ObjectModel;
 using PelraVia.DefaultDataDescriptions;
 
@@ -110,23 +110,23 @@ namespace QuariLix.Profile
         protected override ObservableCollection<WendyMonitorFunctionProperty> CreateAllAvailableFunctions()
         {
             _identify = new DixonMonitorFunctionProperty(
-                            FunctionId.Authentication, _ba_AuthentFct,
+                            FunctionId.AUTHEND, _ba_AuthentFct,
                             "QuariLix", "lblIdentify", 10, false); // set new index 10
 
             _bypassCh1 = new DixonMonitorFunctionProperty(
-                            FunctionId.BypassCh1, _ba_FunctionBypassCh1,
+                            FunctionId.BYPASS_CH1, _ba_FunctionBypassCh1,
                             "QuariLix", "lblBypassCH1", 21, false); // set new index 21
 
             _bypassCh2 = new DixonMonitorFunctionProperty(
-                            FunctionId.BypassCh2, _ba_FunctionBypassCh2,
+                            FunctionId.BYPASS_CH2, _ba_FunctionBypassCh2,
                             "QuariLix", "lblBypassCH2", 22, false); // set new index 22
 
             _bypassCh3 = new DixonMonitorFunctionProperty(
-                            FunctionId.BypassCh3, _ba_FunctionBypassCh3,
+                            FunctionId.BYPASS_CH3, _ba_FunctionBypassCh3,
                             "QuariLix", "lblBypassCH3", 23, false); // set new index 23
 
             _bypassCh4 = new DixonMonitorFunctionProperty(
-                             FunctionId.BypassCh4, _ba_FunctionBypassCh4,
+                             FunctionId.BYPASS_CH4, _ba_FunctionBypassCh4,
                              "QuariLix", "lblBypassCH4", 24, false); // set new index 24
             // Bypass changes are watched so a change to Modbus can raise the external-blocking
             // notification. See Bypass_PropertyChanged.
@@ -136,77 +136,77 @@ namespace QuariLix.Profile
             _bypassCh4.PropertyChanged += Bypass_PropertyChanged;
 
             _resetMaxTemp = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetMaxTemp, _ba_FunctionResetMaxTemp,
+                                FunctionId.RESET_MAX_MEASUREMENT1, _ba_FunctionResetMaxTemp,
                                 "QuariLix", "lblResetminmaxvaluesmeasurement", 30, false);  // set new inde 30
 
             _resetLatchOut1 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut1, _ba_FunctionResetLatch1,
+                                FunctionId.RESET_LATCH_OUT1, _ba_FunctionResetLatch1,
                                 "QuariLix", "lblResetlatchout1", 51, false); // set new inde 51
 
             _resetLatchOut2 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut2, _ba_FunctionResetLatch2,
+                                FunctionId.RESET_LATCH_OUT2, _ba_FunctionResetLatch2,
                                 "QuariLix", "lblResetlatchout2", 52, false); // set new inde 52
 
             _resetLatchOut3 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut3, _ba_FunctionResetLatch3,
+                                FunctionId.RESET_LATCH_OUT3, _ba_FunctionResetLatch3,
                                 "QuariLix", "lblResetlatchout3", 53, false); // set new inde 53
 
             _resetLatchOut4 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut4, _ba_FunctionResetLatch4,
+                                FunctionId.RESET_LATCH_OUT4, _ba_FunctionResetLatch4,
                                 "QuariLix", "lblResetlatchout4", 54, false); // set new inde 54
 
             _resetLatchOut5 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut5, _ba_FunctionResetLatch5,
+                                FunctionId.RESET_LATCH_OUT5, _ba_FunctionResetLatch5,
                                 "QuariLix", "lblResetlatchout5", 55, false); // set new inde 55
 
             _resetLatchOut6 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut6, _ba_FunctionResetLatch6,
+                                FunctionId.RESET_LATCH_OUT6, _ba_FunctionResetLatch6,
                                 "QuariLix", "lblResetlatchout6", 56, false); // set new inde 56
 
             _resetLatchOut7 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut7, _ba_FunctionResetLatch7,
+                                FunctionId.RESET_LATCH_OUT7, _ba_FunctionResetLatch7,
                                 "QuariLix", "lblResetlatchout7", 57, false); // set new inde 57
 
             _resetLatchOut8 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut8, _ba_FunctionResetLatch8,
+                                FunctionId.RESET_LATCH_OUT8, _ba_FunctionResetLatch8,
                                 "QuariLix", "lblResetlatchout8", 58, false); // set new inde 58
 
             _resetLatchOut9 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut9, _ba_FunctionResetLatch9,
+                                FunctionId.RESET_LATCH_OUT9, _ba_FunctionResetLatch9,
                                 "QuariLix", "lblResetlatchout9", 59, false); // set new inde 59
 
             _resetLatchOut10 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut10, _ba_FunctionResetLatch10,
+                                FunctionId.RESET_LATCH_OUT10, _ba_FunctionResetLatch10,
                                 "QuariLix", "lblResetlatchout10", 60, false); // set new inde 60
 
             _resetLatchOut11 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut11, _ba_FunctionResetLatch11,
+                                FunctionId.RESET_LATCH_OUT11, _ba_FunctionResetLatch11,
                                 "QuariLix", "lblResetlatchout11", 61, false); // set new inde 61
 
             _resetLatchOut12 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut12, _ba_FunctionResetLatch12,
+                                FunctionId.RESET_LATCH_OUT12, _ba_FunctionResetLatch12,
                                 "QuariLix", "lblResetlatchout12", 62, false); // set new inde 62
 
             _resetLatchOut13 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut13, _ba_FunctionResetLatch13,
+                                FunctionId.RESET_LATCH_OUT13, _ba_FunctionResetLatch13,
                                 "QuariLix", "lblResetlatchout13", 63, false); // set new inde 63
 
             _resetLatchOut14 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut14, _ba_FunctionResetLatch14,
+                                FunctionId.RESET_LATCH_OUT14, _ba_FunctionResetLatch14,
                                 "QuariLix", "lblResetlatchout14", 64, false); // set new inde 64
 
             _resetLatchOut15 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut15, _ba_FunctionResetLatch15,
+                                FunctionId.RESET_LATCH_OUT15, _ba_FunctionResetLatch15,
                                 "QuariLix", "lblResetlatchout15", 65, false); // set new inde 65
 
             _resetLatchOut16 = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchOut16, _ba_FunctionResetLatch16,
+                                FunctionId.RESET_LATCH_OUT16, _ba_FunctionResetLatch16,
                                 "QuariLix", "lblResetlatchout16", 66, false); // set new inde 66
 
             // Reset all latches is index 0 and is left out of the digital-input list, but it is
             // still returned with the other functions.
             _resetLatchAll = new DixonMonitorFunctionProperty(
-                                FunctionId.ResetLatchAll, _ba_FunctionResetLatchAll,
+                                FunctionId.DEPRECATED_RESET_LATCH_ALL, _ba_FunctionResetLatchAll,
                                 "QuariLix", "lblResetlatchall", 0)
             {
                 AddToDigitalIn = false
@@ -215,7 +215,7 @@ namespace QuariLix.Profile
             // The event trigger starts with Off disabled. EvtTrigger_PropertyChanged then enables
             // or disables Off to match the DIN choice.
             _evtTrigger = new FunctionPropertyTrigger(
-                                FunctionId.EventTrigger, _ba_EvtTrigger,
+                                FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger,
                                 "QuariLix", "lblDigitalinaseventtrigger", 100)  // set new inde 100
             {
                 OffEnabled = false
@@ -354,16 +354,16 @@ namespace QuariLix.Profile
                 byte index;
                 switch (fct.FunctionId)
                 {
-                    case FunctionId.BypassCh1:
+                    case FunctionId.BYPASS_CH1:
                         index = 1;
                         break;
-                    case FunctionId.BypassCh2:
+                    case FunctionId.BYPASS_CH2:
                         index = 2;
                         break;
-                    case FunctionId.BypassCh3:
+                    case FunctionId.BYPASS_CH3:
                         index = 3;
                         break;
-                    case FunctionId.BypassCh4:
+                    case FunctionId.BYPASS_CH4:
                         index = 4;
                         break;
                     default:
@@ -373,7 +373,7 @@ namespace QuariLix.Profile
                 // Each bypass channel has its own software input block, with the channel number as
                 // its index (BypassCh3 is index 3). The block is set up as a 0 to 1 range, which
                 // is a single on/off value.
-                var par_soft1 = configContainer.GetBlock<SoftwareInput>((byte)SensorInBlockId.SoftwareInput, index);
+                var par_soft1 = configContainer.GetBlock<SoftwareInput>((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, index);
                 par_soft1.Identifier = index;
                 par_soft1.Rangemin = 0;
                 par_soft1.Rangemax = 1;
@@ -397,7 +397,7 @@ namespace QuariLix.Profile
             {
                 var containerMeta = ProfileHelper.GetStatusMetaData(configContainer);
 
-                var dataCaptureEvt = configContainer.GetBlock<DataCaptureEvt>((byte)DataCaptureEvtBlockId.DataCaptureEvt, 1/*!*/);
+                var dataCaptureEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
                 if (fct.UseDin1)
                 {
                     AddEventTriggerToDigitalIn(containerMeta, "Data", 1, EventIdHelper.GetIDEventID((int)EvtTrigger_Evts.Digital1));
@@ -433,11 +433,11 @@ namespace QuariLix.Profile
                 // the read with an exception.
                 if (ProfileHelper.checkInactive() == false)
                 {
-                    if (function.Funcid != fct.FunctionId && function.Funcid != FunctionId.None)
+                    if (function.Funcid != fct.FunctionId && function.Funcid != FunctionId.OFF)
                     {
                         throw new ProfileConstandException("Function.Funcid", "Dixon3TempProcDigitalInViewModel.cs", "ReadFunctionFromContainer", 307);
                     }
-                    if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)FunctionId.None)
+                    if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)FunctionId.OFF)
                     {
                         throw new ProfileConstandException("Function.Commandid", "Dixon3TempProcDigitalInViewModel.cs", "ReadFunctionFromContainer", 311);
                     }
@@ -449,7 +449,7 @@ namespace QuariLix.Profile
                     // The trigger's pins are read from the capture-event block, not from the
                     // function block. Off is derived: it is true only when neither pin is set, and
                     // in that case Off is also disabled, matching the UI rule.
-                    var blockEvt = configContainer.GetBlock<DataCaptureEvt>((byte)DataCaptureEvtBlockId.DataCaptureEvt, 1/*!*/);
+                    var blockEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
                     event2.UseDin1 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital1);
                     event2.UseDin2 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital2);
                     event2.UseOff = !event2.UseDin1 && !event2.UseDin2 ;
@@ -464,11 +464,11 @@ namespace QuariLix.Profile
                 var function = configContainer.GetBlock<Function>(fct.BlockAddress);
                 if (ProfileHelper.checkInactive() == false)
                 {
-                    if (function.Funcid != fct.FunctionId && function.Funcid != FunctionId.None)
+                    if (function.Funcid != fct.FunctionId && function.Funcid != FunctionId.OFF)
                     {
                         throw new ProfileConstandException("Function.Funcid", "Dixon3TempProcDigitalInViewModel.cs", "ReadFunctionFromContainer", 335);
                     }
-                    if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)FunctionId.None)
+                    if (function.Commandid != (int)fct.FunctionId && function.Commandid != (int)FunctionId.OFF)
                     {
                         throw new ProfileConstandException("Function.Commandid", "Dixon3TempProcDigitalInViewModel.cs", "ReadFunctionFromContainer", 336);
                     }
@@ -495,14 +495,14 @@ namespace QuariLix.Profile
             {
                 switch (fct2.FunctionId)
                 {
-                    case FunctionId.BypassCh1:
-                        return new BlockAddress((byte)SensorInBlockId.SoftwareInput, (byte)1, (byte)GenericBlockAddress.Value);
-                    case FunctionId.BypassCh2:
-                        return new BlockAddress((byte)SensorInBlockId.SoftwareInput, (byte)2, (byte)GenericBlockAddress.Value);
-                    case FunctionId.BypassCh3:
-                        return new BlockAddress((byte)SensorInBlockId.SoftwareInput, (byte)3, (byte)GenericBlockAddress.Value);
-                    case FunctionId.BypassCh4:
-                        return new BlockAddress((byte)SensorInBlockId.SoftwareInput, (byte)4, (byte)GenericBlockAddress.Value);
+                    case FunctionId.BYPASS_CH1:
+                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)1, (byte)GenericBlockAddress.Value);
+                    case FunctionId.BYPASS_CH2:
+                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)2, (byte)GenericBlockAddress.Value);
+                    case FunctionId.BYPASS_CH3:
+                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)3, (byte)GenericBlockAddress.Value);
+                    case FunctionId.BYPASS_CH4:
+                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)4, (byte)GenericBlockAddress.Value);
                     default:
                         return new BlockAddress(0, 0, 0);
                 }
@@ -523,7 +523,7 @@ namespace QuariLix.Profile
                 fct.UseOff = false;
                 // On the digital-in connector, index 1 selects DIN1 and index 2 selects DIN2. Any
                 // other index, or any other component, is shown as Off.
-                if (addr.Component == (int)DigitalInBlockId.DigitalInConnector)
+                if (addr.Component == (int)BlockAddress.COMPONENT_DIGITAL_INPUT)
                 {
                     switch (addr.Index)
                     {
@@ -538,22 +538,22 @@ namespace QuariLix.Profile
                             break;
                     }
                 }
-                else if (addr.Component == (int)SensorInBlockId.SoftwareInput)
+                else if (addr.Component == (int)BlockAddress.COMPONENT_SOFTWARE_INPUT)
                 {
 
 
                     switch (fct.FunctionId)
                     {
-                        case FunctionId.BypassCh1:
+                        case FunctionId.BYPASS_CH1:
                             ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 1;
                             break;
-                        case FunctionId.BypassCh2:
+                        case FunctionId.BYPASS_CH2:
                             ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 2;
                             break;
-                        case FunctionId.BypassCh3:
+                        case FunctionId.BYPASS_CH3:
                             ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 3;
                             break;
-                        case FunctionId.BypassCh4:
+                        case FunctionId.BYPASS_CH4:
                             ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 4;
                             break;
                     }
@@ -629,7 +629,7 @@ namespace QuariLix.Profile
         /// </summary>
         protected override FrameworkElement CreateView()
         {
-            var x2 = new DixonProfileModule.ProfileDixon.DixonMonitorDigitalInputView
+            var x2 = new DixonProfileModule.Interfaces.DixonMonitorDigitalInputView
             {
                 DataContext = this,
             };

@@ -10,9 +10,9 @@ namespace QuariLix.Profile
     /// <summary>
     /// Builds the channel-not-OK mask for one digital output of this card variant.
     /// </summary>
-    public class Velneria3DigitalOutCOKObject : DigitalOutCOKObject
+    public class Dixon3DigitalOutCOKObject : DigitalOutCOKObject
     {
-        public Velneria3DigitalOutCOKObject(byte channelNo, ObservableCollection<Tuple<IScalarMeasurement, AbstractScalarSource>> availableDataSources, TempProcCJCViewModel cjcViewModel) : base(channelNo, availableDataSources, cjcViewModel)
+        public Dixon3DigitalOutCOKObject(byte channelNo, ObservableCollection<Tuple<IScalarMeasurement, AbstractScalarSource>> availableDataSources, TempProcCJCViewModel cjcViewModel) : base(channelNo, availableDataSources, cjcViewModel)
         {
 
         }

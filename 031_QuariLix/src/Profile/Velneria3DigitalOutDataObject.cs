@@ -21,12 +21,12 @@ namespace QuariLix.Profile
     /// Digital output data for this card variant. It adds an alarm delay of 0 to 60 seconds to the
     /// base output settings.
     /// </summary>
-    public class Velneria3DigitalOutDataObject : DigitalOutDataObject
+    public class Dixon3DigitalOutDataObject : DigitalOutDataObject
     {
-        private ChangeDetector<Velneria3DigitalOutDataObject> _changeDetector;
+        private ChangeDetector<Dixon3DigitalOutDataObject> _changeDetector;
         private float _innerAlarmDelay;
 
-        public Velneria3DigitalOutDataObject(byte _channelNo, IScalarMeasurement[] feeder, TempProcCJCViewModel cjcViewModel) : base(_channelNo, feeder, cjcViewModel)
+        public Dixon3DigitalOutDataObject(byte _channelNo, IScalarMeasurement[] feeder, TempProcCJCViewModel cjcViewModel) : base(_channelNo, feeder, cjcViewModel)
         {
 
         }
@@ -35,7 +35,7 @@ namespace QuariLix.Profile
         {
             // The detector sets HasChanges when a tracked property differs from the stored
             // original values.
-            _changeDetector = new ChangeDetector<Velneria3DigitalOutDataObject>(this)
+            _changeDetector = new ChangeDetector<Dixon3DigitalOutDataObject>(this)
             {
                 SetHasChanges = (x) => HasChanges = x
             };
@@ -60,7 +60,7 @@ namespace QuariLix.Profile
 
         protected override DigitalOutCOKObject InitDigitalOutCOKObject(byte channelNo, ObservableRangeCollection<Tuple<IScalarMeasurement, AbstractScalarSource>> availableDataSources, TempProcCJCViewModel cjcViewModel)
         {
-            return new Velneria3DigitalOutCOKObject(ChannelNo, AvailableDataSources, cjcViewModel);
+            return new Dixon3DigitalOutCOKObject(ChannelNo, AvailableDataSources, cjcViewModel);
         }
 
         /// <summary>
@@ -76,17 +76,17 @@ namespace QuariLix.Profile
 
             switch (channel)
             {
-                case ChannelEnum.Ch1:
-                    digitalOut.Bypassfct = Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh1;
+                case ChannelEnum.Channel1:
+                    digitalOut.Bypassfct = Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh1;
                     break;
-                case ChannelEnum.Ch2:
-                    digitalOut.Bypassfct = Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh2;
+                case ChannelEnum.Channel2:
+                    digitalOut.Bypassfct = Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh2;
                     break;
-                case ChannelEnum.Ch3:
-                    digitalOut.Bypassfct = Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh3;
+                case ChannelEnum.Channel3:
+                    digitalOut.Bypassfct = Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh3;
                     break;
-                case ChannelEnum.Ch4:
-                    digitalOut.Bypassfct = Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh4;
+                case ChannelEnum.Channel4:
+                    digitalOut.Bypassfct = Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh4;
                     break;
             }
         }
@@ -120,26 +120,26 @@ namespace QuariLix.Profile
             // A channel outside Ch1 to Ch4 skips the bypass function check.
             switch (channel)
             {
-                case ChannelEnum.Ch1:
-                    if (digitalOut.Bypassfct != Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh1)
+                case ChannelEnum.Channel1:
+                    if (digitalOut.Bypassfct != Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh1)
                     {
                         throw new ProfileConstandException("DigitalOut.Bypassfct");
                     }
                     break;
-                case ChannelEnum.Ch2:
-                    if (digitalOut.Bypassfct != Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh2)
+                case ChannelEnum.Channel2:
+                    if (digitalOut.Bypassfct != Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh2)
                     {
                         throw new ProfileConstandException("DigitalOut.Bypassfct");
                     }
                     break;
-                case ChannelEnum.Ch3:
-                    if (digitalOut.Bypassfct != Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh3)
+                case ChannelEnum.Channel3:
+                    if (digitalOut.Bypassfct != Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh3)
                     {
                         throw new ProfileConstandException("DigitalOut.Bypassfct");
                     }
                     break;
-                case ChannelEnum.Ch4:
-                    if (digitalOut.Bypassfct != Velneria3TempProcDigitalInViewModel._ba_FunctionBypassCh4)
+                case ChannelEnum.Channel4:
+                    if (digitalOut.Bypassfct != Dixon3TempProcDigitalInViewModel._ba_FunctionBypassCh4)
                     {
                         throw new ProfileConstandException("DigitalOut.Bypassfct");
                     }

@@ -6,23 +6,23 @@ namespace QuariLix.Profile
     using System.Windows;
     using DravaRia.AtgCommunication;
     using BsonParser;
-    using VelneriaProfileModule.ProfileVelneria;
+    using DixonProfileModule.ProfileDixon;
     using GalveTo.Profile;
     using log4net;
-    using GalvetoBaseInterface.GalvetoProfile;
-    using GalvetoProfileModule;
-    using GalvetoProfileModule.Interfaces;
+    using WendyBaseInterface.WendyProfile;
+    using WendyProfileModule;
+    using WendyProfileModule.Interfaces;
     using static System.Reflection.MethodBase;
 
     /// <summary>
     /// Digital output that is configured only through the device configuration; it has no circuit
     /// mode and writes no extra status metadata of its own.
     /// </summary>
-    public class Velneria3DigitalOutModbusDataObject : Velneria3DigitalOutDataObject
+    public class Dixon3DigitalOutModbusDataObject : Dixon3DigitalOutDataObject
     {
         private static readonly ILog Log = LogManager.GetLogger(GetCurrentMethod().DeclaringType);
 
-        public Velneria3DigitalOutModbusDataObject(byte _channelNo, IScalarMeasurement[] feeder, TempProcCJCViewModel cjcViewModel = null)
+        public Dixon3DigitalOutModbusDataObject(byte _channelNo, IScalarMeasurement[] feeder, TempProcCJCViewModel cjcViewModel = null)
             : base (_channelNo, feeder, cjcViewModel)
         {
         }
@@ -42,7 +42,7 @@ namespace QuariLix.Profile
         /// Intentionally empty, so WriteToContainer adds no status metadata beyond the source and
         /// function keys.
         /// </summary>
-        protected override void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        protected override void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
         }
 
@@ -59,7 +59,7 @@ namespace QuariLix.Profile
         /// function block and records it as ResultBlock. SelectedDataSource and SelectedFunction
         /// must be set before calling.
         /// </summary>
-        public override void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        public override void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // Key for channel 7 is "Config.TempProc.DO7.DScr.C"; ReadFromContainer looks up the

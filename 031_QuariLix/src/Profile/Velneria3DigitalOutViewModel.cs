@@ -6,11 +6,11 @@ namespace QuariLix.Profile
     using CommonAdministrativeInterface.Reporting;
     using CommonDeviceInterface.Profile;
     using GalveTo.Profile;
-    using GalvetoProfileModule.Interfaces;
+    using WendyProfileModule.Interfaces;
 
-    public class Velneria3DigitalOutViewModel : DigitalOutViewModel
+    public class Dixon3DigitalOutViewModel : DigitalOutViewModel
     {
-        public Velneria3DigitalOutViewModel(IEnumerable<IScalarMeasurement> _feederMeasurements, TempProcDigitalInViewModel _feederDI, TempProcCJCViewModel cjcViewModel)
+        public Dixon3DigitalOutViewModel(IEnumerable<IScalarMeasurement> _feederMeasurements, TempProcDigitalInViewModel _feederDI, TempProcCJCViewModel cjcViewModel)
             : base(_feederMeasurements, _feederDI, cjcViewModel)
         {        
         }
@@ -22,12 +22,12 @@ namespace QuariLix.Profile
         {
             return new List<DigitalOutDataObject>
             {
-                new Velneria3DigitalOutDataObject(1, _feederMeasurements.ToArray(), feederCjcViewModel),
-                new Velneria3DigitalOutDataObject(2, _feederMeasurements.ToArray(), feederCjcViewModel),
-                new Velneria3DigitalOutDataObject(3, _feederMeasurements.ToArray(), feederCjcViewModel),
-                new Velneria3DigitalOutDataObject(4, _feederMeasurements.ToArray(), feederCjcViewModel),
-                new Velneria3DigitalOutDataObject(5, _feederMeasurements.ToArray(), feederCjcViewModel),
-                new Velneria3DigitalOutDataObject(6, _feederMeasurements.ToArray(), feederCjcViewModel)
+                new Dixon3DigitalOutDataObject(1, _feederMeasurements.ToArray(), feederCjcViewModel),
+                new Dixon3DigitalOutDataObject(2, _feederMeasurements.ToArray(), feederCjcViewModel),
+                new Dixon3DigitalOutDataObject(3, _feederMeasurements.ToArray(), feederCjcViewModel),
+                new Dixon3DigitalOutDataObject(4, _feederMeasurements.ToArray(), feederCjcViewModel),
+                new Dixon3DigitalOutDataObject(5, _feederMeasurements.ToArray(), feederCjcViewModel),
+                new Dixon3DigitalOutDataObject(6, _feederMeasurements.ToArray(), feederCjcViewModel)
             };
         }
 
@@ -39,27 +39,27 @@ namespace QuariLix.Profile
         {
             return new List<DigitalOutDataObject>
             {
-                new Velneria3DigitalOutModbusDataObject(7, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(8, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(9, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(10, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(11, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(12, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(13, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(14, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(15, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
-                new Velneria3DigitalOutModbusDataObject(16, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray())
+                new Dixon3DigitalOutModbusDataObject(7, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(8, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(9, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(10, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(11, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(12, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(13, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(14, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(15, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray()),
+                new Dixon3DigitalOutModbusDataObject(16, _feederMeasurements.Where(x => !(x is ChannelOKScalarMeasurement)).ToArray())
             };
         }
 
         protected override FrameworkElement GetTempProcDigitalOutConfigView(object objectThis)
         {
-            return new Velneria3TempProcDigitalOutConfigView { DataContext = objectThis};
+            return new Dixon3TempProcDigitalOutConfigView { DataContext = objectThis};
         }
 
         /// <summary>
         /// Builds one header row for limit suppression, then one group per
-        /// Velneria3DigitalOutDataObject. PropsOrder is ChannelNo * 10 plus an offset; for channel 2
+        /// Dixon3DigitalOutDataObject. PropsOrder is ChannelNo * 10 plus an offset; for channel 2
         /// the header is 20 and the source is 21.
         /// </summary>
         protected override List<ReportItem> GetReportItems(int hierarchie)
@@ -91,9 +91,9 @@ namespace QuariLix.Profile
                 GroupOrder = cfgGroup.UiOrder,
                 PropsOrder = 0
             });
-            // OfType skips any output that is not a Velneria3DigitalOutDataObject, which includes
+            // OfType skips any output that is not a Dixon3DigitalOutDataObject, which includes
             // the Modbus outputs, so those are not in the report.
-            foreach (Velneria3DigitalOutDataObject out_chn in Outputs.OfType<Velneria3DigitalOutDataObject>())
+            foreach (Dixon3DigitalOutDataObject out_chn in Outputs.OfType<Dixon3DigitalOutDataObject>())
             {
                 // Each output gets its own group key and GroupOrder, so its rows are grouped under
                 // its header.
@@ -188,7 +188,7 @@ namespace QuariLix.Profile
                 // Circuit mode is omitted when the source's measurement is ScalarMeasurementOff.
                 // Its group name comes from the first config group, not cfgGroup, and
                 // FirstOrDefault() must not be null here.
-                if (!(out_chn.SelectedDataSource.Item1 is GalvetoProfileModule.Interfaces.ScalarMeasurementOff)) {
+                if (!(out_chn.SelectedDataSource.Item1 is WendyProfileModule.Interfaces.ScalarMeasurementOff)) {
                     reportItems.Add(new ReportItem
                     {
                         Group = ConfigGroups.FirstOrDefault().DisplayName,

@@ -10,9 +10,9 @@ namespace QuariLix.Profile
     /// Input view model for one temperature channel of this card. It supplies the bypass indicator
     /// and the status bits that mark the channel as not OK.
     /// </summary>
-    public class Velneria3TempProcInputViewModel : TempProcInputViewModel
+    public class Dixon3TempProcInputViewModel : TempProcInputViewModel
     {
-        public Velneria3TempProcInputViewModel(byte _channelNo) : base(_channelNo)
+        public Dixon3TempProcInputViewModel(byte _channelNo) : base(_channelNo)
         {
         }
 

@@ -1,6 +1,6 @@
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using GalveTo.Profile;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,13 +13,13 @@ namespace QuariLix.Profile
     /// "0.1" are accepted, and new profiles are written as "0.1".
     /// </summary>
     [I18N("QuariLix")]
-    public class Velneria3TempProcProfile : VelneriaTempProcProfile
+    public class Dixon3TempProcProfile : DixonTempProcProfile
     {
         public const string PROFILE_NAME_VELNERIA3 = "Velneria3TempProcProfile";
         public const string PROFILE_VERSION_VELNERIA3_0 = "0.0";
         public const string PROFILE_VERSION_VELNERIA3_0_1 = "0.1";
 
-        public Velneria3TempProcProfile(bool setDefaults = false) : base(setDefaults)
+        public Dixon3TempProcProfile(bool setDefaults = false) : base(setDefaults)
         {
         }
 
@@ -29,24 +29,24 @@ namespace QuariLix.Profile
         /// </summary>
         protected override TempProcInputViewModel InitInputViewModel(byte channel)
         {
-            return new Velneria3TempProcInputViewModel(channel);
+            return new Dixon3TempProcInputViewModel(channel);
         }
 
         protected override TempProcDigitalInViewModel InitDigitalInputsViewModel()
         {
-            return new Velneria3TempProcDigitalInViewModel();
+            return new Dixon3TempProcDigitalInViewModel();
         }
 
         protected override DigitalOutViewModel InitDigitalOutputsViewModel(List<IScalarMeasurement> _dataSources, TempProcDigitalInViewModel _digitalInPins, TempProcCJCViewModel cjcViewModel)
         {
-            return new Velneria3DigitalOutViewModel(_dataSources, _digitalInPins, cjcViewModel);
+            return new Dixon3DigitalOutViewModel(_dataSources, _digitalInPins, cjcViewModel);
         }
 
-        protected override List<VelneriaMonitorFunctionProperty> GetAvailableFunctions()
+        protected override List<DixonMonitorFunctionProperty> GetAvailableFunctions()
         {
-            // Keeps only the functions that are VelneriaMonitorFunctionProperty. The others are
+            // Keeps only the functions that are DixonMonitorFunctionProperty. The others are
             // filtered out by the type test, so the cast never yields null here.
-            return new List<VelneriaMonitorFunctionProperty>(DigitalInPins.AllAvailableFunctions.Where(x => x is VelneriaMonitorFunctionProperty).Select(x => x as VelneriaMonitorFunctionProperty));
+            return new List<DixonMonitorFunctionProperty>(DigitalInPins.AllAvailableFunctions.Where(x => x is DixonMonitorFunctionProperty).Select(x => x as DixonMonitorFunctionProperty));
         }
 
         /// <summary>

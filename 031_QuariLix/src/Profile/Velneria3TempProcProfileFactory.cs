@@ -15,7 +15,7 @@ namespace QuariLix.Profile
     /// </summary>
     [Export(typeof(AbstractSimpleConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
-    public class Velneria3TempProcProfileFactory : AbstractSimpleConfigProfileFactory
+    public class Dixon3TempProcProfileFactory : AbstractSimpleConfigProfileFactory
     {
         #region Properties        
 
@@ -32,7 +32,7 @@ namespace QuariLix.Profile
         #region Constructors and Destructor
 
         [ImportingConstructor]
-        public Velneria3TempProcProfileFactory(IEventAggregator eventAggregator)
+        public Dixon3TempProcProfileFactory(IEventAggregator eventAggregator)
             : base("QuariLix", "lblTempProcProfile")
         {
             // The supported-evaluations text is refreshed on the UI thread whenever the culture
@@ -69,9 +69,9 @@ namespace QuariLix.Profile
             string version = configBasis.GetValue<string>("Profile.Version");
             string name = configBasis.GetValue<string>("Profile.Name");
             // The accepted versions here must stay in step with IsValidProfileVersion.
-            if (name == Velneria3TempProcProfile.PROFILE_NAME_VELNERIA3 && (version == Velneria3TempProcProfile.PROFILE_VERSION_VELNERIA3_0 || version == Velneria3TempProcProfile.PROFILE_VERSION_VELNERIA3_0_1))
+            if (name == Dixon3TempProcProfile.PROFILE_NAME_VELNERIA3 && (version == Dixon3TempProcProfile.PROFILE_VERSION_VELNERIA3_0 || version == Dixon3TempProcProfile.PROFILE_VERSION_VELNERIA3_0_1))
             {
-                Velneria3TempProcProfile profile = new Velneria3TempProcProfile();
+                Dixon3TempProcProfile profile = new Dixon3TempProcProfile();
                 // The profile is created without defaults, so its values come only from the saved
                 // container.
                 profile.ReadFromContainer(aconfig);
@@ -88,13 +88,13 @@ namespace QuariLix.Profile
         public override bool SupportsDevice(IDevice device)
         {
             // A temporary device instance is built only to compare its device type.
-            return new Velneria3TempProcDevice().DeviceType.DeviceTypeEqual(device.DeviceType);
+            return new Dixon3TempProcDevice().DeviceType.DeviceTypeEqual(device.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
             // Passing true makes a new profile start from default settings.
-            return new Velneria3TempProcProfile(true);
+            return new Dixon3TempProcProfile(true);
         }
 
         #endregion

@@ -9,7 +9,6 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DixonBaseInterface;
-using DixonBaseInterface.UI.ViewModels;
 using DixonProfileModule.Common;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
@@ -19,7 +18,6 @@ using log4net;
 using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfil;
-using WendyDefines.Commands;
 using AbstractConfigProfileFactory = CommonDeviceInterface.Profile.AbstractConfigProfileFactory;
 using AbstractConfigProfile = CommonDeviceInterface.Profile.AbstractConfigProfile;
 

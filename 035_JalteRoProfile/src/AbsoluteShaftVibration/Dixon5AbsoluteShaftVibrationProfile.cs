@@ -1,8 +1,6 @@
 using System;
 using DravaRia.AtgCommunication;
 using GalriLio.ProfileDixon.AbsoluteShaftVibration;
-using DixonBaseInterface.AtgCommunication;
-using DixonBaseInterface.DixonConfig;
 using DixonProfileModule.ProfileDixon;
 using WendyBaseInterface.WendyProfile;
 
@@ -49,7 +47,7 @@ namespace JalteRo.Profile.AbsoluteShaftVibration
         /// </summary>
         protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
         {
-            var info = configContainer.GetBlock<BasisInfo>((byte)DixonBlockEnum.BasisInfo, 1);
+            var info = configContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, 1);
             if (info.GetValue<string>("Profile.Name") != ProfileName)
                 throw new ProfileConstandException("Profile.Name");
             if (!IsValidProfileVersion(info.GetValue<string>("Profile.Version")))
@@ -61,7 +59,7 @@ namespace JalteRo.Profile.AbsoluteShaftVibration
             // Input 1 only offers sensors measured in millimetres per second and defaults to the
             // seismic sensor.
             var device = new BypassAffectsCokViewModel(1, true);
-            var sensorInput = new Dixon5SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.ShaftRelVibration, device,
+            var sensorInput = new Dixon5SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, device,
                 s => s.MeasuringUnitId == "unit_millimeter_per_second")
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultSeismicSensor,
@@ -80,7 +78,7 @@ namespace JalteRo.Profile.AbsoluteShaftVibration
             device.IsEditable = false;
             // Input 2 only offers sensors measured in micrometres and defaults to the dynamic
             // eddy-current sensor with its converter.
-            var sensorInput = new Dixon5SensorInputViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.ShaftRelVibration, device,
+            var sensorInput = new Dixon5SensorInputViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, device,
                 s => s.MeasuringUnitId == "unit_micrometer")
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic ,

@@ -7,8 +7,6 @@ using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using DixonBaseInterface;
-using DixonBaseInterface.AtgCommunication;
-using DixonBaseInterface.DixonConfig;
 using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using WendyBaseInterface.Config;
@@ -50,7 +48,7 @@ namespace JalteRo.Profile.AbsoluteShaftVibration
             AbstractWendyConfig wendyConfig = config as AbstractWendyConfig;
             if (wendyConfig != null)
             {
-                var info = wendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)DixonBlockEnum.BasisInfo, 1);
+                var info = wendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, 1);
                 // Both paths are checked first so reading them below cannot fail on a config from
                 // another profile.
                 if (info != null && info.PathExist("Profile.Name") && info.PathExist("Profile.Version"))

@@ -256,7 +256,7 @@ namespace ElroNor.Profile.AbsoluteShaftVibration
         /// The channel argument only selects the feeder; integrate and integrationUnitFactor are
         /// not used. Example: range 0.5 to 4.5 V at 10 units/V gives 40.000.
         /// </summary>
-        public override double GetValuePeakPeak(bool integrate, double integrationUnitFactor, CommonDeviceInterface.Profile.ChannelEnum channel = CommonDeviceInterface.Profile.ChannelEnum.Gemeinsam)
+        public override double GetValuePeakPeak(bool integrate, double integrationUnitFactor, CommonDeviceInterface.Profile.ChannelEnum channel = CommonDeviceInterface.Profile.ChannelEnum.Common)
         {
             ISensorInputExt feeder = _feeder1;
 

@@ -12,7 +12,6 @@ using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using System;
 using System.ComponentModel;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.ModelBase.Profile;
 using WendyBaseInterface.WendyProfile;
 using BsonParser;
 using System.Windows;
@@ -75,7 +74,7 @@ namespace ElroNor.Profile.AbsoluteShaftVibration
         {
             BypassAffectsCokViewModel bypassAffectsChOk = new BypassAffectsCokViewModel(1, true);
             DixonProfileModule.ProfileDixon.SensorInputViewModel sensorInput1 =
-                new Dixon6SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.Channel1_Channel2, bypassAffectsChOk,
+                new Dixon6SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsChOk,
                                                (sensor) => sensor.MeasuringUnitId == "unit_millimeter_per_second")
                 {
                     SelectedSensor = _componentDatabase.DefaultComponent.DefaultSeismicSensor,
@@ -93,7 +92,7 @@ namespace ElroNor.Profile.AbsoluteShaftVibration
             // The bypass setting of channel 2 cannot be edited on its own.
             bypassAffectsChOk.IsEditable = false;
             DixonProfileModule.ProfileDixon.SensorInputViewModel sensorInput2 =
-                new Dixon6SensorInputViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.Channel1_Channel2, bypassAffectsChOk,
+                new Dixon6SensorInputViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsChOk,
                                                (sensor) => sensor.MeasuringUnitId == "unit_micrometer")
                 {
                     SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,

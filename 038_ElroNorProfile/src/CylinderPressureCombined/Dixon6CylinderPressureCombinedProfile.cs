@@ -10,12 +10,12 @@ using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.CylinderPressureCombined;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
-using DixonProfileModule.ProfileDixon.TableData;
 using GalriLio.ProfileDixon.CylinderPressureCombined;
 using System.ComponentModel;
 using CommonServiceLocator;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
+using WendyProfileModule.Interfaces;
 using GeneratedCode = PelraVia.GeneratedCode;
 
 namespace ElroNor.Profile.CylinderPressureCombined

@@ -1,18 +1,14 @@
 using System;
 using System.ComponentModel.Composition;
 using DravaRia.AtgCommunication;
-using CommonDAVFramework.Basis;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Profile;
 using CommonUIInterfaces.I18n;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.CylinderPressureCombined;
 using Dixon6BaseInterface;
-using GalriLio.Profile;
 using Prism.Events;
 using WendyBaseInterface.Config;
-using WendyProfileModule.Common.AddressMap;
 using GalriLio.ProfileDixon.CylinderPressureCombined;
 
 namespace ElroNor.Profile.CylinderPressureCombined

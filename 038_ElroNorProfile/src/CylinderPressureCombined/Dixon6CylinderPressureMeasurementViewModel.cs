@@ -15,9 +15,7 @@ using WendyBaseInterface.WendyProfile;
 using PelraVia.GeneratedCode;
 using WendyProfileModule.Common;
 using BsonParser;
-using CommonDAVFramework.Basis;
 using System.ComponentModel.Composition;
-using WendyProfileModule.Config;
 
 namespace ElroNor.Profile.CylinderPressureCombined
 {
@@ -88,7 +86,7 @@ namespace ElroNor.Profile.CylinderPressureCombined
             LogicBlock measurementCOk = configContainer.GetBlock<LogicBlock>(_ba_ChannelOkCombined);
             // The inputs are value 1 (ok) of each latch block, with no inversion.
             // ReadFromContainer checks exactly the same wiring.
-            LogicBlockHelper.SetAnd(measurementCOk, LogicBlockHelper.InversionEnum.NONE, COk_1.Address.GetValueAddr(1), COk_2.Address.GetValueAddr(1));
+            LogicBlockHelper.SetAnd(measurementCOk, LogicBlockHelper.InversionEnum.None, COk_1.Address.GetValueAddr(1), COk_2.Address.GetValueAddr(1));
         }
 
         private static void SetMonitoringChannelOk(MonitoringChannelOk monChannelOk, BlockAddress statusSource, bool enableLatching, BlockAddress resetLatchfct)
@@ -115,7 +113,7 @@ namespace ElroNor.Profile.CylinderPressureCombined
                 CheckMonitoringChannelOk(COk_1, _ba_ChannelOkCh1, ChannelOkLatchingEnabledCh1, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
                 CheckMonitoringChannelOk(COk_2, _ba_ChannelOkCh2, ChannelOkLatchingEnabledCh2, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
 
-                LogicBlockHelper.CheckAnd(measurementCOk, LogicBlockHelper.InversionEnum.NONE, COk_1.Address.GetValueAddr(1), COk_2.Address.GetValueAddr(1));
+                LogicBlockHelper.CheckAnd(measurementCOk, LogicBlockHelper.InversionEnum.None, COk_1.Address.GetValueAddr(1), COk_2.Address.GetValueAddr(1));
             }
         }
 

@@ -69,14 +69,14 @@ namespace ElroNor.Profile.DigitalOutputSubparts
 										LogicBlockDataSourceHelper.CreateLogicResultBDS(alertOr.Index));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.AlertState.EVT",
 										WendyProfileModule.Common.EventIdHelper.GetIDEventID(
-												WendyProfileModule.Common.EventIdHelper.AlarmID.AlarmIntervalBand01
+												WendyProfileModule.Common.EventIdHelper.BAND_WARNING_CH1
 											));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.AlertState.IV", true);
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.DS",
 										LogicBlockDataSourceHelper.CreateLogicResultBDS(dangerOr.Index));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.EVT",
 										WendyProfileModule.Common.EventIdHelper.GetIDEventID(
-											WendyProfileModule.Common.EventIdHelper.AlarmID.AlarmIntervalBand01D
+											WendyProfileModule.Common.EventIdHelper.BAND_DANGER_CH1
 											));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.IV", true);
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.IDA", true);
@@ -86,14 +86,14 @@ namespace ElroNor.Profile.DigitalOutputSubparts
 										LogicBlockDataSourceHelper.CreateLogicResultBDS(alertOr.Index));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.AlertState.EVT",
 										WendyProfileModule.Common.EventIdHelper.GetIDEventID(
-											WendyProfileModule.Common.EventIdHelper.AlarmID.AlarmIntervalBand02
+											WendyProfileModule.Common.EventIdHelper.BAND_WARNING_CH2
 											));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.AlertState.IV", true);
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.DS",
 										LogicBlockDataSourceHelper.CreateLogicResultBDS(dangerOr.Index));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.EVT",
 										WendyProfileModule.Common.EventIdHelper.GetIDEventID(
-											WendyProfileModule.Common.EventIdHelper.AlarmID.AlarmIntervalBand02D
+											WendyProfileModule.Common.EventIdHelper.BAND_DANGER_CH2
 											));
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.IV", true);
 						bson.SetElement(pathPrefix + ".IntervalBandCombined.DangerState.IDA", true);

@@ -5,14 +5,7 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using DixonProfileModule.Common;
 using DixonProfileModule.ProfileDixon;
-using DryIocAttributes;
 using WendyProfileModule;
-#region alias
-using DESC = BsonParser.BsonDocument.Desc;
-using RTX = BsonParser.BsonDocument.Reference;
-using SL = BsonParser.BsonDocument.StringLike;
-using AD = PelraVia.DefaultDataDescriptions.AssignDescriptionExtentions;
-#endregion
 
 
 namespace ElroNor

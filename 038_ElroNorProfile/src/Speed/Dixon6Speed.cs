@@ -11,13 +11,11 @@ using PelraVia.GeneratedCode;
 
 using CommonDAVFramework.Attributes;
 
-using CommonDeviceInterface.Config;
 using CommonDeviceInterface.Profile;
 
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 // ReSharper disable RedundantUsingDirective
-using CommonDeviceInterfaces.PublicTypes;
 
 using Dixon6BaseInterface;
 
@@ -27,7 +25,6 @@ using DixonProfileModule.Common;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Speed;
 
-using ElroNor.Localization;
 using ElroNor.Common;
 
 using Prism.Events;

@@ -10,14 +10,11 @@ using DravaRia.AtgCommunication;
 
 using CommonDeviceInterfaces.Device;
 
-using CommonUIInterface.ViewModel;
 
 using Dixon6BaseInterface;
 using ElroNor.Common;
-using ElroNor.Localization;
 using DixonBaseInterface;
 
-using WendyBaseInterface.BlockControl;
 using DixonProfileModule.ProfileDixon.Speed;
 
 namespace ElroNor.Profile.Speed
@@ -61,10 +58,10 @@ namespace ElroNor.Profile.Speed
       ObservableCollection<DixonMonitorFunctionProperty> retList = base.CreateAllAvailableFunctions();
 
       // Function numbers 80 and 81 and the address order must stay paired channel by channel.
-      _resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.FCT_RESET_LATCHCH1_OK, _ba_ResetLatchChannelOk1Fct,
+      _resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK1, _ba_ResetLatchChannelOk1Fct,
         "ElroNor", "lblResetLatchChannelOk1", 80, true);
 
-      _resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.FCT_RESET_LATCHCH2_OK, _ba_ResetLatchChannelOk2Fct,
+      _resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK2, _ba_ResetLatchChannelOk2Fct,
         "ElroNor", "lblResetLatchChannelOk2", 81, true);
 
       retList.Add(_resetLatchChannelOk1Fct);

@@ -20,13 +20,13 @@ namespace ElroNor.Profile.Speed
         #region BlockAddresses
 
         // Unique iD for Resetlatchfcts (use 50+)
-        public static readonly BlockAddress _ba_ResetLatchChannelOk1Fct = new BlockAddress((byte) BlockId.MONITORINGFCTCONFIG, (byte) 17, (short) 1);
+        public static readonly BlockAddress _ba_ResetLatchChannelOk1Fct = new BlockAddress((byte) BlockAddress.COMPONENT_FUNCTION, (byte) 17, (short) 1);
         /// <summary>
         /// The two reset functions sit in consecutive MONITORINGFCTCONFIG slots, 17 and 18;
         /// changing either changes the address stored in the channel-OK blocks and read back when a
         /// configuration is checked.
         /// </summary>
-        public static readonly BlockAddress _ba_ResetLatchChannelOk2Fct = new BlockAddress((byte) BlockId.MONITORINGFCTCONFIG, (byte) 18, (short) 1);
+        public static readonly BlockAddress _ba_ResetLatchChannelOk2Fct = new BlockAddress((byte) BlockAddress.COMPONENT_FUNCTION, (byte) 18, (short) 1);
 
         #endregion
 
@@ -68,8 +68,8 @@ namespace ElroNor.Profile.Speed
 
             // Created here rather than in the constructor, because the base constructor may call
             // this override before any field initialiser of this class would run.
-            _resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.DIGITAL_IN_1_4_RESET_LATCHABLE_CHANNEL_OK_1, _ba_ResetLatchChannelOk1Fct, "ElroNor", "lblResetLatchChannelOk1", 80U, true);
-            _resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.DIGITAL_IN_1_4_RESET_LATCHABLE_CHANNEL_OK_2, _ba_ResetLatchChannelOk2Fct, "ElroNor", "lblResetLatchChannelOk2", 81U, true);
+            _resetLatchChannelOk1Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK1, _ba_ResetLatchChannelOk1Fct, "ElroNor", "lblResetLatchChannelOk1", 80U, true);
+            _resetLatchChannelOk2Fct = new Dixon6MonitorFunctionProperty(FunctionId.RESET_LATCH_COK2, _ba_ResetLatchChannelOk2Fct, "ElroNor", "lblResetLatchChannelOk2", 81U, true);
 
             availableFunctions.Add(_resetLatchChannelOk1Fct);
             availableFunctions.Add(_resetLatchChannelOk2Fct);

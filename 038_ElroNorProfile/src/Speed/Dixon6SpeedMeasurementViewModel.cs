@@ -44,17 +44,17 @@ namespace ElroNor.Profile.Speed
         {
             // The plain channel-OK status is the source, and the latchable block per channel wraps
             // it; the status manager then reads the latched value and extended value.
-            _ba_ChannelOk = new BlockAddress(BlockId.CHANNELS_OK, 1, ChannelNo);
-            _ba_LatchableChannelOk = new BlockAddress(BlockId.MONITOR_CHANNEL_OK_1, ChannelNo);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, ChannelNo);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, ChannelNo);
 
-            _ba_StatusManager_OkValue = _ba_LatchableChannelOk.GetValueAddr((short) MonitoringChannelOk._Ofs.Value);
-            _ba_StatusManager_NokValue = _ba_LatchableChannelOk.GetValueAddr((short) MonitoringChannelOk._Ofs.ExtendedValue);
+            _ba_StatusManager_OkValue = _ba_LatchableChannelOk.GetValueAddr((short)1);
+            _ba_StatusManager_NokValue = _ba_LatchableChannelOk.GetValueAddr((short)2);
 
             // The delayed OK entries start IDX_STATUS_DELAYED_CH_OFFSET past the channel number,
             // and the delayed not-OK entries sit 16 further on. For example, with an offset of 2,
             // channel 1 uses index 3 for OK and 19 for not-OK.
-            _ba_StatusManager_DelayedOkValue = new BlockAddress(_ba_ChannelOk.Block, 1, (short)(ChannelNo + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET));
-            _ba_StatusManager_DelayedNokValue = new BlockAddress(_ba_ChannelOk.Block, 1, (short)(ChannelNo + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET + 16));
+            _ba_StatusManager_DelayedOkValue = new BlockAddress(_ba_ChannelOk.Component, 1, (short)(ChannelNo + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET));
+            _ba_StatusManager_DelayedNokValue = new BlockAddress(_ba_ChannelOk.Component, 1, (short)(ChannelNo + AbstractMonitorSpeedProfile.IDX_STATUS_DELAYED_CH_OFFSET + 16));
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon.Speed;
 using DixonProfileModule.ProfileDixon.SpeedHW8;
 using System;
-using WendyBaseInterface.Util;
 
 namespace ElroNor.Profile.SpeedHW8
 {
@@ -42,17 +41,17 @@ namespace ElroNor.Profile.SpeedHW8
 
             // The sensor type is set here instead of being chosen by the user, because this
             // hardware does not offer that filter selection.
-            ds.Type = SensorType.TRACH_MPU_PA_PH8_PH11; //Revert: calculated here anew, because filter HW7 cannot be userselectable (visibility by originalSpeedSensor.GetSensorFilter() must support this type)
+            ds.Type = SensorType.MAGNETIC_INT_SUPPLY; //Revert: calculated here anew, because filter HW7 cannot be userselectable (visibility by originalSpeedSensor.GetSensorFilter() must support this type)
 
             // The limits are fixed for this sensor type: an amplitude check from 25 mV to 8 V with
-            // 5 mV hysteresis, read in Hz, on the 8 V supply.
-            sensorSupplySelect = SensorSupplySelect.SELECT_SENSOR_8V;
+            // 5 mV hysteresis, supplied with the sensing current.
+            sensorSupplySelect = SensorSupplySelect.CURRENT;
             sensorSupplyCurrent = sx.SensingCurrent;
             lowerLimit = 25e-3f;
             upperLimit = 8f;
             hysteresis = 5e-3f;
-            units = SensorUnits.ENG_UNITS__HZ;
-            checkMethod = CheckMethod.AMPLITUDE;
+            units = SensorUnits.NO_UNIT;
+            checkMethod = CheckMethod.WINDOW_INSIDE;
 
             return Tuple.Create(sensorSupplySelect, sensorSupplyCurrent, lowerLimit, upperLimit, hysteresis, units, checkMethod);
         }

@@ -44,7 +44,7 @@ namespace ElroNor.Profile.SpeedHW8
             if (wendyConfig != null)
             {
                 //check profile version info
-                var basisBlock = wendyConfig.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(PelraVia.GeneratedCode.BlockId.PROFILE_BASIS_INFO, 1);
+                var basisBlock = wendyConfig.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_METADATA, 1);
                 // A configuration is accepted only when both the name and the version paths exist
                 // and both match. Anything else returns null, which leaves the configuration to
                 // other factories.

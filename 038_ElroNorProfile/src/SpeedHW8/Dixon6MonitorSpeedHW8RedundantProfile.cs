@@ -5,7 +5,6 @@ using System.ComponentModel.Composition;
 using ElroNor.Profile.Speed;
 using CommonDeviceInterface.Profile;
 using DixonProfileModule.ProfileDixon.SpeedHW8;
-using CommonDeviceInterface.Property;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using System;
 using System.ComponentModel;

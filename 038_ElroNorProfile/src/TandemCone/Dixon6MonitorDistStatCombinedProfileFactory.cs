@@ -38,7 +38,7 @@ namespace ElroNor.Profile.TandemCone
             if (wendyConfig != null)
             {
                 DravaRia.AtgCommunication.BasisInfo basicInfo = wendyConfig.ConfigContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(
-                    (byte)DravaRia.AtgDevice.DeviceBlockType.Basis, (byte)DravaRia.AtgCommunication.BasisBlockSubType.Standard);
+                    DravaRia.AtgCommunication.BlockAddress.COMPONENT_METADATA, 1);
                 // The paths are checked for existence first, so older or foreign configurations
                 // give null instead of throwing while reading.
                 if (basicInfo != null &&
@@ -57,7 +57,7 @@ namespace ElroNor.Profile.TandemCone
 
         public override bool SupportsDevice(IDevice device)
         {
-            return DixonProfileModule.Constants.Device.Dixon6MonitorCardDeviceType.DeviceTypeEqual(device?.DeviceType) || DixonProfileModule.Constants.Device.Dixon6MonitorCardHW8DeviceType.DeviceTypeEqual(device?.DeviceType);
+            return new Dixon6BaseInterface.Dixon6MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || new Dixon6BaseInterface.Dixon6MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()

@@ -7,17 +7,13 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Linearization;
-using WendyBaseInterface.WendyCommunication;
 using WendyProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
-using DravaRia.AtgDevice;
-using DixonProfileModule.ProfileDixon.DigitalInSubparts;
 using GalriLio.ProfileDixon.DistStatCombined.TandemCone;
 using DixonProfileModule.ProfileDixon.DistStatCombined;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using WendyBaseInterface.WendyProfile;
-using WendyProfileModule.Profile;
 
 
 
@@ -40,7 +36,7 @@ namespace ElroNor.Profile.TandemCone
             var bypassAffectsCok = new BypassAffectsCokViewModel(channelNo, true);
             // Only eddy-current, inductive, LVDT and voltage-input components can be chosen; the
             // two check callbacks enforce sensor limits in addition to this filter.
-            var input = new Dixon6SensorInputStaticViewModel(channelNo, ChannelEnum.Static, bypassAffectsCok,
+            var input = new Dixon6SensorInputStaticViewModel(channelNo, ChannelEnum.ChannelComb, bypassAffectsCok,
                 x => x is AbstractEddyCurrentSensor || x is InductiveSensor || x is LVDTSensor || x is VoltageInputComponent,
                 x => CheckLowerSensorLimit(x), x => CheckUpperSensorLimit(x))
             {
@@ -144,8 +140,8 @@ namespace ElroNor.Profile.TandemCone
 
         protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
         {
-            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>((byte)DeviceBlockType.Basis,
-                (byte)BasisBlockSubType.Standard);
+            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_METADATA,
+                1);
             // While the helper reports inactive, the profile-wide name and version are not
             // checked.
             if (WendyProfileModule.ProfileHelper.checkInactive())

@@ -4,12 +4,9 @@ using PelraVia.GeneratedCode;
 
 using CommonDAVFramework.Attributes;
 
-using CommonUIInterface.ViewModel;
 
 using ElroNor.Common;
-using ElroNor.Localization;
 
-using WendyBaseInterface.WendyDevice;
 using WendyProfileModule.Common;
 
 namespace ElroNor.Profile.TandemCone

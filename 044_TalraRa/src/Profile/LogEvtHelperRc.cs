@@ -1,7 +1,7 @@
 using DravaRia.AtgCommunication;
 using BsonParser;
 using CommonUIInterface.Extensions;
-using VelneriaProfileModule.Common;
+using DixonProfileModule.Common;
 using CommonDeviceInterface.LogEvent;
 namespace TalraRa.Profile
 {
@@ -10,7 +10,7 @@ namespace TalraRa.Profile
         public static void AddProfileIndependEventRc(BsonDocument bson, byte idx, byte entryNo, byte logLevel, ushort eventId, LogEvtState eventState = LogEvtState.Set, ushort errorId = 0)
         {
             BlockAddress addr = new BlockAddress(99, idx, entryNo);
-            LogEvtHelper.AddLogEvt(bson, addr, logLevel, LogChannelType.System, eventId, (int)eventState, errorId);
+            LogEvtHelper.AddLogEvt(bson, addr, logLevel, LogChannelType.NA, eventId, (int)eventState, errorId);
         }
 
         public static void AddRCApplicationIndependantLogEvents(BsonDocument bson)

@@ -27,11 +27,11 @@ namespace TalraRa.Profile
     /// block 0xA/0x1 and the status metadata.
     /// </summary>
     [I18N("TalraRa")]
-    public class VelneriaRelayBasicViewModel : BindableBase, IResetCustomSetting, IProfilePart
+    public class DixonRelayBasicViewModel : BindableBase, IResetCustomSetting, IProfilePart
     {
-        protected ChangeDetector<VelneriaRelayBasicViewModel> ChangeDetector;
+        protected ChangeDetector<DixonRelayBasicViewModel> ChangeDetector;
         private ICurrentUser currentUser;
-        public VelneriaRelayBasicViewModel(string cardName)
+        public DixonRelayBasicViewModel(string cardName)
         {
             currentUser = ServiceLocator.Current.GetInstance<ICurrentUser>();
             // The user is taken from the logged-in user and, unlike the other fields, is never
@@ -55,12 +55,12 @@ namespace TalraRa.Profile
         /// <summary>
         /// Until ReadFromContainer runs, the last change shows the time the model was created.
         /// </summary>
-        private string _lastChange = DateAndTimeFormater.CurrentDisplayDateTime(CommonUIInterface.DateAndTime.DateTimeFormatEnum.Default);
+        private string _lastChange = DateAndTimeFormater.CurrentDisplayDateTime(CommonUIInterface.DateAndTime.DateTimeFormatEnum.DateAndTime);
         private string _machineStudioVersion="";
         private AbstractConfigProfile _profile;
         private void InitChangeDetector()
         {
-            ChangeDetector = new ChangeDetector<VelneriaRelayBasicViewModel>(this);
+            ChangeDetector = new ChangeDetector<DixonRelayBasicViewModel>(this);
             ChangeDetector.SetHasChanges = x => HasChanges = x;
             ChangeDetector.Add(x => x.Plant);
             ChangeDetector.Add(x => x.Block);
@@ -91,7 +91,7 @@ namespace TalraRa.Profile
             EnableMarkerEvents = bi.GetValueOrFallback("Logging.EnableMarkerEvents", false);
 
             DateTime date = bi.GetValueOrFallback<DateTime>("Info.LastChange", DateTime.UtcNow);
-            LastChange = DateAndTimeFormater.ToDisplayDateTime(date, CommonUIInterface.DateAndTime.DateTimeFormatEnum.Default);
+            LastChange = DateAndTimeFormater.ToDisplayDateTime(date, CommonUIInterface.DateAndTime.DateTimeFormatEnum.DateAndTime);
             ChangeDetector.SetOriginals();
     }
 

@@ -15,12 +15,12 @@ using CommonUIInterface.I18n;
 using CommonUIInterface.Properties;
 using CommonUIInterface.WebBrowser;
 using CommonUIInterface.WebContent;
-using VelneriaProfileModule;
-using VelneriaProfileModule.Common;
-using VelneriaProfileModule.SwFunctions;
-using TalraRa.Blocks;
+using DixonProfileModule;
+using DixonProfileModule.Common;
+using DixonProfileModule.SwFunctions;
+using JalbeVex.Blocks;
+using JalbeVex.Profile;
 using TalraRa.Profile.OPCData;
-using TalraRa.View;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;
 using log4net;
@@ -52,7 +52,7 @@ namespace TalraRa.Profile
 	/// exchanges them as JSON with the web editor, and writes them into the device configuration
 	/// blocks together with status metadata.
 	/// </summary>
-	public class VelneriaRelayCardProfile : AbstractWendyConfigProfile, ITunableParametersProfile, IChangableBrowserContentProfile, INotifyPropertyChanged
+	public class DixonRelayCardProfile : AbstractWendyConfigProfile, ITunableParametersProfile, IChangableBrowserContentProfile, INotifyPropertyChanged
 	{
 		// Fields
 		private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -101,7 +101,7 @@ namespace TalraRa.Profile
 		/// </summary>
 		private readonly BlockAddress _ba_systemState = new BlockAddress(4, 1, 0);
 		private ConfigBlock _configBlock;
-		private VelneriaRelayBasicViewModel _basicModel;
+		private DixonRelayBasicViewModel _basicModel;
 		private UserDefinedNamesModel _userDefinedNamesModel = new UserDefinedNamesModel();
 		/// <summary>
 		/// UiOrder values of groups that were not OK when ShowInBrowser ran. Each one is removed
@@ -136,7 +136,7 @@ namespace TalraRa.Profile
 		public override string ProfileName => PROFILE_NAME;
 		public override string ProfileVersion => PROFILE_VERSION;
 		public ConfigBlock ConfigBlock => this._configBlock;
-		public VelneriaRelayBasicViewModel BasicSetting => this._basicModel;
+		public DixonRelayBasicViewModel BasicSetting => this._basicModel;
 		public UserDefinedNamesModel UserDefinedNamesModel => this._userDefinedNamesModel;
 
 		private bool HasLogicChanges
@@ -163,7 +163,7 @@ namespace TalraRa.Profile
 		public bool HasLogicRelevantChanges => this.HasLogicChanges || this._userDefinedNamesModel.HasChanges;
 
 		// Constructors
-		public VelneriaRelayCardProfile()
+		public DixonRelayCardProfile()
 		{
 			if (Log.IsDebugEnabled)
 			{
@@ -185,7 +185,7 @@ namespace TalraRa.Profile
 			{
 				Networks = list
 			};
-			this._basicModel = new VelneriaRelayBasicViewModel(new WendyRelayCardDeviceType().DisplayName);
+			this._basicModel = new DixonRelayBasicViewModel(new WendyRelayCardDeviceType().DisplayName);
 			// The weak event manager keeps these subscriptions from holding the profile alive. An
 			// empty property name subscribes to all properties.
 			PropertyChangedEventManager.AddHandler(this._basicModel, this.HasChanges_PropertyChanged, string.Empty);
@@ -245,7 +245,7 @@ namespace TalraRa.Profile
 		{
 			this.isFrameLoadEnd = true;
 			// Networks are only shown when the selected group is not the basic settings page.
-			if (!((this.SelectedGroup as WendyDavConfigGroup)?.Model is VelneriaRelayBasicViewModel)
+			if (!((this.SelectedGroup as WendyDavConfigGroup)?.Model is DixonRelayBasicViewModel)
 				&& (WpfBrowser?.IsMyBrowserInitialized ?? false))
 			{
 				const string hideNetwork = "showNetwork(-1);";
@@ -277,7 +277,7 @@ namespace TalraRa.Profile
 				// Returns the JS literal text "true" or "false", because the value is put directly
 				// into a script string.
 				if (this.SelectedGroup != null
-					&& this.SelectedGroup.CheckLevel != CheckLevel.OK
+					&& this.SelectedGroup.CheckLevel != CheckLevel.Ok
 					&& this.modulesWhichNeedRevalidation.Contains(this.SelectedGroup.UiOrder))
 				{
 					return "true";
@@ -297,7 +297,7 @@ namespace TalraRa.Profile
 			// time it is shown.
 			this.modulesWhichNeedRevalidation.Clear();
 
-			foreach (ProfileConfigGroup group in this.ConfigGroups.Where(x => x.CheckLevel != CheckLevel.OK))
+			foreach (ProfileConfigGroup group in this.ConfigGroups.Where(x => x.CheckLevel != CheckLevel.Ok))
 			{
 				this.modulesWhichNeedRevalidation.Add(group.UiOrder);
 			}
@@ -533,7 +533,7 @@ namespace TalraRa.Profile
 			{
 				foreach (ProfileConfigGroup pcg in this.ConfigGroups)
 				{
-					pcg.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.OK;
+					pcg.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.Ok;
 				}
 			}
 			else
@@ -544,7 +544,7 @@ namespace TalraRa.Profile
 				ProfileConfigGroup group = this.ConfigGroups.FirstOrDefault(cg => cg.UiOrder == id);
 				if (group != null)
 				{
-					group.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.OK;
+					group.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.Ok;
 				}
 			}
 
@@ -694,7 +694,7 @@ namespace TalraRa.Profile
 					// updated.
 					if (cg.Ui.DataContext is NetworkEditorViewModel nevm && nevm.Network != null && nevm.Network == gate)
 					{
-						cg.CheckLevel = gate.HasError ? CheckLevel.Error : CheckLevel.OK;
+						cg.CheckLevel = gate.HasError ? CheckLevel.Error : CheckLevel.Ok;
 					}
 				}
 			}
@@ -861,6 +861,26 @@ namespace TalraRa.Profile
 				Log.Debug(string.Format("<{0}", MethodBase.GetCurrentMethod().Name));
 			}
 			return img;
+		}
+
+		/// <summary>
+		/// The basic settings first, then one group per network slot shown in the logic editor
+		/// page: UiOrder 1001 for network 1000, so UiOrder - 1001 is the network's index in the page.
+		/// </summary>
+		protected override IEnumerable<ProfileConfigGroup> CreateConfigGroups()
+		{
+			this._profileConfigGroups = new List<ProfileConfigGroup>();
+			this._profileConfigGroups.AddRange(this._basicModel.ConfigGroups);
+			for (int i = 0; i < this._configBlock.Networks.Count; i++)
+			{
+				UserNamedProfileConfigGroup group = new UserNamedProfileConfigGroup(x => WpfBrowser.View, null, new WendyGroupSummary { Type = GroupType.RelayCardNetwork })
+				{
+					UiOrder = this._configBlock.Networks[i].ID + 1
+				};
+				group.SetDisplayName(string.Format(PropertyHelper.GetLocalizedString("lblModule_P0", "TalraRa"), i + 1));
+				this._profileConfigGroups.Add(group);
+			}
+			return this._profileConfigGroups;
 		}
 
 		protected override string GetReportProfileNames()
@@ -1066,7 +1086,7 @@ namespace TalraRa.Profile
 			CardInfoMetaData.WriteToContainer(statusMetaData);
 			LogEvtHelperRc.AddRCApplicationIndependantLogEvents(statusMetaData);
 
-			VelneriaRelayCardDevice velneriaRelayCardDevice = this.EditorDeviceContext as VelneriaRelayCardDevice;
+			DixonRelayCardDevice velneriaRelayCardDevice = this.EditorDeviceContext as DixonRelayCardDevice;
 			ISlotInfo slotInfo = (velneriaRelayCardDevice?.Parent as AbstractBaseRack)?.GetSlotInfo(velneriaRelayCardDevice.SlotNo);
 
 			List<Tuple<string, int, BlockDataSource, string>> tmpPINs = new List<Tuple<string, int, BlockDataSource, string>>();
@@ -1124,7 +1144,7 @@ namespace TalraRa.Profile
 				}
 				channel += 1;
 
-				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, uiWidgetPath, 1, GuiWidgetOrder.Warn5, grpNetwork.Key);
+				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, uiWidgetPath, 1, GuiWidgetOrder.RELAY_INPUT_FLAGS, grpNetwork.Key);
 				foreach (var pin in grpNetwork)
 				{
 					statusMetaData.SetElement(uiWidgetPath + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pin.Item4) + ".TT", "lblDigitalInput_0");
@@ -1140,7 +1160,7 @@ namespace TalraRa.Profile
 
 			BlockAddress blockaddress = new BlockAddress(0x43, 1, 0);
 			string swInputPathPrefix = "GUI.Channels.2.Widgets.SoftwareInputs1";
-			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.WarnLocalizedString, "lblSoftwareInputStates");
+			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblSoftwareInputStates");
 
 			for (int iLoop = 0; iLoop < 8; iLoop++)
 			{
@@ -1160,7 +1180,7 @@ namespace TalraRa.Profile
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(swInputName) + ".DS", source2);
 			}
 			swInputPathPrefix = "GUI.Channels.2.Widgets.SoftwareInputs2";
-			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.WarnLocalizedString, "lblSoftwareInputStates");
+			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblSoftwareInputStates");
 
 			for (int iLoop = 8; iLoop < 16; iLoop++)
 			{
@@ -1181,7 +1201,7 @@ namespace TalraRa.Profile
 			// Ausgangsseite, erster Teil der Ausgänge
 			statusMetaData.SetElement("GUI.Channels.3.Name.TT", "lblOutputStates2");
 			string path2 = "GUI.Channels.3.Widgets.OutputFlags";
-			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.WarnLocalizedString, "lblOutputStates");
+			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
 			ushort num = 8;
 			for (int i = 0; i < num; i++)
 			{
@@ -1201,7 +1221,7 @@ namespace TalraRa.Profile
 
 			// Ausgangsseite, zweiter Teil der Ausgänge
 			path2 = "GUI.Channels.4.Widgets.OutputFlags";
-			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.WarnLocalizedString, "lblOutputStates");
+			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
 			num = 8;
 			ushort num2 = 16;
 			for (int i = (int)num; i < (int)num2; i++)
@@ -1297,7 +1317,7 @@ namespace TalraRa.Profile
 		{
 			// Only records the time of the last change, as day, month, year and time. The change
 			// flags themselves are handled elsewhere.
-			this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateTime_DD_MM_YYYY);
+			this._basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using System.ComponentModel.Composition;
 using WendyBaseInterface.Config;
 
@@ -12,11 +12,11 @@ namespace TalraRa.Profile
     /// </summary>
     [Export(typeof(AbstractSimpleConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
-    public class VelneriaRelayCardProfileFactory : AbstractSimpleConfigProfileFactory
+    public class DixonRelayCardProfileFactory : AbstractSimpleConfigProfileFactory
     {
         public override uint ProfileVersionPriority => 4U;
 
-        public VelneriaRelayCardProfileFactory()
+        public DixonRelayCardProfileFactory()
           : base("TalraRa", "lblRelayCardProfile")
         {
         }
@@ -25,7 +25,7 @@ namespace TalraRa.Profile
 
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            VelneriaRelayCardProfile relayCardProfile1 = (VelneriaRelayCardProfile)null;
+            DixonRelayCardProfile relayCardProfile1 = (DixonRelayCardProfile)null;
             if (config is AbstractWendyConfig abstractWendyConfig)
             {
                 BasisInfo block = abstractWendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)10, (byte)1);
@@ -34,7 +34,7 @@ namespace TalraRa.Profile
                 // version string is not rebuilt here.
                 if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == "VelneriaRelayCardProfile" && block.GetValue<string>("Profile.Version") == "0.0")
                 {
-                    VelneriaRelayCardProfile relayCardProfile2 = new VelneriaRelayCardProfile();
+                    DixonRelayCardProfile relayCardProfile2 = new DixonRelayCardProfile();
                     ((AbstractConfigProfile)relayCardProfile2).ReadFromContainer((IDeviceConfig)abstractWendyConfig);
                     relayCardProfile1 = relayCardProfile2;
                 }
@@ -47,8 +47,8 @@ namespace TalraRa.Profile
         /// <summary>
         /// A null device passes a null device type to the comparison.
         /// </summary>
-        public override bool SupportsDevice(IDevice device) => ((VelneriaDeviceType)new VelneriaRelayCardDeviceType()).DeviceTypeEqual(device?.DeviceType);
+        public override bool SupportsDevice(IDevice device) => ((DixonDeviceType)new DixonRelayCardDeviceType()).DeviceTypeEqual(device?.DeviceType);
 
-        public override AbstractConfigProfile CreateNew() => (AbstractConfigProfile)new VelneriaRelayCardProfile();
+        public override AbstractConfigProfile CreateNew() => (AbstractConfigProfile)new DixonRelayCardProfile();
     }
 }

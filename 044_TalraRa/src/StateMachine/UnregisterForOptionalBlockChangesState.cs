@@ -13,7 +13,7 @@ namespace TalraRa.StateMachine
     /// Unregisters one status block at a time; each completion callback raises the event that sends
     /// the next request, and the state moves to NormalState once the list is exhausted.
     /// </summary>
-    public class UnregisterForOptionalBlockChangesState : VelneriaRelayCardBaseState
+    public class UnregisterForOptionalBlockChangesState : DixonRelayCardBaseState
     {      
         private int currentStep;
         private int ErrorCnt;
@@ -86,7 +86,7 @@ namespace TalraRa.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Waiting;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
 
             IEnumerable<BlockAddress> neededBlocks = new List<BlockAddress>();
 
@@ -94,15 +94,15 @@ namespace TalraRa.StateMachine
             if (Device.StatusRoot != null)
             {
                 //Überwache immer die Blöcke der aktiven Kanäle
-                IEnumerable<BlockAddress> neededStatusBlocksActive = StatusParser.NeededBlockHelper.GetNeededBlocksActive(Device.StatusRoot);
+                IEnumerable<BlockAddress> neededStatusBlocksActive = NeededBlockHelper.GetNeededBlocksActive(Device.StatusRoot);
                 //Überwache nur wenn es gebraucht wird die Blöcke der Inaktiven Kanäle
-                IEnumerable<BlockAddress> neededStatusBlocksInactive = StatusParser.NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
+                IEnumerable<BlockAddress> neededStatusBlocksInactive = NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
 
                 // Without a socket the quality is treated as Good. Any quality other than Good or
                 // Bad leaves the list empty, so the state goes straight to NormalState.
-                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.Good)
+                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.OK)
                 {
-                    case ConnectionQualityEnum.Good:
+                    case ConnectionQualityEnum.OK:
                         // Good connection: only the active-channel blocks that are not also
                         // inactive-channel blocks.
                         neededBlocks = neededStatusBlocksActive.Except(neededStatusBlocksInactive);

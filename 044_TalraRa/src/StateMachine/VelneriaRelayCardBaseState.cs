@@ -18,20 +18,20 @@ namespace TalraRa.StateMachine
     /// Base for all relay card states. Events without a dedicated handler are ignored and leave the
     /// state unchanged.
     /// </summary>
-    public abstract class VelneriaRelayCardBaseState : AbstractState
+    public abstract class DixonRelayCardBaseState : AbstractState
     {
-        protected VelneriaRelayCardDevice Device
+        protected DixonRelayCardDevice Device
         {
             get
             {
-                // Null when the context carries no VelneriaRelayCardDevice.
-                return Context?.AdditionalContext as VelneriaRelayCardDevice;
+                // Null when the context carries no DixonRelayCardDevice.
+                return Context?.AdditionalContext as DixonRelayCardDevice;
             }
         }
 
         private static readonly ILog Log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        protected VelneriaRelayCardBaseState()
+        protected DixonRelayCardBaseState()
             : base()
         {
         }
@@ -59,7 +59,7 @@ namespace TalraRa.StateMachine
                 {
                     Device.RaiseConfigurationChanged();
 
-                    return new TalraRa.StateMachine.GetConfigState();
+                    return new global::TalraRa.StateMachine.GetConfigState();
                    
                 }
             }

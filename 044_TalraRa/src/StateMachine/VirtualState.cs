@@ -11,7 +11,7 @@ namespace TalraRa.StateMachine
     /// Shows a card that has no connection: the socket is dropped, the card is locked, and the
     /// status tree is built only from the running configuration.
     /// </summary>
-    public class VirtualState : VelneriaRelayCardBaseState
+    public class VirtualState : DixonRelayCardBaseState
     {
         public VirtualState() : base()
         {
@@ -59,7 +59,7 @@ namespace TalraRa.StateMachine
         public override void EnterState()
         {
             Device.AtgSocket = null;
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Locked;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Virtual;
             // Building the tree is done in the event handler, which also rebuilds it whenever the
             // running configuration changes.
             this.Context.OnStateMachineEvent(new OnRunningConfigChangedEvent(Device.RunningConfig));

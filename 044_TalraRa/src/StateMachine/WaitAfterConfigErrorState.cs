@@ -8,7 +8,7 @@ namespace TalraRa.StateMachine
     /// Holds off for _waitTime seconds after a configuration error before going back to
     /// OffineState, so a reconnect is not tried at once.
     /// </summary>
-    public class WaitAfterConfigErrorState : VelneriaRelayCardBaseState
+    public class WaitAfterConfigErrorState : DixonRelayCardBaseState
     {
         private DateTime _enterStateTimeUtc;
         private readonly double _waitTime = 2.0D;

@@ -7,7 +7,7 @@ namespace TalraRa.StateMachine
 	/// Waits for the link to either drop or come back; a new connection starts again with the
 	/// version check.
 	/// </summary>
-	public class WaitDisconnectState : VelneriaRelayCardBaseState
+	public class WaitDisconnectState : DixonRelayCardBaseState
 	{
 		public WaitDisconnectState()
 		{

@@ -8,7 +8,7 @@ using FenbeRio.ConfigDifference;
 /// <summary>
 /// TempProcWhiteList-Class
 /// </summary>
-public static class VelneriaTempProcWhiteList
+public static class DixonTempProcWhiteList
 {
     /// <summary>
     /// Gets the white list
@@ -16,9 +16,9 @@ public static class VelneriaTempProcWhiteList
     public static List<IWhiteListEntry> WhiteList { get; }
 
     /// <summary>
-    /// Initializes static members of the <see cref="VelneriaTempProcWhiteList"/> class.
+    /// Initializes static members of the <see cref="DixonTempProcWhiteList"/> class.
     /// </summary>
-    static VelneriaTempProcWhiteList()
+    static DixonTempProcWhiteList()
     {
         // Monitoring fields listed here are the ones a configuration comparison may ignore, namely
         // multiplier, suppression, latching, thresholds and delay.

@@ -22,7 +22,7 @@ namespace GalveTo.Profile
         private COKScalarSource channelOK;
         private BlockAddress _ba_channelOK;
         private readonly Ii18nManager i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
-        private CommonDeviceInterface.Profile.ChannelEnum _measureChannel = CommonDeviceInterface.Profile.ChannelEnum.CombinedChannel;
+        private CommonDeviceInterface.Profile.ChannelEnum _measureChannel = CommonDeviceInterface.Profile.ChannelEnum.ChannelComb;
 
         public ChannelOKScalarMeasurement()
         {

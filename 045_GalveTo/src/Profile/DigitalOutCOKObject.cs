@@ -5,7 +5,6 @@ using System.Linq;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Helper;
-using GalveTo.Profile.Devices;
 using Prism.Mvvm;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;

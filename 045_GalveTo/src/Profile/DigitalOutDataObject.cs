@@ -13,7 +13,6 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Services;
 using CommonDAVFramework.ViewModel;
 using CommonDeviceInterface;
 using CommonDeviceInterface.LogEvent;
@@ -21,16 +20,14 @@ using CommonDeviceInterface.Profile;
 using CommonUIInterface.Collection;
 using CommonUIInterface.Extensions;
 using CommonUIInterfaces.I18n;
-using VelneriaBaseInterface.Common;
-using VelneriaProfileModule.Common;
-using VelneriaProfileModule.ProfileVelneria;
-using GalveTo.Common;
+using DixonBaseInterface.Common;
+using DixonProfileModule.Common;
+using StatusHelper = DixonProfileModule.Common.StatusHelper;
+using DixonProfileModule.ProfileDixon;
 using GalveTo.Profile.Functions;
 using log4net;
 using CommonServiceLocator;
 using WendyBaseInterface;
-using WendyBaseInterface.AdministrativeSystem;
-using WendyBaseInterface.Defaults;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
@@ -556,8 +553,8 @@ namespace GalveTo.Profile
 
                 // The first entry added becomes the default circuit mode below, so the order of
                 // these two lines decides the default.
-                AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.Ccwcs, "GalveTo"));
-                AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.Cwcs, "GalveTo"));
+                AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, "GalveTo"));
+                AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, "GalveTo"));
                 SelectedCircuitMode = AvailableCircuitMode.FirstOrDefault();
             }
             #endregion DigitalOutConstructorValues
@@ -1448,8 +1445,8 @@ namespace GalveTo.Profile
             /// </summary>
             /// <param name="configContainer">The configContainer<see cref="AtgContainer"/></param>
             /// <param name="limitSuppression">The limitSuppression<see cref="bool"/></param>
-            /// <param name="allAvailableFunctions">The allAvailableFunctions<see cref="List{VelneriaMonitorFunctionProperty}"/></param>
-            public virtual void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+            /// <param name="allAvailableFunctions">The allAvailableFunctions<see cref="List{DixonMonitorFunctionProperty}"/></param>
+            public virtual void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<DixonMonitorFunctionProperty> allAvailableFunctions)
             {
                 DigitalOut digitalOut = configContainer.GetBlock<DigitalOut>(_ba_digital_out);
 
@@ -1516,19 +1513,19 @@ namespace GalveTo.Profile
                         case 1:
                             // Sub-channel 'A' selects the A log channel of that input; any other
                             // sub-channel value selects B.
-                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.TpSirenE1A : LogChannelType.TpSirenE1B;
+                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.Channel1A : LogChannelType.Channel1B;
                             break;
                         case 2:
-                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.TpSirenE2A : LogChannelType.TpSirenE2B;
+                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.Channel2A : LogChannelType.Channel2B;
                             break;
                         case 3:
-                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.TpSirenE3A : LogChannelType.TpSirenE3B;
+                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.Channel3A : LogChannelType.Channel3B;
                             break;
                         case 4:
-                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.TpSirenE4A : LogChannelType.TpSirenE4B;
+                            channelInfo = tempProcInputSubCh.SubCh == 'A' ? LogChannelType.Channel4A : LogChannelType.Channel4B;
                             break;
                         default:
-                            channelInfo = LogChannelType.UnknownChannel;
+                            channelInfo = LogChannelType.NA;
                             break;
                     }
 
@@ -1536,22 +1533,22 @@ namespace GalveTo.Profile
                     BlockAddress activBa = LogEvtHelper.AddLogEvt(configContainer, datasource);
                     // Both events hang off the activation block returned by the first call; 1 and
                     // 2 are their positions there.
-                    LogEvtHelper.AddLogEvt(configContainer, activBa, CommonBit.LogActivation.TRUE, channelInfo, LogEventDefs.TP_ENTERED_ALARM.Id, 1);
-                    LogEvtHelper.AddLogEvt(configContainer, activBa, CommonBit.LogActivation.TRUE, channelInfo, LogEventDefs.TP_LEFT_ALARM.Id, 2);
+                    LogEvtHelper.AddLogEvt(configContainer, activBa, 3, channelInfo, LogEventDefs.TP_ENTERED_ALARM.Id, 1);
+                    LogEvtHelper.AddLogEvt(configContainer, activBa, 3, channelInfo, LogEventDefs.TP_LEFT_ALARM.Id, 2);
                 }
                 else
                 {
                     switch (SelectedDataSource.Item1.MeasureChannel)
                     {
-                        case ChannelEnum.MC_CH1:
-                            channelInfo = LogChannelType.Mc01Ch;
+                        case ChannelEnum.Channel1:
+                            channelInfo = LogChannelType.Channel1;
                             break;
-                        case ChannelEnum.MC_CH2:
-                            channelInfo = LogChannelType.Mc02Ch;
+                        case ChannelEnum.Channel2:
+                            channelInfo = LogChannelType.Channel2;
                             break;
                         default:
-                        case ChannelEnum.ALL_CHANNELS:
-                            channelInfo = LogChannelType.UnknownChannel;
+                        case ChannelEnum.ChannelComb:
+                            channelInfo = LogChannelType.NA;
                             break;
                     }
 
@@ -1560,25 +1557,25 @@ namespace GalveTo.Profile
                     {
                         //ServiceKanal aktiv
                         BlockAddress activBa = LogEvtHelper.AddLogEvt(configContainer, datasource);
-                        // For channel OK, entering is logged with activation false and leaving
-                        // with true.
-                        LogEvtHelper.AddLogEvt(configContainer, activBa, CommonBit.LogActivation.FALSE, LogChannelType.UnknownChannel, LogEventDefs.TP_ENTERED_CHANNEL_OK.Id, 1);
-                        LogEvtHelper.AddLogEvt(configContainer, activBa, CommonBit.LogActivation.TRUE, LogChannelType.UnknownChannel, LogEventDefs.TP_LEFT_CHANNEL_OK.Id, 2);
+                        // For channel OK, entering is logged at level 2 and leaving at level 3,
+                        // as the Dixon monitor profiles log their channel OK.
+                        LogEvtHelper.AddLogEvt(configContainer, activBa, 2, LogChannelType.NA, LogEventDefs.TP_ENTERED_CHANNEL_OK.Id, 1);
+                        LogEvtHelper.AddLogEvt(configContainer, activBa, 3, LogChannelType.NA, LogEventDefs.TP_LEFT_CHANNEL_OK.Id, 2);
                     }
                 }
 
                 //output
                 BlockAddress outputAlarm = LogEvtHelper.AddLogEvt(configContainer, datasource);
-                LogEvtHelper.AddLogEvt(configContainer, outputAlarm, CommonBit.LogActivation.TRUE, channelInfo, LogEvtHelperTp.GetEventIdDoOn(ChannelNo), 1);
-                LogEvtHelper.AddLogEvt(configContainer, outputAlarm, CommonBit.LogActivation.TRUE, channelInfo, LogEvtHelperTp.GetEventIdDoOff(ChannelNo), 2);
+                LogEvtHelper.AddLogEvt(configContainer, outputAlarm, 3, channelInfo, LogEvtHelperTp.GetEventIdDoOn(ChannelNo), 1);
+                LogEvtHelper.AddLogEvt(configContainer, outputAlarm, 3, channelInfo, LogEvtHelperTp.GetEventIdDoOff(ChannelNo), 2);
             }
 
             /// <summary>
             /// The WriteStatusMetaDataToContainer
             /// </summary>
             /// <param name="configContainer">The configContainer<see cref="AtgContainer"/></param>
-            /// <param name="allAvailableFunctions">The allAvailableFunctions<see cref="List{VelneriaMonitorFunctionProperty}"/></param>
-            protected virtual void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+            /// <param name="allAvailableFunctions">The allAvailableFunctions<see cref="List{DixonMonitorFunctionProperty}"/></param>
+            protected virtual void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<DixonMonitorFunctionProperty> allAvailableFunctions)
             {
                 var statusMetaData = configContainer.GetStatusMetaData();
                 //status-Information

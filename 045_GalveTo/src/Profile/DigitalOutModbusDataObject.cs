@@ -6,11 +6,11 @@ namespace GalveTo.Profile
     using System.Windows;
     using DravaRia.AtgCommunication;
     using BsonParser;
-    using VelneriaProfileModule.ProfileVelneria;
+    using DixonProfileModule.ProfileDixon;
     using log4net;
-    using GalvetoBaseInterface.GalvetoProfile;
-    using GalvetoProfileModule;
-    using GalvetoProfileModule.Interfaces;
+    using WendyBaseInterface.WendyProfile;
+    using WendyProfileModule;
+    using WendyProfileModule.Interfaces;
 
     public class DigitalOutModbusDataObject : DigitalOutDataObject
     {
@@ -36,7 +36,7 @@ namespace GalveTo.Profile
         /// Left empty so the base status metadata is not written; this channel stores only its
         /// source and function, in WriteToContainer.
         /// </summary>
-        protected override void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        protected override void WriteStatusMetaDataToContainer(AtgContainer configContainer, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
         }
 
@@ -48,7 +48,7 @@ namespace GalveTo.Profile
             }
         }
 
-        public override void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        public override void WriteToContainer(AtgContainer configContainer, bool limitSuppression, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
             var metaData = ProfileHelper.GetStatusMetaData(configContainer);
             // The source is stored by its address as a uint, and ReadFromContainer matches on that
@@ -131,13 +131,13 @@ namespace GalveTo.Profile
 
             // The limits, hysteresis and delay are read only after SelectedFunction is set.
             this.ReadFunctionFromContainer(
-                container: configContainer,
+                configContainer: configContainer,
                 limitSuppression: limitSuppression,
-                limitA: out limitA,
-                limitB: out limitb,
-                hys: out hys,
-                alarmDelay: out alarmDelay,
-                result: out result);
+                innerLimitA: out limitA,
+                innerLimitB: out limitb,
+                innerHysteresis: out hys,
+                innerAlarmDelay: out alarmDelay,
+                blockAddress: out result);
 
             InnerLimitA = limitA;
             InnerLimitB = limitb;

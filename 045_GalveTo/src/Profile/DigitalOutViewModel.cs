@@ -6,7 +6,7 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using log4net;
 using Prism.Mvvm;
 using System;
@@ -240,7 +240,7 @@ namespace GalveTo.Profile
         /// </summary>
         /// <param name="configContainer">Konfiguration, in die geschrieben wird</param>
         /// <param name="allAvailableFunctions">Liste der virtuellen Kanalfuntionen. Wird dazu genutzt, um die Checkroutinen pro Channel zu erweitern</param>
-        public void WriteToContainer(AtgContainer configContainer, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        public void WriteToContainer(AtgContainer configContainer, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
             // Block (10, 1) is the BasisInfo block. The same key is read back in
             // ReadFromContainer.
@@ -589,7 +589,7 @@ namespace GalveTo.Profile
             cfgGroup = new I18nProfileConfigGroup(
                 "GalveTo",
                 "lblDigitalOutputs",
-                (object x) => GetTempProcDigitalOutConfigView(x), this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Right, Type = GroupType.WdyGroupDigitalOut },
+                (object x) => GetTempProcDigitalOutConfigView(x), this, new DavGroupSummary(this, ".*") { Column = OverviewColumn.Output, Type = GroupType.DigitalOutput },
                 GetReportItems);
             _configGroups.Add(cfgGroup);
         }
@@ -651,11 +651,11 @@ namespace GalveTo.Profile
                 if (CheckResultsAvailable)
                 {
                     // All config groups share one check level for the whole view model.
-                    cfg.CheckLevel = CheckLevel.Failed;
+                    cfg.CheckLevel = CheckLevel.Error;
                 }
                 else
                 {
-                    cfg.CheckLevel = CheckLevel.Passed;
+                    cfg.CheckLevel = CheckLevel.Ok;
                 }
             }
         }

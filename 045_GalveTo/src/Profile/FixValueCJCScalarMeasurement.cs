@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using BsonParser;
 using CommonDeviceInterface.Profile;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
-using GalvetoProfileModule.Interfaces;
+using WendyProfileModule.Interfaces;
 
 
 namespace GalveTo.Profile
@@ -26,7 +26,7 @@ namespace GalveTo.Profile
 
         #region Public Properties
 
-        private ChannelEnum _measureChannel = ChannelEnum.NONE;
+        private ChannelEnum _measureChannel = ChannelEnum.NoChannel;
         public ChannelEnum MeasureChannel
         {
             get

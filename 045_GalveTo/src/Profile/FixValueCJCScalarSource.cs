@@ -1,4 +1,4 @@
-using GalvetoProfileModule.Interfaces;
+using WendyProfileModule.Interfaces;
 
 namespace GalveTo.Profile
 {

@@ -3,7 +3,6 @@ namespace GalveTo.Profile
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using WendyBaseInterface.WendyInit;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 

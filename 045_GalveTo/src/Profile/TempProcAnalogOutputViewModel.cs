@@ -1,7 +1,6 @@
 using System;
 using BsonParser;
-using VelneriaBaseInterface.Card.InputOutput;
-using VelneriaProfileModule.Output;
+using DixonProfileModule.Output;
 using WendyProfileModule.Interfaces;
 
 namespace GalveTo.Profile

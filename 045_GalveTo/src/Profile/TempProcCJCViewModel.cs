@@ -190,7 +190,7 @@ namespace GalveTo.Profile
         {
             _configGroups = new List<ProfileConfigGroup>();
 
-            WendyDavConfigGroup group = new WendyDavConfigGroup(this, CJC_GROUP, CJC_GROUP_CUSTOM, "GalveTo", "lblCJCConfig", OverviewColumn.First, ChannelEnum.First, GroupType.ConfigStandardProperties);
+            WendyDavConfigGroup group = new WendyDavConfigGroup(this, CJC_GROUP, CJC_GROUP_CUSTOM, "GalveTo", "lblCJCConfig", OverviewColumn.Input, ChannelEnum.Common, GroupType.SensorInput);
             _configGroups.Add(group);
         }
 

@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
@@ -14,8 +14,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using GalvetoProfileModule;
-using GalvetoProfileModule.Interfaces;
+using WendyProfileModule;
+using WendyProfileModule.Interfaces;
 
 namespace GalveTo.Profile
 {
@@ -26,7 +26,7 @@ namespace GalveTo.Profile
     /// 
     /// the current implementation only works with scalar values
     /// </summary>
-    [I18NAttribute(ModuleName.MODULE_ID)]
+    [I18NAttribute(GalveTo.ModuleKey)]
     public class TempProcCompositeValueViewModel : BindableBase, IScalarMeasurement, IDigitalOutNameSettings
     {
         #region fields
@@ -186,10 +186,10 @@ namespace GalveTo.Profile
         {
             return new List<CompositeMode>()
             {
-                new CompositeMode("lblNone", ModuleName.MODULE_ID, 0),
-                new CompositeMode("lblAverage", ModuleName.MODULE_ID, 1),
-                new CompositeMode("lblDifferential", ModuleName.MODULE_ID, 2),
-                new CompositeMode("lblMaxDeviation", ModuleName.MODULE_ID, 3),
+                new CompositeMode("lblNone", GalveTo.ModuleKey, 0),
+                new CompositeMode("lblAverage", GalveTo.ModuleKey, 1),
+                new CompositeMode("lblDifferential", GalveTo.ModuleKey, 2),
+                new CompositeMode("lblMaxDeviation", GalveTo.ModuleKey, 3),
             };
         }
 
@@ -417,7 +417,7 @@ namespace GalveTo.Profile
             if (EnableRange && RangeMin >= RangeMax)
             {
                 var rs = new CheckResult();
-                rs.Message = PropertyHelper.GetLocalizedString("msgMinMustBeLessThanMax", ModuleName.MODULE_ID);
+                rs.Message = PropertyHelper.GetLocalizedString("msgMinMustBeLessThanMax", GalveTo.ModuleKey);
                 rs.PropertyInfos.Add(PropertyHelper.GetProperty(() => RangeMax));
                 rs.PropertyInfos.Add(PropertyHelper.GetProperty(() => RangeMin));
                 return rs;
@@ -557,7 +557,7 @@ namespace GalveTo.Profile
         public void CrossCheck()
         {
             // cross check
-            CheckLevel newCheckLevel = CheckLevel.OK;
+            CheckLevel newCheckLevel = CheckLevel.Ok;
             // check if all selected channels share the same unit
             var list = from item in AvailableSourceItems
                        where item.IsChecked
@@ -573,15 +573,15 @@ namespace GalveTo.Profile
                 string message = null;
                 if (!AvailableSourceItems.Any(item => item.IsChecked))
                 {
-                    message = PropertyHelper.GetLocalizedString("msgAtLeastOneAvgChannelMustBeSelected", ModuleName.MODULE_ID);
-                    newCheckLevel = CheckLevel.Invalid;
+                    message = PropertyHelper.GetLocalizedString("msgAtLeastOneAvgChannelMustBeSelected", GalveTo.ModuleKey);
+                    newCheckLevel = CheckLevel.Error;
                 }
                 // This check runs after the "at least one" check, so a unit mismatch message
                 // replaces the earlier one. Both set Invalid.
                 if (!list.All(x => x == CalculationUnitId))
                 {
-                    message = PropertyHelper.GetLocalizedString("msgAllComposedSourcesMustShareTheSameUnit", ModuleName.MODULE_ID);
-                    newCheckLevel = CheckLevel.Invalid;
+                    message = PropertyHelper.GetLocalizedString("msgAllComposedSourcesMustShareTheSameUnit", GalveTo.ModuleKey);
+                    newCheckLevel = CheckLevel.Error;
                 }
                 ErrorMessageAvgSelection = message;
             }
@@ -596,8 +596,8 @@ namespace GalveTo.Profile
                 // With no selected item, every checked unit is compared with null.
                 if (!list.All(x => x == SelectedSourceItem?.ScalarSource.UnitId))
                 {
-                    message = PropertyHelper.GetLocalizedString("msgAllComposedSourcesMustShareTheSameUnit", ModuleName.MODULE_ID);
-                    newCheckLevel = CheckLevel.Invalid;
+                    message = PropertyHelper.GetLocalizedString("msgAllComposedSourcesMustShareTheSameUnit", GalveTo.ModuleKey);
+                    newCheckLevel = CheckLevel.Error;
                 }
                 ErrorMessageDiffSelection =  message;
             }
@@ -636,7 +636,7 @@ namespace GalveTo.Profile
         {
             get
             {
-                return string.Format(PropertyHelper.GetLocalizedString("lblCalculation_0", ModuleName.MODULE_ID), this.index);
+                return string.Format(PropertyHelper.GetLocalizedString("lblCalculation_0", GalveTo.ModuleKey), this.index);
             }
         }
 
@@ -677,13 +677,13 @@ namespace GalveTo.Profile
         /// writes all the data to the container
         /// </summary>
         /// <param name="configContainer"></param>
-        public void WriteToContainer(ZallenixContainer configContainer)
+        public void WriteToContainer(AtgContainer configContainer)
         {
             var mod = configContainer.GetBlock<MeanDiff>(meanDiffBlkAddr);
 
             var basisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
-            basisInfo.SetValue<double>($"Calculation.{index}.RangeMin", RangeMin);
-            basisInfo.SetValue<double>($"Calculation.{index}.RangeMax", RangeMax);
+            basisInfo.SetValue($"Calculation.{index}.RangeMin", RangeMin);
+            basisInfo.SetValue($"Calculation.{index}.RangeMax", RangeMax);
 
             BlockAddress emptyAddress = new BlockAddress(0, 0, 0);
             // clear 
@@ -701,7 +701,7 @@ namespace GalveTo.Profile
             switch (SelectedMode.Mode)
             {
                 case 1:
-                    mod.Mode = MeanDiffMode.Avg;
+                    mod.Mode = MeanDiffMode.AVERAGE;
                     break;
                 // Diff mode depends on the position of the selected item, so it is set inside the
                 // loop below. If that position is beyond 7, Mode keeps the value the block already
@@ -710,10 +710,10 @@ namespace GalveTo.Profile
                     // the difference channel is set below
                     break;
                 case 3:
-                    mod.Mode = MeanDiffMode.Worst;
+                    mod.Mode = MeanDiffMode.DIFF_WORST;
                     break;
                 default:
-                    mod.Mode = MeanDiffMode.None;
+                    mod.Mode = MeanDiffMode.OFF;
                     // For "none", this returns with all slots empty and a zero mask, and no
                     // metadata is written.
                     return;
@@ -739,14 +739,14 @@ namespace GalveTo.Profile
                     {
                         // Position 0..7 maps to Diff1..Diff8. ReadFromContainer relies on the same
                         // mapping to find the selected item in Datasource[n].
-                        case 0: mod.Mode = MeanDiffMode.Diff1; break;
-                        case 1: mod.Mode = MeanDiffMode.Diff2; break;
-                        case 2: mod.Mode = MeanDiffMode.Diff3; break;
-                        case 3: mod.Mode = MeanDiffMode.Diff4; break;
-                        case 4: mod.Mode = MeanDiffMode.Diff5; break;
-                        case 5: mod.Mode = MeanDiffMode.Diff6; break;
-                        case 6: mod.Mode = MeanDiffMode.Diff7; break;
-                        case 7: mod.Mode = MeanDiffMode.Diff8; break;
+                        case 0: mod.Mode = MeanDiffMode.DIFF_CH1; break;
+                        case 1: mod.Mode = MeanDiffMode.DIFF_CH2; break;
+                        case 2: mod.Mode = MeanDiffMode.DIFF_CH3; break;
+                        case 3: mod.Mode = MeanDiffMode.DIFF_CH4; break;
+                        case 4: mod.Mode = MeanDiffMode.DIFF_CH5; break;
+                        case 5: mod.Mode = MeanDiffMode.DIFF_CH6; break;
+                        case 6: mod.Mode = MeanDiffMode.DIFF_CH7; break;
+                        case 7: mod.Mode = MeanDiffMode.DIFF_CH8; break;
 
                         default: break;
                     }
@@ -762,7 +762,7 @@ namespace GalveTo.Profile
         /// writes the meta data to the container, i. e. defines which source is connectedt to which GUIElement
         /// </summary>
         /// <param name="configContainer"></param>
-        public void WriteMetaDataToContainer(ZallenixContainer configContainer)
+        public void WriteMetaDataToContainer(AtgContainer configContainer)
         {
             var mdd = ProfileHelper.GetStatusMetaData(configContainer);
 
@@ -778,10 +778,10 @@ namespace GalveTo.Profile
             Predicate<AbstractScalarSource> scalarB =
                 scr => scr.Name == "TemperatureValueB";
 
-            Predicate<IScalarMeasurement> ch1 = scr => scr.MeasureChannel == ChannelEnum.One;
-            Predicate<IScalarMeasurement> ch2 = scr => scr.MeasureChannel == ChannelEnum.Two;
-            Predicate<IScalarMeasurement> ch3 = scr => scr.MeasureChannel == ChannelEnum.Three;
-            Predicate<IScalarMeasurement> ch4 = scr => scr.MeasureChannel == ChannelEnum.Four;
+            Predicate<IScalarMeasurement> ch1 = scr => scr.MeasureChannel == ChannelEnum.Channel1;
+            Predicate<IScalarMeasurement> ch2 = scr => scr.MeasureChannel == ChannelEnum.Channel2;
+            Predicate<IScalarMeasurement> ch3 = scr => scr.MeasureChannel == ChannelEnum.Channel3;
+            Predicate<IScalarMeasurement> ch4 = scr => scr.MeasureChannel == ChannelEnum.Channel4;
 
             // Each entry holds a metadata key suffix, the difference channel number (1..8) and a
             // matcher. Only channels One to Four with A or B values are covered.
@@ -904,7 +904,7 @@ namespace GalveTo.Profile
         /// reads the data from the container
         /// </summary>
         /// <param name="configContainer"></param>
-        public void ReadFromContainer(ZallenixContainer configContainer)
+        public void ReadFromContainer(AtgContainer configContainer)
         {
             MeanDiff modBlock = configContainer.GetBlock<MeanDiff>(meanDiffBlkAddr);
 
@@ -939,49 +939,49 @@ namespace GalveTo.Profile
             // set the mode
             switch (modBlock.Mode)
             {
-                case MeanDiffMode.Avg:
+                case MeanDiffMode.AVERAGE:
                     SelectedMode = AvailableModes.First(x => x.Mode == 1);
                     break;
 
-                case MeanDiffMode.Diff1:
+                case MeanDiffMode.DIFF_CH1:
                     // The item is selected before the mode, so the mode setter's formula and cross
                     // check already see the difference channel.
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[0]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff2:
+                case MeanDiffMode.DIFF_CH2:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[1]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff3:
+                case MeanDiffMode.DIFF_CH3:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[2]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff4:
+                case MeanDiffMode.DIFF_CH4:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[3]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff5:
+                case MeanDiffMode.DIFF_CH5:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[4]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff6:
+                case MeanDiffMode.DIFF_CH6:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[5]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff7:
+                case MeanDiffMode.DIFF_CH7:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[6]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Diff8:
+                case MeanDiffMode.DIFF_CH8:
                     SelectedSourceItem = AvailableSourceItems.FirstOrDefault(x => x.ScalarSource.Source == modBlock.Datasource[7]);
                     SelectedMode = AvailableModes.First(x => x.Mode == 2);
                     break;
-                case MeanDiffMode.Worst:
+                case MeanDiffMode.DIFF_WORST:
                     SelectedMode = AvailableModes.First(x => x.Mode == 3);
                     break;
 
-                case MeanDiffMode.None:
+                case MeanDiffMode.OFF:
                     SelectedMode = AvailableModes.First(x => x.Mode == 0);
                     break;
             }
@@ -995,29 +995,29 @@ namespace GalveTo.Profile
 
         private void InitScalarSources()
         {
-            AverageScalarSource = new NumericScalarSource($"Average{index}", ModuleName.MODULE_ID, $"lblAverage_{index}");
-            AverageScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.Average);
+            AverageScalarSource = new NumericScalarSource($"Average{index}", GalveTo.ModuleKey, $"lblAverage_{index}");
+            AverageScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_VALUE);
             // Each calculation uses three consecutive ids. Index 1 gives 13, 14 and 15, index 2
             // gives 16, 17 and 18, so index must be at least 1 for these ushort values to stay in
             // that pattern.
             AverageScalarSource.Id = (ushort)(13 + (index-1) * 3);
-            AverageScalarSource.CurrentAlarmMode = NumericScalarSource.AlarmingMode.AlarmLimits;
-            AverageScalarSource.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Limits;
+            AverageScalarSource.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Dual;
+            AverageScalarSource.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Dual;
             AverageScalarSource.ValueSource = BlockDataSourceHelper.
                 CreateBlockDataSource<MeanDiffStatus, float>(meanDiffStatusBlkAddr, x => x._Average);
 
             AverageScalarSourceList = new List<AbstractScalarSource>() { AverageScalarSource };
 
-            DiffScalarSource = new NumericScalarSource($"Diff{index}", ModuleName.MODULE_ID, $"lblDifferential_{index}");
-            DiffScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.Average);
+            DiffScalarSource = new NumericScalarSource($"Diff{index}", GalveTo.ModuleKey, $"lblDifferential_{index}");
+            DiffScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_VALUE);
             DiffScalarSource.Id = (ushort)(14 + (index-1) * 3);
             DiffScalarSource.ValueSource = BlockDataSourceHelper.
                 CreateBlockDataSource<MeanDiffStatus, float>(meanDiffStatusBlkAddr, x => x._Difference);
 
             DiffScalarSourceList = new List<AbstractScalarSource>() { DiffScalarSource };
 
-            WorstScalarSource = new NumericScalarSource($"Worst{index}", ModuleName.MODULE_ID, $"lblMaxDeviation_{index}");
-            WorstScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.Average);
+            WorstScalarSource = new NumericScalarSource($"Worst{index}", GalveTo.ModuleKey, $"lblMaxDeviation_{index}");
+            WorstScalarSource.Source = meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_VALUE);
             WorstScalarSource.Id = (ushort)(15 + (index-1) * 3);
             WorstScalarSource.ValueSource = BlockDataSourceHelper.
                 CreateBlockDataSource<MeanDiffStatus, float>(meanDiffStatusBlkAddr, x => x._Difference);
@@ -1073,7 +1073,7 @@ namespace GalveTo.Profile
 
         public virtual IEnumerable<ReportItem> GetReportItems(ProfileConfigGroup configGroup)
         {
-            var resdic = new I18NResourceDictionary() { ModuleId = ModuleName.MODULE_ID };
+            var resdic = new I18NResourceDictionary() { ModuleId = GalveTo.ModuleKey };
             var items = new List<ReportItem>();
             // The property order starts at 450. Without a config group, the group order is 405.
             int order = 450;
@@ -1182,22 +1182,22 @@ namespace GalveTo.Profile
         {
             // The not OK and delayed not OK sources share one status address. The two OK sources
             // share the inverted one.
-            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.ChannelOk); }
+            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_COK); }
         }
 
         public BlockAddress MeasurementDelayedNotOkSource
         {
-            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.ChannelOk); }
+            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_COK); }
         }
 
         public BlockAddress MeasurementOkSource
         {
-            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.ChannelOkInverted); }
+            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_NCOK); }
         }
 
         public BlockAddress MeasurementDelayedOkSource
         {
-            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.AdditionalValueOffsets.ChannelOkInverted); }
+            get { return meanDiffBlkAddr.GetValueAddr((short)MeanDiff.ValueIds.MEAN_DIFF_NCOK); }
         }
 
         public BlockAddress AdditionalMeasurementOkSource
@@ -1228,12 +1228,12 @@ namespace GalveTo.Profile
 
         public ChannelEnum MeasureChannel
         {
-            get { return ChannelEnum.Combined; }
+            get { return ChannelEnum.ChannelComb; }
         }
 
         public string MeasurementDisplayName
         {
-            get { return PropertyHelper.GetLocalizedString(MeasurementKey, ModuleName.MODULE_ID); }
+            get { return PropertyHelper.GetLocalizedString(MeasurementKey, GalveTo.ModuleKey); }
         }
 
         public string MeasurementKey

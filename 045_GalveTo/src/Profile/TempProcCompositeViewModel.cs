@@ -81,9 +81,9 @@ namespace GalveTo.Profile
                 CreateView(),
                 new WendyGroupSummary(new List<SimpleSummaryProp>())
                 {
-                    Type = GroupType.DetailsPassFail,
-                    Channel = ChannelEnum.None,
-                    Column = OverviewColumn.Second,
+                    Type = GroupType.Measuring,
+                    Channel = ChannelEnum.NoChannel,
+                    Column = OverviewColumn.Processing,
                     MeasureName = "lblCalculation"
                 },
                 GetReportItems

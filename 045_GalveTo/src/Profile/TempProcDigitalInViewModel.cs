@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.ComponentModel;
 using Prism.Mvvm;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using WendyProfileModule;
 using WendyProfileModule.Common;
@@ -380,118 +380,118 @@ namespace GalveTo.Profile
         /// </summary>
         protected override ObservableCollection<WendyMonitorFunctionProperty> CreateAllAvailableFunctions()
         {
-            _identify = new WendyMonitorFunctionProperty(FunctionId.Authentication, _ba_AuthentFct, "GalveTo", "lblIdentify");
+            _identify = new WendyMonitorFunctionProperty(FunctionId.AUTHEND, _ba_AuthentFct, "GalveTo", "lblIdentify");
 
             // Bypass
-            _bypass = new WendyMonitorFunctionProperty(FunctionId.Bypass, _ba_FunctionBypass, "GalveTo", "lblBypass");
+            _bypass = new WendyMonitorFunctionProperty(FunctionId.BYPASS, _ba_FunctionBypass, "GalveTo", "lblBypass");
             // The weak event manager keeps bypass changes raising the external blocking
             // notification without the function object holding this view model alive.
             PropertyChangedEventManager.AddHandler(_bypass, Bypass_PropertyChanged, string.Empty);
             // ResetMaxTemp
-            _resetMaxTemp = new WendyMonitorFunctionProperty(FunctionId.ResetMinMaxValuesMeasurement, _ba_FunctionResetMaxTemp, "GalveTo", "lblResetminmaxvaluesmeasurement");
+            _resetMaxTemp = new WendyMonitorFunctionProperty(FunctionId.RESET_MAX_MEASUREMENT1, _ba_FunctionResetMaxTemp, "GalveTo", "lblResetminmaxvaluesmeasurement");
             // ResetLatch1
-            _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut1, _ba_FunctionResetLatch1, "GalveTo", "lblResetlatchout1")
+            _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1, _ba_FunctionResetLatch1, "GalveTo", "lblResetlatchout1")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch2
-            _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut2, _ba_FunctionResetLatch2, "GalveTo", "lblResetlatchout2")
+            _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2, _ba_FunctionResetLatch2, "GalveTo", "lblResetlatchout2")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch3
-            _resetLatchOut3 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut3, _ba_FunctionResetLatch3, "GalveTo", "lblResetlatchout3")
+            _resetLatchOut3 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT3, _ba_FunctionResetLatch3, "GalveTo", "lblResetlatchout3")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch4
-            _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut4, _ba_FunctionResetLatch4, "GalveTo", "lblResetlatchout4")
+            _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT4, _ba_FunctionResetLatch4, "GalveTo", "lblResetlatchout4")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch5
-            _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut5, _ba_FunctionResetLatch5, "GalveTo", "lblResetlatchout5")
+            _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT5, _ba_FunctionResetLatch5, "GalveTo", "lblResetlatchout5")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch6
-            _resetLatchOut6 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut6, _ba_FunctionResetLatch6, "GalveTo", "lblResetlatchout6")
+            _resetLatchOut6 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT6, _ba_FunctionResetLatch6, "GalveTo", "lblResetlatchout6")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch7
-            _resetLatchOut7 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut7, _ba_FunctionResetLatch7, "GalveTo", "lblResetlatchout7")
+            _resetLatchOut7 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT7, _ba_FunctionResetLatch7, "GalveTo", "lblResetlatchout7")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch8
-            _resetLatchOut8 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut8, _ba_FunctionResetLatch8, "GalveTo", "lblResetlatchout8")
+            _resetLatchOut8 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT8, _ba_FunctionResetLatch8, "GalveTo", "lblResetlatchout8")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch9
-            _resetLatchOut9 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut9, _ba_FunctionResetLatch9, "GalveTo", "lblResetlatchout9")
+            _resetLatchOut9 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT9, _ba_FunctionResetLatch9, "GalveTo", "lblResetlatchout9")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch10
-            _resetLatchOut10 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut10, _ba_FunctionResetLatch10, "GalveTo", "lblResetlatchout10")
+            _resetLatchOut10 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT10, _ba_FunctionResetLatch10, "GalveTo", "lblResetlatchout10")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch11
-            _resetLatchOut11 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut11, _ba_FunctionResetLatch11, "GalveTo", "lblResetlatchout11")
+            _resetLatchOut11 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT11, _ba_FunctionResetLatch11, "GalveTo", "lblResetlatchout11")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch12
-            _resetLatchOut12 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut12, _ba_FunctionResetLatch12, "GalveTo", "lblResetlatchout12")
+            _resetLatchOut12 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT12, _ba_FunctionResetLatch12, "GalveTo", "lblResetlatchout12")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch13
-            _resetLatchOut13 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut13, _ba_FunctionResetLatch13, "GalveTo", "lblResetlatchout13")
+            _resetLatchOut13 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT13, _ba_FunctionResetLatch13, "GalveTo", "lblResetlatchout13")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch14
-            _resetLatchOut14 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut14, _ba_FunctionResetLatch14, "GalveTo", "lblResetlatchout14")
+            _resetLatchOut14 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT14, _ba_FunctionResetLatch14, "GalveTo", "lblResetlatchout14")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch15
-            _resetLatchOut15 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut15, _ba_FunctionResetLatch15, "GalveTo", "lblResetlatchout15")
+            _resetLatchOut15 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT15, _ba_FunctionResetLatch15, "GalveTo", "lblResetlatchout15")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatch16
-            _resetLatchOut16 = new WendyMonitorFunctionProperty(FunctionId.ResetLatchOut16, _ba_FunctionResetLatch16, "GalveTo", "lblResetlatchout16")
+            _resetLatchOut16 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT16, _ba_FunctionResetLatch16, "GalveTo", "lblResetlatchout16")
             {
                 UseDin1 = true,
                 UseOff = false
             };
             // ResetLatchAll
-            _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.ResetLatchAll, _ba_FunctionResetLatchAll, "GalveTo", "lblResetlatchall")
+            _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL, _ba_FunctionResetLatchAll, "GalveTo", "lblResetlatchall")
             {
                 AddToDigitalIn = false
             };
             // EventTrigger
-            _evtTrigger = new FunctionPropertyTrigger(FunctionId.EventTriggerInput, _ba_EvtTrigger, "GalveTo", "lblDigitalinaseventtrigger");
+            _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger, "GalveTo", "lblDigitalinaseventtrigger");
             // EvtTrigger_PropertyChanged detaches and reattaches this handler while it changes
             // flags itself.
             _evtTrigger.PropertyChanged += EvtTrigger_PropertyChanged;
@@ -664,13 +664,13 @@ namespace GalveTo.Profile
         /// Configures pins 1 and 2 as digital inputs with polarity true and a fixed debounce time.
         /// ReadDigitalInputsFromContainer requires the same three values.
         /// </summary>
-        protected override void WriteDigitalInputsToContainer(ZallenixContainer configContainer)
+        protected override void WriteDigitalInputsToContainer(AtgContainer configContainer)
         {
             // Write digital in
             for (byte i = 1; i <= 2; i++)
             {
                 DigitalIn digitalIn = configContainer.GetBlock<DigitalIn>(new BlockAddress(DigitalInputComponent, i, 0));
-                digitalIn.Pintype = PinType.Digital;
+                digitalIn.Pintype = PinType.INPUT;
                 digitalIn.Polarity = true;
                 digitalIn.Debouncetimems = DebounceTimeMs;
             }
@@ -681,7 +681,7 @@ namespace GalveTo.Profile
         /// instead of only in its function block. When the trigger is Off, nothing is written for
         /// it here.
         /// </summary>
-        protected override void WriteFunctionToContainer(WendyMonitorFunctionProperty fct, ZallenixContainer configContainer)
+        protected override void WriteFunctionToContainer(WendyMonitorFunctionProperty fct, AtgContainer configContainer)
         {
             if (fct is FunctionPropertyTrigger)
             {
@@ -733,7 +733,7 @@ namespace GalveTo.Profile
 
         #region Container read
 
-        protected override void ReadDigitalInputsFromContainer(ZallenixContainer configContainer)
+        protected override void ReadDigitalInputsFromContainer(AtgContainer configContainer)
         {
             // When ProfileHelper.checkInactive() is true, the input pins are not checked.
             if (ProfileHelper.checkInactive())
@@ -747,7 +747,7 @@ namespace GalveTo.Profile
                 DigitalIn digitalIn = configContainer.GetBlock<DigitalIn>(new BlockAddress(DigitalInputComponent, i, 0));
                 // A pin type, polarity or debounce time that differs from what
                 // WriteDigitalInputsToContainer writes is rejected with ProfileConstandException.
-                if (digitalIn.Pintype != PinType.Digital)
+                if (digitalIn.Pintype != PinType.INPUT)
                 {
                     throw new ProfileConstandException("DigitalIn.Pintype");
                 }
@@ -762,7 +762,7 @@ namespace GalveTo.Profile
             }
         }
 
-        protected override void ReadFunctionFromContainer(WendyMonitorFunctionProperty fct, ZallenixContainer configContainer)
+        protected override void ReadFunctionFromContainer(WendyMonitorFunctionProperty fct, AtgContainer configContainer)
         {
             if (fct is FunctionPropertyTrigger)
             {
@@ -774,7 +774,7 @@ namespace GalveTo.Profile
                     // command id may be the function id as an int, or 0. Any other value throws
                     // ProfileConstandException, but only when ProfileHelper.checkInactive() is
                     // false.
-                    if (fctContainer.Funcid != fct.FunctionId && fctContainer.Funcid != FunctionId.Off)
+                    if (fctContainer.Funcid != fct.FunctionId && fctContainer.Funcid != FunctionId.OFF)
                     {
                         throw new ProfileConstandException("Function.Funcid");
                     }
@@ -882,7 +882,7 @@ namespace GalveTo.Profile
             int orderID = 400;
 
             // add digin assignments
-            foreach (var item in AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.Off))
+            foreach (var item in AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.OFF))
             {
                 reportItems.Add(new CommonAdministrativeInterface.Reporting.ReportItem()
                 {

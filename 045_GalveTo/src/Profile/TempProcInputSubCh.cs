@@ -8,7 +8,6 @@ using CommonUIInterfaces.I18n;
 using CommonServiceLocator;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
-using CommonUIInterface.ProfileDefaultValue;
 using log4net;
 using System.Reflection;
 using DravaRia.AtgCommunication;

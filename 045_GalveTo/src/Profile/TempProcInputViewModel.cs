@@ -28,7 +28,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfilModule.Groups;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
-using VelneriaProfileModule.Common;
+using DixonProfileModule.Common;
 using DefaultDataDescriptions = PelraVia.DefaultDataDescriptions;
 
 namespace GalveTo.Profile
@@ -232,28 +232,28 @@ namespace GalveTo.Profile
 
         private void InitBlockAddress()
         {
-            _ba_basisInfo = new BlockAddress((byte)BlockType.BASIS_INFO_BLOCK, (byte)1, (short)0);
-            _ba_input = new BlockAddress((byte)BlockType.SENSOR_DATA_BLOCK, ChannelNo, (short)0);
-            _ba_inputA = new BlockAddress((byte)BlockType.SENSOR_DATA_BLOCK, ChannelNo, (short)1);
-            _ba_inputB = new BlockAddress((byte)BlockType.SENSOR_DATA_BLOCK, ChannelNo, (short)2);
-            _ba_measurea = new BlockAddress((byte)BlockType.MEASURE_TEMP_BLOCK, MeasureChannelNoA, (short)1);
-            _ba_measureb = new BlockAddress((byte)BlockType.MEASURE_TEMP_BLOCK, MeasureChannelNoB, (short)1);
-            _ba_TemperatureValueA = new BlockAddress((byte)BlockType.MEASURE_TEMP_BLOCK, MeasureChannelNoA, 1);
-            _ba_TemperatureValueB = new BlockAddress((byte)BlockType.MEASURE_TEMP_BLOCK, MeasureChannelNoB, 1);
-            _ba_ProcessValueB = new BlockAddress((byte)BlockType.MEASURE_TEMP_BLOCK, MeasureChannelNoB, 6);
-            _ba_StatusManager = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)0);
-            SubChanA.MeasurementOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)MeasureChannelNoA);
+            _ba_basisInfo = new BlockAddress((byte)BlockAddress.COMPONENT_METADATA, (byte)1, (short)0);
+            _ba_input = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)0);
+            _ba_inputA = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)1);
+            _ba_inputB = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)2);
+            _ba_measurea = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, (short)1);
+            _ba_measureb = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, (short)1);
+            _ba_TemperatureValueA = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, 1);
+            _ba_TemperatureValueB = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 1);
+            _ba_ProcessValueB = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 6);
+            _ba_StatusManager = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)0);
+            SubChanA.MeasurementOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
             // The not-OK status sources sit 16 entries after the OK sources in the status manager
             // block. For example, measuring channel 3 reads OK at entry 3 and not-OK at entry 19.
             // The delayed sources reuse the same two entries.
-            SubChanA.MeasurementNotOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)(MeasureChannelNoA + 16));
-            SubChanA.MeasurementDelayedOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)MeasureChannelNoA);
-            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)(MeasureChannelNoA + 16));
-            SubChanB.MeasurementOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementNotOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)(MeasureChannelNoB + 16));
-            SubChanB.MeasurementDelayedOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockType.STATUS_MANAGER_BLOCK, (byte)1, (short)(MeasureChannelNoB + 16));
-            _ba_SystemState = new BlockAddress((byte)BlockType.SYSTEM_STATE_CONSTANT_BLOCK, (byte)1, (short)0);
+            SubChanA.MeasurementNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
+            SubChanA.MeasurementDelayedOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
+            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
+            SubChanB.MeasurementOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
+            SubChanB.MeasurementDelayedOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
+            _ba_SystemState = new BlockAddress((byte)BlockAddress.COMPONENT_SYSTEM_STATUSDATA, (byte)1, (short)0);
 
         }
 
@@ -265,7 +265,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockType.STATUS_TEMP_DATA_BLOCK, MeasureChannelNoA, (short)0), blk => blk._TemperatureValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0), blk => blk._TemperatureValue),
                 Id = (ushort)(1 + (ChannelNo - 1) * 3)
             };
 
@@ -275,7 +275,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockType.STATUS_TEMP_DATA_BLOCK, MeasureChannelNoB, (short)0), blk => blk._TemperatureValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._TemperatureValue),
                 Id = (ushort)(2 + (ChannelNo - 1) * 3)
             };
 
@@ -285,7 +285,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_none",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockType.STATUS_TEMP_DATA_BLOCK, MeasureChannelNoB, (short)0), blk => blk._ProcessValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._ProcessValue),
                 Id = (ushort)(3 + (ChannelNo - 1) * 3)
             };
             SubChanB.CJCSources = new List<NumericScalarSource>() { TemperatureValueB };
@@ -505,7 +505,7 @@ namespace GalveTo.Profile
                         break;
 
                     case InputType.TC_RTD:
-                        // In TC_RTD, B accepts only RTD sensors of mode 2, matching the DIFFTCRTD
+                        // In TC_RTD, B accepts only RTD sensors of mode 2, matching the TC_RTD_2WIRE
                         // branch of GetMeasType.
                         _sensorFilterB = x => (x is RTDSensor && ((RTDSensor)x).Mode == 2) || x is TemperatureSensorOff;
                         break;
@@ -652,20 +652,20 @@ namespace GalveTo.Profile
             switch (ChannelNo)
             {
                 case 1:
-                    sensorOkLogChannelTypeA = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C1_SENSOR1_OK;
-                    sensorOkLogChannelTypeB = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C1_SENSOR2_OK;
+                    sensorOkLogChannelTypeA = LogChannelType.Channel1A;
+                    sensorOkLogChannelTypeB = LogChannelType.Channel1B;
                     break;
                 case 2:
-                    sensorOkLogChannelTypeA = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C2_SENSOR1_OK;
-                    sensorOkLogChannelTypeB = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C2_SENSOR2_OK;
+                    sensorOkLogChannelTypeA = LogChannelType.Channel2A;
+                    sensorOkLogChannelTypeB = LogChannelType.Channel2B;
                     break;
                 case 3:
-                    sensorOkLogChannelTypeA = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C3_SENSOR1_OK;
-                    sensorOkLogChannelTypeB = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C3_SENSOR2_OK;
+                    sensorOkLogChannelTypeA = LogChannelType.Channel3A;
+                    sensorOkLogChannelTypeB = LogChannelType.Channel3B;
                     break;
                 case 4:
-                    sensorOkLogChannelTypeA = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C4_SENSOR1_OK;
-                    sensorOkLogChannelTypeB = LogChannelType.VELNERIA_LOG_CHANNEL_TYPE_TP_C4_SENSOR2_OK;
+                    sensorOkLogChannelTypeA = LogChannelType.Channel4A;
+                    sensorOkLogChannelTypeB = LogChannelType.Channel4B;
                     break;
                 default:
 
@@ -675,25 +675,25 @@ namespace GalveTo.Profile
             // B-only types show a single widget without the A/B suffix.
             switch (GetMeasType())
             {
-                case MeasType.TC:
+                case MeasType.TC_A:
                     AddSubChanOKWidget(bson, A_Mask_BDS, BDS_A, CardHealthBDS, "A", cjcBlockDataSource, cjcDisplayName);
                     AddCokChangedLogEvents(container, bson, SubChanA.MeasurementOkSource, sensorOkLogChannelTypeA);
                     break;
-                case MeasType.DIFFTCRTD:
-                case MeasType.DIFFTC:
+                case MeasType.TC_RTD_2WIRE:
+                case MeasType.TC_TC:
                     AddSubChanOKWidget(bson, A_Mask_BDS, BDS_A, CardHealthBDS, "A", cjcBlockDataSource, cjcDisplayName);
                     AddSubChanOKWidget(bson, B_Mask_BDS, BDS_B, CardHealthBDS, "B", cjcBlockDataSource, cjcDisplayName);
                     AddCokChangedLogEvents(container, bson, SubChanA.MeasurementOkSource, sensorOkLogChannelTypeA);
                     AddCokChangedLogEvents(container, bson, SubChanB.MeasurementOkSource, sensorOkLogChannelTypeB);
                     break;
-                case MeasType.RTD2_3Wire:
-                case MeasType.RTD3_3Wire:
-                case MeasType.RTD4_3Wire:
-                case MeasType.VOLTAGETHERMO:
-                case MeasType.VOLTAGEPROCESS1:
-                case MeasType.VOLTAGEPROCESS:
-                case MeasType.VOLTAGEPROCESS3:
-                case MeasType.VOLTAGEPROCESS4:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
+                case MeasType.TC_B:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     AddSubChanOKWidget(bson, B_Mask_BDS, BDS_B, CardHealthBDS, "B", cjcBlockDataSource, cjcDisplayName, false);
                     AddCokChangedLogEvents(container, bson, SubChanB.MeasurementOkSource, sensorOkLogChannelTypeB);
                     break;
@@ -702,8 +702,8 @@ namespace GalveTo.Profile
             // order is the on-screen field order.
             List<Tuple<string, BlockDataSource, string, BlockDataSource>> ListChannelStateValues = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
             List<Tuple<string, BlockDataSource, string, BlockDataSource>> ListChannelStateValues2 = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
-            var dataSourceA = new BlockAddress((byte)BlockType.STATUS_TEMP_DATA_BLOCK, MeasureChannelNoA, (short)0);
-            var dataSourceB = new BlockAddress((byte)BlockType.STATUS_TEMP_DATA_BLOCK, MeasureChannelNoB, (short)0);
+            var dataSourceA = new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0);
+            var dataSourceB = new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0);
             Tuple<string, BlockDataSource, string, BlockDataSource> TempA = null;
             Tuple<string, BlockDataSource, string, BlockDataSource> TempB = null;
             Tuple<string, BlockDataSource, string, BlockDataSource> TempC = null;
@@ -716,7 +716,7 @@ namespace GalveTo.Profile
 
             switch (GetMeasType())
             {
-                case MeasType.TC:
+                case MeasType.TC_A:
                     if (CheckSensorValid(SelectedSensorA))
                     {
                         TempA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceA,blk => blk._TemperatureValue),"unit_degree_celsius", A_Mask_BDS);
@@ -735,7 +735,7 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.VOLTAGETHERMO:
+                case MeasType.TC_B:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         VoltageA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceB,blk => blk._TemperatureValue),"unit_degree_celsius", B_Mask_BDS);
@@ -752,7 +752,7 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.DIFFTCRTD:
+                case MeasType.TC_RTD_2WIRE:
                     if (CheckSensorValid(SelectedSensorA))
                     {
                         TempA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensorA", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceA,blk => blk._TemperatureValue),"unit_degree_celsius", A_Mask_BDS);
@@ -784,7 +784,7 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.DIFFTC:
+                case MeasType.TC_TC:
                     if (CheckSensorValid(SelectedSensorA))
                     {
                         TempA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensorA", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceA,blk => blk._TemperatureValue),"unit_degree_celsius", A_Mask_BDS);
@@ -816,9 +816,9 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.RTD2_3Wire:
-                case MeasType.RTD3_3Wire:
-                case MeasType.RTD4_3Wire:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         VoltageA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceB,blk => blk._TemperatureValue),"unit_degree_celsius", B_Mask_BDS);
@@ -837,8 +837,8 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.VOLTAGEPROCESS1:
-                case MeasType.VOLTAGEPROCESS:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         VoltageA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblVoltage", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceB, blk => blk._VoltageValue), "unit_volt", B_Mask_BDS);
@@ -859,8 +859,8 @@ namespace GalveTo.Profile
                     }
                     break;
 
-                case MeasType.VOLTAGEPROCESS3:
-                case MeasType.VOLTAGEPROCESS4:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         VoltageA = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblCurrent", DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(dataSourceB,blk => blk._CurrentValue),"unit_milliampere", B_Mask_BDS);
@@ -887,7 +887,7 @@ namespace GalveTo.Profile
             {
                 path = SubChanA.MetaDataGuiPath + ".Widgets.StatusValuesA";
 
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, path, 2, GuiWidgetOrder.VOLTAGE_AND_TEMPERATURES, "lblStatusValues");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, path, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
                 WriteChannelStatusFields(path, bson, ListChannelStateValues);
             }
 
@@ -897,7 +897,7 @@ namespace GalveTo.Profile
             {
                 path = SubChanA.MetaDataGuiPath + ".Widgets.StatusValuesB";
 
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, path, 2, GuiWidgetOrder.VOLTAGE_AND_TEMPERATURES, "lblStatusValues");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, path, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
                 WriteChannelStatusFields(path, bson, ListChannelStateValues2);
             }
 
@@ -911,36 +911,36 @@ namespace GalveTo.Profile
             // value, 3 a current process value.
             switch (GetMeasType())
             {
-                case MeasType.TC:
+                case MeasType.TC_A:
                     bson.SetElement(subA + "Evaluation.C", 1);
                     bson.SetElement(subB + "Evaluation.C", 0);
 
                     break;
 
-                case MeasType.RTD2_3Wire:
-                case MeasType.RTD3_3Wire:
-                case MeasType.RTD4_3Wire:
-                case MeasType.VOLTAGETHERMO:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
+                case MeasType.TC_B:
                     bson.SetElement(subA + "Evaluation.C", 0);
                     bson.SetElement(subB + "Evaluation.C", 1);
 
                     break;
 
-                case MeasType.DIFFTCRTD:
-                case MeasType.DIFFTC:
+                case MeasType.TC_RTD_2WIRE:
+                case MeasType.TC_TC:
                     bson.SetElement(subA + "Evaluation.C", 1);
                     bson.SetElement(subB + "Evaluation.C", 1);
                     break;
 
-                case MeasType.VOLTAGEPROCESS1:
-                case MeasType.VOLTAGEPROCESS:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
                     bson.SetElement(subA + "Evaluation.C", 0);
                     bson.SetElement(subB + "Evaluation.C", 2);
 
                     break;
 
-                case MeasType.VOLTAGEPROCESS3:
-                case MeasType.VOLTAGEPROCESS4:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     bson.SetElement(subA + "Evaluation.C", 0);
                     bson.SetElement(subB + "Evaluation.C", 3);
 
@@ -1028,7 +1028,7 @@ namespace GalveTo.Profile
                 // there. An empty key writes nothing.
                 if (!string.IsNullOrEmpty(ProcValue.Item3))
                 {
-                    container.GetBlock<BasisInfo>((byte)BlockType.BASIS_INFO_BLOCK, (byte)1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), ProcValue.Item3);
+                    container.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, (byte)1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), ProcValue.Item3);
                 }
             }
             
@@ -1054,7 +1054,7 @@ namespace GalveTo.Profile
             // only by the COK suffix.
             String path = SubChanA.MetaDataGuiPath + ".Widgets.COK" + suffix;
 
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, 1, GuiWidgetOrder.CHANNEL_OK, "lblChannelOk");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, 1, GuiWidgetOrder.CHANNELOK, "lblChannelOk");
             if (suffixInCOK)
             {
                 bson.SetElement(path + ".Name.TT", "lblChannelOk_X");
@@ -1338,7 +1338,7 @@ namespace GalveTo.Profile
                 {
                     sensor.Subchanparaa.Inputgain = (SensorPGA)SelectedSensorA.PGA;
                     sensor.Subchanparaa.Supply = GetIDAC(SelectedSensorA);
-                    sensor.Subchanparaa.Sensorok.Checkmethod = CheckMethod.TCV;
+                    sensor.Subchanparaa.Sensorok.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                     sensor.Subchanparaa.Sensorok.Hysteresis = 0;
                     sensor.Subchanparaa.Sensorok.Min = SelectedSensorA.MinVoltage;
                     sensor.Subchanparaa.Sensorok.Max = SelectedSensorA.MaxVoltage;
@@ -1347,7 +1347,7 @@ namespace GalveTo.Profile
                 {
                     sensor.Subchanparab.Inputgain = (SensorPGA)SelectedSensorB.PGA;
                     sensor.Subchanparab.Supply = GetIDAC(SelectedSensorB);
-                    sensor.Subchanparab.Sensorok.Checkmethod = CheckMethod.TCV;
+                    sensor.Subchanparab.Sensorok.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                     sensor.Subchanparab.Sensorok.Hysteresis = 0;
                     sensor.Subchanparab.Sensorok.Min = SelectedSensorB.MinVoltage;
                     sensor.Subchanparab.Sensorok.Max = SelectedSensorB.MaxVoltage;
@@ -1363,17 +1363,17 @@ namespace GalveTo.Profile
             // and checked on load.
             if (!CheckSensorValid(SelectedSensorB) && SelectedSensorA is ThermocoupleSensor)
             {
-                return MeasType.TC;
+                return MeasType.TC_A;
             }
 
             if (!CheckSensorValid(SelectedSensorA) && SelectedSensorB is ThermocoupleSensor)
             {
-                return MeasType.VOLTAGETHERMO;
+                return MeasType.TC_B;
             }
 
             if ((SelectedSensorA is ThermocoupleSensor) && (SelectedSensorB is ThermocoupleSensor))
             {
-                return MeasType.DIFFTC;
+                return MeasType.TC_TC;
             }
 
             if (SelectedSensorB is RTDSensor)
@@ -1381,15 +1381,15 @@ namespace GalveTo.Profile
                 switch (((RTDSensor)SelectedSensorB).Mode)
                 {
                     case 3:
-                        return MeasType.RTD3_3Wire;
+                        return MeasType.RTD_3WIRE;
 
                     case 4:
-                        return MeasType.RTD4_3Wire;
+                        return MeasType.RTD_4WIRE;
 
                     // Modes 3 and 4 are handled above. Any other mode above 2 leaves the switch
-                    // and falls through to the process checks, ending at DIFFTC. Mode 2 or lower
-                    // becomes DIFFTCRTD only with a valid thermocouple on A in TC_RTD; otherwise
-                    // it becomes RTD2_3Wire.
+                    // and falls through to the process checks, ending at TC_TC. Mode 2 or lower
+                    // becomes TC_RTD_2WIRE only with a valid thermocouple on A in TC_RTD; otherwise
+                    // it becomes RTD_2WIRE.
                     default:
                         if (((RTDSensor)SelectedSensorB).Mode > 2)
                         {
@@ -1397,40 +1397,40 @@ namespace GalveTo.Profile
                         }
                         if (Inputtype == InputType.TC_RTD && CheckSensorValid(SelectedSensorA) && (SelectedSensorA is ThermocoupleSensor))
                         {
-                            return MeasType.DIFFTCRTD;
+                            return MeasType.TC_RTD_2WIRE;
                         }
                         else
                         {
-                            return MeasType.RTD2_3Wire;
+                            return MeasType.RTD_2WIRE;
                         }
                 }
             }
 
-            // Both voltage process inputs map to the same VOLTAGEPROCESS type. The current inputs
-            // are told apart below as VOLTAGEPROCESS3 and VOLTAGEPROCESS4.
+            // Both voltage process inputs map to the same VOLT_0_10 type. The current inputs
+            // are told apart below as AMPERE_0_20 and AMPERE_4_20.
             if (SelectedSensorB is U0_1VoltageProcessInput)
             {
-                return MeasType.VOLTAGEPROCESS;
+                return MeasType.VOLT_0_10;
             }
 
             if (SelectedSensorB is U0_10VoltageProcessInput)
             {
-                return MeasType.VOLTAGEPROCESS;
+                return MeasType.VOLT_0_10;
             }
 
             if (SelectedSensorB is I0_20CurrentProcessInput)
             {
-                return MeasType.VOLTAGEPROCESS3;
+                return MeasType.AMPERE_0_20;
             }
 
             if (SelectedSensorB is I4_20CurrentProcessInput)
             {
-                return MeasType.VOLTAGEPROCESS4;
+                return MeasType.AMPERE_4_20;
             }
 
             // Reached when no rule matched, including sensor combinations that none of the filters
             // offer.
-            return MeasType.DIFFTC;
+            return MeasType.TC_TC;
         }
 
         private bool CheckSensorValid(TemperatureSensor sensor)
@@ -1446,7 +1446,7 @@ namespace GalveTo.Profile
             {
                 return (IdacCurrentSetting)((RTDSensor)sensor).IDAC;
             }
-            return IdacCurrentSetting.IDACOFF;
+            return IdacCurrentSetting.UA_0;
         }
 
         private void SetMeasureSettings(AtgContainer configContainer)
@@ -1496,7 +1496,7 @@ namespace GalveTo.Profile
             {
                 tca.Datasource = _ba_inputA;
                 tca.Datasourcetype = (TempProcessSensorType)SelectedSensorA.SensorType;
-                tca.Voltagerange.Checkmethod = CheckMethod.TCV;
+                tca.Voltagerange.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                 tca.Voltagerange.Hysteresis = 0;
                 tca.Voltagerange.Min = SelectedSensorA.MinVoltage;
                 tca.Voltagerange.Max = SelectedSensorA.MaxVoltage;
@@ -1512,7 +1512,7 @@ namespace GalveTo.Profile
             {
                 tcb.Datasource = _ba_inputB;
                 tcb.Datasourcetype = (TempProcessSensorType)SelectedSensorB.SensorType;
-                tcb.Voltagerange.Checkmethod = CheckMethod.TCV;
+                tcb.Voltagerange.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                 tcb.Voltagerange.Hysteresis = 0;
                 tcb.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 tcb.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -1531,7 +1531,7 @@ namespace GalveTo.Profile
             {
                 rtdb.Datasource = _ba_inputB;
                 rtdb.Datasourcetype = (TempProcessSensorType)SelectedSensorB.SensorType;
-                rtdb.Voltagerange.Checkmethod = CheckMethod.TCV;
+                rtdb.Voltagerange.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                 rtdb.Voltagerange.Hysteresis = 0;
                 rtdb.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 rtdb.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -1548,7 +1548,7 @@ namespace GalveTo.Profile
             if (measureProcess != null)
             {
                 measureProcess.Datasource = _ba_inputB;
-                measureProcess.Voltagerange.Checkmethod = CheckMethod.TCV;
+                measureProcess.Voltagerange.Checkmethod = CheckMethod.WINDOW_OUTSIDE;
                 measureProcess.Voltagerange.Hysteresis = 0;
                 measureProcess.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 measureProcess.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -1618,7 +1618,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("sensor.Subchanparaa.Supply");
                     }
 
-                    if (sensor.Subchanparaa.Sensorok.Checkmethod != CheckMethod.TCV)
+                    if (sensor.Subchanparaa.Sensorok.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("sensor.Subchanparaa.Sensorok.Checkmethod");
                     }
@@ -1650,7 +1650,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("sensor.Subchanparab.Supply");
                     }
 
-                    if (sensor.Subchanparab.Sensorok.Checkmethod != CheckMethod.TCV)
+                    if (sensor.Subchanparab.Sensorok.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("sensor.Subchanparab.Sensorok.Checkmethod");
                     }
@@ -1730,7 +1730,7 @@ namespace GalveTo.Profile
             GetMeasurmentRTDSettings(rtdb);
             GetMeasurmentProcessSettings(measureProcess);
 
-            var bInfo = configContainer.GetBlock<BasisInfo>((byte)BlockType.BASIS_INFO_BLOCK, (byte)1);
+            var bInfo = configContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, (byte)1);
             var processUnitPath = String.Format("{0}{1}", PROCESS_UNIT, ChannelNo);
             if (bInfo.PathExist(processUnitPath))
             {
@@ -1758,7 +1758,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("tca.Datasourcetype");
                     }
 
-                    if (tca.Voltagerange.Checkmethod != CheckMethod.TCV)
+                    if (tca.Voltagerange.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("tca.Voltagerange.Checkmethod");
                     }
@@ -1812,7 +1812,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("tcb.Datasourcetype");
                     }
 
-                    if (tcb.Voltagerange.Checkmethod != CheckMethod.TCV)
+                    if (tcb.Voltagerange.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("tcb.Voltagerange.Checkmethod");
                     }
@@ -1869,7 +1869,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("rtdb.Datasourcetype");
                     }
 
-                    if (rtdb.Voltagerange.Checkmethod != CheckMethod.TCV)
+                    if (rtdb.Voltagerange.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("rtdb.Voltagerange.Checkmethod");
                     }
@@ -1915,7 +1915,7 @@ namespace GalveTo.Profile
                     {
                         throw new ProfileConstandException("measureProcess.Datasource");
                     }
-                    if (measureProcess.Voltagerange.Checkmethod != CheckMethod.TCV)
+                    if (measureProcess.Voltagerange.Checkmethod != CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("measureProcess.Voltagerange.Checkmethod");
                     }
@@ -1966,7 +1966,7 @@ namespace GalveTo.Profile
             _configGroups = new List<ProfileConfigGroup>();
 
             WendyDavConfigGroup commonconfigGroup = new WendyDavConfigGroup(this, INPUT_GROUP, INPUT_GROUP_CUSTOM, "GalveTo",
-                DisplayNameStringId_Key, OverviewColumn.Mandatory, (ChannelEnum)ChannelNo, GroupType.Group, ConfigParaSelectCmd);
+                DisplayNameStringId_Key, OverviewColumn.Input, (ChannelEnum)ChannelNo, GroupType.SensorInput, ConfigParaSelectCmd);
             _configGroups.Add(commonconfigGroup);
         }
 
@@ -2141,7 +2141,7 @@ namespace GalveTo.Profile
             {
                 checkResult = new CheckResult();
                 checkResult.Message = i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblThisUnitIsDepcrecated"] as string;
-                checkResult.Level = CheckLevel.Warning;
+                checkResult.Level = CheckLevel.Warn;
                 checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<UnitWrapper>(() => ProcessUnit));
             }
             return checkResult;

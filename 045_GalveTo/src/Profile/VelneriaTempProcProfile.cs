@@ -7,10 +7,9 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.DateAndTime;
 using CommonUIInterface.Properties;
-using VelneriaBaseInterface;
-using VelneriaBaseInterface.Config;
-using VelneriaProfileModule.ProfileVelneria;
-using GalveTo.Profile.OPCData;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using LanviVia.Profile.OPCData;
 using GenericUIModule.WidgetDescription;
 using log4net;
 using System;
@@ -18,13 +17,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
-using GalvetoBaseInterface.Config;
-using GalvetoBaseInterface.GalvetoProfil;
-using GalvetoBaseInterface.GalvetoProfile;
-using GalvetoProfileModule;
-using GalvetoProfileModule.Common;
-using GalvetoProfileModule.Interfaces;
-using GalvetoProfileModule.Meta;
+using WendyBaseInterface.Config;
+using WendyBaseInterface.WendyProfil;
+using WendyBaseInterface.WendyProfile;
+using WendyProfileModule;
+using WendyProfileModule.Common;
+using WendyProfileModule.Interfaces;
 
 namespace GalveTo.Profile
 {
@@ -32,7 +30,7 @@ namespace GalveTo.Profile
     /// Temperature process card profile
     /// </summary>
     [I18NAttribute("GalveTo")]
-    public class VelneriaTempProcProfile : AbstractGalvetoConfigProfile, ITunableParametersProfile
+    public class DixonTempProcProfile : AbstractWendyConfigProfile, ITunableParametersProfile
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -102,7 +100,7 @@ namespace GalveTo.Profile
         /// <summary>
         /// Device name and description
         /// </summary>
-        private GalvetoMonitorBasicViewModel _basicModel;
+        private WendyMonitorBasicViewModel _basicModel;
 
         /// <summary>
         /// Input 1 measurement
@@ -167,7 +165,7 @@ namespace GalveTo.Profile
         /// <summary>
         /// Device name and description
         /// </summary>
-        public GalvetoMonitorBasicViewModel BasicSetting
+        public WendyMonitorBasicViewModel BasicSetting
         {
             get { return _basicModel; }
         }
@@ -277,14 +275,14 @@ namespace GalveTo.Profile
         #endregion model definitions
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="VelneriaTempProcProfile"/> class.
+        /// Initializes a new instance of the <see cref="DixonTempProcProfile"/> class.
         /// </summary>
         /// <param name="setDefaults">if set to <c>true</c> [set defaults].</param>
-        public VelneriaTempProcProfile(bool setDefaults = false)
+        public DixonTempProcProfile(bool setDefaults = false)
         {
             if (Log.IsDebugEnabled) Log.Debug(">" + MethodBase.GetCurrentMethod().Name);
 
-            _basicModel = new GalvetoMonitorBasicViewModel(((VelneriaDeviceType)new VelneriaTempProcCardDeviceType()).DisplayName, "ATG-System for A6500-CC")
+            _basicModel = new WendyMonitorBasicViewModel(((DixonDeviceType)new DixonTempProcCardDeviceType()).DisplayName, "ATG-System for A6500-CC")
             {
                 Profile = this
             };
@@ -433,7 +431,7 @@ namespace GalveTo.Profile
         {
             if (Log.IsDebugEnabled) Log.Debug(">" + MethodBase.GetCurrentMethod().Name);
 
-            var galvetoConfig = config as AbstractGalvetoConfig;
+            var galvetoConfig = config as AbstractWendyConfig;
             AtgContainer container = null;
             if (galvetoConfig != null)
             {
@@ -464,7 +462,7 @@ namespace GalveTo.Profile
         /// Gets the available functions.
         /// </summary>
         /// <returns></returns>
-        protected virtual List<VelneriaMonitorFunctionProperty> GetAvailableFunctions()
+        protected virtual List<DixonMonitorFunctionProperty> GetAvailableFunctions()
         {
             return null;
         }
@@ -619,6 +617,60 @@ namespace GalveTo.Profile
         }
 
         /// <summary>
+        /// Writes the user info and one static linear gauge widget per numeric scalar source (as
+        /// the Wendy temperature/process profile does). Off measurements and Off sources are
+        /// excluded; a source that already has a widget is skipped.
+        /// </summary>
+        /// <param name="configContainer">The configuration container.</param>
+        /// <param name="config">The configuration.</param>
+        private void WriteStatusMetaDataToContainer(AtgContainer configContainer, IDeviceConfig config)
+        {
+            BsonDocument metaData = ProfileHelper.GetStatusMetaData(configContainer);
+            WendyProfileModule.BasicMetaData.CardInfoMetaData.WriteUserInfoToContainer(metaData, config);
+
+            // UIOrder is 130 plus IDX_DOUT_COKS for sources whose name ends in "A", otherwise 30,
+            // plus the running counter.
+            int uiOrderOffset = 130;
+
+            int miscCnt = 1;
+            foreach (IScalarMeasurement scalarMeasurement in _dataSources.Where(d => !(d is IScalarMeasurementOff)))
+            {
+                foreach (NumericScalarSource scalarSource in scalarMeasurement.ScalarSources.OfType<NumericScalarSource>().Where(n => !(n is OffScalarSource)))
+                {
+                    var widgetPath = scalarMeasurement.MetaDataGuiPath + ".Widgets";
+
+                    var widgets = metaData.GetElement(widgetPath) as BsonNode;
+                    if (widgets != null && widgets.Elements.Exists(e => UIMetaDataPaths.GetDataSrcNameFromWidgetName(e.ElementName) == scalarSource.Name))
+                    {
+                        continue;
+                    }
+
+                    var miscPath = widgetPath + "." + UIMetaDataPaths.GetWidgetName(scalarSource.Name, "LinGaugeStatic", "MISC" + miscCnt.ToString());
+
+                    metaData.SetElement(miscPath + ".UIType.Name.C", "LinGaugeStatic");
+                    metaData.SetElement(miscPath + ".UIType.Version.C", 1);
+                    metaData.SetElement(miscPath + ".UIPriority.C", 2);
+                    metaData.SetElement(miscPath + ".UIOrder.C", uiOrderOffset + (scalarSource.Name.EndsWith("A") ? IDX_DOUT_COKS : 30) + miscCnt);
+
+                    metaData.SetElement(miscPath + ".Name.TT", scalarSource.DisplayNameStringId);
+                    metaData.SetElement(miscPath + ".MeasRangeMax.C", scalarSource.RangeMax);
+                    metaData.SetElement(miscPath + ".MeasRangeMin.C", scalarSource.RangeMin);
+                    metaData.SetElement(miscPath + ".Value.DS", scalarSource.ValueSource);
+
+                    metaData.SetElement(miscPath + ".StartValue.C", scalarSource.RangeMin);
+                    metaData.SetElement(miscPath + ".Value.S", (float)scalarSource.Scale);
+                    metaData.SetElement(miscPath + ".Unit.C", scalarSource.UnitId);
+
+                    metaData.SetElement($"{miscPath}.COK.DS", scalarMeasurement.MeasurementNotOkBlockDataSource);
+
+                    miscCnt++;
+                }
+            }
+
+            ProfileHelper.SetStatusMetaData(configContainer, metaData);
+        }
+
+        /// <summary>
         /// Writes the displays to container.
         /// </summary>
         /// <param name="configContainer">The configuration container.</param>
@@ -689,7 +741,7 @@ namespace GalveTo.Profile
         /// </summary>
         /// <param name="configContainer">The configuration container.</param>
         /// <param name="allAvailableFunctions">All available functions.</param>
-        private void WriteDigitalOutToContainer(AtgContainer configContainer, List<VelneriaMonitorFunctionProperty> allAvailableFunctions)
+        private void WriteDigitalOutToContainer(AtgContainer configContainer, List<DixonMonitorFunctionProperty> allAvailableFunctions)
         {
             _digitalOutViewModel.WriteToContainer(configContainer, allAvailableFunctions);
         }
@@ -700,16 +752,16 @@ namespace GalveTo.Profile
         /// <param name="configContainer">The configuration container.</param>
         private void WriteCurrentOutToContainer(AtgContainer configContainer)
         {
-            SetSrcInfo(_currentOutViewModel1, ChannelEnum.CHANNEL_1);
+            SetSrcInfo(_currentOutViewModel1, ChannelEnum.Channel1);
             _currentOutViewModel1.WriteToContainer(configContainer);
 
-            SetSrcInfo(_currentOutViewModel2, ChannelEnum.CHANNEL_2);
+            SetSrcInfo(_currentOutViewModel2, ChannelEnum.Channel2);
             _currentOutViewModel2.WriteToContainer(configContainer);
 
-            SetSrcInfo(_currentOutViewModel3, ChannelEnum.CHANNEL_3);
+            SetSrcInfo(_currentOutViewModel3, ChannelEnum.Channel3);
             _currentOutViewModel3.WriteToContainer(configContainer);
 
-            SetSrcInfo(_currentOutViewModel4, ChannelEnum.CHANNEL_4);
+            SetSrcInfo(_currentOutViewModel4, ChannelEnum.Channel4);
             _currentOutViewModel4.WriteToContainer(configContainer);
         }
 
@@ -758,7 +810,7 @@ namespace GalveTo.Profile
             Log.Info("ReadFromContainer");
             if (Log.IsDebugEnabled) Log.Debug(">" + MethodBase.GetCurrentMethod().Name);
 
-            var galvetoConfig = config as AbstractGalvetoConfig;
+            var galvetoConfig = config as AbstractWendyConfig;
             AtgContainer configContainer = null;
             if (galvetoConfig != null)
             {
@@ -954,7 +1006,7 @@ namespace GalveTo.Profile
         /// <returns></returns>
         public override IDeviceConfig CreateNewDefaultConfig()
         {
-            return new GalvetoConfig()
+            return new WendyConfig()
             {
                 ConfigContainer = new AtgContainer
                 {
@@ -1161,7 +1213,7 @@ namespace GalveTo.Profile
         /// </summary>
         public override void SetHasChanges()
         {
-            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.dddd_dd_MMMM_yyyy_HH_mm);
+            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
-using GalveTo.Device;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ namespace GalveTo.Profile
 {
     [Export(typeof(AbstractSimpleConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
-    public class VelneriaTempProcProfileFactory : AbstractSimpleConfigProfileFactory
+    public class DixonTempProcProfileFactory : AbstractSimpleConfigProfileFactory
     {
         #region Variables
         public override uint ProfileVersionPriority { get { return 4u; } }
@@ -26,7 +25,7 @@ namespace GalveTo.Profile
         #region Initialization
 
         [ImportingConstructor]
-        public VelneriaTempProcProfileFactory(IEventAggregator eventAggregator)
+        public DixonTempProcProfileFactory(IEventAggregator eventAggregator)
             : base("GalveTo", "lblTempProcProfile")
         {
             // Handlers run on the UI thread, so the evaluation list is refreshed there after every
@@ -43,7 +42,7 @@ namespace GalveTo.Profile
 
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            VelneriaTempProcProfile profile = null;
+            DixonTempProcProfile profile = null;
             AbstractWendyConfig wendyConfig = config as AbstractWendyConfig;
             if (wendyConfig != null)
             {
@@ -60,7 +59,7 @@ namespace GalveTo.Profile
                     {
                         // Loading passes false, while CreateNew passes true; the contents then
                         // come from the container.
-                        profile = new VelneriaTempProcProfile(false);
+                        profile = new DixonTempProcProfile(false);
                         profile.ReadFromContainer(wendyConfig);
                     }
                 }
@@ -80,8 +79,8 @@ namespace GalveTo.Profile
 
         public override bool SupportsDevice(IDevice device)
         {
-            // Matches by device type only, compared against a fresh VelneriaTempProcDevice.
-            return new VelneriaTempProcDevice().DeviceType.DeviceTypeEqual(device.DeviceType);
+            // Matches by device type only, compared against a fresh DixonTempProcDevice.
+            return new DixonTempProcDevice().DeviceType.DeviceTypeEqual(device.DeviceType);
         }
         #endregion
 
@@ -89,7 +88,7 @@ namespace GalveTo.Profile
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new VelneriaTempProcProfile(true);
+            return new DixonTempProcProfile(true);
         }
         #endregion
         #region Logging

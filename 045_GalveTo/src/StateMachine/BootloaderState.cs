@@ -3,7 +3,6 @@ using CommonDeviceInterface.Device;
 using CommonUIInterfaces.I18n;
 using GalveTo.View;
 using GenericUIModule.ViewModels;
-using WendyBaseInterface.StateMachine.States;
 using GenericUIModule.Views;
 using WendyProfileModule;
 using DravaRia.StateMaschine;
@@ -18,7 +17,7 @@ namespace GalveTo.StateMachine
     /// Entered when the card reports it is running its bootloader; shows a maintenance notice
     /// instead of live status.
     /// </summary>
-    public class BootloaderState : VelneriaTempProcBaseState
+    public class BootloaderState : DixonTempProcBaseState
     {
         public BootloaderState() : base()
         {

@@ -3,7 +3,6 @@ using CommonDeviceInterface.Device;
 using CommonUIInterfaces.I18n;
 using GalveTo.View;
 using GenericUIModule.ViewModels;
-using WendyBaseInterface.StateMachine.States;
 using System;
 using CommonServiceLocator;
 using CommonProjectInterface.Project;
@@ -18,7 +17,7 @@ namespace GalveTo.StateMachine
     /// <summary>
     /// Asks for the card info and decides between the bootloader and the version check.
     /// </summary>
-    public class CheckBootloaderState : VelneriaTempProcBaseState
+    public class CheckBootloaderState : DixonTempProcBaseState
     {
         int _receiveFailedCount = 0;
         readonly IProjectManager _projectManager;
@@ -60,7 +59,7 @@ namespace GalveTo.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = OnlineStateEnum.Connected;
+            Device.OnlineState = OnlineStateEnum.Connecting;
             Device.EnhancedDataExechange.GetCardInfoAsync(CardInfoRecv);
         }
 

@@ -4,7 +4,6 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StateMachine.StateMachineStates;
 using WendyBaseInterface.StatusParser;
 
 namespace GalveTo.StateMachine
@@ -13,7 +12,7 @@ namespace GalveTo.StateMachine
     /// Steps through the sorted, de-duplicated list of optional status blocks one at a time,
     /// subscribing to each, and moves to NormalState(true) once the list is exhausted.
     /// </summary>
-    public class RegisterForOptionalBlockChangesState : VelneriaTempProcBaseState
+    public class RegisterForOptionalBlockChangesState : DixonTempProcBaseState
     {
         private readonly List<BlockAddress> _neededStatusBlocks = new List<BlockAddress>();
         private int currentStep;
@@ -103,10 +102,10 @@ namespace GalveTo.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Reading;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
 
-            // Stays empty when there is no status tree or the connection quality is neither Auto
-            // nor Low, in which case the first event goes straight to NormalState.
+            // Stays empty when there is no status tree or the connection quality is neither
+            // FullConnectivity nor LimitedConnectivity, in which case the first event goes straight to NormalState.
             IEnumerable<BlockAddress> neededStatusBlocks = new List<BlockAddress>();
 
             if (Device.StatusRoot != null)
@@ -116,13 +115,13 @@ namespace GalveTo.StateMachine
                 var neededStatusBlocksActive =
                     NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
 
-                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.Auto)
+                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.FullConnectivity)
                 {
-                    case ConnectionQualityEnum.Auto:
+                    case ConnectionQualityEnum.FullConnectivity:
                         neededStatusBlocks = neededStatusBlocksAll.Except(neededStatusBlocksActive);
                         break;
 
-                    case ConnectionQualityEnum.Low:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         neededStatusBlocks = neededStatusBlocksActive;
                         break;
                 }

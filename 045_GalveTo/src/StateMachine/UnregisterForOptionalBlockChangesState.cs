@@ -4,7 +4,6 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StateMachine.StateMachineStates;
 using WendyBaseInterface.StatusParser;
 
 namespace GalveTo.StateMachine
@@ -13,7 +12,7 @@ namespace GalveTo.StateMachine
     /// Mirrors the register state for unsubscribing: removes the optional block subscriptions one
     /// by one and ends in NormalState(false).
     /// </summary>
-    public class UnregisterForOptionalBlockChangesState : VelneriaTempProcBaseState
+    public class UnregisterForOptionalBlockChangesState : DixonTempProcBaseState
     {
         private readonly List<BlockAddress> _neededStatusBlocks = new List<BlockAddress>();
         private int currentStep;
@@ -91,7 +90,7 @@ namespace GalveTo.StateMachine
 
         public override void EnterState()
         {
-            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Reading;
+            Device.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Online;
 
             IEnumerable<BlockAddress> neededStatusBlocks = new List<BlockAddress>();
 
@@ -102,13 +101,13 @@ namespace GalveTo.StateMachine
                 var neededStatusBlocksActive =
                     NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
 
-                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.Auto)
+                switch (Device.AtgSocket?.ConnectionQuality ?? ConnectionQualityEnum.FullConnectivity)
                 {
-                    case ConnectionQualityEnum.Auto:
+                    case ConnectionQualityEnum.FullConnectivity:
                         neededStatusBlocks = neededStatusBlocksAll.Except(neededStatusBlocksActive);
                         break;
 
-                    case ConnectionQualityEnum.Low:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         neededStatusBlocks = neededStatusBlocksActive;
                         break;
                 }

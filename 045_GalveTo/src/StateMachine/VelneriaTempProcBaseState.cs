@@ -19,12 +19,12 @@ namespace GalveTo.StateMachine
 	/// Common behavior for all card states: unknown events are ignored and block changes are
 	/// forwarded to the status tree.
 	/// </summary>
-	public abstract class VelneriaTempProcBaseState : AbstractState
+	public abstract class DixonTempProcBaseState : AbstractState
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 
-        public VelneriaTempProcBaseState() : base()
+        public DixonTempProcBaseState() : base()
         {
         }
 
@@ -71,12 +71,12 @@ namespace GalveTo.StateMachine
             return this;
         }
 
-        protected VelneriaTempProcDevice Device
+        protected DixonTempProcDevice Device
         {
             get
             {
                 // Null when the context is missing or belongs to another device type.
-                return (this.Context?.AdditionalContext as VelneriaTempProcDevice);
+                return (this.Context?.AdditionalContext as DixonTempProcDevice);
             }
         }
 
@@ -93,7 +93,7 @@ namespace GalveTo.StateMachine
                 }
                 else
                 {
-                    var ne = new NumericStatusValueElement("ConfigState", (double)evt.ConfigState);
+                    var ne = new NumericStatusValueElement("ConfigState", null, (double)evt.ConfigState);
 
                     StatusNodeElement.SetElementByPath(statusNode, "GUI.ConfigState", ne);
                 }

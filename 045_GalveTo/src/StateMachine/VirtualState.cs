@@ -3,7 +3,6 @@ using DravaRia.StateMaschine;
 using BsonParser;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StateMachine.StateMachineStates;
 using WendyBaseInterface.StatusParser;
 using WendyProfileModule;
 
@@ -13,7 +12,7 @@ namespace GalveTo.StateMachine
     /// Offline state that builds a status tree from the running configuration alone, so the view
     /// can be shown without a device.
     /// </summary>
-    public class VirtualState : VelneriaTempProcBaseState
+    public class VirtualState : DixonTempProcBaseState
     {
         public VirtualState()
         {

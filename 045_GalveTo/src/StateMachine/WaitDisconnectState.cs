@@ -1,7 +1,6 @@
 using DravaRia.StateMaschine;
 using WendyBaseInterface.StateMachine;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StateMachine.StateMachineStates;
 
 namespace GalveTo.StateMachine
 {
@@ -9,7 +8,7 @@ namespace GalveTo.StateMachine
     /// Holds the device until the link drops (to OfflineState) or a connection comes back, which
     /// restarts at the version check.
     /// </summary>
-    public class WaitDisconnectState : VelneriaTempProcBaseState
+    public class WaitDisconnectState : DixonTempProcBaseState
     {
         public WaitDisconnectState()
         {

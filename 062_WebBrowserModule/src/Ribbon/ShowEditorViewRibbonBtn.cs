@@ -1,4 +1,3 @@
-using CommonAdministrativeInterface.Profile.Helper;
 using CommonServiceLocator;
 using CommonUIInterface;
 using CommonUIInterface.CommandHelper;
@@ -10,7 +9,6 @@ using System.Windows;
 using System.Windows.Media;
 using Prism.Events;
 using CommonUIInterface.AppHandling;
-using CommonUIInterface.DraggableContent;
 
 namespace WebBrowserModule.Ribbon
 {
@@ -18,7 +16,7 @@ namespace WebBrowserModule.Ribbon
     public class ShowEditorViewRibbonBtn : ConfigEditorProfileDependendToggleRibbonBtn<CefsharpOnscreenBrowser>
     {
         public ShowEditorViewRibbonBtn()
-            : base("lblEditorView", x => x.ShowEditorViewCmd, "GalvetoProfileModule")
+            : base("lblEditorView", x => x.ShowEditorViewCmd, "WendyProfileModule")
         {
             IsEnabled = true;
             Order = 20;

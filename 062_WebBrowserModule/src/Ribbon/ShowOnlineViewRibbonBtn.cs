@@ -13,7 +13,7 @@ namespace WebBrowserModule.Ribbon
     public class ShowOnlineViewRibbonBtn : ConfigEditorProfileDependendToggleRibbonBtn<CefsharpOnscreenBrowser>
     {
         public ShowOnlineViewRibbonBtn()
-            : base("lblOnlineView", x => x.ShowOnlineViewCmd, "GalvetoProfileModule")
+            : base("lblOnlineView", x => x.ShowOnlineViewCmd, "WendyProfileModule")
         {
             IsEnabled = true;
             Order = 21;

@@ -14,7 +14,7 @@ namespace WebBrowserModule.Ribbon
         public SwitchViewRibbonGroup( 
 			[Import]IEnumerable<Tuple<RibbonItem, IRibbonParent>> items)
 			
-            : base("GalvetoProfileModule", "lblView")
+            : base("WendyProfileModule", "lblView")
         {
             // Only items exported to RibbonRelayViewGroup are collected, in ascending export
             // order.

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
-using CommonGUI.Skeleton;
-using CommonGUI.Templatebasedmvvm;
 using GenericUIModule;
 using Newtonsoft.Json;
 using Prism.Commands;

@@ -6,7 +6,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using static CommonDAVFramework.Helper.Extentions.PropertyChangedEventExtensions;
 
 namespace JalbeVex.Blocks
 {

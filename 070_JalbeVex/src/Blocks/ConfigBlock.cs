@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using galveto.DeviceInterface.Model;
-using CommonAbstractions.Serialization;
-using CommonDAVFramework.Model;
-using CommonGUI.Skeleton;
-using CommonGUI.Templatebasedmvvm;
 using log4net;
 using log4net.Appender;
 using log4net.Core;
@@ -19,9 +14,8 @@ using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using ByteSerializer;
 using Newtonsoft.Json.Converters;
-using GalvetoBaseInterface;
+using WendyBaseInterface;
 using System.Windows.Media.Animation;
-using JalbeVex.Gates.GateSettings.Decorations;
 
 namespace JalbeVex.Blocks
 {

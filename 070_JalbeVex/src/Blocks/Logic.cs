@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JalbeVex.Gates;
 using JalbeVex.Gates.GateSettings;
-using GalvetoProfileModule.Logic;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
@@ -67,7 +66,7 @@ namespace JalbeVex.Blocks
 
         public override string ToolTipText
         {
-            get { return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicPosGate)] as string; }
+            get { return Strings["ttLogicPosGate"] as string; }
         }
     }
 
@@ -138,7 +137,7 @@ namespace JalbeVex.Blocks
 
         public override string ToolTipText
         {
-            get { return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicSRGate)] as string; }
+            get { return Strings["ttLogicSRGate"] as string; }
         }
 
         /// <summary>
@@ -211,7 +210,7 @@ namespace JalbeVex.Blocks
 
         public override string ToolTipText
         {
-            get { return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicRSGate)] as string; }
+            get { return Strings["ttLogicRSGate"] as string; }
         }
 
         public override string UserDefinedName { get => null; }
@@ -245,7 +244,7 @@ namespace JalbeVex.Blocks
                 _targetOutput = value;
                 // Name is formatted from the target output, so changing the target must refresh
                 // the displayed name.
-                RaisePropertyChanged(() => Name);
+                RaisePropertyChanged(nameof(Name));
             }
         }
 
@@ -316,7 +315,7 @@ namespace JalbeVex.Blocks
             get
             {
                 return string.Format(
-                    Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicOutputGate)] as string,
+                    Strings["ttLogicOutputGate"] as string,
                     PropertyHelper.GetEnumItemDisplayName(TargetOutput));
             }
         }
@@ -345,8 +344,8 @@ namespace JalbeVex.Blocks
             base.OnUserDefinedNamesChanged();
             // ToolTipText includes the user defined name, so both need change notifications when
             // the names table changes.
-            this.RaisePropertyChanged(() => this.UserDefinedName);
-            this.RaisePropertyChanged(() => this.ToolTipText);
+            this.RaisePropertyChanged(nameof(UserDefinedName));
+            this.RaisePropertyChanged(nameof(ToolTipText));
         }
         public override string UserDefinedName
         {
@@ -514,7 +513,7 @@ namespace JalbeVex.Blocks
 
         public override string ToolTipText
         {
-            get { return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicTimerEnlargeImpulseGate)] as string; }
+            get { return Strings["ttLogicTimerEnlargeImpulseGate"] as string; }
         }
 
         protected override string GetTargetTimerJson()
@@ -657,7 +656,7 @@ namespace JalbeVex.Blocks
 
         public override string ToolTipText
         {
-            get { return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicTimerImpulseGate)] as string; }
+            get { return Strings["ttLogicTimerImpulseGate"] as string; }
         }
 
         protected override string GetTargetTimerJson()
@@ -800,7 +799,7 @@ namespace JalbeVex.Blocks
         {
             get
             {
-                return Strings[PropertyHelper.GetPropertyName(() => Strings.ttLogicTimerSwitchOffDelayGate)] as string;
+                return Strings["ttLogicTimerSwitchOffDelayGate"] as string;
             }
         }
 

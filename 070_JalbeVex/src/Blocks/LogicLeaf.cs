@@ -4,7 +4,6 @@ using System.Text;
 using CommonDAVFramework.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using JalbeVex.Configuration;
 using JalbeVex.Profile;
 
 namespace JalbeVex.Blocks

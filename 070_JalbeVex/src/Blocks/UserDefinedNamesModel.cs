@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Prism.Commands;
 using Prism.Mvvm;
-using GalvetoBaseInterface.Config;
+using WendyBaseInterface.Config;
 using BsonParser;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
-using GalvetoProfileModule;
+using WendyProfileModule;
 using JalbeVex.View;
 using CommonServiceLocator;
 
@@ -90,10 +90,10 @@ namespace JalbeVex.Blocks
                     dialogInputName = UserDefinedNames[marker];
                 }
 
-                var ret = _msgProvider.ShowModalMsg(i18nString["lblName"] as string,
+                var ret = _msgProvider.ShowModalMsg<string>(i18nString["lblName"] as string,
                                                    new EnterNameDialog(dialogInputName),
-                                                   ButtonSetEnum.OK_CANCEL,
-                                                   ErrorLevelEnum.SENSELESS);
+                                                   ButtonSetEnum.OkCancel,
+                                                   ErrorLevelEnum.None);
 
                 if (ret.Item1 == ResultEnum.OK)
                 {
@@ -173,9 +173,9 @@ namespace JalbeVex.Blocks
         /// </summary>
         public void WriteToContainer(IDeviceConfig config)
         {
-            // Throws if config is not a GalvetoRelayConfig, because the as-cast yields null and
+            // Throws if config is not a WendyRelayConfig, because the as-cast yields null and
             // the property access follows.
-            var container = (config as GalvetoRelayConfig).MetaContainer;
+            var container = (config as WendyRelayConfig).MetaContainer;
 
             var document = ProfileHelper.GetStatusMetaData(container);
 
@@ -193,7 +193,7 @@ namespace JalbeVex.Blocks
         /// </summary>
         public void ReadFromContainer(IDeviceConfig config)
         {
-            var document = ProfileHelper.GetStatusMetaData((config as GalvetoRelayConfig).MetaContainer);
+            var document = ProfileHelper.GetStatusMetaData((config as WendyRelayConfig).MetaContainer);
 
             // Entries missing from the document return null and are skipped, so existing
             // dictionary entries for them stay.

@@ -3,7 +3,7 @@ namespace JalbeVex.Profile
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using JalbeVex.Blocks;
+    using global::JalbeVex.Blocks;
     
     
     /// <summary>

@@ -12,7 +12,7 @@ namespace JalbeVex.Profile
         {            
             // All later checks search this one traversal of the tree under g, so gates nested
             // anywhere below g count as occupying their ID or timer slot.
-            var childs = JalbeVex.Blocks.GateFactory.TraversBlocks(g);
+            var childs = global::JalbeVex.Blocks.GateFactory.TraversBlocks(g);
 
             bool MarkerAvaible = false;
             bool TimerAvaible = false;

@@ -6,8 +6,8 @@ namespace JalbeVex.Profile
     using System.Reflection;
     using System.Windows;
     using System.Windows.Input;
-    using JalbeVex.Blocks;
-    using JalbeVex.View;
+    using global::JalbeVex.Blocks;
+    using global::JalbeVex.View;
     using CommonDAVFramework.Helper;
     using CommonUIInterfaces.I18n;
     using Prism.Commands;
@@ -164,8 +164,8 @@ namespace JalbeVex.Profile
                     // Only the first button, Delete, goes ahead. Cancel or closing the dialog
                     // keeps the gate.
                     if (msgProvider.ShowModalMsg(strings["lblConfirm"] as string, strings["msgDeleteGate"], 
-                        ButtonSetEnum.OkayCancel, ErrorLevelEnum.Question, 
-                        new ButtonStrings("lblDeleteBtn", "lblDontDeleteBtn", null, null, this.i18nManager, null)) != ResultEnum.Button1)
+                        ButtonSetEnum.OkCancel, ErrorLevelEnum.Question, 
+                        new ButtonStrings("lblDeleteBtn", "lblDontDeleteBtn", null, null, this.i18nManager, null)) != ResultEnum.Ok)
                     {
                         return;
                     }

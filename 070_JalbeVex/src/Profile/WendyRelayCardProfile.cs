@@ -23,7 +23,6 @@ using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyRack;
 using WendyProfileModule;
 using GenericUIModule.WidgetDescription;
-using GenericUIModule.Widgets;
 using log4net;
 using System.Threading;
 using System.Reflection;
@@ -338,22 +337,22 @@ namespace JalbeVex.Profile
         {
             switch (e.EventType)
             {
-                case JavaScriptEvents.ProfileLoaded: // SetConfig
+                case JavaScriptEventTypeEnum.SET_CONFIG_BLOCK: // SetConfig
                     SetConfigBlock(e.Message);
                     break;
-                case JavaScriptEvents.SetIsDirty:
+                case JavaScriptEventTypeEnum.SET_DIRTY_FLAG:
                     SetDirtyFlag(true);
                     break;
-                case JavaScriptEvents.SetValidationError:
+                case JavaScriptEventTypeEnum.SET_VALIDATION_ERROR:
                     SetValidationError(e.Message);
                     break;
-                case JavaScriptEvents.ResetValidationMessages:
+                case JavaScriptEventTypeEnum.RESET_VALIDATION_ERROR:
                     ResetValidationError(e.Message);
                     break;
-                case JavaScriptEvents.SetNetworkHasErrors:
+                case JavaScriptEventTypeEnum.SET_NETWORK_HAS_ERRORS:
                     SetNetworkHasErrors(e.Message);
                     break;
-                case JavaScriptEvents.SetBusy:
+                case JavaScriptEventTypeEnum.SET_BUSY:
                     SetBusy(e.Message);
                     break;
                 default:
@@ -501,7 +500,7 @@ namespace JalbeVex.Profile
             {
                 foreach (ProfileConfigGroup pcg in ConfigGroups)
                 {
-                    pcg.CheckLevel = hasError ? CheckLevel.Checked_Error : CheckLevel.Checked_Ok;
+                    pcg.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.Ok;
                 }
             }
             else
@@ -511,7 +510,7 @@ namespace JalbeVex.Profile
                 ProfileConfigGroup pcg = ConfigGroups.FirstOrDefault(cg => cg.UiOrder == ID);
                 if (pcg != null)
                 {
-                    pcg.CheckLevel = hasError ? CheckLevel.Checked_Error : CheckLevel.Checked_Ok;
+                    pcg.CheckLevel = hasError ? CheckLevel.Error : CheckLevel.Ok;
                 }
             }
             if (Log.IsDebugEnabled)
@@ -675,7 +674,7 @@ namespace JalbeVex.Profile
                     NetworkEditorViewModel nevm = cg.Ui.DataContext as NetworkEditorViewModel;
                     if (nevm != null && nevm.Network != null && nevm.Network == network)
                     {
-                        cg.CheckLevel = network.HasError ? CheckLevel.Checked_Error : CheckLevel.Checked_Ok;
+                        cg.CheckLevel = network.HasError ? CheckLevel.Error : CheckLevel.Ok;
                     }
                 }
             }
@@ -847,6 +846,35 @@ namespace JalbeVex.Profile
             if (Log.IsDebugEnabled)
                 Log.Debug("<" + MethodInfo.GetCurrentMethod().Name);
             return image;
+        }
+
+        /// <summary>
+        /// The basic settings first, then one group per network slot with its editor: UiOrder 1001
+        /// for network 1000, so UiOrder - 1001 is the network's index as the editor page counts it.
+        /// </summary>
+        protected override IEnumerable<ProfileConfigGroup> CreateConfigGroups()
+        {
+            _profileConfigGroups = new List<ProfileConfigGroup>();
+            _profileConfigGroups.AddRange(_basicModel.ConfigGroups);
+            NetworkEditorViewModelList.Clear();
+            for (int i = 0; i < _configBlock.Networks.Count; ++i)
+            {
+                NetworkGate network = _configBlock.Networks[i];
+                NetworkEditorViewModel nevm = new NetworkEditorViewModel(network, _configBlock, _userDefinedNamesModel);
+                NetworkEditorViewModelList.Add(nevm);
+                PropertyChangedEventManager.AddHandler(nevm, nevm_PropertyChanged, string.Empty);
+                PropertyChangedEventManager.AddHandler(network, network_PropertyChanged, "HasError");
+
+                var group = new UserNamedProfileConfigGroup(x => new NetworkEditorView { DataContext = x }, nevm,
+                    new WendyProfilModule.Groups.WendyGroupSummary() { Type = GroupType.RelayCardNetwork })
+                {
+                    UiOrder = network.ID + 1
+                };
+                group.SetDisplayName(string.Format(PropertyHelper.GetLocalizedString("lblModule_P0", "JalbeVex"), i + 1));
+                group.CheckLevel = network.HasError ? CheckLevel.Error : CheckLevel.Ok;
+                _profileConfigGroups.Add(group);
+            }
+            return _profileConfigGroups;
         }
 
         protected override string GetReportProfileNames()
@@ -1133,7 +1161,7 @@ namespace JalbeVex.Profile
                     }
 
                     cntr++;
-                    UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, Path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.Primary, g.Key);
+                    UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, Path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.RELAY_INPUT_FLAGS, g.Key);
 
                     foreach (var pinItem in g)
                     {
@@ -1151,7 +1179,7 @@ namespace JalbeVex.Profile
             // bit iLoop % 8 of byte iLoop / 8 in the relay state.
             bson.SetElement("GUI.Channels.3.Name.TT", "lblOutputStates2");
             string path = "GUI.Channels.3.Widgets.OutputFlags";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.Secondary, "lblOutputStates");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
 
             /// OPC:<#TT> pin300 OutputState_1 Relay 1
             /// OPC:<#TT> pin301 OutputState_2 Relay 2
@@ -1178,7 +1206,7 @@ namespace JalbeVex.Profile
             }
 
             path = "GUI.Channels.4.Widgets.OutputFlags";
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.Secondary, "lblOutputStates");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
 
             int from = 8, to = 16;
 
@@ -1204,7 +1232,7 @@ namespace JalbeVex.Profile
             }
             }
 
-            WendyProfileModule.SwFunctions.SwFunctionsDescriptions.AddIdentify(bson,
+            DixonProfileModule.SwFunctions.SwFunctionsDescriptions.AddIdentify(bson,
                 "GUI.EnhancedCardCommmands");
 
             // LED 1 is always on.
@@ -1279,7 +1307,7 @@ namespace JalbeVex.Profile
         /// </summary>
         public override void SetHasChanges()
         {
-            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.LongDateAndTimeUtc);
+            _basicModel.LastChange = DateAndTimeFormater.CurrentDisplayDateTime(DateTimeFormatEnum.DateAndTime);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using WendyBaseInterface;

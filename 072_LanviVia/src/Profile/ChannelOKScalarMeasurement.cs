@@ -28,7 +28,7 @@ namespace LanviVia.Profile
             ServiceLocator.Current.GetInstance<Ii18nManager>();
 
         List<AbstractScalarSource> _scalarSources = new List<AbstractScalarSource>();
-        private ChannelEnum _measureChannel = ChannelEnum.ChannelNone;
+        private ChannelEnum _measureChannel = ChannelEnum.NoChannel;
 
         public ChannelOKScalarMeasurement()
         {

@@ -9,6 +9,7 @@ using System;
 using CommonDeviceInterface.ComponentsDatabase;
 using System.Linq;
 using PelraVia.GeneratedCode;
+using GalveTo.Profile;
 
 namespace LanviVia.Profile
 {

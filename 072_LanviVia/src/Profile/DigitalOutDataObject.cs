@@ -17,6 +17,7 @@ using Prism.Mvvm;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
+using GalveTo.Profile;
 
 namespace LanviVia.Profile
 {
@@ -377,17 +378,17 @@ namespace LanviVia.Profile
             LimitBNum.Value = "350";
             HysteresisNum.Value = "5";
 
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CURRENT_500MA, "LanviVia"));
-            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.VOLTAGE_30V, "LanviVia"));
-            // The first mode, 500 mA current, is the default.
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.CLOSED, "LanviVia"));
+            AvailableCircuitMode.Add(new CircuitModeI18NWrapper(CircuitMode.OPEN, "LanviVia"));
+            // The first mode, CLOSED, is the default.
             SelectedCircuitMode = AvailableCircuitMode.FirstOrDefault();
         }
 
         private void InitBlockAddrs()
         {
-            _ba_systemState = new BlockAddress(BlockTypes.GenericStatusContainer, 1, 0);
-            _ba_basisInfo = new BlockAddress(BlockTypes.BasisInfo, 1, (short)0);
-            _ba_digital_out = new BlockAddress(BlockTypes.DigitalOut, ChannelNo, (short)0x00);
+            _ba_systemState = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
+            _ba_basisInfo = new BlockAddress(BlockAddress.COMPONENT_METADATA, 1, (short)0);
+            _ba_digital_out = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_OUTPUT, ChannelNo, (short)0x00);
         }
 
         private void InitNumericValueGetterSetter()
@@ -764,7 +765,7 @@ namespace LanviVia.Profile
             if (t is Tuple<IScalarMeasurement, AbstractScalarSource> && t.Item1 is TempProcInputSubCh)
             {
                 TempProcInputSubCh ch = (TempProcInputSubCh)t.Item1;
-                switch (ch.Inputtype)
+                switch ((InputType)ch.Inputtype)
                 {
                     case InputType.TC_TC:
                     case InputType.TC_RTD:
@@ -791,7 +792,7 @@ namespace LanviVia.Profile
             if (t is Tuple<IScalarMeasurement, AbstractScalarSource> && t.Item1 is TempProcInputSubCh)
             {
                 TempProcInputSubCh ch = (TempProcInputSubCh)t.Item1;
-                switch (ch.Inputtype)
+                switch ((InputType)ch.Inputtype)
                 {
                     case InputType.TC_TC:
                     case InputType.TC_RTD:

@@ -2,12 +2,11 @@ using System;
 using System.Linq;
 using DravaRia.AtgCommunication;
 using BsonParser;
-using GalvetoBaseInterface.GalvetoProfile;
-using GalvetoProfileModule;
+using WendyBaseInterface.WendyProfile;
+using WendyProfileModule;
 using log4net;
 using System.Reflection;
-using GalvetoProfileModule.Interfaces;
-using static LanviVia.Profile.DigitalOutSoftwareDataObject;
+using WendyProfileModule.Interfaces;
 
 namespace LanviVia.Profile
 {

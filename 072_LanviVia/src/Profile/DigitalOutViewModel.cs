@@ -15,6 +15,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using WendyProfilModule.Groups;
+using GalveTo.Profile;
 
 namespace LanviVia.Profile
 {
@@ -260,8 +261,8 @@ namespace LanviVia.Profile
                 this,
                 new DavGroupSummary(this, @".*")
                 {
-                    Column = OverviewColumn.BaseColumn,
-                    Type = GroupType.OutputGroup
+                    Column = OverviewColumn.Output,
+                    Type = GroupType.DigitalOutput
                 },
                 GetReportItems);
 
@@ -756,7 +757,7 @@ namespace LanviVia.Profile
             foreach (var item in _configGroups)
             {
                 // All groups share the same level: Error if any check result exists, otherwise OK.
-                item.CheckLevel = CheckResultsAvailable ? CheckLevel.Error : CheckLevel.OK;
+                item.CheckLevel = CheckResultsAvailable ? CheckLevel.Error : CheckLevel.Ok;
             }
         }
 

@@ -11,11 +11,9 @@ using CommonServiceLocator;
 using CommonUIInterface;
 using CommonUIInterfaces.I18n;
 using WendyBaseInterface.WendyProfile;
-using WendyBaseInterface.WendyTaskModel;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.Services;
 
 namespace LanviVia.Profile
 {
@@ -120,54 +118,54 @@ namespace LanviVia.Profile
     protected override ObservableCollection<WendyMonitorFunctionProperty> CreateAllAvailableFunctions()
     {
       _identify = new WendyMonitorFunctionProperty(
-        FunctionId.ID_CHIP_IDENTIFY, _ba_AuthentFct, "LanviVia", "lblIdentify");
+        FunctionId.AUTHEND, _ba_AuthentFct, "LanviVia", "lblIdentify");
       _bypass = new WendyMonitorFunctionProperty(
-        FunctionId.ID_BYPASS, _ba_FunctionBypass, "LanviVia", "lblBypass");
+        FunctionId.BYPASS, _ba_FunctionBypass, "LanviVia", "lblBypass");
 
       // Weak event subscription, so the bypass property does not keep this view model alive
       // through its handler; an empty property name receives every property change.
       System.ComponentModel.PropertyChangedEventManager.AddHandler(_bypass, _bypass_PropertyChanged, string.Empty);
 
       _resetMaxTemp = new WendyMonitorFunctionProperty(
-        FunctionId.ID_RESET_MIN_MAX, _ba_FunctionResetMaxTemp, "LanviVia", "lblResetminmaxvaluesmeasurement");
+        FunctionId.RESET_MAX_MEASUREMENT1, _ba_FunctionResetMaxTemp, "LanviVia", "lblResetminmaxvaluesmeasurement");
 
       // Latch reset functions start on input 1 rather than Off.
-      _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT1,
+      _resetLatchOut1 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT1,
                                                          _ba_FunctionResetLatch1, "LanviVia", "lblResetlatchout1")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT2,
+      _resetLatchOut2 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT2,
                                                          _ba_FunctionResetLatch2, "LanviVia", "lblResetlatchout2")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut3 = new WendyMonitorFunctionProperty(FunctionId.ID_LATCH_RESET_SINGLE_OUT3,
+      _resetLatchOut3 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT3,
                                                          _ba_FunctionResetLatch3, "LanviVia", "lblResetlatchout3")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT4,
+      _resetLatchOut4 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT4,
                                                          _ba_FunctionResetLatch4, "LanviVia", "lblResetlatchout4")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT5,
+      _resetLatchOut5 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT5,
                                                          _ba_FunctionResetLatch5, "LanviVia", "lblResetlatchout5")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut6  = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT6,
+      _resetLatchOut6  = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT6,
                                                          _ba_FunctionResetLatch6, "LanviVia", "lblResetlatchout6")
                         {
                           UseDin1 = true,
@@ -176,14 +174,14 @@ namespace LanviVia.Profile
 
    
 
-      _resetLatchOut7 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT7,
+      _resetLatchOut7 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT7,
                                                          _ba_FunctionResetLatch7, "LanviVia", "lblResetlatchout7")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut8 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT8,
+      _resetLatchOut8 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT8,
                                                          _ba_FunctionResetLatch8, "LanviVia", "lblResetlatchout8")
                         {
                           UseDin1 = true,
@@ -193,50 +191,50 @@ namespace LanviVia.Profile
  
 
 
-      _resetLatchOut9 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT9,
+      _resetLatchOut9 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT9,
                                                          _ba_FunctionResetLatch9, "LanviVia", "lblResetlatchout9")
                         {
                           UseDin1 = true,
                           UseOff  = false
                         };
 
-      _resetLatchOut10  = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT10,
+      _resetLatchOut10  = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT10,
                                                           _ba_FunctionResetLatch10, "LanviVia", "lblResetlatchout10")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut11  = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT11,
+      _resetLatchOut11  = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT11,
                                                           _ba_FunctionResetLatch11, "LanviVia", "lblResetlatchout11")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut12  = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT12,
+      _resetLatchOut12  = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT12,
                                                           _ba_FunctionResetLatch12, "LanviVia", "lblResetlatchout12")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut13  = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT13,
+      _resetLatchOut13  = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT13,
                                                           _ba_FunctionResetLatch13, "LanviVia", "lblResetlatchout13")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut14 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT14,
+      _resetLatchOut14 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT14,
                                                           _ba_FunctionResetLatch14, "LanviVia", "lblResetlatchout14")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut15 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT15,
+      _resetLatchOut15 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT15,
                                                           _ba_FunctionResetLatch15, "LanviVia", "lblResetlatchout15")
                          {
                            UseDin1 = true,
                            UseOff  = false
                          };
-      _resetLatchOut16 = new WendyMonitorFunctionProperty(FunctionId.ID_RESET_LATCH_OUT16,
+      _resetLatchOut16 = new WendyMonitorFunctionProperty(FunctionId.RESET_LATCH_OUT16,
                                                           _ba_FunctionResetLatch16, "LanviVia", "lblResetlatchout16")
                          {
                            UseDin1 = true,
@@ -245,13 +243,13 @@ namespace LanviVia.Profile
 
       // The reset-all function is kept in the list but excluded from the digital input report
       // through AddToDigitalIn.
-      _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.ID_LATCH_RESET_SINGLE_OUT,
+      _resetLatchAll = new WendyMonitorFunctionProperty(FunctionId.DEPRECATED_RESET_LATCH_ALL,
                                                         _ba_FunctionResetLatchAll, "LanviVia", "lblResetlatchall")
                        {
                          AddToDigitalIn = false
                        };
 
-      _evtTrigger = new FunctionPropertyTrigger(FunctionId.ID_DIGITAL_IN_EVENT_TRIGGER, _ba_EvtTrigger,
+      _evtTrigger = new FunctionPropertyTrigger(FunctionId.DI_AS_TRIGGER, _ba_EvtTrigger,
                                                 "LanviVia", "lblDigitalinaseventtrigger");
       // The event trigger keeps its own exclusive Off/input rules, enforced in
       // _evtTrigger_PropertyChanged.
@@ -425,7 +423,7 @@ namespace LanviVia.Profile
       {
         //to write the parameters of the digital inputs
         var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, i, 0));
-        digin.Pintype = PinType.PIN_SET_DEFAULT;
+        digin.Pintype = PinType.INPUT;
         digin.Polarity = true;
         digin.Debouncetimems = DebounceTimeMs;
       }
@@ -504,7 +502,7 @@ namespace LanviVia.Profile
       {
         //to check the parameters of the digital inputs
         var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, i, 0));
-        if (digin.Pintype != PinType.PIN_SET_DEFAULT)
+        if (digin.Pintype != PinType.INPUT)
         { throw new ProfileConstandException("DigitalIn.Pintype"); }
         if (digin.Polarity != true)
         { throw new ProfileConstandException("DigitalIn.Polarity"); }
@@ -516,7 +514,7 @@ namespace LanviVia.Profile
     /// <summary>
     /// For the event trigger the selected inputs are taken from the capture block data sources, not
     /// from the function block; the Funcid and Commandid checks allow either the expected value or
-    /// an empty one (ID_INVALID or 0).
+    /// an empty one (OFF or 0).
     /// </summary>
     protected override void ReadFunctionFromContainer(WendyMonitorFunctionProperty fct, AtgContainer configContainer)
     {
@@ -526,7 +524,7 @@ namespace LanviVia.Profile
         var funcBlk = configContainer.GetBlock<Function>(fct.BlockAddress);
         if (!ProfileHelper.checkInactive())
         {
-          if (funcBlk.Funcid != fct.FunctionId && funcBlk.Funcid != FunctionId.ID_INVALID)
+          if (funcBlk.Funcid != fct.FunctionId && funcBlk.Funcid != FunctionId.OFF)
           { throw new ProfileConstandException("Function.Funcid"); }
           if ((int) funcBlk.Commandid != (int) fct.FunctionId && funcBlk.Commandid != 0)
           { throw new ProfileConstandException("Function.Commandid"); }
@@ -638,7 +636,7 @@ namespace LanviVia.Profile
 
       // create collection of digital in items
       foreach (var item in
-        AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.ID_INVALID))
+        AllAvailableFunctions.Where(f => f.AddToDigitalIn && !f.UseOff && f.FunctionId != FunctionId.OFF))
       {
 
         items.Add(

@@ -2,11 +2,9 @@ using DravaRia;
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Helper;
-using CommonProjectInterface.PropertyTreeModel.PropertyControls;
 using WendyProfileModule;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using static CommonProjectInterface.ModulePlatform.Attributes;
 
 namespace LanviVia.Profile
 {

@@ -24,7 +24,6 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonUIInterface.BusyIndicator;
-using CommonDeviceInterface.Generic;
 
 using CommonUIInterfaces.I18n;
 using CommonUIInterface.I18n;
@@ -40,6 +39,7 @@ using PelraVia.DefaultDataDescriptions;
 using GenericUIModule.WidgetDescription;
 
 using WendyProfilModule.Groups;
+using GalveTo.Profile;
 
 
 namespace LanviVia.Profile
@@ -121,8 +121,8 @@ namespace LanviVia.Profile
         {
             _configGroups = new List<ProfileConfigGroup>();
             var myGroup = new WendyDavConfigGroup(this, INPUT_GROUP, INPUT_GROUP_CUSTOM, "LanviVia",
-                DisplayNameStringId_Key, OverviewColumn.COLUMN_THREE, (CommonDeviceInterface.Profile.ChannelEnum)ChannelNo,
-                GroupType.CHANNEL, ConfigParaSelectCmd);
+                DisplayNameStringId_Key, OverviewColumn.Input, (CommonDeviceInterface.Profile.ChannelEnum)ChannelNo,
+                GroupType.SensorInput, ConfigParaSelectCmd);
             _configGroups.Add(myGroup);
         }
 
@@ -595,8 +595,8 @@ namespace LanviVia.Profile
                     _busyIndicator.DoBusyAction(() =>
                     {
                         _Inputtype = value;
-                        SubChanA.Inputtype = value;
-                        SubChanB.Inputtype = value;
+                        SubChanA.Inputtype = (GalveTo.Profile.InputType)value;
+                        SubChanB.Inputtype = (GalveTo.Profile.InputType)value;
                         RaisePropertyChanged("Inputtype");
                         RaisePropertyChanged("SensorFilterA");
                         RaisePropertyChanged("SensorFilterB");
@@ -1349,24 +1349,24 @@ namespace LanviVia.Profile
             switch (mt)
             {
                 // Only sub-channel A is measured here, so only the A widget is added.
-                case MeasType.TC_TC_INTERNAL:
+                case MeasType.TC_A:
                     AddSubChanOKWidget(msettings, _chNotOkBDSA, CokBDSA, CardHealthBDS, "A");
                     break;
 
                 case MeasType.TC_TC:
-                case MeasType.TC_RTD:
+                case MeasType.TC_RTD_2WIRE:
                     AddSubChanOKWidget(msettings, _chNotOkBDSA, CokBDSA, CardHealthBDS, "A");
                     AddSubChanOKWidget(msettings, _chNotOkBDSB, CokBDSB, CardHealthBDS, "B");
                     break;
 
-                case MeasType.RTD_2W:
-                case MeasType.RTD_3W:
-                case MeasType.RTD_4W:
-                case MeasType.TC_TC_EXTERNAL:
-                case MeasType.VOLTAGE_0_1V:
-                case MeasType.VOLTAGE_0_10V:
-                case MeasType.CURRENT_0_20:
-                case MeasType.CURRENT_4_20:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
+                case MeasType.TC_B:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     // Single-sensor types show one channel-OK widget built from the B sources,
                     // labeled without an A/B suffix.
                     AddSubChanOKWidget(msettings, _chNotOkBDSB, CokBDSB, CardHealthBDS, "B", false);
@@ -1396,7 +1396,7 @@ namespace LanviVia.Profile
 
             switch (mt)
             {
-                case MeasType.TC_TC_INTERNAL:
+                case MeasType.TC_A:
                     if (CheckSensorValid(SelectedSensorA))
                     {
                         valuev8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor",
@@ -1423,7 +1423,7 @@ namespace LanviVia.Profile
                     }
                     break;
 
-                case MeasType.TC_TC_EXTERNAL:
+                case MeasType.TC_B:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         valuer8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor",
@@ -1451,7 +1451,7 @@ namespace LanviVia.Profile
                     }
                     break;
 
-                case MeasType.TC_RTD:
+                case MeasType.TC_RTD_2WIRE:
                     if (CheckSensorValid(SelectedSensorA))
                     {
                         valuev8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensorA",
@@ -1557,9 +1557,9 @@ namespace LanviVia.Profile
                     }
                     break;
 
-                case MeasType.RTD_2W:
-                case MeasType.RTD_3W:
-                case MeasType.RTD_4W:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         valuer8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblSensor",
@@ -1587,8 +1587,8 @@ namespace LanviVia.Profile
                     }
                     break;
 
-                case MeasType.VOLTAGE_0_1V:
-                case MeasType.VOLTAGE_0_10V:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         valuer8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblVoltage",
@@ -1621,8 +1621,8 @@ namespace LanviVia.Profile
                     }
                     break;
 
-                case MeasType.CURRENT_0_20:
-                case MeasType.CURRENT_4_20:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     if (CheckSensorValid(SelectedSensorB))
                     {
                         valuer8 = new Tuple<string, BlockDataSource, string, BlockDataSource>("lblCurrent",
@@ -1662,13 +1662,13 @@ namespace LanviVia.Profile
             if (measuredValuesA.Count > 0)
             {
                 pathPrefix = SubChanA.MetaDataGuiPath + ".Widgets.StatusValuesA";
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(msettings, pathPrefix, 2, GuiWidgetOrder.COUPLING_DIAGRAM__STATUSVALUE, "lblStatusValues");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(msettings, pathPrefix, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
                 WriteChannelStatusFields(pathPrefix, msettings, measuredValuesA);
             }
             if (measuredValuesB.Count > 0)
             {
                 pathPrefix = SubChanA.MetaDataGuiPath + ".Widgets.StatusValuesB";
-                UIMetaDataFieldsWidgetPaths.SetUiWidget(msettings, pathPrefix, 2, GuiWidgetOrder.COUPLING_DIAGRAM__STATUSVALUE, "lblStatusValues");
+                UIMetaDataFieldsWidgetPaths.SetUiWidget(msettings, pathPrefix, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
                 WriteChannelStatusFields(pathPrefix, msettings, measuredValuesB);
             }
             #endregion
@@ -1684,33 +1684,33 @@ namespace LanviVia.Profile
             // measurement type. A and B must be set together for every case.
             switch (GetMeasType())
             {
-                case MeasType.TC_TC_INTERNAL:
+                case MeasType.TC_A:
                     msettings.SetElement(MetaDataDataPathA + "Evaluation.C", (int)ParativeValueOption.OptionOneChIsParallel);
                     msettings.SetElement(MetaDataDataPathB + "Evaluation.C", (int)ParativeValueOption.OptionTwoChIsParallel);
                     break;
 
-                case MeasType.RTD_2W:
-                case MeasType.RTD_3W:
-                case MeasType.RTD_4W:
-                case MeasType.TC_TC_EXTERNAL:
+                case MeasType.RTD_2WIRE:
+                case MeasType.RTD_3WIRE:
+                case MeasType.RTD_4WIRE:
+                case MeasType.TC_B:
                     msettings.SetElement(MetaDataDataPathA + "Evaluation.C", (int)ParativeValueOption.OptionTwoChIsParallel);
                     msettings.SetElement(MetaDataDataPathB + "Evaluation.C", (int)ParativeValueOption.OptionOneChIsParallel);
                     break;
 
-                case MeasType.TC_RTD:
+                case MeasType.TC_RTD_2WIRE:
                 case MeasType.TC_TC:
                     msettings.SetElement(MetaDataDataPathA + "Evaluation.C", (int)ParativeValueOption.OptionOneChIsParallel);
                     msettings.SetElement(MetaDataDataPathB + "Evaluation.C", (int)ParativeValueOption.OptionOneChIsParallel);
                     break;
 
-                case MeasType.VOLTAGE_0_1V:
-                case MeasType.VOLTAGE_0_10V:
+                case MeasType.VOLT_0_1:
+                case MeasType.VOLT_0_10:
                     msettings.SetElement(MetaDataDataPathA + "Evaluation.C", (int)ParativeValueOption.OptionTwoChIsParallel);
                     msettings.SetElement(MetaDataDataPathB + "Evaluation.C", (int)ParativeValueOption.OptionThreeChIsParallel);
                     break;
 
-                case MeasType.CURRENT_0_20:
-                case MeasType.CURRENT_4_20:
+                case MeasType.AMPERE_0_20:
+                case MeasType.AMPERE_4_20:
                     msettings.SetElement(MetaDataDataPathA + "Evaluation.C", (int)ParativeValueOption.OptionTwoChIsParallel);
                     msettings.SetElement(MetaDataDataPathB + "Evaluation.C", (int)ParativeValueOption.OptionFourChIsParallel);
                     break;
@@ -1814,7 +1814,7 @@ namespace LanviVia.Profile
             var path = SubChanA.MetaDataGuiPath + ".Widgets.COK" + suffix;
 
             UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, path, 1,
-                GuiWidgetOrder.COUPLING_DIAGRAM__CHANNEL_OK, 
+                GuiWidgetOrder.CHANNELOK, 
                 "lblChannelOk", null, null, null, null);
             // With the suffix the title reads as channel OK plus "A" or "B". Without it the plain
             // title is used.
@@ -1884,7 +1884,7 @@ namespace LanviVia.Profile
                 pathPrefix = String.Format("GUI.Channels.{0}", ChannelNo) + ".TimeDataWidgets.Trend" + index.ToString();
                 bson.SetElement(pathPrefix + ".UIType.Name.C", "Trend");
                 bson.SetElement(pathPrefix + ".UIType.Version.C", 1);
-                bson.SetElement(pathPrefix + ".UIPriority.C", (int)GuiWidgetPriority.MINOR);
+                bson.SetElement(pathPrefix + ".UIPriority.C", 3);
                 // The char is added as its code, so A gives 10 + 65 = 75 and B gives 76. That
                 // keeps the A trend before the B trend.
                 bson.SetElement(pathPrefix + ".UIOrder.C", 10 + index);
@@ -2118,7 +2118,7 @@ namespace LanviVia.Profile
                     // The check method, zero hysteresis and the voltage limits written here are
                     // verified one for one when the profile is read back. Changing any of them
                     // requires the same change in GetSensorSettings.
-                    sensor.Subchanparaa.Sensorok.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                    sensor.Subchanparaa.Sensorok.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                     sensor.Subchanparaa.Sensorok.Hysteresis = 0;
                     sensor.Subchanparaa.Sensorok.Min = SelectedSensorA.MinVoltage;
                     sensor.Subchanparaa.Sensorok.Max = SelectedSensorA.MaxVoltage;
@@ -2129,7 +2129,7 @@ namespace LanviVia.Profile
                     //setting for physical source B
                     sensor.Subchanparab.Inputgain = (SensorPGA)(SelectedSensorB.PGA);
                     sensor.Subchanparab.Supply = GetIDAC(SelectedSensorB);
-                    sensor.Subchanparab.Sensorok.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                    sensor.Subchanparab.Sensorok.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                     sensor.Subchanparab.Sensorok.Hysteresis = 0;
                     sensor.Subchanparab.Sensorok.Min = SelectedSensorB.MinVoltage;
                     sensor.Subchanparab.Sensorok.Max = SelectedSensorB.MaxVoltage;
@@ -2148,11 +2148,11 @@ namespace LanviVia.Profile
         {
             if (!CheckSensorValid(SelectedSensorB) && SelectedSensorA is ThermocoupleSensor)
             {
-                return MeasType.TC_TC_INTERNAL;
+                return MeasType.TC_A;
             }
             if (!CheckSensorValid(SelectedSensorA) && SelectedSensorB is ThermocoupleSensor)
             {
-                return MeasType.TC_TC_EXTERNAL;
+                return MeasType.TC_B;
             }
             if (SelectedSensorA is ThermocoupleSensor && SelectedSensorB is ThermocoupleSensor)
             {
@@ -2164,9 +2164,9 @@ namespace LanviVia.Profile
                 switch (rtd.Mode)
                 {
                     case 3:
-                        return MeasType.RTD_3W;
+                        return MeasType.RTD_3WIRE;
                     case 4:
-                        return MeasType.RTD_4W;
+                        return MeasType.RTD_4WIRE;
                 }
                 // Any RTD mode other than 3 or 4 that is 2 or below lands here. A mode above 4
                 // falls through to the process-input checks and then to the TC_TC fallback.
@@ -2174,29 +2174,29 @@ namespace LanviVia.Profile
                 {
                     if (Inputtype == InputType.TC_RTD && CheckSensorValid(SelectedSensorA) && SelectedSensorA is ThermocoupleSensor)
                     {
-                        return MeasType.TC_RTD;
+                        return MeasType.TC_RTD_2WIRE;
                     }
                     else
                     {
-                        return MeasType.RTD_2W;
+                        return MeasType.RTD_2WIRE;
                     }
                 }
             }
             if (SelectedSensorB is U0_1VoltageProcessInput)
             {
-                return MeasType.VOLTAGE_0_10V;
+                return MeasType.VOLT_0_10;
             }
             if (SelectedSensorB is U0_10VoltageProcessInput)
             {
-                return MeasType.VOLTAGE_0_10V;
+                return MeasType.VOLT_0_10;
             }
             if (SelectedSensorB is I0_20CurrentProcessInput)
             {
-                return MeasType.CURRENT_0_20;
+                return MeasType.AMPERE_0_20;
             }
             if (SelectedSensorB is I4_20CurrentProcessInput)
             {
-                return MeasType.CURRENT_4_20;
+                return MeasType.AMPERE_4_20;
             }
             // This is reached when neither sensor matches a known kind, including both sensors
             // being Off. ReadFromContainer compares this value against the stored Meastype, so the
@@ -2211,7 +2211,7 @@ namespace LanviVia.Profile
 
         /// <summary>
         /// Only RTD sensors get an excitation current from their IDAC setting. Every other sensor
-        /// kind gets SET_ALL_OFF_0.
+        /// kind gets UA_0.
         /// </summary>
         private IdacCurrentSetting GetIDAC(TemperatureSensor sensor)
         {
@@ -2222,7 +2222,7 @@ namespace LanviVia.Profile
             }
             // The read-back check compares Supply against this same function, so both sides always
             // agree on non-RTD sensors.
-            return IdacCurrentSetting.SET_ALL_OFF_0;
+            return IdacCurrentSetting.UA_0;
         }
 
         private void SetMeasureSettings(AtgContainer configContainer)
@@ -2267,7 +2267,7 @@ namespace LanviVia.Profile
             {
                 tca.Datasource = _ba_inputA;
                 tca.Datasourcetype = (TempProcessSensorType)SelectedSensorA.SensorType;
-                tca.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                tca.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                 tca.Voltagerange.Hysteresis = 0.0f;
                 tca.Voltagerange.Min = SelectedSensorA.MinVoltage;
                 tca.Voltagerange.Max = SelectedSensorA.MaxVoltage;
@@ -2287,7 +2287,7 @@ namespace LanviVia.Profile
             {
                 tcb.Datasource = _ba_inputB;
                 tcb.Datasourcetype = (TempProcessSensorType)SelectedSensorB.SensorType;
-                tcb.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                tcb.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                 tcb.Voltagerange.Hysteresis = 0.0f;
                 tcb.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 tcb.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -2309,7 +2309,7 @@ namespace LanviVia.Profile
             {
                 rtdb.Datasource = _ba_inputB;
                 rtdb.Datasourcetype = (TempProcessSensorType)SelectedSensorB.SensorType;
-                rtdb.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                rtdb.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                 rtdb.Voltagerange.Hysteresis = 0.0f;
                 rtdb.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 rtdb.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -2326,7 +2326,7 @@ namespace LanviVia.Profile
             if (measureProcess != null)
             {
                 measureProcess.Datasource = _ba_inputB;
-                measureProcess.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE;
+                measureProcess.Voltagerange.Checkmethod = PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE;
                 measureProcess.Voltagerange.Hysteresis = 0.0f;
                 measureProcess.Voltagerange.Min = SelectedSensorB.MinVoltage;
                 measureProcess.Voltagerange.Max = SelectedSensorB.MaxVoltage;
@@ -2401,7 +2401,7 @@ namespace LanviVia.Profile
                     {
                         throw new ProfileConstandException("sensor.Subchanparaa.Supply");
                     }
-                    if (sensor.Subchanparaa.Sensorok.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+                    if (sensor.Subchanparaa.Sensorok.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("sensor.Subchanparaa.Sensorok.Checkmethod");
                     }
@@ -2428,7 +2428,7 @@ namespace LanviVia.Profile
                     {
                         throw new ProfileConstandException("sensor.Subchanparab.Supply");
                     }
-                    if (sensor.Subchanparab.Sensorok.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+                    if (sensor.Subchanparab.Sensorok.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
                     {
                         throw new ProfileConstandException("sensor.Subchanparab.Sensorok.Checkmethod");
                     }
@@ -2528,7 +2528,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("tca.Datasourcetype");
 					}
-					if (tca.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+					if (tca.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
 					{
 						throw new ProfileConstandException("tca.Voltagerange.Checkmethod");
 					}
@@ -2574,7 +2574,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("tcb.Datasourcetype");
 					}
-					if (tcb.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+					if (tcb.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
 					{
 						throw new ProfileConstandException("tcb.Voltagerange.Checkmethod");
 					}
@@ -2623,7 +2623,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("rtdb.Datasourcetype");
 					}
-					if (rtdb.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+					if (rtdb.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
 					{
 						throw new ProfileConstandException("rtdb.Voltagerange.Checkmethod");
 					}
@@ -2664,7 +2664,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("measureProcess.Datasource");
 					}
-					if (measureProcess.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.OFF_BACKGROUNDMERG_1_32768ADCVOLTAGE)
+					if (measureProcess.Voltagerange.Checkmethod != PelraVia.GeneratedCode.CheckMethod.WINDOW_OUTSIDE)
 					{
 						throw new ProfileConstandException("measureProcess.Voltagerange.Checkmethod");
 					}

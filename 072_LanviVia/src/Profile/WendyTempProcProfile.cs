@@ -18,10 +18,9 @@ using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.BasicMetaData;
-using WendyProfileModule.Collections;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.TreeGrid;
+using GalveTo.Profile;
 
 namespace LanviVia.Profile
 {
@@ -338,7 +337,7 @@ namespace LanviVia.Profile
             CommonUIInterface.Properties.MyAssemblyInfo ass = new CommonUIInterface.Properties.MyAssemblyInfo();
             // Records the version of the software that wrote the file, which is separate from the
             // profile version on the line above.
-            basisInfo.SetValue(MetaDataPaths.ProfileConfigurationVersionPath, ass.InformationalVersion);
+            basisInfo.SetValue(MetaDataPaths.MachineStudioVersionPath, ass.InformationalVersion);
         }
 
         private void WriteStatusToContainer(AtgContainer configContainer)
@@ -481,18 +480,18 @@ namespace LanviVia.Profile
 
         private void WriteCurrentOutToContainer(AtgContainer configContainer)
         {
-            SetSrcInfo(_currentOutViewModel1, ChannelEnum.Ch1);
+            SetSrcInfo(_currentOutViewModel1, ChannelEnum.Channel1);
             _currentOutViewModel1.WriteToContainer(configContainer);
-            SetSrcInfo(_currentOutViewModel2, ChannelEnum.Ch2);
+            SetSrcInfo(_currentOutViewModel2, ChannelEnum.Channel2);
             _currentOutViewModel2.WriteToContainer(configContainer);
-            SetSrcInfo(_currentOutViewModel3, ChannelEnum.Ch3);
+            SetSrcInfo(_currentOutViewModel3, ChannelEnum.Channel3);
             _currentOutViewModel3.WriteToContainer(configContainer);
-            SetSrcInfo(_currentOutViewModel4, ChannelEnum.Ch4);
+            SetSrcInfo(_currentOutViewModel4, ChannelEnum.Channel4);
             _currentOutViewModel4.WriteToContainer(configContainer);
         }
         /// <summary>
         /// When the feeder belongs to another input channel, SrcInfo carries this output's channel
-        /// number as a string, for example "2" for ChannelEnum.Ch2. When the channel matches,
+        /// number as a string, for example "2" for ChannelEnum.Channel2. When the channel matches,
         /// SrcInfo is left empty.
         /// </summary>
         private void SetSrcInfo(TempProcAnalogOutputViewModel currentOut, ChannelEnum channelBase)

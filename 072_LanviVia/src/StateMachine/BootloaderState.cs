@@ -37,13 +37,13 @@ namespace LanviVia.StateMachine
 
         public override void EnterState()
         {
-            // Wait4Logon while still only the base card info is known.
-            Device.OnlineState = OnlineStateEnum.Wait4Logon;
+            // Bootloader while still only the base card info is known.
+            Device.OnlineState = OnlineStateEnum.Bootloader;
             var bsonRoot = new BsonDocument();
             CardInfoMetaData.InitCardInfo(bsonRoot);
             // The empty string is passed as version info since no application version is available
             // in this state.
-            VersionInfo.AddVersionInfo(bsonRoot, "");
+            PelraVia.DefaultDataDescriptions.VersionInfo.AddVersionInfo(bsonRoot, "");
             bsonRoot.SetElement("GUI.Online.C", true);
             bsonRoot.SetElement("GUI.ConfigState.C", (int)Device.ConfigState);
             // Turns on the maintenance notification and its text key so the status tab shows why

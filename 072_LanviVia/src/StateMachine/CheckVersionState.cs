@@ -7,6 +7,7 @@ using DevStatus = GenericUIModule.ViewModels;
 using PelraVia.GeneratedCode;
 using DravaRia.AtgCommunication;
 using CommonDeviceInterfaces.Device;
+using CommonDeviceInterface.Device;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
 using CommonUIInterface.UiTaskHandler;

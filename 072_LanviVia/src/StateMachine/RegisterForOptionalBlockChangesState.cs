@@ -116,17 +116,17 @@ namespace LanviVia.StateMachine
                 // connection quality decides which set gets registered.
                 IEnumerable<BlockAddress> neededAvailable = NeededBlockHelper.GetNeededBlocksActive(Device.StatusRoot);
                 IEnumerable<BlockAddress> neededUnAvailable = NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
-                // Without a socket the connection is treated as Good.
-                ConnectionQualityEnum con = Device.AtgSocket != null ? Device.AtgSocket.ConnectionQuality : ConnectionQualityEnum.Good;
+                // Without a socket the connection is treated as FullConnectivity.
+                ConnectionQualityEnum con = Device.AtgSocket != null ? Device.AtgSocket.ConnectionQuality : ConnectionQualityEnum.FullConnectivity;
                 switch (con)
                 {
 
                     //Register only for active channels if disabled channels are read only after reconnect.
-                    case ConnectionQualityEnum.Good:
+                    case ConnectionQualityEnum.FullConnectivity:
                         blockAddresses = neededAvailable.Except(neededUnAvailable);
                         break;
                     //Register for inactive channels if they are not read on startup to be able to detect them becoming available
-                    case ConnectionQualityEnum.ReducedRegister:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         blockAddresses = neededUnAvailable;
                         // Any other quality leaves the list empty, so the chain ends immediately.
                         break;                  default:

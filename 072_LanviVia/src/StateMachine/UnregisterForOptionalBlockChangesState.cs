@@ -106,16 +106,16 @@ namespace LanviVia.StateMachine
                 IEnumerable<BlockAddress> neededUnAvailable = NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
                 // The same selection as registration applies, so the blocks unregistered match the
                 // blocks registered under the same connection quality.
-                ConnectionQualityEnum con = Device.AtgSocket != null ? Device.AtgSocket.ConnectionQuality : ConnectionQualityEnum.Good;
+                ConnectionQualityEnum con = Device.AtgSocket != null ? Device.AtgSocket.ConnectionQuality : ConnectionQualityEnum.FullConnectivity;
                 switch (con)
                 {
 
                     //Register only for active channels if disabled channels are read only after reconnect.
-                    case ConnectionQualityEnum.Good:
+                    case ConnectionQualityEnum.FullConnectivity:
                         blockAddresses = neededAvailable.Except(neededUnAvailable);
                         break;
                     //Register for inactive channels if they are not read on startup to be able to detect them becoming available
-                    case ConnectionQualityEnum.ReducedRegister:
+                    case ConnectionQualityEnum.LimitedConnectivity:
                         blockAddresses = neededUnAvailable;
                         break;
                     default:

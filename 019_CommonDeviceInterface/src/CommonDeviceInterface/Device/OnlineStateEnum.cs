@@ -134,6 +134,67 @@ namespace CommonDeviceInterface.Device
         Boost = 0x16,
 
         [LedColor("icoNeedsMaintenance")]
-        ForceFirmware = 0x17
+        ForceFirmware = 0x17,
+
+        /// <summary>
+        /// Names under which the firmware updaters (002) and the system update (060) read the states
+        /// above: a card running its application (ONLINE, OnlineNormal, Main) or its bootloader
+        /// (ONLINE_BOOTLOADER, OnlineBootLoader, cBootloader, OnlineInBootloader, BootloaderActive,
+        /// InBootloader).
+        /// </summary>
+        ONLINE = Online,
+
+        OnlineNormal = Online,
+
+        Main = Online,
+
+        [LedColor("icoNeedsMaintenance")]
+        ONLINE_BOOTLOADER = OnlineBootloader,
+
+        [LedColor("icoNeedsMaintenance")]
+        OnlineBootLoader = OnlineBootloader,
+
+        [LedColor("icoNeedsMaintenance")]
+        cBootloader = OnlineBootloader,
+
+        [LedColor("icoNeedsMaintenance")]
+        OnlineInBootloader = OnlineBootloader,
+
+        [LedColor("icoNeedsMaintenance")]
+        BootloaderActive = OnlineBootloader,
+
+        [LedColor("icoNeedsMaintenance")]
+        InBootloader = OnlineBootloader,
+
+        /// <summary>
+        /// States of a card or system that the updaters (002, 060) wait for or name, and that no
+        /// device of this build sets: started in safe mode after a reset (ONLINE_RESET_SAFE_MODE),
+        /// online with its system program locked (IllegalSysProgState), a system in setup (Setup),
+        /// a card being updated (InUpdate), starting (Starter), loading its firmware
+        /// (LoadingFirmware), saving its configuration (SavingConfigData), and OnlineSiwc.
+        /// </summary>
+        ONLINE_RESET_SAFE_MODE = 0x18,
+
+        OnlineSiwc = 0x19,
+
+        IllegalSysProgState = 0x1A,
+
+        Setup = 0x1B,
+
+        InUpdate = 0x1C,
+
+        Starter = 0x1D,
+
+        LoadingFirmware = 0x1E,
+
+        SavingConfigData = 0x1F,
+
+        /// <summary>
+        /// A card of the ComCard Pro system that answers on another port (WrongPort) or not at all
+        /// (NoResponse); no device of this build sets them.
+        /// </summary>
+        WrongPort = 0x20,
+
+        NoResponse = 0x21
     }
 }

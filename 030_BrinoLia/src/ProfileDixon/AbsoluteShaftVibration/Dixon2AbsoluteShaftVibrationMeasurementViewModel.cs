@@ -1,6 +1,5 @@
 using DravaRia.AtgCommunication;
 using CommonDAVFramework.Attributes;
-using DixonProfileModule.Base;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.AbsoluteShaftVibration;
@@ -54,7 +53,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
 
             // Displacement P-P
 
-            SimulationModeItem simDisplacementPP = SimManager.createNewItem(SimChannelType.Evaluation, "lblDisplacementPP", "unit_micrometer", new BlockAddress(0x13, 0x01, 0x05));
+            SimulationModeItem simDisplacementPP = SimManager.createNewItem(SimChannelType.Me_Ch_C, "lblDisplacementPP", "unit_micrometer", new BlockAddress(0x13, 0x01, 0x05));
             _scalarDisplacementPP = new NumericScalarSource(
                 "Displacement P-P", "BrinoLia", "lblDisplacementPP")
             {
@@ -65,7 +64,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
                 Id = idCounter++
             };
 
-            SimulationModeItem simDisplacementPPCh1 = SimManager.createNewItem(SimChannelType.FirstInput, "lblDisplacementPPCh1", "unit_micrometer", new BlockAddress(0x03, 0x01, 0x02));
+            SimulationModeItem simDisplacementPPCh1 = SimManager.createNewItem(SimChannelType.Me_Ch_1, "lblDisplacementPPCh1", "unit_micrometer", new BlockAddress(0x03, 0x01, 0x02));
             _scalarDisplacementPPCh1 = new NumericScalarSourceExtended(
                 "Displacement P-P Channel 1", "BrinoLia", "lblDisplacementPPCh1")
             {
@@ -77,7 +76,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
                 Id = idCounter++
             };
 
-            SimulationModeItem simDisplacementPPCh2 = SimManager.createNewItem(SimChannelType.SecondInput, "lblDisplacementPPCh2", "unit_micrometer", new BlockAddress(0x03, 0x02, 0x02));
+            SimulationModeItem simDisplacementPPCh2 = SimManager.createNewItem(SimChannelType.Me_Ch_2, "lblDisplacementPPCh2", "unit_micrometer", new BlockAddress(0x03, 0x02, 0x02));
             _scalarDisplacementPPCh2 = new NumericScalarSourceExtended(
                 "Displacement P-P Channel 2", "BrinoLia", "lblDisplacementPPCh2")
             {
@@ -91,7 +90,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
 
             // Displacement RMS
 
-            SimulationModeItem simDisplacementRMS = SimManager.createNewItem(SimChannelType.Evaluation, "lblDisplacementRMS", "unit_micrometer", new BlockAddress(0x13, 0x01, 0x06));
+            SimulationModeItem simDisplacementRMS = SimManager.createNewItem(SimChannelType.Me_Ch_C, "lblDisplacementRMS", "unit_micrometer", new BlockAddress(0x13, 0x01, 0x06));
             _scalarDisplacementRMS = new NumericScalarSource(
                 "Displacement RMS", "BrinoLia", "lblDisplacementRMS")
             {
@@ -102,7 +101,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
                 Id = idCounter++
             };
 
-            SimulationModeItem simDisplacementRMSCh1 = SimManager.createNewItem(SimChannelType.FirstInput, "lblDisplacementRMSCh1", "unit_micrometer", new BlockAddress(0x03, 0x01, 0x03));
+            SimulationModeItem simDisplacementRMSCh1 = SimManager.createNewItem(SimChannelType.Me_Ch_1, "lblDisplacementRMSCh1", "unit_micrometer", new BlockAddress(0x03, 0x01, 0x03));
             _scalarDisplacementRMSCh1 = new NumericScalarSourceExtended(
                 "Displacement RMS Channel 1", "BrinoLia", "lblDisplacementRMSCh1")
             {
@@ -114,7 +113,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
                 Id = idCounter++
             };
 
-            SimulationModeItem simDisplacementRMSCh2 = SimManager.createNewItem(SimChannelType.SecondInput, "lblDisplacementRMSCh2", "unit_micrometer", new BlockAddress(0x03, 0x02, 0x03));
+            SimulationModeItem simDisplacementRMSCh2 = SimManager.createNewItem(SimChannelType.Me_Ch_2, "lblDisplacementRMSCh2", "unit_micrometer", new BlockAddress(0x03, 0x02, 0x03));
             _scalarDisplacementRMSCh2 = new NumericScalarSourceExtended(
                 "Displacement RMS Channel 2", "BrinoLia", "lblDisplacementRMSCh2")
             {
@@ -138,7 +137,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
         {
             // Clears the previous evaluation-channel selection before the first entry of the new
             // list is selected.
-            SimManager.deSelectSelectedSourcesOfChannel(SimChannelType.Evaluation);
+            SimManager.deSelectSelectedSourcesOfChannel(SimChannelType.Me_Ch_C);
             if (SelectedEvaluation == _displacement0P)
             {
                 ScalarSources = new List<AbstractScalarSource> { _scalarDisplacement0P, _scalarValueChannel1 , _scalarDisplacementPPCh1, _scalarDisplacementRMSCh1, _scalarValueChannel2, _scalarDisplacementPPCh2, _scalarDisplacementRMSCh2, _scalarOff};

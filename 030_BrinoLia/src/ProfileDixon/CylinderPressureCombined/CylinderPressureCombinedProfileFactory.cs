@@ -5,7 +5,6 @@ using BraroTo;
 using DixonBaseInterface;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.CylinderPressureCombined;
-using DixonProfileModule.ProfileDixon.Lubrication;
 using Prism.Events;
 using System.ComponentModel.Composition;
 using WendyBaseInterface;

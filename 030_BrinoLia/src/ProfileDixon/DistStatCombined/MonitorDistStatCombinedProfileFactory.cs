@@ -6,10 +6,8 @@ using DixonBaseInterface;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.DistStatCombined;
 using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
-using DixonProfileModule.ProfileDixon.Lubrication;
 using Prism.Events;
 using System.ComponentModel.Composition;
-using DixonProfileModule.ProfileDixon.DistStatCombined.Cylinder;
 using ObriVex;
 using Dixon6BaseInterface;
 

@@ -2,16 +2,16 @@ using System.ComponentModel.Composition;
 
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.Speed;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Speed;
 
 using Prism.Events;
 using BraroTo;
 using ObriVex;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 
-namespace BrinoLia.ProfileVelneria.Speed
+namespace BrinoLia.ProfileDixon.Speed
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -19,7 +19,7 @@ namespace BrinoLia.ProfileVelneria.Speed
     /// </summary>
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
-    public class MonitorSpeedProfileRedundantFactory : VelneriaProfileModule.ProfileVelneria.Speed.MonitorSpeedProfileRedundantFactory
+    public class MonitorSpeedProfileRedundantFactory : DixonProfileModule.ProfileDixon.Speed.MonitorSpeedProfileRedundantFactory
     {
         [ImportingConstructor]
         public MonitorSpeedProfileRedundantFactory(IEventAggregator eventAggregator)
@@ -33,9 +33,9 @@ namespace BrinoLia.ProfileVelneria.Speed
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria4MonitorCardDeviceType();
-            var type3 = new Velneria5MonitorCardDeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon4MonitorCardDeviceType();
+            var type3 = new Dixon5MonitorCardDeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                    type2.DeviceTypeEqual(device?.DeviceType) ||

@@ -2,15 +2,15 @@ using System.ComponentModel.Composition;
 
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SpeedHW8;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SpeedHW8;
 using Prism.Events;
 using BraroTo;
 using ObriVex;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 
-namespace BrinoLia.ProfileVelneria.SpeedHW8
+namespace BrinoLia.ProfileDixon.SpeedHW8
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -19,7 +19,7 @@ namespace BrinoLia.ProfileVelneria.SpeedHW8
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
 
-    public class MonitorSpeedHW8ProfileRedundantFactory : VelneriaProfileModule.ProfileVelneria.SpeedHW8.MonitorSpeedHW8ProfileRedundantFactory
+    public class MonitorSpeedHW8ProfileRedundantFactory : DixonProfileModule.ProfileDixon.SpeedHW8.MonitorSpeedHW8ProfileRedundantFactory
     {
         [ImportingConstructor]
         public MonitorSpeedHW8ProfileRedundantFactory(IEventAggregator eventAggregator)
@@ -33,9 +33,9 @@ namespace BrinoLia.ProfileVelneria.SpeedHW8
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardHW8DeviceType();
-            var type2 = new Velneria4MonitorCardHW8DeviceType();
-            var type3 = new Velneria5MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardHW8DeviceType();
+            var type2 = new Dixon4MonitorCardHW8DeviceType();
+            var type3 = new Dixon5MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                 type2.DeviceTypeEqual(device?.DeviceType) ||

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 
 using DravaRia.AtgCommunication;
-using DravaRia.AtgTypes;
 using CommonDAVFramework;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterfaces.Device;
@@ -15,21 +14,20 @@ using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using Prism.Events;
 
-using Velneria4BaseInterface;
-using BrinoLia.ProfileVelneria.AbsoluteShaftVibration;
+using Dixon4BaseInterface;
+using BrinoLia.ProfileDixon.AbsoluteShaftVibration;
 using GalriLio;
-using GalriLio.ProfileVelneria;
+using GalriLio.ProfileDixon;
 using PelraVia.GeneratedCode;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.AbsoluteShaftVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.AbsoluteShaftVibration;
 using WendyProfileModule;
-using DravaRia.AtgTypes.Union;
 using CommonDeviceInterface.Profile;
-using VelneriaBaseInterface;
+using DixonBaseInterface;
 using ObriVex;
 
-namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
+namespace GalriLio.ProfileDixon.AbsoluteShaftVibration
 {
     #pragma warning disable 1591
 
@@ -38,9 +36,9 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
     /// bits to the DC bits used by the other profiles.
     /// </summary>
     [I18N("GalriLio")]
-    public class Velneria4AbsoluteShaftVibrationMeasurementViewModel : Velneria2AbsoluteShaftVibrationMeasurementViewModel
+    public class Dixon4AbsoluteShaftVibrationMeasurementViewModel : Dixon2AbsoluteShaftVibrationMeasurementViewModel
     {
-        public Velneria4AbsoluteShaftVibrationMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
+        public Dixon4AbsoluteShaftVibrationMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
             : base(feeder1, feeder2)
         {
         }
@@ -91,7 +89,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
         }
     }
 
-    public class Velneria4AbsoluteShaftVibrationProfile : Velneria2AbsoluteShaftVibrationProfile
+    public class Dixon4AbsoluteShaftVibrationProfile : Dixon2AbsoluteShaftVibrationProfile
     {
         public new const string PROFILE_NAME = "Velneria4AbsoluteShaftVibration";
         public new const string PROFILE_VERSION = "0.0";
@@ -132,7 +130,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
 
         protected override AbsoluteShaftVibrationMeasurementViewModel CreateMeasurement(SensorInputViewModel input1, SensorInputViewModel input2)
         {
-            return new Velneria4AbsoluteShaftVibrationMeasurementViewModel(input1, input2);
+            return new Dixon4AbsoluteShaftVibrationMeasurementViewModel(input1, input2);
         }
     }
 
@@ -142,7 +140,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
-    public class Velneria4AbsoluteShaftVibrationProfileFactory : AbstractCombinedConfigProfileFactory
+    public class Dixon4AbsoluteShaftVibrationProfileFactory : AbstractCombinedConfigProfileFactory
     {
         public override uint ProfileVersionPriority
         {
@@ -150,7 +148,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
         }
 
         [ImportingConstructor]
-        public Velneria4AbsoluteShaftVibrationProfileFactory(IEventAggregator eventAggregator)
+        public Dixon4AbsoluteShaftVibrationProfileFactory(IEventAggregator eventAggregator)
       : base("GalriLio", "lblAbsoluteShaftVibration")
         {
             // The evaluation list is localized text, so it is rebuilt on the UI thread whenever
@@ -173,7 +171,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
         {
             // Stays null unless both metadata paths exist and name and version match, so unmatched
             // configs yield null instead of an exception.
-            Velneria4AbsoluteShaftVibrationProfile profile = null;
+            Dixon4AbsoluteShaftVibrationProfile profile = null;
             AbstractWendyConfig wc = config as AbstractWendyConfig;
             if (wc != null)
             {
@@ -183,10 +181,10 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
                   profileMetaData.PathExist("Profile.Name") && profileMetaData.PathExist("Profile.Version"))
                 {
                     var version = profileMetaData.GetValue<string>("Profile.Version");
-                    if (profileMetaData.GetValue<string>("Profile.Name") == Velneria4AbsoluteShaftVibrationProfile.PROFILE_NAME
-                        && Velneria4AbsoluteShaftVibrationProfile.IsValidProfileVersion(version))
+                    if (profileMetaData.GetValue<string>("Profile.Name") == Dixon4AbsoluteShaftVibrationProfile.PROFILE_NAME
+                        && Dixon4AbsoluteShaftVibrationProfile.IsValidProfileVersion(version))
                     {
-                        profile = new Velneria4AbsoluteShaftVibrationProfile();
+                        profile = new Dixon4AbsoluteShaftVibrationProfile();
                         profile.ReadFromContainer(wc);
                     }
                 }
@@ -223,10 +221,10 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
 
         public override bool SupportsDevice(IDevice device)
         {
-            // Only the Velneria4 card types are accepted here, unlike the cylinder pressure
-            // factory, which also accepts Velneria5.
-            return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
-           || new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            // Only the Dixon4 card types are accepted here, unlike the cylinder pressure
+            // factory, which also accepts Dixon5.
+            return new Dixon4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
+           || new Dixon4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         /// <summary>
@@ -235,7 +233,7 @@ namespace GalriLio.ProfileVelneria.AbsoluteShaftVibration
         /// <returns>The new profile config.</returns>
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria4AbsoluteShaftVibrationProfile();
+            return new Dixon4AbsoluteShaftVibrationProfile();
         }
 
     }

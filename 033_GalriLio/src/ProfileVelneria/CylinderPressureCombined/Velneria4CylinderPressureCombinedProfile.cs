@@ -1,7 +1,7 @@
 using DravaRia.AtgCommunication;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.CylinderPressureCombined;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.CylinderPressureCombined;
 using Prism.Events;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Profile;
@@ -10,18 +10,18 @@ using CommonUIInterfaces.I18n;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using System.ComponentModel.Composition;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 using ObriVex;
-using VelneriaProfileModule.ProfileVelneria;
+using DixonProfileModule.ProfileDixon;
 using WendyProfileModule;
 
-namespace GalriLio.ProfileVelneria.CylinderPressureCombined
+namespace GalriLio.ProfileDixon.CylinderPressureCombined
 {
   /// <summary>
   /// Cylinder pressure combined profile for this card family. Stored metadata must carry exactly
   /// PROFILE_NAME and PROFILE_VERSION.
   /// </summary>
-  public class Velneria4CylinderPressureCombinedProfile : CylinderPressureCombinedProfile
+  public class Dixon4CylinderPressureCombinedProfile : CylinderPressureCombinedProfile
   {
     public new const string PROFILE_NAME = "Velneria4CylinderPressureCombined";
     public new const string PROFILE_VERSION = "0.0";
@@ -55,7 +55,7 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
     /// </summary>
     protected override CylinderPressureMeasurementViewModel CreateMeasurementViewModel(ISensorInputExt _sensorInput1, ISensorInputExt _sensorInput2)
     {
-      return new Velneria4CylinderPressureMeasurementViewModel(_sensorInput1, _sensorInput2);
+      return new Dixon4CylinderPressureMeasurementViewModel(_sensorInput1, _sensorInput2);
     }
 
     protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
@@ -75,14 +75,14 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
   }
 
   [I18N("GalriLio")]
-  public class Velneria4CylinderPressureMeasurementViewModel : CylinderPressureMeasurementViewModel
+  public class Dixon4CylinderPressureMeasurementViewModel : CylinderPressureMeasurementViewModel
   {
     /// <summary>
     /// Initializes a new instance of the <see cref="Velneria4CylinderPressureMeasurementViewModel" /> class.
     /// </summary>
     /// <param name="feeder1">The feeder1.</param>
     /// <param name="feeder2">The feeder2.</param>
-    public Velneria4CylinderPressureMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
+    public Dixon4CylinderPressureMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
         : base(feeder1, feeder2)
     {
     }
@@ -130,7 +130,7 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
 
   [Export(typeof(AbstractConfigProfileFactory))]
   [Export(typeof(AbstractCombinedConfigProfileFactory))]
-  public class Velneria4CylinderPressureCombinedProfileFactory : CylinderPressureCombinedProfileFactory
+  public class Dixon4CylinderPressureCombinedProfileFactory : CylinderPressureCombinedProfileFactory
   {
 #pragma warning disable 1591
     /// <summary>
@@ -147,7 +147,7 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
     /// <param name="eventAggregator">eventAggregator</param>
     /// <param name="i18nManager">i18nManager</param>
     [ImportingConstructor]
-    public Velneria4CylinderPressureCombinedProfileFactory(IEventAggregator eventAggregator, Ii18nManager i18nManager)
+    public Dixon4CylinderPressureCombinedProfileFactory(IEventAggregator eventAggregator, Ii18nManager i18nManager)
         : base(eventAggregator, i18nManager)
     {
     }
@@ -162,7 +162,7 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
       // Returns null, rather than throwing, when the config is not a Wendy config or its metadata
       // does not name this profile and version. Callers can therefore offer a config to several
       // factories.
-      Velneria4CylinderPressureCombinedProfile profile;
+      Dixon4CylinderPressureCombinedProfile profile;
       AbstractWendyConfig wc = config as AbstractWendyConfig;
       if (wc != null)
       {
@@ -172,10 +172,10 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
         // skipped instead of failing on read.
         if (profileMetaData != null && 
           profileMetaData.PathExist("Profile.Name") && profileMetaData.PathExist("Profile.Version") &&
-          profileMetaData.GetValue<string>("Profile.Name") == Velneria4CylinderPressureCombinedProfile.PROFILE_NAME &&
-          Velneria4CylinderPressureCombinedProfile.IsValidProfileVersion(profileMetaData.GetValue<string>("Profile.Version")))
+          profileMetaData.GetValue<string>("Profile.Name") == Dixon4CylinderPressureCombinedProfile.PROFILE_NAME &&
+          Dixon4CylinderPressureCombinedProfile.IsValidProfileVersion(profileMetaData.GetValue<string>("Profile.Version")))
         {
-          profile = new Velneria4CylinderPressureCombinedProfile();
+          profile = new Dixon4CylinderPressureCombinedProfile();
           profile.ReadFromContainer(wc);
           return profile;
         }
@@ -187,10 +187,10 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
     {
       // The null-conditional passes a null device type to DeviceTypeEqual when device is null.
       // Both generations, with and without HW8, are supported.
-      return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
-        || new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType)
-        || new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
-        || new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+      return new Dixon4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
+        || new Dixon4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType)
+        || new Dixon5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType)
+        || new Dixon5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
     }
 
     /// <summary>
@@ -199,7 +199,7 @@ namespace GalriLio.ProfileVelneria.CylinderPressureCombined
     /// <returns>The new profile config.</returns>
     public override AbstractConfigProfile CreateNew()
     {
-      return new Velneria4CylinderPressureCombinedProfile();
+      return new Dixon4CylinderPressureCombinedProfile();
     }
 #pragma warning restore 1591
   }

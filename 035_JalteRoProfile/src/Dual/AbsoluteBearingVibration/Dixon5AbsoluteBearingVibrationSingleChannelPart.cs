@@ -88,7 +88,7 @@ namespace JalteRo.Profile.Dual.AbsoluteBearingVibration {
 
       // Accepted sensors are voltage-driven piezoelectric, piezoelectric and seismic sensors, plus
       // voltage inputs only if they are custom components.
-      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterfaces.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
+      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterface.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
                                                                                  x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || x is SeismicSensor || (x.IsCustomComponent && x is VoltageInputComponent));
 
       // Defaults are applied and recorded as originals only when a component database exists.

@@ -80,7 +80,7 @@ namespace JalteRo.Profile.Dual.AbsoluteBearingVibrationLF {
 
       // In addition to the standard sensors, low-frequency seismic, IVP and low-frequency
       // electrodynamic sensors are accepted; voltage inputs only as custom components.
-      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterfaces.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
+      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterface.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
                                                                                  x => x is VoltageDrivenPiezoElectricSensor || x is PiezoElectricSensor || x is SeismicSensor 
                                                                                       || x is LowFreqSeismicSensor || x is IvpSensor|| x is LowFreqElectrodynamicSensor || (x.IsCustomComponent && x is VoltageInputComponent));
 

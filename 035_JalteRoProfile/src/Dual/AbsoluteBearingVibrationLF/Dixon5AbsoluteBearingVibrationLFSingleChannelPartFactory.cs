@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using DravaRia.AtgCommunication;
-using CommonDeviceInterface.Alarm;
-using CommonDeviceInterface.Alarm.Limits;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DixonBaseInterface;
-using DixonBaseInterface.AtgCommunication;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
@@ -53,7 +50,7 @@ namespace JalteRo.Profile.Dual.AbsoluteBearingVibrationLF
         /// </summary>
         public override bool FitsToConfig(byte channelNo, AtgContainer configContainer)
         {
-            var basisInfo = configContainer.GetBlock<BasisInfo>((byte)DixonBlockEnum.BasisInfo, 1);
+            var basisInfo = configContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, 1);
             if (basisInfo != null)
             {
                 var profileVersion = basisInfo.GetValue<string>(GetProfilePartVersionPath(channelNo));

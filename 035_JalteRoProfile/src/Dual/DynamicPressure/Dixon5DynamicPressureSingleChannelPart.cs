@@ -64,7 +64,7 @@ namespace JalteRo.Profile.Dual.DynamicPressure {
       BypassAffectsCokViewModel bypassAffect = new BypassAffectsCokViewModel((int)this.ChannelNo, false);
 
       // The sensor filter offers only ICP piezoelectric sensors and voltage inputs.
-      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterfaces.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
+      Dixon5SensorInputViewModel sensorInput = new Dixon5SensorInputViewModel(base.ChannelNo, (CommonDeviceInterface.Profile.ChannelEnum)base.ChannelNo, bypassAffect,
                                                                                  (x) => x is PiezoElectricICPSensor || x is VoltageInputComponent);
 
       // Without a component database no default sensor is chosen and SetOriginals is not called.

@@ -8,6 +8,7 @@ using CommonUIInterface.I18n;
 using CommonUIInterfaces.I18n;
 using DixonBaseInterface;
 using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
 using ObriVex;
 using WendyBaseInterface;

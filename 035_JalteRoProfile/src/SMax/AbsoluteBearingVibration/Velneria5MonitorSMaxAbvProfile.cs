@@ -1,5 +1,5 @@
 using CommonDAVFramework.Attributes;
-using GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration;
 
 namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
 {
@@ -8,7 +8,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
     /// name and version are set here.
     /// </summary>
     [I18N(nameof(JalteRo))]
-    public class Velneria5MonitorSMaxAbvProfile : Velneria4MonitorSMaxAbvProfile
+    public class Dixon5MonitorSMaxAbvProfile : Dixon4MonitorSMaxAbvProfile
     {
         public const string PROFILE_NAME = "Velneria5AbsoluteBearingVibrationSmax";
         public const string PROFILE_VERSION = "0.0";

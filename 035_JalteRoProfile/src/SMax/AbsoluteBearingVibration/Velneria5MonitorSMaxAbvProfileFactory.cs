@@ -3,8 +3,8 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using ObriVex;
-using GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration;
+using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
@@ -15,7 +15,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
-    public class Velneria5MonitorSMaxAbvProfileFactory : Velneria4MonitorSMaxAbvProfileFactory
+    public class Dixon5MonitorSMaxAbvProfileFactory : Dixon4MonitorSMaxAbvProfileFactory
     {
         /// <summary>
         /// Priority 8, the same as the other factories here.
@@ -23,7 +23,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
         public override uint ProfileVersionPriority => 8;
 
         [ImportingConstructor]
-        public Velneria5MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        public Dixon5MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
         {
         }
 
@@ -33,7 +33,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            Velneria5MonitorSMaxAbvProfile ret = null;
+            Dixon5MonitorSMaxAbvProfile ret = null;
             if (config is AbstractWendyConfig wc)
             {
                 // Block 10, sub 1 holds the profile name and version; if it is absent nothing
@@ -42,10 +42,10 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
 
                 if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
                 {
-                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxAbvProfile.PROFILE_NAME && 
-                        Velneria5MonitorSMaxAbvProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    if (bi.GetValue<string>("Profile.Name") == Dixon5MonitorSMaxAbvProfile.PROFILE_NAME && 
+                        Dixon5MonitorSMaxAbvProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
                     {
-                        ret = new Velneria5MonitorSMaxAbvProfile();
+                        ret = new Dixon5MonitorSMaxAbvProfile();
 
                         ret.ReadFromContainer(wc);
                     }
@@ -60,13 +60,13 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibration
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
-                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new Dixon5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Dixon5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria5MonitorSMaxAbvProfile();
+            return new Dixon5MonitorSMaxAbvProfile();
         }
     }
 }

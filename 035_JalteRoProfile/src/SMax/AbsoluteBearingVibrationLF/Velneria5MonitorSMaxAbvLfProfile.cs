@@ -1,6 +1,6 @@
 using CommonDAVFramework.Attributes;
-using GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
+using DixonProfileModule.ProfileDixon;
 
 namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
 {
@@ -8,14 +8,14 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
     /// Low-frequency absolute bearing vibration profile; sensor inputs come from the base class.
     /// </summary>
     [I18N(nameof(JalteRo))]
-    public class Velneria5MonitorSMaxAbvLfProfile : Velneria4MonitorSMaxAbvLfProfile
+    public class Dixon5MonitorSMaxAbvLfProfile : Dixon4MonitorSMaxAbvLfProfile
     {
         public const string PROFILE_NAME = "Velneria5AbsoluteBearingVibrationSmaxLf";
         /// <summary>
         /// Unlike the other profiles, the version comes from a shared constant, so changing that
         /// constant changes which saved configs match.
         /// </summary>
-        public const string PROFILE_VERSION = VelneriaProfile.VERSION_MONITOR_SMAX;
+        public const string PROFILE_VERSION = DixonProfile.VERSION_MONITOR_SMAX;
 
         public override string ProfileName => PROFILE_NAME;
 

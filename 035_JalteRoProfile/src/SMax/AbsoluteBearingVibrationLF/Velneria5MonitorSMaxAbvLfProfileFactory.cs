@@ -3,8 +3,8 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using ObriVex;
-using GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
+using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
@@ -15,7 +15,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
-    public class Velneria5MonitorSMaxAbvLfProfileFactory : Velneria4MonitorSMaxAbvLfProfileFactory
+    public class Dixon5MonitorSMaxAbvLfProfileFactory : Dixon4MonitorSMaxAbvLfProfileFactory
     {
         /// <summary>
         /// Priority 8, the same as the other factories here.
@@ -23,7 +23,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
         public override uint ProfileVersionPriority => 8;
 
         [ImportingConstructor]
-        public Velneria5MonitorSMaxAbvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        public Dixon5MonitorSMaxAbvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
         {
         }
 
@@ -33,7 +33,7 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            Velneria5MonitorSMaxAbvLfProfile ret = null;
+            Dixon5MonitorSMaxAbvLfProfile ret = null;
             if (config is AbstractWendyConfig wc)
             {
                 // Block 10, sub 1 holds the profile name and version; a missing block gives no
@@ -42,10 +42,10 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
 
                 if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
                 {
-                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxAbvLfProfile.PROFILE_NAME && 
-                        Velneria5MonitorSMaxAbvLfProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    if (bi.GetValue<string>("Profile.Name") == Dixon5MonitorSMaxAbvLfProfile.PROFILE_NAME && 
+                        Dixon5MonitorSMaxAbvLfProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
                     {
-                        ret = new Velneria5MonitorSMaxAbvLfProfile();
+                        ret = new Dixon5MonitorSMaxAbvLfProfile();
 
                         ret.ReadFromContainer(wc);
                     }
@@ -60,13 +60,13 @@ namespace JalteRo.Profile.SMax.AbsoluteBearingVibrationLF
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
-                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new Dixon5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Dixon5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria5MonitorSMaxAbvLfProfile();
+            return new Dixon5MonitorSMaxAbvLfProfile();
         }
     }
 }

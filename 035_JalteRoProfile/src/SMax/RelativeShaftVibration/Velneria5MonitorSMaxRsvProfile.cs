@@ -2,8 +2,8 @@ using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibration;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibration;
+using DixonProfileModule.ProfileDixon;
 
 namespace JalteRo.Profile.SMax.RelativeShaftVibration
 {
@@ -12,7 +12,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
     /// own name and version, so saved configs are told apart.
     /// </summary>
     [I18N(nameof(JalteRo))]
-    public class Velneria5MonitorSMaxRsvProfile : Velneria4MonitorSMaxRsvProfile
+    public class Dixon5MonitorSMaxRsvProfile : Dixon4MonitorSMaxRsvProfile
     {
         /// <summary>
         /// Stored in saved configs and matched exactly by the factory; renaming it stops older
@@ -49,7 +49,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
         protected override SensorInputViewModel CreateSensorInput1()
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
-            Velneria5SensorInputViewModel si = new Velneria5SensorInputViewModel(1, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel, 
+            Dixon5SensorInputViewModel si = new Dixon5SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, 
                                                                            x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent),
                                                                            null, null)
             {
@@ -72,7 +72,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
             BypassAffectsCokViewModel                 bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
-            Velneria5SensorInputSecondSensorViewModel si = new Velneria5SensorInputSecondSensorViewModel(2, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel,
+            Dixon5SensorInputSecondSensorViewModel si = new Dixon5SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
                                                                                                    x => x is AbstractEddyCurrentSensor || 
                                                                                                         (x.IsCustomComponent && x is VoltageInputComponent), firstChannel, null, null)
             {

@@ -3,8 +3,8 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using ObriVex;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibration;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibration;
+using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
@@ -15,7 +15,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
-    public class Velneria5MonitorSMaxRsvProfileFactory : Velneria4MonitorSMaxRsvProfileFactory
+    public class Dixon5MonitorSMaxRsvProfileFactory : Dixon4MonitorSMaxRsvProfileFactory
     {
         /// <summary>
         /// Priority 8 among profile factories, the same value as the other three factories here.
@@ -23,7 +23,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
         public override uint ProfileVersionPriority => 8;
 
         [ImportingConstructor]
-        public Velneria5MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        public Dixon5MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
         {
         }
 
@@ -33,7 +33,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            Velneria5MonitorSMaxRsvProfile ret = null;
+            Dixon5MonitorSMaxRsvProfile ret = null;
             if (config is AbstractWendyConfig wc)
             {
                 // Block 10, sub 1 holds the profile name and version; a missing block gives null
@@ -42,10 +42,10 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
 
                 if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
                 {
-                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxRsvProfile.PROFILE_NAME && 
-                        Velneria5MonitorSMaxRsvProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    if (bi.GetValue<string>("Profile.Name") == Dixon5MonitorSMaxRsvProfile.PROFILE_NAME && 
+                        Dixon5MonitorSMaxRsvProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
                     {
-                        ret = new Velneria5MonitorSMaxRsvProfile();
+                        ret = new Dixon5MonitorSMaxRsvProfile();
 
                         ret.ReadFromContainer(wc);
                     }
@@ -61,13 +61,13 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibration
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
-                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new Dixon5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Dixon5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria5MonitorSMaxRsvProfile();
+            return new Dixon5MonitorSMaxRsvProfile();
         }
     }
 }

@@ -2,8 +2,8 @@ using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF;
+using DixonProfileModule.ProfileDixon;
 
 namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
 {
@@ -12,7 +12,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
     /// the two mirrored sensor inputs.
     /// </summary>
     [I18N(nameof(JalteRo))]
-    public class Velneria5MonitorSMaxRsvLfProfile : Velneria4MonitorSMaxRsvLfProfile
+    public class Dixon5MonitorSMaxRsvLfProfile : Dixon4MonitorSMaxRsvLfProfile
     {
         /// <summary>
         /// Differs from the non-LF name only by the Lf suffix; the factory matches it exactly, so
@@ -48,7 +48,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
         protected override SensorInputViewModel CreateSensorInput1()
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
-            Velneria5SensorInputViewModel si = new Velneria5SensorInputViewModel(1, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel, 
+            Dixon5SensorInputViewModel si = new Dixon5SensorInputViewModel(1, ChannelEnum.ChannelComb, bypassAffectsCokViewModel, 
                                                                            x => x is AbstractEddyCurrentSensor || 
                                                                                 (x.IsCustomComponent && x is VoltageInputComponent), null, null)
             {
@@ -65,12 +65,12 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
 
         /// <summary>
         /// Channel 2 mirrors the given first channel; firstChannel must be a
-        /// Velneria5SensorInputViewModel or the constructor throws.
+        /// Dixon5SensorInputViewModel or the constructor throws.
         /// </summary>
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
-            Velneria5SensorInputSecondSensorViewModel si = new Velneria5SensorInputSecondSensorViewModel(2, ChannelEnum.NO_BASE_TYPE, bypassAffectsCokViewModel,
+            Dixon5SensorInputSecondSensorViewModel si = new Dixon5SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, bypassAffectsCokViewModel,
                                                                                                    x => x is AbstractEddyCurrentSensor || 
                                                                                                         (x.IsCustomComponent && x is VoltageInputComponent), firstChannel,
                                                                                                    null, null)

@@ -3,8 +3,8 @@ using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using ObriVex;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
-using VelneriaProfileModule.ProfileVelneria;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF;
+using DixonProfileModule.ProfileDixon;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
@@ -15,7 +15,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
-    public class Velneria5MonitorSMaxRsvLfProfileFactory : Velneria4MonitorSMaxRsvLfProfileFactory
+    public class Dixon5MonitorSMaxRsvLfProfileFactory : Dixon4MonitorSMaxRsvLfProfileFactory
     {
         /// <summary>
         /// Priority 8, the same as the other factories here.
@@ -23,7 +23,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
         public override uint ProfileVersionPriority => 8;
 
         [ImportingConstructor]
-        public Velneria5MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+        public Dixon5MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
         {
         }
 
@@ -33,7 +33,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            Velneria5MonitorSMaxRsvLfProfile ret = null;
+            Dixon5MonitorSMaxRsvLfProfile ret = null;
             if (config is AbstractWendyConfig wc)
             {
                 // Block 10, sub 1 holds the profile name and version; a missing block leaves the
@@ -42,10 +42,10 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
 
                 if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
                 {
-                    if (bi.GetValue<string>("Profile.Name") == Velneria5MonitorSMaxRsvLfProfile.PROFILE_NAME && 
-                        Velneria5MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
+                    if (bi.GetValue<string>("Profile.Name") == Dixon5MonitorSMaxRsvLfProfile.PROFILE_NAME && 
+                        Dixon5MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(bi.GetValue<string>("Profile.Version")))
                     {
-                        ret = new Velneria5MonitorSMaxRsvLfProfile();
+                        ret = new Dixon5MonitorSMaxRsvLfProfile();
 
                         ret.ReadFromContainer(wc);
                     }
@@ -60,13 +60,13 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            return new Velneria5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
-                   new Velneria5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new Dixon5MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || 
+                   new Dixon5MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria5MonitorSMaxRsvLfProfile();
+            return new Dixon5MonitorSMaxRsvLfProfile();
         }
     }
 }

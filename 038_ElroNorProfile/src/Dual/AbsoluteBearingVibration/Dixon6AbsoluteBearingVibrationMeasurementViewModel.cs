@@ -12,9 +12,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProfil;
 using WendyProfileModule;
 using BsonParser;
-using static WendyProfileModule.Interfaces.MonoChannelWidget;
 using DixonProfileModule.ProfileDixon.Dual;
-using DixonProfileModule.ProfileBase.Composite;
 using PelraVia.DefaultDataDescriptions;
 
 namespace ElroNor.Profile.Dual.AbsoluteBearingVibration

@@ -6,9 +6,7 @@ using BsonParser;
 using Dixon6BaseInterface;
 using ElroNor.Common;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.Profile.DixonMonitor.AbsoluteBearingVibrationLF;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.AbsoluteBearingVibrationLF;
 using DixonProfileModule.ProfileDixon.Dual.AbsoluteBearingVibrationLF;
 using GenericUIModule;
 using GenericUIModule.WidgetDescription;
@@ -42,15 +40,15 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
         {
             // One analysis band status block per channel; the eight data sources read
             // BandValues[0] to [7] of that same block.
-            BlockAddress blockAddress = new BlockAddress(Dixon6BlkIds.AnalysisBandOrderStatusDatamodid, (byte)ChannelNumber, 0);
-            _band1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[0]);
-            _band2BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[1]);
-            _band3BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[2]);
-            _band4BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[3]);
-            _band5BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[4]);
-            _band6BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[5]);
-            _band7BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[6]);
-            _band8BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk.BandValues[7]);
+            BlockAddress blockAddress = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)ChannelNumber, 0);
+            _band1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[0]);
+            _band2BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[1]);
+            _band3BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[2]);
+            _band4BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[3]);
+            _band5BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[4]);
+            _band6BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[5]);
+            _band7BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[6]);
+            _band8BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blockAddress, blk => blk._BandValues[7]);
         }
 
         protected override void InitMeasurementSources()
@@ -148,12 +146,12 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
                 // State 1 shows gray while the system is not operational, state 2 shows the
                 // channel's latched bit as not OK, and state 3 is always true and shows OK, so the
                 // first matching state in order wins.
-                BlockDataSource dsOverallRedStatus = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk.SystemStatus, (ushort)4, systemStateValues.STATUS_NOT_OPERATIONAL);
+                BlockDataSource dsOverallRedStatus = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, (ushort)4, systemStateValues.STATUS_NOT_OPERATIONAL);
                 statusMetaData.SetElement($@"{statusBasePath}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(statusTab, 1)}.DS", dsOverallRedStatus);
                 statusMetaData.SetElement($@"{statusBasePath}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(statusTab, 1)}.C", @"Gray");
                 // Any channel other than 1 falls through to the channel 2 latched bit.
                 uint latchingMask = ChannelNumber == 1 ? systemStateValues.COK_LATCHED_CH1 : systemStateValues.COK_LATCHED_CH2;
-                BlockDataSource dsOverallWarnStatus = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk.SystemStatus, (ushort)4, latchingMask);
+                BlockDataSource dsOverallWarnStatus = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, (ushort)4, latchingMask);
                 statusMetaData.SetElement($@"{statusBasePath}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(statusTab, 2)}.DS", dsOverallWarnStatus);
                 statusMetaData.SetElement($@"{statusBasePath}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(statusTab, 2)}.C", @"ChNotOk");
                 statusMetaData.SetElement($@"{statusBasePath}{UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(statusTab, 3)}.C", true);

@@ -1,17 +1,10 @@
 using System;
-using WendyProfileModule.Profile;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
 using DixonProfileModule.Interfaces;
-using WendyBaseInterface.WendyCommunication;
 using CommonDeviceInterface.Profile;
-using WendyBaseInterface.Constants;
-using DixonProfileModule.Profile.DigitalIn;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.DeviceInterface.Profile;
 using CommonDeviceInterface.ComponentsDatabase;
-using DixonBaseInterface.Device;
-using WendyBaseInterface.UnitHelper;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using CommonDeviceInterfaces.Device;
 using System.Windows;
@@ -20,7 +13,6 @@ using JalteRo.Profile.Dual.AbsoluteBearingVibrationLF;
 using JalteRo.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using DravaRia.AtgCommunication;
-using DravaRia.AtgDevice;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 
@@ -125,8 +117,8 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
         protected override void ReadPartMetaDataFromContainer(AtgContainer configContainer)
         {
             // The per-channel name and version are read from the standard Basis block.
-            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>((byte)DeviceBlockType.Basis,
-                (byte)BasisBlockSubType.Standard);
+            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_METADATA,
+                1);
 
             String partNameVec = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
             String versionVec = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);

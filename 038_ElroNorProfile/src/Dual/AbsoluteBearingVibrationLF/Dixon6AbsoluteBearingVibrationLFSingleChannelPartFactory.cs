@@ -41,7 +41,7 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
         /// </summary>
         public override bool FitsToConfig(byte channelNo, DravaRia.AtgCommunication.AtgContainer configContainer)
         {
-            var basicInfo = configContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>((byte)DravaRia.AtgDevice.DeviceBlockType.Basis, (byte)DravaRia.AtgCommunication.BasisBlockSubType.Standard);
+            var basicInfo = configContainer.GetBlock<DravaRia.AtgCommunication.BasisInfo>(DravaRia.AtgCommunication.BlockAddress.COMPONENT_METADATA, 1);
             if (basicInfo != null)
             {
                 var profileVersion = basicInfo.GetValue<string>(AbstractSingleChannelPartFactory.GetProfilePartVersionPath(channelNo));
@@ -68,7 +68,7 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
         {
             // Both the standard Dixon6 card and its HW8 variant are accepted; a null device is
             // never accepted.
-            return DixonProfileModule.Constants.Device.Dixon6MonitorCardDeviceType.DeviceTypeEqual(device?.DeviceType) || DixonProfileModule.Constants.Device.Dixon6MonitorCardHW8DeviceType.DeviceTypeEqual(device?.DeviceType);
+            return new Dixon6BaseInterface.Dixon6MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) || new Dixon6BaseInterface.Dixon6MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public void SetSupportedEvaluations()

@@ -1,16 +1,12 @@
 using System.ComponentModel.Composition;
 using DravaRia.AtgCommunication;
-using DixonBaseInterface.ComponentsDatabase;
-using DixonBaseInterface.Profile;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.CommonProfMetaData;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.Dual;
 using DixonProfileModule.ProfileDixon.Dual.CylinderPressure;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
-using WendyProfileModule.ProfileView;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using WendyBaseInterface.WendyProfil;
@@ -109,8 +105,8 @@ namespace ElroNor.Profile.Dual.CylinderPressure
         protected override void ReadPartMetaDataFromContainer(AtgContainer configContainer)
         {
             BasisInfo? srcCont = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            BlockAddress currentProfilePartNameAddr = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
-            BlockAddress currentProfilePartVersionAddr = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
+            string currentProfilePartNameAddr = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
+            string currentProfilePartVersionAddr = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
             // When ProfileHelper reports inactive, the name and version checks are skipped
             // completely.
             if (ProfileHelper.checkInactive())

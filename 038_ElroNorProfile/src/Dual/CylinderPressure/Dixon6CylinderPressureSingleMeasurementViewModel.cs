@@ -1,15 +1,11 @@
 using DravaRia.AtgCommunication;
-using CommonUIInterfaces.Chart;
 using BsonParser;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
-using DixonBaseInterface.Profile;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.CommonProfMetaData;
 using DixonProfileModule.ProfileDixon.Dual.CylinderPressure;
 using GenericUIModule.WidgetDescription;
-using Log;
 using WendyBaseInterface.WendyProfil;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;

@@ -3,19 +3,12 @@ using PelraVia.DefaultDataDescriptions;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon.Dual.DistStat;
 using DixonProfileModule.ProfileDixon.Linearization;
-using DixonBaseInterface.Measurements;
 using DixonProfileModule.Common;
-using Dixon6BaseInterface.Common;
-using Dixon6BaseInterface.Measurements;
 using DixonProfileModule;
 using System;
 using ElroNor.Common;
 using WendyBaseInterface.WendyProfil;
 using DravaRia.AtgCommunication;
-using WendyProfileModule.Converter;
-using WendyProfileModule.ProfileViewModel;
-using static WendyBaseInterface.Profile.CommonTypes;
-using static DixonBaseInterface.Profile.CommonTypes;
 using WendyProfileModule;
 using CommonDAVFramework.Attributes;
 using System.Diagnostics.CodeAnalysis;
@@ -64,8 +57,8 @@ namespace ElroNor.Profile.Dual.DistStat
             _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber);
             // OK and not-OK are read from the latchable block, so a latched fault stays visible
             // until it is reset.
-            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.COKInstance.ChannelOk);
-            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.COKInstance.ChannelNotOk);
+            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
+            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
             _measurementDelayedOkSource = new BlockAddress(4,
                 1, base.GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK entry is 16 entries after the delayed OK entry.
@@ -163,7 +156,7 @@ namespace ElroNor.Profile.Dual.DistStat
                 BlockDataSource paramActual = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(
                     _ba_SystemState,
                     blk => blk._SystemStatus,
-                    (ushort)AnalysisUnitPort.D4,
+                    (ushort)4,
                     systemStateConst.STATUS_NOT_OPERATIONAL);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(systemStatusIndex, 1) + ".DS", paramActual);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(systemStatusIndex, 1) + ".C", "Gray");
@@ -172,7 +165,7 @@ namespace ElroNor.Profile.Dual.DistStat
                 paramActual = BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(
                     _ba_SystemState,
                     blk => blk._SystemStatus,
-                    (ushort)AnalysisUnitPort.D4,
+                    (ushort)4,
                     mask);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(systemStatusIndex, 2) + ".DS", paramActual);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(systemStatusIndex, 2) + ".C", "ChNotOk");

@@ -1,7 +1,5 @@
 using System.ComponentModel.Composition;
 using Dixon6BaseInterface;
-using DixonBaseInterface.Profile;
-using DixonProfileModule.ComponentsDatabase;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;

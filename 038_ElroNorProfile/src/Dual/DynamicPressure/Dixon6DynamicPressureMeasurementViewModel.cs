@@ -5,31 +5,17 @@ using PelraVia.DefaultDataDescriptions;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.Common;
 using DixonProfileModule.ProfileDixon.Dual;
 using DixonProfileModule.ProfileDixon.Dual.DynamicPressure;
-using DixonBaseInterface.Measurements;
-using Dixon6BaseInterface.Common;
-using Dixon6BaseInterface.Measurements;
 using ElroNor.Common;
 using ElroNor;
-using WendyProfileModule.Converter;
 using WendyBaseInterface.WendyProfil;
-using WendyProfileModule.ProfileViewModel;
-using DixonProfileModule.ProfileViewModel.Dual;
 using System;
 using System.Windows;
-using static WendyBaseInterface.Profile.CommonTypes;
-using static DixonBaseInterface.Profile.CommonTypes;
 using WendyProfileModule;
 using GenericUIModule.WidgetDescription;
-using DAVCommon.UIManagement.DataBinding;
-using ILOG.J2CsMapping.Collections;
 using WendyBaseInterface.WendyProfile;
-using WendyProfileModule.Engineering;
-using static PelraVia.DefaultDataDescriptions.BobTimeFuncAsyncMon;
 using System.ComponentModel;
-using WendyProfileModule.WendyProfile;
 using CommonDeviceInterface.Device;
 using ElroNor.Profile.Dual.DistStat;
 using BsonParser;
@@ -76,8 +62,8 @@ namespace ElroNor.Profile.Dual.DynamicPressure
             _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber);
             // OK and not-OK come from the latchable channel-OK block rather than block 4 directly,
             // so a latched fault stays visible until it is reset.
-            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.COKInstance.ChannelOk);
-            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.COKInstance.ChannelNotOk);
+            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
+            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
             _measurementDelayedOkSource = new BlockAddress(4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK source sits 16 entries after the delayed OK source in the same
             // block, so both move together if the status manager index changes.
@@ -181,7 +167,7 @@ namespace ElroNor.Profile.Dual.DynamicPressure
                 BlockDataSource paramActual = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                     _ba_SystemState,
                     blk => blk._SystemStatus,
-                    (ushort)AnalysisUnitPort.D4,
+                    (ushort)4,
                     systemStateConst.STATUS_NOT_OPERATIONAL);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(systemStatusIndex, 1) + ".DS", paramActual);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(systemStatusIndex, 1) + ".C", "Gray");
@@ -191,7 +177,7 @@ namespace ElroNor.Profile.Dual.DynamicPressure
                 paramActual = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
                     _ba_SystemState,
                     blk => blk._SystemStatus,
-                    (ushort)AnalysisUnitPort.D4,
+                    (ushort)4,
                     mask);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(systemStatusIndex, 2) + ".DS", paramActual);
                 metadata.SetElement(basePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(systemStatusIndex, 2) + ".C", "ChNotOk");
@@ -230,7 +216,7 @@ namespace ElroNor.Profile.Dual.DynamicPressure
             // is raised instead of passing the event to the base.
             switch (e.PropertyName)
             {
-                case nameof(ISensorInputExt.OverwriteSensitivity):
+                case nameof(Dixon6SensorInputViewModel.OverwriteSensitivity):
                     RaisePropertyChanged(nameof(MRangeMax));
                     break;
                 default:

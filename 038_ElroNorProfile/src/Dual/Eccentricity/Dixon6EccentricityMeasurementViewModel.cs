@@ -201,7 +201,7 @@ namespace ElroNor.Profile.Dual.Eccentricity
                 // State 1 shows gray while the card is not operational, so a latch is not shown
                 // during that time.
                 var nokValue = BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)_ba_SystemState,
-                    (SystemStatusExt blk) => blk._SystemStatus, setSource: 4, andMask: systemStateConst.STATUS_NOT_OPERATIONAL);
+                    (SystemStatusExt blk) => blk._SystemStatus, (ushort)4, systemStateConst.STATUS_NOT_OPERATIONAL);
 
                 statusMetaData.SetElement(statusWidgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(statusIndex, 1) + ".DS", nokValue);
                 statusMetaData.SetElement(statusWidgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(statusIndex, 1) + ".C", "Gray");
@@ -212,7 +212,7 @@ namespace ElroNor.Profile.Dual.Eccentricity
                 uint channelLatchedNok = ChannelNumber == 1 ? systemStateConst.COK_LATCHED_CH1 : systemStateConst.COK_LATCHED_CH2;
 
                 var latchedValue = BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)_ba_SystemState,
-                    (SystemStatusExt blk) => blk._SystemStatus, setSource: 4, andMask: channelLatchedNok);
+                    (SystemStatusExt blk) => blk._SystemStatus, (ushort)4, channelLatchedNok);
 
                 statusMetaData.SetElement(statusWidgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(statusIndex, 2) + ".DS", latchedValue);
                 statusMetaData.SetElement(statusWidgetPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(statusIndex, 2) + ".C", "ChNotOk");

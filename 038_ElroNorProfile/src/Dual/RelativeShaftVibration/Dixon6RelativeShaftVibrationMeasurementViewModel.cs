@@ -51,7 +51,7 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibration
         /// </summary>
         protected override void InitBandValueBlockDataSources()
         {
-            BlockAddress ba_bandStateValues = new BlockAddress((byte)BandAnalysisTaskTable.ANALYSIS_BAND_ORDER_STATUS, ChannelNumber, 0);
+            BlockAddress ba_bandStateValues = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)ChannelNumber, 0);
 
             _band1BlockDataSource = ba_bandStateValues.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blk => blk._BandValues[0]);
             _band2BlockDataSource = ba_bandStateValues.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blk => blk._BandValues[1]);
@@ -69,11 +69,11 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibration
         protected override void InitMeasurementSources()
         {
             // alter block address of COk, use status of measuremnt engine of 4.1
-            _ba_ChannelOk = new BlockAddress((byte)4, 1, ChannelNumber);
+            _ba_ChannelOk = new BlockAddress((byte)4, 1, (short)ChannelNumber);
             // Block 106 holds the latchable channel-OK state for this channel; the OK and not-OK
             // indications are read from it, so they reflect the latched value whenever latching is
             // on.
-            _ba_LatchableChannelOk = new BlockAddress((byte)106, ChannelNumber, 0);
+            _ba_LatchableChannelOk = new BlockAddress((byte)106, (byte)ChannelNumber, 0);
 
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr(1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr(2);

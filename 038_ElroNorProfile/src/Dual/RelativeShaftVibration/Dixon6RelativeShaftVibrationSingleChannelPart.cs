@@ -3,7 +3,6 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
-using CommonUIInterface.Helper;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;

@@ -50,7 +50,7 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibrationLF
 
         protected override void InitBandValueBlockDataSources()
         {
-            var ba_AnalysisBandOrderStatus = new BlockAddress((byte)Blocks.AnalysisBandOrderStatus, (byte)ChannelNumber, 0);
+            var ba_AnalysisBandOrderStatus = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)ChannelNumber, 0);
             _band1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource(ba_AnalysisBandOrderStatus,
                      (AnalysisBandOrderStatus blk) => blk._BandValues[0]);
             _band2BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource(ba_AnalysisBandOrderStatus,
@@ -73,17 +73,17 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibrationLF
         {
             // The unlatched channel-OK flag comes from system flags mapping block 1, indexed by
             // channel number. It becomes the status source of the latching block.
-            _ba_ChannelOk = new BlockAddress((byte)Blocks.SystemFlagsInputMapping, 1, (short)ChannelNumber);
-            _ba_LatchableChannelOk = new BlockAddress((byte)Blocks.MonitoringChannelOk, (byte)ChannelNumber, 0);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)ChannelNumber);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, 0);
             // OK and NOK are read from the latchable MonitoringChannelOk block, so they show the
             // latched state when latching is on.
-            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.ReflectionInfo.Fields[(uint)MonitoringChannelOk.FieldIdentifiers._MeasurementOK].Id);
-            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)MonitoringChannelOk.ReflectionInfo.Fields[(uint)MonitoringChannelOk.FieldIdentifiers._MeasurementNOK].Id);
+            _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
+            _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
 
-            _measurementDelayedOkSource = new BlockAddress((byte)Blocks.SystemFlagsInputMapping, 1, (short)GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed NOK flag sits 16 entries after the delayed OK flag in the same mapping
             // block.
-            _measurementDelayedNotOkSource = new BlockAddress((byte)Blocks.SystemFlagsInputMapping, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
 
             // Runs after the sources above are assigned, so the NOK data source is built from the
             // new addresses.
@@ -178,20 +178,20 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibrationLF
 
                 // Shows gray while the system status is not operational.
                 var ds1 = BlockDataSourceHelper.CreateBlockDataSource(_ba_SystemState, (SystemStatus blk) => blk._SystemStatus, 4, sc.STATUS_NOT_OPERATIONAL);
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, (int)StdStatus.NotReady) + ".DS", ds1);
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, (int)StdStatus.NotReady) + ".C", StdColor.Gray.ToString());
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, 1) + ".DS", ds1);
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, 1) + ".C", "Gray");
 
                 // Any channel other than 1 falls back to the channel 2 latched bit.
                 var mask = ChannelNumber == 1 ? sc.COK_LATCHED_CH1 : sc.COK_LATCHED_CH2;
                 // Shows the not-OK color while this channel's latched bit is set in the system
                 // status.
                 var ds2 = BlockDataSourceHelper.CreateBlockDataSource(_ba_SystemState, (SystemStatus blk) => blk._SystemStatus, 4, mask);
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, (int)StdStatus.NOk) + ".DS", ds2);
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, (int)StdStatus.NOk) + ".C", StdColor.ChNotOk.ToString());
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, 2) + ".DS", ds2);
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, 2) + ".C", "ChNotOk");
 
                 // The OK state is given a constant true condition instead of a data source.
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, (int)StdStatus.Ok) + ".C", true);
-                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, (int)StdStatus.Ok) + ".C", StdColor.Ok.ToString());
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(sOk, 3) + ".C", true);
+                bdoc.SetElement(path + UIMetaDataFieldsWidgetPaths.FIELD_STATE_COLOR(sOk, 3) + ".C", "Ok");
 
                 // The edited status document is stored back into the container, so the changes
                 // take effect.
@@ -226,7 +226,7 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibrationLF
         {
             // A change to the sensitivity override changes the range maximum, so only MRangeMax is
             // raised and the base handling is skipped.
-            if (e.PropertyName == nameof(RelativeShaftVibrationLFDigitalInViewModel.OverwriteSensitivity))
+            if (e.PropertyName == nameof(Dixon6SensorInputViewModel.OverwriteSensitivity))
             {
                 RaisePropertyChanged(nameof(MRangeMax));
                 return;

@@ -60,7 +60,7 @@ namespace ElroNor.Profile.Dual.ShaftBending
             // Every digital-output feature is switched on for this channel type. The single
             // settings entry is wrapped in an array because the view model takes one entry per
             // output.
-            DigitalOutputSubparts.OutputSettings os = new DigitalOutputSubparts.OutputSettings
+            DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OutputSettings os = new DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OutputSettings
             {
                 EnableBandLimitsDigitalOutput = true,
                 EnableEnergyInBandLimitsDigitalOutput = true,
@@ -72,7 +72,7 @@ namespace ElroNor.Profile.Dual.ShaftBending
                 EnableNotFirstOrderDigitalOutput = true,
                 EnableEnergyInBandByOrdersLimitsDigitalOutput = true
             };
-            DigitalOutputSubparts.OutputSettings[] osa = {os};
+            DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OutputSettings[] osa = {os};
             return new Dixon6DigitalOutputViewModel(ChannelNo, osa, measurement, sensorInput, feederDi, basicFeeder, measurement);
         }
 

@@ -6,7 +6,6 @@ using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using DixonProfileModule.ProfileDixon;
-using DryIocAttributes;
 using WendyProfileModule;
 using System.Linq.Expressions;
 using BsonDocument = BsonParser.BsonDocument;
@@ -145,7 +144,7 @@ namespace ElroNor.Common
             // only the values computed for its own trigger.
             BlockDataSource bds_SwSelected = null, bds_SimEnabled = null;
             //Trigger 1
-            var trg1 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.Trigger_Bypass);
+            var trg1 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.BYPASS);
             if (trg1 != null)
             {
                 simItem = trg1.SimItem;
@@ -158,7 +157,7 @@ namespace ElroNor.Common
                     bds_SimEnabled = GetSimulationOfIndexIsActiveBds(i);
                     //simItem.InputChannelNames may be either "D1, D2 ..." or "DI 1, DI2, ...
                     //if its name starts with DI, then its for DI, otherwise its for Modbus
-                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.MODBUS;
 
                     // Trigger 1 (slot 0) uses the general bypass flag. Trigger 2 (slot 1) uses
                     // BYPASS_CH1 and trigger 3 (slot 2) uses BYPASS_CH2, so each slot's flag is
@@ -169,7 +168,7 @@ namespace ElroNor.Common
 
 
             //trigger 2
-            var trg2 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.Trigger2_Bypass);
+            var trg2 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.BYPASS_CH1);
             if (trg2 != null)
             {
                 simItem = trg2.SimItem;
@@ -180,13 +179,13 @@ namespace ElroNor.Common
                     bds_SimEnabled = GetSimulationOfIndexIsActiveBds(i);
                     //simItem.InputChannelNames may be either "D1, D2 ..." or "DI 1, DI2, "
                     //if its name starts with DI, then its for DI, otherwise its for Modbus
-                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.MODBUS;
                     StatusHelper.WriteExtendedBypassFunction(bson, 1, bds_IsBypassTrg1Enabled, bds_SwSelected, bds_SimEnabled, diOrModbus);
                 }
             }
 
             //trigger 3
-            var trg3 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.Trigger3_Bypass);
+            var trg3 = allAvailableFunctions.Find(x => x.FunctionId == FunctionId.BYPASS_CH2);
             if (trg3 != null)
             {
                 simItem = trg3.SimItem;
@@ -197,7 +196,7 @@ namespace ElroNor.Common
                     bds_SimEnabled = GetSimulationOfIndexIsActiveBds(i);
                     //simItem.InputChannelNames may be either "D1, D2 ..." or "DI 1, DI2, "
                     //if its name starts with DI, then its for DI, otherwise its for Modbus
-                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.Modbus;
+                    DiOrModbus diOrModbus = simItem.InputChannelNames.FirstOrDefault()?.StartsWith("DI") == true ? DiOrModbus.DI : DiOrModbus.MODBUS;
                     StatusHelper.WriteExtendedBypassFunction(bson, 2, bds_IsBypassTrg2Enabled, bds_SwSelected, bds_SimEnabled, diOrModbus);
                 }
             }

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using DravaRia.AtgCommunication;
-using DravaRia.Units;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
@@ -19,7 +18,6 @@ using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.SMax;
-using GenericUIModule.Behavior.BsonParser;
 using GenericUIModule.WidgetDescription;
 using Prism.Events;
 using WendyBaseInterface.Config;
@@ -27,14 +25,9 @@ using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;
 using System.ComponentModel.Composition;
-using DixonProfileModule.Behavior;
 using System.Windows;
 using System.Windows.Controls;
-using DravaRia.Conversion;
-using DixonProfileModule.Monitoring;
 using CommonDeviceInterfaces;
-using CommonDeviceInterfaces.Device.MasterSlave;
-using GenericUIModule.HelperClass;
 using ElroNor.Profile.SMax.AbsoluteBearingVibration;
 using DixonProfileModule.Interfaces;
 
@@ -73,13 +66,13 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibration
       protected override DigitalOutputMappingViewModel CreateDigitalOutputMappingViewModel()
       {
          // The bypass selectors come from the inputs through an "as" cast, so an input whose view
-         // model is not an ISignalSelectorViewModel passes null here.
+         // model is not an IBypassAffectsCokViewModel passes null here.
          return new Dixon6DigitalOutputMappingViewModel(
              DigitalInPins,
              DigitalOut1,
              DigitalOut2,
-             (Input1.BypassAffectsCokViewModel as ISignalSelectorViewModel),
-             (Input2.BypassAffectsCokViewModel as ISignalSelectorViewModel));
+             (Input1.BypassAffectsCokViewModel as IBypassAffectsCokViewModel),
+             (Input2.BypassAffectsCokViewModel as IBypassAffectsCokViewModel));
       }
 
 

@@ -2,16 +2,10 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using BsonParser;
 using CommonDAVFramework.Attributes;
-using GenericUIModule.Behavior.BsonParser;
 using GenericUIModule.WidgetDescription;
-using DixonProfileModule.Behavior;
-using DixonProfileModule.Converter;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
-using WendyBaseInterface.Device.Protocol.Atg;
-using DixonProfileModule.ViewExtension;
 using DravaRia.AtgCommunication;
-using DravaRia.Conversion;
 using CommonDeviceInterface;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using DixonBaseInterface;
@@ -23,11 +17,8 @@ using WendyProfileModule.Common;
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
 using BrinoLia;
-using GalriLio.Profile.SmaxAcceleration;
 using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration;
-using DravaRia.Units;
 using Dixon6BaseInterface;
-using GenericUIModule.GraphicAnalysis.Statistics;
 
 namespace ElroNor.Profile.SMax.AbsoluteBearingVibration
 {
@@ -289,7 +280,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibration
       {
 
          // Every channel other than One uses the second feeder's factor.
-         return (channel == CommonDeviceInterface.Profile.ChannelEnum.One) ? _feeder1.Volt2SIFactor : _feeder2.Volt2SIFactor;
+         return (channel == CommonDeviceInterface.Profile.ChannelEnum.Channel1) ? _feeder1.Volt2SIFactor : _feeder2.Volt2SIFactor;
       }
       #endregion
    }

@@ -8,19 +8,14 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
 
     using CommonDeviceInterface;
     using CommonDeviceInterface.Profile;
-    using CommonDeviceInterface.Range;
     using CommonDeviceInterfaces.ComponentsDatabase;
 
-    using Dixon6MonitorModule.Common;
 
-    using ElroNor.Profile.SMax.HighFreqBand;
 
     using DixonProfileModule.ProfileDixon;
     using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
     using DixonProfileModule.ProfileDixon.SMax;
-    using DixonProfileModule.Profile.Common;
     using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
-    using DixonProfileModule.Profile.SMax.AbsoluteBearingVibrationLF;
     using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
     
     using System;
@@ -35,7 +30,6 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
     using CommonDeviceInterfaces.Device;
     using Prism.Events;
 
-    using DixonProfileModule.SensorPositionDialog;
 
     /// <summary>
     ///     Absolute Bearing Vibration Smax Profile

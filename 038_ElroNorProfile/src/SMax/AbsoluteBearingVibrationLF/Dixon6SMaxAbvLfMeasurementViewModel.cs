@@ -5,7 +5,7 @@ using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDAVFramework.Attributes;
 using CommonDeviceInterface.Profile;
-using ElroNor.Profile.SMax.HighFreqBand;
+using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.SMax;
 using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
 using DixonProfileModule.Interfaces;
@@ -127,7 +127,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
             #region ChannelOk combined
             // The combined OK is true only when both latchable outputs are OK, so a latched fault
             // on either channel keeps the combined status not OK until it is reset.
-            LogicBlockHelper.SetAnd(configContainer.GetBlock<LogicBlock>(_ba_ChannelOkCombined), LogicBlockHelper.InversionEnum.NoInversions, blkMonCok1.Address.GetValueAddr(1), blkMonCok2.Address.GetValueAddr(1)); 
+            LogicBlockHelper.SetAnd(configContainer.GetBlock<LogicBlock>(_ba_ChannelOkCombined), LogicBlockHelper.InversionEnum.None, blkMonCok1.Address.GetValueAddr(1), blkMonCok2.Address.GetValueAddr(1)); 
             #endregion
         }
 
@@ -161,7 +161,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
                 CheckMonitoringChannelOk(blkMonCok1, _ba_ChannelOkCh1, this.ChannelOkLatchingEnabledCh1, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
                 CheckMonitoringChannelOk(blkMonCok2, _ba_ChannelOkCh2, this.ChannelOkLatchingEnabledCh2, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
                 #region ChannelOk combined
-                LogicBlockHelper.CheckAnd(blkAndCombinedChOk, LogicBlockHelper.InversionEnum.NoInversions, blkMonCok1.Address.GetValueAddr(1), blkMonCok2.Address.GetValueAddr(1)); 
+                LogicBlockHelper.CheckAnd(blkAndCombinedChOk, LogicBlockHelper.InversionEnum.None, blkMonCok1.Address.GetValueAddr(1), blkMonCok2.Address.GetValueAddr(1)); 
                 #endregion
             }
         }
@@ -298,7 +298,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
         {
             // A sensitivity override changes only the measuring range maximum, so just MRangeMax
             // is raised, and the base handler is skipped for this property.
-            if (e.PropertyName == nameof(ISensorInputExt.OverwriteSensitivity))
+            if (e.PropertyName == nameof(Dixon6SensorInputViewModel.OverwriteSensitivity))
             {
                 RaisePropertyChanged(nameof(MRangeMax));
                 return;
@@ -309,7 +309,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
         /// <inheritdoc/>
         protected override void Feeder2_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(ISensorInputExt.OverwriteSensitivity))
+            if (e.PropertyName == nameof(Dixon6SensorInputViewModel.OverwriteSensitivity))
             {
                 RaisePropertyChanged(nameof(MRangeMax));
                 return;
@@ -322,7 +322,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
         {
             // Aux1 takes its conversion factor from the first input, and every other channel from
             // the second.
-            if (channel == ChannelEnum.Aux1)
+            if (channel == ChannelEnum.Channel1)
             {
                 return _feeder1.Volt2SIFactor;
             }

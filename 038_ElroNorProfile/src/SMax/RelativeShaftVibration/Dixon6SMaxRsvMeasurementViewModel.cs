@@ -7,10 +7,11 @@ using WendyProfileModule;
 using DixonProfileModule.ProfileDixon;
 using WendyProfileModule.Common;
 using WendyBaseInterface.WendyProfile;
-using DixonProfileModule.ProfileDixon.Enums;
 using BsonParser;
 using PelraVia;
 using GenericUIModule;
+using WidgetDescription = GenericUIModule.WidgetDescription;
+using DefaultDataDescriptions = PelraVia.DefaultDataDescriptions;
 using ElroNor.Common;
 
 namespace ElroNor.Profile.SMax.RelativeShaftVibration
@@ -322,7 +323,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         /// </summary>
         protected override double GetVolt2SiFactorByChannel(CommonDeviceInterface.Profile.ChannelEnum channel)
         {
-            if (channel == CommonDeviceInterface.Profile.ChannelEnum.Ch1)
+            if (channel == CommonDeviceInterface.Profile.ChannelEnum.Channel1)
             {
                 return this._feeder1.Volt2SIFactor;
             }

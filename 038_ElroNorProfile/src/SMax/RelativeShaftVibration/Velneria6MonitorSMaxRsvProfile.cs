@@ -10,21 +10,19 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
-using Velneria6BaseInterface;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF;
+using Dixon6BaseInterface;
 using ElroNor.Common;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.DigitalOutputMapping;
-using VelneriaProfileModule.ProfileVelneria.SMax;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
+using DixonProfileModule.ProfileDixon.SMax;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF;
 using JalteRo.Profile.SMax.RelativeShaftVibration;
 using GenericUIModule;
 using Prism.Events;
 using WendyBaseInterface.Config;
-using WendyBaseInterface.Utils;
-using WendyBaseInterfaces.Tabs;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 
@@ -36,7 +34,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
     /// </summary>
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
     [Export(typeof(AbstractConfigProfileFactory))]
-    public class Velneria6MonitorSMaxRsvProfileFactory : Velneria5MonitorSMaxRsvProfileFactory
+    public class Dixon6MonitorSMaxRsvProfileFactory : Dixon5MonitorSMaxRsvProfileFactory
     {
         /// <summary>
         /// Version priority 9, presumably used to choose among factories that claim the same
@@ -45,7 +43,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         public override uint ProfileVersionPriority => 9;
 
         [ImportingConstructor]
-        public Velneria6MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator)
+        public Dixon6MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator)
             : base(eventAggregator)
         {
         }
@@ -56,7 +54,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         /// </summary>
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            Velneria6MonitorSMaxRsvProfile profile = null;
+            Dixon6MonitorSMaxRsvProfile profile = null;
 
             AbstractWendyConfig wc = config as AbstractWendyConfig;
             if (wc != null)
@@ -67,10 +65,10 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
                 if (null != basisInfo &&
                     basisInfo.PathExist("Profile.Name") &&
                     basisInfo.PathExist("Profile.Version") &&
-                    basisInfo.GetValue<string>("Profile.Name") == Velneria6MonitorSMaxRsvProfile.PROFILE_NAME &&
-                    Velneria6MonitorSMaxRsvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
+                    basisInfo.GetValue<string>("Profile.Name") == Dixon6MonitorSMaxRsvProfile.PROFILE_NAME &&
+                    Dixon6MonitorSMaxRsvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
                 {
-                    profile = new Velneria6MonitorSMaxRsvProfile();
+                    profile = new Dixon6MonitorSMaxRsvProfile();
                     profile.ReadFromContainer(wc);
                 }
             }
@@ -82,13 +80,13 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         {
             // Either hardware variant of the monitor card is accepted. A null device or a null
             // device type matches neither.
-            return new Velneria6MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
-                new Velneria6MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+            return new Dixon6MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+                new Dixon6MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
         }
 
         public override AbstractConfigProfile CreateNew()
         {
-            return new Velneria6MonitorSMaxRsvProfile();
+            return new Dixon6MonitorSMaxRsvProfile();
         }
     }
 
@@ -97,18 +95,18 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
     /// custom voltage inputs.
     /// </summary>
     [I18N("ElroNor")]
-    public class Velneria6MonitorSMaxRsvProfile : Velneria5MonitorSMaxRsvProfile
+    public class Dixon6MonitorSMaxRsvProfile : Dixon5MonitorSMaxRsvProfile
     {
         public const string PROFILE_NAME = "Velneria6RelativeShaftVibrationSmax";
         public const string PROFILE_VERSION = "0.0";
 
         protected override SensorInputViewModel CreateSensorInput1()
         {
-            BypassAffectsCokViewModel vm = new BypassAffectsCokViewModel(1, isSensorInput: true);
+            BypassAffectsCokViewModel vm = new BypassAffectsCokViewModel(1, true);
             // The filter allows eddy-current sensors and voltage inputs marked as custom
             // components. SetOriginals runs after the defaults are set, so those defaults count as
             // the unchanged state.
-            return new Velneria6SensorInputViewModel(1, ChannelEnum.Max, vm, componentFilterFn: x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent))
+            return new Dixon6SensorInputViewModel(1, ChannelEnum.ChannelComb, vm, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent))
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
                 SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter,
@@ -118,10 +116,10 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
 
         protected override SensorInputViewModel CreateSensorInput2(SensorInputViewModel firstChannel)
         {
-            BypassAffectsCokViewModel vm = new BypassAffectsCokViewModel(2, isSensorInput: true);
+            BypassAffectsCokViewModel vm = new BypassAffectsCokViewModel(2, true);
             // The second channel gets the first channel's view model, so its sensor settings can
             // depend on the first channel.
-            return new Velneria6SensorInputSecondSensorViewModel(2, ChannelEnum.Max, vm, componentFilterFn: x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent), firstChannel: firstChannel)
+            return new Dixon6SensorInputSecondSensorViewModel(2, ChannelEnum.ChannelComb, vm, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent), firstChannel)
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
                 SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter,
@@ -131,21 +129,21 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
 
         protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
         {
-            return new Velneria6SMaxRsvMeasurementViewModel(input1, input2);
+            return new Dixon6SMaxRsvMeasurementViewModel(input1, input2);
         }
 
         protected override DigitalInViewModel CreateDigitalInViewModel()
         {
             // The channel-OK option is enabled here because the measurement wires latch reset
             // functions from this digital-input view model.
-            return new Velneria6DigitalInViewModel(BasicSetting, isOptionChannelOk: true);
+            return new Dixon6DigitalInViewModel(BasicSetting, true);
         }
 
         protected override DigitalOutputViewModel CreateDigitalOutputViewModel(int ChannelNo, WendyProfileModule.Interfaces.IChannelOk measurement, SensorInputViewModel sensorInput, IBasicOperationModeSettings _basicFeeder, AbstractDigitalInViewModel _feederDI = null, params WendyProfileModule.Interfaces.IMeasurement[] availableFeeder)
         {
             // All optional digital-output kinds are enabled for this card; the single settings
             // entry is passed as an array.
-            var settings = new VelneriaProfileModule.ProfileVelneria.DigitalOutputSubparts.OutputSettings()
+            var settings = new DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OutputSettings()
             {
                 EnableBandLimitsDigitalOutput = true,
                 EnableEnergyInBandLimitsDigitalOutput = true,
@@ -159,17 +157,17 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
             };
 
             var s = new[] { settings };
-            return new Velneria6DigitalOutputViewModel(ChannelNo, s, measurement, sensorInput, _feederDI, _basicFeeder, availableFeeder);
+            return new Dixon6DigitalOutputViewModel(ChannelNo, s, measurement, sensorInput, _feederDI, _basicFeeder, availableFeeder);
         }
 
         protected override DigitalOutputMappingViewModel CreateDigitalOutputMappingViewModel()
         {
-            return new Velneria6DigitalOutputMappingViewModel(this.DigitalInPins, this.DigitalOut1, this.DigitalOut2, Input1.BypassAffectsCokViewModel, Input2.BypassAffectsCokViewModel);
+            return new Dixon6DigitalOutputMappingViewModel(this.DigitalInPins, this.DigitalOut1, this.DigitalOut2, Input1.BypassAffectsCokViewModel, Input2.BypassAffectsCokViewModel);
         }
 
-        public override string ProfileName => Velneria6MonitorSMaxRsvProfile.PROFILE_NAME;
+        public override string ProfileName => Dixon6MonitorSMaxRsvProfile.PROFILE_NAME;
 
-        public override string ProfileVersion => Velneria6MonitorSMaxRsvProfile.PROFILE_VERSION;
+        public override string ProfileVersion => Dixon6MonitorSMaxRsvProfile.PROFILE_VERSION;
 
         protected override bool IsValidProfileVersion(string version)
         {

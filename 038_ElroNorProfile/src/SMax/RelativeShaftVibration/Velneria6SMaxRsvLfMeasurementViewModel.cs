@@ -4,14 +4,14 @@ using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
 using BsonParser;
 using CommonDeviceInterface.Profile;
-using GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
-using Velneria6BaseInterface;
+using GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF;
+using Dixon6BaseInterface;
 using ElroNor.Common;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax;
 using GenericUIModule;
-using WendyBaseInterface.Utils;
+using WidgetDescription = GenericUIModule.WidgetDescription;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 
@@ -21,7 +21,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
     /// Two-channel measurement view model that routes channel-OK status through latchable
     /// monitoring blocks, so a not-OK state can be held until a reset function clears it.
     /// </summary>
-    public class Velneria6SmaxRsvLfMeasurementViewModel : Velneria4SmaxRsvLfMeasurementViewModel
+    public class Dixon6SmaxRsvLfMeasurementViewModel : Dixon4SmaxRsvLfMeasurementViewModel
     {
         private BlockAddress _ba_ChannelOkCh1;
         private BlockAddress _ba_ChannelOkCh2;
@@ -29,14 +29,14 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         private BlockAddress _ba_LatchableChannelOkCh2;
         private BlockAddress _ba_ChannelOkCombined;
 
-        public Velneria6SmaxRsvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
+        public Dixon6SmaxRsvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2)
             : base(feeder1, feeder2)
         {
         }
 
-        protected override MeasurementSubpartViewModel CreateMeasurementSubpartViewModel(ISensorInputExt inputFeeder, VelneriaAnalysisViewModel analysisVM)
+        protected override MeasurementSubpartViewModel CreateMeasurementSubpartViewModel(ISensorInputExt inputFeeder, DixonAnalysisViewModel analysisVM)
         {
-            return new Velneria6MeasurementSubpartViewModel(inputFeeder, analysisVM, this);
+            return new Dixon6MeasurementSubpartViewModel(inputFeeder, analysisVM, this);
         }
 
         protected override void InitMeasurementSources()
@@ -80,8 +80,8 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
             MonitoringChannelOk monChannelOkCh2 = configContainer.GetBlock<MonitoringChannelOk>(_ba_LatchableChannelOkCh2);
             // Each latchable block takes the raw channel status as input. The reset function comes
             // from the digital-input view model, so the reset pins and this wiring stay paired.
-            SetMonitoringChannelOk(monChannelOkCh1, _ba_ChannelOkCh1, ChannelOkLatchingEnabledCh1, Velneria6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
-            SetMonitoringChannelOk(monChannelOkCh2, _ba_ChannelOkCh2, ChannelOkLatchingEnabledCh2, Velneria6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
+            SetMonitoringChannelOk(monChannelOkCh1, _ba_ChannelOkCh1, ChannelOkLatchingEnabledCh1, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
+            SetMonitoringChannelOk(monChannelOkCh2, _ba_ChannelOkCh2, ChannelOkLatchingEnabledCh2, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
 
             LogicBlock logChannelOk = configContainer.GetBlock<LogicBlock>(_ba_ChannelOkCombined);
 
@@ -119,8 +119,8 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
                 // Any difference from what WriteToContainer would produce throws, so a stored
                 // configuration with other wiring or latching settings is rejected as not matching
                 // this profile.
-                CheckMonitoringChannelOk(monChannelOkCh1, _ba_ChannelOkCh1, ChannelOkLatchingEnabledCh1, Velneria6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
-                CheckMonitoringChannelOk(monChannelOkCh2, _ba_ChannelOkCh2, ChannelOkLatchingEnabledCh2, Velneria6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
+                CheckMonitoringChannelOk(monChannelOkCh1, _ba_ChannelOkCh1, ChannelOkLatchingEnabledCh1, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk1Fct);
+                CheckMonitoringChannelOk(monChannelOkCh2, _ba_ChannelOkCh2, ChannelOkLatchingEnabledCh2, Dixon6DigitalInViewModel._ba_ResetLatchChannelOk2Fct);
 
                 LogicBlockHelper.CheckAnd(logChannelOk, LogicBlockHelper.InversionEnum.None,
                     monChannelOkCh1.Address.GetValueAddr(1),
@@ -240,12 +240,12 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
 
         public override BlockDataSource GetSimulationModeValueSource(SimulationModeItem simItem)
         {
-            return Velneria6StatusHelper.GetSimulationModeValueSource(simItem);
+            return Dixon6StatusHelper.GetSimulationModeValueSource(simItem);
         }
 
         protected override BlockDataSource GetActiveMaskSimModeByIndex(int index)
         {
-            return Velneria6StatusHelper.GetSimulationOfIndexIsActiveBds(index);
+            return Dixon6StatusHelper.GetSimulationOfIndexIsActiveBds(index);
         }
 
         #endregion SimulationModeSources

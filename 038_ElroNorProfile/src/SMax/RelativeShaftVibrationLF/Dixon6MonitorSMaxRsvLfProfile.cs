@@ -39,7 +39,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibrationLF
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(1, true);
             // Eddy current sensors are accepted, as well as custom voltage input components; the
             // bypass view model for channel 1 is created with true.
-            Dixon6SensorInputViewModel si1 = new Dixon6SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.Automatic, bypassAffectsCokViewModel, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent))
+            Dixon6SensorInputViewModel si1 = new Dixon6SensorInputViewModel(1, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsCokViewModel, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent))
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
                 SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter,
@@ -55,7 +55,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibrationLF
         {
             BypassAffectsCokViewModel bypassAffectsCokViewModel = new BypassAffectsCokViewModel(2, true);
             // The second input is given the first channel's view model.
-            Dixon6SensorInputSecondSensorViewModel si2 = new Dixon6SensorInputSecondSensorViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.Automatic, bypassAffectsCokViewModel, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent), firstChannel)
+            Dixon6SensorInputSecondSensorViewModel si2 = new Dixon6SensorInputSecondSensorViewModel(2, CommonDeviceInterface.Profile.ChannelEnum.ChannelComb, bypassAffectsCokViewModel, x => x is AbstractEddyCurrentSensor || (x.IsCustomComponent && x is VoltageInputComponent), firstChannel)
             {
                 SelectedSensor = _componentDatabase.DefaultComponent.DefaultEddyCurrentSensorDynamic,
                 SelectedConverter = _componentDatabase.DefaultComponent.DefaultConverter,
@@ -78,7 +78,7 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibrationLF
         {
             // Channel-OK latching support is switched on here, which supplies the reset-latch
             // functions used by the measurement's channel-OK blocks.
-            return new Dixon6DigitalInViewModel(this.BasicSetting, supportsChannelOkLatching:  true);
+            return new Dixon6DigitalInViewModel(this.BasicSetting, true);
         }
 
         protected override DigitalOutputViewModel CreateDigitalOutputViewModel(int ChannelNo, IChannelOk measurement, SensorInputViewModel sensorInput, IBasicOperationModeSettings _basicFeeder, AbstractDigitalInViewModel _feederDI = null, params IMeasurement[] availableFeeder)

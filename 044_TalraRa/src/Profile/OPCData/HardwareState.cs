@@ -1,21 +1,11 @@
 using System.Linq.Expressions;
 using DravaRia.AtgCommunication;
-using CommonAdministrativeInterface.Loading;
 using CommonDeviceInterface.Device;
-using TalraRa.Gates;
 using PelraVia.GeneratedCode;
 using PelraVia.DefaultDataDescriptions;
 using BsonParser;
-using WendyProfileModule.Profile.OPCData;
-using CommonDAVFramework.Context;
-using CommonDAVFramework.TreeBuilding;
-using CommonDAVFramework.Report.Data;
 using CommonDAVFramework.Attributes;
-using CommonDAVFramework.UAUtility;
-using WendyProfileModule.Profile;
-using WendyProfileModule.Plugin;
 using WendyBaseInterface;
-using WendyRackModule.ContextProvider;
 using System.Xml.Serialization;
 namespace TalraRa.Profile.OPCData
 {

@@ -89,8 +89,8 @@ namespace GalveTo.Profile.Functions {
 			monitor.Threshold.Lowerhysteresisvalue = 0;
 			// Limits are passed with 1 / Scale so the stored value is in raw source units; reading
 			// multiplies by Scale to get back.
-			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / scalarSource.Scale, scalarSource.Offset);
-			monitor.Threshold.Upperhysteresisvalue = ConvertToFloat(hysteresis, 1 / scalarSource.Scale, scalarSource.Offset);
+			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+			monitor.Threshold.Upperhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Processvaluemax = int.MaxValue;
 
 			// Latching is written even when off, and the reset function is always linked, so the
@@ -160,8 +160,8 @@ namespace GalveTo.Profile.Functions {
 				// This function has no lower limit, so limitA is always reported as 0.
 				limitA = 0.0;
 				// Scale only, no offset, is applied when converting back to user units.
-				limitB = monitor.Threshold.Upperlimitvalue * scalarSource.Scale;
-				hysteresis = monitor.Threshold.Upperhysteresisvalue * scalarSource.Scale;
+				limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+				hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
 				alarmDelay = monitor.Delaytimems / 1000f;
 
 				result = monitor.Address.GetValueAddr(1);

@@ -71,8 +71,8 @@ namespace GalveTo.Profile.Functions {
 			monitor.Delaytimems = Convert.ToInt32(alarmDelay * 1000f);
 
 			// Stored in raw source units via 1 / Scale; ReadFromContainer multiplies by Scale.
-			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / scalarSource.Scale, scalarSource.Offset);
-			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / scalarSource.Scale, scalarSource.Offset);
+			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			// Upper side is disabled by pinning it at 0x7FFFFFFF; the reader rejects any other
 			// value.
 			monitor.Threshold.Upperlimitvalue = 0x7FFFFFFF; // int.MaxValue | set via Compiler TypeCast
@@ -135,9 +135,9 @@ namespace GalveTo.Profile.Functions {
 			}
 
 			// Only Scale is applied on the way back, no offset.
-			limitA = monitor.Threshold.Lowerlimitvalue * scalarSource.Scale;
+			limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
 			limitB = 0.0;
-			hysteresis = monitor.Threshold.Lowerhysteresisvalue * scalarSource.Scale;
+			hysteresis = monitor.Threshold.Lowerhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
 			// Milliseconds to seconds, e.g. 2500 gives 2.5.
 			alarmDelay = monitor.Delaytimems / 1000f;
 

@@ -73,12 +73,12 @@ namespace GalveTo.Profile.Functions {
 				Log.Debug($"write monitor: {monitor.Address}; (monitor.Statussource: {monitor.Statussource} = scalarMeasurement.MeasurementNotOkSource: {scalarMeasurement.MeasurementNotOkSource})");
 
 			// All limits go to raw source units via 1 / Scale; reading multiplies by Scale.
-			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / scalarSource.Scale, scalarSource.Offset);
-			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / scalarSource.Scale, scalarSource.Offset);
-			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / scalarSource.Scale, scalarSource.Offset);
+			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			// The same hysteresis is written to both sides; the reader takes it from the upper
 			// side only.
-			monitor.Threshold.Upperhysteresisvalue = ConvertToFloat(hysteresis, 1 / scalarSource.Scale, scalarSource.Offset);
+			monitor.Threshold.Upperhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold._ProcessValueMax = int.MaxValue;
 
 			// Written even when off so the read-side checks match either variant.
@@ -131,11 +131,11 @@ namespace GalveTo.Profile.Functions {
 					throw new ProfileConstandException("monitor.Resetlatchfct");
 			}
 
-			limitA = monitor.Threshold.Lowerlimitvalue * scalarSource.Scale;
-			limitB = monitor.Threshold.Upperlimitvalue * scalarSource.Scale;
+			limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+			limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
 			// Upper hysteresis is taken as the single value, matching the writer storing the same
 			// value on both sides.
-			hysteresis = monitor.Threshold.Upperhysteresisvalue * scalarSource.Scale;
+			hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
 			alarmDelay = monitor.Delaytimems / 1000f;
 
 			result = monitor.Address.GetValueAddr(1);

@@ -2,7 +2,7 @@ namespace GalveTo.Profile.Functions
 {
 using DravaRia.AtgCommunication;
 using PelraVia.GeneratedCode;
-using GalveTo.Profile;
+using global::GalveTo.Profile;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 using WendyBaseInterface.WendyProfile;

@@ -1,7 +1,7 @@
 namespace GalveTo.Profile.Functions
 {
 using DravaRia.AtgCommunication;
-using GalveTo.Profile;
+using global::GalveTo.Profile;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 

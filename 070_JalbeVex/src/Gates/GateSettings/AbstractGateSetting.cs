@@ -2,7 +2,6 @@ using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using Prism.Mvvm;
 using System.Linq.Expressions;
-using static CommonDAVFramework.Helper.Extentions.PropertyChangedEventExtensions;
 
 namespace JalbeVex.Gates.GateSettings
 {

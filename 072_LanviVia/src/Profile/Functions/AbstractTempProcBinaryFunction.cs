@@ -10,7 +10,6 @@ using WendyProfileModule.Common;
 using System.Windows;
 using CommonDeviceInterface.Profile;
 using WendyProfileModule.Common;
-using CommonDeviceInterface.Measurements;
 using GenericUIModule.WidgetDescription;
 
 namespace LanviVia.Profile.Functions
@@ -59,7 +58,7 @@ namespace LanviVia.Profile.Functions
             // Monitor index is 1-based, so Index 1 reads _MonitoringStatus[0].
             BlockDataSource statusSupressed = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(MonSys, blk => blk._MonitoringStatus[monitor.Index - 1], (ushort)2, monStateConst._STATUS_MON_SUPPR_ACTIVE);
             // A measurement with no channel is given channel number 1.
-            LimitHelper.SetMetaDataLimitSuppression(statusMetaData, scalarMeasurement.MetaDataGuiPath, statusSupressed, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.CHANNEL_NONE ? 1 : (int)scalarMeasurement.MeasureChannel);
+            LimitHelper.SetMetaDataLimitSuppression(statusMetaData, scalarMeasurement.MetaDataGuiPath, statusSupressed, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.NoChannel ? 1 : (int)scalarMeasurement.MeasureChannel);
             ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
         }
 

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using GenericUIModule.ViewModels;
-using GalvetoBaseInterface.Modbus;
-using GalvetoBaseInterface.Modbus.Status;
+using WendyBaseInterface.Modbus;
 
 namespace SyreVel.Modbus
 {
@@ -9,8 +8,8 @@ namespace SyreVel.Modbus
     /// Exported through MEF as a card parser so it can be discovered without a direct reference.
     /// Parse fills the given mapping set with this card's register layout for the status node.
     /// </summary>
-    [Export(typeof(IGalvetoCardModbusParser))]
-    public class GalvetoTempProcCardModbusParser : IGalvetoCardModbusParser
+    [Export(typeof(IWendyCardModbusParser))]
+    public class WendyTempProcCardModbusParser : IWendyCardModbusParser
     {
         #region Const
         // ReSharper disable once InconsistentNaming
@@ -53,7 +52,7 @@ namespace SyreVel.Modbus
         /// </summary>
         public ushort CardType => moduleTypes.Tempproccard;
 
-        public void Parse(GalvetoModbusMappingSet set, StatusNodeElement node)
+        public void Parse(WendyModbusMappingSet set, StatusNodeElement node)
         {
             // The basic card range starts this card's IO block at register 30. Registers 30 to 45
             // hold outputs, inputs, bypass flags and version numbers.

@@ -1,21 +1,19 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterface.Converter;
-using CommonUIInterfaces.Breadcrumb;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.Dual;
-using VelneriaProfileModule.ProfileVelneria.Dual.RelativeShaftVibration;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Dual;
+using DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration;
 using Prism.Commands;
 using Prism.Events;
 using WendyBaseInterface;
 using BraroTo;
 using ObriVex;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 
-namespace BrinoLia.ProfileVelneria.Dual.RelativeShaftVibration
+namespace BrinoLia.ProfileDixon.Dual.RelativeShaftVibration
 {
     /// <summary>
     /// Exported as a single-channel part factory for building dual profiles, not as a profile
@@ -23,7 +21,7 @@ namespace BrinoLia.ProfileVelneria.Dual.RelativeShaftVibration
     /// </summary>
     [Export(typeof(AbstractCommonSingleChannelPartFactory))]
     public class RelativeShaftVibrationSingleChannelPartFactory :
-        VelneriaProfileModule.ProfileVelneria.Dual.RelativeShaftVibration.RelativeShaftVibrationSingleChannelPartFactory
+        DixonProfileModule.ProfileDixon.Dual.RelativeShaftVibration.RelativeShaftVibrationSingleChannelPartFactory
     {
         [ImportingConstructor]
         public RelativeShaftVibrationSingleChannelPartFactory(IEventAggregator eventAggregator) : base(eventAggregator)
@@ -47,11 +45,11 @@ namespace BrinoLia.ProfileVelneria.Dual.RelativeShaftVibration
         /// </summary>
         public override bool SupportsDevice(IWendyDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria4MonitorCardDeviceType();
-            var type3 = new Velneria5MonitorCardDeviceType();
-            var type4 = new Velneria2MonitorCardHW8DeviceType();
-            var type5 = new Velneria4MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon4MonitorCardDeviceType();
+            var type3 = new Dixon5MonitorCardDeviceType();
+            var type4 = new Dixon2MonitorCardHW8DeviceType();
+            var type5 = new Dixon4MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                 type2.DeviceTypeEqual(device?.DeviceType) ||

@@ -1,27 +1,26 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterfaces.Breadcrumb;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.Dual;
-using VelneriaProfileModule.ProfileVelneria.Dual.ShaftBending;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Dual;
+using DixonProfileModule.ProfileDixon.Dual.ShaftBending;
 using Prism.Events;
 using WendyBaseInterface;
 using BraroTo;
-using Velneria4BaseInterface;
+using Dixon4BaseInterface;
 using ObriVex;
 
 
-namespace BrinoLia.ProfileVelneria.Dual.ShaftBending
+namespace BrinoLia.ProfileDixon.Dual.ShaftBending
 {
     /// <summary>
     /// Exported as a single-channel part factory for building dual profiles, not as a profile
     /// factory of its own.
     /// </summary>
     [Export(typeof(AbstractCommonSingleChannelPartFactory))]
-    public class ShaftBendingSingleChannelPartFactory : VelneriaProfileModule.ProfileVelneria.Dual.ShaftBending.ShaftBendingSingleChannelPartFactory
+    public class ShaftBendingSingleChannelPartFactory : DixonProfileModule.ProfileDixon.Dual.ShaftBending.ShaftBendingSingleChannelPartFactory
     {
         [ImportingConstructor]
         public ShaftBendingSingleChannelPartFactory(IEventAggregator eventAggregator)
@@ -45,11 +44,11 @@ namespace BrinoLia.ProfileVelneria.Dual.ShaftBending
         /// </summary>
         public override bool SupportsDevice(IWendyDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria4MonitorCardDeviceType();
-            var type3 = new Velneria5MonitorCardDeviceType();
-            var type4 = new Velneria2MonitorCardHW8DeviceType();
-            var type5 = new Velneria4MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon4MonitorCardDeviceType();
+            var type3 = new Dixon5MonitorCardDeviceType();
+            var type4 = new Dixon2MonitorCardHW8DeviceType();
+            var type5 = new Dixon4MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                 type2.DeviceTypeEqual(device?.DeviceType) ||

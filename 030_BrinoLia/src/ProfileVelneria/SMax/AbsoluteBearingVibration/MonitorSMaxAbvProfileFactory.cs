@@ -2,12 +2,12 @@ using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using Prism.Events;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration;
 using BraroTo;
 
-namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibration
+namespace BrinoLia.ProfileDixon.SMax.AbsoluteBearingVibration
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -16,7 +16,7 @@ namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibration
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
 
-    public class MonitorSMaxAbvProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibration.MonitorSMaxAbvProfileFactory
+    public class MonitorSMaxAbvProfileFactory : DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration.MonitorSMaxAbvProfileFactory
     {
         [ImportingConstructor]
         public MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator)
@@ -29,8 +29,8 @@ namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibration
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria2MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon2MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) || 
                    type2.DeviceTypeEqual(device?.DeviceType);

@@ -1,13 +1,13 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
 using Prism.Events;
 using BraroTo;
 
-namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+namespace BrinoLia.ProfileDixon.SMax.AbsoluteBearingVibrationLF
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -16,7 +16,7 @@ namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
 
-    public class MonitorSMaxAbvLfProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF.MonitorSMaxAbvLfProfileFactory
+    public class MonitorSMaxAbvLfProfileFactory : DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF.MonitorSMaxAbvLfProfileFactory
     {
         [ImportingConstructor]
         public MonitorSMaxAbvLfProfileFactory(IEventAggregator eventAggregator)
@@ -29,8 +29,8 @@ namespace BrinoLia.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria2MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon2MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                    type2.DeviceTypeEqual(device?.DeviceType);

@@ -2,13 +2,13 @@ using System.ComponentModel.Composition;
 
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration;
 using Prism.Events;
 using BraroTo;
 
-namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibration
+namespace BrinoLia.ProfileDixon.SMax.RelativeShaftVibration
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -17,7 +17,7 @@ namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibration
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
 
-    public class MonitorSMaxRsvProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration.MonitorSMaxRsvProfileFactory
+    public class MonitorSMaxRsvProfileFactory : DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration.MonitorSMaxRsvProfileFactory
     {
         [ImportingConstructor]
         public MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator)
@@ -31,8 +31,8 @@ namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibration
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria2MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon2MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                    type2.DeviceTypeEqual(device?.DeviceType);

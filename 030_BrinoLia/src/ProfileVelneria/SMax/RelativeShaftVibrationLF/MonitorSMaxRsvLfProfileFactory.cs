@@ -2,13 +2,13 @@ using System.ComponentModel.Composition;
 
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using DixonBaseInterface;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF;
 using Prism.Events;
 using BraroTo;
 
-namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibrationLF
+namespace BrinoLia.ProfileDixon.SMax.RelativeShaftVibrationLF
 {
     /// <summary>
     /// Exported under both factory types, so it appears among plain profiles and in the two-channel
@@ -17,7 +17,7 @@ namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibrationLF
     [Export(typeof(AbstractConfigProfileFactory))]
     [Export(typeof(AbstractCombinedConfigProfileFactory))]
 
-    public class MonitorSMaxRsvLfProfileFactory : VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF.MonitorSMaxRsvLfProfileFactory
+    public class MonitorSMaxRsvLfProfileFactory : DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF.MonitorSMaxRsvLfProfileFactory
     {
         [ImportingConstructor]
         public MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator)
@@ -30,8 +30,8 @@ namespace BrinoLia.ProfileVelneria.SMax.RelativeShaftVibrationLF
         /// </summary>
         public override bool SupportsDevice(IDevice device)
         {
-            var type1 = new Velneria2MonitorCardDeviceType();
-            var type2 = new Velneria2MonitorCardHW8DeviceType();
+            var type1 = new Dixon2MonitorCardDeviceType();
+            var type2 = new Dixon2MonitorCardHW8DeviceType();
 
             return type1.DeviceTypeEqual(device?.DeviceType) ||
                    type2.DeviceTypeEqual(device?.DeviceType);

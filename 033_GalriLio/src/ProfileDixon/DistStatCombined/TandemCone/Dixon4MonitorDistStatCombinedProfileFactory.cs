@@ -1,5 +1,4 @@
 using DravaRia.AtgCommunication;
-using CommonDeviceInterface.AtgConfigService;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
     using DixonBaseInterface;

@@ -8,37 +8,26 @@ using DixonProfileModule.ProfileDixon.Linearization;
 using DixonProfileModule.Interfaces;
 using DravaRia.AtgCommunication;
 using BsonParser;
-using CommonDeviceInterface.OperationModeProfile;
 using PelraVia.GeneratedCode;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.Common;
 using WendyProfileModule;
 using WendyProfileModule.Common;
 using System.CodeDom;
-using WendyBaseInterface.WendyDevice;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProfil;
-using DixonProfileModule.ProfileDixon.OperationMode;
 using System.ComponentModel;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using DixonProfileModule.ProfileDixon.DistStatCombined;
-using DixonProfileModule.ProfileDixon.TestReadout;
-using DixonProfileModule.ProfileDixon.SetupMode.RevivalReplacement;
 using DixonProfileModule.ProfileDixon.Dual.Eccentricity;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
 using System.Windows;
-using WendyProfileModule.TestReadout;
 using log4net;
 using System.Linq.Expressions;
-using DixonProfileModule.ProfileDixon.SetupMode.ProfileHints;
 using GenericUIModule.WidgetDescription;
-using CommonDeviceInterface.Messages;
-using WendyProfileModule.TestReadout.UI;
-using DixonProfileModule.ProfileDixon.Dual.Eccentricity.DualMeasurement;
 using CommonUIInterface.Extensions;
-using WendyBaseInterface.ConfigService.Element;
 
 namespace GalriLio.ProfileDixon.Dual.Eccentricity
 {
@@ -91,7 +80,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
         /// </summary>
         protected override void SetSimulationDataSource(AtgContainer configContainer, SimulationModeItem simModeItem)
         {
-            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.AnalogOutput)
+            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut)
             {
                 // result for simulation has to be 1 for analog out
                 ValueSwitch simResult = configContainer.GetBlock<ValueSwitch>(100, (byte)ChannelNumber);
@@ -164,29 +153,29 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             // block.
             BlockAddress _ba_deviceStatus = this._ba_statusManager.GetValueAddr((short)15);
 
-            LogChannelType channel = _channelNumber == 1 ? LogChannelType.EccentricityChannel1 : LogChannelType.EccentricityChannel2;
+            LogChannelType channel = _channelNumber == 1 ? LogChannelType.Channel1 : LogChannelType.Channel2;
             
             // Allocates one logic block of type 13 and tags it for this channel.
             var lb = ProfileHelper.AllocBlocks<LogicBlock>(container, 13, 1, x => { x.Tag = tag; })[0];
             // The first input is inverted, so the output is the AND of "additional measurement not
             // OK" and the device status.
-            LogicBlockHelper.SetAnd(lb, LogicBlockHelper.InversionEnum.InvertFirst, new BlockAddress[] { AdditionalMeasurementOkSource, _ba_deviceStatus });
+            LogicBlockHelper.SetAnd(lb, LogicBlockHelper.InversionEnum.Input1, new BlockAddress[] { AdditionalMeasurementOkSource, _ba_deviceStatus });
            
             // Output value 1 of the logic block drives the log event. Its rising edge logs the
             // active event and its reset logs the inactive event.
             var log_evt_Block_id = LogEvtHelper.AddLogEvt(container, lb.Address.GetValueAddr(1));
-            LogEvtHelper.AddLogEvt(bson, log_evt_Block_id, CommonDeviceInterface.Metadata.SystemEventFlags.Set, channel, GetEventIdSpeedRangeSuppressionActive(), 1);
-            LogEvtHelper.AddLogEvt(bson, log_evt_Block_id, CommonDeviceInterface.Metadata.SystemEventFlags.Reset, channel, GetEventIdSpeedRangeSuppressionInactive(), 2);
+            LogEvtHelper.AddLogEvt(bson, log_evt_Block_id, 3, channel, GetEventIdSpeedRangeSuppressionActive(), 1);
+            LogEvtHelper.AddLogEvt(bson, log_evt_Block_id, 2, channel, GetEventIdSpeedRangeSuppressionInactive(), 2);
 
             string flagsPath = UIMetaDataPaths.LimitFlagsWidgetPath(MetaDataGuiPath, "OutOfSpeedSuppression");
 
-            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagsPath, UIMetaDataDataWidgetValueNumbers.FLAG, GuiWidgetOrder.FLAG_OUT_OF_SPEED_RANGE, "lblSpeedRangeSuppression");
+            UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, flagsPath, 1, GuiWidgetOrder.LIMIT, "lblSpeedRangeSuppression");
             string lblKey;
             string parameterlblKey = null;
             // In relay evaluation mode the flag reads as alarms of the selected evaluation, with
             // the evaluation name passed as a parameter. Otherwise the evaluation name itself is
             // the label.
-            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.RelayEvaluation)
+            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationOnly)
             {
                 lblKey = "lblXAlarms";
                 parameterlblKey = SelectedEvaluation.DisplayNameId;
@@ -198,7 +187,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             AddOutOfSpeedWidgetFlag(bson, flagsPath, outOfSpeedRangeSource, notOperationalBds, lblKey, parameterlblKey);
             // Analog-output mode also suppresses the current output, so a second flag is shown for
             // it.
-            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.AnalogOutput)
+            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut)
             {
                 AddOutOfSpeedWidgetFlag(bson, flagsPath, outOfSpeedRangeSource, notOperationalBds, "lblAnalogOutput");
             }
@@ -207,7 +196,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             // is set.
             bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", notificationPath, (byte)1) + ".DS", outOfSpeedRangeSource);
             bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", notificationPath, (byte)1) + ".DS2", notOperationalBds);
-            bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", notificationPath, (byte)1) + ".LF", (byte)LogicalFunctionValue.OR);
+            bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", notificationPath, (byte)1) + ".LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
             bson.SetElement(string.Format("GUI.Notification.Warning.{0}.State.{1}.State", notificationPath, (byte)1) + ".I", true);
             bson.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", notificationPath) + ".TT", notificationTextId);
 
@@ -220,7 +209,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
         /// </summary>
         public ushort GetEventIdSpeedRangeSuppressionActive()
         {
-            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.AnalogOutput)
+            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut)
             {
                 return CommonDeviceInterface.LogEvent.LogEventDefs.UM_SPEED_RANGE_SUPPRESSION_ACTIVE_EVAL_AND_CURRENT.Id;
             }
@@ -230,7 +219,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
 
         public ushort GetEventIdSpeedRangeSuppressionInactive() 
           { 
-            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.AnalogOutput) 
+            if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut) 
             { 
                 return CommonDeviceInterface.LogEvent.LogEventDefs.UM_SPEED_RANGE_SUPPRESSION_INACTIVE_EVAL_AND_CURRENT.Id; 
             } 
@@ -250,7 +239,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             }
             bson.SetElement(path + "State.DS", outOfSpeedRangeSource);
             bson.SetElement(path + "State.DS2", notOperationalBds);
-            bson.SetElement(path + "State.LF", (byte)LogicalFunctionValue.OR);
+            bson.SetElement(path + "State.LF", UIMetaDataPaths.VALUE_LOGIC_FUNCTION_OR);
             bson.SetElement(path + "State.I", true);
             bson.SetElement(path + "TrueColor.C", "Blue");
             bson.SetElement(path + "FalseColor.C", "Gray");
@@ -263,7 +252,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
         {
             // Older configs without the stored mode fall back to relay evaluation. An unknown
             // stored value leaves the selection null.
-            var modeType = basisInfo.GetValueOrFallback<uint>(OutOfSpeedRangeSuppressionMetaPath, (uint)OutOfSpeedRangeSuppressionType.RelayEvaluation);
+            var modeType = basisInfo.GetValueOrFallback<uint>(OutOfSpeedRangeSuppressionMetaPath, (uint)OutOfSpeedRangeSuppressionType.EvaluationOnly);
             SelectedOutOfSpeedRangeSuppressionMode = AvailableOutOfSpeedRangeSuppressionModes.FirstOrDefault(x => (uint)x.Type == modeType);
         }
 
@@ -280,8 +269,8 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             if (AvailableOutOfSpeedRangeSuppressionModes == null)
                 AvailableOutOfSpeedRangeSuppressionModes = new List<OutOfSpeedRangeSuppressionMode>()
             {
-                new OutOfSpeedRangeSuppressionMode()                {                    Type = OutOfSpeedRangeSuppressionType.RelayEvaluation                },
-                new OutOfSpeedRangeSuppressionMode()                {                    Type = OutOfSpeedRangeSuppressionType.AnalogOutput                }
+                new OutOfSpeedRangeSuppressionMode()                {                    Type = OutOfSpeedRangeSuppressionType.EvaluationOnly                },
+                new OutOfSpeedRangeSuppressionMode()                {                    Type = OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut                }
             };
 
             ResourceDictionary dictResource = _i18nManager.GetResourceDictionary("GalriLio");

@@ -1,17 +1,16 @@
 using System;
 using CommonDAVFramework.Attributes;
 using DravaRia.AtgCommunication;
-using DravaRia.AtgTypes;
 using WendyBaseInterface.WendyProfile;
 using PelraVia.GeneratedCode;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.DistStatCombined;
-using VelneriaProfileModule.ProfileVelneria.DistStatCombined.Cone;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.Linearization;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.DistStatCombined;
+using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.Linearization;
 using WendyProfileModule;
 
-namespace GalriLio.ProfileVelneria.DistStatCombined.TandemCone
+namespace GalriLio.ProfileDixon.DistStatCombined.TandemCone
 {
 #pragma warning disable 1591
 
@@ -20,9 +19,9 @@ namespace GalriLio.ProfileVelneria.DistStatCombined.TandemCone
   /// PROFILE_NAME and PROFILE_VERSION, and stored metadata must match both.
   /// </summary>
   [I18N("GalriLio")]
-  public class Velneria4MonitorTandemConeProfile : MonitorTandemConeProfile
+  public class Dixon4MonitorTandemConeProfile : MonitorTandemConeProfile
   {
-    public new const string PROFILE_NAME = "Velneria4TandemConeStatic";
+    public new const string PROFILE_NAME = "Dixon4TandemConeStatic";
     public new const string PROFILE_VERSION = "0.0";
 
     public override string ProfileName
@@ -67,14 +66,14 @@ namespace GalriLio.ProfileVelneria.DistStatCombined.TandemCone
 
     protected override AbstractStatCombinedMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2, LinearizationViewModel linViewModel1, LinearizationViewModel linViewModel2)
     {
-      return new Velneria4TandemConeMeasurementViewModel(input1, input2, linViewModel1, linViewModel2);
+      return new Dixon4TandemConeMeasurementViewModel(input1, input2, linViewModel1, linViewModel2);
     }
   }
 
   [I18N("GalriLio")]
-  public class Velneria4TandemConeMeasurementViewModel : TandemConeMeasurementViewModel
+  public class Dixon4TandemConeMeasurementViewModel : TandemConeMeasurementViewModel
   {
-    public Velneria4TandemConeMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2,
+    public Dixon4TandemConeMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2,
         LinearizationViewModel linViewModel1, LinearizationViewModel linViewModel2)
         : base(feeder1, feeder2, linViewModel1, linViewModel2)
     {

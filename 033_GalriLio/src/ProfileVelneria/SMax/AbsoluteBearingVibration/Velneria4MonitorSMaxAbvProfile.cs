@@ -1,16 +1,16 @@
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration;
 
-namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
+namespace GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration
 {
   /// <summary>
   /// Texts are resolved through the dictionary that the module registered under ModuleKey.
   /// </summary>
   [I18N(GalriLio.ModuleKey)]
-  public class Velneria4MonitorSMaxAbvProfile : MonitorSMaxAbvProfile
+  public class Dixon4MonitorSMaxAbvProfile : MonitorSMaxAbvProfile
   {
     /// <summary>
     /// The profile name
@@ -26,7 +26,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
     /// </summary>
     protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
     {
-      return new Velneria4SmaxAbvMeasurementViewModel(input1, input2);
+      return new Dixon4SmaxAbvMeasurementViewModel(input1, input2);
     }
 
     /// <summary>

@@ -1,15 +1,15 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using Velneria4BaseInterface;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using Dixon4BaseInterface;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
-namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
+namespace GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration
 {
   /// <summary>
   /// Exported under both factory contracts, so the profile is found both by single-profile lookups
@@ -17,7 +17,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
   /// </summary>
   [Export(typeof(AbstractConfigProfileFactory))]
   [Export(typeof(AbstractCombinedConfigProfileFactory))]
-  public class Velneria4MonitorSMaxAbvProfileFactory : MonitorSMaxAbvProfileFactory
+  public class Dixon4MonitorSMaxAbvProfileFactory : MonitorSMaxAbvProfileFactory
   {
     /// <summary>
     /// With a priority of 7 this factory is preferred over its base factory when both match the
@@ -27,7 +27,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
 
 
     [ImportingConstructor]
-    public Velneria4MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+    public Dixon4MonitorSMaxAbvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
     {
     }
 
@@ -38,7 +38,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
     /// </summary>
     public override AbstractConfigProfile CreateFromConfig(CommonDeviceInterfaces.Device.IDeviceConfig config)
     {
-      Velneria4MonitorSMaxAbvProfile profile = null;
+      Dixon4MonitorSMaxAbvProfile profile = null;
       var wendy = config as AbstractWendyConfig;
       if (wendy != null)
       {
@@ -52,11 +52,11 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
           {
             // The match is an exact, case-sensitive string comparison against the constant name
             // that this derived class declares.
-            if (basisInfo.GetValue<string>("Profile.Name") == Velneria4MonitorSMaxAbvProfile.PROFILE_NAME)
+            if (basisInfo.GetValue<string>("Profile.Name") == Dixon4MonitorSMaxAbvProfile.PROFILE_NAME)
             {
-              if (Velneria4MonitorSMaxAbvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
+              if (Dixon4MonitorSMaxAbvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
               {
-                profile = new Velneria4MonitorSMaxAbvProfile();
+                profile = new Dixon4MonitorSMaxAbvProfile();
                 // The container is read only after the name and version have matched.
                 profile.ReadFromContainer(wendy);
               }
@@ -71,8 +71,8 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
     {
       // Accepts both card hardware variants; a null device gives a null device type, which is
       // passed on to DeviceTypeEqual.
-      return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
-             new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+      return new Dixon4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+             new Dixon4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration
     /// <returns>AbstractConfigProfile</returns>
     public override AbstractConfigProfile CreateNew()
     {
-      return new Velneria4MonitorSMaxAbvProfile();
+      return new Dixon4MonitorSMaxAbvProfile();
     }
   }
 }

@@ -1,14 +1,14 @@
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration;
 
-namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibration;
+namespace GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration;
 
 [I18N(GalriLio.ModuleKey)]
-public class Velneria4SmaxAbvMeasurementViewModel : SmaxAbvMeasurementViewModel
+public class Dixon4SmaxAbvMeasurementViewModel : SmaxAbvMeasurementViewModel
 {
-  public Velneria4SmaxAbvMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
+  public Dixon4SmaxAbvMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
   {
   }
 

@@ -1,16 +1,16 @@
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
 
-namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
+namespace GalriLio.ProfileDixon.SMax.AbsoluteBearingVibrationLF
 {
   /// <summary>
   /// Texts are resolved through the dictionary that the module registered under ModuleKey.
   /// </summary>
   [I18N(GalriLio.ModuleKey)]
-  public class Velneria4MonitorSMaxAbvLfProfile : MonitorSMaxAbvLfProfile
+  public class Dixon4MonitorSMaxAbvLfProfile : MonitorSMaxAbvLfProfile
   {
     /// <summary>
     /// The profile name
@@ -54,7 +54,7 @@ namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF
     /// </summary>
     protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
     {
-      return new Velneria4SmaxAbvLfMeasurementViewModel(input1, input2);
+      return new Dixon4SmaxAbvLfMeasurementViewModel(input1, input2);
     }
   }
 }

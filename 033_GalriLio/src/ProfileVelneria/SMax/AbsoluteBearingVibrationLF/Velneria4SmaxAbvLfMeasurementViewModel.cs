@@ -1,14 +1,14 @@
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
 
-namespace GalriLio.ProfileVelneria.SMax.AbsoluteBearingVibrationLF;
+namespace GalriLio.ProfileDixon.SMax.AbsoluteBearingVibrationLF;
 
 [I18N(GalriLio.ModuleKey)]
-public class Velneria4SmaxAbvLfMeasurementViewModel : SmaxAbvLfMeasurementViewModel
+public class Dixon4SmaxAbvLfMeasurementViewModel : SmaxAbvLfMeasurementViewModel
 {
-  public Velneria4SmaxAbvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2):base(feeder1,feeder2)
+  public Dixon4SmaxAbvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2):base(feeder1,feeder2)
   {
   }
   

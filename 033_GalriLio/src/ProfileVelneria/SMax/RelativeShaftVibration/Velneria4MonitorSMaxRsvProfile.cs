@@ -1,16 +1,16 @@
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibration
 {
   /// <summary>
   /// Texts are resolved through the dictionary that the module registered under ModuleKey.
   /// </summary>
   [I18N(GalriLio.ModuleKey)]
-  public class Velneria4MonitorSMaxRsvProfile: MonitorSMaxRsvProfile
+  public class Dixon4MonitorSMaxRsvProfile: MonitorSMaxRsvProfile
   {
     /// <summary>
     /// The profile name
@@ -57,7 +57,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
     /// </summary>
     protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
     {
-      return new Velneria4SmaxRsvMeasurementViewModel(input1, input2);
+      return new Dixon4SmaxRsvMeasurementViewModel(input1, input2);
     }
   }
 }

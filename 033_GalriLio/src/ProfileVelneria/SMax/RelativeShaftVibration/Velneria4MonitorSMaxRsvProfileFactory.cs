@@ -1,15 +1,15 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using Velneria4BaseInterface;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration;
+using Dixon4BaseInterface;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibration
 {
   /// <summary>
   /// Exported under both factory contracts, so the profile is found both by single-profile lookups
@@ -17,7 +17,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
   /// </summary>
   [Export(typeof(AbstractConfigProfileFactory))]
   [Export(typeof(AbstractCombinedConfigProfileFactory))]
-  public class Velneria4MonitorSMaxRsvProfileFactory : MonitorSMaxRsvProfileFactory
+  public class Dixon4MonitorSMaxRsvProfileFactory : MonitorSMaxRsvProfileFactory
   {
     /// <summary>
     /// With a priority of 7 this factory is preferred over its base factory when both match the
@@ -27,7 +27,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
 
 
     [ImportingConstructor]
-    public Velneria4MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+    public Dixon4MonitorSMaxRsvProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
     {
     }
 
@@ -37,7 +37,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
     /// </summary>
     public override AbstractConfigProfile CreateFromConfig(CommonDeviceInterfaces.Device.IDeviceConfig config)
     {
-      Velneria4MonitorSMaxRsvProfile profile = null;
+      Dixon4MonitorSMaxRsvProfile profile = null;
       var wendy = config as AbstractWendyConfig;
       if (wendy != null)
       {
@@ -51,11 +51,11 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
           {
             // The match is an exact, case-sensitive string comparison against the constant name
             // that this derived class declares.
-            if (basisInfo.GetValue<string>("Profile.Name") == Velneria4MonitorSMaxRsvProfile.PROFILE_NAME)
+            if (basisInfo.GetValue<string>("Profile.Name") == Dixon4MonitorSMaxRsvProfile.PROFILE_NAME)
             {
-              if (Velneria4MonitorSMaxRsvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
+              if (Dixon4MonitorSMaxRsvProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
               {
-                profile = new Velneria4MonitorSMaxRsvProfile();
+                profile = new Dixon4MonitorSMaxRsvProfile();
                 // The container is read only after the name and version have matched, so a foreign
                 // layout is never parsed.
                 profile.ReadFromContainer(wendy);
@@ -71,8 +71,8 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
     {
       // Accepts both card hardware variants; a null device gives a null device type, which is
       // passed on to DeviceTypeEqual.
-      return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
-             new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+      return new Dixon4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+             new Dixon4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration
     /// <returns>AbstractConfigProfile</returns>
     public override AbstractConfigProfile CreateNew()
     {
-      return new Velneria4MonitorSMaxRsvProfile();
+      return new Dixon4MonitorSMaxRsvProfile();
     }
   }
 }

@@ -1,14 +1,14 @@
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibration;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibration;
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibration;
 
 [I18N(GalriLio.ModuleKey)]
-public class Velneria4SmaxRsvMeasurementViewModel : SmaxRsvMeasurementViewModel
+public class Dixon4SmaxRsvMeasurementViewModel : SmaxRsvMeasurementViewModel
 {
-  public Velneria4SmaxRsvMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
+  public Dixon4SmaxRsvMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
   {
   }
 

@@ -1,16 +1,16 @@
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF
 {
   /// <summary>
   /// Texts are resolved through the dictionary that the module registered under ModuleKey.
   /// </summary>
   [I18N(GalriLio.ModuleKey)]
-  public class Velneria4MonitorSMaxRsvLfProfile : MonitorSMaxRsvLfProfile
+  public class Dixon4MonitorSMaxRsvLfProfile : MonitorSMaxRsvLfProfile
   {
     /// <summary>
     /// The profile name
@@ -36,7 +36,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
     /// </summary>
     protected override AbstractSMaxMeasurementViewModel CreateMeasurement(ISensorInputExt input1, ISensorInputExt input2)
     {
-      return new Velneria4SmaxRsvLfMeasurementViewModel(input1, input2);
+      return new Dixon4SmaxRsvLfMeasurementViewModel(input1, input2);
     }
 
     protected override bool IsValidProfileVersion(string version)

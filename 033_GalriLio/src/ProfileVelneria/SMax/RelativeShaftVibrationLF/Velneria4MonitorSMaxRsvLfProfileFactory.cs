@@ -1,15 +1,15 @@
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using Velneria4BaseInterface;
-using VelneriaBaseInterface;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using Dixon4BaseInterface;
+using DixonBaseInterface;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF;
 using Prism.Events;
 using WendyBaseInterface.Config;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF
 {
   /// <summary>
   /// Exported under both factory contracts, so the profile is found both by single-profile lookups
@@ -17,7 +17,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
   /// </summary>
   [Export(typeof(AbstractConfigProfileFactory))]
   [Export(typeof(AbstractCombinedConfigProfileFactory))]
-  public class Velneria4MonitorSMaxRsvLfProfileFactory : MonitorSMaxRsvLfProfileFactory
+  public class Dixon4MonitorSMaxRsvLfProfileFactory : MonitorSMaxRsvLfProfileFactory
   {
     /// <summary>
     /// With a priority of 7 this factory is preferred over its base factory when both match the
@@ -27,7 +27,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
 
 
     [ImportingConstructor]
-    public Velneria4MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
+    public Dixon4MonitorSMaxRsvLfProfileFactory(IEventAggregator eventAggregator) : base(eventAggregator)
     {
     }
 
@@ -38,7 +38,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
     /// </summary>
     public override AbstractConfigProfile CreateFromConfig(CommonDeviceInterfaces.Device.IDeviceConfig config)
     {
-      Velneria4MonitorSMaxRsvLfProfile profile = null;
+      Dixon4MonitorSMaxRsvLfProfile profile = null;
       var wendy = config as AbstractWendyConfig;
       if (wendy != null)
       {
@@ -52,11 +52,11 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
           {
             // The match is an exact, case-sensitive string comparison against the LF name constant
             // that this derived class declares.
-            if (basisInfo.GetValue<string>("Profile.Name") == Velneria4MonitorSMaxRsvLfProfile.PROFILE_NAME)
+            if (basisInfo.GetValue<string>("Profile.Name") == Dixon4MonitorSMaxRsvLfProfile.PROFILE_NAME)
             {
-              if (Velneria4MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
+              if (Dixon4MonitorSMaxRsvLfProfile.IsValidProfileVersionStatic(basisInfo.GetValue<string>("Profile.Version")))
               {
-                profile = new Velneria4MonitorSMaxRsvLfProfile();
+                profile = new Dixon4MonitorSMaxRsvLfProfile();
                 // The container is read only after the name and version have matched.
                 profile.ReadFromContainer(wendy);
               }
@@ -71,8 +71,8 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
     {
       // Accepts both card hardware variants; a null device gives a null device type, which is
       // passed on to DeviceTypeEqual.
-      return new Velneria4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
-             new Velneria4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
+      return new Dixon4MonitorCardDeviceType().DeviceTypeEqual(device?.DeviceType) ||
+             new Dixon4MonitorCardHW8DeviceType().DeviceTypeEqual(device?.DeviceType);
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF
     /// <returns>AbstractConfigProfile</returns>
     public override AbstractConfigProfile CreateNew()
     {
-      return new Velneria4MonitorSMaxRsvLfProfile();
+      return new Dixon4MonitorSMaxRsvLfProfile();
     }
   }
 }

@@ -1,14 +1,14 @@
 using PelraVia.GeneratedCode;
 using CommonDAVFramework.Attributes;
-using VelneriaProfileModule.Interfaces;
-using VelneriaProfileModule.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+using DixonProfileModule.Interfaces;
+using DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF;
 
-namespace GalriLio.ProfileVelneria.SMax.RelativeShaftVibrationLF;
+namespace GalriLio.ProfileDixon.SMax.RelativeShaftVibrationLF;
 
 [I18N(GalriLio.ModuleKey)]
-public class Velneria4SmaxRsvLfMeasurementViewModel : SmaxRsvLfMeasurementViewModel
+public class Dixon4SmaxRsvLfMeasurementViewModel : SmaxRsvLfMeasurementViewModel
 {
-  public Velneria4SmaxRsvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
+  public Dixon4SmaxRsvLfMeasurementViewModel(ISensorInputExt feeder1, ISensorInputExt feeder2) : base(feeder1, feeder2)
   {
   }
 

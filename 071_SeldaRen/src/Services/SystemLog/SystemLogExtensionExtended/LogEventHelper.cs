@@ -25,6 +25,7 @@ using System.Threading.Tasks;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using WendyBaseInterface.Config;
+using WendyBaseInterface.WendySystem;
 
 public class LogEventHelper
 {
@@ -145,7 +146,7 @@ public class LogEventHelper
     }
 
     public static async Task WriteDevSystemInfoToFile(IEnhancedDataExechange? dataExechangeActiveCC, byte? slotNoActiveCC, IEnhancedDataExechange? dataExechangePassiveCC, byte? slotNoPassiveCC, string fileName,
-        WendySystemDevice systemDevice)
+        IWendySystem systemDevice)
     {
         // Missing slot numbers give folder names with "Unknown", e.g. "activeCC_SlotUnknown\".
         string activeCCPath = "activeCC_Slot" + (slotNoActiveCC != null ? slotNoActiveCC.ToString() : "Unknown") + "\\";
@@ -275,7 +276,7 @@ public class LogEventHelper
         }
     }
 
-    private static void WriteSystemInventoryReportToFile(ZipArchive archive, WendySystemDevice systemDevice, string fileName)
+    private static void WriteSystemInventoryReportToFile(ZipArchive archive, IWendySystem systemDevice, string fileName)
     {
         if(systemDevice is IReportable systemReportable && systemReportable.IsSupportedReportType<SystemInventoryReportSource>())
         {

@@ -1,0 +1,30 @@
+using DravaRia.StateMaschine;
+using CommonDeviceInterface.Device;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+
+namespace GalveTo.StateMachine
+{
+    /// <summary>
+    /// Clears the socket on entry so no later state uses a connection that is gone; a new
+    /// connection starts at CheckBootloaderState.
+    /// </summary>
+    public class OfflineState : DixonTempProcBaseState
+    {
+        public OfflineState()
+        { }
+
+        public AbstractState OnConnection(OnConnectionEvent evt)
+        {
+            // Set before the transition so the display leaves Offline as soon as the connection is
+            // seen.
+            Device.OnlineState = OnlineStateEnum.Initializing;
+            return new CheckBootloaderState();
+        }
+
+        public override void EnterState()
+        {
+            Device.AtgSocket = null;
+            Device.OnlineState = OnlineStateEnum.Offline;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LanviVia.View
+{
+    /// <summary>
+    /// Developer tab of the temperature/process card's configuration; the code only names it.
+    /// </summary>
+    public class DeveloperCfgView : UserControl
+    {
+    }
+}
