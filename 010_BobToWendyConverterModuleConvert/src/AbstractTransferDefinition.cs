@@ -37,6 +37,11 @@ namespace BobToWendyConverterModule.Converter
             return source is TSouceProfile;
         }
 
+        public IDeviceConfig Transfer(IDevice targetDevice, AbstractConfigProfile source)
+        {
+            return TransferImpl(targetDevice as TtargetDev, source as TSouceProfile);
+        }
+
         protected abstract IDeviceConfig TransferImpl(TtargetDev targetDevice, TSouceProfile source);
     }
 }

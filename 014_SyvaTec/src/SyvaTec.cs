@@ -134,22 +134,22 @@ namespace SyvaTec
 
             navigationMgr.AddGetChildsHandle((Services.ServiceListViewModel serviceListViewModel) => serviceListViewModel.Services); //The System Services
 
-            navigationMgr.AddGetChildsHandle((Services.SDCardService.SDCardServiceImpl sdCardServiceImpl) => sdCardServiceImpl.FileNodes);
-            navigationMgr.AddGetChildsHandle((Services.SDCardService.Folder folder) => folder.FileNodes);
+            // The SD card service and its folders (SeldaRen's classes) have their files listed by
+            // SeldaRen's module.
 
             navigationMgr.AddGetViewHandle((Services.ServiceListViewModel serviceListViewModel) => serviceListViewModel.View);
             // State lamps go through the LED converter; a state the converter cannot turn into a
             // brush gives null and no lamp.
             navigationMgr.AddGetStateIconHandle((Services.ServiceListViewModel serviceListViewModel) => _ledCon.Convert(serviceListViewModel.State) as Brush);
             navigationMgr.AddGetViewHandle((Services.SDCardService.FileNode fileNode) => fileNode.View);
-            navigationMgr.AddGetViewHandle((Services.SDCardService.SDCardServiceImpl x) => x.View);
-            navigationMgr.AddGetViewHandle((Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => x.View);
+            navigationMgr.AddGetViewHandle((SeldaRen.Services.SDCardService.SDCardServiceImpl x) => x.View);
+            navigationMgr.AddGetViewHandle((SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => x.View);
             navigationMgr.AddGetViewHandle((Services.UserConfiguration.UserConfigurationImpl x) => x.View);
 
-            navigationMgr.AddGetIconHandle((Services.SnapshotService.SnapshotServiceImpl x) => _brush_CaptureTask);
+            navigationMgr.AddGetIconHandle((SeldaRen.Services.SnapshotService.SnapshotServiceImpl x) => _brush_CaptureTask);
             navigationMgr.AddGetIconHandle((TelterenSystemDevice x) => _brush_ip);
             navigationMgr.AddGetIconHandle((Services.ServiceListViewModel x) => _brush_gears);
-            navigationMgr.AddGetIconHandle((Services.SDCardService.SDCardServiceImpl x) => _brush_memory_card_back);
+            navigationMgr.AddGetIconHandle((SeldaRen.Services.SDCardService.SDCardServiceImpl x) => _brush_memory_card_back);
             navigationMgr.AddGetIconHandle((Services.SDCardService.FileNode x) => x.IconBrush);
 
             navigationMgr.AddGetIconHandle((Services.ModbusService.ModbusServiceImpl x) => _brush_database_table);
@@ -158,11 +158,11 @@ namespace SyvaTec
             navigationMgr.AddGetIconHandle((Services.SNTPService.SNTPServiceImpl x) => _brush_clock_internet);
             navigationMgr.AddGetIconHandle((Services.WebServerService.WebServerServiceImpl x) => _brush_internet);
 
-            navigationMgr.AddGetIconHandle((Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => _brush_report_open);
+            navigationMgr.AddGetIconHandle((SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => _brush_report_open);
 
             navigationMgr.AddGetIconHandle((Services.UserConfiguration.UserConfigurationImpl x) => _brush_users);
 
-            navigationMgr.AddGetIconOverlayHandle((Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) =>
+            navigationMgr.AddGetIconOverlayHandle((SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) =>
             {
                 if (x.CanRefreshEventList)
                 {
@@ -172,14 +172,14 @@ namespace SyvaTec
             });
 
             navigationMgr.AddGetStateIconHandle((Services.UserConfiguration.UserConfigurationImpl x) => _ledCon.Convert(x.State) as Brush);
-            navigationMgr.AddGetStateIconHandle((Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => _ledCon.Convert(x.State) as Brush);
+            navigationMgr.AddGetStateIconHandle((SeldaRen.Services.SystemLog.SystemLogExtensionExtended.SystemLogExtensionExtendedImpl x) => _ledCon.Convert(x.State) as Brush);
 
-            navigationMgr.AddGetStateIconHandle((Services.SDCardService.SDCardServiceImpl x) => _ledCon.Convert(x.State) as Brush);
-            navigationMgr.AddGetStateIconHandle((Services.SDCardService.SnapshotItem x) => _ledCon.Convert(x.DataState) as Brush);
+            navigationMgr.AddGetStateIconHandle((SeldaRen.Services.SDCardService.SDCardServiceImpl x) => _ledCon.Convert(x.State) as Brush);
+            navigationMgr.AddGetStateIconHandle((SeldaRen.Services.SDCardService.SnapshotItem x) => _ledCon.Convert(x.DataState) as Brush);
             // Placeholder nodes always show the pending icon while their real content is not yet
             // there.
-            navigationMgr.AddGetStateIconHandle((Services.SDCardService.DummyNode x) => _icoPending);
-            navigationMgr.AddGetIconOverlayHandle((Services.SDCardService.SDCardServiceImpl x) =>
+            navigationMgr.AddGetStateIconHandle((SeldaRen.Services.SDCardService.DummyNode x) => _icoPending);
+            navigationMgr.AddGetIconOverlayHandle((SeldaRen.Services.SDCardService.SDCardServiceImpl x) =>
             {
                 if (x.SdCardNotFound)
                     return _overlay_sd_not_found;
@@ -192,8 +192,8 @@ namespace SyvaTec
                 if (x.OnlineState == OnlineStateEnum.Offline || x.OnlineState == OnlineStateEnum.Connecting || x.CurrentSystemProgramState == WendyBaseInterface.WendySystem.SystemProgramState.Unknown)
                     return null;
 
-                // Protected maps to the opened lock and every other known state to the closed one.
-                return x.CurrentSystemProgramState == WendyBaseInterface.WendySystem.SystemProgramState.Protected ? _brush_lock_opened : _brush_lock_closed;
+                // Unlocked maps to the opened lock and every other known state to the closed one.
+                return x.CurrentSystemProgramState == WendyBaseInterface.WendySystem.SystemProgramState.Unlocked ? _brush_lock_opened : _brush_lock_closed;
             });
             // Only factory-default, needs-maintenance and not-in-sync states get an overlay; OK,
             // unknown and any later enum value show the plain icon.
@@ -201,15 +201,15 @@ namespace SyvaTec
             {
                 switch (x.ConfigState)
                 {
-                    case ConfigStateEnum.ConfigOk:
+                    case ConfigStateEnum.Configured:
                         return null;
-                    case ConfigStateEnum.FactoryDefault:
+                    case ConfigStateEnum.NotConfigured:
                         return overlay_cfg_factory_default;
                     case ConfigStateEnum.Unknown:
                         return null;
                     case ConfigStateEnum.NeedsMaintenance:
                         return overlay_cfg_needs_maintenance;
-                    case ConfigStateEnum.NotInSynch:
+                    case ConfigStateEnum.NotInSync:
                         return overlay_cfg_not_in_sync;
                     default:
                         return null;
@@ -217,7 +217,7 @@ namespace SyvaTec
             });
 
 
-            navigationMgr.AddGetTooltipHandle((Services.SDCardService.SnapshotItem x) => x.ToolTip);
+            navigationMgr.AddGetTooltipHandle((SeldaRen.Services.SDCardService.SnapshotItem x) => x.ToolTip);
 
             // Move/copy targets use the devices connected to the system, not the racks shown in
             // the navigation tree.
@@ -261,7 +261,7 @@ namespace SyvaTec
                             {
                                 // Channels are numbered from 1 in file names and the index but
                                 // passed zero-based here, so channel 2 is written as 1.
-                                Services.SDCardService.SnapshotItem.WriteDemo(writer, preferedCenterFrequency, (byte)rackIndex, (byte)slotIndex, (ushort)(channelIndex - 1));
+                                SeldaRen.Services.SDCardService.SnapshotItem.WriteDemo(writer, preferedCenterFrequency, (byte)rackIndex, (byte)slotIndex, (ushort)(channelIndex - 1));
                             }
                         }
 

@@ -20,11 +20,10 @@ using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using GarnoTor;
 using GarnoTor.TelterenProtocol.EnhancedCommandExecutionProtocol;
-using GarnoTor.TelterenProtocol.EnhancedDataExchangeProtocol;
 using RalveZo;
 using SyvaTec.StateMachine;
 using SyvaTec.StateMachine.Events;
-using SyvaTec.Views;
+using SeldaRen.Views;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterface.IPConnect;
@@ -54,6 +53,8 @@ using WendyBaseInterface.WendyRack;
 using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
 using IxveRa;
+using CommonAdministrativeInterface.Reporting;
+using TelterenDeviceStatusWatcher = SeldaRen.WendyDeviceStatusWatcher;
 
 namespace SyvaTec
 {
@@ -105,7 +106,7 @@ namespace SyvaTec
             // The unlocked flag from the status tree sets the program state. True maps to UNLOCKED
             // and false to LOCKED.
             StatusRootObserver.RegisterForStatusRootUpdates<GenericUIModule.ViewModels.BoolStatusValueElement, bool>("Helper.SystemProgramStateUnlocked",
-                x => { CurrentSystemProgramState = x ? SystemProgramState.UNLOCKED : SystemProgramState.LOCKED; });
+                x => { CurrentSystemProgramState = x ? SystemProgramState.Unlocked : SystemProgramState.Locked; });
 
             devModeChangeSubscription = ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>()
                 .GetEvent<CommonUIInterface.AppHandling.DeveloperModeChangedEvent>().Subscribe(OnDeveloperModeChanged);
@@ -235,7 +236,7 @@ namespace SyvaTec
         {
             _i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
 
-            _enhancedDataExechange = ServiceLocator.Current.GetInstance<ITelterenDataExchange>();
+            _enhancedDataExechange = ServiceLocator.Current.GetInstance<IEnhancedDataExechange>();
             _enhancedNotification = ServiceLocator.Current.GetInstance<IEnhancedNotification>();
             _enhancedNotification.BlockChanged += EnhancedNotification_BlockChanged;
             _enhancedNotification.BlockRemoved += EnhancedNotification_BlockRemoved;
@@ -421,7 +422,7 @@ namespace SyvaTec
                     // ignored
                 }
 
-                return ConfigStateEnum.UNKNOWN;
+                return ConfigStateEnum.Unknown;
             }
         }
 
@@ -478,7 +479,7 @@ namespace SyvaTec
 
         private object CreatePreView()
         {
-            return new TelterenSystemDeviceView();
+            return new WendySystemDeviceView();
         }
 
         [XmlIgnore]
@@ -534,16 +535,13 @@ namespace SyvaTec
                     case OnlineStateEnum.Offline:
                         return StateEnum.Offline;
 
-                    case OnlineStateEnum.Disconnecting:
-                        return StateEnum.Disconnecting;
+                    case OnlineStateEnum.Disconnected:
+                        return StateEnum.Offline;
 
                     case OnlineStateEnum.Maintenance:
-                        return StateEnum.Maintenance;
+                        return StateEnum.OnlineNeedsMaintenance;
 
                     case OnlineStateEnum.Online:
-                        return StateEnum.Online;
-
-                    case OnlineStateEnum.KeyAssigned:
                         return InnerState;
 
                     default:
@@ -557,7 +555,7 @@ namespace SyvaTec
 
         private object CreateView()
         {
-            TelterenSystemDeviceView view = new TelterenSystemDeviceView() { DataContext = this };
+            WendySystemDeviceView view = new WendySystemDeviceView() { DataContext = this };
             return view;
         }
 
@@ -619,7 +617,7 @@ namespace SyvaTec
 
         public bool IsUserAllowedToChangeFirmware()
         {
-            return HasUserRight(UserRights.UPDATE_FIRMWARE);
+            return HasUserRight(UserRights.FirmwareUpdates_KeySwitch);
         }
 
         #endregion
@@ -937,17 +935,17 @@ namespace SyvaTec
                 {
                     string msgConnectionFailed = I18nManager.GetResourceDictionary("SyvaTec")["msgConnectionFailed"] as string;
                     Log.WarnFormat("{0}: {1}", msgConnectionFailed, DisplayName);
-                    MsgProvider.ShowMsg($"{msgConnectionFailed}: {DisplayName}", ErrorLevelEnum.Alert, 5);
+                    MsgProvider.ShowMsg($"{msgConnectionFailed}: {DisplayName}", ErrorLevelEnum.Error, 5);
                 }
             }
             catch (AtgTooManyConnectionsException)
             {
-                MsgProvider.ShowMsg(_i18nManager.GetResourceDictionary("SyvaTec")["msgConnectionFailedTooMany"], ErrorLevelEnum.Alert);
+                MsgProvider.ShowMsg(_i18nManager.GetResourceDictionary("SyvaTec")["msgConnectionFailedTooMany"], ErrorLevelEnum.Error);
             }
             catch (Exception e)
             {
                 Log.Error(e, e);
-                MsgProvider.ShowMsg(_i18nManager.GetResourceDictionary("SyvaTec")["msgConnectionFailed"], ErrorLevelEnum.Alert);
+                MsgProvider.ShowMsg(_i18nManager.GetResourceDictionary("SyvaTec")["msgConnectionFailed"], ErrorLevelEnum.Error);
             }
             finally 
             {
@@ -1094,7 +1092,7 @@ namespace SyvaTec
         private static bool IsRackAddable(IRackDevice rack)
         {
             // A rack with no com cards passes, because All over an empty sequence returns true.
-            return rack.GetAllDevice().OfType<IComCardDeviceType>().All(x => x.ComCardDeviceType == ComCardDeviceType.ComCard);
+            return rack.GetAllDevice().OfType<IComCardDeviceType>().All(x => x.ComCardDeviceType == ComCardDeviceType.A6500CC);
         }
 
         public bool CanHold(IDevice device)
@@ -1290,7 +1288,7 @@ namespace SyvaTec
         {
             // Disconnect is offered only with an interface that is not an FTDI link, and only in a
             // state where a connection is present or ending.
-            return AtgComInterface != null && !IsConnectedViaFtdi() && (OnlineState == OnlineStateEnum.KeyAssigned || OnlineState == OnlineStateEnum.Unknown || OnlineState == OnlineStateEnum.Online || OnlineState == OnlineStateEnum.Disconnecting);
+            return AtgComInterface != null && !IsConnectedViaFtdi() && (OnlineState == OnlineStateEnum.Unknown || OnlineState == OnlineStateEnum.Online || OnlineState == OnlineStateEnum.Disconnected);
         }
 
         private bool CanConnect()
@@ -1388,10 +1386,10 @@ namespace SyvaTec
 
         private bool CanSetTime()
         {
-            // Setting the time requires both an assigned key and the SET_DATETIME right. Button
+            // Setting the time requires the online state and the AdminWrite right. Button
             // state is refreshed when OnlineState or user rights change.
-            return OnlineState == OnlineStateEnum.KeyAssigned &&
-                HasUserRight(UserRights.SET_DATETIME);
+            return OnlineState == OnlineStateEnum.Online &&
+                HasUserRight(UserRights.AdminWrite);
         }
 
         private void SetTime()
@@ -1410,7 +1408,7 @@ namespace SyvaTec
         {
             if (ex != null)
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgSetTimeFailed"] as string, ErrorLevelEnum.Alert, 5);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgSetTimeFailed"] as string, ErrorLevelEnum.Error, 5);
                 Log.Error(ex, ex);
             }
             else
@@ -1423,18 +1421,18 @@ namespace SyvaTec
 
         private bool CanSetLicense()
         {
-            return OnlineState == OnlineStateEnum.KeyAssigned &&
-                HasUserRight(UserRights.UPLOAD_ANALYSIS_CERTIFICATES);
+            return OnlineState == OnlineStateEnum.Online &&
+                HasUserRight(UserRights.ManageLicense);
         }
 
         private void SetLicense()
         {
             IMsgProvider msgProvider = ServiceLocator.Current.GetInstance<IMsgProvider>();
 
-            License.EnterLicenseDialog enterLicenseDialog = new License.EnterLicenseDialog();
+            License.EnterLicenseDialog enterLicenseDialog = new License.EnterLicenseDialog { DataContext = new License.EnterLicenseViewmodel() };
             enterLicenseDialog.Viewmodel.AvailableComcards = GetAllDevice().OfType<ILicenseApplicableDevice>();
 
-            var result = msgProvider.ShowModalMsg<string>(Strings["lblSetLicense"] as string, enterLicenseDialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Config);
+            var result = msgProvider.ShowModalMsg<string>(Strings["lblSetLicense"] as string, enterLicenseDialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info);
 
             if (result.Item1 == ResultEnum.OK)
             {
@@ -1442,7 +1440,7 @@ namespace SyvaTec
                 // the system socket.
                 BusyIndicator.QueueBusyTask<object, Tuple<IWendyCommand, IAtgSocket>>(
                     Tuple.Create<IWendyCommand, IAtgSocket>(new Commands.SetLicense(result.Item2), ((IWendyDevice)enterLicenseDialog.Viewmodel.SelectedComcard).AtgSocket),
-                    SetLicenseTask, SetLicenseCallback, Strings["lblSetLicense"]);
+                    SetLicenseTask, SetLicenseCallback, Strings["lblSetLicense"], false, false);
             }
         }
 
@@ -1462,7 +1460,7 @@ namespace SyvaTec
         {
             if (ex != null)
             {
-                MsgProvider.ShowMsg(DisplayName, Strings["msgSetLicenseFailed"] as string, ErrorLevelEnum.Alert, 5);
+                MsgProvider.ShowMsg(DisplayName, Strings["msgSetLicenseFailed"] as string, ErrorLevelEnum.Error, 5);
                 Log.Error(ex, ex);
             }
             else
@@ -1506,7 +1504,7 @@ namespace SyvaTec
 
             // drag&drop copy of complete systems
             if (DevModeActive)
-                if (CopySystemHelper.SystemCopyIsPossible(dropObjPreview as TelterenSystemDevice, this))
+                if (SeldaRen.CopySystemHelper.SystemCopyIsPossible(dropObjPreview as TelterenSystemDevice, this))
                     return true;
 
             return false;
@@ -1520,8 +1518,8 @@ namespace SyvaTec
                 AddDevice(dropObj as IRackDevice);
 
             // drag&drop copy of complete systems
-            if (CopySystemHelper.SystemCopyIsPossible(dropObj as TelterenSystemDevice, this))
-                CopySystemHelper.PasteSystem(dropObj as TelterenSystemDevice, this);
+            if (SeldaRen.CopySystemHelper.SystemCopyIsPossible(dropObj as TelterenSystemDevice, this))
+                SeldaRen.CopySystemHelper.PasteSystem(dropObj as TelterenSystemDevice, this);
         }
 
         private static bool _devModeActive = false;
@@ -1647,7 +1645,7 @@ namespace SyvaTec
                     string boVersion = null;
                     string hwRevision = null;
                     // only show infos if connected and not in maintainance mode:
-                    if (comCard.OnlineState == OnlineStateEnum.KeyAssigned || comCard.OnlineState == OnlineStateEnum.Online || comCard.OnlineState == OnlineStateEnum.Unknown)
+                    if (comCard.OnlineState == OnlineStateEnum.Online || comCard.OnlineState == OnlineStateEnum.Unknown)
                     {
                         try
                         {
@@ -1749,7 +1747,7 @@ namespace SyvaTec
                 passiveDataExchange.Socket = GetCardConnection(passiveCard.Item1.RackNo, passiveCard.Item1.SlotNo);
             }
 
-            return global::SyvaTec.Services.SystemLog.SystemLogExtensionExtended.LogEventHelper.WriteDevSystemInfoToFile(
+            return SeldaRen.Services.SystemLog.SystemLogExtensionExtended.LogEventHelper.WriteDevSystemInfoToFile(
                 activeDataExchange, activeCard?.Item1?.SlotNo, passiveDataExchange, passiveCard?.Item1?.SlotNo, fileName, this);
         }
 
@@ -1773,6 +1771,6 @@ namespace SyvaTec
             }
         }
 
-        public SystemDeviceType SystemDeviceType => SystemDeviceType.Telteren;
+        public SystemDeviceType SystemDeviceType => SystemDeviceType.SystemForA6500CP;
     }
 }

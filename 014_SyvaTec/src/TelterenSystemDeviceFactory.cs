@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using WendyBaseInterface.WendySystem;
 using DravaRia.AtgCommunication;
 using CommonDeviceInterfaces.Device;
-using GarnoTor.TelterenDeviceType;
+using static GarnoTor.TelterenDeviceType;
 using PelraVia.GeneratedCode;
 using System.ComponentModel.Composition;
 

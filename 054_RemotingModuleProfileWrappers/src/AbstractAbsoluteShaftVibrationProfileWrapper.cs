@@ -1,10 +1,7 @@
 using CommonProfileModule.Profile;
 using CommonProfileModule.Profile.AbsoluteShaftVibration;
-using CommonProfileModule.Profile.AnalogOutputSubparts;
 using CommonProfileModule.Profile.DigitalOutputSubparts;
 using CommonProfileModule.Profile.Linearization;
-using CommonProfileModule.Profile.VoltageSource;
-using CommonProfileModule.TypeEditors;
 using RemotingModule.ProfileWrappers.Abstracts;
 using System;
 using System.Collections.Generic;

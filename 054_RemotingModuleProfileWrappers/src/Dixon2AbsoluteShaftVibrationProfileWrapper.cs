@@ -93,7 +93,7 @@ namespace RemotingModule.ProfileWrappers
             InitCombinedAnalysisDigitalOutputs(wrappedProfile.DigitalOutputMapping);
             // The ?. on wrappedProfile is not carried through. wrappedProfile.DigitalOutputMapping
             // on the same line is read without it.
-            InitGapDigitalOutputs(wrappedProfile?.Measurement.Channel2Parts, wrappedProfile.DigitalOutputMapping, CommonDeviceInterface.Profile.ChannelEnum.Two);
+            InitGapDigitalOutputs(wrappedProfile?.Measurement.Channel2Parts, wrappedProfile.DigitalOutputMapping, CommonDeviceInterface.Profile.ChannelEnum.Channel2);
             InitDigitalOutputMapping(wrappedProfile.DigitalOutputMapping);
         }
 
@@ -150,7 +150,7 @@ namespace RemotingModule.ProfileWrappers
             AddSelectionParam($"{Prefix}.SelectedAnalysis", p => avm.SelectedAnalysis.ToString(), (p, v) => avm.SelectedAnalysis = GetAnalysis(avm, v), p => GetValidAnalysisList(avm));
             // Order selections Na to Ne exist only when PeakPhase is among the valid analysis
             // types for this slot.
-            if (HasAnalysisType(avm, AnalysisEnum.PeakPhase.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 AddSelectionParam($"{Prefix}.Na", p => avm.Na.Value.ToString(), (p, v) => avm.Na = GetOrder(avm, v), p => OrderList(avm));
                 AddSelectionParam($"{Prefix}.Nb", p => avm.Nb.Value.ToString(), (p, v) => avm.Nb = GetOrder(avm, v), p => OrderList(avm));
@@ -160,7 +160,7 @@ namespace RemotingModule.ProfileWrappers
             }
             // The eight band ranges are shared by Band and EnergyInBand, so either type registers
             // them once.
-            if (HasAnalysisType(avm, AnalysisEnum.Band.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBand.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 AddParam<float>($"{Prefix}.Band1RangeMax", p => avm.Band1RangeMax, (p, v) => avm.Band1RangeMax = v);
                 AddParam<float>($"{Prefix}.Band1RangeMin", p => avm.Band1RangeMin, (p, v) => avm.Band1RangeMin = v);
@@ -209,13 +209,13 @@ namespace RemotingModule.ProfileWrappers
         /// </summary>
         protected virtual void InitAnalysisAlarmLimits(AbstractAnalysisViewModel vma, DigitalOutputViewModel dma, string prefix)
         {
-            if (HasAnalysisType(vma, AnalysisEnum.PeakVue.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString()))
                 InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
-            if (HasAnalysisType(vma, AnalysisEnum.Band.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.BandAnalysis.ToString()))
                 InitBandLimits(dma.getBandLimitsViewModel(), prefix);
-            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBand.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString()))
                 InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
-            if (HasAnalysisType(vma, AnalysisEnum.PeakPhase.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString()))
                 InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
         }
 
@@ -364,7 +364,7 @@ namespace RemotingModule.ProfileWrappers
             // The analysis counts as unusable only when the list is exactly the single entry
             // Invalid. An empty list, or Invalid next to other types, still counts as valid, so
             // its parameters are registered.
-            return validAnalysisList.Length != 1 || !validAnalysisList[0].Equals(AnalysisEnum.Invalid.ToString());
+            return validAnalysisList.Length != 1 || !validAnalysisList[0].Equals(AnalysisEnum.Inactive.ToString());
         }
 
         private Order GetOrder(AbstractAnalysisViewModel analysis, string name)

@@ -6,7 +6,6 @@ using DixonProfileModule.ProfileDixon;
 using GalveTo.Profile;
 using RemotingModule;
 using WendyProfileModule;
-using RemotingInterface.ProfilesMaster;
 
 namespace RemotingModule.ProfileWrappers
 {

@@ -8,7 +8,6 @@ using GalriLio.ProfileDixon.AbsoluteShaftVibration;
 using DixonProfileModule.ProfileDixon.AbsoluteShaftVibration;
 using DixonProfileModule.ProfileDixon.Linearization;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.Constants;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using RemotingModule.ProfileWrappers.Abstracts;
 using log4net;
@@ -160,7 +159,7 @@ namespace RemotingModule.ProfileWrappers
     {
       InitCombinedMeasurementDigitalOutputs((wrappedProfile as AbsoluteShaftVibrationProfile).DigitalOutputMapping);
       InitCombinedAnalysisDigitalOutputs((wrappedProfile as AbsoluteShaftVibrationProfile).DigitalOutputMapping);
-      InitGapDigitalOutputs((wrappedProfile as AbsoluteShaftVibrationProfile)?.Measurement.Channel2Parts, (wrappedProfile as AbsoluteShaftVibrationProfile).DigitalOutputMapping, CommonDeviceInterface.Profile.ChannelEnum.CH2);
+      InitGapDigitalOutputs((wrappedProfile as AbsoluteShaftVibrationProfile)?.Measurement.Channel2Parts, (wrappedProfile as AbsoluteShaftVibrationProfile).DigitalOutputMapping, CommonDeviceInterface.Profile.ChannelEnum.Channel2);
       InitDigitalOutputMapping((wrappedProfile as AbsoluteShaftVibrationProfile).DigitalOutputMapping);
     }
 
@@ -172,8 +171,8 @@ namespace RemotingModule.ProfileWrappers
       AddSelectionParam(
         "Measurement.SelectedEvaluation",
         p => (p as AbsoluteShaftVibrationProfile).Measurement.SelectedEvaluation.DisplayName,
-        (p, v) => (p as AbsoluteShaftVibrationProfile).Measurement.SelectedEvaluation = (p as AbsoluteShaftVibrationProfile).Measurement.SupportedEvaluations.First(x => x.DisplayName == v),
-        p => (p as AbsoluteShaftVibrationProfile).Measurement.SupportedEvaluations.Select(x => x.DisplayName).ToArray());
+        (p, v) => (p as AbsoluteShaftVibrationProfile).Measurement.SelectedEvaluation = ((p as AbsoluteShaftVibrationProfile).Measurement as BrinoLia.ProfileDixon.AbsoluteShaftVibration.Dixon2AbsoluteShaftVibrationMeasurementViewModel).AvailableEvaluations.First(x => x.DisplayName == v),
+        p => ((p as AbsoluteShaftVibrationProfile).Measurement as BrinoLia.ProfileDixon.AbsoluteShaftVibration.Dixon2AbsoluteShaftVibrationMeasurementViewModel).AvailableEvaluations.Select(x => x.DisplayName).ToArray());
 
       AddSelectionParam(
           "Measurement.SelectedKeySource",
@@ -276,7 +275,7 @@ namespace RemotingModule.ProfileWrappers
         (p, v) => avm.SelectedAnalysis = GetAnalysis(avm, v),
         p => GetValidAnalysisList(avm));
 
-      if (HasAnalysisType(avm, AnalysisEnum.ONE_X.ToString()))
+      if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
       {
         AddSelectionParam(
           Prefix + ".Na",
@@ -309,7 +308,7 @@ namespace RemotingModule.ProfileWrappers
           p => OrderList(avm));
       }
 
-      if (HasAnalysisType(avm, AnalysisEnum.BANDS.ToString()) || HasAnalysisType(avm, AnalysisEnum.BANDS_ENERGY.ToString()))
+      if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
       {
         AddParam<float>(
           Prefix + ".Band1RangeMax",
@@ -442,22 +441,22 @@ namespace RemotingModule.ProfileWrappers
     /// </summary>
     protected virtual void InitAnalysisAlarmLimits(AbstractAnalysisViewModel vma, DigitalOutputViewModel dma, String prefix)
     {
-      if (HasAnalysisType(vma, AnalysisEnum.PEAK_VUE.ToString()))
+      if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString()))
       {
         InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
       }
 
-      if (HasAnalysisType(vma, AnalysisEnum.BANDS.ToString()))
+      if (HasAnalysisType(vma, AnalysisEnum.BandAnalysis.ToString()))
       {
         InitBandLimits(dma.getBandLimitsViewModel(), prefix);
       }
 
-      if (HasAnalysisType(vma, AnalysisEnum.BANDS_ENERGY.ToString()))
+      if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString()))
       {
         InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
       }
 
-      if (HasAnalysisType(vma, AnalysisEnum.ONE_X.ToString()))
+      if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString()))
       {
         InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
       }
@@ -835,7 +834,7 @@ namespace RemotingModule.ProfileWrappers
 
       if (temp.Length == 1)
       {
-        return !temp[0].Equals(AnalysisEnum.OFF.ToString());
+        return !temp[0].Equals(AnalysisEnum.Inactive.ToString());
       }
 
       return true;

@@ -2,7 +2,6 @@ using DravaRia.Profile;
 using JalteRo.Profile;
 using JalteRo.Profile.AbsoluteShaftVibration;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.Abstracts;
 
 namespace RemotingModule.ProfileWrappers
 {

@@ -1,6 +1,5 @@
 using JalteRo.Profile;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.Abstracts;
 using DixonProfileModule.ProfileDixon.SMax;
 
 namespace RemotingModule.ProfileWrappers

@@ -29,7 +29,7 @@ namespace RemotingModule.ProfileWrappers
             // The parameters below are only registered when the analysis offers the matching type.
             // A remote tool therefore sees a different set of names depending on the analyses that
             // are available.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.ORDER_PLOT.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".Na", p => GetOrderDisplayName(d6Avm.Na), (p, v) => d6Avm.Na = GetOrder(d6Avm, v), p => OrderList(d6Avm));
                 AddSelectionParam(Prefix + ".Nb", p => GetOrderDisplayName(d6Avm.Nb), (p, v) => d6Avm.Nb = GetOrder(d6Avm, v), p => OrderList(d6Avm));
@@ -40,12 +40,12 @@ namespace RemotingModule.ProfileWrappers
 
             // The shared measuring range is needed by all three band analyses, including live
             // band-by-orders. The fixed frequency ranges below are not needed by the live variant.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.BAND_ANALYSIS.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.BAND_BY_ORDERS_ANALYSIS.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.BAND_BY_ORDERS_LIVE.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandAnalysis.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
             {
                 AddParam(Prefix + ".BandMeasuringRange", p => d6Avm.CommonBandAnalysisMeasuringRange, (p, v) => d6Avm.CommonBandAnalysisMeasuringRange = v);
             }
 
-            if (HasAnalysisType(d6Avm, AnalysisEnum.BAND_ANALYSIS.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.BAND_BY_ORDERS_ANALYSIS.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 AddParam(Prefix + ".Band1RangeMax", p => d6Avm.Band1RangeMax, (p, v) => d6Avm.Band1RangeMax = v);
                 AddParam(Prefix + ".Band1RangeMin", p => d6Avm.Band1RangeMin, (p, v) => d6Avm.Band1RangeMin = v);
@@ -68,7 +68,7 @@ namespace RemotingModule.ProfileWrappers
             // Band limits for the live band-by-orders analysis are given as orders, not
             // frequencies. Their choices come from the list that includes "Disabled", so a band
             // can be turned off. Na to Ne use OrderList instead, which may not offer that option.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.BAND_BY_ORDERS_LIVE.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".BandByOrders1RangeMax", p => GetOrderDisplayName(d6Avm.Band1OrderMax), (p, v) => d6Avm.Band1OrderMax = GetOrder(d6Avm, v), p => OrderListIncDisabled(d6Avm));
                 AddSelectionParam(Prefix + ".BandByOrders1RangeMin", p => GetOrderDisplayName(d6Avm.Band1OrderMin), (p, v) => d6Avm.Band1OrderMin = GetOrder(d6Avm, v), p => OrderListIncDisabled(d6Avm));

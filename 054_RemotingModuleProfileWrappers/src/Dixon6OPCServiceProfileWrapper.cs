@@ -1,6 +1,6 @@
 namespace RemotingModule.ProfileWrappers
 {
-    using RemotingModule.ProfileWrappers.Abstracts;
+    using global::RemotingModule.ProfileWrappers.Abstracts;
     using SeldaRen.Services.OPCService.Dixon6.Profile;
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace RemotingModule.ProfileWrappers
 
             // Na to Ne use OrderList, not OrderListIncDisabled, so these five orders are offered
             // without the "Disabled" label that the band limits get.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.PressureOrder.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".Na",
                                         p => GetOrderDisplayName(d6Avm.Na),
@@ -64,7 +64,7 @@ namespace RemotingModule.ProfileWrappers
                                         p => OrderList(d6Avm));
             }
 
-            if (HasAnalysisType(avm, AnalysisEnum.PeakView.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.PeakVueAnalysis.ToString()))
             {
                 AddParam<PeakVueFilterEnum>(Prefix + ".SelectedPeakVueFilter",
                                         p => d6Avm.SelectedPeakVueFilter, (p, v) => { d6Avm.SelectedPeakVueFilter = v; });
@@ -79,7 +79,7 @@ namespace RemotingModule.ProfileWrappers
             // The shared measuring range is registered once if any of the three band analyses is
             // present. This avoids adding the same name twice when both a fixed-band and a
             // band-by-orders analysis exist.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.Band8Order.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.Band8Time.ToString()) ||  HasAnalysisType(d6Avm, AnalysisEnum.BandByOrders.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandAnalysis.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.BandAnalysis.ToString()) ||  HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
             {
                 AddParam<double>(Prefix + ".BandMeasuringRange",
                                         p => d6Avm.CommonBandAnalysisMeasuringRange, (p, v) => { d6Avm.CommonBandAnalysisMeasuringRange = v; });
@@ -87,7 +87,7 @@ namespace RemotingModule.ProfileWrappers
 
             // The fixed-band ranges are float values in the unit's own scale. Min and Max are
             // registered as separate parameters, and nothing here checks that Min stays below Max.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.Band8Order.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.Band8Time.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandAnalysis.ToString()) || HasAnalysisType(d6Avm, AnalysisEnum.BandAnalysis.ToString()))
             {
                 AddParam<float>(Prefix + ".Band1RangeMax",
                                         p => d6Avm.Band1RangeMax, (p, v) => { d6Avm.Band1RangeMax = v; });
@@ -138,7 +138,7 @@ namespace RemotingModule.ProfileWrappers
             // Each band-by-orders limit is chosen from named orders rather than typed as a number.
             // A setter value therefore has to be one of the display names from
             // OrderListIncDisabled.
-            if (HasAnalysisType(d6Avm, AnalysisEnum.BandByOrders.ToString()))
+            if (HasAnalysisType(d6Avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".BandByOrders1RangeMax",
                                         p => GetOrderDisplayName(d6Avm.Band1OrderMax),

@@ -1,8 +1,6 @@
 using CommonDeviceInterface.Profile;
-using CommonDeviceInterface.Profile.Sensor;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.AbsoluteShaftVibration;
-using DixonProfileModule.ProfileDixon.Common;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.Linearization;
 using RemotingModule.ProfileWrappers.Abstracts;
@@ -233,7 +231,7 @@ namespace RemotingModule.ProfileWrappers
 
             // The five order selections Na..Ne share one list of choices. Each setter resolves the
             // text through GetOrder, so "1/2" and numeric strings are both accepted.
-            if (HasAnalysisType(avm, AnalysisEnum.Harmonic.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".Na",
                     (AbsoluteShaftVibrationProfile p) => avm.Na.Value.ToString(),
@@ -260,7 +258,7 @@ namespace RemotingModule.ProfileWrappers
             // Band analysis and energy in band share the eight band ranges, so they are registered
             // once if either type is allowed.
             if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString())
-             || HasAnalysisType(avm, AnalysisEnum.EnergyInBand.ToString()))
+             || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 AddParam(Prefix + ".Band1RangeMax",
                     (AbsoluteShaftVibrationProfile p) => avm.Band1RangeMax,
@@ -352,7 +350,7 @@ namespace RemotingModule.ProfileWrappers
         /// <param name="prefix">analysis limit name</param>
         protected virtual void InitAnalysisAlarmLimits(AbstractAnalysisViewModel vma, DigitalOutputViewModel dma, string prefix)
         {
-            if (HasAnalysisType(vma, AnalysisEnum.PeakVue.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString()))
             {
                 InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
             }
@@ -360,12 +358,12 @@ namespace RemotingModule.ProfileWrappers
             {
                 InitBandLimits(dma.getBandLimitsViewModel(), prefix);
             }
-            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBand.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
             }
             // Peak and phase limits are tied to the harmonic analysis type.
-            if (HasAnalysisType(vma, AnalysisEnum.Harmonic.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
             }
@@ -632,7 +630,7 @@ namespace RemotingModule.ProfileWrappers
             string[] options = GetValidAnalysisList(analysis);
             if (options.Length == 1)
             {
-                return !options[0].Equals(AnalysisEnum.None.ToString());
+                return !options[0].Equals(AnalysisEnum.Inactive.ToString());
             }
             return true;
         }

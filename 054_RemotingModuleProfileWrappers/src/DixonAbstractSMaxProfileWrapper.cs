@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using DixonProfileModule.ProfileDixon.SMax;
 using DixonProfileModule.ProfileDixon;
-using DixonProfileModule.ProfileDixon.GlobalFramework;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using CommonDeviceInterface.Profile;
 using System.Collections.Generic;
@@ -94,8 +93,8 @@ namespace RemotingModule.ProfileWrappers
         {
             // Channel 1 and channel 2 go through the same routine and differ only in their parts
             // and the ChannelEnum value.
-            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel1Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.channel1);
-            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel2Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.channel2);
+            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel1Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.Channel1);
+            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel2Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.Channel2);
         }
 
         protected virtual void InitAlarmLimitsParameters()
@@ -233,10 +232,10 @@ namespace RemotingModule.ProfileWrappers
         /// </summary>
         protected virtual void InitAnalysisAlarmLimits(AbstractAnalysisViewModel vma, DigitalOutputViewModel dma, string prefix)
         {
-            if (HasAnalysisType(vma, AnalysisEnum.PeakVue.ToString())) InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
+            if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString())) InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
             if (HasAnalysisType(vma, AnalysisEnum.BandAnalysis.ToString())) InitBandLimits(dma.getBandLimitsViewModel(), prefix);
-            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBands.ToString())) InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
-            if (HasAnalysisType(vma, AnalysisEnum.PeakPhase.ToString())) InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
+            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString())) InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
+            if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString())) InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
 
         }
         /// <summary>
@@ -286,7 +285,7 @@ namespace RemotingModule.ProfileWrappers
             // uses Enum.Parse in GetAnalysis. Offered choices are limited to GetValidAnalysisList.
             AddSelectionParam(Prefix + ".SelectedAnalysis", p => avm.SelectedAnalysis.ToString(), (p, v) => { avm.SelectedAnalysis = GetAnalysis(avm, v); }, p => GetValidAnalysisList(avm));
 
-            if (HasAnalysisType(avm, AnalysisEnum.PeakPhase.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 // The five order slots Na to Ne exist only for peak-phase analysis. Writes go
                 // through GetOrder, which accepts the strings produced by OrderList.
@@ -297,7 +296,7 @@ namespace RemotingModule.ProfileWrappers
                 AddSelectionParam(Prefix + ".Ne", p => avm.Ne.Value.ToString(), (p, v) => { avm.Ne = GetOrder(avm, v); }, p => OrderList(avm));
             }
 
-            if (HasAnalysisType(avm, AnalysisEnum.PeakVue.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.PeakVueAnalysis.ToString()))
             {
                 AddParam<PeakVueFilterEnum>(Prefix + ".SelectedPeakVueFilter", p => avm.SelectedPeakVueFilter, (p, v) => { avm.SelectedPeakVueFilter = v; });
                 AddParam<bool>(Prefix + ".UsePeakVueWaveform", p => avm.UsePeakVueWaveform, (p, v) => { avm.UsePeakVueWaveform = v; });
@@ -306,7 +305,7 @@ namespace RemotingModule.ProfileWrappers
 
             // Band ranges are shared by band analysis and energy-in-band, so they are registered
             // once if either type is allowed.
-            if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBands.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 AddParam<float>(Prefix + ".Band1RangeMax", p => avm.Band1RangeMax, (p, v) => { avm.Band1RangeMax = v; });
                 AddParam<float>(Prefix + ".Band1RangeMin", p => avm.Band1RangeMin, (p, v) => { avm.Band1RangeMin = v; });
@@ -408,7 +407,7 @@ namespace RemotingModule.ProfileWrappers
             string[] available_analysis =  GetValidAnalysisList(analysis);
 
             if (available_analysis.Length == 1)
-                return !available_analysis[0].Equals(AnalysisEnum.NoAnalysis.ToString());
+                return !available_analysis[0].Equals(AnalysisEnum.Inactive.ToString());
 
             return true;
         }

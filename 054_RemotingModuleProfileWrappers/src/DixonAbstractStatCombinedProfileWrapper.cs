@@ -8,7 +8,6 @@ using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.DistStatCombined;
 using DixonProfileModule.ProfileDixon.Linearization;
-using RemotingInterface.Profile;
 
 namespace RemotingModule.ProfileWrappers
 {
@@ -219,8 +218,8 @@ namespace RemotingModule.ProfileWrappers
 
         protected virtual void InitBothGapDigitalOutputs()
         {
-            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel1Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.CH1);
-            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel2Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.CH2);
+            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel1Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.Channel1);
+            InitGapDigitalOutputs(wrappedProfile?.MeasurementViewModel.Channel2Parts, wrappedProfile.DigitalOutputMapping, ChannelEnum.Channel2);
         }
 
         /// <summary>
@@ -232,15 +231,15 @@ namespace RemotingModule.ProfileWrappers
             string result = "";
             switch (ch)
             {
-                case ChannelEnum.CH1:
+                case ChannelEnum.Channel1:
                     result = "CH 1";
                     break;
 
-                case ChannelEnum.CH2:
+                case ChannelEnum.Channel2:
                     result = "CH 2";
                     break;
 
-                case ChannelEnum.COMBINED:
+                case ChannelEnum.ChannelComb:
                     result = "CH 1&2";
                     break;
 
@@ -418,7 +417,7 @@ namespace RemotingModule.ProfileWrappers
                 DigitalOutputMappingRow dmr = GetDO_Row(dom, idx);
                 // Bypass-input rows get no measurement entries. InitDigitalOutputMapping gives
                 // them a Bypass flag instead.
-                if (dmr.OutputType != DigitalOutputType.BypassIn)
+                if (dmr.OutputType != DigitalOutputType.COK)
                 {
                     // Channels 1 and 2 are addressed as bytes 1 and 2. The "&&" in the name is
                     // part of the registered key.
@@ -440,7 +439,7 @@ namespace RemotingModule.ProfileWrappers
                   (p, v) => dmr.OutputUserDefinedWidgetLabel = v);
                 // A row exposes either the Bypass flag or a circuit mode, never both. The choice
                 // is made from OutputType at registration.
-                if (dmr.OutputType == DigitalOutputType.BypassIn)
+                if (dmr.OutputType == DigitalOutputType.COK)
                 {
                     AddParam(paramPrefix + ".Bypass", p => GetBypassDoSource(dmr).ShouldAffectDo,
                       (p, v) => GetBypassDoSource(dmr).ShouldAffectDo = v);

@@ -1,6 +1,5 @@
 using DixonProfileModule.ProfileDixon;
 using RemotingModule.ProfileWrappers.Abstracts;
-using RemotingModule.ProfileWrappers.WendyProfileWrappers;
 using System.Linq;
 using WendyBaseInterface.WendyProfile;
 

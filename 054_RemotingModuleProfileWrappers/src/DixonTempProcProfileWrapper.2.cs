@@ -1,7 +1,6 @@
 using CommonDeviceInterface.ComponentsDatabase;
 using GalveTo.Profile;
 using RemotingInterface;
-using RemotingInterface.Profile;
 using System.Collections.Generic;
 using System.Linq;
 using WendyProfileModule;

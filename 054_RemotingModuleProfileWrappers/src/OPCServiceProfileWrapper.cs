@@ -1,4 +1,3 @@
-using RemotingInterface.ProfileWrapper;
 using RemotingModule.ProfileWrappers.Abstracts;
 using SeldaRen.Services.OPCService.Default.Profile;
 

@@ -1,5 +1,4 @@
 using DravaRia.AtgCommunication;
-using AtgCommonModule.AtgParts;
 using PelraVia;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterfaces.Device;

@@ -8,7 +8,6 @@ using System.Linq;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Common;
 using WendyProfileModule.Output;
-using WendyProfileModule.WendyMonitorEvall;
 
 namespace RemotingModule.ProfileWrappers
 {

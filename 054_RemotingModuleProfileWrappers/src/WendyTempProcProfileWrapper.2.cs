@@ -1,5 +1,4 @@
 using CommonDeviceInterface.ComponentsDatabase;
-using RemotingInterface.Proxies.ProfileProxy;
 using System;
 using System.Linq;
 using WendyProfileModule;

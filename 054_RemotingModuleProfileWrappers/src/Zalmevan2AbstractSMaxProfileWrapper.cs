@@ -1,9 +1,6 @@
 using CommonProfileModule.Profile.SMax;
-using CommonProfileModule.Profile.SMax.AnalogInputSubparts;
 using CommonProfileModule.ProfileZalmevan2;
-using CommonProfileModule.ProfileZalmevan2.AnalogOutputSubparts;
 using CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts;
-using CommonUIInterface.Profile;
 using System;
 using System.Collections.Generic;
 using System.Linq;

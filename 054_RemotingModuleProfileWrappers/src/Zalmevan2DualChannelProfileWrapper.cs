@@ -233,7 +233,7 @@ namespace RemotingModule.ProfileWrappers
         /// A distance output has separate positive and negative alert and danger thresholds,
         /// instead of one pair of thresholds with per-mode values.
         /// </summary>
-        private void InitDistSimpleThresholdVM(DistStatDigitalOutputSubpartViewModel stvm, string prefix)
+        private void InitDistSimpleThresholdVM(CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts.DistStatDigitalOutputSubpartViewModel stvm, string prefix)
         {
             AddParam<bool>(prefix + ".LimitSuppressionEnabled", (p) => stvm.LimitSuppressionEnabled, (p, v) => stvm.LimitSuppressionEnabled = v);
             AddParam<float>(prefix + ".Delay", (p) => stvm.DelayTime, (p, v) => stvm.DelayTime = v);

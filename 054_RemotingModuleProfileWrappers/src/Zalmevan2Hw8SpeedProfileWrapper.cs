@@ -52,7 +52,7 @@ namespace RemotingModule.ProfileWrappers
             else if (wrappedProfile != null)
             {
                 InitDeltaRPM(wrappedProfile.DeltaRPM1, "Speed Diff Trigger 1");
-                InitDeltaRPM(wrappedProfile.DeltaRPM1, "Speed Diff Trigger 2");
+                InitDeltaRPM(wrappedProfile.DeltaRPM2, "Speed Diff Trigger 2");
             }
         }
     }

@@ -30,8 +30,9 @@ namespace SystemBootLoaderModule
 
         public void OnInitialized(Prism.Ioc.IContainerProvider containerProvider)
         {
-            //Register Blocks
-            _blockManager.RegisterBlocks(typeof(SystemBootLoaderModule).Assembly);
+            //Register Blocks; where this module is in the program's assembly, 008's start has registered them
+            if (typeof(SystemBootLoaderModule).Assembly != typeof(DravaRia.AtgCommunication.BasisInfo).Assembly)
+                _blockManager.RegisterBlocks(typeof(SystemBootLoaderModule).Assembly);
             //Add SharedDictionary
             _i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
 

@@ -18,13 +18,19 @@
 //   with the hash of new and current password; the card keeps it), enable telnet, reboot, and the
 //   developer console's text, whose reply is the text back;
 // - when started as a legacy card (Legacy), only 009's data exchange (protocol 2, get block) instead
-//   of protocol 18.
+//   of protocol 18;
+// - the ComCard Pro system card's logins, user commands, licence refusal and files (SystemAnswers.cs);
+// - the cards' bootloader: firmware blocks and images, entering and leaving it, EEPROM erasure, with
+//   its refusal while the card's password protection is on (BootloaderAnswers.cs).
 //
-// Run: dotnet run --project stubs/Device -- [port] [folder] [--legacy]
+// Run: dotnet run --project stubs/Device -- [port] [folder] [--legacy] [--user name:password] [--password]
 //   port     TCP port on 127.0.0.1, 4838 by default
 //   folder   one subfolder per card, named "<rack>-<slot>" (e.g. "0-1", "0-3"), holding that card's
-//            container files (the bytes of AtgContainer.GetBytes())
+//            container files (the bytes of AtgContainer.GetBytes()) and in a subfolder "sd" the
+//            files of its SD card
 //   --legacy the cards answer as legacy com cards
+//   --user   a user of the system card (0-1) with every right
+//   --password the cards' password protection is on
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,7 +53,7 @@ using LegacyGetBlockCmd = BobComCardModule.DataExchangeProtocol.GetBlockCmd;
 namespace DeviceStandIn
 {
     /// <summary>A card in the rack of the device, with its containers by index.</summary>
-    public class Card
+    public partial class Card
     {
         public Card(byte rack, byte slot)
         {
@@ -76,7 +82,7 @@ namespace DeviceStandIn
     /// </summary>
     public delegate IEnumerable<(ushort ProtocolId, byte[] Payload)> CardPacketHandler(Card card, byte[] payload);
 
-    public class StandInDevice : IDisposable
+    public partial class StandInDevice : IDisposable
     {
         public const int DefaultPort = 4838;
         // as AtgIpAutoDiscoverService reads the broadcast: port, magic number of a com card, 36 bytes
@@ -108,6 +114,8 @@ namespace DeviceStandIn
             CardProtocols[(ushort)DataType.EnhancedDataExechange] = DataExchange;
             CardProtocols[CommandProtocol] = Command;
             CardProtocols[LegacyProtocol] = LegacyDataExchange;
+            UseSystemAnswers();
+            UseBootloaderAnswers();
         }
 
         public int Port { get; }
@@ -470,7 +478,10 @@ namespace DeviceStandIn
         public static int Main(string[] args)
         {
             bool legacy = args.Contains("--legacy");
-            args = args.Where(a => a != "--legacy").ToArray();
+            bool password = args.Contains("--password");
+            int userArg = Array.IndexOf(args, "--user");
+            string[] user = userArg >= 0 && userArg + 1 < args.Length ? args[userArg + 1].Split(':', 2) : null;
+            args = args.Where((a, i) => a != "--legacy" && a != "--password" && (userArg < 0 || (i != userArg && i != userArg + 1))).ToArray();
             int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
             var cards = new List<Card>();
             UseProgramBlocks();
@@ -481,6 +492,14 @@ namespace DeviceStandIn
 
             using (var device = new StandInDevice(port, cards) { Legacy = legacy })
             {
+                if (user != null)
+                {
+                    device.Cards[0x0001].Users.Add(new SystemUser { LoginName = user[0], Password = user.Length > 1 ? user[1] : "" });
+                }
+                foreach (Card card in device.Cards.Values)
+                {
+                    card.PasswordProtection = password;
+                }
                 device.Start();
                 Console.WriteLine("Device stand-in on 127.0.0.1:{0}, cards {1}; Ctrl+C ends it.", port,
                     string.Join(", ", device.Cards.Values.Select(c => $"{c.Rack}-{c.Slot} ({c.Containers.Count} containers)")));
@@ -506,6 +525,11 @@ namespace DeviceStandIn
                 {
                     AtgContainer container = AtgContainer.FromBytes(File.ReadAllBytes(file));
                     card.Containers[container.Index] = container;
+                }
+                string sd = Path.Combine(cardFolder, "sd");
+                foreach (string file in Directory.Exists(sd) ? Directory.GetFiles(sd, "*", SearchOption.AllDirectories) : new string[0])
+                {
+                    card.Files["/" + Path.GetRelativePath(sd, file).Replace('\\', '/')] = File.ReadAllBytes(file);
                 }
                 cards.Add(card);
             }

@@ -3,7 +3,6 @@ using AtgCommonModule.FirmwarePackage;
 using AtgCommonModule.Helper;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.DeviceDiagnose;
 using CommonDeviceInterface.DeviceFunctions;
 using log4net;
 using System;
@@ -194,13 +193,13 @@ namespace ZalneTia.BootLoaderComCard
               {
                 // BUSY only logs here. It still counts toward the limit and uses the same
                 // back-off.
-                if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.BUSY)
+                if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.BUSY)
                 {
                   Log.WarnFormat("Sending {0} ... device is busy ({1})", updateType, errorCount);
                 }
 
                 // NOBOOTLOADER is not retried.
-                if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.FWUPDATE_NOBOOTLOADER)
+                if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.FWUPDATE_NOBOOTLOADER)
                 {
                   ReportState(stateCallback, $"Sending {updateType} ... Failed (FWUPDATE_NOBOOTLOADER)", 0);
                   Log.ErrorFormat("Sending {0} failed: FWUPDATE_NOBOOTLOADER", updateType); 
@@ -262,7 +261,7 @@ namespace ZalneTia.BootLoaderComCard
             return false;
           }
           errorCount++;
-          if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.BUSY)
+          if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.BUSY)
           {
             Log.WarnFormat("Verifying {0} ... device is busy ({1})", updateType, errorCount);
           }

@@ -3,7 +3,6 @@ using AtgCommonModule.FirmwarePackage;
 using AtgCommonModule.Helper;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.DeviceDiagnose;
 using CommonDeviceInterface.DeviceFunctions;
 using log4net;
 using System;
@@ -112,28 +111,28 @@ namespace ZalneTia.BootLoaderComCardPro
               var wendyCommunicationException = ex as EnhancedCommandErrorException;
               if (wendyCommunicationException != null)
               {
-                if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.BUSY)
+                if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.BUSY)
                 {
                   Log.WarnFormat("Sending {0} block {1} of {2} failed, because device is busy (errorCnt={3})", updateType, i, n, errorCount);
                   // BUSY waits only 400 ms, not the growing back-off, but still counts toward the
                   // limit of 17.
                   Thread.Sleep(400);
                 }
-                else if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.FWUPDATE_NOBOOTLOADER)
+                else if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.FWUPDATE_NOBOOTLOADER)
                 {
                   ReportState(stateCallback, $"Sending {updateType} ... Failed (FWUPDATE_NOBOOTLOADER)", 0);
                   Log.ErrorFormat("Sending {0} block {1} of {2} failed with error FWUPDATE_NOBOOTLOADER (errorCnt={3})", updateType, i, n, errorCount);
                   Thread.Sleep(3000);
                   return false;
                 }
-                else if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.INVALID_SYSTEM_PROGRAM_STATE)
+                else if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                 {
                   ReportState(stateCallback, $"Sending {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                   Log.ErrorFormat("Sending {0} block {1} of {2} failed with error INVALID_SYSTEM_PROGRAM_STATE (errorCnt={3})", updateType, i, n, errorCount);
                   Thread.Sleep(3000);
                   throw new InvalidSysProgStateException();
                 }
-                else if (wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.INVALID_DATA_DIODE_STATE)
+                else if (wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.INVALID_DATA_DIODE_STATE)
                 {
                   ReportState(stateCallback, $"Sending {updateType} ... Failed (INVALID_DATA_DIODE_STATE)", 0);
                   Log.ErrorFormat("Sending {0} block {1} of {2} failed with error INVALID_DATA_DIODE_STATE (errorCnt={3})", updateType, i, n, errorCount);
@@ -184,13 +183,13 @@ namespace ZalneTia.BootLoaderComCardPro
           {
             // These two states end verification with an exception even after a 0xFFFF error has
             // been seen.
-            if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.INVALID_SYSTEM_PROGRAM_STATE)
+            if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
             {
               ReportState(stateCallback, $"Verifying {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
               Log.ErrorFormat("Verifying {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
               throw new InvalidSysProgStateException();
             }
-            else if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.INVALID_DATA_DIODE_STATE)
+            else if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.INVALID_DATA_DIODE_STATE)
             {
               ReportState(stateCallback, $"Verifying {updateType} ... Failed (INVALID_DATA_DIODE_STATE)", 0);
               Log.ErrorFormat("Verifying {0} failed: INVALID_DATA_DIODE_STATE", updateType);
@@ -217,7 +216,7 @@ namespace ZalneTia.BootLoaderComCardPro
 
 
           errorCount++;
-          if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)WendyProtocol.CommandExecutionProtocol.ErrorCode.BUSY)
+          if (wendyCommunicationException != null && wendyCommunicationException.ErrorCode == (uint)EnhancedCommandExecutionErrorCodes.BUSY)
           {
             Log.WarnFormat("Verifying {0} ... device is busy ({1})", updateType, errorCount);
           }

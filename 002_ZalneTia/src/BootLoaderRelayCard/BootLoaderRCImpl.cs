@@ -1,8 +1,8 @@
 using System;
 using System.Reflection;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using ZalneTia.BootLoaderCommands;
-using ZallenixCommonModule.FirmwarePackage;
+using AtgCommonModule.FirmwarePackage;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;

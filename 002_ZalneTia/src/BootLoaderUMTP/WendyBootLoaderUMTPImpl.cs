@@ -3,10 +3,10 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using ZalneTia.BootLoaderCommands;
 
-using ZallenixCommonModule.FirmwarePackage;
+using AtgCommonModule.FirmwarePackage;
 
 using PelraVia.GeneratedCode;
 

@@ -10,7 +10,7 @@ using DixonProfileModule.ProfileDixon.Dual.ShaftBending;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
 using DixonProfileModule.ProfileDixon.Linearization;
-using DixonProfileModule.ProfileDixon.RunUpDown;
+using CommonProfileModule.Profile.RunUpDown;
 using DixonProfileModule.ProfileDixon.SMax;
 using DixonProfileModule.Output;
 using System.Linq;
@@ -211,7 +211,7 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer {
                         dstMtPart.NegDangerAlarmThreshold = srcMtPart.NegDangerAlarmThreshold;
                         dstMtPart.NegAlertAlarmThreshold = srcMtPart.NegAlertAlarmThreshold;
                         break;
-                    case NumericScalarSource.AlarmingMode.Both:
+                    case NumericScalarSource.AlarmingMode.Dual:
                         dstMtPart.NegDangerAlarmThreshold = srcMtPart.NegDangerAlarmThreshold;
                         dstMtPart.NegAlertAlarmThreshold = srcMtPart.NegAlertAlarmThreshold;
                         dstMtPart.PosDangerAlarmThreshold = srcMtPart.PosDangerAlarmThreshold;
@@ -561,8 +561,8 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer {
             // source, so only the band, order, PeakVue or NotFirstOrder fields of the chosen
             // analysis are copied. Fields of the other analyses keep their destination values.
             switch (dst.SelectedAnalysis) {
-                case AnalysisEnum.Muliband:
-                case AnalysisEnum.PMS:
+                case AnalysisEnum.BandAnalysis:
+                case AnalysisEnum.EnergyInBandAnalysis:
                     dst.Band1RangeMax = src.Band1RangeMax;
                     dst.Band1RangeMin = src.Band1RangeMin;
                     dst.Band2RangeMax = src.Band2RangeMax;
@@ -580,7 +580,7 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer {
                     dst.Band8RangeMax = src.Band8RangeMax;
                     dst.Band8RangeMin = src.Band8RangeMin;
                     break;
-                case AnalysisEnum.PeakPhase:
+                case AnalysisEnum.OrderAnalysis:
                     // Each order is matched by Value; First throws when the destination's order
                     // list lacks the source value.
                     dst.Na = dst.Orders.First(x => x.Value == src.Na.Value);
@@ -589,12 +589,12 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer {
                     dst.Nd = dst.Orders.First(x => x.Value == src.Nd.Value);
                     dst.Ne = dst.Orders.First(x => x.Value == src.Ne.Value);
                     break;
-                case AnalysisEnum.PeakVue:
+                case AnalysisEnum.PeakVueAnalysis:
                     dst.PeakVueMeasuringRange = src.PeakVueMeasuringRange;
                     dst.UsePeakVueWaveform = src.UsePeakVueWaveform;
                     dst.SelectedPeakVueFilter = src.SelectedPeakVueFilter;
                     break;
-                case AnalysisEnum.NotFirstOrder:
+                case AnalysisEnum.NotFirstOrderAnalysis:
                     WendyToZalmevanTransferHelper.TransferGen(src, dst, x => x.NotFirstOrderEvaluation, x => x.NotFirstOrderMeasuringRange, x => x.AccelerationMode);
                     break;
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using BobToWendyConverterModule.Converter.ZalmevanTransfer.UM.WendyToZalmevan;
 using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax;
 using CommonDeviceInterfaces.Device;
 using Dixon4MonitorModule;
@@ -11,7 +10,7 @@ using FenbeRio;
 using DixonProfileModule.ProfileDixon.CylinderPressureCombined;
 using DixonProfileModule.ProfileDixon.DistStatCombined;
 using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
-using DixonProfileModule.ProfileDixon.RunUpDown;
+using CommonProfileModule.Profile.RunUpDown;
 using DixonProfileModule.ProfileDixon.SMax;
 
 namespace BobToWendyConverterModule.Converter.Dixon4Transfer

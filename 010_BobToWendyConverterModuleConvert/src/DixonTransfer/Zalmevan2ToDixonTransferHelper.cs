@@ -1,5 +1,4 @@
 using System.Linq;
-using BobToWendyConverterModule.Converter.WendyTransfer;
 using CommonProfileModule.ProfileZalmevan2;
 using WendyProfileModule;
 using WendyProfileModule.Common;
@@ -103,13 +102,13 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			switch (num)
 			{
 			case 1:
-				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.Two;
+				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.TWO;
 				break;
 			case 2:
-				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.Four;
+				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.FOUR;
 				break;
 			default:
-				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.None;
+				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.NONE;
 				break;
 			}
 		}
@@ -179,11 +178,11 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 				// threshold is copied, and the destination keeps its own limits.
 				switch (multiThresholdViewModel2.SelectedSource.CurrentAlarmMode)
 				{
-				case NumericScalarSource.AlarmingMode.AutoPositive:
+				case NumericScalarSource.AlarmingMode.Positive:
 					multiThresholdViewModel.PosDangerAlarmThreshold = multiThresholdViewModel2.DangerAlarmThreshold;
 					multiThresholdViewModel.PosAlertAlarmThreshold = multiThresholdViewModel2.AlertAlarmThreshold;
 					break;
-				case NumericScalarSource.AlarmingMode.AutoNegative:
+				case NumericScalarSource.AlarmingMode.Negative:
 					multiThresholdViewModel.NegDangerAlarmThreshold = multiThresholdViewModel2.DangerAlarmThreshold;
 					multiThresholdViewModel.NegAlertAlarmThreshold = multiThresholdViewModel2.AlertAlarmThreshold;
 					break;
@@ -315,7 +314,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			dst.SelectedTimeWindow = dst.GetDefaultTimeWindow();
 		}
 
-		public static void Transfer(CommonProfileModule.Profile.RunUpDown.RunUpDownViewModel scr, DixonProfileModule.ProfileDixon.RunUpDown.RunUpDownViewModel dst)
+		public static void Transfer(CommonProfileModule.Profile.RunUpDown.RunUpDownViewModel scr, CommonProfileModule.Profile.RunUpDown.RunUpDownViewModel dst)
 		{
 			dst.Enable = scr.Enable;
 			dst.SpeedLimitMin = scr.SpeedLimitMin;
@@ -366,7 +365,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			}
 			if (dst.UsesConnectionType)
 			{
-				dst.ConnectionType = src.ConnectionType;
+				dst.ConnectionType = (DixonProfileModule.ProfileDixon.ConnectionTypeEnum)src.ConnectionType;
 			}
 		}
 
@@ -411,7 +410,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			// are written.
 			if (src.GetCustomSettings("^Measurement$"))
 			{
-				dst.SetCustomSettings("^Measurement$", newCustomSettings: true);
+				dst.SetCustomSettings("^Measurement$", true);
 				dst.LowerCutoffFrequency = src.LowerCutoffFrequency;
 				dst.UpperCutoffFrequency = src.UpperCutoffFrequency;
 				dst.SubSpeed = src.SubSpeed;
@@ -430,7 +429,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			dst.CurrentShift = src.CurrentShift;
 		}
 
-		public static void TransferFixedShaftBending(CommonProfileModule.ProfileZalmevan2.Dual.Zalmevan2AbstractVibrationMeasurementViewModel src, DixonProfileModule.ProfileDixon.Dual.AbstractVibrationMeasurementViewModel dst)
+		public static void TransferFixedShaftBending(CommonProfileModule.ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel src, DixonProfileModule.ProfileDixon.Dual.AbstractVibrationMeasurementViewModel dst)
 		{
 			// The upper cutoff is copied only when the source uses custom measurement settings;
 			// otherwise it is set to the destination's maximum. After that, custom settings are
@@ -443,7 +442,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			{
 				dst.UpperCutoffFrequency = dst.CutoffFreqMax;
 			}
-			dst.SetCustomSettings("^Measurement$", newCustomSettings: true);
+			dst.SetCustomSettings("^Measurement$", true);
 			dst.SelectedKeySource = dst.KeySources.First((WendyBaseInterface.WendyProfile.KeySource x) => x.Value == src.SelectedKeySource.Value);
 			dst.SelectedEvaluation = dst.AvailableEvaluations.First((WendyBaseInterface.WendyProfile.Evaluation x) => x.EvaluationId == src.SelectedEvaluation.EvaluationId);
 			dst.LowerCutoffFrequency = src.LowerCutoffFrequency;
@@ -460,7 +459,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			Transfer(src.RunUpDown, dst.RunUpDown);
 		}
 
-		public static void Transfer(CommonProfileModule.ProfileZalmevan2.Dual.Zalmevan2AbstractVibrationMeasurementViewModel src, DixonProfileModule.ProfileDixon.Dual.AbstractVibrationMeasurementViewModel dst)
+		public static void Transfer(CommonProfileModule.ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel src, DixonProfileModule.ProfileDixon.Dual.AbstractVibrationMeasurementViewModel dst)
 		{
 			// Custom settings are applied before the individual values, so values set afterwards
 			// are not replaced by the profile's defaults.
@@ -484,14 +483,14 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 
 		public static void Transfer(CommonProfileModule.Profile.AbstractAnalysisViewModel src, DixonProfileModule.ProfileDixon.AbstractAnalysisViewModel dst)
 		{
-			dst.SelectedAnalysis = src.SelectedAnalysis;
+			dst.SelectedAnalysis = (DixonProfileModule.ProfileDixon.AnalysisEnum)src.SelectedAnalysis;
 			// The switch checks the analysis type that was just copied, and only the fields of
 			// that type are transferred. Fields of the other analysis types keep their destination
 			// values.
 			switch (dst.SelectedAnalysis)
 			{
-			case DixonProfileModule.ProfileDixon.AnalysisEnum.Band:
-			case DixonProfileModule.ProfileDixon.AnalysisEnum.EnergyInBands:
+			case DixonProfileModule.ProfileDixon.AnalysisEnum.BandAnalysis:
+			case DixonProfileModule.ProfileDixon.AnalysisEnum.EnergyInBandAnalysis:
 				dst.Band1RangeMax = src.Band1RangeMax;
 				dst.Band1RangeMin = src.Band1RangeMin;
 				dst.Band2RangeMax = src.Band2RangeMax;
@@ -509,7 +508,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 				dst.Band8RangeMax = src.Band8RangeMax;
 				dst.Band8RangeMin = src.Band8RangeMin;
 				break;
-			case DixonProfileModule.ProfileDixon.AnalysisEnum.Order:
+			case DixonProfileModule.ProfileDixon.AnalysisEnum.OrderAnalysis:
 				// Each order is matched by value in the destination's order list, and First throws
 				// when the destination does not offer that value.
 				dst.Na = dst.Orders.First((DixonProfileModule.ProfileDixon.Order x) => x.Value == src.Na.Value);
@@ -518,10 +517,10 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 				dst.Nd = dst.Orders.First((DixonProfileModule.ProfileDixon.Order x) => x.Value == src.Nd.Value);
 				dst.Ne = dst.Orders.First((DixonProfileModule.ProfileDixon.Order x) => x.Value == src.Ne.Value);
 				break;
-			case DixonProfileModule.ProfileDixon.AnalysisEnum.PeakVue:
+			case DixonProfileModule.ProfileDixon.AnalysisEnum.PeakVueAnalysis:
 				dst.PeakVueMeasuringRange = src.PeakVueMeasuringRange;
 				dst.UsePeakVueWaveform = src.UsePeakVueWaveform;
-				dst.SelectedPeakVueFilter = src.SelectedPeakVueFilter;
+				dst.SelectedPeakVueFilter = (DixonProfileModule.ProfileDixon.PeakVueFilterEnum)src.SelectedPeakVueFilter;
 				break;
 			}
 		}

@@ -5,7 +5,6 @@ using System.Windows;
 using SyvaTec.Commands.TelterenCmds;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDAVFramework.Serialization;
 using CommonDAVFramework.ViewModel;
 using CommonServiceLocator;
 using CommonUIInterfaces.I18n;
@@ -99,14 +98,14 @@ namespace SyvaTec.Authentication
 
         private void ExecuteCancel()
         {
-            CloseCallback(ResultEnum.Canceled);
+            CloseCallback(ResultEnum.Cancel);
         }
 
         private bool CanExecuteOk()
         {
             // OK stays disabled while an error is shown; editing any password field clears the
             // error and enables it again, provided validation reports no issues.
-            return !attemptRunning && ErrorMessage == string.Empty && !string.IsNullOrEmpty(NewPassword) && ValueListViewModel.CheckLevel == CheckLevel.None;
+            return !attemptRunning && ErrorMessage == string.Empty && !string.IsNullOrEmpty(NewPassword) && ValueListViewModel.CheckLevel == CheckLevel.Ok;
         }
 
         private bool CanExecuteCancel()

@@ -91,7 +91,7 @@ namespace SyvaTec.Authentication
 			ChangeOwnPasswordDialog dialog = new ChangeOwnPasswordDialog(new ChangeOwnPasswordDialogViewModel(CurrentDevice.EnhancedCommandExecution, CurrentDevice.CurrentUser.LoginName, false));
 			_msgProvider.Value.ShowModalMsg<object>(rd["lblChangePassword"] as string,
 				dialog,
-				ButtonSetEnum.OKCancel,
+				ButtonSetEnum.OkCancel,
 				ErrorLevelEnum.Info);
 		}
 	}

@@ -93,14 +93,14 @@ namespace SyvaTec.Authentication
 						Tuple<ResultEnum, UserAuthenticationResult> result = msgProvider.ShowModalMsg<UserAuthenticationResult>(
 							message,
 							dialog,
-							ButtonSetEnum.OKCancel,
+							ButtonSetEnum.OkCancel,
 							ErrorLevelEnum.Info);
 					
 						// Any result other than OK, including closing the dialog, counts as a
 						// cancel rather than wrong credentials.
 						if (result.Item1 != ResultEnum.OK)
 						{
-							return new UserAuthenticationResult(AuthenticationAttemptResult.Canceled, null);
+							return new UserAuthenticationResult(AuthenticationAttemptResult.Aborted, null);
 						}
 					
 						return result.Item2;
@@ -117,7 +117,7 @@ namespace SyvaTec.Authentication
 					// stay open after the caller has given up.
 					UiTaskHandler.DoInGUISync(() =>
 					{
-						dialogViewModel.CloseCallback(ResultEnum.Canceled);
+						dialogViewModel.CloseCallback(ResultEnum.Cancel);
 					});
 				}
 
@@ -133,7 +133,7 @@ namespace SyvaTec.Authentication
 		{
 			if (password == null)
 			{
-				return new UserAuthenticationResult(AuthenticationAttemptResult.WrongCredentials, null);
+				return new UserAuthenticationResult(AuthenticationAttemptResult.Failed, null);
 			}
 
 			LoginViaCredentialsCmdResult commandData;
@@ -154,7 +154,7 @@ namespace SyvaTec.Authentication
 				if (commandData == null)
 				{
 					log.Error("LoginViaCredentialsCmd result was null");
-					return new UserAuthenticationResult(AuthenticationAttemptResult.WrongCredentials, null);
+					return new UserAuthenticationResult(AuthenticationAttemptResult.Failed, null);
 				}
 
 				log.DebugFormat("Login credentials are correct. Role={0} RightBitmask={1}", commandData.Role, commandData.RightBitmask);
@@ -173,19 +173,19 @@ namespace SyvaTec.Authentication
 					ChangeOwnPasswordDialog dialog = new ChangeOwnPasswordDialog(new ChangeOwnPasswordDialogViewModel(_commandExecution, loginName, true));
 					msgProvider.ShowModalMsg<object>(strings["lblChangePassword"] as string,
 						dialog,
-						ButtonSetEnum.OKCancel,
+						ButtonSetEnum.OkCancel,
 						ErrorLevelEnum.Info);
-					return new UserAuthenticationResult(AuthenticationAttemptResult.Canceled, null);
+					return new UserAuthenticationResult(AuthenticationAttemptResult.Aborted, null);
 				default:
 					log.Error("Login failed. Error code " + exception.ErrorCode, exception);
 					break;
 				}
-				return new UserAuthenticationResult(AuthenticationAttemptResult.WrongCredentials, null);
+				return new UserAuthenticationResult(AuthenticationAttemptResult.Failed, null);
 			}
 			catch (Exception exception)
 			{
 				log.Error(exception);
-				return new UserAuthenticationResult(AuthenticationAttemptResult.WrongCredentials, null);
+				return new UserAuthenticationResult(AuthenticationAttemptResult.Failed, null);
 			}
 
 			// The user info is built outside the command try block, so only argument errors from
@@ -200,7 +200,7 @@ namespace SyvaTec.Authentication
 				log.ErrorFormat("Invalid login command response format: {0}", exception.Message);
 			}
 			
-			return new UserAuthenticationResult(AuthenticationAttemptResult.WrongCredentials, null);
+			return new UserAuthenticationResult(AuthenticationAttemptResult.Failed, null);
 		}
 		
 		/// <summary>

@@ -42,42 +42,40 @@ namespace SyvaTec.Authentication
 		}
 
 		/// <summary>
-		/// Each right is one bit of the device mask; for a mask of 0x1008, bit 3 gives ManageUsers
-		/// and bit 12 gives ChangeOwnPassword.
+		/// Each right is one bit of the device mask, the bit of the right's value; for a mask of
+		/// 0x1080, bit 7 gives ManageLicense and bit 12 gives ChangeOwnPassword.
 		/// </summary>
 		public bool HasRightTo(UserRights rightToCheck)
 		{
 			switch (rightToCheck)
 			{
-				case UserRights.ManageStatistics:
+				case UserRights.AdminWrite:
 					return (_rightBitmask & (1UL << 0)) != 0;
-				case UserRights.ManageServiceCalls:
+				case UserRights.AdminWrite_KeySwitch:
 					return (_rightBitmask & (1UL << 1)) != 0;
-				case UserRights.ModifyCassetteAccessRights:
+				case UserRights.AdminRead:
 					return (_rightBitmask & (1UL << 2)) != 0;
-				case UserRights.ManageUsers:
+				case UserRights.FirmwareUpdates_KeySwitch:
 					return (_rightBitmask & (1UL << 3)) != 0;
-				case UserRights.ManageUpdates:
+				case UserRights.ReadCards:
 					return (_rightBitmask & (1UL << 4)) != 0;
-				case UserRights.ManageConfigurations:
+				case UserRights.WriteCards:
 					return (_rightBitmask & (1UL << 5)) != 0;
-				case UserRights.ManageAccessSpecificEvents:
+				case UserRights.WriteCards_KeySwitch:
 					return (_rightBitmask & (1UL << 6)) != 0;
-				case UserRights.ModifyJamTimeout:
+				case UserRights.ManageLicense:
 					return (_rightBitmask & (1UL << 7)) != 0;
-				case UserRights.Diagnostics:
+				case UserRights.AdHocCollection:
 					return (_rightBitmask & (1UL << 8)) != 0;
-				case UserRights.UseRobot:
+				case UserRights.DeleteCollectionData:
 					return (_rightBitmask & (1UL << 9)) != 0;
-				case UserRights.UseCardTimeTest:
+				case UserRights.ReadCollectionData:
 					return (_rightBitmask & (1UL << 10)) != 0;
-				case UserRights.Remote:
+				case UserRights.ReadEventLogs:
 					return (_rightBitmask & (1UL << 11)) != 0;
 				case UserRights.ChangeOwnPassword:
 					return (_rightBitmask & (1UL << 12)) != 0;
-				// Bit 13 is not mapped to any right here.
-				case UserRights.SimplifiedWorkflowRecipes:
-					return (_rightBitmask & (1UL << 14)) != 0;
+				// Bits 13 and 14 are not mapped to any right here.
 				// Rights that are not listed are always denied.
 				default:
 					return false;

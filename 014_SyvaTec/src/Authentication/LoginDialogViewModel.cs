@@ -97,11 +97,11 @@ public class LoginDialogViewModel : BindableBase {
         try {
             UserAuthenticationResult loginAttache = attemptAuthentication(LoginName, Password);
             switch (loginAttache.AuthenticationAttemptResult) {
-                case AuthenticationAttemptResult.OK: {
+                case AuthenticationAttemptResult.Success: {
                     CloseDialogWithResult(loginAttache, ResultEnum.OK);
                     break;
                 }
-                case AuthenticationAttemptResult.Canceled: {
+                case AuthenticationAttemptResult.Aborted: {
                     // A canceled attempt keeps the dialog open and only clears the password.
                     Password = string.Empty;
                     break;
@@ -131,7 +131,7 @@ public class LoginDialogViewModel : BindableBase {
     }
 
     private void ExecuteCancel() {
-        CloseDialogWithResult(new UserAuthenticationResult(AuthenticationAttemptResult.Canceled, null), ResultEnum.Cancel);
+        CloseDialogWithResult(new UserAuthenticationResult(AuthenticationAttemptResult.Aborted, null), ResultEnum.Cancel);
     }
 
     [DisplayName("lblLoginName")]
@@ -189,7 +189,7 @@ public class LoginDialogViewModel : BindableBase {
     private bool ExecuteResetToFactoryDefault(string connectionName) {
         try {
             commandExecution.ExcuteCmd(new ResetToFactoryDefaultCommand());
-            msgProvider.ShowMsg(connectionName, resDic["msgResetToFactoryDefaultSuccesfull"] as string);
+            msgProvider.ShowMsg(connectionName, resDic["msgResetToFactoryDefaultSuccesfull"] as string, ErrorLevelEnum.Info);
             return true;
         }
         catch (EnhancedCommandErrorException ex) {
@@ -199,12 +199,12 @@ public class LoginDialogViewModel : BindableBase {
                 CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
             }
             else {
-                msgProvider.ShowMsg(connectionName, resDic["msgFailedToResetToFactoryDefault"] as string, ErrorLevelEnum.Critical);
+                msgProvider.ShowMsg(connectionName, resDic["msgFailedToResetToFactoryDefault"] as string, ErrorLevelEnum.Error);
             }
         }
         catch (Exception ex) {
             log.Error(ex, ex);
-            msgProvider.ShowMsg(connectionName, resDic["msgFailedToResetToFactoryDefault"] as string, ErrorLevelEnum.Critical);
+            msgProvider.ShowMsg(connectionName, resDic["msgFailedToResetToFactoryDefault"] as string, ErrorLevelEnum.Error);
         }
         return false;
     }
@@ -216,7 +216,7 @@ public class LoginDialogViewModel : BindableBase {
 
     private void ExecuteOpenNoticeOfSystemUse() {
         var view = new SystemUseNotificationView { DataContext = this };
-        msgProvider.ShowModalMsg(resDic["lblLegalNoticeOfSystemUsage"] as string, view);
+        msgProvider.ShowModalMsg(resDic["lblLegalNoticeOfSystemUsage"] as string, view, ButtonSetEnum.Ok);
     }
 
     private void CloseDialogWithResult(UserAuthenticationResult resultObject, ResultEnum resultState) {

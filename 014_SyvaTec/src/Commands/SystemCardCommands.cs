@@ -1,8 +1,6 @@
 using ByteSerializer;
-using CommonAdministrativeInterface.KeyManagement;
 using CommonCalculationInterface;
 using CommonUIInterface;
-using CommonUIInterface.ViewModel.ScreenStateIO;
 using System;
 using System.Linq;
 using System.Text;

@@ -10,7 +10,7 @@ using WendyBaseInterface.WendyServices;
 
 namespace SyvaTec.Services
 {
-    public abstract class AbstractCPServiceBase<Tcfg> : AbstractServiceBase<Tcfg>, ITelterenService where Tcfg : class, IDeviceConfig
+    public abstract class AbstractCPServiceBase<Tcfg> : AbstractServiceBase<Tcfg>, IWendyService where Tcfg : class, IDeviceConfig
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 

@@ -1,18 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using DravaRia.AtgCommunication;
-using DravaRia.DeviceFunctions;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.Navigation;
 using CommonUIInterface.Ribbon;
+using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.Regions;
 using GenericUIModule;
@@ -23,6 +24,7 @@ using Prism.Regions;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
+using ServiceListView = SeldaRen.Services.ServiceListView;
 
 namespace SyvaTec.Services
 {
@@ -43,66 +45,37 @@ namespace SyvaTec.Services
             // used.
             _i18nMgr = new Lazy<Ii18nManager>(CommonServiceLocator.ServiceLocator.Current.GetInstance<Ii18nManager>);
 
-            // The cast yields null for any other system type, and the query below then throws, so
-            // this view model only works for a TelterenSystemDevice.
+            // The cast yields null for any other system type; this view model is made for a
+            // TelterenSystemDevice.
             _parent = parent as TelterenSystemDevice;
             _additionalRibbonItems = new List<RibbonItem>();
 
             // Services are created in ascending Sorting order, which fixes their order in the
-            // list.
-            var serviceTypes = (from type in _parent.Services.Keys
+            // list; a factory that does not support the system creates none.
+            var serviceTypes = (from type in CommonServiceLocator.ServiceLocator.Current.GetAllInstances<IWendyServiceFactory>()
                 orderby
                     type.Sorting
                 select type).ToList();
 
             foreach (var type in serviceTypes)
             {
-                // Only system services are listed here; other service types are skipped.
-                if (type.IsSystemService)
+                var service = type.CreateService(parent);
+                if (service != null)
                 {
-                    var service = type.CreateService(parent);
-                    if (service != null)
-                    {
-                        // Services is bound to the view, so the add is marshalled onto the GUI
-                        // thread synchronously before the event handlers are attached.
-                        approutines.VGuiSrv.ExecSynch(delegate { Services.Add(service); });
-                        service.StatePropertyChanged += Service_StatePropertyChanged;
-                        service.ConfigStatePropertyChanged += Service_ConfigStatePropertyChanged;
+                    // Services is bound to the view, so the add is marshalled onto the GUI
+                    // thread synchronously before the event handlers are attached.
+                    UiTaskHandler.DoInGUISync(delegate { Services.Add(service); });
+                    PropertyChangedEventManager.AddHandler(service, Service_StatePropertyChanged, "State");
+                    PropertyChangedEventManager.AddHandler(service, Service_ConfigStatePropertyChanged, "ConfigState");
 
-                        var confServ = service as IConfigurableDevice;
-                        if (confServ != null && _parent.Config != null)
-                        {
-                            // The system configuration is handed to a service only if the service
-                            // accepts it, so an incompatible config never becomes its running
-                            // config.
-                            if (confServ.AcceptsConfig(_parent.Config))
-                            {
-                                confServ.RunningConfigGen = _parent.Config;
-                            }
-                        }
-                        // Every additional ribbon item is cast to GroupRibbonItem; any other item
-                        // type throws here and aborts construction.
-                        foreach (var addItem in service.AdditionalRibbonItems)
-                        {
-                            ((GroupRibbonItem) addItem).Group = Enums.Groups.System;
-                            _additionalRibbonItems.Add(addItem);
-                        }
-                        var devFunc = service as IDeviceFunction;
-                        // A service that is not a device function contributes no rights.
-                        foreach (var rightsConcerend in devFunc?.ConcernsRights ?? Enumerable.Empty<LocalRightsEnum>())
-                        {
-                            _parent.LocalRights.AddRights(rightsConcerend);
-                        }
+                    foreach (var addItem in service.AdditionalRibbonItems)
+                    {
+                        _additionalRibbonItems.Add(addItem);
                     }
                 }
             }
-            TelterenSystemDevice device = null;
-            if (_parent != null)
-                device = _parent;
 
-            // device is null when _parent is null, so this line throws in that case.
-            var title = device.I18nMgr.GetString("SharedDictionaries_Gobal:lblSystemService");
-            DisplayName = title;
+            I18nMgr.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", "lblSystemService", x => x.DisplayName);
         }
         /// <summary>
         /// A state change of any service can change the combined State and the current user shown.
@@ -287,15 +260,15 @@ namespace SyvaTec.Services
                 try
                 {
                     // The combined state is the worst of all service states; if the collection
-                    // changes while this is read, init is reported instead.
-                    return Services.Select(x => x.State).GetWorstState();
+                    // changes while this is read, NA is reported instead.
+                    return UiStateAggregator.GetWorstState(Services.Select(x => x.State));
                 }
                 catch
                 {
                     //Ignore: not the right moment.
                 }
 
-                return StateEnum.init;
+                return StateEnum.NA;
             }
         }
 
@@ -330,15 +303,15 @@ namespace SyvaTec.Services
             {
                 try
                 {
-                    return Services.Select(x => x.ConfigState).GetWorstState();
+                    return UiStateAggregator.GetWorstState(Services.Select(x => x.ConfigState));
                 }
                 catch
                 {
                     //Ignore: not the right moment.
                 }
 
-                // If the states cannot be read, Good is reported.
-                return ConfigStateEnum.Good;
+                // If the states cannot be read, Configured is reported.
+                return ConfigStateEnum.Configured;
             }
         }
 

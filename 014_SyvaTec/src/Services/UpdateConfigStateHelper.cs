@@ -24,7 +24,7 @@ namespace SyvaTec.Services
             if (config is AbstractServiceConfig svcCfg && !svcCfg.IsUnconfigured)
             {
                 BsonDocument bsonDocument = WendyProfileModule.ProfileHelper.GetStatusMetaData(svcCfg.ConfigContainer);
-                ServiceMetadataHelper.WriteStandardServiceHeader(bsonDocument, serviceName, additional, svcCfg.LastChangeDate, svcCfg.LastChangeBy, new MyAssemblyInfo().InformationalVersion, justConfigurateService: true, prefixKeyVault: "");
+                ServiceMetadataHelper.WriteStandardServiceHeader(bsonDocument, serviceName, additional, svcCfg.LastChangeDate, svcCfg.LastChangeBy, new MyAssemblyInfo().InformationalVersion, emptyConfigState: true, prefix: "");
 
                 if (writeAddtionalBsonElements != null)
                     writeAddtionalBsonElements.Invoke(bsonDocument);
@@ -33,7 +33,7 @@ namespace SyvaTec.Services
             }
 
             var bson = new BsonDocument();
-            ServiceMetadataHelper.WriteStandardServiceHeader(bson, serviceName, additional, null, null, null, justConfigurateService: true, prefixKeyVault: "");
+            ServiceMetadataHelper.WriteStandardServiceHeader(bson, serviceName, additional, null, null, null, emptyConfigState: true, prefix: "");
             // The two keys resolve to GUI.Notification.Config.Configuration.State.1.State.C and
             // GUI.Notification.Config.Configuration.Text.TT.
             bson.SetElement(string.Format("GUI.Notification.Config.{0}.State.{1}.State", "Configuration", 1) + ".C", value: true);

@@ -38,7 +38,7 @@ namespace SyvaTec.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.Authentication;
+            SystemDevice.OnlineState = OnlineStateEnum.Authenticating;
 
             // Only engineering connections over network or USB may authenticate; a failed or null
             // query also counts as not allowed.
@@ -55,7 +55,7 @@ namespace SyvaTec.StateMachine
 
             var connType = con?.ConnectionType;
             // A null connection type fails both comparisons, so a failed query ends here too.
-            if (connType != ConnectionType.NetEngineering && connType != ConnectionType.UsbEngineering)
+            if (connType != ConnectionType.MS && connType != ConnectionType.USB)
             {
                 Log.ErrorFormat("Connection type not allowed: {0}", connType);
                 // False marks this as a system abort, so a message is shown and the connection is
@@ -79,7 +79,7 @@ namespace SyvaTec.StateMachine
                 result = SystemDevice.DoAuthentication();
             });
 
-            if (result == AuthenticationAttemptResult.Successful)
+            if (result == AuthenticationAttemptResult.Success)
             {
                 Log.Info("Authentication successful");
                 Context.OnStateMachineEvent(new AuthenticationSuccessfulEvent());
@@ -123,7 +123,7 @@ namespace SyvaTec.StateMachine
             {
                 if (!evt.abortedByUser)
                 {
-                    msgProvider.Value.ShowMsg(GetErrorMessage(evt.connectionType), ErrorLevelEnum.ErrorMessage);
+                    msgProvider.Value.ShowMsg(GetErrorMessage(evt.connectionType), ErrorLevelEnum.Error);
                 }
 
                 // With no devices known this is the first connection, so the device is removed
@@ -156,9 +156,9 @@ namespace SyvaTec.StateMachine
             {
                 switch (connectionType)
                 {
-                    case ConnectionType.NetMobileDevice:
+                    case ConnectionType.APP:
                         return string.Format(globalResourceDictionary.Value["lblConnectedWrongPort"]?.ToString(), globalResourceDictionary.Value["lblMobileApp"]);
-                    case ConnectionType.UsbInput:
+                    case ConnectionType.ADHS:
                         return string.Format(globalResourceDictionary.Value["lblConnectedWrongPort"]?.ToString(), globalResourceDictionary.Value["lblAdServiceSetting"]);
                 }
             }

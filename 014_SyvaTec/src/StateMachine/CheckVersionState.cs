@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using BsonParser;
 using PelraVia.DefaultDataDescriptions;
@@ -12,9 +12,9 @@ using log4net;
 using CommonServiceLocator;
 using System;
 using RalveZo;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
-using GalvetoBaseInterface.StatusParser;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.StatusParser;
 
 namespace SyvaTec.StateMachine
 {
@@ -54,7 +54,7 @@ namespace SyvaTec.StateMachine
             // offline.
             if (evt.Major == 2 && evt.Minor == 0 && evt.Build == 0 && evt.Revision == 0)
             {
-                SystemDevice.InterfaceVersion = new VersionInfo() { Major = evt.Major, Minor = evt.Minor, Build = evt.Build, Revision = evt.Revision };
+                SystemDevice.InterfaceVersion = new PelraVia.GeneratedCode.VersionInfo() { Major = evt.Major, Minor = evt.Minor, Build = evt.Build, Revision = evt.Revision };
 
                 AddSystemProgramStateHelper();
 
@@ -87,13 +87,13 @@ namespace SyvaTec.StateMachine
                 4,
                 constants._SYSTEM_PROG_STATE_UNLOCKED);
             content.SetElement("Helper.SystemProgramStateUnlocked.DS", systemProgramStateMask);
-            var statusParser = new GalvetoStatusParser();
+            var statusParser = new WendyStatusParser();
             SystemDevice.StatusRoot = statusParser.GetStatusTree("root", content.Elements);
         }
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.Checking;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
 
             SystemDevice.EnhancedDataExechange.GetBlockAsync(20, 1, (ex, block) => InfoRecv(ex, block));
         }

@@ -1,12 +1,12 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
 using CommonServiceLocator;
 using System;
 using System.Collections.Generic;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 using SyvaTec.StateMachine.Events;
 
 namespace SyvaTec.StateMachine
@@ -67,9 +67,9 @@ namespace SyvaTec.StateMachine
 
             if (!(evt.Block is ComCardProStatus comCardStatus))
             {
-                if (evt.Block is GalvetoComCardStatus)
+                if (evt.Block is WendyComCardStatus)
                 {
-                    System.Windows.MessageBox.Show($"Old type of status block ({typeof(GalvetoComCardStatus).FullName}) detected! This block is only compatible to Machine Studio versions <= 4.0.0-dev64-rc1.\n\nRecommended solution:\n1. Close this Machine Studio instance\n2. Start older Machine Studio version (<= 4.0.0-dev64-rc1)\n3. Update A6500-CP to latest firmware\n4. Close Machine Studio directly after the update (Machine Studio is not able to communicate to the A6500-CP anymore, because it uses the new status block)5. Start a newer Machine Studio version which supports the new status block (e.g. this Machine Studio version)");
+                    System.Windows.MessageBox.Show($"Old type of status block ({typeof(WendyComCardStatus).FullName}) detected! This block is only compatible to Machine Studio versions <= 4.0.0-dev64-rc1.\n\nRecommended solution:\n1. Close this Machine Studio instance\n2. Start older Machine Studio version (<= 4.0.0-dev64-rc1)\n3. Update A6500-CP to latest firmware\n4. Close Machine Studio directly after the update (Machine Studio is not able to communicate to the A6500-CP anymore, because it uses the new status block)5. Start a newer Machine Studio version which supports the new status block (e.g. this Machine Studio version)");
 
                     return new MaintenanceState();
                 }
@@ -114,7 +114,7 @@ namespace SyvaTec.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.Checking;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
 
             if (toCheck.Count > 0)
             {

@@ -1,7 +1,7 @@
 using DravaRia.StateMaschine;
 using SyvaTec.StateMachine.Events;
 using CommonDeviceInterface.Device;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 
 namespace SyvaTec.StateMachine
 {

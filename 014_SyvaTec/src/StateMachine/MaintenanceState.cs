@@ -1,6 +1,6 @@
 using CommonDeviceInterface.Device;
 using DravaRia.StateMaschine;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 
 namespace SyvaTec.StateMachine
 {

@@ -1,14 +1,14 @@
 using DravaRia;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using System.Linq;
-using GalvetoBaseInterface;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedCommandExecutionProtocol;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace SyvaTec.StateMachine
 {
@@ -40,8 +40,8 @@ namespace SyvaTec.StateMachine
             {
                 foreach (var ext in SystemDevice.SystemExtensions.ToList())
                 {
-                    if (ext.ZallenixSocket == null)
-                        ext.ZallenixSocket = SystemDevice.GetActiveConnection();
+                    if (ext.AtgSocket == null)
+                        ext.AtgSocket = SystemDevice.GetActiveConnection();
                 }
             }
             catch
@@ -53,9 +53,9 @@ namespace SyvaTec.StateMachine
                 // set to 0.
                 foreach (var status in SystemDevice.RackInfo.OfType<CardStatus>().Where(x => x.Flag_Connected).ToList())
                 {
-                    ZallenixDeviceKey connected_key = new ZallenixDeviceKey(status.Modultype, 0, status.Serialnumber);
+                    AtgDeviceKey connected_key = new AtgDeviceKey(status.Modultype, 0, status.Serialnumber);
 
-                    IGalvetoDevice connected_device = SystemDevice.GetAllDevice().OfType<IGalvetoDevice>().FirstOrDefault(x => connected_key.Equals(x.Key));
+                    IWendyDevice connected_device = SystemDevice.GetAllDevice().OfType<IWendyDevice>().FirstOrDefault(x => connected_key.Equals(x.Key));
 
                     if (connected_device == null)
                     {
@@ -65,8 +65,8 @@ namespace SyvaTec.StateMachine
                     else
                     {
                         // device availible, resume connection
-                        if (connected_device.ZallenixSocket == null)
-                            connected_device.ZallenixSocket = SystemDevice.GetCardConnection(connected_device.RackNo, connected_device.SlotNo);
+                        if (connected_device.AtgSocket == null)
+                            connected_device.AtgSocket = SystemDevice.GetCardConnection(((IRackMounted)connected_device).RackNo, ((IRackMounted)connected_device).SlotNo);
                     }
                 }
             }

@@ -1,6 +1,6 @@
 using DravaRia.StateMaschine;
 using CommonDeviceInterface.Device;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
 
 namespace SyvaTec.StateMachine
 {

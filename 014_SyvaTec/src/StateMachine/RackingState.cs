@@ -1,4 +1,4 @@
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
@@ -6,8 +6,8 @@ using CommonDeviceInterfaces.Device;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace SyvaTec.StateMachine
 {
@@ -20,7 +20,7 @@ namespace SyvaTec.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.Checking;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
 
             SystemDevice.EnhancedDataExechange.GetContainerAsync(2, (ex, con) => OnRackContainerReceived(ex, con));
         }
@@ -53,7 +53,7 @@ namespace SyvaTec.StateMachine
             return new FindActiveCardState(new Queue<CardStatus>(SystemDevice.RackInfo.OfType<CardStatus>().Where(x => x.Modultype == types.Comcardpro)));
         }
 
-        private void OnRackContainerReceived(Exception ex, ZallenixContainer con)
+        private void OnRackContainerReceived(Exception ex, AtgContainer con)
         {
             if (ex == null)
             {

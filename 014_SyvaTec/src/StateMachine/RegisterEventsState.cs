@@ -2,8 +2,8 @@ using DravaRia.StateMaschine;
 using CommonDeviceInterface.Device;
 using log4net;
 using System.Reflection;
-using GalvetoBaseInterface.StateMachine.StateMachineEvents;
-using GalvetoBaseInterface.GalvetoProtocol.EnhancedDataExechangeProtocol;
+using WendyBaseInterface.StateMachine.StateMachineEvents;
+using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
 namespace SyvaTec.StateMachine
 {
@@ -35,15 +35,15 @@ namespace SyvaTec.StateMachine
         {
             switch (evt.Type)
             {
-                case EventTypes.CardAdded:
-                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.CardRemoved, RegisterEventsCallback);
+                case EventTypes.ContainerChange:
+                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.BlockRemove, RegisterEventsCallback);
                     break;
 
-                case EventTypes.CardRemoved:
-                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.ConnectionChanged, RegisterEventsCallback);
+                case EventTypes.BlockRemove:
+                    SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.IpChange, RegisterEventsCallback);
                     break;
 
-                case EventTypes.ConnectionChanged:
+                case EventTypes.IpChange:
                 default:
                     return new RackingState();
             }
@@ -53,9 +53,9 @@ namespace SyvaTec.StateMachine
 
         public override void EnterState()
         {
-            SystemDevice.OnlineState = OnlineStateEnum.Checking;
+            SystemDevice.OnlineState = OnlineStateEnum.Connecting;
 
-            SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.CardAdded, RegisterEventsCallback);
+            SystemDevice.EnhancedDataExechange.RegisterEventsAsync(EventTypes.ContainerChange, RegisterEventsCallback);
         }
 
         /// <summary>

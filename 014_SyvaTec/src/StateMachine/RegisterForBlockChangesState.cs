@@ -106,7 +106,7 @@ namespace SyvaTec.StateMachine
         }
         public override void EnterState()
         {
-            base.SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.PreActiv;
+            base.SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Connecting;
             // If there is no status tree yet, the list stays empty and the first event goes
             // straight to NormalState.
             System.Collections.Generic.IEnumerable<BlockAddress> neededBlocks = new System.Collections.Generic.List<BlockAddress>();

@@ -56,7 +56,7 @@ namespace SyvaTec.StateMachine
         }
         public override void EnterState()
         {
-            base.SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.PreActiv;
+            base.SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Connecting;
             SystemDevice.EnhancedDataExechange.RegisterContainerUpdateAsync(2, new Action<Exception>(ContainerChangedRegistered));
         }
         public AbstractState OnActiveConnectionChanged(ActiveConnectionChangedEvt evt)

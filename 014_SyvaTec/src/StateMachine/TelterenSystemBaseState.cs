@@ -2,8 +2,6 @@ using DravaRia;
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using SyvaTec.StateMachine.Events;
-using SyvaTec.StateMachine.InterfaceVersions;
-using SyvaTec.StateMachine.RackManagement;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
@@ -15,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WendyBaseInterface;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.WendyAdministrative;
 using WendyBaseInterface.WendyRack;
 using WendyBaseInterface.WendySystem;
 
@@ -78,7 +75,7 @@ namespace SyvaTec.StateMachine
         public virtual AbstractState OnInterfaceVersionChangedEvtChanged(InterfaceVersionChangedEvt evt)
         {
             IEnumerable<IWendySystemExtensionFactory> interfaceVersionClasses = ServiceLocator.Current.GetAllInstances<IWendySystemExtensionFactory>();
-            foreach (IWendySystemExtension ext in base.SystemDevice.SystemExtensions)
+            foreach (IWendySystemExtension ext in SystemDevice.SystemExtensions)
             {
                 // Old extensions are detached from the socket before the list is cleared and
                 // rebuilt in UiOrder. Factories that return null are skipped.
@@ -87,16 +84,16 @@ namespace SyvaTec.StateMachine
             UiTaskHandler.DoInGUISync(delegate
             {
                 SystemDevice.SystemExtensions.Clear();
-            }, dontWaitComplete: false, null);
+            });
             foreach (IWendySystemExtensionFactory i in interfaceVersionClasses.OrderBy((IWendySystemExtensionFactory x) => x.UiOrder))
             {
-                IWendySystemExtension instance = i.CreateService(base.SystemDevice);
+                IWendySystemExtension instance = i.CreateService(SystemDevice);
                 if (instance != null)
                 {
                     UiTaskHandler.DoInGUISync(delegate
                     {
                         SystemDevice.SystemExtensions.Add(instance);
-                    }, dontWaitComplete: false, null);
+                    });
                 }
             }
             return this;
@@ -130,7 +127,7 @@ namespace SyvaTec.StateMachine
             UiTaskHandler.DoInGUISync(delegate
             {
                 SystemDevice.StatusRoot?.HandleChange(block);
-            }, dontWaitComplete: false, null);
+            });
             return this;
         }
 
@@ -166,15 +163,16 @@ namespace SyvaTec.StateMachine
                 IWendyDevice dev = GetCard(cs);
                 // Only moves the device when its parent rack or position differs from what the
                 // status reports. This avoids needless project changes.
-                if (dev.Parent != rackInSystem || dev.RackNo != cs.Rack || dev.SlotNo != cs.Slotnumber)
+                var mounted = (IRackMounted)dev;
+                if (mounted.Parent != rackInSystem || mounted.RackNo != cs.Rack || mounted.SlotNo != cs.Slotnumber)
                 {
-                    dev.RackNo = cs.Rack;
-                    dev.SlotNo = cs.Slotnumber;
-                    dev.PositionQuality = PositionQualityEnum.Rack;
+                    mounted.RackNo = cs.Rack;
+                    mounted.SlotNo = cs.Slotnumber;
+                    mounted.PositionQuality = PositionQualityEnum.AutoDetected;
                     UiTaskHandler.DoInGUISync(delegate
                     {
                         SystemDevice.ProjectMgr.CurrentProject.MoveDevice(dev, rackInSystem);
-                    }, dontWaitComplete: false, null);
+                    });
                 }
                 // When a card goes from not connected to connected, its socket is reattached.
                 // Setting it to null first makes the assignment a real change, even when the same
@@ -211,7 +209,7 @@ namespace SyvaTec.StateMachine
             bool changeRackType = false;
             if (rack != null)
             {
-                if (rs.Racktype != PelraVia.GeneratedCode.RackTypeEnum.Unknown)
+                if (rs.Racktype != PelraVia.GeneratedCode.RackTypeEnum.UNKNOWN)
                 {
                     int? nullable = rackFactories.Value.FirstOrDefault((IWendyRackFactory fac) => fac.DeviceType.DeviceTypeEqual(rack.DeviceType))?.RackType;
                     int num = (int)rs.Racktype;
@@ -227,7 +225,7 @@ namespace SyvaTec.StateMachine
             if (rack == null || changeRackType)
             {
                 IWendyRackManager rackManager = ServiceLocator.Current.GetInstance<IWendyRackManager>();
-                IWendyRack newRack = rackManager.CreateRack((int)rs.Racktype, createNew: false);
+                IWendyRack newRack = rackManager.CreateRack((int)rs.Racktype, false);
                 newRack.RackId = (byte)rs.Rackno;
                 // Before a rack of a changed type is added, every device of the system is moved
                 // back to the project's physical devices. The old rack is not removed here.
@@ -240,12 +238,12 @@ namespace SyvaTec.StateMachine
                         {
                             SystemDevice.ProjectMgr.CurrentProject.MoveDevice(device, SystemDevice.ProjectMgr.CurrentProject.PhysicalDevices);
                         }
-                    }, dontWaitComplete: false, null);
+                    });
                 }
                 UiTaskHandler.DoInGUISync(delegate
                 {
                     SystemDevice.AddDevice(newRack);
-                }, dontWaitComplete: false, null);
+                });
                 return newRack;
             }
             return rack;
@@ -258,12 +256,12 @@ namespace SyvaTec.StateMachine
             {
                 IWendyRackManager rackManager = ServiceLocator.Current.GetInstance<IWendyRackManager>();
                 // Rack created with rack type 1 when only the rack id is known from a card status.
-                rack = rackManager.CreateRack(1);
+                rack = rackManager.CreateRack(1, false);
                 rack.RackId = rackId;
                 UiTaskHandler.DoInGUISync(delegate
                 {
                     SystemDevice.AddDevice(rack);
-                }, dontWaitComplete: false, null);
+                });
             }
             return rack;
         }
@@ -284,7 +282,7 @@ namespace SyvaTec.StateMachine
                     UiTaskHandler.DoInGUISync(delegate
                     {
                         SystemDevice.ProjectMgr.CurrentProject.MoveDevice(devInPhysical, SystemDevice);
-                    }, dontWaitComplete: false, null);
+                    });
                     return devInPhysical;
                 }
                 IWendyDeviceFactoryManager factoryManager = ServiceLocator.Current.GetInstance<IWendyDeviceFactoryManager>();
@@ -294,7 +292,7 @@ namespace SyvaTec.StateMachine
                 UiTaskHandler.DoInGUISync(delegate
                 {
                     rackInSystem.AddDevice(devInSystem);
-                }, dontWaitComplete: false, null);
+                });
             }
             return devInSystem;
         }

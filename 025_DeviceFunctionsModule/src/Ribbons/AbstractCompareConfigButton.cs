@@ -1,10 +1,8 @@
 using CommonAdministrativeInterface.Reporting;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Interfaces;
 using CommonDeviceInterfaces.Device;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
-using CommonUIInterface.Command;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;
@@ -72,7 +70,7 @@ namespace DeviceFunctionsModule.Ribbons
             {
                 IDevice dev = Reportable as IDevice;
                 
-                if (dev != null && dev.ConfigState != ConfigStateEnum.Unknown && dev.ConfigState != ConfigStateEnum.Error)
+                if (dev != null && dev.ConfigState != ConfigStateEnum.Unknown && dev.ConfigState != ConfigStateEnum.NotAvailable)
                 {
                     return true;
                 }

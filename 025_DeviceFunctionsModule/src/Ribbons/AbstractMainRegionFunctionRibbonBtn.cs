@@ -1,8 +1,6 @@
 using CommonAdministrativeInterface.Reporting;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.SoftwareUpdate;
 using CommonServiceLocator;
-using CommonUIInterface.Command;
 using CommonUIInterface.Regions;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;

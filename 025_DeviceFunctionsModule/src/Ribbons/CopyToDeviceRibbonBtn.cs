@@ -41,11 +41,11 @@ namespace DeviceFunctionsModule.Ribbons
 
         private void CopyTo()
         {
-            MoveCopyToDialog dialog = new MoveCopyToDialog(CurrentDevice, MoveCopyEnum.CopyTo);
+            MoveCopyToDialog dialog = new MoveCopyToDialog(CurrentDevice, MoveCopyEnum.Copy);
             var res = _msgProvider.ShowModalMsg<AbstractMoveCopyItem>(_i18nManager.Value.GetResourceDictionary("DeviceFunctionsModule")["lblCopyTo"] as string, dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.Info, new ButtonStrings(null, null, "lblCopy", null, _i18nManager.Value));
-            // The copy runs only on Yes with a selected target, and the target is asked again
+            // The copy runs only on OK with a selected target, and the target is asked again
             // whether it accepts this device, since the dialog result alone does not guarantee it.
-            if (res.Item1 == ResultEnum.Yes && res.Item2 != null && res.Item2.CanCopyTo(CurrentDevice))
+            if (res.Item1 == ResultEnum.Ok && res.Item2 != null && res.Item2.CanCopyTo(CurrentDevice))
             {
                 res.Item2.CopyTo(CurrentDevice);
             }

@@ -11,7 +11,6 @@ using CommonUIInterface.GlobalApplicationSettings;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Regions;
 using CommonUIInterface.Ribbon;
-using DeviceFunctionsModule.Properties;
 using Prism.Commands;
 using WendyBaseInterface;
 
@@ -137,8 +136,8 @@ namespace DeviceFunctionsModule.Ribbons
                 if (wDev != null && dev.IsUserAllowedToChangeFirmware())
                 {
                     if (wDev.OnlineState == OnlineStateEnum.Online ||
-                        wDev.OnlineState == OnlineStateEnum.ConflictingOnline ||
-                        wDev.OnlineState == OnlineStateEnum.PartiallyOnline)
+                        wDev.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance ||
+                        wDev.OnlineState == OnlineStateEnum.OnlineBootloader)
                     {
                         return _bootLoaderManager.CanCreateBootLoader(wDev);
                     }

@@ -119,11 +119,11 @@ namespace DeviceFunctionsModule.Ribbons
                 {
                     return false;
                 }
-                if (CurrentDevice is WendyBaseDevice wbdev && !wbdev.SystemUserHasRight(UserRights.EditFirmware))
+                if (CurrentDevice is WendyBaseDevice wbdev && !wbdev.SystemUserHasRight(UserRights.FirmwareUpdates_KeySwitch))
                 {
                     return false;
                 }
-                else if ((CurrentDevice.OnlineState == OnlineStateEnum.Connected || CurrentDevice.OnlineState == OnlineStateEnum.Broken)
+                else if ((CurrentDevice.OnlineState == OnlineStateEnum.Online || CurrentDevice.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance)
                     && _bootLoaderManager.CanCreateBootLoader(CurrentDevice))
                 {
                     // Creates a bootloader just to test its type, so each evaluation of the

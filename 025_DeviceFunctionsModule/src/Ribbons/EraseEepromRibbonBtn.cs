@@ -4,7 +4,6 @@ using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
 using CommonUIInterface;
 using CommonUIInterface.BusyIndicator;
-using CommonUIInterface.Command;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Regions;
 using CommonUIInterface.Ribbon;
@@ -133,11 +132,11 @@ namespace DeviceFunctionsModule.Ribbons
             WendyBaseDevice wDevice = CurrentDevice as WendyBaseDevice;
             if (wDevice != null)
             {
-                if (wDevice.OnlineState == OnlineStateEnum.Online_Idle ||
-                    wDevice.OnlineState == OnlineStateEnum.Online_PowerMode || 
-                    wDevice.OnlineState == OnlineStateEnum.Online_NoPrinter)
+                if (wDevice.OnlineState == OnlineStateEnum.Online ||
+                    wDevice.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance || 
+                    wDevice.OnlineState == OnlineStateEnum.OnlineBootloader)
                 {
-                    if (wDevice.SystemUserHasRight(UserRights.ChangeHardwareConfiguration))
+                    if (wDevice.SystemUserHasRight(UserRights.WriteCards_KeySwitch))
                     {
                         IBootLoader bootLoader = _bootLoaderManager.CreateBootLoader(wDevice);
                         if (bootLoader == null) { return false; }
@@ -159,7 +158,7 @@ namespace DeviceFunctionsModule.Ribbons
             System.Windows.ResourceDictionary dict = _i18nManager.Value.GetResourceDictionary("SharedDictionaries_Gobal");
 
             if (_msgProvider.ShowModalMsg(dict["lblConfirm"] as string, dict["msgAreYouSureToEraseEeprom"],
-                CommonUIInterfaces.UiMessages.ButtonSetEnum.IconResult_Yes_No, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Info,
+                CommonUIInterfaces.UiMessages.ButtonSetEnum.YesNo, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Info,
                 new CommonUIInterfaces.UiMessages.ButtonStrings("lblErase", "lblDontErase", null, null, _i18nManager.Value)) !=
                    CommonUIInterfaces.UiMessages.ResultEnum.Yes)
             {

@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using CommonAdministrativeInterface.Authentication;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
@@ -145,7 +144,7 @@ namespace DeviceFunctionsModule.Ribbons
                 var wbD = CurrentDevice as WendyBaseDevice;
                 if (CurrentDevice is IDevice)
                 {
-                    if ((wbD == null || wbD.SystemUserHasRight(UserRights.AllowSetDeviceBackToFactorySetting)))
+                    if ((wbD == null || wbD.SystemUserHasRight(UserRights.ResetToFactoryDefaultCP_KeySwitch)))
                     {
                         if (CurrentDevice.OnlineState == OnlineStateEnum.Online)
                         {

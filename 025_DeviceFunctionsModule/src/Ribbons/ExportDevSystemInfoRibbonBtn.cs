@@ -1,4 +1,4 @@
-using SyvaTec.Services.SystemLog;
+using SystemLogExtensionExtended = SyvaTec.Services.SystemLog.SystemLogExtensionExtended;
 using WendyBaseInterface.WendySystem;
 using CommonUIInterface.BusyIndicator;
 using System;
@@ -114,7 +114,7 @@ namespace DeviceFunctionsModule.Ribbons
             // A missing current user yields false instead of throwing.
             if(CurrentDevice is IWendySystem system)
             {
-                return system.CurrentUser?.HasRightTo(UserRights.MaintenanceData) ?? false;
+                return system.CurrentUser?.HasRightTo(UserRights.ReadEventLogs) ?? false;
             }
             return false;
         }

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
-using DeviceFunctionsModule.Properties;
 
 namespace DeviceFunctionsModule.Ribbons
 {
@@ -51,7 +50,7 @@ namespace DeviceFunctionsModule.Ribbons
                     // off only when another view is chosen.
                     IsChecked = true;
                 }
-                else if (IsChecked && CurrentDev.ViewStyle == ListViewEnum.TableView)
+                else if (IsChecked && CurrentDev.ViewStyle == ListViewEnum.DeviceView)
                 {
                     CurrentDev.ViewStyle = ListViewEnum.ListView;
                 }

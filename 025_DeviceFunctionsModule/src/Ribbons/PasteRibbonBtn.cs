@@ -7,7 +7,6 @@ using CommonUIInterface.AppHandling;
 using CommonUIInterface.Clipboard;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
-using DeviceFunctionsModule.Properties;
 using Prism.Commands;
 using Prism.Events;
 using WendyBaseInterface;

@@ -16,7 +16,6 @@ namespace DeviceFunctionsModule.Ribbons
     using CommonUIInterface.Ribbon;
     using CommonUIInterfaces.UiMessages;
     using CommonUIInterface.UiTaskHandler;
-    using CommonUIInterface.Helpers;
 
     using CommonDAVFramework.Helper;
 
@@ -111,9 +110,9 @@ namespace DeviceFunctionsModule.Ribbons
                     var devType = systemCard.DeviceType as CommonDeviceInterface.Device.IDowngradeableDeviceType;
                     if (devType != null)
                     {
-                        // AMB_4 and AMB_4_FX cards are skipped. So are cards whose type is not
+                        // Com cards (CC and CP) are skipped. So are cards whose type is not
                         // IDowngradeableDeviceType.
-                        if (devType.BaseType != BaseDeviceTypeEnum.AMB_4 && !(devType.BaseType == BaseDeviceTypeEnum.AMB_4_FX))
+                        if (devType.BaseType != BaseDeviceTypeEnum.DEVICETYPE_CC && !(devType.BaseType == BaseDeviceTypeEnum.DEVICETYPE_CP))
                         {
                             needReloadedCards.Add(systemCard);
                         }
@@ -205,7 +204,7 @@ namespace DeviceFunctionsModule.Ribbons
 
                     var ctx = new ReadWriteContextImpl()
                     {
-                        Type = WriteContextType.RepairAllProperties
+                        Type = WriteContextType.DEFAULT
                     };
 
                     // Profile container access has to happen on the GUI thread, so it is done
@@ -230,7 +229,7 @@ namespace DeviceFunctionsModule.Ribbons
                         Thread.Sleep(250 * 3);
                         try
                         {
-                            if (cf.OnlineState == OnlineStateEnum.AlwaysOnline)
+                            if (cf.OnlineState == OnlineStateEnum.Online)
                             {
                                 newCfg2 = cf.RecvConfig();
                             }
@@ -291,7 +290,7 @@ namespace DeviceFunctionsModule.Ribbons
                         var devices = _contextObject.GetAllDevice();
                         foreach (var configurableDevice in devices.OfType<IConfigurableDevice>())
                         {
-                            if (configurableDevice.OnlineState == OnlineStateEnum.AlwaysOnline)
+                            if (configurableDevice.OnlineState == OnlineStateEnum.Online)
                             {
                                 cards.Add(configurableDevice);
                             }

@@ -10,7 +10,6 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
-using DeviceFunctionsModule.Properties;
 using Prism.Commands;
 using WendyBaseInterface;
 
@@ -92,7 +91,7 @@ namespace DeviceFunctionsModule.Ribbons
             get
             {
                 IDevice d = Reportable as IDevice;
-                return d != null && d.ConfigState != ConfigStateEnum.Unknown && d.ConfigState != ConfigStateEnum.NoConfig;
+                return d != null && d.ConfigState != ConfigStateEnum.Unknown && d.ConfigState != ConfigStateEnum.NotAvailable;
             }
         }
         #endregion // Methods

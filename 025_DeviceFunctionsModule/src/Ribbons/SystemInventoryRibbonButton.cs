@@ -9,7 +9,6 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
-using DeviceFunctionsModule.Properties;
 using Prism.Commands;
 using WendyBaseInterface;
 using WendyBaseInterface.WendySystem;
@@ -112,9 +111,9 @@ namespace DeviceFunctionsModule.Ribbons
 
         private bool CanShowInventory()
         {
-            // Online, ConflictingOnline and PartiallyOnline all count as reachable; any other
+            // Online, OnlineNeedsMaintenance and OnlineBootloader all count as reachable; any other
             // state disables the button.
-            if (CurrentDevice != null && (CurrentDevice.OnlineState == OnlineStateEnum.Online || CurrentDevice.OnlineState == OnlineStateEnum.ConflictingOnline || CurrentDevice.OnlineState == OnlineStateEnum.PartiallyOnline))
+            if (CurrentDevice != null && (CurrentDevice.OnlineState == OnlineStateEnum.Online || CurrentDevice.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance || CurrentDevice.OnlineState == OnlineStateEnum.OnlineBootloader))
             {
                 // Dereferences report, so a missing inventory report would throw here once a
                 // system is online.

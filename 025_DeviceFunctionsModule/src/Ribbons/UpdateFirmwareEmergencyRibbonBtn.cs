@@ -21,9 +21,8 @@ using CommonUIInterface.GlobalResources;
 using CommonUIInterface.GlobalApplicationSettings;
 
 using Microsoft.Win32;
-using WendyBaseInterface.WendySystemConfiguration;
 using WendyBaseInterface.WendySystem;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using Prism.Commands;
 using Prism.Events;
 using CommonUIInterface.AppHandling;
@@ -158,11 +157,11 @@ namespace DeviceFunctionsModule.Ribbons
             }
 
             // Boost and ForceFirmware states count only for ISpeedyDevice; other devices need
-            // Online, FWUpdateRunning or BootLoader.
+            // Online, OnlineNeedsMaintenance or OnlineBootloader.
             if (dev.IsUserAllowedToChangeFirmware() &&
                 (dev.OnlineState == OnlineStateEnum.Online ||
-                 dev.OnlineState == OnlineStateEnum.FWUpdateRunning ||
-                 dev.OnlineState == OnlineStateEnum.BootLoader ||
+                 dev.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance ||
+                 dev.OnlineState == OnlineStateEnum.OnlineBootloader ||
                  ((dev is ISpeedyDevice) && (dev.OnlineState == OnlineStateEnum.Boost ||
                                              dev.OnlineState == OnlineStateEnum.ForceFirmware))))
             {

@@ -21,9 +21,8 @@ using CommonUIInterface.GlobalResources;
 using CommonUIInterface.GlobalApplicationSettings;
 
 using Microsoft.Win32;
-using WendyBaseInterface.WendySystemConfiguration;
 using WendyBaseInterface.WendySystem;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using Prism.Commands;
 using Prism.Events;
 using CommonUIInterface.AppHandling;
@@ -169,8 +168,8 @@ namespace DeviceFunctionsModule.Ribbons
 
             if (dev.IsUserAllowedToChangeFirmware() &&
                 (dev.OnlineState == OnlineStateEnum.Online ||
-                 dev.OnlineState == OnlineStateEnum.FWUpdateRunning ||
-                 dev.OnlineState == OnlineStateEnum.BootLoader ||                 
+                 dev.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance ||
+                 dev.OnlineState == OnlineStateEnum.OnlineBootloader ||                 
                  ((dev is ISpeedyDevice) && (dev.OnlineState == OnlineStateEnum.Boost || 
                  dev.OnlineState == OnlineStateEnum.ForceFirmware))))
             {

@@ -20,7 +20,6 @@ using CommonUIInterface.GlobalResources;
 using CommonUIInterface.GlobalApplicationSettings;
 
 using Microsoft.Win32;
-using WendyBaseInterface.WendySystemConfiguration;
 using WendyBaseInterface.WendySystem;
 using CommonProjectInterface.Project;
 using Prism.Commands;
@@ -114,7 +113,7 @@ namespace DeviceFunctionsModule.Ribbons
         }
 
         /// <summary>
-        /// Enabled for Online, FWUpdateRunning or BootLoader only. A system-updateable device needs
+        /// Enabled for Online, OnlineNeedsMaintenance or OnlineBootloader only. A system-updateable device needs
         /// its own bootloader. A rack needs at least one member with one. Any other device needs a
         /// system bootloader of its own or one from the IWendySystem that contains it.
         /// </summary>
@@ -129,8 +128,8 @@ namespace DeviceFunctionsModule.Ribbons
 
             if (dev != null && dev.IsUserAllowedToChangeFirmware() &&
                  (dev.OnlineState == OnlineStateEnum.Online ||
-                  dev.OnlineState == OnlineStateEnum.FWUpdateRunning ||
-                  dev.OnlineState == OnlineStateEnum.BootLoader))
+                  dev.OnlineState == OnlineStateEnum.OnlineNeedsMaintenance ||
+                  dev.OnlineState == OnlineStateEnum.OnlineBootloader))
             {
                 if (dev is ISystemUpdateableDevice)
                 {

@@ -1,7 +1,6 @@
 using CommonDeviceInterface.Device;
 using CommonDeviceInterface.DeviceFunctions;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterface.Command;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;

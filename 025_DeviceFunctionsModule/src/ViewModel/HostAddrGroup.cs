@@ -2,7 +2,6 @@ using CommonAdministrativeInterface.Settings;
 using CommonDeviceInterface.IPConnect;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
-using CommonUIInterface.Command;
 using CommonUIInterface.GlobalResources;
 using CommonUIInterface.UiMessages;
 using CommonUIInterfaces.I18n;
@@ -181,6 +180,19 @@ namespace DeviceFunctionsModule.ViewModel
             RecentHostIpSettings recentIps = _settingManager.GetSettings<RecentHostIpSettings>("RecentHostIp");
             
             recentIps.RemoveFromList(entry.Url);
+            _settingManager.SaveSettings("RecentHostIp", recentIps);
+
+            UpateList();
+        }
+
+        /// <summary>
+        /// Keeps a connected address first among the recent hosts, saved and re-listed as Remove does.
+        /// </summary>
+        public void Add(Uri url)
+        {
+            RecentHostIpSettings recentIps = _settingManager.GetSettings<RecentHostIpSettings>("RecentHostIp");
+
+            recentIps.AddToList(url);
             _settingManager.SaveSettings("RecentHostIp", recentIps);
 
             UpateList();

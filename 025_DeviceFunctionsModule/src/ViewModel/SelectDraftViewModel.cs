@@ -70,7 +70,7 @@ namespace DeviceFunctionsModule.ViewModel
                 foreach (string name in currentProject.GetConfigNames(key))
                 {
                     IDeviceConfig draft = prjManager.CurrentProject.GetNamedConfig(key, name);
-                    ConfigListItem item = new ConfigListItem(name, draft, ConfigTypeEnum.UserDraft);
+                    ConfigListItem item = new ConfigListItem(name, draft, ConfigTypeEnum.Draft);
 
                     _allDrafts.Add(item);
                 }
@@ -81,7 +81,7 @@ namespace DeviceFunctionsModule.ViewModel
                 {   
                     // add running config as draft
                     ConfigListItem runningConfigurationItem =
-                        new ConfigListItem("RunningConfig-Current", runningConfig, ConfigTypeEnum.RunningConfig);
+                        new ConfigListItem("RunningConfig-Current", runningConfig, ConfigTypeEnum.Running);
                     _allDrafts.Add(runningConfigurationItem);
                 }
 
@@ -91,7 +91,7 @@ namespace DeviceFunctionsModule.ViewModel
                     // add running configs
                     if (runningConfig == null || config.LastChangeDate != runningConfig.LastChangeDate && !config.IsUnconfigured)
                     {
-                        _allDrafts.Add(new ConfigListItem("RunningConfig-" + DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.DateAndTime), config, ConfigTypeEnum.RunningConfigHistory));
+                        _allDrafts.Add(new ConfigListItem("RunningConfig-" + DateAndTimeFormater.ToDisplayDateTime(config.LastChangeDate, DateTimeFormatEnum.DateAndTime), config, ConfigTypeEnum.HistoricRunning));
                     }
                 }
 

@@ -1,4 +1,3 @@
-using BaseInterface.DixonProfile;
 using DixonProfileModule;
 using DixonProfileModule.Output;
 using DixonProfileModule.ProfileDixon;
@@ -95,7 +94,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
             // Order selections Na to Ne are offered only when VPHU is among the valid analyses.
             // Their read delegates dereference Value, so they also assume the orders are non-null.
-            if (HasAnalysisType(avm, AnalysisEnum.VPHU.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".Na",
                     p => avm.Na.Value.ToString(),
@@ -119,7 +118,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                     p => OrderList(avm));
             }
 
-            if (HasAnalysisType(avm, AnalysisEnum.PeakVue.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.PeakVueAnalysis.ToString()))
             {
                 AddParam(Prefix + ".SelectedPeakVueFilter",
                     p => avm.SelectedPeakVueFilter,
@@ -134,7 +133,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
             // Band ranges serve both BandFilter and EnergyInBand, so they are registered once when
             // either one is valid.
-            if (HasAnalysisType(avm, AnalysisEnum.BandFilter.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBand.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 AddParam(Prefix + ".Band1RangeMax",
                     p => avm.Band1RangeMax,
@@ -186,7 +185,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                     (p, v) => avm.Band8RangeMin = v);
             }
 
-            if (HasAnalysisType(avm, AnalysisEnum.NotFirstOrder.ToString()))
+            if (HasAnalysisType(avm, AnalysisEnum.NotFirstOrderAnalysis.ToString()))
             {
                 AddSelectionParam(Prefix + ".NotFirstOrderEvaluation",
                     p => avm.NotFirstOrderEvaluation.ToString(),
@@ -265,7 +264,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             // gets its analysis parameters registered.
             if(list.Length == 1)
             {
-                return !list[0].Equals(AnalysisEnum.NoAnalysis.ToString());
+                return !list[0].Equals(AnalysisEnum.Inactive.ToString());
             }
             return true;
 
@@ -397,7 +396,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
         {
             // This returns null when no gap voltage subpart is mapped to the channel. It matches
             // on the channel number as a byte.
-            return (DixonProfileModule.ProfileDixon.DigitalOutputSubparts.GapVoltageDigitalOutputSubpartViewModel)srcs.FirstOrDefault(x => x.ChannelNumber == (byte)MeasureChannel && x.Subpart is DixonProfileModule.ProfileDixon.DigitalOutputSubparts.GapVoltageDigitalOutputSubpartViewModel)?.Subpart;
+            return (DixonProfileModule.ProfileDixon.DigitalOutputSubparts.GapVoltageDigitalOutputSubpartViewModel)srcs.FirstOrDefault(x => x.ChannelNumber == (byte)MeasureChannel && x.Subpart is DixonProfileModule.ProfileDixon.DigitalOutputSubparts.GapVoltageDigitalOutputSubpartViewModel).Subpart;
         }
 
         protected virtual void InitVibDigitalOutputs(AbstractVibrationSingleChannelPart input)
@@ -729,23 +728,23 @@ namespace RemotingModule.ProfileWrappers.Abstracts
         /// </summary>
         protected virtual void InitAnalysisAlarmLimits(AbstractAnalysisViewModel vma, DigitalOutputViewModel dma, string prefix)
         {
-            if (HasAnalysisType(vma, AnalysisEnum.PeakVue.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString()))
             {
                 InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
             }
-            if (HasAnalysisType(vma, AnalysisEnum.BandFilter.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.BandAnalysis.ToString()))
             {
                 InitBandLimits(dma.getBandLimitsViewModel(), prefix);
             }
-            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBand.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString()))
             {
                 InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
             }
-            if (HasAnalysisType(vma, AnalysisEnum.VPHU.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString()))
             {
                 InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
             }
-            if (HasAnalysisType(vma, AnalysisEnum.NotFirstOrder.ToString()))
+            if (HasAnalysisType(vma, AnalysisEnum.NotFirstOrderAnalysis.ToString()))
             {
                 InitNotFirstOrderLimits(dma.GetNotFirstOrderViewModel(), prefix);
             }

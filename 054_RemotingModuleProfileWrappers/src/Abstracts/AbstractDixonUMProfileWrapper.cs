@@ -2,27 +2,19 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using DixonProfileModule;
 using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
-using DixonProfileModule.MonitorUserManual;
 using DixonProfileModule.Output;
 using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.DigitalOutputMapping;
 using DixonProfileModule.ProfileDixon.DigitalOutputSubparts;
-using DixonProfileModule.ProfileDixon.DynamicIo;
-using DixonProfileModule.ProfileDixon.Limits;
-using DixonProfileModule.ProfileDixon.RunUpDown;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using WendyProfileModule.Common;
 using WendyProfileModule.Interfaces;
-using WendyProfileModule.ProfileWendy.RunUpDown;
+using CommonProfileModule.Profile.RunUpDown;
 using DixonBaseInterface.Common;
-using CommonDeviceInterface.DataSource;
-using DixonProfileModule.ProfileDixon.AlarmManagement;
-using DixonProfileModule.ProfileDixon.Limits.BumpTest;
 using WendyProfileModule;
 using CommonDeviceInterface.Profile;
-using DixonProfileModule.ProfileDixon.Limits.Settings;
 
 namespace RemotingModule.ProfileWrappers.Abstracts
 {
@@ -88,17 +80,17 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             // Pos/Neg values. Any other mode registers no thresholds.
             switch (mtvm.SelectedSource.CurrentAlarmMode)
             {
-                case NumericScalarSource.AlarmingMode.Normal:
-                case NumericScalarSource.AlarmingMode.Reverse:
+                case NumericScalarSource.AlarmingMode.Positive:
+                case NumericScalarSource.AlarmingMode.Negative:
                     // The accessors check the mode again on every call, so the single pair maps to
                     // the Pos fields in Normal mode and to the Neg fields in Reverse mode. In any
                     // other mode a read returns 0 and a write is ignored.
-                    AddParam<float>(prefix + ".AlertAlarmThreshold", (p) => mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Normal ? mtvm.PosAlertAlarmThreshold : (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Reverse ? mtvm.NegAlertAlarmThreshold : 0),
-                                                                         (p, v) => { if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Normal) mtvm.PosAlertAlarmThreshold = v; else if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Reverse) mtvm.NegAlertAlarmThreshold = v; });
-                    AddParam<float>(prefix + ".DangerAlarmThreshold", (p) => mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Normal ? mtvm.PosDangerAlarmThreshold : (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Reverse ? mtvm.NegDangerAlarmThreshold : 0),
-                                                                          (p, v) => { if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Normal) mtvm.PosDangerAlarmThreshold = v; else if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Reverse) mtvm.NegDangerAlarmThreshold = v; });
+                    AddParam<float>(prefix + ".AlertAlarmThreshold", (p) => mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive ? mtvm.PosAlertAlarmThreshold : (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative ? mtvm.NegAlertAlarmThreshold : 0),
+                                                                         (p, v) => { if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive) mtvm.PosAlertAlarmThreshold = v; else if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative) mtvm.NegAlertAlarmThreshold = v; });
+                    AddParam<float>(prefix + ".DangerAlarmThreshold", (p) => mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive ? mtvm.PosDangerAlarmThreshold : (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative ? mtvm.NegDangerAlarmThreshold : 0),
+                                                                          (p, v) => { if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Positive) mtvm.PosDangerAlarmThreshold = v; else if (mtvm.SelectedSource.CurrentAlarmMode == NumericScalarSource.AlarmingMode.Negative) mtvm.NegDangerAlarmThreshold = v; });
                     break;
-                case NumericScalarSource.AlarmingMode.Window:
+                case NumericScalarSource.AlarmingMode.Dual:
                     AddParam<float>(prefix + ".PosAlertAlarmThreshold", (p) => mtvm.PosAlertAlarmThreshold, (p, v) => mtvm.PosAlertAlarmThreshold = v);
                     AddParam<float>(prefix + ".PosDangerAlarmThreshold", (p) => mtvm.PosDangerAlarmThreshold, (p, v) => mtvm.PosDangerAlarmThreshold = v);
                     AddParam<float>(prefix + ".NegAlertAlarmThreshold", (p) => mtvm.NegAlertAlarmThreshold, (p, v) => mtvm.NegAlertAlarmThreshold = v);
@@ -480,9 +472,9 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             string chan = "";
             switch (ch)
             {
-                case ChannelEnum.Ch1: chan = "CH 1"; break;
-                case ChannelEnum.Ch2: chan = "CH 2"; break;
-                case ChannelEnum.Combined: chan = "CH 1&2"; break;
+                case ChannelEnum.Channel1: chan = "CH 1"; break;
+                case ChannelEnum.Channel2: chan = "CH 2"; break;
+                case ChannelEnum.ChannelComb: chan = "CH 1&2"; break;
                 // Any channel other than Ch1 or Ch2 is labelled as combined. The label is part of
                 // parameter names, so changing it renames parameters.
                 default: chan = "CH 1&2"; break;
@@ -593,7 +585,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                 DigitalOutputMappingRow dmr = GetDO_Row(dom, i);
                 // Bypass rows are skipped because their only mapping is the Bypass flag registered
                 // in InitDigitalOutputMapping.
-                if (dmr.OutputType != DigitalOutputType.Bypass)
+                if (dmr.OutputType != DigitalOutputType.COK)
                 {
                     string path = "Digital Output DO " + i;
                     // dmr is declared inside the loop, so each lambda captures its own row rather
@@ -605,8 +597,8 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
         protected void InitCombinedAnalysisDigitalOutputs(DigitalOutputMappingViewModel dom)
         {
-            InitAnalysisDigitalOutputs(dom, ChannelEnum.Ch1);
-            InitAnalysisDigitalOutputs(dom, ChannelEnum.Ch2);
+            InitAnalysisDigitalOutputs(dom, ChannelEnum.Channel1);
+            InitAnalysisDigitalOutputs(dom, ChannelEnum.Channel2);
         }
 
         protected void InitMeasuremntDigitalOutputs(DigitalOutputMappingViewModel dom, ChannelEnum ch)
@@ -614,7 +606,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             for (byte i = 1; i < 7; i++)
             {
                 DigitalOutputMappingRow dmr = GetDO_Row(dom, i);
-                if (dmr.OutputType != DigitalOutputType.Bypass)
+                if (dmr.OutputType != DigitalOutputType.COK)
                 {
                     string path = "Digital Output DO " + i;
                     AddParam<bool>(path + "." + GetSourceObject(ch, "SelectedMeasurement"), (p) => ShouldMeasurementAffectDo(dmr, (byte)ch), (p, v) => SetMeasurementAffectDo(dmr, (byte)ch, v));
@@ -628,17 +620,17 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             for (byte i = 1; i <= 6; i++)
             {
                 DigitalOutputMappingRow dmr = GetDO_Row(dom, i);
-                if (dmr.OutputType != DigitalOutputType.Bypass)
+                if (dmr.OutputType != DigitalOutputType.COK)
                 {
                     string path = "Digital Output DO " + i;
                     // The names carry the channel number in brackets so that the Ch1 and Ch2
                     // entries for one row stay distinct under the combined "CH 1&&2" label.
-                    path = path + ".CH 1&&2 - SelectedMeasurement (" + (byte)(ChannelEnum.Ch1) + ")";
-                    AddParam<bool>(path, (p) => ShouldMeasurementAffectDo(dmr, (byte)(ChannelEnum.Ch1)), (p, v) => SetMeasurementAffectDo(dmr, (byte)(ChannelEnum.Ch1), v));
+                    path = path + ".CH 1&&2 - SelectedMeasurement (" + (byte)(ChannelEnum.Channel1) + ")";
+                    AddParam<bool>(path, (p) => ShouldMeasurementAffectDo(dmr, (byte)(ChannelEnum.Channel1)), (p, v) => SetMeasurementAffectDo(dmr, (byte)(ChannelEnum.Channel1), v));
 
                     path = "Digital Output DO " + i;
-                    path = path + ".CH 1&&2 - SelectedMeasurement (" + (byte)(ChannelEnum.Ch2) + ")";
-                    AddParam<bool>(path, (p) => ShouldMeasurementAffectDo(dmr, (byte)(ChannelEnum.Ch2)), (p, v) => SetMeasurementAffectDo(dmr, (byte)(ChannelEnum.Ch2), v));
+                    path = path + ".CH 1&&2 - SelectedMeasurement (" + (byte)(ChannelEnum.Channel2) + ")";
+                    AddParam<bool>(path, (p) => ShouldMeasurementAffectDo(dmr, (byte)(ChannelEnum.Channel2)), (p, v) => SetMeasurementAffectDo(dmr, (byte)(ChannelEnum.Channel2), v));
                 }
             }
         }
@@ -650,7 +642,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                 DigitalOutputMappingRow dmr = GetDO_Row(dom, i);
                 var path = "Digital Output DO " + i;
                 AddParam<string>(path + ".Description", (p) => dmr.OutputUserDefinedWidgetLabel, (p, v) => dmr.OutputUserDefinedWidgetLabel = v);
-                if (dmr.OutputType == DigitalOutputType.Bypass)
+                if (dmr.OutputType == DigitalOutputType.COK)
                 {
                     // The Bypass flag is only registered when the row has at least one source,
                     // which protects GetBypassDoSource from an empty list.

@@ -74,7 +74,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 			// Each group below is registered only when its analysis type is allowed by
 			// ValidAnalysis. The set of parameter names therefore depends on the profile's
 			// constraints at the time InitParameter runs.
-			if (HasAnalysisType(avm, AnalysisEnum.Orders.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
 			{
 				AddSelectionParam(Prefix + ".Na", p => avm.Na.Value.ToString(), (p, v) => avm.Na = GetOrder(avm, v), p => OrderList(avm));
 				AddSelectionParam(Prefix + ".Nb", p => avm.Nb.Value.ToString(), (p, v) => avm.Nb = GetOrder(avm, v), p => OrderList(avm));
@@ -83,7 +83,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 				AddSelectionParam(Prefix + ".Ne", p => avm.Ne.Value.ToString(), (p, v) => avm.Ne = GetOrder(avm, v), p => OrderList(avm));
 			}
 
-			if (HasAnalysisType(avm, AnalysisEnum.PeakVue.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.PeakVueAnalysis.ToString()))
 			{
 				AddParam<PeakVueFilterEnum>(Prefix + ".SelectedPeakVueFilter", p => avm.SelectedPeakVueFilter, (p, v) => avm.SelectedPeakVueFilter = v);
 				AddParam<bool>(Prefix + ".UsePeakVueWaveform", p => avm.UsePeakVueWaveform, (p, v) => avm.UsePeakVueWaveform = v);
@@ -92,7 +92,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
 			// One set of band range parameters serves both BandLimits and EnergyInBand. It is
 			// registered once, even when both types are allowed.
-			if (HasAnalysisType(avm, AnalysisEnum.BandLimits.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBand.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
 			{
 				AddParam<float>(Prefix + ".Band1RangeMax", p => avm.Band1RangeMax, (p, v) => avm.Band1RangeMax = v);
 				AddParam<float>(Prefix + ".Band1RangeMin", p => avm.Band1RangeMin, (p, v) => avm.Band1RangeMin = v);
@@ -362,19 +362,19 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 			// Each check is independent, so one prefix can hold PeakVue, band, energy-in-band and
 			// peak/phase parameters together. Their names differ only by their own prefixes, for
 			// example "PeakVue" and "EnergyInBand".
-			if (HasAnalysisType(vma, AnalysisEnum.PeakVue.ToString()))
+			if (HasAnalysisType(vma, AnalysisEnum.PeakVueAnalysis.ToString()))
 			{
 				InitPeakVueLimits(dma.getPeakVueLimitsViewModel(), prefix);
 			}
-			if (HasAnalysisType(vma, AnalysisEnum.BandLimits.ToString()))
+			if (HasAnalysisType(vma, AnalysisEnum.BandAnalysis.ToString()))
 			{
 				InitBandLimits(dma.getBandLimitsViewModel(), prefix);
 			}
-			if (HasAnalysisType(vma, AnalysisEnum.EnergyInBand.ToString()))
+			if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandAnalysis.ToString()))
 			{
 				InitEnergyInBandLimits(dma.getEnergyInBandLimitsViewModel(), prefix);
 			}
-			if (HasAnalysisType(vma, AnalysisEnum.Orders.ToString()))
+			if (HasAnalysisType(vma, AnalysisEnum.OrderAnalysis.ToString()))
 			{
 				InitPeakPhaseLimits(dma.getPeakPhaseViewModel(), prefix);
 			}

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonProfileModule.MonitorProfile;
-using WendyProfileModule.Profile;
 using WendyProfileModule.Output;
-using WendyBaseInterface.Monitor;
 using CommonProfileModule.Profile.Speed;
 using PelraVia.GeneratedCode;
 using WendyProfileModule.Common;

@@ -4,12 +4,9 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 
 using CommonProfileModule;
 using CommonProfileModule.Profile;
-using CommonProfileModule.Profile.Dixon;
 using CommonProfileModule.Profile.RunUpDown;
 
-using RemotingInterface.Interfaces;
 
-using RemotingModule.ProfileWrappers.Implementations;
 
 using WendyBaseInterface.WendyProfil;
 

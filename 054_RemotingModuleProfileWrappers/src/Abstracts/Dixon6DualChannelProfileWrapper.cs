@@ -106,7 +106,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 				(p, v) => avm.SelectedAnalysis = GetAnalysis(avm, v),
 				(p) => GetValidAnalysisList(avm));
 
-			if (HasAnalysisType(avm, AnalysisEnum.Orders.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.OrderAnalysis.ToString()))
 			{
 				AddSelectionParam(Prefix + ".Na",
 					(p) => avm.Na.Value.ToString(),
@@ -134,7 +134,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 					(p) => OrderList(avm));
 			}
 
-			if (HasAnalysisType(avm, AnalysisEnum.PeakVue.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.PeakVueAnalysis.ToString()))
 			{
 				AddParam<PeakVueFilterEnum>(Prefix + ".SelectedPeakVueFilter",
 				                            (p) => avm.SelectedPeakVueFilter,
@@ -151,9 +151,9 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
 			// All three band-style analyses share one measuring range, so it is registered once if
 			// any of them is available.
-			if (HasAnalysisType(avm, AnalysisEnum.Band.ToString()) || 
-				HasAnalysisType(avm, AnalysisEnum.EnergyInBandByOrders.ToString()) ||
-				HasAnalysisType(avm, AnalysisEnum.BandByOrders.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) || 
+				HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()) ||
+				HasAnalysisType(avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
 			{
 				AddParam<double>(Prefix + ".BandMeasuringRange", 
 					(p) => avm.CommonBandAnalysisMeasuringRange,
@@ -162,8 +162,8 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
 			// BandByOrders is left out here on purpose. It sets its band edges as orders through
 			// the BandByOrders parameters below, not as numeric ranges.
-			if (HasAnalysisType(avm, AnalysisEnum.Band.ToString()) ||
-				HasAnalysisType(avm, AnalysisEnum.EnergyInBandByOrders.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.BandAnalysis.ToString()) ||
+				HasAnalysisType(avm, AnalysisEnum.EnergyInBandAnalysis.ToString()))
 			{
 				AddParam<float>(Prefix + ".Band1RangeMax",
 					(p) => avm.Band1RangeMax,
@@ -230,7 +230,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 					(p, v) => avm.Band8RangeMin = v);
 			}
 
-			if (HasAnalysisType(avm, AnalysisEnum.NotFirstOrder.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.NotFirstOrderAnalysis.ToString()))
 			{
 				AddSelectionParam(Prefix + ".NotFirstOrderEvaluation",
 					(p) => avm.NotFirstOrderEvaluation.ToString(),
@@ -247,7 +247,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 					(p) => NotFirstOrderAccelerationModes(avm));
 			}
 
-			if (HasAnalysisType(avm, AnalysisEnum.BandByOrders.ToString()))
+			if (HasAnalysisType(avm, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
 			{ //Uses OrderListIncDisabled instead of OrderList()
 				AddSelectionParam(Prefix + ".BandByOrders1RangeMax",
 					(p) => GetOrderDisplayName(avm.Band1OrderMax),
@@ -416,7 +416,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 		{
 			base.InitAnalysisAlarmLimits(vma, dma, prefix); //Work around for EnergyInBandByOrders not present
 
-			if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandByOrders.ToString()))
+			if (HasAnalysisType(vma, AnalysisEnum.EnergyInBandByOrdersAnalysis.ToString()))
 			{
 				InitEnergyInBandByOrdersLimits(dma.GetEnergyInBandByOrdersLimitsViewModel(), prefix);
 			}

@@ -312,7 +312,7 @@ namespace RemotingModule
                                 throw new Exception("Parameter type mismatch: Given parameter was '" + pi[1].ParameterType.ToString() + "' but it should be '" + typeof(T).ToString() + "'.");
                         }
                         else
-                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).GetType().ToString() + "'.");
+                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).ToString() + "'.");
                     }
                 }
                 catch (Exception ex)
@@ -354,7 +354,7 @@ namespace RemotingModule
                                 throw new Exception("Return type mismatch: Given return type was '" + del.Method.ReturnType.ToString() + "' but expected was '" + typeof(T).ToString() + "'.");
                         }
                         else
-                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).GetType().ToString() + "'.");
+                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).ToString() + "'.");
                     }
                     else
                         return default;
@@ -394,7 +394,7 @@ namespace RemotingModule
                                 throw new Exception("Return type mismatch: Given return type was '" + del.Method.ReturnType.ToString() + "' but expected was 'string[]'.");
                         }
                         else
-                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).GetType().ToString() + "'.");
+                            throw new Exception("Profile type mismatch: Given profile was '" + pi[0].ParameterType.ToString() + "' but it should be '" + typeof(Tprofil).ToString() + "'.");
 
                     }
                     else

@@ -106,7 +106,7 @@ namespace RemotingModule {
             return RemoveZalmevan2Token(subPart.ProfilePartName4Remoting);
         }
 
-        private string GetProfileSubPart(DixonProfileModule.ProfileDixon.Dual.AbstractCommonSingleChannelPartFactory subPart) {
+        private string GetProfileSubPart(DixonProfileModule.ProfileDixon.AbstractCommonSingleChannelPartFactory subPart) {
             return RemoveDixonToken(subPart.ProfilePartName4Remoting);
         }
 
@@ -224,7 +224,7 @@ namespace RemotingModule {
             if (dev is FenbeRio.DixonMonitorDevice && profile is DixonProfileModule.ProfileDixon.DixonMonitorDualProfileFactory) { return true; }
             if (dev is Zalmevan2MonitorModule.Zalmevan2MonitorDevice && profile is CommonProfileModule.ProfileZalmevan2.Zalmevan2MonitorDualProfileFactory) { return true; }
             if (dev is ZalmevanMonitorModule.ZalmevanMonitorDevice && profile is CommonProfileModule.ProfileZalmevan.ZalmevanMonitorDualProfileFactory) { return true; }
-            if (dev is WendyMonitorModule.WendyMonitorDevice && profile is CommonProfileModule.Profile.WendyMonitorDualProfileFactory) { return true; }
+            if (dev is WendyMonitorModule.WendyMonitorDevice && profile is CommonProfileModule.Profile.Dual.WendyMonitorDualProfileFactory) { return true; }
             return false;
         }
 
@@ -275,7 +275,7 @@ namespace RemotingModule {
             }
 
             throw new NotImplementedException("Module type '" + moduleType + "' does not support parameter-mapping for profile '" + profileName + "'. "+
-                                                "Supported profiles are '" + string.Join(", ", deviceProfiles.Select(x => x.ProfileName4Remoting).ToArray()) + "'.");
+                                                "Supported profiles are '" + string.Join(", ", (deviceProfiles ?? Enumerable.Empty<AbstractConfigProfileFactory>()).Select(x => x.ProfileName4Remoting).ToArray()) + "'.");
         }
 
         public void Free(int handle) {

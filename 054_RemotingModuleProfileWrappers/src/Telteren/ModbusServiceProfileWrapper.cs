@@ -1,4 +1,4 @@
-using SyvaTec.Services.ModbusService.Profile.Standard;
+using SyvaTec.Services.ModbusService.Profile.FreeAssignable;
 using CommonDeviceInterface.Service;
 using RemotingModule.ProfileWrappers.Abstracts;
 

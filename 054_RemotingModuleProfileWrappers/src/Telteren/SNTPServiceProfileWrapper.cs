@@ -1,7 +1,6 @@
 using CommonDeviceInterface.Service;
 using RemotingModule.ProfileWrappers.Abstracts;
 using SyvaTec.Services.SNTPService.Profile;
-using CommonUIInterface.Common;
 
 namespace RemotingModule.ProfileWrappers.Telteren
 {

@@ -1,4 +1,4 @@
-using SyvaTec.Services.SnapshotService.Profile;
+using SeldaRen.Services.SnapshotService.Profile;
 using RemotingModule.ProfileWrappers.Abstracts;
 
 namespace RemotingModule.ProfileWrappers.Telteren

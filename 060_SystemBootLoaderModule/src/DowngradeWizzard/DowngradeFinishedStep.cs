@@ -1,6 +1,5 @@
 using System.Windows;
 using CommonUIInterface.Wizard;
-using SystemBootLoaderModule.Properties;
 
 namespace SystemBootLoaderModule.DowngradeWizzard
 {

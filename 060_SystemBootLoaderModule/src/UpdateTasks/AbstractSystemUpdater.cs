@@ -306,7 +306,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         /// A device is matched to its compatibility entry by comparing DisplayName with DeviceName,
         /// and the first match wins. A device without an entry is not executed.
         /// </summary>
-        private bool ExecuteTask(IDevice device)
+        protected bool ExecuteTask(IDevice device)
         {
             var compSet = CompatibilityCollection.FirstOrDefault(c => c.DeviceName.Equals(device.DisplayName));
             return compSet != null && compSet.UpdateDevice;

@@ -1,4 +1,4 @@
-using ZallenixCommonModule.Helper;
+using AtgCommonModule.Helper;
 
 using SystemBootLoaderModule.UpdateWizzard;
 

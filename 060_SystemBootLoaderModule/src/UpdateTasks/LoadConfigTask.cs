@@ -272,7 +272,7 @@ public class LoadConfigTask : AbstractConfigTask
                 Log.Error("Error while sending configuration", ex);
                 if (ex.InnerException is InvalidSysProgStateDataExchangeException)
                 {
-                    throw new UpdateTaskException(new DravaRia.ZallenixCommunication.InvalidSysProgStateException((string)i18nString["lblUpdateFailedKeySwitchLocked"]),
+                    throw new UpdateTaskException(new DravaRia.AtgCommunication.InvalidSysProgStateException((string)i18nString["lblUpdateFailedKeySwitchLocked"]),
                         this, TaskExceptionSeverity.ERROR, true,
                         (string)i18nString["lblUnlockKeySwitch"]);
                 }

@@ -49,7 +49,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             //--- Precondition: Check that system is connected via ethernet ---//
             var precondSystemIsConnectedViaEthernet = new PreCondition("SystemBootLoaderModule", "lblSystemIsConnectedViaEthernet") { State = ConditionState.NA };
             // A missing socket compares as null and so counts as Failed, not NA.
-            if (bbSys.Socket?.ConnectionQuality == ConnectionQualityEnum.Ethernet)
+            if (bbSys.Socket?.ConnectionQuality == ConnectionQualityEnum.FullConnectivity)
                 precondSystemIsConnectedViaEthernet.State = ConditionState.Ok;
             else
                 precondSystemIsConnectedViaEthernet.State = ConditionState.Failed;

@@ -29,16 +29,16 @@ public class UpdateComCardProTask : UpdateComCardTask
         {
             base.Update(ct);
         }
-        catch (DravaRia.ZallenixCommunication.InvalidSysProgStateException)
+        catch (DravaRia.AtgCommunication.InvalidSysProgStateException)
         {
             throw new UpdateTaskException(
-                new DravaRia.ZallenixCommunication.InvalidSysProgStateException((string)i18nString["lblUpdateFailedKeySwitchLocked"]), this,
+                new DravaRia.AtgCommunication.InvalidSysProgStateException((string)i18nString["lblUpdateFailedKeySwitchLocked"]), this,
                 TaskExceptionSeverity.ERROR,
                 true, (string)i18nString["lblUnlockKeySwitch"]);
         }
-        catch (DravaRia.ZallenixCommunication.InvalidDataDiodeStateException)
+        catch (DravaRia.AtgCommunication.InvalidDataDiodeStateException)
         {
-            throw new UpdateTaskException(new DravaRia.ZallenixCommunication.InvalidDataDiodeStateException((string)i18nString["lblUpdateFailedDataDiodeEnabled"]), this,
+            throw new UpdateTaskException(new DravaRia.AtgCommunication.InvalidDataDiodeStateException((string)i18nString["lblUpdateFailedDataDiodeEnabled"]), this,
                 TaskExceptionSeverity.ERROR,
                 true, (string)i18nString["lblDataDiodeDisabledFwUpdate"]);
         }

@@ -11,7 +11,7 @@ using CommonUIInterface.Parameter;
 
 using log4net;
 
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 
 namespace SystemBootLoaderModule.UpdateTasks;
 

@@ -10,7 +10,7 @@ public class UpdateEventArgs : EventArgs
     /// <summary>
     /// The exception is fixed at creation. Message, state and percent can be set afterwards.
     /// </summary>
-    public UpdateEventArgs(Exception e)
+    public UpdateEventArgs(Exception e = null)
     {
         UpdateException = e;
     }

@@ -8,7 +8,7 @@ using log4net;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
-using DravaRia.ZallenixCommunication;
+using DravaRia.AtgCommunication;
 using CommonUIInterface;
 
 namespace SystemBootLoaderModule.UpdateTasks

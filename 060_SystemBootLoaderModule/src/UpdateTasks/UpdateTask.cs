@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using CommonDAVFramework.DavCommon;
 using CommonDeviceInterface.BootLoader;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonServiceLocator;
-using CommonUIInterface.Autosleep;
 using CommonUIInterface.UiTaskHandler;
-using CommonUIInterface.Windows.Logging;
 using log4net;
 using System.Collections.Generic;
 using Prism.Mvvm;
@@ -236,7 +233,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             StillActive?.Invoke(this, new UpdateEventArgs() { State = state, UpdateMessage = msg, Percent = percent });
         }
 
-        protected virtual void ReportProgess(UpdateTaskState state, string msg, double percent)
+        protected virtual void ReportProgess(UpdateTaskState state, string msg, double percent = 100)
         {
             UiTaskHandler.DoInGUISync(() =>
                 {

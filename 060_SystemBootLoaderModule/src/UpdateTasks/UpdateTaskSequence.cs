@@ -82,5 +82,17 @@ namespace SystemBootLoaderModule.UpdateTasks
                 AllInternalTasksDone.Set();
             }
         }
+
+        /// <summary>
+        /// An inner task's progress is the sequence's: the wizard sees only the sequence, so its
+        /// row and its watchdog follow the inner tasks through it.
+        /// </summary>
+        private void Task_StillActive(object sender, EventArgs e)
+        {
+            if (e is UpdateEventArgs args)
+            {
+                ReportProgess(UpdateTaskState.Running, args.UpdateMessage, args.Percent);
+            }
+        }
     }
 }

@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WendyBaseInterface;
 using CommonDeviceInterfaces.Device;
-using MelbeNia.Device;
-using WendyBaseInterface.Network;
 using CommonDeviceInterface.Device;
 
 namespace SystemBootLoaderModule.UpdateTasks

@@ -52,8 +52,8 @@ namespace SystemBootLoaderModule.UpdateTasks
                     {
                         result = _msgProvider.ShowModalMsg(i18nString[@"lblUpdateFirmware"] as string,
                             (i18nString[@"msgConfigurationsFailed"] as string),
-                            ButtonSetEnum.APPLY_CANCEL, ErrorLevelEnum.ERROR, new ButtonStrings(
-                                nextText:"lblExitUpdateBtn"));
+                            ButtonSetEnum.OkCancel, ErrorLevelEnum.Error, new ButtonStrings(
+                                btnCancel:"lblExitUpdateBtn"));
                     }));
 
                 try

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using DravaRia.ZallenixCommunication;
-using DravaRia.DAV.IO;
-using DravaRia.DAV.IO.DataProvider;
+using DravaRia.AtgCommunication;
 using CommonDeviceInterface.Profile;
 using PelraVia.GeneratedCode;
 using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
-using CommonProjectInterface.Device;
 using WendyBaseInterface;
 using SeldaRen;
 using System.Diagnostics;
@@ -65,7 +62,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             preConditionList.Add(comInfo);
 
             // A null Socket makes the comparison false, so a missing socket counts as Failed.
-            if (system.Socket?.ConnectionQuality == ConnectionQualityEnum.Ethernet)
+            if (system.Socket?.ConnectionQuality == ConnectionQualityEnum.FullConnectivity)
                 comInfo.State = ConditionState.Ok;
             else
                 comInfo.State = ConditionState.Failed;

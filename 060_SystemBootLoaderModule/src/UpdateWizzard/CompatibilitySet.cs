@@ -190,6 +190,6 @@ namespace SystemBootLoaderModule.UpdateWizzard
         /// Plain auto-property without notification; its MsgKey is used to build the forced-update
         /// text.
         /// </summary>
-        public SystemBootLoaderModule.UpdateTasks.CheckResultObject CheckResultObject { get; set; }
+        public global::SystemBootLoaderModule.UpdateTasks.CheckResultObject CheckResultObject { get; set; }
     }
 }

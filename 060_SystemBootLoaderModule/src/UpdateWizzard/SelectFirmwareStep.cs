@@ -314,7 +314,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
                 if (this.bootLoader == null || fps == null || !fps.Any())
                 {
                     ServiceLocator.Current.GetInstance<IMsgProvider>().ShowModalMsg(this.i18nString["lblError"] as string, this.i18nString["lblReadingError"] as string,
-                    ButtonSetEnum.OK, ErrorLevelEnum.ERROR, null);
+                    ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
                     return;
                 }
 

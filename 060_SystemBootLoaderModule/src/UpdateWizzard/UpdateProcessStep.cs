@@ -22,7 +22,7 @@ using SystemBootLoaderModule.UpdateTasks;
 
 namespace SystemBootLoaderModule.UpdateWizzard
 {
-    using TaskTypeEnum = SystemBootLoaderModule.UpdateTasks.TaskTypeEnum;
+    using TaskTypeEnum = global::SystemBootLoaderModule.UpdateTasks.TaskTypeEnum;
 
     /// <summary>
     /// Wizard page that builds the update tasks for one device, starts them on the thread pool when
@@ -104,7 +104,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
             var authenticationAttemptResult = sysUpdater.CheckAuthentication(device, null);
             // On abort no tasks are added, so the page shows no devices and the failure message
             // below.
-            if (authenticationAttemptResult == AuthenticationAttemptResult.abort)
+            if (authenticationAttemptResult == AuthenticationAttemptResult.Aborted)
             {
                 Log.InfoFormat("Update was aborted by user");
             }
@@ -114,7 +114,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
                 {
                     // When authentication does not pass, tasks are still listed, so the results
                     // grid shows every card, but they are marked not to run.
-                    if (authenticationAttemptResult != AuthenticationAttemptResult.pass)
+                    if (authenticationAttemptResult != AuthenticationAttemptResult.Success)
                     {
                         task.ExecuteTask = false;
                     }
@@ -123,7 +123,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
                     SetUpdateInfos(task, sysUpdater);
                 }
 
-                if (authenticationAttemptResult == AuthenticationAttemptResult.pass)
+                if (authenticationAttemptResult == AuthenticationAttemptResult.Success)
                 {
                     // Handlers and the timeout thread must exist before any task is queued, or an
                     // early TaskDone or StillActive event would hit a null TimeoutLockObject or
@@ -140,7 +140,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
                 }
             }
 
-            if (authenticationAttemptResult != AuthenticationAttemptResult.pass)
+            if (authenticationAttemptResult != AuthenticationAttemptResult.Success)
             {
                 Log.Warn(i18nString["msgAuthenticationFailed"] as string);
                 OverallResult = UpdateTaskState.DoneError;

@@ -33,7 +33,7 @@ namespace BobToWendyConverterModule.Converter.Telteren.SNTP
             return config;
         }
 
-        private void TransferSettings(SNTPSettingsViewModel src, SyvaTec.Services.SNTPService.Profile.Groups.SNTPSettingsViewModel dest)
+        private void TransferSettings(SNTPSettingsViewModel src, SNTPSettingsViewModel dest)
 		{
 			dest.Enabled = src.Enabled;
 			dest.IPAddress = src.IPAddress;

@@ -322,8 +322,8 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan.Dual
 
             switch (dst.SelectedAnalysis)
             {
-                case AnalysisEnum.FFT:
-                case AnalysisEnum.HarmonicAssessment:
+                case AnalysisEnum.BandAnalysis:
+                case AnalysisEnum.EnergyInBandAnalysis:
                     //FFT harmonics, HarmonicAssessment
                     dst.Band1RangeMax = scr.Band1RangeMax;
                     dst.Band1RangeMin = scr.Band1RangeMin;
@@ -353,7 +353,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan.Dual
                     dst.Ne = dst.Orders.First(x => x.Value == scr.Ne.Value);
                     break;
 
-                case AnalysisEnum.PeakVue:
+                case AnalysisEnum.PeakVueAnalysis:
                     //PeakVue
                     dst.PeakVueMeasuringRange = scr.PeakVueMeasuringRange;
                     dst.UsePeakVueWaveform = scr.UsePeakVueWaveform;

@@ -2,7 +2,6 @@ using Zalmevan2MonitorModule;
 using BobToWendyConverterModule.Converter.ZalmevanToZalmevan2;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Profile;
 using CommonProfileModule.Profile.AbsoluteShaftVibration;
 using CommonProfileModule.ProfileZalmevan2.AbsoluteShaftVibration;
 using CommonProfileModule.ProfileZalmevan2.SMax.AbsoluteBearingVibration;

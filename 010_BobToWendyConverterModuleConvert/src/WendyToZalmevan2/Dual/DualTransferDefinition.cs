@@ -2,7 +2,6 @@ using ZalmevanMonitorModule;
 using Zalmevan2MonitorModule;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Profile;
 using System;
 using System.ComponentModel.Composition;
 
@@ -36,7 +35,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Dual
             var wendyProfile = configProfileManager.Value.CreateProfileFromConfig(wendyConfig);
 
 
-            var convertFormWendyToZalmevan2Defintion = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
+            var convertFormWendyToZalmevan2Defintion = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
             // The result of this second stage is what gets returned.
             var bobConfig = convertFormWendyToZalmevan2Defintion.Transfer(targetDevice, wendyProfile);
 

@@ -2,7 +2,6 @@ using ZalmevanMonitorModule;
 using Zalmevan2MonitorModule;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Profile;
 using CommonProfileModule.Profile.SMax.AbsoluteBearingVibration;
 using CommonProfileModule.ProfileZalmevan2.SMax.AbsoluteBearingVibration;
 using System;

@@ -2,7 +2,6 @@ using ZalmevanMonitorModule;
 using Zalmevan2MonitorModule;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.Profile;
 using CommonProfileModule.ProfileZalmevan.Speed;
 using CommonProfileModule.Profile.Speed;
 using System;
@@ -44,7 +43,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Speed
             var wendyProfile = configProfileManager.Value.CreateProfileFromConfig(wendyConfig);
 
 
-            var convertFormWendyToZalmevan2Defintion = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+            var convertFormWendyToZalmevan2Defintion = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
             // Whatever this second stage produces is the final result handed back to the caller.
             var bobConfig = convertFormWendyToZalmevan2Defintion.Transfer(targetDevice, wendyProfile);
 

@@ -32,7 +32,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2HW8.Speed
                 configProfileManager.Value.CreateProfileFromConfig(
                     speedTransferDefinition.Transfer(targetDevice, source));
 
-            var speedTransferDefinitionZalmevan2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+            var speedTransferDefinitionZalmevan2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
             var profileSpeedZalmevan2 =
                 configProfileManager.Value.CreateProfileFromConfig(
                     speedTransferDefinitionZalmevan2.Transfer(targetDevice, profileSpeedZalmevan));

@@ -35,7 +35,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2HW8.Speed
                 configProfileManager.Value.CreateProfileFromConfig(
                     speedTransferDefinition.Transfer(targetDevice, source));
 
-            var speedTransferDefinitionZalmevan2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
+            var speedTransferDefinitionZalmevan2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
             var profileSpeedZalmevan2 =
                 configProfileManager.Value.CreateProfileFromConfig(
                     speedTransferDefinitionZalmevan2.Transfer(targetDevice, profileSpeedZalmevan));

@@ -3,7 +3,6 @@ using CommonProfileModule.ProfileZalmevan2;
 using CommonProfileModule.ProfileZalmevan2.Speed;
 using CommonProfileModule.ProfileZalmevan2.SpeedHW8;
 using System;
-using BobToWendyConverterModule.Converter.Zalmevan2ToZalmevan2.Speed;
 
 namespace BobToWendyConverterModule.Converter.Zalmevan2ToZalmevan2HW8.Speed
 {

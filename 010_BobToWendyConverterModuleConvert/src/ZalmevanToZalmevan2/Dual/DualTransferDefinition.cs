@@ -1,4 +1,3 @@
-using BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Common;
 using Zalmevan2MonitorModule;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
@@ -317,8 +316,8 @@ namespace BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual
             // holds after the assignment.
             switch (dst.SelectedAnalysis)
             {
-                case AnalysisEnum.Spectrum:
-                case AnalysisEnum.LowFrequencyAnalysis:
+                case AnalysisEnum.BandAnalysis:
+                case AnalysisEnum.EnergyInBandAnalysis:
                     dst.Band1RangeMax = scr.Band1RangeMax;
                     dst.Band1RangeMin = scr.Band1RangeMin;
                     dst.Band2RangeMax = scr.Band2RangeMax;
@@ -336,7 +335,7 @@ namespace BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual
                     dst.Band8RangeMax = scr.Band8RangeMax;
                     dst.Band8RangeMin = scr.Band8RangeMin;
                     break;
-                case AnalysisEnum.OrbitPlot:
+                case AnalysisEnum.OrderAnalysis:
                     // Orders are matched by Value against the target's own list. First throws if
                     // the target does not offer one of the source's orders.
                     dst.Na = dst.Orders.First(x => x.Value == scr.Na.Value);
@@ -345,7 +344,7 @@ namespace BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual
                     dst.Nd = dst.Orders.First(x => x.Value == scr.Nd.Value);
                     dst.Ne = dst.Orders.First(x => x.Value == scr.Ne.Value);
                     break;
-                case AnalysisEnum.PeakVue:
+                case AnalysisEnum.PeakVueAnalysis:
                     dst.PeakVueMeasuringRange = scr.PeakVueMeasuringRange;
                     dst.UsePeakVueWaveform = scr.UsePeakVueWaveform;
                     dst.SelectedPeakVueFilter = scr.SelectedPeakVueFilter;

@@ -1,5 +1,3 @@
-extern alias alias_DravaRia;
-
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,9 +12,11 @@ using SyvaTec.Commands.TelterenCmds;
 using SyvaTec.Services.AuditLogService.Profile;
 using SyvaTec.Services.AuditLogService.StateMachine;
 using SyvaTec.Services.SystemLog;
-using alias_DravaRia::DravaRia.AtgCommunication;
-using alias_DravaRia::DravaRia.StateMaschine;
-using alias_DravaRia::DravaRia.TunableParameters;
+using DravaRia.AtgCommunication;
+using DravaRia.StateMaschine;
+using DravaRia.TunableParameters;
+using GarnoTor;
+using WendyBaseInterface;
 using CommonDeviceInterfaces.Device;
 using CommonUIInterface.BusyIndicator;
 using CommonUIInterface.MainViewLayout;
@@ -30,7 +30,7 @@ using GenericUIModule.Views;
 using Prism.Commands;
 using log4net;
 using Microsoft.Win32;
-using AtgContainer = alias_DravaRia::DravaRia.AtgCommunication.AtgContainer;
+using AtgContainer = DravaRia.AtgCommunication.AtgContainer;
 using BsonDocument = BsonParser.BsonDocument;
 using BsonNode = BsonParser.BsonNode;
 using System.IO;
@@ -111,9 +111,9 @@ namespace SyvaTec.Services.AuditLogService
 
     private void StateAggregator_PropertyChanged(object sender, EventArgs e)
     {
-      // A bypassed aggregate is never passed on; the service reports invalid in that case.
-      if (_stateAggregator.State == StateEnum.bypassed) {
-        InnerState = StateEnum.invalid;
+      // An aggregate without a state (NA) is never passed on; the service reports Invalid in that case.
+      if (_stateAggregator.State == StateEnum.NA) {
+        InnerState = StateEnum.Invalid;
       }
       else {
         InnerState = _stateAggregator.State;
@@ -128,7 +128,7 @@ namespace SyvaTec.Services.AuditLogService
     public override IDeviceConfig RecvConfig()
     {
       return AbstractServiceConfig.CreateServiceConfig(
-        EnhancedDataExechange.GetContainer(AtgContainerType.NORMAL), SERVICE_NAME, AdminMetaDataHelper);
+        EnhancedDataExechange.GetContainer(ComCardProContainerIDs.ConfigContainer), SERVICE_NAME, AdminMetaDataHelper);
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ namespace SyvaTec.Services.AuditLogService
     /// </summary>
     public override void DeleteConfiguration()
     {
-      var cont = EnhancedDataExechange.GetContainer(AtgContainerType.NORMAL);
+      var cont = EnhancedDataExechange.GetContainer(ComCardProContainerIDs.ConfigContainer);
       var emptyCfg = new AbstractServiceConfig(SERVICE_NAME);
       AbstractServiceConfig.EmbedServiceConfig(cont, emptyCfg, AdminMetaDataHelper);
       EnhancedDataExechange.SetContainer(cont);
@@ -148,7 +148,7 @@ namespace SyvaTec.Services.AuditLogService
 
     public override bool IsUserAllowedToConfigure()
     {
-      return System != null && System.HasUserRight(UserRights.administrator);
+      return System != null && System.HasUserRight(UserRights.AdminWrite);
     }
 
     protected override AbstractState CreateErrorState(Exception ex)
@@ -175,7 +175,7 @@ namespace SyvaTec.Services.AuditLogService
     {
       // Configs of any other type are ignored without an error.
       if (config is AbstractServiceConfig cfg) {
-        var actContainer = EnhancedDataExechange.GetContainer(AtgContainerType.NORMAL);
+        var actContainer = EnhancedDataExechange.GetContainer(ComCardProContainerIDs.ConfigContainer);
         // The change is built on a clone so the container just read stays unchanged until
         // MergeBlockRevision has run.
         var newContainer = actContainer.Clone() as AtgContainer;
@@ -237,7 +237,7 @@ namespace SyvaTec.Services.AuditLogService
     /// </summary>
     private bool CanExportAuditLog()
     {
-      return OnlineState == OnlineStateEnum.connected && System.HasUserRight(UserRights.userManagment);
+      return OnlineState == OnlineStateEnum.Online && System.HasUserRight(UserRights.AdminWrite);
     }
 
     private void OnExportAuditLog()
@@ -246,7 +246,7 @@ namespace SyvaTec.Services.AuditLogService
         Filter = I18nResources["lblZipArchive"] + "|*.zip",
         FileName = "audit_logs_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm")
       };
-      var settings = _settingsManager.Value.GetSettings<SystemLogExtensionExtended.ExportEventListSettings>(EXPORT_AUDIT_LOG_PATH_SETTING);
+      var settings = _settingsManager.Value.GetSettings<global::SyvaTec.Services.SystemLog.SystemLogExtensionExtended.ExportEventListSettings>(EXPORT_AUDIT_LOG_PATH_SETTING);
       // The last folder is offered only if it still exists, so a deleted or unplugged folder does
       // not become the dialog's start folder.
       if (settings != null && !String.IsNullOrEmpty(settings.LastExportPath) && Directory.Exists(settings.LastExportPath)) {
@@ -259,7 +259,7 @@ namespace SyvaTec.Services.AuditLogService
 
       // Only the directory is kept, so the next export starts in the same folder but with a fresh
       // time-stamped file name.
-      var newSettings = new SystemLogExtensionExtended.ExportEventListSettings {
+      var newSettings = new global::SyvaTec.Services.SystemLog.SystemLogExtensionExtended.ExportEventListSettings {
         LastExportPath = Path.GetDirectoryName(sfd.FileName)
       };
       _settingsManager.Value.SaveSettings(EXPORT_AUDIT_LOG_PATH_SETTING, newSettings);
@@ -330,7 +330,7 @@ namespace SyvaTec.Services.AuditLogService
 
             var successHint = I18nResources["msgAuditLogsExportedToX"] as String;
             successHint = String.Format(successHint, filePath);
-            MsgProvider.ShowMsg((object)successHint, ErrorLevelEnum.debug, 0);
+            MsgProvider.ShowMsg((object)successHint, ErrorLevelEnum.Info, 0);
           }
           catch (Exception saveException) {
             ShowExportAuditLogFailed(saveException, saveException);
@@ -347,7 +347,7 @@ namespace SyvaTec.Services.AuditLogService
       _log.Error(message, ex);
 
       var errorMessage = I18nResources["msgFailedToLoadAuditLogs"] as String;
-      MsgProvider.ShowMsg(DisplayName, errorMessage, ErrorLevelEnum.error);
+      MsgProvider.ShowMsg(DisplayName, errorMessage, ErrorLevelEnum.Error);
     }
 
     /// <summary>
@@ -358,11 +358,11 @@ namespace SyvaTec.Services.AuditLogService
       try {
         var serverAdress = CommandExecution.ExcuteCmd(new SendSyslogTestMessageCmd() as WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol.IWendyCommandWithResponseData<string>, null, 0);
         var message = String.Format((I18nResources["lblSentFollowingSyslogX"]) as String, serverAdress);
-        MsgProvider.ShowMsg(DisplayName, message, ErrorLevelEnum.debug, 0);
+        MsgProvider.ShowMsg(DisplayName, message, ErrorLevelEnum.Info, 0);
       }
       catch (Exception ex) {
         _log.Error(ex, ex);
-        MsgProvider.ShowMsg(DisplayName, I18nResources["lblSendSyslogTestMessageFailed"] as String, ErrorLevelEnum.error);
+        MsgProvider.ShowMsg(DisplayName, I18nResources["lblSendSyslogTestMessageFailed"] as String, ErrorLevelEnum.Error);
       }
     }
     /// <summary>
@@ -371,7 +371,7 @@ namespace SyvaTec.Services.AuditLogService
     /// </summary>
     public bool CanSyslogTestMessage()
     {
-      return OnlineState == OnlineStateEnum.connected && System.HasUserRight(UserRights.userManagment) && RunningConfig != null && (RunningConfig.ConfigContainer.GetBlock<PelraVia.GeneratedCode.SyslogCfg>(0xB, 0x2D)).Enabled == true;
+      return OnlineState == OnlineStateEnum.Online && System.HasUserRight(UserRights.AdminWrite) && RunningConfig != null && (RunningConfig.ConfigContainer.GetBlock<PelraVia.GeneratedCode.SyslogCfg>(0xB, 0x2D)).Enabled == true;
     }
 
     protected override void UpdateEnabledStateOfButtons()
@@ -386,7 +386,7 @@ namespace SyvaTec.Services.AuditLogService
 
     public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
     {
-      return TunableCheckResult.configAdded;
+      return TunableCheckResult.TunableChangesOnly;
     }
 
     /// <summary>

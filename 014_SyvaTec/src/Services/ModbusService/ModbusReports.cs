@@ -6,6 +6,7 @@ using GenericUIModule.ViewModels;
 using WendyBaseInterface.Modbus;
 using BsonParser;
 using WendyBaseInterface;
+using SeldaRen.Services.ModbusService;
 
 namespace SyvaTec.Services.ModbusService {
     /// <summary>
@@ -78,7 +79,7 @@ namespace SyvaTec.Services.ModbusService {
             if( doc == null )
                 return mustDescriptions;
             // The null-conditional makes a missing element compare as false and end the loop.
-            while( doc.GetElement( "Modbus.UserConfiguration.Groups" + $".{c}" )?.Elements.Count > 0 ) {
+            while( doc.GetSubDocument( "Modbus.UserConfiguration.Groups" + $".{c}" )?.Elements.Count > 0 ) {
                 MuceGroup group = new MuceGroup();
                 group.Id = doc.GetElementValueOrFallback<int>( "Modbus.UserConfiguration.Groups" + $".{c}.id", 0 );
                 group.Title = doc.GetElementValueOrFallback<string>( "Modbus.UserConfiguration.Groups" + $".{c}.title", "no title" );
@@ -86,7 +87,7 @@ namespace SyvaTec.Services.ModbusService {
                 c++;
             }
             c = 1;
-            while( doc.GetElement( "Modbus.UserConfiguration.Elements" + $".{c}" )?.Elements.Count > 0 ) {
+            while( doc.GetSubDocument( "Modbus.UserConfiguration.Elements" + $".{c}" )?.Elements.Count > 0 ) {
                 string elePrefix = "Modbus.UserConfiguration.Elements" + $".{c}.";
                 int groupId = doc.GetElementValue<int>( elePrefix + "group" );
                 // Elements whose group id matches no group get an empty group title.
@@ -143,40 +144,40 @@ namespace SyvaTec.Services.ModbusService {
 
                 switch (mapping.TargetType)
                 {
-                    case WendyModbusMappingSet.WendyModbusDataType.Uint8:
+                    case ModbusDataTypes.UINT8:
                         item.DataType = "UINT8 at Bit "+ mapping.DestinationBit.ToString();
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Int8:
+                    case ModbusDataTypes.INT8:
                         item.DataType = "INT8 at Bit " + mapping.DestinationBit.ToString();
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Uint16:
+                    case ModbusDataTypes.UINT16:
                         item.DataType = "UINT16";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Int16:
+                    case ModbusDataTypes.INT16:
                         item.DataType = "INT16";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Uint32:
+                    case ModbusDataTypes.UINT32:
                         item.DataType = "UINT32";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Int32:
+                    case ModbusDataTypes.INT32:
                         item.DataType = "INT32";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Uint64:
+                    case ModbusDataTypes.UINT64:
                         item.DataType = "UINT64";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Int64:
+                    case ModbusDataTypes.INT64:
                         item.DataType = "INT64";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Float32:
+                    case ModbusDataTypes.FLOAT32:
                         item.DataType = "FLOAT32";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Float64:
+                    case ModbusDataTypes.FLOAT64:
                         item.DataType = "FLOAT64";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.String:
+                    case ModbusDataTypes.STRING:
                         item.DataType = "STRING[" + mapping.Length.ToString() + "]";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Boolean:
+                    case ModbusDataTypes.BOOL:
                         // Coils and discrete inputs are single bits, so no bit position is given
                         // there; in 16-bit registers the bit is named.
                         if (mr.Registertype == 1 | mr.Registertype == 4)
@@ -184,10 +185,10 @@ namespace SyvaTec.Services.ModbusService {
                         else
                             item.DataType = "BOOL at Bit " + mapping.DestinationBit.ToString();
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.Byte:
+                    case ModbusDataTypes.BYTEARRAY:
                         item.DataType = "BYTE[" + mapping.Length.ToString() + "]";
                         break;
-                    case WendyModbusMappingSet.WendyModbusDataType.TimeDataPacket:
+                    case ModbusDataTypes.TIMEDATA:
                         item.DataType = "TIMEDATA..." + mapping.Length.ToString();
                         AddTimeDataItems(mr, mapping, list, devs);
                         break;
@@ -318,14 +319,14 @@ namespace SyvaTec.Services.ModbusService {
                     {
                         // Integer targets show the value floored, e.g. 3.7 -> "3", -1.2 -> "-2";
                         // others show up to three decimals.
-                        case WendyModbusMappingSet.WendyModbusDataType.Int32:
-                        case WendyModbusMappingSet.WendyModbusDataType.Int64:
-                        case WendyModbusMappingSet.WendyModbusDataType.Uint8:
-                        case WendyModbusMappingSet.WendyModbusDataType.Int8:
-                        case WendyModbusMappingSet.WendyModbusDataType.Uint16:
-                        case WendyModbusMappingSet.WendyModbusDataType.Int16:
-                        case WendyModbusMappingSet.WendyModbusDataType.Uint32:
-                        case WendyModbusMappingSet.WendyModbusDataType.Uint64:
+                        case ModbusDataTypes.INT32:
+                        case ModbusDataTypes.INT64:
+                        case ModbusDataTypes.UINT8:
+                        case ModbusDataTypes.INT8:
+                        case ModbusDataTypes.UINT16:
+                        case ModbusDataTypes.INT16:
+                        case ModbusDataTypes.UINT32:
+                        case ModbusDataTypes.UINT64:
                             return ele.Name + " = " + $"{Math.Floor(((NumericStatusValueElement)ele).Value):0}";
 
                         default:

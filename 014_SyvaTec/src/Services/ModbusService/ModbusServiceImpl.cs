@@ -2,7 +2,7 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using DravaRia.TunableParameters;
 using SyvaTec.Services.ModbusService.Profile.Common;
-using SyvaTec.Services.ModbusService.StateMaschine;
+using SeldaRen.Services.ModbusService.StateMaschine;
 using BsonParser;
 using ByteSerializer;
 using CommonAdministrativeInterface.Reporting;
@@ -12,7 +12,6 @@ using CommonUIInterface.MainViewLayout;
 using CommonUIInterface.Ribbon;
 using CommonUIInterface.UiTaskHandler;
 using GenericUIModule;
-using GenericUIModule.UiContext;
 using GenericUIModule.ViewModels;
 using GenericUIModule.Views;
 using log4net;
@@ -32,6 +31,7 @@ using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 using WendyBaseInterface.Modbus;
 using static CommonUIInterface.UiTaskHandler.UiTaskHandler;
+using SeldaRen.Services.ModbusService;
 
 namespace SyvaTec.Services.ModbusService
 {
@@ -64,16 +64,16 @@ namespace SyvaTec.Services.ModbusService
             I18nMgr.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", "lblModbus", (x) => x.DisplayName);
 
             StatusRootObserver.RegisterForStatusRootUpdates<BoolStatusValueElement, bool>(
-                Profile.Common.ModbusServiceProfileHelpers.ModbusCPU2BsonPath, isValid => ModbusCPU2DataDiodeState = isValid ? StateEnum.Online : StateEnum.Uninitialized);
+                Profile.Common.ModbusServiceProfileHelpers.ModbusCPU2BsonPath, isValid => ModbusCPU2DataDiodeState = isValid ? StateEnum.Ok : StateEnum.NA);
             StatusRootObserver.RegisterForStatusRootUpdates<BoolStatusValueElement, bool>(
-                Profile.Common.ModbusServiceProfileHelpers.CPLanDisabled2BsonPath, isValid => Lan2OfCPDisabledState = isValid ? StateEnum.Online : StateEnum.Uninitialized);
+                Profile.Common.ModbusServiceProfileHelpers.CPLanDisabled2BsonPath, isValid => Lan2OfCPDisabledState = isValid ? StateEnum.Ok : StateEnum.NA);
 
             // Any change to the device list is forwarded to the state machine, which decides
             // whether the mapping must be rebuilt.
             system.DeviceListChanged += System_DeviceListChanged;
         }
 
-        StateEnum _modbusMappingState = StateEnum.Uninitialized;
+        StateEnum _modbusMappingState = StateEnum.NA;
         [XmlIgnore]
         public StateEnum ModbusMappingState
         {
@@ -89,7 +89,7 @@ namespace SyvaTec.Services.ModbusService
                         // The warning notification is raised only while the mapping is
                         // Reconfiguring and is cleared for every other state.
                         if (statusGroup[$"GUI.Notification.Warning.ModbusSourceUnavailable.State.{1}.State"] is BoolStatusValueElement state)
-                            state.Value = value == StateEnum.Reconfiguring;
+                            state.Value = value == StateEnum.Busy;
                     }
                     UpdateInnerState();
                 }
@@ -99,7 +99,7 @@ namespace SyvaTec.Services.ModbusService
 
 
 
-        StateEnum _modbusMappingInfoState = StateEnum.Uninitialized;
+        StateEnum _modbusMappingInfoState = StateEnum.NA;
         [XmlIgnore]
         public StateEnum ModbusMappingInfoState
         {
@@ -113,14 +113,14 @@ namespace SyvaTec.Services.ModbusService
                         // The info notification is raised only while the mapping info is
                         // Reconfiguring.
                         if (statusGroup[$"GUI.Notification.Info.ModbusSourceUpdate.State.{1}.State"] is BoolStatusValueElement state)
-                            state.Value = value == StateEnum.Reconfiguring;
+                            state.Value = value == StateEnum.Busy;
                     }
                     UpdateInnerState();
                 }
             }
         }
 
-        StateEnum _modbusCPU2DataDiodeState = StateEnum.Uninitialized;
+        StateEnum _modbusCPU2DataDiodeState = StateEnum.NA;
         [XmlIgnore]
         public StateEnum ModbusCPU2DataDiodeState
         {
@@ -134,7 +134,7 @@ namespace SyvaTec.Services.ModbusService
             }
         }
 
-        StateEnum _lan2OfCPDisabledState = StateEnum.Uninitialized;
+        StateEnum _lan2OfCPDisabledState = StateEnum.NA;
         [XmlIgnore]
         public StateEnum Lan2OfCPDisabledState
         {
@@ -185,7 +185,7 @@ namespace SyvaTec.Services.ModbusService
         /// </summary>
         public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
         {
-            return TunableCheckResult.ConfigChangesInactive;
+            return TunableCheckResult.TunableChangesOnly;
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace SyvaTec.Services.ModbusService
         /// </summary>
         protected override void InnerSendConfig(IDeviceConfig config)
         {
-            ModbusMappingInfoState = StateEnum.Sending;
+            ModbusMappingInfoState = StateEnum.Pending;
 
             if (config is AbstractServiceConfig abstractSvcconfig)
             {
@@ -293,7 +293,7 @@ namespace SyvaTec.Services.ModbusService
         {
             return RunningConfig != null
                 && !RunningConfig.IsUnconfigured
-                && System.HasUserRight(UserRights.Compatitionalness);
+                && System.HasUserRight(UserRights.WriteCards);
         }
 
         protected override string ReportHeaderTitleKey => "lblHeaderConfigModbusReport";
@@ -348,14 +348,14 @@ namespace SyvaTec.Services.ModbusService
             string profileName = configBson == null
                                  ? "NotFound"
                                  : configBson.GetElementValueOrFallback("Info.Profile.Name", "NotFound");
-            var swapHoldingRegisterRangesEnabled = Profile.Common.ModbusHoldingRegisterViewModel.GetSwapHoldingRegisterRangesEnabled(RunningConfig?.ConfigContainer);
+            var swapHoldingRegisterRangesEnabled = SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel.GetSwapHoldingRegisterRangesEnabled(RunningConfig?.ConfigContainer);
             switch (profileName)
             {
                 case "TelterenFreeAssignableModbusProfile":
                     // In the free-assignable profile, the generated mapping keeps entries only for
                     // ranges with register type 3 or 4; all other ranges are emptied before the
                     // table is built.
-                    var freeModus = StateMaschine.UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true);
+                    var freeModus = UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true);
                     var propertiesFree = typeof(WendyBaseInterface.Modbus.WendyModbusMappingSet)
                          .GetProperties()
                          .Where(x => x.PropertyType.IsAssignableFrom(typeof(ModbusRange)));
@@ -393,7 +393,7 @@ namespace SyvaTec.Services.ModbusService
                                                       .Select(x => CreateCustomReportModbusItem(x));
                     return items.Concat(dynamicItems).ToList();
                 case "TelterenModbusServiceProfile":
-                    var registers = ModbusReportHelper.GetMbTable(StateMaschine.UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true), devices);
+                    var registers = ModbusReportHelper.GetMbTable(UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true), devices);
                     var userRegisters = ModbusReportHelper.GetMbTable(devices, RunningConfig.ConfigBson);
 
                     var staticItems = registers.OrderBy(x => x.registerType)
@@ -529,13 +529,13 @@ namespace SyvaTec.Services.ModbusService
             }
         }
         /// <summary>
-        /// NotInSync raises the config state to at least WarnOutOfSync, and the worse of the two
+        /// NotInSync raises the config state to at least NotInSync, and the worse of the two
         /// states wins.
         /// </summary>
         public override void CheckConfigState()
         {
             var myConfigState = ConfigEditor.GetConfigState(this);
-            var compState = SyncState == ModbusSyncState.NotInSync ? ConfigStateEnum.WarnOutOfSync : ConfigStateEnum.Ok;
+            var compState = SyncState == ModbusSyncState.NotInSync ? ConfigStateEnum.NotInSync : ConfigStateEnum.Configured;
             ConfigState = UiStateAggregator.GetWorstState(myConfigState, compState);
         }
 

@@ -25,6 +25,7 @@ using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
 using IxveRa;
 using AtgCommunication = DravaRia.AtgCommunication;
+using OPCServiceView = SeldaRen.Services.OPCService.Default.OPCServiceView;
 
 namespace SyvaTec.Services.OPCService
 {
@@ -43,22 +44,22 @@ namespace SyvaTec.Services.OPCService
         public OPCServiceImpl(IWendySystem system) : base(system)
         {
             I18nMgr.RegisterPropertyUpdate(this,
-                nameof(Resources.SharedDictionaries_Gobal),
-                nameof(Resources.SharedDictionaries_Gobal.lblOpc),
+                "SharedDictionaries_Gobal",
+                "lblOpc",
                 x => x.DisplayName);
             // A true status value means Ok and false means Disabled; the same rule applies to the
             // second port flag below.
-            StatusRootObserver.RegisterForStatusRootUpdates<BoolStatusValueElement, bool>(OPCServiceProfile.OpcUaCPU2BsonPath, val => OpcUaCPU2DataDiodeState = val ? StateEnum.Ok : StateEnum.Disabled);
+            StatusRootObserver.RegisterForStatusRootUpdates<BoolStatusValueElement, bool>(OPCServiceProfile.OpcUaCPU2BsonPath, val => OpcUaCPU2DataDiodeState = val ? StateEnum.Ok : StateEnum.NA);
             StatusRootObserver.RegisterForStatusRootUpdates<BoolStatusValueElement, bool>(
                 OPCServiceProfile.CPLan2DisabledBsonPath,
-                val => Lan2OfCPDisabledState = val ? StateEnum.Ok : StateEnum.Disabled);
+                val => Lan2OfCPDisabledState = val ? StateEnum.Ok : StateEnum.NA);
         }
 
         /// <summary>
         /// Both flags start as Disabled until the first status update arrives.
         /// </summary>
-        StateEnum _opcUaCPU2DataDiodeState = StateEnum.Disabled;
-        StateEnum _lan2OfCPDisabledState = StateEnum.Disabled;
+        StateEnum _opcUaCPU2DataDiodeState = StateEnum.NA;
+        StateEnum _lan2OfCPDisabledState = StateEnum.NA;
 
 
         [System.Xml.Serialization.XmlIgnore]
@@ -117,7 +118,7 @@ namespace SyvaTec.Services.OPCService
             // When no running config is known, the check reports a reserved change, so the caller
             // treats the tuning as unsafe.
             if (RunningConfig == null || RunningConfig.IsUnconfigured)
-                return TunableCheckResult.ReseverdParameterFound;
+                return TunableCheckResult.NonTunableChanges;
             switch (config)
             {
                 case AbstractServiceConfig serviceConfig:
@@ -142,10 +143,10 @@ namespace SyvaTec.Services.OPCService
                         runningLan2Config.Port != newLan2Config.Port ||
                         runningLan2CPUConfig.Logintype != newLan2CPUConfig.Logintype ||
                         runningLan2CPUConfig.Policies != newLan2CPUConfig.Policies)
-                        return TunableCheckResult.ReseverdParameterFound;
+                        return TunableCheckResult.NonTunableChanges;
                     break;
             }
-            return TunableCheckResult.NothingFound;
+            return TunableCheckResult.TunableChangesOnly;
         }
 
         public void SendTuningConfig(IDeviceConfig config, bool rebootAfterSending)
@@ -228,8 +229,8 @@ namespace SyvaTec.Services.OPCService
 
         public override bool HasConfirmedDeleteConfiguration()
         {
-            var resourceDictionary = I18nMgr.GetResourceDictionary(nameof(Resources.SharedDictionaries_Gobal));
-            return MsgProvider.ShowModalMsg(resourceDictionary[nameof(Resources.SharedDictionaries_Gobal.lblConfirm)] as string, resourceDictionary[nameof(Resources.SharedDictionaries_Gobal.msgAreYouSureToDeleteConfigAndReboot)], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning, new ButtonStrings(nameof(Resources.SharedDictionaries_Gobal.lblDeleteAndReboot), nameof(Resources.SharedDictionaries_Gobal.lblCancel), null, null, I18nMgr)) == ResultEnum.Yes;
+            var resourceDictionary = I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal");
+            return MsgProvider.ShowModalMsg(resourceDictionary["lblConfirm"] as string, resourceDictionary["msgAreYouSureToDeleteConfigAndReboot"], ButtonSetEnum.YesNo, ErrorLevelEnum.Warning, new ButtonStrings("lblDeleteAndReboot", "lblCancel", null, null, I18nMgr)) == ResultEnum.Yes;
         }
 
         public override void DeleteConfiguration()
@@ -254,7 +255,7 @@ namespace SyvaTec.Services.OPCService
             return new OPCServiceView { DataContext = this };
         }
 
-        protected override string ReportHeaderTitleKey => nameof(Resources.SharedDictionaries_Gobal.lblHeaderConfigReportOPC);
+        protected override string ReportHeaderTitleKey => "lblHeaderConfigReportOPC";
 
 
         bool _showDebugStatus = true;
@@ -274,8 +275,8 @@ namespace SyvaTec.Services.OPCService
         [System.Xml.Serialization.XmlIgnore]
         public TabViewModel Tabs => _tabs ?? (_tabs = new TabViewModel
         {
-            new LazyTabItem<GenericStatusView>(this, nameof(Resources.SharedDictionaries_Gobal.lblOverview)),
-            new LazyTabItem<GenericDeveloperStatusView>(this, nameof(Resources.SharedDictionaries_Gobal.lblDeveloperStatusView)){DeveloperModeRequired = true}});
+            new LazyTabItem<GenericStatusView>(this, "lblOverview"),
+            new LazyTabItem<GenericDeveloperStatusView>(this, "lblDeveloperStatusView"){DeveloperModeRequired = true}});
 
         string ITunableComCardParameter.ActiveComCardName => ActiveComCardName;
     }

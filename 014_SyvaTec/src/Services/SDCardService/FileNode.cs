@@ -15,6 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Xml.Serialization;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using SeldaRen.Services.SDCardService;
 
 namespace SyvaTec.Services.SDCardService
 {

@@ -25,6 +25,7 @@ using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyBaseInterface.WendyServices;
 using WendyBaseInterface.WendySystem;
+using SNTPServiceView = SeldaRen.Services.SNTPService.SNTPServiceView;
 
 namespace SyvaTec.Services.SNTPService
 {
@@ -97,7 +98,7 @@ namespace SyvaTec.Services.SNTPService
         /// <returns>Returns a TunableCheckResult containing the Tunable status and messages </returns>
         public TunableCheckResult CheckTunableChanges(IDeviceConfig config)
         {
-            return TunableCheckResult.Tunable;
+            return TunableCheckResult.TunableChangesOnly;
         }
 
         /// <summary>
@@ -225,7 +226,7 @@ namespace SyvaTec.Services.SNTPService
         {
             // Enabled only when the device is not offline, a configuration is loaded, the user is
             // an administrator, and the SNTP block 11/17 exists and is enabled.
-            if (System.State != CommonDeviceInterface.Device.StateEnum.Offline && RunningConfig != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.Adminstrator))
+            if (System.State != CommonDeviceInterface.Device.StateEnum.Offline && RunningConfig != null && System.HasUserRight(CommonDeviceInterface.Device.UserRights.AdminWrite))
             {
                 var sntpCfg = RunningConfig.ConfigContainer.GetBlock<SNTPCfg>(11, 17);
                 return sntpCfg is { Enabled: true };
@@ -263,7 +264,7 @@ namespace SyvaTec.Services.SNTPService
 
         private void OnSntpClientActiveChanged(bool val)
         {
-            InnerState = val ? CommonDeviceInterface.Device.StateEnum.Up : CommonDeviceInterface.Device.StateEnum.NotAvailable;
+            InnerState = val ? CommonDeviceInterface.Device.StateEnum.Ok : CommonDeviceInterface.Device.StateEnum.NA;
         }
         #endregion
 

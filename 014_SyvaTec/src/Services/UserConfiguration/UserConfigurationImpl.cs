@@ -187,12 +187,12 @@ namespace SyvaTec.Services.UserConfiguration
 
 		protected AbstractState CreateInitialState()
 		{
-			return new InitialState();
+			return new StateMaschine.InitialState();
 		}
 
 		protected AbstractState CreateErrorState()
 		{
-			return new MaintenanceState();
+			return new StateMaschine.OfflineState();
 		}
 
 		private void InitStateMaschine()
@@ -267,7 +267,7 @@ namespace SyvaTec.Services.UserConfiguration
 			OnStateMachineEvent(new OnUpdateRequestedEvent(timestamp));
 		}
 
-		private StateEnum _state = StateEnum.connected;
+		private StateEnum _state = StateEnum.Idle;
 
 		public StateEnum State
 		{
@@ -288,7 +288,7 @@ namespace SyvaTec.Services.UserConfiguration
 			}
 		}
 
-		public ConfigStateEnum ConfigState => ConfigStateEnum.Serial;
+		public ConfigStateEnum ConfigState => ConfigStateEnum.NotAvailable;
 
 		public bool CanCreateVirtualClone(IWendySystem parent)
 		{
@@ -439,7 +439,7 @@ namespace SyvaTec.Services.UserConfiguration
 
 		public bool CanAddUser()
 		{
-			if (State != StateEnum.connected || !System.HasUserRight(UserRights.AddRemoveUsers) || Users == null)
+			if (State != StateEnum.Idle || !System.HasUserRight(UserRights.AdminWrite) || Users == null)
 			{
 				return false;
 			}
@@ -449,34 +449,34 @@ namespace SyvaTec.Services.UserConfiguration
 
 		private bool CanModifyUser()
 		{
-			return State == StateEnum.connected && System.HasUserRight(UserRights.AddRemoveUsers) && System.HasUserRight(UserRights.RightsManagement) && SelectedUser != null;
+			return State == StateEnum.Idle && System.HasUserRight(UserRights.AdminWrite) && System.HasUserRight(UserRights.AdminWrite) && SelectedUser != null;
 		}
 
 		private bool CanDeleteUser()
 		{
-			return State == StateEnum.connected && SelectedUser != null && CurrentUser != null && SelectedUser.Loginname != CurrentUser.LoginName && System.HasUserRight(UserRights.AddRemoveUsers);
+			return State == StateEnum.Idle && SelectedUser != null && CurrentUser != null && SelectedUser.Loginname != CurrentUser.LoginName && System.HasUserRight(UserRights.AdminWrite);
 		}
 
 		private bool CanLockUnlockUser()
 		{
-			return State == StateEnum.connected && System.HasUserRight(UserRights.PasswordManagement) && SelectedUser != null && SelectedUser.Accountenabled;
+			return State == StateEnum.Idle && System.HasUserRight(UserRights.AdminWrite) && SelectedUser != null && SelectedUser.Accountenabled;
 		}
 
 		private bool CanChangeUserPassword()
 		{
-			return State == StateEnum.connected && System.HasUserRight(UserRights.PasswordManagement) && SelectedUser != null;
+			return State == StateEnum.Idle && System.HasUserRight(UserRights.AdminWrite) && SelectedUser != null;
 		}
 
 		private bool CanChangeSystemUseNotification()
 		{
-			return State == StateEnum.connected && System.HasUserRight(UserRights.AddRemoveUsers);
+			return State == StateEnum.Idle && System.HasUserRight(UserRights.AdminWrite);
 		}
 
 		public void OnAddUser()
 		{
 			var vm = new AddUserConfigViewModel(this);
 			var header = globalRes["lblNewUser"] as string;
-			MsgProvider.ShowModalMsg<object>(header, new UserConfigView(vm));
+			MsgProvider.ShowModalMsg<object>(header, new UserConfigView(vm), ButtonSetEnum.None);
 		}
 
 		public void OnModifyUser()
@@ -493,14 +493,14 @@ namespace SyvaTec.Services.UserConfiguration
 				{
 					string error = globalRes["lblError"] as string;
 					string message = string.Format(globalRes["msgUserNotFound"] as string, loginname);
-					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 				else
 				{
 					log.Error(ex, ex);
 					string error = globalRes["lblError"] as string;
 					string message = (globalRes["msgFailedToLoad"] as string) + " (Error code: " + ex.ErrorCode + ")";
-					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 				return;
 
@@ -514,7 +514,7 @@ namespace SyvaTec.Services.UserConfiguration
 				log.Error(ex, ex);
 				string error = globalRes["lblError"] as string;
 				string message = globalRes["msgFailedToLoad"] as string;
-				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				return;
 			}
 
@@ -523,7 +523,7 @@ namespace SyvaTec.Services.UserConfiguration
 				log.Error("User object is null");
 				string error = globalRes["lblError"] as string;
 				string message = globalRes["msgFailedToLoad"] as string;
-				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				return;
 			}
 
@@ -535,14 +535,14 @@ namespace SyvaTec.Services.UserConfiguration
 			vm.DisableAccount = (res.AccountEnabled & 0x01) == 0;
 
 			var header = string.Format(globalRes["lblModifyUserX"] as string, loginname);
-			MsgProvider.ShowModalMsg<object>(header, new UserConfigView(vm));
+			MsgProvider.ShowModalMsg<object>(header, new UserConfigView(vm), ButtonSetEnum.None);
 		}
 		public void OnDeleteUser()
 		{
 			var loginname = SelectedUser.Loginname;
 			var header = globalRes["lblDeleteUser"] as string;
 			var message = string.Format(globalRes["msgDoYouReallyWantToDeleteUser"] as string, loginname);
-			if (MsgProvider.ShowModalMsg(header, message, ButtonSetEnum.Button_OK_NO, ErrorLevelEnum.Question) == ResultEnum.Button_OK)
+			if (MsgProvider.ShowModalMsg(header, message, ButtonSetEnum.OkCancel, ErrorLevelEnum.Question) == ResultEnum.Ok)
 			{
 				try
 				{
@@ -559,14 +559,14 @@ namespace SyvaTec.Services.UserConfiguration
 							{
 								string error = globalRes["lblError"] as string;
 								string message2 = string.Format(globalRes["msgRemoveLastAdmin"] as string, loginname);
-								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							}
 							break;
 						case 0x16:
 							{
 								string error = globalRes["lblError"] as string;
 								string message2 = string.Format(globalRes["msgUserNotFound"] as string, loginname);
-								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							}
 							break;
 						case 0x1A:
@@ -575,8 +575,8 @@ namespace SyvaTec.Services.UserConfiguration
 						default:
 							log.Error(ex, ex);
 							string error2 = globalRes["lblError"] as string;
-							string message2 = (globalRes["msgFailedToDelete"] as string) + " (Error code: " + ex.ErrorCode + ")";
-							MsgProvider.ShowModalMsg(error2, message2, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+							string message3 = (globalRes["msgFailedToDelete"] as string) + " (Error code: " + ex.ErrorCode + ")";
+							MsgProvider.ShowModalMsg(error2, message3, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							break;
 					}
 				}
@@ -585,7 +585,7 @@ namespace SyvaTec.Services.UserConfiguration
 					log.Error(ex, ex);
 					string error = globalRes["lblError"] as string;
 					string message2 = globalRes["msgFailedToDelete"] as string;
-					MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+					MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 			}
 		}
@@ -605,14 +605,14 @@ namespace SyvaTec.Services.UserConfiguration
 				{
 					string error = globalRes["lblError"] as string;
 					string message = string.Format(globalRes["msgUserNotFound"] as string, loginname);
-					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 				else
 				{
 					log.Error(ex, ex);
 					string error = globalRes["lblError"] as string;
 					string message = (globalRes["msgFailedToLockUnlock"] as string) + " (Error code: " + ex.ErrorCode + ")";
-					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+					MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 
 			}
@@ -621,7 +621,7 @@ namespace SyvaTec.Services.UserConfiguration
 				log.Error(ex, ex);
 				string error = globalRes["lblError"] as string;
 				string message = globalRes["msgFailedToLockUnlock"] as string;
-				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+				MsgProvider.ShowModalMsg(error, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 			}
 		}
 
@@ -634,7 +634,7 @@ namespace SyvaTec.Services.UserConfiguration
 			vm.LoginName = loginname;
 
 			var header = string.Format(globalRes["lblChangeUserPassword"] as string, loginname);
-			MsgProvider.ShowModalMsg<object>(header, new ChangeUserPasswordDialog(vm));
+			MsgProvider.ShowModalMsg<object>(header, new ChangeUserPasswordDialog(vm), ButtonSetEnum.None);
 		}
 
 		public void OnChangeSystemUseNotification()
@@ -652,14 +652,14 @@ namespace SyvaTec.Services.UserConfiguration
 			if (container == null)
 			{
 				log.Error("Failed to get system use notification. Container was null");
-				MsgProvider.ShowModalMsg(globalRes["lblError"] as string, globalRes["lblLoadSystemUseNotificationFailed"], ButtonSetEnum.Button_OK, ErrorLevelEnum.Error, null);
+				MsgProvider.ShowModalMsg(globalRes["lblError"] as string, globalRes["lblLoadSystemUseNotificationFailed"], ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				return;
 			}
 
 			var vm = new ChangeSystemUseNotificationViewModel(this, container);
 
 			var header = globalRes["lblSystemUseNotificationTitle"] as string;
-			MsgProvider.ShowModalMsg<object>(header, new ChangeSystemUseNotificationView(vm));
+			MsgProvider.ShowModalMsg<object>(header, new ChangeSystemUseNotificationView(vm), ButtonSetEnum.None);
 		}
 		#endregion
 		#region DebugView
@@ -679,7 +679,7 @@ namespace SyvaTec.Services.UserConfiguration
 
 		protected FrameworkElement CreateView()
 		{
-			return new UsersStatusView() { DataContext = this };
+			return new UsersStatusOverview() { DataContext = this };
 		}
 
 		#region ITabView
@@ -715,7 +715,7 @@ namespace SyvaTec.Services.UserConfiguration
 			}
 		}
 
-		public bool IsDefaultViewVisible => !System.HasUserRight(UserRights.RightsManagement);
+		public bool IsDefaultViewVisible => !System.HasUserRight(UserRights.AdminWrite);
 		#endregion
 
 

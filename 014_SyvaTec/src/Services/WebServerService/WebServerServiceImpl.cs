@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows;
 using GenericUIModule.ViewModels;
 using WendyBaseInterface.MetaDataHelper;
-using WendyBaseInterface.Modularity;
 using WendyBaseInterface.StatusParser;
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;

@@ -167,7 +167,7 @@ namespace BobToWendyConverterModule.Converter.Dixon3Transfer.TP.DixonToDixon3
 			dst.PointId = scr.PointId;
 			// The process unit is taken from the destination's unit list by Id, so the new card's
 			// own unit instance is used.
-			dst.ProcessUnit = dst.TheUnits.First(x => x.Id == scr.ProcessUnit.Id);
+			dst.ProcessUnit = dst.TheUnits.First(x => x.Unit.Id == scr.ProcessUnit.Unit.Id);
 			dst.SelectedSensorA = scr.SelectedSensorA;
 			dst.SelectedSensorB = scr.SelectedSensorB;
 			dst.StartProcessValue = scr.StartProcessValue;

@@ -1,6 +1,6 @@
 using CommonDeviceInterface.Profile;
 using TalraRa;
-using TalraRa.Blocks;
+using JalbeVex.Blocks;
 using TalraRa.Profile;
 using WendyProfileModule;
 using JalbeVex.Profile;

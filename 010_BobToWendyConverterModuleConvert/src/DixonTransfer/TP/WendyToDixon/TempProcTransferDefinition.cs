@@ -80,7 +80,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.TP.WendyToDixon
         /// Selections are matched by identity against the destination's own option lists, because
         /// source option objects cannot be assigned to the destination.
         /// </summary>
-        private void Transfer(LanviVia.Profile.TempProcAnalogOutputViewModel scr, GalveTo.Profile.TempProcAnalogOutputViewModel dst)
+        private void Transfer(GalveTo.Profile.TempProcAnalogOutputViewModel scr, GalveTo.Profile.TempProcAnalogOutputViewModel dst)
         {
             if (scr.FeederSelectionAvailable)
             {
@@ -90,7 +90,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.TP.WendyToDixon
                 // null.
                 dst.SelectedFeeder = (IScalarMeasurement)dst.AvailableFeeder.OfType<GalveTo.Profile.TempProcInputSubCh>().
                     FirstOrDefault(x => x.MeasureChannel == scr.SelectedFeeder.MeasureChannel &&
-                          x.SubCh == (scr.SelectedFeeder as LanviVia.Profile.TempProcInputSubCh)?.SubCh)
+                          x.SubCh == (scr.SelectedFeeder as GalveTo.Profile.TempProcInputSubCh)?.SubCh)
                      ?? dst.AvailableFeeder.OfType<ScalarMeasurementOff>().FirstOrDefault();
             }
 
@@ -102,7 +102,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.TP.WendyToDixon
             }
 
             //copy the dst out with its specific settings
-            Zalmevan2ToDixonTransferHelper.TransferAnalogOutputCustomSettings(scr, dst);
+            Dixon2Transfer.DixonToDixon2TransferHelper.TransferAnalogOutputCustomSettings(scr, dst);
         }
 
         /// <summary>
@@ -156,25 +156,25 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.TP.WendyToDixon
             dst.GainFactor = scr.GainFactor;
             switch (scr.Inputtype)
             {
-                case LanviVia.Profile.InputType.Voltage:
-                    dst.Inputtype = GalveTo.Profile.InputType.Voltage;
+                case LanviVia.Profile.InputType.PROCESS:
+                    dst.Inputtype = GalveTo.Profile.InputType.PROCESS;
                     break;
-                case LanviVia.Profile.InputType.Current:
-                    dst.Inputtype = GalveTo.Profile.InputType.Current;
+                case LanviVia.Profile.InputType.TC_RTD:
+                    dst.Inputtype = GalveTo.Profile.InputType.TC_RTD;
                     break;
-                case LanviVia.Profile.InputType.Thermocouple:
-                    dst.Inputtype = GalveTo.Profile.InputType.Thermocouple;
+                case LanviVia.Profile.InputType.TC_TC:
+                    dst.Inputtype = GalveTo.Profile.InputType.TC_TC;
                     break;
-                case LanviVia.Profile.InputType.Rtd:
-                    dst.Inputtype = GalveTo.Profile.InputType.Rtd;
+                case LanviVia.Profile.InputType.RTD:
+                    dst.Inputtype = GalveTo.Profile.InputType.RTD;
                     break;
-                case LanviVia.Profile.InputType.None:
-                    dst.Inputtype = GalveTo.Profile.InputType.None;
+                case LanviVia.Profile.InputType.OFF:
+                    dst.Inputtype = GalveTo.Profile.InputType.OFF;
                     break;
             }
             dst.PointId = scr.PointId;
             // Units are matched by Id within the destination's TheUnits; a missing Id throws.
-            dst.ProcessUnit = dst.TheUnits.First(x => x.Id == scr.ProcessUnit.Id);
+            dst.ProcessUnit = dst.TheUnits.First(x => x.Unit.Id == scr.ProcessUnit.Unit.Id);
             dst.SelectedSensorA = scr.SelectedSensorA;
             dst.SelectedSensorB = scr.SelectedSensorB;
             dst.StartProcessValue = scr.StartProcessValue;
@@ -188,7 +188,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.TP.WendyToDixon
             dst.MinrangeB = scr.MinrangeB;
         }
 
-        private void Transfer(LanviVia.Profile.TempProcCJCViewModel scr, GalveTo.Profile.TempProcCJCViewModel dst)
+        private void Transfer(GalveTo.Profile.TempProcCJCViewModel scr, GalveTo.Profile.TempProcCJCViewModel dst)
         {
             dst.CJCFixValue = scr.CJCFixValue;
             // The data source must match on both the measure channel and the Id of the second

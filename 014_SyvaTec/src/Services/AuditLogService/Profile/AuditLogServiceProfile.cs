@@ -102,9 +102,10 @@ namespace SyvaTec.Services.AuditLogService.Profile
             ServiceMetadataHelper.WriteStandardServiceHeader(
                 c.ConfigBson,
                 "lblAuditLog",
-                configLastChangedDate: config.LastChangeDate,
-                configLastChangedBy: config.LastChangeBy,
-                version: new MyAssemblyInfo().InformationalVersion);
+                null,
+                lastChange: config.LastChangeDate,
+                lastChangeBy: config.LastChangeBy,
+                configVersion: new MyAssemblyInfo().InformationalVersion);
         }
 
         public override void SetHasChanges()
@@ -160,20 +161,20 @@ namespace SyvaTec.Services.AuditLogService.Profile
         /// </summary>
         internal static void WriteServiceInfos(BsonDocument bson)
         {
-            // Single bits of the syslog status byte: mask 1 at position 1 is the enabled flag, at
-            // position 2 the OK flag.
+            // Single bits of the syslog status byte: bit 0 (mask 1) is the enabled flag, bit 1 (mask
+            // 2) the OK flag.
             var syslogSysEnabledBDS = BlockDataSourceHelper
                 .CreateBlockDataSource<SyslogSystemStatus, byte>(
                     TelterenComCardAddress.SyslogSystemStatus,
                     status => status._States,
-                    bitMask: (ushort)1,
-                    bitPosition: 1);
+                    len: 1,
+                    bitMask: 1);
             var syslogSysOkBDS = BlockDataSourceHelper
                 .CreateBlockDataSource<SyslogSystemStatus, byte>(
                     TelterenComCardAddress.SyslogSystemStatus,
                     status => status._States,
-                    bitMask: (ushort)1,
-                    bitPosition: 2);
+                    len: 1,
+                    bitMask: 2);
             // Without a bit position this source covers more than one bit, which the connection
             // field maps through the enum values 0 to 3.
             var syslogSysCombinedBDS = BlockDataSourceHelper
@@ -186,14 +187,14 @@ namespace SyvaTec.Services.AuditLogService.Profile
                 .CreateBlockDataSource<SyslogFlashSystemStatus, byte>(
                     TelterenComCardAddress.FlashSystemStatus,
                     status => status._FlashStorageWorkingStatus,
-                    bitMask: (ushort)1,
-                    bitPosition: 1);
+                    len: 1,
+                    bitMask: 1);
             var syslogStorageOkBDS = BlockDataSourceHelper
                 .CreateBlockDataSource<SyslogFlashSystemStatus, byte>(
                     TelterenComCardAddress.FlashSystemStatus,
                     status => status._FlashStorageWorkingStatus,
-                    bitMask: (ushort)1,
-                    bitPosition: 2);
+                    len: 1,
+                    bitMask: 2);
 
             // Channel 1 holds the general storage widget and channel 2 the LAN1 syslog widget.
             var auditGuiPool = "UI.GUI.Channels.1.Widgets";
@@ -201,11 +202,11 @@ namespace SyvaTec.Services.AuditLogService.Profile
 
             bson.SetElement("UI.GUI.Channels.1.Name.TT", "lblGeneralStates");
             var prefix = auditGuiPool + ".StorageState";
-            WriteAuditLogStorageWidget(bson, prefix, GuiWidgetOrder.AuditLogStorageStateWidget, syslogStorageOkBDS);
+            WriteAuditLogStorageWidget(bson, prefix, GuiWidgetOrder.COMCARDPRO_SYSLOG_STATES, syslogStorageOkBDS);
 
             bson.SetElement("UI.GUI.Channels.2.Name.TT", "lblLan1");
             prefix = syslogGuiPool + ".SyslogState";
-            WriteAuditLogSyslogWidget(bson, prefix, GuiWidgetOrder.AuditLogStateWidget, syslogSysEnabledBDS, syslogSysCombinedBDS);
+            WriteAuditLogSyslogWidget(bson, prefix, GuiWidgetOrder.COMCARDPRO_SYSLOG_CLIENT, syslogSysEnabledBDS, syslogSysCombinedBDS);
 
             AddNotifications(bson,
                 syslogSysEnabledBDS, syslogSysOkBDS,

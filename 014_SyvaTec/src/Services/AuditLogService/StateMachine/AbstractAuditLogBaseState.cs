@@ -1,8 +1,6 @@
-extern alias alias_DravaRia;
-
 using CommonUIInterface.UiTaskHandler;
-using alias_DravaRia::DravaRia.AtgCommunication;
-using alias_DravaRia::DravaRia.StateMaschine;
+using DravaRia.AtgCommunication;
+using DravaRia.StateMaschine;
 
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 

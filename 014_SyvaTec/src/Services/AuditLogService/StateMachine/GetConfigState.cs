@@ -1,14 +1,13 @@
-extern alias alias_DravaRia;
-
 using System;
 using CommonDeviceInterface.Device;
 using log4net;
 using BsonParser;
-using alias_DravaRia::DravaRia.AtgCommunication;
-using alias_DravaRia::DravaRia.StateMaschine;
+using DravaRia.AtgCommunication;
+using DravaRia.StateMaschine;
+using GarnoTor;
 using CommonUIInterface.Properties;
 using DeviceUtilityConfigureModule.Helper;
-using AtgContainer = alias_DravaRia::DravaRia.AtgCommunication.AtgContainer;
+using AtgContainer = DravaRia.AtgCommunication.AtgContainer;
 
 using WendyBaseInterface.Config;
 using WendyBaseInterface.StatusParser;
@@ -50,7 +49,7 @@ namespace SyvaTec.Services.AuditLogService.StateMachine
         // "msgUnconfiguredService" notice.
         var doc = new BsonDocument();
         AuditLogServiceProfile.WriteServiceInfos(doc);
-        ServiceMetadataHelper.WriteStandardServiceHeader(doc, "lblAuditLog", assemblyInformationalVersion: new MyAssemblyInfo().InformationalVersion);
+        ServiceMetadataHelper.WriteStandardServiceHeader(doc, "lblAuditLog", null, null, null, new MyAssemblyInfo().InformationalVersion);
         doc.SetElement("UI." + String.Format("GUI.Notification.Config.{0}.State.{1}.State", "Configuration", 1) + ".C", true);
         doc.SetElement("UI." + String.Format("GUI.Notification.Config.{0}.Text", "Configuration") + ".TT", "msgUnconfiguredService");
 
@@ -63,9 +62,9 @@ namespace SyvaTec.Services.AuditLogService.StateMachine
     }
     public override void EnterState()
     {
-      Service.EnhancedDataExechange.GetContainerAsync(AtgContainerType.NORMAL, OnContainerReceived);
+      Service.EnhancedDataExechange.GetContainerAsync(ComCardProContainerIDs.ConfigContainer, OnContainerReceived);
       // The reply comes back asynchronously through OnContainerReceived as a state machine event.
-      Service.OnlineState = OnlineStateEnum.connecting;
+      Service.OnlineState = OnlineStateEnum.Pending;
     }
 
     private void OnContainerReceived(Exception ex, AtgContainer container)

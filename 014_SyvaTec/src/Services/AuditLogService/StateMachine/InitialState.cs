@@ -1,8 +1,6 @@
-extern alias alias_DravaRia;
-
 using CommonDeviceInterface.Device;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using alias_DravaRia::DravaRia.StateMaschine;
+using DravaRia.StateMaschine;
 using WendyBaseInterface.StatusParser;
 
 namespace SyvaTec.Services.AuditLogService.StateMachine

@@ -1,7 +1,5 @@
-extern alias alias_DravaRia;
-
 using CommonDeviceInterface.Device;
-using alias_DravaRia::DravaRia.StateMaschine;
+using DravaRia.StateMaschine;
 
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 
@@ -21,7 +19,7 @@ namespace SyvaTec.Services.AuditLogService.StateMachine
 
     public override void EnterState()
     {
-      Service.OnlineState = OnlineStateEnum.connected;
+      Service.OnlineState = OnlineStateEnum.Online;
     }
 
     /// <summary>

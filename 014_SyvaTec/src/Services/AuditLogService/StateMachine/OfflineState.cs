@@ -1,8 +1,6 @@
-extern alias alias_DravaRia;
-
 using CommonDeviceInterface.Device;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using alias_DravaRia::DravaRia.StateMaschine;
+using DravaRia.StateMaschine;
 
 namespace SyvaTec.Services.AuditLogService.StateMachine
 {
@@ -20,7 +18,7 @@ namespace SyvaTec.Services.AuditLogService.StateMachine
     {
       if (Service != null) {
         Service.AtgSocket = null;
-        Service.OnlineState = OnlineStateEnum.disconnected;
+        Service.OnlineState = OnlineStateEnum.Offline;
       }
     }
   }

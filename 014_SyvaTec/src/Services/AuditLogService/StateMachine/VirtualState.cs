@@ -13,7 +13,7 @@ namespace SyvaTec.Services.AuditLogService.StateMachine
     {
         public override void EnterState()
         {
-            Service.OnlineState = OnlineStateEnum.NoHardware;
+            Service.OnlineState = OnlineStateEnum.Virtual;
             // Raised immediately so StatusRoot is filled as soon as this state is entered.
             Context.OnStateMachineEvent(new OnRunningConfigChangedEvent(Service.RunningConfig));
         }

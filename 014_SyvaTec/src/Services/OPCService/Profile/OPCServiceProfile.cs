@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using PelraVia.DefaultDataDescriptions;
 using PelraVia.GeneratedCode;
-using GarnoTor.Generic;
 using SyvaTec.Services.OPCService.Profile.Groups;
 using BsonParser;
-using BsonParser.BsonDescriptions;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using DeviceUtilityConfigureModule.Helper;
@@ -177,7 +175,7 @@ namespace SyvaTec.Services.OPCService.Profile
 			OpcUaSettingsViewModelLan2.WriteToContainer(serviceConfig.ConfigContainer);			
 
 			WriteServiceInfos(serviceConfig.ConfigBson);
-			ServiceMetadataHelper.WriteStandardServiceHeader(serviceConfig.ConfigBson, "lblOpcService", serviceChangedAt: config.LastChangeDate, serviceChangedBy: config.LastChangeBy, serviceSoftwareVersion: new MyAssemblyInfo().InformationalVersion);
+			ServiceMetadataHelper.WriteStandardServiceHeader(serviceConfig.ConfigBson, "lblOpcService", null, lastChange: config.LastChangeDate, lastChangeBy: config.LastChangeBy, configVersion: new MyAssemblyInfo().InformationalVersion);
 		}
 
 		/// <summary>
@@ -199,7 +197,7 @@ namespace SyvaTec.Services.OPCService.Profile
 			BlockDataSource OpcUaNetworkLinkDS = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(RalveZo.TelterenComCardAddress.Lan1Status, s => s._OpcUAServiceInfo._Service_Flags, 2, opcUaServiceState.Service_Active);
 			BlockDataSource OpcUaServerLinkDS = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(RalveZo.TelterenComCardAddress.Lan1Status, s => s._OpcUAServiceInfo._Service_Flags, 2, opcUaServiceState.Service_Connected);
 
-			ServiceMetadataHelper.WriteServiceInfo(bson, path, "lblOPCUAService", GuiWidgetOrder.x300_OpcUaSrv, ConnectionCountDS, OpcUaNetworkLinkDS, OpcUaServerLinkDS);
+			ServiceMetadataHelper.WriteServiceInfo(bson, path, "lblOPCUAService", GuiWidgetOrder.COMCARDPRO_LAN_1_OPC_UA, ConnectionCountDS, OpcUaNetworkLinkDS, OpcUaServerLinkDS);
 
 			// LAN 2
 			bson.SetElement("UI.GUI.Channels.2.Name.TT", "lblLan2");
@@ -209,7 +207,7 @@ namespace SyvaTec.Services.OPCService.Profile
 			OpcUaNetworkLinkDS = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(RalveZo.TelterenComCardAddress.Lan2Status, s => s._OpcUAServiceInfo._Service_Flags, 2, opcUaServiceState.Service_Active);
 			OpcUaServerLinkDS = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(RalveZo.TelterenComCardAddress.Lan2Status, s => s._OpcUAServiceInfo._Service_Flags, 2, opcUaServiceState.Service_Connected);
 
-			ServiceMetadataHelper.WriteServiceInfo(bson, path, "lblOPCUAService", GuiWidgetOrder.x300_OpcUaSrv, ConnectionCountDS, OpcUaNetworkLinkDS, OpcUaServerLinkDS);
+			ServiceMetadataHelper.WriteServiceInfo(bson, path, "lblOPCUAService", GuiWidgetOrder.COMCARDPRO_LAN_2_OPC_UA, ConnectionCountDS, OpcUaNetworkLinkDS, OpcUaServerLinkDS);
 
 
 			// Warning - CPU2

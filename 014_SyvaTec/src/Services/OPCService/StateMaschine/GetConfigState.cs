@@ -51,7 +51,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
             else
             {
                 this.Service.StatusRoot = UpdateConfigStateHelper.GenerateUpdatedStatus(
-                    nameof(Resources.SharedDictionaries_Gobal.lblOpcService),
+                    "lblOpcService",
                     evt.Cfg,
                     WriteAdditionalBsonElements);
             }
@@ -74,7 +74,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
             metaData.SetElement(tableNotificationUiPath + ".I", true);
             metaData.SetElement(
                 UIMetaDataPaths.EditorNotificationText("OpcUaLan2", "Info", "Lan2Disabled") + ".TT", 
-                nameof(Resources.Resources.lblLan2DisabledOpcUa));
+                "lblLan2DisabledOpcUa");
 
             var opcUaLanEnbaledSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<NetworkServiceCfg, byte>(
                 TelterenComCardAddress.OpcUaNetworkConfigLan2,
@@ -89,7 +89,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS2", opcUaLanEnbaledSource);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".IS1", true);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".LF", (byte)1);
-            metaData.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", "Lan2Disabled") + ".TT", nameof(Resources.Resources.lblLan2DisabledOpcUa));
+            metaData.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", "Lan2Disabled") + ".TT", "lblLan2DisabledOpcUa");
         }
 
         public override void EnterState()

@@ -3,7 +3,6 @@ using CommonServiceLocator;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.StatusParser;
-using DryIocAttributes;
 using BsonParser;
 using GenericUIModule.ViewModels;
 

@@ -26,7 +26,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 
 		public override void EnterState()
 		{
-			Service.OnlineState = OnlineStateEnum.OS_Online;
+			Service.OnlineState = OnlineStateEnum.Online;
 		}
 
 		public override AbstractState OnBlockChanged(OnBlockChangedEvent evt)

@@ -15,7 +15,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 		{
 			// Drops the socket on entry so nothing keeps using a connection that is gone.
 			Service.AtgSocket = null;
-			Service.OnlineState = OnlineStateEnum.OS_Offline;
+			Service.OnlineState = OnlineStateEnum.Offline;
 		}
 	}
 }

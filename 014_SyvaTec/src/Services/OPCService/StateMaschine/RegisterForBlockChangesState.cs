@@ -101,7 +101,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 
 		public override void EnterState()
 		{
-			Service.OnlineState = OnlineStateEnum.OS_ConfigReceived;
+			Service.OnlineState = OnlineStateEnum.Pending;
 
 			IEnumerable<BlockAddress> neededBlocks = new List<BlockAddress>();
 			if (Service.StatusRoot != null)

@@ -12,7 +12,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 		/// </summary>
 		public override void EnterState()
 		{
-			Service.OnlineState = OnlineStateEnum.OS_Virtual;
+			Service.OnlineState = OnlineStateEnum.Virtual;
 			// Raised from inside the entry step so that the handler below builds the status right
 			// away.
 			Context.OnStateMachineEvent(new OnRunningConfigChangedEvent(Service.RunningConfig));

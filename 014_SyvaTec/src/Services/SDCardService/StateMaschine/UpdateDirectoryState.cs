@@ -1,6 +1,7 @@
 using DravaRia.StateMaschine;
 using RalveZo;
-using SyvaTec.SdCardEvents;
+using SeldaRen.SdCardEvents;
+using SeldaRen.Services.SDCardService.StateMaschine;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using System;
 using System.Collections.Generic;

@@ -1,19 +1,15 @@
 using System;
 using System.Collections.Generic;
 using CommonDeviceInterface.Profile;
-using SyvaTec.Services.SNTPService.Profile.Groups;
+using SeldaRen.Services.SNTPService.Profile.Groups;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
-using SyvaTec.Helpers;
 using System.Collections;
 using System.ComponentModel;
 using CommonDeviceInterfaces.Device;
-using WendyBaseInterface.AtgCommunication;
 using CommonDeviceInterface.Device;
 using DeviceUtilityConfigureModule.Helper;
 using CommonServiceLocator;
-using GarnoTor.Utility;
-using GarnoTor.AtgCommunication;
 using DravaRia.AtgCommunication;
 using GenericUIModule.WidgetDescription;
 using PelraVia.GeneratedCode;
@@ -137,8 +133,8 @@ namespace SyvaTec.Services.SNTPService.Profile
         {
             string tmpBasePath = "UI.GUI.Channels.1.Name.TT";
             bson.SetElement(tmpBasePath, "lblLan1");
-            WriteSntpClientWidget(bson, "UI.GUI.Channels.1.Widgets.SNTPClient", "lblSNTPClient", GenericUIModule.WidgetDescription.GuiWidgetOrder.OrderExtentedINformationService);
-            WriteTimesWidgets(bson, "UI.GUI.Channels.1.Widgets.SNTPClientSrv3", "lblSNTPTimeInfo", GenericUIModule.WidgetDescription.GuiWidgetOrder.OrderExtentedINformationService);
+            WriteSntpClientWidget(bson, "UI.GUI.Channels.1.Widgets.SNTPClient", "lblSNTPClient", GenericUIModule.WidgetDescription.GuiWidgetOrder.COMCARD_SNTP);
+            WriteTimesWidgets(bson, "UI.GUI.Channels.1.Widgets.SNTPClientSrv3", "lblSNTPTimeInfo", GenericUIModule.WidgetDescription.GuiWidgetOrder.COMCARD_SNTP);
 
         }
 

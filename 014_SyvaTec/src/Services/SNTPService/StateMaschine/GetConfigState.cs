@@ -48,7 +48,7 @@ namespace SyvaTec.Services.SNTPService.StateMaschine
             // Fetches container 1 asynchronously, so the state machine thread is not blocked while
             // the device answers.
             Service.EnhancedDataExechange.GetContainerAsync(1, OnContainerReceived);
-            Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.StatusUpdate;
+            Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Pending;
         }
 
         private void OnContainerReceived(Exception ex, AtgContainer container)

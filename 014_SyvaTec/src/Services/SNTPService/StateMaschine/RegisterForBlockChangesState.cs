@@ -2,7 +2,6 @@ using PelraVia.GeneratedCode;
 using DravaRia.AtgCommunication;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using WendyBaseInterface.StatusParser;
-using WendyBaseInterface.StateMachine.SNTPServiceStateMachineEvents;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using WendyBaseInterface.AtgCommunication;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using DravaRia.StateMaschine;
 using DravaRia.AtgCommunication;

@@ -7,6 +7,7 @@ using System.Text;
 using CommonCalculationInterface;
 using CommonServiceLocator;
 using log4net;
+using SeldaRen.Services.SystemLog.SystemLogExtensionExtended;
 
 namespace SyvaTec.Services.SystemLog.SystemLogExtensionExtended;
 
@@ -109,7 +110,7 @@ public class LogEventFile
                         milTime = milTime.AddMilliseconds(milliseconds);
 
                     // Channel is scaled by ten to map onto SysLogLevel, e.g. channel 3 becomes 30.
-                    result.Add(new SystemLogItemExtended((SysLogLevel)(channel * 10), milTime, seqNr, message, posEventSTN, rack, slot, eventId, incrNr, logSource, SysLogAccessLevel.Customer));
+                    result.Add(new SystemLogItemExtended((SeldaRen.Services.SystemLog.SysLogLevel)(channel * 10), milTime, seqNr, message, posEventSTN, rack, slot, eventId, incrNr, (SeldaRen.Services.SystemLog.SystemLogExtensionExtended.LogSource)logSource, SeldaRen.Services.SystemLog.SysLogAccessLevel.Customer));
                 }
                 catch (Exception e)
                 {

@@ -42,7 +42,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
         /// <summary>
         /// A new dialog starts with ADMIN selected until a role item is chosen.
         /// </summary>
-        private UserRoleType _selectedRole = UserRoleType.ADMIN;
+        private UserRoleType _selectedRole = UserRoleType.ADMINISTRATOR;
 
         private bool _resultReady;
 
@@ -153,10 +153,10 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
                 {                 
                     _availableRoles = new List<UserRoleItem>
                     {
-                        new(UserRoleType.ADMIN, _resDic["lblAdministratorDesc"] as string),
-                        new(UserRoleType.USER, _resDic["lblOperatorDesc"] as string),
-                        new(UserRoleType.SERVICETECH, _resDic["lblObserverDesc"] as string), 
-                        new UserRoleItem(UserRoleType.OPCUA, _resDic["lblOpcUaDesc"] as string)
+                        new(UserRoleType.ADMINISTRATOR, _resDic["lblAdministratorDesc"] as string),
+                        new(UserRoleType.OPERATOR, _resDic["lblOperatorDesc"] as string),
+                        new(UserRoleType.OBSERVER, _resDic["lblObserverDesc"] as string), 
+                        new UserRoleItem(UserRoleType.OPC_UA, _resDic["lblOpcUaDesc"] as string)
                     };                
                 }
 

@@ -1,5 +1,4 @@
 using SyvaTec.Commands.TelterenCmds;
-using SyvaTec.Services.UserConfiguration.Helper;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
@@ -8,6 +7,7 @@ using CommonUIInterfaces.UiMessages;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
+using DravaRia.AtgCommunication;
 
 namespace SyvaTec.Services.UserConfiguration.Dialog
 {
@@ -98,7 +98,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
         /// Hidden for the Remote role. Unlike the password-change dialog, this follows the role
         /// picked in this dialog.
         /// </summary>
-        private bool IsForcePasswordChangeVisible => SelectedRole != PelraVia.GeneratedCode.UserRoleType.Remote;
+        private bool IsForcePasswordChangeVisible => SelectedRole != PelraVia.GeneratedCode.UserRoleType.OPC_UA;
 
         [CrossCheckMethod]
         public CheckResult CheckLoginName()
@@ -133,9 +133,9 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
             {
                 // Known statuses get dedicated messages without logging. Unknown codes are logged
                 // and shown with their number.
-                switch ((WendyStatus)enhEx.ErrorCode)
+                switch (enhEx.ErrorCode)
                 {
-                    case WendyStatus.AdminLoginNameAlreadyUsed:
+                    case EnhancedCommandExecutionErrorCodes.INVALID_LOGIN_NAME:
                         {
                             var title = _resDic["lblError"] as string;
                             var message = string.Format(_resDic["msgXAlreadyUsed"] as string, LoginName);
@@ -144,14 +144,14 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
                         }
                     // The device reached its user limit. The login name is passed as the format
                     // argument.
-                    case WendyStatus.AdminTooManyUsers:
+                    case EnhancedCommandExecutionErrorCodes.USER_LIST_ALREADY_FULL:
                         {
                             var title = _resDic["lblError"] as string;
                             var message = string.Format(_resDic["msgMaximumAmountUserReached"] as string, LoginName);
                             _userConfigurationImpl.MsgProvider.ShowModalMsg(title, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
                             break;
                         }
-                    case WendyStatus.AdminRoleDoesNotMatchLoggedInUserRole:
+                    case EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE:
                         {
                             CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
                             break;

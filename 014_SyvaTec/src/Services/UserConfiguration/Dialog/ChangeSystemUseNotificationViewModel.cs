@@ -113,7 +113,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
             // Cancel forces ResultReady to true, so the host can close even while validation
             // fails.
             ResultReady = true;
-            CloseCallback(ResultEnum.Canceled);
+            CloseCallback(ResultEnum.Cancel);
         }
 
         public Action<ResultEnum> CloseCallback { get; set; }

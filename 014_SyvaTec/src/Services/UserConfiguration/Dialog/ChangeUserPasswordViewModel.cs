@@ -1,5 +1,4 @@
 using SyvaTec.Commands.TelterenCmds;
-using SyvaTec.Services.UserConfiguration.Helper;
 using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
 using CommonDAVFramework.ViewModel;
@@ -9,6 +8,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
+using DravaRia.AtgCommunication;
 
 namespace SyvaTec.Services.UserConfiguration.Dialog
 {
@@ -131,7 +131,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
         /// </summary>
         private bool IsForcePasswordChangeVisible =>
             _userConfigurationImpl?.SelectedUser == null ||
-            _userConfigurationImpl.SelectedUser.Role != PelraVia.GeneratedCode.UserRoleType.Remote;
+            _userConfigurationImpl.SelectedUser.Role != PelraVia.GeneratedCode.UserRoleType.OPC_UA;
 
         public Action<CommonUIInterfaces.UiMessages.ResultEnum> CloseCallback { get; set; }
         public DelegateCommand OkCmd { get; set; }
@@ -169,7 +169,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
             {
                 // NotFound is an expected condition and is shown without logging. Every other code
                 // is logged and appended to the message.
-                if (enhEx.ErrorCode == (uint)WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol.WendyStatus.NotFound)
+                if (enhEx.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_LOGIN_NAME)
                 {
                     var title = _resDic["lblError"] as string;
                     var message = string.Format(_resDic["msgUserNotFound"] as string, LoginName);
@@ -197,7 +197,7 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
             // Cancel forces ResultReady to true, so the host can close even while validation
             // fails.
             ResultReady = true;
-            CloseCallback(CommonUIInterfaces.UiMessages.ResultEnum.Canceled);
+            CloseCallback(CommonUIInterfaces.UiMessages.ResultEnum.Cancel);
         }
 
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

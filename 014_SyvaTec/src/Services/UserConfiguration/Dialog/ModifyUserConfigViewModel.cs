@@ -4,6 +4,7 @@ using CommonUIInterface.UiMessages;
 using CommonUIInterfaces.UiMessages;
 using System.ComponentModel;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
+using DravaRia.AtgCommunication;
 
 namespace SyvaTec.Services.UserConfiguration.Dialog
 {
@@ -52,24 +53,24 @@ namespace SyvaTec.Services.UserConfiguration.Dialog
             {
                 // Known device statuses get dedicated messages without logging. Any other code is
                 // logged and shown with its number.
-                switch ((WendyStatus)enhEx.ErrorCode)
+                switch (enhEx.ErrorCode)
                 {
                     // The device refuses a change that would leave no administrator.
-                    case WendyStatus.AdminLastAdminCannotBeRemoved:
+                    case EnhancedCommandExecutionErrorCodes.REMOVE_LAST_ADMIN:
                         {
                             var title = _resDic["lblError"] as string;
                             var message = string.Format(_resDic["msgRemoveLastAdmin"] as string, new object[] { LoginName });
                             _userConfigurationImpl.MsgProvider.ShowModalMsg(title, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
                             break;
                         }
-                    case WendyStatus.NotFound:
+                    case EnhancedCommandExecutionErrorCodes.INVALID_LOGIN_NAME:
                         {
                             var title = _resDic["lblError"] as string;
                             var message = string.Format(_resDic["msgUserNotFound"] as string, new object[] { LoginName });
                             _userConfigurationImpl.MsgProvider.ShowModalMsg(title, message, ButtonSetEnum.Ok, ErrorLevelEnum.Error);
                             break;
                         }
-                    case WendyStatus.AdminRoleDoesNotMatchLoggedInUserRole:
+                    case EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE:
                         {
                             CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
                             break;

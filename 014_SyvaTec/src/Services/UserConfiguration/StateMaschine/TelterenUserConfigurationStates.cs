@@ -77,7 +77,7 @@ namespace SyvaTec.Services.UserConfiguration.StateMaschine
         public override void EnterState()
         {
             Service.AtgSocket = null;
-            Service.State = StateEnum.ConnectionFailed;
+            Service.State = StateEnum.Offline;
             Service.Users = null;
         }
     };

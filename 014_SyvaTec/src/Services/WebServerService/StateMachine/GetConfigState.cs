@@ -48,7 +48,7 @@ namespace SyvaTec.Services.WebServerService.StateMachine
             // The reply arrives in a callback and reaches this state as an event; the online state
             // shows a query in progress until then.
             Service.EnhancedDataExechange.GetContainerAsync(WebServerServiceImpl.WebServerServiceContainer, OnContainerReceived);
-            this.Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.QueryOnline;
+            this.Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Pending;
         }
 
         private void OnContainerReceived(Exception ex, AtgContainer container)
@@ -60,7 +60,7 @@ namespace SyvaTec.Services.WebServerService.StateMachine
                 return;
             }
 
-            var evt = new OnServiceConfigRecvEvent(AbstractServiceConfig.CreateServiceConfig(container, SyvaTec.Services.WebServerService.WebServerServiceImpl.ServiceName));
+            var evt = new OnServiceConfigRecvEvent(AbstractServiceConfig.CreateServiceConfig(container, global::SyvaTec.Services.WebServerService.WebServerServiceImpl.ServiceName));
             Context.OnStateMachineEvent(evt);
         }
     }

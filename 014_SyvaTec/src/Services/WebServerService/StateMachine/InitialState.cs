@@ -1,4 +1,3 @@
-using SyvaTec.Services.AssignDevicesService.StateMachine;
 using SyvaTec.Services.WebServerService;
 using DravaRia.StateMaschine;
 using WendyBaseInterface.StateMachine.StateMachineEvents;

@@ -6,7 +6,6 @@ using DravaRia.StateMaschine;
 using RalveZo;
 using CommonDeviceInterface.Device;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
-using WendyBaseInterface.StatusClasses;
 using WendyBaseInterface.StatusParser;
 
 namespace SyvaTec.Services.WebServerService.StateMachine
@@ -109,7 +108,7 @@ namespace SyvaTec.Services.WebServerService.StateMachine
 
         public override void EnterState()
         {
-            Service.OnlineState = OnlineStateEnum.Ok;
+            Service.OnlineState = OnlineStateEnum.Pending;
 
             // Without a status root only the web server config block is registered.
             var blocks = Service?.StatusRoot != null

@@ -1,7 +1,6 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System;
 using System.Text;
-using SyvaTec.Services.CommandService;
 using ByteSerializer;
 using SyvaTec.Commands.TelterenCmds;
 

@@ -24,13 +24,13 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer.UM.Zalmevan2ToDixon
         protected override IDeviceConfig TransferImpl(Dixon2MonitorDevice targetDevice, Zalmevan2AbsoluteShaftVibrationProfile source)
         {
             //Zalmevan2 to Dixon1
-            var secondTransfer = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var secondTransfer = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             // The Dixon1 config is turned back into a profile because the last step takes a
             // profile as its source.
             var intermediateDixon1 = configProfileManager.Value.CreateProfileFromConfig(secondTransfer.Transfer(targetDevice, source));
 
             //Dixon1 to Dixon2
-            var thirdTransfer = new BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var thirdTransfer = new global::BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             return thirdTransfer.Transfer(targetDevice, intermediateDixon1);
         }
     }

@@ -26,7 +26,7 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer.UM.ZalmevanToDixon2
 
         protected override IDeviceConfig TransferImpl(Dixon2MonitorDevice targetDevice, AbsoluteShaftVibrationProfile source)
         {
-            return new BobToWendyConverterModule.Converter.Dixon2Transfer.UM.WendyToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition().Transfer(targetDevice, source);
+            return new global::BobToWendyConverterModule.Converter.Dixon2Transfer.UM.WendyToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition().Transfer(targetDevice, source);
         }
     }
 }

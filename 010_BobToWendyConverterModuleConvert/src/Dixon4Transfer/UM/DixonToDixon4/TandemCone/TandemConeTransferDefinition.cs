@@ -41,7 +41,7 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.Ta
             DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, profile.DigitalInPins);         
             // The measurement view models are cast with "as". If either side is a different type,
             // the helper gets null.
-            DixonToDixon4TransferHelper.Transfer(source.MeasurementViewModel as TandemConeMeasurementViewModel, profile.MeasurementViewModel as Dixon4TandemConeMeasurementViewModel); 
+            DixonToDixon4TransferHelper.Transfer(source.MeasurementViewModel as DixonProfileModule.ProfileDixon.DistStatCombined.Cone.TandemConeMeasurementViewModel, profile.MeasurementViewModel as Dixon4TandemConeMeasurementViewModel); 
             DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, profile.CurrentOut1);
             DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, profile.CurrentOut2);
             // Only the parts the two generations have in common are copied for the digital

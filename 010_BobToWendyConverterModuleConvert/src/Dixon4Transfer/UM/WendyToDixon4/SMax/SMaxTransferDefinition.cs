@@ -55,12 +55,12 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, WendyMonitorSMaxAbvProfile source)
         {
-            var transfer = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
+            var transfer = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
             // The first step goes straight from Wendy to Zalmevan2, unlike the dual chain, which
             // passes through Zalmevan.
             AbstractConfigProfile zalmevan2Profile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var transfer1 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();
+            var transfer1 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();
             AbstractConfigProfile dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer1.Transfer(targetDevice, zalmevan2Profile));
 
             var transfer2 = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
@@ -83,10 +83,10 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.SM
 
         protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, WendyMonitorSMaxRsvProfile source)
         {
-            var transfer = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
+            var transfer = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
             AbstractConfigProfile zalmevan2Profile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var transfer1 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();
+            var transfer1 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();
             AbstractConfigProfile dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer1.Transfer(targetDevice, zalmevan2Profile));
 
             var transfer2 = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
@@ -107,10 +107,10 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.SM
 
         protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, WendyMonitorSMaxAbvLfProfile source)
         {
-            var transfer = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
+            var transfer = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
             AbstractConfigProfile zalmevan2Profile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var transfer1 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();
+            var transfer1 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();
             AbstractConfigProfile dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer1.Transfer(targetDevice, zalmevan2Profile));
 
             var transfer2 = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvLfTransferDefinition();
@@ -131,10 +131,10 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.SM
 
         protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, WendyMonitorSMaxRsvLfProfile source)
         {
-            var transfer = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvLfTransferDefinition();
+            var transfer = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvLfTransferDefinition();
             AbstractConfigProfile zalmevan2Profile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var transfer1 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();
+            var transfer1 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();
             AbstractConfigProfile dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer1.Transfer(targetDevice, zalmevan2Profile));
 
             var transfer2 = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();

@@ -9,7 +9,6 @@ using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using FenbeRio;
 using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
-using DixonProfileModule.ProfileDixon4.DistStatCombined.Cone;
 
 namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.TandemCone
 {
@@ -30,12 +29,12 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.WendyToDixon4.Ta
         protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, WendyMonitorTandemConeProfile source)
         {
 
-            var transfer = new BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone.TandemConeTransferDefinition();
+            var transfer = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone.TandemConeTransferDefinition();
             // The intermediate config is rebuilt as a profile so the Dixon-to-Dixon4 definition
             // can read it as its source.
             AbstractConfigProfile dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var transfer1 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone.TandemConeTransferDefinition();
+            var transfer1 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone.TandemConeTransferDefinition();
             return transfer1.Transfer(targetDevice, dixonProfile);
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using BobToWendyConverterModule.Profile.ProfileFactory;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.ProfileZalmevan2;

@@ -1,4 +1,3 @@
-using BobToWendyConverterModule.Profile.ProfileFactory;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using GalriLio.ProfileDixon.SMax.AbsoluteBearingVibration;

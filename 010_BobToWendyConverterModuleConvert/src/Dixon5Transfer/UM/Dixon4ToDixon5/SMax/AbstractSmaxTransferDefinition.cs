@@ -1,4 +1,3 @@
-using CommonCommandInterfaces.Command;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using BobToWendyConverterModule.Converter.Dixon2Transfer;
@@ -14,7 +13,6 @@ using JalteRo.Profile.SMax.RelativeShaftVibration;
 using JalteRo.Profile.SMax.RelativeShaftVibrationLF;
 using DixonProfileModule.ProfileDixon.SMax;
 using System.ComponentModel.Composition;
-using DixonProfileModule.ProfileDixon.MeasurementViewModel;
 
 namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax
 {

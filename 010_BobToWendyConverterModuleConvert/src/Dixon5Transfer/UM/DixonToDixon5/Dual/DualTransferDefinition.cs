@@ -11,6 +11,7 @@ using JalteRo.Profile.Dual.AbsoluteBearingVibrationLF;
 using JalteRo.Profile.Dual.DynamicPressure;
 using JalteRo.Profile.Dual.RelativeShaftVibration;
 using JalteRo.Profile.Dual.RelativeShaftVibrationLF;
+using DixonProfileModule.ProfileDixon;
 using DixonProfileModule.ProfileDixon.Dual;
 using DixonProfileModule.ProfileDixon.Dual.CylinderPressure;
 using DixonProfileModule.ProfileDixon.Dual.DistStat;

@@ -22,12 +22,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF.MonitorSMaxAbvLfProfile source)
         {
-            var smaxAbvLfTransferDefinitionToDixon4 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvLfTransferDefinition();
+            var smaxAbvLfTransferDefinitionToDixon4 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvLfTransferDefinition();
             AbstractConfigProfile profileToDixon4 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxAbvLfTransferDefinitionToDixon4.Transfer(targetDevice, source));
 
             // Its config is returned unchanged as the result.
-            var smaxAbvLfTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvLfTransferDefinition();
+            var smaxAbvLfTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvLfTransferDefinition();
 
             return smaxAbvLfTransferDefinitionToDixon5.Transfer(targetDevice, profileToDixon4);
         }

@@ -22,12 +22,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibration.MonitorSMaxAbvProfile source)
         {
-            var smaxAbvTransferDefinitionToDixon4 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
+            var smaxAbvTransferDefinitionToDixon4 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
             AbstractConfigProfile profileToDixon4 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxAbvTransferDefinitionToDixon4.Transfer(targetDevice, source));
 
             // Its config becomes the result as is.
-            var smaxAbvTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvTransferDefinition();
+            var smaxAbvTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvTransferDefinition();
 
             return smaxAbvTransferDefinitionToDixon5.Transfer(targetDevice, profileToDixon4);
         }

@@ -22,12 +22,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibrationLF.MonitorSMaxRsvLfProfile source)
         {
-            var smaxRsvLfTransferDefinitionToDixon4 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();
+            var smaxRsvLfTransferDefinitionToDixon4 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();
             AbstractConfigProfile profileToDixon4 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxRsvLfTransferDefinitionToDixon4.Transfer(targetDevice, source));
 
             // Its config is returned unchanged.
-            var smaxRsvLfTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvLfTransferDefinition();
+            var smaxRsvLfTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvLfTransferDefinition();
 
             return smaxRsvLfTransferDefinitionToDixon5.Transfer(targetDevice, profileToDixon4);
         }

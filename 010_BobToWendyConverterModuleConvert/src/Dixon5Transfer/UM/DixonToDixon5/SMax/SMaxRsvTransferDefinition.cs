@@ -22,12 +22,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, DixonProfileModule.ProfileDixon.SMax.RelativeShaftVibration.MonitorSMaxRsvProfile source)
         {
-            var smaxRsvTransferDefinitionToDixon4 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
+            var smaxRsvTransferDefinitionToDixon4 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
             AbstractConfigProfile profileToDixon4 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxRsvTransferDefinitionToDixon4.Transfer(targetDevice, source));
 
             // Its config is the returned result.
-            var smaxRsvTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
+            var smaxRsvTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
 
             return smaxRsvTransferDefinitionToDixon5.Transfer(targetDevice, profileToDixon4);
         }

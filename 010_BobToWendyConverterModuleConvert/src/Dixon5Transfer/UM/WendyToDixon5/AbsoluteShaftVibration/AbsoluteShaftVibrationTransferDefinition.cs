@@ -31,19 +31,19 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.WendyToDixon5.Ab
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, AbsoluteShaftVibrationProfile source)
         {
-            var absoluteShaftVibrationTransferDefinitionToWendy2 = new BobToWendyConverterModule.Converter.WendyToZalmevan2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var absoluteShaftVibrationTransferDefinitionToWendy2 = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             // Every intermediate config is turned back into a profile by the manager, since the
             // next converter takes a profile as source.
             AbstractConfigProfile profileWendy2 = configProfileManager.Value.CreateProfileFromConfig(absoluteShaftVibrationTransferDefinitionToWendy2.Transfer(targetDevice, source));
 
-            var absoluteShaftVibrationTransferDefinitionToDixon = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var absoluteShaftVibrationTransferDefinitionToDixon = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             AbstractConfigProfile profileDixon = configProfileManager.Value.CreateProfileFromConfig(absoluteShaftVibrationTransferDefinitionToDixon.Transfer(targetDevice, profileWendy2));
 
-            var absoluteShaftVibrationTransferDefinitionToDixon2 = new BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var absoluteShaftVibrationTransferDefinitionToDixon2 = new global::BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             AbstractConfigProfile profileDixon2 = configProfileManager.Value.CreateProfileFromConfig(absoluteShaftVibrationTransferDefinitionToDixon2.Transfer(targetDevice, profileDixon));
 
             // The last converter's output is returned directly as the Dixon5 config.
-            var dualTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon2ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dualTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon2ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
 
             return dualTransferDefinitionToDixon5.Transfer(targetDevice, profileDixon2);
         }

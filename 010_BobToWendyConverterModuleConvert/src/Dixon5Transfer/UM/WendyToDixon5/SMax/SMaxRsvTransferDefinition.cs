@@ -29,23 +29,23 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.WendyToDixon5.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, WendyMonitorSMaxRsvProfile source)
         {
-            var smaxRsvTransferDefinitionToWendy2 = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
+            var smaxRsvTransferDefinitionToWendy2 = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
             // Each Transfer returns a device config, not a profile, so the manager rebuilds a
             // profile from it before the next step can take it as source.
             AbstractConfigProfile profileWendy2 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxRsvTransferDefinitionToWendy2.Transfer(targetDevice, source));
 
-            var dixonSmaxRsvTransferDefinition = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();
+            var dixonSmaxRsvTransferDefinition = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();
             AbstractConfigProfile profileDixon =
                 _configProfileManager.Value.CreateProfileFromConfig(dixonSmaxRsvTransferDefinition.Transfer(targetDevice, profileWendy2));
 
-            var smaxRsvTransferDefinitionToDixon4 = new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
+            var smaxRsvTransferDefinitionToDixon4 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
             AbstractConfigProfile profileToDixon4 =
                 _configProfileManager.Value.CreateProfileFromConfig(smaxRsvTransferDefinitionToDixon4.Transfer(targetDevice, profileDixon));
 
             // The last step's config is returned as is, since the caller wants a config and not a
             // profile.
-            var smaxRsvTransferDefinitionToDixon5 = new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
+            var smaxRsvTransferDefinitionToDixon5 = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
 
             return smaxRsvTransferDefinitionToDixon5.Transfer(targetDevice, profileToDixon4);
         }

@@ -6,7 +6,6 @@ using BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.Dual;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.ProfileZalmevan2;
-using CommonProfileModule.ProfileZalmevan2.SMax.Dual;
 using Dixon5MonitorModule;
 using FenbeRio;
 using DixonProfileModule.ProfileDixon.AbsoluteShaftVibration;

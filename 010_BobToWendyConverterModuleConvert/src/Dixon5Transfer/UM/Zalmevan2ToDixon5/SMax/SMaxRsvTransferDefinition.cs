@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax;
 using BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax;
 using BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax;
-using BobToWendyConverterModule.Converter.ZalmevanTransfer.UM.WendyToZalmevan;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.ProfileZalmevan2.SMax.RelativShaftVibration;
 using Dixon5MonitorModule;

@@ -34,20 +34,20 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.T
             var out_ = new Dixon6MonitorTandemConeProfile { EditorDeviceContext = targetDevice };
 
             // BasicSetting
-            Transfer(source.BasicSetting, out_.BasicSetting);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicSetting, out_.BasicSetting);
 
             // Inputs
-            Transfer(source.Input1, out_.Input1);
-            Transfer(source.Input2, out_.Input2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input1, out_.Input1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input2, out_.Input2);
 
             // Linearization1/2
-            Transfer(source.Linearization1, out_.Linearization1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization1, out_.Linearization1);
             // Each input has its own linearization table, so both are copied alongside their
             // inputs.
-            Transfer(source.Linearization2, out_.Linearization2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization2, out_.Linearization2);
 
             // DigitalInPins
-            Transfer(source.DigitalInPins, out_.DigitalInPins);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, out_.DigitalInPins);
 
             // Measurement
             // Cast to concrete types for the concrete Transfer overload
@@ -56,8 +56,8 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.T
                 out_.MeasurementViewModel as Dixon4TandemConeMeasurementViewModel);
 
             // CurrentOut1/2
-            Transfer(source.CurrentOut1, out_.CurrentOut1);
-            Transfer(source.CurrentOut2, out_.CurrentOut2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, out_.CurrentOut1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, out_.CurrentOut2);
 
             // DigitalOut1/2
             TransferCommonDigitalOutputParts(source.DigitalOut1, out_.DigitalOut1);

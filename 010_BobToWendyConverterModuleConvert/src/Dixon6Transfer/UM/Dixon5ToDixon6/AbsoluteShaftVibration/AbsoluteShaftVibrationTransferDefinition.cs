@@ -36,7 +36,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.A
             var out_ = new Dixon6AbsoluteShaftVibrationProfile { EditorDeviceContext = targetDevice };
 
             // BasicModel
-            Transfer(source.BasicModel, out_.BasicModel);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicModel, out_.BasicModel);
 
             // Sensor inputs
             Dixon5ToDixon6TransferHelper.Transfer(source.Input1 as Dixon5SensorInputViewModel, out_.Input1 as Dixon6SensorInputViewModel);
@@ -45,7 +45,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.A
             Dixon5ToDixon6TransferHelper.Transfer(source.Input2 as Dixon5SensorInputViewModel, out_.Input2 as Dixon6SensorInputViewModel);
 
             // Digital in pins
-            Transfer(source.DigitalInPins, out_.DigitalInPins);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, out_.DigitalInPins);
 
             // Measurement — cast to the concrete view model types
             Dixon2ToDixon4TransferHelper.Transfer(
@@ -53,14 +53,14 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.A
                 out_.Measurement   as Dixon4AbsoluteShaftVibrationMeasurementViewModel);
 
             // AnalysisViewModel1 / AnalysisViewModel2 — AbstractAnalysisViewModel
-            Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel1, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel1, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel1);
             // Unlike the `as` casts above, these direct casts throw InvalidCastException if an
             // analysis view model does not derive from AbstractAnalysisViewModel.
-            Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel2, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel2, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel2);
 
             // CurrentOut1/2
-            Transfer(source.CurrentOut1, out_.CurrentOut1);
-            Transfer(source.CurrentOut2, out_.CurrentOut2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, out_.CurrentOut1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, out_.CurrentOut2);
 
             // DigitalOut1/2
             TransferCommonDigitalOutputParts(source.DigitalOut1, out_.DigitalOut1);

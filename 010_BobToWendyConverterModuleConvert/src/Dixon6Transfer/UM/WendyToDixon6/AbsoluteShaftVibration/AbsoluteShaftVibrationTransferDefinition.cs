@@ -10,7 +10,6 @@ using ConvDixon = BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2
 using ConvDixon2 = BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration;
 using ConvDixon5 = BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon2ToDixon5.AbsoluteShaftVibration;
 using ConvDixon6 = BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.AbsoluteShaftVibration;
-using CommonUIInterface.Device;
 
 namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.AbsoluteShaftVibration;
 

@@ -11,7 +11,6 @@ using ConvDixon = BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2
 using ConvDixon4 = BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.Dual;
 using ConvDixon5 = BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.Dual;
 using ConvDixon6 = BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.Dual;
-using CommonUIInterface.Device;
 
 namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Dual;
 

@@ -18,11 +18,11 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.SM
     using ElroNor.Profile.SMax;
     using ElroNor.Profile.SMax.AbsoluteBearingVibration;
     using ElroNor.Profile.SMax.AbsoluteBearingVibrationLF;
-    using BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax;
-    using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax;
-    using BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax;
-    using BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax;
-    using BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax;
+    using global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax;
+    using global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax;
+    using global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax;
+    using global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax;
+    using global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax;
 
     /// <summary>
     /// Abstract transfer for from <see cref="AbstractSMaxProfile"/> to <see cref="AbstractDixonSMaxProfile"/>
@@ -67,7 +67,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.SM
             // The first step goes straight to Zalmevan2 and skips the Zalmevan generation that the
             // speed chain passes through.
             var transferWendyToZalmevan =
-                new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
 
             // Each intermediate config is turned back into a profile so the next step receives the
             // profile type it expects.
@@ -75,22 +75,22 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.SM
                     _configProfileManager.Value.CreateProfileFromConfig(transferWendyToZalmevan.Transfer(targetDevice, source));
 
             var transferZalmevan2ToDixon =
-                new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();
             var IntermDixon =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2));
 
             var transferDixonToDixon4 =
-                new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
             var IntermDixon4 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferDixonToDixon4.Transfer(targetDevice, IntermDixon));
 
             var transferDixon4ToDixon5 =
-                new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvTransferDefinition();
             var IntermDixon5 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferDixon4ToDixon5.Transfer(targetDevice, IntermDixon4));
 
             var transferDixon5ToDixon6 =
-                new BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxAbvTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxAbvTransferDefinition();
             // Each generation adds one step, so a new generation after Dixon6 would need one more
             // step at the end here.
             return transferDixon5ToDixon6.Transfer(targetDevice, IntermDixon5);
@@ -119,28 +119,28 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.SM
         protected override IDeviceConfig TransferImpl(Dixon6MonitorDevice targetDevice, WendyMonitorSMaxAbvLfProfile source)
         {
             var transferWendyToZalmevan =
-                new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
 
             var IntermZalmevan2 =
                     _configProfileManager.Value.CreateProfileFromConfig(transferWendyToZalmevan.Transfer(targetDevice, source));
 
             var transferZalmevan2ToDixon =
-                     new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();
+                     new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();
             var IntermDixon =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2));
 
             var transferDixonToDixon4 =
-                     new BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvLfTransferDefinition();
+                     new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvLfTransferDefinition();
             var IntermDixon4 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferDixonToDixon4.Transfer(targetDevice, IntermDixon));
 
             var transferDixon4ToDixon5 =
-                     new BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvLfTransferDefinition();
+                     new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxAbvLfTransferDefinition();
             var IntermDixon5 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferDixon4ToDixon5.Transfer(targetDevice, IntermDixon4));
 
             var transferDixon5ToDixon6 =
-                     new BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxAbvLfTransferDefinition();
+                     new global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxAbvLfTransferDefinition();
             // The final Dixon5 to Dixon6 step returns the config for the target device without
             // building a profile from it.
             return transferDixon5ToDixon6.Transfer(targetDevice, IntermDixon5);

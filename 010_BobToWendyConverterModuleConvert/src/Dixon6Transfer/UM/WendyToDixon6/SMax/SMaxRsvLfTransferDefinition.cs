@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonUIInterface.Device;
 using CommonProfileModule.Profile.SMax.RelativShaftVibrationLF;
 using ElroNor.Profile.SMax.RelativeShaftVibrationLF;
 using Dixon6MonitorModule;

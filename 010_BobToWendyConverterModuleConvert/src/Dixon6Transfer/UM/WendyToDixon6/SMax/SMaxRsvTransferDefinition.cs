@@ -6,7 +6,6 @@ using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.SMax.RelativShaftVibration;
 using Dixon6MonitorModule;
 using ElroNor.Profile.SMax.RelativeShaftVibration;
-using CommonUIInterface.Device;
 using ConvZalmevan2 = BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax;
 using ConvDixon = BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax;
 using ConvDixon4 = BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax;

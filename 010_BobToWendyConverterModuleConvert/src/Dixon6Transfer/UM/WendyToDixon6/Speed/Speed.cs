@@ -13,12 +13,11 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Sp
     using Dixon6MonitorModule;
 
     using DixonProfileModule.ProfileDixon.Speed;
-    using CommonDeviceInterface.Configuration;
     using ElroNor.Profile.Speed;
-    using BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed;
-    using BobToWendyConverterModule.Converter.WendyToZalmevan.Speed;
-    using BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed;
-    using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed;
+    using global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed;
+    using global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed;
+    using global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed;
+    using global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed;
 
     /// <summary>
     /// Speed profiles have no direct Wendy to Dixon6 converter, so four single steps are chained.
@@ -43,25 +42,25 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Sp
             // Step converters are created directly, not imported, so their own MEF imports are
             // left empty.
             var transferWendyToZalmevan = 
-                new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
 
             // A failing step throws out of this method, and no partial Dixon6 config is returned.
             var IntermZalmevan =
                 _configProfileManager.Value.CreateProfileFromConfig(transferWendyToZalmevan.Transfer(targetDevice, source));
 
             var transferZalmevanToZalmevan2 = 
-                new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
 
             var IntermZalmevan2 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevanToZalmevan2.Transfer(targetDevice, IntermZalmevan));
 
             var transferZalmevan2ToDixon =
-                new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();
             var IntermDixon =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2));
 
             var transferDixonToDixon6 =
-                new BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed.SpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed.SpeedTransferDefinition();
             // Only the last step returns a config directly; all earlier results are turned back
             // into profiles.
             return transferDixonToDixon6.Transfer(targetDevice, IntermDixon);
@@ -89,24 +88,24 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Sp
         protected override IDeviceConfig TransferImpl(Dixon6MonitorDevice targetDevice, WendyMonitorSpeedProfileRedundant source)
         {
             var transferWendyToZalmevan =
-                new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
 
             var IntermZalmevan =
                     _configProfileManager.Value.CreateProfileFromConfig(transferWendyToZalmevan.Transfer(targetDevice, source));
 
 
             var transferZalmevanToZalmevan2 =
-                new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
             var IntermZalmevan2 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevanToZalmevan2.Transfer(targetDevice, IntermZalmevan));
 
             var transferZalmevan2ToDixon =
-                new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();
             var IntermDixon =
                         _configProfileManager.Value.CreateProfileFromConfig(transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2));
 
             var transferDixonToDixon6 =
-                new BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Speed.RedundantSpeedTransferDefinition();
             return transferDixonToDixon6.Transfer(targetDevice, IntermDixon);
         }
     }

@@ -12,11 +12,9 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Ta
     using Dixon6MonitorModule;
 
     using DixonProfileModule.ProfileDixon.DistStatCombined.Cone;
-    using CommonDeviceInterface.Configuration;
-    using ElroNor.Profile.DistStatCombined.Cone;
-    using BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone;
-    using BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone;
-    using BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.TandemCone;
+    using global::BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone;
+    using global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone;
+    using global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.TandemCone;
 
     /// <summary>
     /// Tandem cone profiles go through three steps, Wendy to Dixon, Dixon to Dixon4 and Dixon4 to
@@ -40,7 +38,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Ta
         protected override IDeviceConfig TransferImpl(Dixon6MonitorDevice targetDevice, WendyMonitorTandemConeProfile source)
         {
             var transferWyToDx = new 
-                BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone.TandemConeTransferDefinition();
+                global::BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.TandemCone.TandemConeTransferDefinition();
 
             // Each step's config is turned back into a profile because the next converter takes a
             // profile as input.
@@ -48,12 +46,12 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.WendyToDixon6.Ta
                         _configProfileManager.Value.CreateProfileFromConfig(transferWyToDx.Transfer(targetDevice, source));
 
             var transferDxToDx4 = new 
-                BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone.TandemConeTransferDefinition();
+                global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.TandemCone.TandemConeTransferDefinition();
             var IntermDixon4 =
                         _configProfileManager.Value.CreateProfileFromConfig(transferDxToDx4.Transfer(targetDevice, IntermDixon));
 
             var transferDx4ToDx6 = new 
-                BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.TandemCone.TandemConeTransferDefinition();
+                global::BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.TandemCone.TandemConeTransferDefinition();
             // The result of the last step is returned as a config, not wrapped in a profile.
             return transferDx4ToDx6.Transfer(targetDevice, IntermDixon4);
         }

@@ -4,22 +4,10 @@ using CommonDeviceInterfaces.Device;
 using CommonDeviceInterface.Profile;
 using CommonProfileModule.ProfileZalmevan.Speed;
 using Dixon6MonitorModule;
-using Dixon6MonitorModule.Profile;
-using Dixon6MonitorModule.Profile.SMax;
 using ElroNor.Profile;
 using ElroNor.Profile.Dual;
 using ElroNor.Profile.Speed;
-using ElroNor.Profile.Timing;
-using ElroNor.Profile.VibrationAbs;
-using ElroNor.Profile.VibrationRel;
-using ElroNor.Profile.VibrationTemp;
 using DixonProfileModule.Common;
-using GalveTo.Device;
-using GalveTo.Device.Config;
-using GalveTo.Device.Config.AlarmStateRelay;
-using GalveTo.Device.Config.TempProcInput;
-using GalveTo.Device.Config.VibrationChannel;
-using GalveTo.Device.ConfigEnumerations;
 
 namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.ZalmevanToDixon6.Speed
 {

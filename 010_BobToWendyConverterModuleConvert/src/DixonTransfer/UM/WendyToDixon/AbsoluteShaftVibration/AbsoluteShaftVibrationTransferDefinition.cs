@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.AbsoluteShaftVibration;
@@ -32,14 +30,14 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.Abso
 		protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, AbsoluteShaftVibrationProfile source)
 		{
 	
-			var definition1 = new BobToWendyConverterModule.Converter.WendyToZalmevan2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+			var definition1 = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
 			// The source goes straight to Zalmevan2, skipping Zalmevan, and is then turned into a
 			// profile for the Dixon step.
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition1.Transfer(targetDevice, source));
 		
 			
 					
-			var definition = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
 			// The device configuration from this step is the method's result.
 			return definition.Transfer(targetDevice, Zalmevan2Profile);
 		}

@@ -25,17 +25,17 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.Dual
 
 		protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, WendyMonitorDualProfile source)
 		{
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan.Dual.DualTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Dual.DualTransferDefinition();
 			// Dual profiles go through all three generations, so each intermediate configuration
 			// must be turned back into a profile before the next step.
 			var zalmevanProfile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			
-			var definition2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
+			var definition2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition2.Transfer(targetDevice, zalmevanProfile));
 
 			// The source profile is not read after the first step; only the chained results carry
 			// the settings forward.
-			var definition3 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual.DualTransferDefinition();			
+			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual.DualTransferDefinition();			
 			
 			return definition3.Transfer(targetDevice, Zalmevan2Profile);
 		}

@@ -20,10 +20,10 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.SMax
 		{
 			// SMax profiles skip Zalmevan and go straight from Wendy to Zalmevan2, so this chain has
 			// two steps instead of three.
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvLfTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The Zalmevan2 profile built above is the only input the Dixon step receives.
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();		
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvLfTransferDefinition();		
 			
 			return definition2.Transfer(targetDevice, Zalmevan2Profile);
 		}

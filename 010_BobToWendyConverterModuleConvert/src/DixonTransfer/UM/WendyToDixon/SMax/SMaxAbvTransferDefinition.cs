@@ -19,10 +19,10 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.SMax
 		{
 			// Only two steps are needed here: the Wendy to Zalmevan2 converter already yields the
 			// generation the Dixon step expects.
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxAbvTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The result of this final step is returned unchanged as the Dixon configuration.
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();		
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();		
 			
 			return definition2.Transfer(targetDevice, Zalmevan2Profile);
 		}

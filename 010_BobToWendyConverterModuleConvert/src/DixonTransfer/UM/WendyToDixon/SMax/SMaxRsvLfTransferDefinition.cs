@@ -19,10 +19,10 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.SMax
 		{
 			// As with the other SMax kinds, Zalmevan is skipped and the chain goes Wendy, Zalmevan2,
 			// Dixon.
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvLfTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvLfTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The Dixon step takes the Zalmevan2 profile made from the first step's configuration.
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();		
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();		
 			
 			return definition2.Transfer(targetDevice, Zalmevan2Profile);
 		}

@@ -19,10 +19,10 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.SMax
 		{
 			// The first step turns the Wendy profile into a Zalmevan2 configuration, which is
 			// wrapped as a profile for the next step.
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax.SMaxRsvTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The final step yields the Dixon configuration that this method returns.
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();		
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();		
 			
 			return definition2.Transfer(targetDevice, Zalmevan2Profile);
 		}

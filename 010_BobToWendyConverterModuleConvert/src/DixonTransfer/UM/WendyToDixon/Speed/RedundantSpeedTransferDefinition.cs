@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
@@ -33,15 +31,15 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.Spee
 
 		protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, WendyMonitorSpeedProfileRedundant source)
 		{
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
 			// Each step's result is turned back into a profile, because the next definition takes
 			// a profile as its source and not a raw device configuration.
 			var zalmevanProfile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
-			var definition2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+			var definition2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition2.Transfer(targetDevice, zalmevanProfile));
 			// The steps run in a fixed order, Wendy to Zalmevan to Zalmevan2 to Dixon, and each one
 			// consumes the previous step's output.
-			var definition3 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();			
+			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();			
 
 			return definition3.Transfer(targetDevice, Zalmevan2Profile);
 		}

@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
@@ -32,15 +30,15 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.WendyToDixon.Spee
 
 		protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, WendyMonitorSpeedProfile source)
 		{
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
 			// The intermediate configuration is wrapped into a profile so the Zalmevan to Zalmevan2
 			// step can read it as its source.
 			var zalmevanProfile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
-			var definition2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
+			var definition2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition2.Transfer(targetDevice, zalmevanProfile));
 			// The last step returns the target device configuration directly, so no profile is
 			// built from it here.
-			var definition3 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();		
+			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();		
 			
 			return definition3.Transfer(targetDevice, Zalmevan2Profile);
 		}

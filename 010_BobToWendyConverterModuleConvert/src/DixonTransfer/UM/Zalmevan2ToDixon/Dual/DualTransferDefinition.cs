@@ -91,7 +91,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.DistStat.DistStatSingleChannelPart)
 			{
-				return new DistStatSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.DistStat.DistStatSingleChannelPartFactory(ea);
 			}
 
 			if (input is Zalmevan2AbsoluteBearingVibrationLFSingleChannelPart)
@@ -116,23 +116,23 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity.EccentricitySingleChannelPart)
 			{
-				return new EccentricitySingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.Eccentricity.EccentricitySingleChannelPartFactory(ea);
 			}
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending.ShaftBendingSingleChannelPart)
 			{
-				return new ShaftBendingSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.ShaftBending.ShaftBendingSingleChannelPartFactory(ea);
 			}
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure.DynamicPressureSingleChannelPart)
 			{
-				return new DynamicPressureSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.DynamicPressure.DynamicPressureSingleChannelPartFactory(ea);
 			}
 
 			if (input is CommonProfileModule.Profile.Dual.NoFunction.NoFunctionSingleChannelPart)
 			{
 				// The no-function factory is the only one built without the event aggregator.
-				return new NoFunctionSingleChannelPartFactory();
+				return new DixonProfileModule.ProfileDixon.Dual.NoFunction.NoFunctionSingleChannelPartFactory();
 			}
 
 			// An unrecognised channel type gives null here, not an exception.
@@ -160,7 +160,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 					// base class.
 					Transfer(
 						scr as CommonProfileModule.ProfileZalmevan2.Dual.AbstractVibrationOpModeSingleChannelPart,
-						dst as DixonProfileModule.ProfileDixon.Dual.AbstractVibrationOpModeSingleChannelPart,
+						dst as DixonProfileModule.ProfileDixon.AbstractVibrationOpModeSingleChannelPart,
 						doMapViewModel,
 						part);
 				}
@@ -220,7 +220,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 
 		private void Transfer(
 			CommonProfileModule.ProfileZalmevan2.Dual.AbstractVibrationOpModeSingleChannelPart scr,
-			DixonProfileModule.ProfileDixon.Dual.AbstractVibrationOpModeSingleChannelPart dst,
+			DixonProfileModule.ProfileDixon.AbstractVibrationOpModeSingleChannelPart dst,
 			DigitalOutputMappingViewModel doMapViewModel,
 			uint part)
 		{
@@ -231,13 +231,13 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 				is CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending.ShaftBendingMeasurementViewModel)
 			{
 				Zalmevan2ToDixonTransferHelper.TransferFixedShaftBending(
-					(CommonProfileModule.ProfileZalmevan2.Dual.Zalmevan2AbstractVibrationMeasurementViewModel)scr.MeasurementViewModel,
+					(CommonProfileModule.ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel)scr.MeasurementViewModel,
 					dst.MeasurementViewModel);
 			}
 			else
 			{
 				Zalmevan2ToDixonTransferHelper.Transfer(
-					(CommonProfileModule.ProfileZalmevan2.Dual.Zalmevan2AbstractVibrationMeasurementViewModel)scr.MeasurementViewModel,
+					(CommonProfileModule.ProfileZalmevan.Dual.ZalmevanAbstractVibrationMeasurementViewModel)scr.MeasurementViewModel,
 					dst.MeasurementViewModel);
 			}
 

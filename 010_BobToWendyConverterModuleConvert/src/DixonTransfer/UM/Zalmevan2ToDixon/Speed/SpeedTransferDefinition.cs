@@ -121,7 +121,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
             dst.Standstilltime = scr.Standstilltime;
             dst.Symmetry = scr.Symmetry;
             dst.Testvalue = scr.Testvalue;
-            dst.Testvaluesourceselect = scr.Testvaluesourceselect;
+            dst.Testvaluesourceselect = (DixonProfileModule.ProfileDixon.Speed.TestvalueSourceSelect)scr.Testvaluesourceselect;
             dst.TestvalueToCurrentOut_Enabled = scr.TestvalueToCurrentOut_Enabled;
             dst.Testvalue_Enabled = scr.Testvalue_Enabled;
             dst.Timeout = scr.Timeout;

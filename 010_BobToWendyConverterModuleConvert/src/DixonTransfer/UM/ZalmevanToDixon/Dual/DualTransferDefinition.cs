@@ -10,8 +10,8 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.D
     using FenbeRio;
 
     using CommonProfileModule.ProfileZalmevan;
-    using BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual;
-    using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual;
+    using global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual;
+    using global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual;
 
     /// <summary>
     /// Converter form <see cref="ZalmevanMonitorDualProfile"/> to <see cref="MonitorDualProfile"/>
@@ -34,14 +34,14 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.D
         protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, ZalmevanMonitorDualProfile source)
         {
             var transferZalmevanToZalmevan2 =
-                new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
             // The intermediate profile must be rebuilt from config so the second converter
             // receives the Zalmevan2 profile type it expects.
             var IntermZalmevan2 =
                 this.configProfileManager.Value.CreateProfileFromConfig(transferZalmevanToZalmevan2.Transfer(targetDevice, source));
 
             var transferZalmevan2ToDixon = 
-                new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual.DualTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Dual.DualTransferDefinition();
             return transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2);
         }
     }

@@ -10,8 +10,8 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.S
     using FenbeRio;
 
     using CommonProfileModule.ProfileZalmevan.Speed;
-    using BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed;
-    using BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed;
+    using global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed;
+    using global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed;
 
     /// <summary>
     /// Converter form <see cref="ZalmevanMonitorSpeedProfile"/> to <see cref="MonitorSpeedProfile"/>
@@ -44,7 +44,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.S
             // The step converter is created with new, so MEF does not satisfy its imports; it must
             // not rely on any import to run.
             var transferZalmevanToZalmevan2 = new 
-                BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
+                global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
 
             // The config from the first step is turned back into a profile because the next
             // converter takes a profile, not a config.
@@ -52,7 +52,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.S
                 this.configProfileManager.Value.CreateProfileFromConfig(transferZalmevanToZalmevan2.Transfer(targetDevice, source));
 
             var transferZalmevan2ToDixon = new 
-                BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();
+                global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.SpeedTransferDefinition();
 
             // The Zalmevan2 to Dixon step yields the final config for the target device; no profile
             // is built from it here.
@@ -82,12 +82,12 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.ZalmevanToDixon.S
         protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, ZalmevanMonitorSpeedProfileRedundant source)
         {
             var transferZalmevanToZalmevan2 =
-                new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
             var IntermZalmevan2 =
                 this.configProfileManager.Value.CreateProfileFromConfig(transferZalmevanToZalmevan2.Transfer(targetDevice, source));
 
             var transferZalmevan2ToDixon =
-                new BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();
+                new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.Speed.RedundantSpeedTransferDefinition();
             return transferZalmevan2ToDixon.Transfer(targetDevice, IntermZalmevan2);
         }
     }

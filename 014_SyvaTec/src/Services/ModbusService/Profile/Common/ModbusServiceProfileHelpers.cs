@@ -58,10 +58,10 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 );
             
             //ethernet service
-            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusTCPService", GenericUIModule.WidgetDescription.GuiWidgetOrder.EthernetDiagnosticService,
-                setupDataSrc: connCountDataSrc,
-                busyDataSrc: activeBitSrc,
-                commsDataSrc: connectedBitSrc
+            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusTCPService", GenericUIModule.WidgetDescription.GuiWidgetOrder.COMCARDPRO_ETHERNET_INTERF,
+                connectionCntBDS: connCountDataSrc,
+                activeBDS: activeBitSrc,
+                connectedBDS: connectedBitSrc
             );
 
             //TCP ETHERNET SERVICE INFO
@@ -91,10 +91,10 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 );
             
             //ethernet service
-            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusTCPService", GenericUIModule.WidgetDescription.GuiWidgetOrder.EthernetDiagnosticService,
-                setupDataSrc: connCountDataSrc,
-                busyDataSrc: activeBitSrc,
-                commsDataSrc: connectedBitSrc
+            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusTCPService", GenericUIModule.WidgetDescription.GuiWidgetOrder.COMCARDPRO_ETHERNET_INTERF,
+                connectionCntBDS: connCountDataSrc,
+                activeBDS: activeBitSrc,
+                connectedBDS: connectedBitSrc
             );
 
 
@@ -123,10 +123,10 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 );
             
             //RS485 service
-            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusRTUService", GenericUIModule.WidgetDescription.GuiWidgetOrder.RS485DiagnosticService,
-                setupDataSrc: connCountDataSrc,
-                busyDataSrc: activeBitSrc,
-                commsDataSrc: connectedBitSrc
+            ServiceMetadataHelper.WriteServiceInfo(bson, currentPath, "lblModbusRTUService", GenericUIModule.WidgetDescription.GuiWidgetOrder.COMCARDPRO_RS485_INTERF,
+                connectionCntBDS: connCountDataSrc,
+                activeBDS: activeBitSrc,
+                connectedBDS: connectedBitSrc
             );
         	
             var statusFlagConsts = new ComCardProStatusConst();

@@ -32,6 +32,9 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using ServiceLocator = CommonServiceLocator.ServiceLocator;
 using DelegateCommand = Prism.Commands.DelegateCommand;
+using ModbusUserDefGroupSummary = SeldaRen.Services.ModbusService.Profile.Common.ModbusUserDefGroupSummary;
+using SeldaRen.Services.ModbusService;
+using SeldaRen.Services.ModbusService.Profile;
 
 namespace SyvaTec.Services.ModbusService.Profile.Common
 {
@@ -361,7 +364,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 // invalid state such as Missing only gives WARNING.
                 if (_muces.All(g => g.ValidityState == MuceState.Valid))
                 {
-                    _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.SUCCESS;
+                    _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.Ok;
                     return;
                 }
                 if (_muces.Any(amuce =>
@@ -370,10 +373,10 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     amuce.ValidityState == MuceState.TypeChanged ||
                     amuce.ValidityState == MuceState.UnKnownReason))
                 {
-                    _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.ERROR;
+                    _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.Error;
                     return;
                 }
-                _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.WARNING;
+                _modbusUserConfigurationConfigGroup.CheckLevel = CommonDAVFramework.Helper.CheckLevel.Warn;
             }
             finally
             {
@@ -554,7 +557,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 // at 100 (size 2) and 104 (size 1) give 104 - 100 + 1 = 5.
                 shiftModbusGroupVm.Length = EndRegister - CurrentStartRegister + 1;
                 dialog.DataContext = shiftModbusGroupVm;
-                if (messageProvider.ShowModalMsg((string)i18NString["lblMoveGroup"], dialog, ButtonSetEnum.OKCANCEL, ErrorLevelEnum.NONE) != ResultEnum.OK)
+                if (messageProvider.ShowModalMsg((string)i18NString["lblMoveGroup"], dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.None) != ResultEnum.OK)
                 {
                     return;
                 }
@@ -643,7 +646,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             addModbusGroupVm.startRegister = _selectedMuces[0].StartRegister;
             dialog.DataContext = addModbusGroupVm;
             int groupIdOfSplittedGroup = _selectedMuces[0].GroupId;
-            if (messageProvider.ShowModalMsg((string)i18NString["lblSplitGroup"], dialog, ButtonSetEnum.OKCANCEL, ErrorLevelEnum.NONE) == ResultEnum.OK)
+            if (messageProvider.ShowModalMsg((string)i18NString["lblSplitGroup"], dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.None) == ResultEnum.OK)
             {
                 MuceGroup mg = BuildNewGroup(addModbusGroupVm);
                 // Splitting moves the selected element and every following element of the same run
@@ -807,7 +810,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             AddModbusUserCfgGroupTitle = groupToEdit.Title;
             var dialog = new EditModbusUserGroupTitle(this);
             dialog.ResultReady = true;
-            if (messageProvider.ShowModalMsg((string)i18NString["lblEditModbusUserGroupTitle"], dialog, ButtonSetEnum.OKCANCEL, ErrorLevelEnum.NONE) == ResultEnum.OK)
+            if (messageProvider.ShowModalMsg((string)i18NString["lblEditModbusUserGroupTitle"], dialog, ButtonSetEnum.OkCancel, ErrorLevelEnum.None) == ResultEnum.OK)
             {
                 groupToEdit.Title = AddModbusUserCfgGroupTitle;
                 // First throws if the group has no elements; a group in the list normally always
@@ -994,7 +997,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             // Types without a case here are skipped and not loaded.
             switch (groupType)
             {
-                case ModbusUserCfgGroupType.BIT:
+                case ModbusUserCfgGroupType.BOOL:
                     BoolModbusUserCfgElement bool_Muce = new BoolModbusUserCfgElement(new BoolStatusValueElement(path))
                     {
                         Path = path,
@@ -1045,7 +1048,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     };
                     elements.Add(int32_Muce);
                     break;
-                case ModbusUserCfgGroupType.REAL:
+                case ModbusUserCfgGroupType.FLOAT32:
                     // REAL values start as NaN rather than 0.
                     RealModbusUserCfgElement real_Muce = new RealModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), double.NaN, typeof(float)))
                     {
@@ -1058,7 +1061,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     elements.Add(real_Muce);
                     break;
                 case ModbusUserCfgGroupType.STRING:
-                    TextModbusUserCfgElement text_Muce = new TextModbusUserCfgElement(new TextStatusValueElement(path, default(ushort?)))
+                    TextModbusUserCfgElement text_Muce = new TextModbusUserCfgElement(new TextStatusValueElement(path, default(ushort?), string.Empty))
                     {
                         Path = path,
                         IsValid = true,
@@ -1172,7 +1175,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 // child elements, so numbering must run 1, 2, 3 without gaps; a missing index ends
                 // the loop and later groups are silently dropped. WriteToBsonConfig writes them in
                 // exactly this dense form.
-                while (doc.GetElement($"{"Modbus.UserConfiguration.Groups"}.{num}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Groups"}.{num}")?.Elements.Count > 0)
                 {
                     MuceGroup group = new MuceGroup();
                     group.Id = doc.GetElementValueOrFallback(string.Format("{0}.{1}.id", "Modbus.UserConfiguration.Groups", num), 0);
@@ -1181,7 +1184,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     num++;
                 }
                 num = 1;
-                while (doc.GetElement($"{"Modbus.UserConfiguration.Elements"}.{num}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Elements"}.{num}")?.Elements.Count > 0)
                 {
                     string Prefix = $"{"Modbus.UserConfiguration.Elements"}.{num}.";
                     AddMuce(_tmp_muces, doc, Prefix);

@@ -9,15 +9,11 @@ using CommonUIInterfaces.I18n;
 using DeviceUtilityConfigureModule.Helper;
 using log4net;
 using Prism.Mvvm;
-using CommonDeviceInterface.Profile.Converter;
 using Microsoft.Win32;
-using CommonUIInterface.Intend.Ui;
-using CommonDeviceInterface.Profile.Profiles.DataGridProfiles;
 using WendyBaseInterface.WendyProfile;
 using WendyProfilModule.Groups;
 using System.Collections;
 using System.Collections.Generic;
-using RalveZo.Generated;
 using System.ComponentModel;
 
 namespace SyvaTec.Services.ModbusService.Profile.Common

@@ -11,6 +11,9 @@ using WendyBaseInterface.WendyProfile;
 using WendyProfilModule.Groups;
 using DeviceUtilityConfigureModule.Helper;
 using System.Windows.Media;
+using ModbusSettingsViewModel = SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups.ModbusSettingsViewModel;
+using ModbusHoldingRegisterViewModel = SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel;
+using SeldaRen.Services.ModbusService.Profile;
 
 namespace SyvaTec.Services.ModbusService.Profile.FreeAssignable
 {

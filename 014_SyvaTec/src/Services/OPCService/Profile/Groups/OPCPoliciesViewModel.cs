@@ -294,26 +294,26 @@ namespace SyvaTec.Services.OPCService.Profile.Groups
                 // Each checked policy contributes its own enum bit and unchecked ones contribute
                 // 0, so the OR yields the combined mask; with all boxes cleared the result is 0,
                 // which CheckAnyPolicySelected treats as "no policy selected".
-                return this.BoolToFlag(OpcSecurityPolicy.SignEncryptAes256Sha256RsaPss, this._signEncryptAes256Sha256RsaPss) |
-                       this.BoolToFlag(OpcSecurityPolicy.SignEncryptAes128Sha256RsaOaep, this._signEncryptAes128Sha256RsaOaep) |
-                       this.BoolToFlag(OpcSecurityPolicy.SignEncryptBasic256Sha256, this._signEncryptBasic256Sha256) |
-                       this.BoolToFlag(OpcSecurityPolicy.SignAes256Sha256RsaPss, this._signAes256Sha256RsaPss) |
-                       this.BoolToFlag(OpcSecurityPolicy.SignAes128Sha256RsaOaep, this._signAes128Sha256RsaOaep) |
-                       this.BoolToFlag(OpcSecurityPolicy.SignBasic256Sha256, this._signBasic256Sha256) |
-                       this.BoolToFlag(OpcSecurityPolicy.None, this._none);
+                return this.BoolToFlag(OpcSecurityPolicy.SIGNENCRYPTAES256SHA256RSAPSS, this._signEncryptAes256Sha256RsaPss) |
+                       this.BoolToFlag(OpcSecurityPolicy.SIGNENCRYPTAES128SHA256RSAOAEP, this._signEncryptAes128Sha256RsaOaep) |
+                       this.BoolToFlag(OpcSecurityPolicy.SIGNENCRYPTBASIC256SHA256, this._signEncryptBasic256Sha256) |
+                       this.BoolToFlag(OpcSecurityPolicy.SIGNAES256SHA256RSAPSS, this._signAes256Sha256RsaPss) |
+                       this.BoolToFlag(OpcSecurityPolicy.SIGNAES128SHA256RSAOAEP, this._signAes128Sha256RsaOaep) |
+                       this.BoolToFlag(OpcSecurityPolicy.SIGNBASIC256SHA256, this._signBasic256Sha256) |
+                       this.BoolToFlag(OpcSecurityPolicy.NONE, this._none);
             }
 
             set
             {
                 // Every flag is decoded independently from the same mask, so bits that match no
                 // listed policy are dropped and will not survive a read followed by a write.
-                this.SignEncryptAes256Sha256RsaPss = this.FlagToBool(OpcSecurityPolicy.SignEncryptAes256Sha256RsaPss, value);
-                this.SignEncryptAes128Sha256RsaOaep = this.FlagToBool(OpcSecurityPolicy.SignEncryptAes128Sha256RsaOaep, value);
-                this.SignEncryptBasic256Sha256 = this.FlagToBool(OpcSecurityPolicy.SignEncryptBasic256Sha256, value);
-                this.SignAes256Sha256RsaPss = this.FlagToBool(OpcSecurityPolicy.SignAes256Sha256RsaPss, value);
-                this.SignAes128Sha256RsaOaep = this.FlagToBool(OpcSecurityPolicy.SignAes128Sha256RsaOaep, value);
-                this.SignBasic256Sha256 = this.FlagToBool(OpcSecurityPolicy.SignBasic256Sha256, value);
-                this.None = this.FlagToBool(OpcSecurityPolicy.None, value);
+                this.SignEncryptAes256Sha256RsaPss = this.FlagToBool(OpcSecurityPolicy.SIGNENCRYPTAES256SHA256RSAPSS, value);
+                this.SignEncryptAes128Sha256RsaOaep = this.FlagToBool(OpcSecurityPolicy.SIGNENCRYPTAES128SHA256RSAOAEP, value);
+                this.SignEncryptBasic256Sha256 = this.FlagToBool(OpcSecurityPolicy.SIGNENCRYPTBASIC256SHA256, value);
+                this.SignAes256Sha256RsaPss = this.FlagToBool(OpcSecurityPolicy.SIGNAES256SHA256RSAPSS, value);
+                this.SignAes128Sha256RsaOaep = this.FlagToBool(OpcSecurityPolicy.SIGNAES128SHA256RSAOAEP, value);
+                this.SignBasic256Sha256 = this.FlagToBool(OpcSecurityPolicy.SIGNBASIC256SHA256, value);
+                this.None = this.FlagToBool(OpcSecurityPolicy.NONE, value);
             }
         }
 

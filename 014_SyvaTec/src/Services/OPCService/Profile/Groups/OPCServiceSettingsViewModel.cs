@@ -324,7 +324,7 @@ namespace SyvaTec.Services.OPCService.Profile.Groups
             var tabName = this.TabDisplayName;
             // Uses the same "ServiceSettings" filter as the value list, so the report lists the
             // page's own settings followed by the policies items.
-            List<ReportItem> myConfigItems = ReportItemCreator.GetReportItemList(this, tabName, @"^ServiceSettings$", tabName);
+            List<ReportItem> myConfigItems = ReportItemCreator.GetReportItemList(this, tabName, @"^ServiceSettings$", tabName, hierarchie);
             myConfigItems.AddRange(OPCPoliciesViewModel.GetReportItems(hierarchie));
             return myConfigItems;
         }

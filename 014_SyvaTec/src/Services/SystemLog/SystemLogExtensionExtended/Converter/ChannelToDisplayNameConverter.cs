@@ -31,13 +31,13 @@ namespace SyvaTec.Services.SystemLog.SystemLogExtensionExtended.Converter
 
             switch ((LogChannelType)value)
             {
-                case LogChannelType.None:
+                case LogChannelType.NA:
                     return "-";
                 // Only the combined and various cases are localized. The channel labels are fixed
                 // strings and do not depend on the culture.
-                case LogChannelType.AllChannelsOK:
+                case LogChannelType.ChannelCombined:
                     return dict.Value["lblChannelOKCombined"];
-                case LogChannelType.VariousChannel:
+                case LogChannelType.ChannelVarious:
                     return dict.Value["lblVarious"];
                 case LogChannelType.Channel1A:
                     return "1A";

@@ -1,7 +1,7 @@
 using System;
 using DravaRia.StateMaschine;
-using SyvaTec.Services.SystemLog.SystemLogExtensionExtended.StateMaschine.States;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
+using SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine;
  
 namespace SyvaTec.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
 {

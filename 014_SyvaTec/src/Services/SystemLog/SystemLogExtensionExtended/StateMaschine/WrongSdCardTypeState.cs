@@ -1,6 +1,6 @@
 using DravaRia.StateMaschine;
-using SyvaTec.Services.SystemLog.SystemLogExtensionExtended.StateMaschine.States;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
+using SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine;
 
 namespace SyvaTec.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
 {

@@ -3,12 +3,10 @@ using BobToWendyConverterModule.Converter.Dixon2Transfer;
 using BobToWendyConverterModule.Converter.DixonTransfer;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
-using CommonDeviceInterfaces.I18N;
 using Dixon6MonitorModule;
 using ElroNor.Profile.SpeedHW8;
 using DixonProfileModule.ProfileDixon.Speed;
 using DixonProfileModule.ProfileDixon.SpeedHW8;
-using GenericUIModule.ViewModel;
 using WendyProfileModule.Common;
 
 

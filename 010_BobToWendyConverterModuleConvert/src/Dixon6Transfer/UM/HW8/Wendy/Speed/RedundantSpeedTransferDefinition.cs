@@ -4,7 +4,6 @@ using CommonDeviceInterface;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
-using CommonUIInterface.Device;
 using Dixon6MonitorModule;
 using ConvZalmevan = BobToWendyConverterModule.Converter.WendyToZalmevan.Speed;
 using ConvZalmevan2 = BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed;
@@ -27,7 +26,7 @@ internal class RedundantSpeedTransferDefinition : AbstractTransferDefinition<Dix
     [Import] private Lazy<IConfigProfileManager> _configProfileManager;
 
     public RedundantSpeedTransferDefinition()
-        : base(19)
+        : base(77)
     {
     }
 

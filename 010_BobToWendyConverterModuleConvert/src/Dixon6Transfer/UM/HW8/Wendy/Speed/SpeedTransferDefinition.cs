@@ -4,7 +4,6 @@ using CommonDeviceInterface;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
-using CommonUIInterface.Device;
 using Dixon6MonitorModule;
 using ConvZalmevan = BobToWendyConverterModule.Converter.WendyToZalmevan.Speed;
 using ConvZalmevan2 = BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed;
@@ -26,7 +25,7 @@ internal class SpeedTransferDefinition : AbstractTransferDefinition<Dixon6HW8Mon
     [Import] private Lazy<IConfigProfileManager> _configProfileManager;
 
     public SpeedTransferDefinition()
-        : base(19)
+        : base(77)
     {
     }
 

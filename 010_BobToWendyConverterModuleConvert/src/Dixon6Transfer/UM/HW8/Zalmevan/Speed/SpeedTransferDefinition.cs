@@ -22,7 +22,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.HW8.Zalmevan.Spe
         [Import]
         private Lazy<IConfigProfileManager> _configProfileManager;
 
-        public SpeedTransferDefinition() : base(76) {}
+        public SpeedTransferDefinition() : base(77) {}
 
         protected override IDeviceConfig TransferImpl(Dixon6HW8MonitorDevice targetDevice, ZalmevanMonitorSpeedProfile source)
         {

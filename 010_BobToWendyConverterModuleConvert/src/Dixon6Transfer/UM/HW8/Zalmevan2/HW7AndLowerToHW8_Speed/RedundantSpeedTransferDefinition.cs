@@ -23,7 +23,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.HW8.Zalmevan2.HW
         [Import]
         private Lazy<IConfigProfileManager> _configProfileManager;
 
-        public RedundantSpeedTransferDefinition() : base(76) {}
+        public RedundantSpeedTransferDefinition() : base(77) {}
 
         protected override IDeviceConfig TransferImpl(Dixon6HW8MonitorDevice targetDevice, Zalmevan2MonitorSpeedProfileRedundant source)
         {

@@ -23,7 +23,7 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.HW8.Zalmevan2.HW
 		/// The number passed to the base is kept as it stands; what it selects is defined in the
 		/// base class.
 		/// </summary>
-		public SpeedTransferDefinition() : base(76) { }
+		public SpeedTransferDefinition() : base(77) { }
 
 		protected override IDeviceConfig TransferImpl(Dixon6HW8MonitorDevice targetDevice, Zalmevan2MonitorSpeedProfile source)
 		{

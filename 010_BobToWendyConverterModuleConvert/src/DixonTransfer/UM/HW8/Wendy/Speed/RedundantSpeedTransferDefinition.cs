@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
@@ -32,13 +30,13 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Wendy.Speed
 
 		protected override IDeviceConfig TransferImpl(DixonHW8MonitorDevice targetDevice, WendyMonitorSpeedProfileRedundant source)
 		{
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
 			var zalmevanProfile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The HW8-specific Zalmevan to Zalmevan2 converter must be used here; the standard one
 			// targets the non-HW8 chain.
-			var definition2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.RedundantSpeedTransferDefinition();
+			var definition2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.RedundantSpeedTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition2.Transfer(targetDevice, zalmevanProfile));
-			var definition3 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.RedundantSpeedTransferDefinition();
+			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.RedundantSpeedTransferDefinition();
 			
 			// The HW8 to HW8 speed step produces the final configuration for the HW8 device.
 			var Dixonhw8profile = definition3.Transfer(targetDevice, Zalmevan2Profile);

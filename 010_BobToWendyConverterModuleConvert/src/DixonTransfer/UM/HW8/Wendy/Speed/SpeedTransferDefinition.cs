@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.Speed;
@@ -32,13 +30,13 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Wendy.Speed
 
 		protected override IDeviceConfig TransferImpl(DixonHW8MonitorDevice targetDevice, WendyMonitorSpeedProfile source)
 		{	
-			var definition = new BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.WendyToZalmevan.Speed.SpeedTransferDefinition();
 			var zalmevanProfile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 			// The HW8 variant of the Zalmevan to Zalmevan2 step is required so the result fits the
 			// HW8 Dixon converter.
-			var definition2 = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.SpeedTransferDefinition();
+			var definition2 = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.SpeedTransferDefinition();
 			var Zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition2.Transfer(targetDevice, zalmevanProfile));
-			var definition3 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.SpeedTransferDefinition();		
+			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.SpeedTransferDefinition();		
 			
 			return definition3.Transfer(targetDevice, Zalmevan2Profile);
 		}

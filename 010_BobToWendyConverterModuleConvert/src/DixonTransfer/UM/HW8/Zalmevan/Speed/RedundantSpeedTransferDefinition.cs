@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.ProfileZalmevan.Speed;
@@ -32,12 +30,12 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan.Spee
 
 		protected override IDeviceConfig TransferImpl(DixonHW8MonitorDevice targetDevice, ZalmevanMonitorSpeedProfileRedundant source)
 		{			
-			var definition = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.RedundantSpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.RedundantSpeedTransferDefinition();
 			// The source is already a Zalmevan profile, so the Wendy step is skipped and the chain
 			// starts at Zalmevan to Zalmevan2 HW8.
 			var zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.RedundantSpeedTransferDefinition();	
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.RedundantSpeedTransferDefinition();	
 
 			return definition2.Transfer(targetDevice, zalmevan2Profile);
 		}

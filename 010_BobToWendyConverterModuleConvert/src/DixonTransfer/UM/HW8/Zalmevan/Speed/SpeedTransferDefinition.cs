@@ -1,7 +1,5 @@
 using System;
 using CommonDeviceInterface.Device;
-using CommonDeviceInterface.Helper.Log;
-using CommonDeviceInterface.Helper.Throw;
 using CommonDeviceInterface.Profile;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.ProfileZalmevan.Speed;
@@ -31,12 +29,12 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan.Spee
 
 		protected override IDeviceConfig TransferImpl(DixonHW8MonitorDevice targetDevice, ZalmevanMonitorSpeedProfile source)
 		{
-			var definition = new BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.SpeedTransferDefinition();
+			var definition = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2HW8.Speed.SpeedTransferDefinition();
 			// The chain starts at Zalmevan because the source is already a Zalmevan profile, and the
 			// result is wrapped for the HW8 speed step.
 			var zalmevan2Profile = configProfileManager.Value.CreateProfileFromConfig(definition.Transfer(targetDevice, source));
 
-			var definition2 = new BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.SpeedTransferDefinition();	
+			var definition2 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.SpeedTransferDefinition();	
 			
 			return definition2.Transfer(targetDevice, zalmevan2Profile);
 		}

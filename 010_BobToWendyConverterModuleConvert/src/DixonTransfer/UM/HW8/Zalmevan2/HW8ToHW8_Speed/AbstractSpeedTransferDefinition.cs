@@ -125,7 +125,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8
             dst.Standstilltime = scr.Standstilltime;
             dst.Symmetry = scr.Symmetry;
             dst.Testvalue = scr.Testvalue;
-            dst.Testvaluesourceselect = scr.Testvaluesourceselect;
+            dst.Testvaluesourceselect = (DixonProfileModule.ProfileDixon.Speed.TestvalueSourceSelect)scr.Testvaluesourceselect;
             dst.TestvalueToCurrentOut_Enabled = scr.TestvalueToCurrentOut_Enabled;
             dst.Testvalue_Enabled = scr.Testvalue_Enabled;
             dst.Timeout = scr.Timeout;

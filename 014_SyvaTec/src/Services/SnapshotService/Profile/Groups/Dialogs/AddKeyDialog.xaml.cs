@@ -1,4 +1,3 @@
-using CommonUIInterfaces.ControlFactory;
 using CommonUIInterfaces.UiMessages;
 using System;
 using System.Windows;

@@ -1,5 +1,6 @@
 using System.Windows.Media;
 using Prism.Mvvm;
+using SystemKey = SeldaRen.Services.SnapshotService.Profile.Groups.SystemKey;
 
 namespace SyvaTec.Services.SnapshotService.Profile.Groups.Dialogs
 {

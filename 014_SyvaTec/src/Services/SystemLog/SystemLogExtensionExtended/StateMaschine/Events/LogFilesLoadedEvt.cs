@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DravaRia.StateMaschine;
+using SeldaRen.Services.SystemLog.SystemLogExtensionExtended;
 
 namespace SyvaTec.Services.SystemLog.SystemLogExtensionExtended.StateMaschine.Events
 {

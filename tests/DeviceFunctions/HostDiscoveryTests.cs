@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using AtgCommonModule.IpAutoDiscoverService;
+using CommonDeviceInterface.IPConnect;
+using DeviceStandIn;
+using DryIoc;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace DeviceUtility.Tests.DeviceFunctions
+{
+    /// <summary>
+    /// The discovered hosts that AutoDiscoveredHostAddrGroup lists: the discovery manager as the
+    /// App container joins it with 003's discovery service, fed by the device stand-in's UDP
+    /// announcements (one a second) on 127.0.0.1.
+    /// </summary>
+    [TestClass]
+    public class HostDiscoveryTests
+    {
+        /// <summary>
+        /// A free TCP port of 127.0.0.1 below 32768 (the announcement carries it as a signed 16-bit value).
+        /// </summary>
+        private static int FreePort()
+        {
+            for (int port = 21000 + Environment.ProcessId % 10000; ; port++)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, port);
+                try
+                {
+                    listener.Start();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+                finally
+                {
+                    listener.Stop();
+                }
+            }
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.IsTrue(watch.ElapsedMilliseconds < 5000, "timed out");
+                Thread.Sleep(50);
+            }
+        }
+
+        [TestMethod]
+        public void DiscoveredDevice_IsListedOnce_AndAtItsNewAddressAfterAChange()
+        {
+            var container = AppContainer.Create();
+            var manager = container.Resolve<IIpAutoDiscoverManager>();
+            var service = (AtgIpAutoDiscoverService)container.Resolve<IIpAutoDiscoverService>();
+            int port = FreePort();
+            int newPort;
+            try
+            {
+                using (var device = new StandInDevice(port, new Card[0], "Rack 7"))
+                {
+                    device.Start();
+                    newPort = FreePort();
+                    WaitUntil(() => manager.DiscoveredItems.Count > 0);
+                    AutoDiscoverItem item = manager.DiscoveredItems[0];
+                    DateTime firstContact = item.LastContact;
+
+                    // the next announcement updates the item instead of listing the device again
+                    WaitUntil(() => item.LastContact > firstContact);
+                    Assert.AreEqual(1, manager.DiscoveredItems.Count);
+                    Assert.AreEqual(new Uri($"atg://127.0.0.1:{port}"), item.Url);
+                    Assert.AreEqual("A6500-CC: Rack 7 [127.0.0.1]", item.Name);
+                }
+
+                using (var device = new StandInDevice(newPort, new Card[0], "Rack 7"))
+                {
+                    device.Start();
+                    WaitUntil(() => manager.DiscoveredItems[0].Url.Port == newPort);
+                    Assert.AreEqual(1, manager.DiscoveredItems.Count);
+                }
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+    }
+}

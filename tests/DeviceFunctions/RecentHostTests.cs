@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using CommonAdministrativeInterface.Settings;
+using CommonUIInterface.Parameter;
+using DeviceFunctionsModule.ViewModel;
+using DryIoc;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace DeviceUtility.Tests.DeviceFunctions
+{
+    /// <summary>
+    /// The recent host addresses as RecentHostAddrGroup keeps them: under "RecentHostIp" of 057's
+    /// settings manager as the App container resolves it; each new container stands for a new start
+    /// of the program, its user folder set by -settings_path. The group itself (icons, i18n) is WPF;
+    /// its removal is the same three calls on the settings manager.
+    /// </summary>
+    [TestClass]
+    public class RecentHostTests
+    {
+        private const string Key = "RecentHostIp";
+        private string _dir;
+
+        [TestInitialize]
+        public void Init()
+        {
+            _dir = Path.Combine(Path.GetTempPath(), "du-hosts-" + Guid.NewGuid().ToString("N"));
+            ParameterParser.Parse(new[] { "-settings_path", _dir });
+        }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            ParameterParser.Parse(new string[0]);
+            if (Directory.Exists(_dir))
+                Directory.Delete(_dir, true);
+        }
+
+        private static ISettingsManager NewStart()
+        {
+            return AppContainer.Create().Resolve<ISettingsManager>();
+        }
+
+        [TestMethod]
+        public void RecentHosts_AreKeptAcrossARestart_ARemovedOneIsGone()
+        {
+            Assert.AreEqual(0, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.Count());
+
+            var stored = new RecentHostIpSettings();
+            stored.HostUrls.Add("atg://127.0.0.1/");
+            stored.HostUrls.Add("atg://127.0.0.2:4838/");
+            NewStart().SaveSettings(Key, stored);
+
+            // the group's Remove: read, remove, save
+            var settings = NewStart();
+            var recent = settings.GetSettings<RecentHostIpSettings>(Key);
+            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/"), new Uri("atg://127.0.0.2:4838/") }, recent.RecentHostIps.ToList());
+            recent.RemoveFromList(recent.RecentHostIps.First()); // the entry's Url, as the group hands it on
+            settings.SaveSettings(Key, recent);
+
+            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.2:4838/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
+        }
+
+        /// <summary>
+        /// A connected host as RecentHostAddrGroup.Add keeps it (read, add, save): first, and once
+        /// when it was already kept. The connect itself (ConnectHostRibbonBtn) is WPF.
+        /// </summary>
+        [TestMethod]
+        public void ConnectedHost_IsKeptFirst_AndOnlyOnce_AcrossARestart()
+        {
+            foreach (var url in new[] { "atg://127.0.0.1/", "atg://127.0.0.2:4838/", "atg://127.0.0.1/" })
+            {
+                var settings = NewStart();
+                var recent = settings.GetSettings<RecentHostIpSettings>(Key);
+                recent.AddToList(new Uri(url));
+                settings.SaveSettings(Key, recent);
+            }
+
+            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/"), new Uri("atg://127.0.0.2:4838/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
+        }
+    }
+}

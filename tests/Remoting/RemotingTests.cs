@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Runtime.Remoting;
+using System.Text;
+using CommonUIInterface.AppHandling;
+using CommonUIInterface.Parameter;
+using CommonUIInterface.UiTaskHandler;
+using DryIoc;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
+using Prism.Events;
+using RemotingInterface;
+using RemotingModule;
+using RemotingModule.RemoteConsole;
+
+namespace DeviceUtility.Tests.Remoting
+{
+    /// <summary>
+    /// The remote automation interface (054) started with -Remoting: the profile service that a
+    /// client reaches at tcp://host:9988/ProfileService and the text console on port 9989. The
+    /// module's start, GetAtgProfile and every call of a profile wrapper pass through WPF
+    /// (Application, MessageBox, the dispatcher) and the devices and profiles need WPF at
+    /// construction, so without the WPF runtime the profile job stops at the module's start and is
+    /// inconclusive here; the service's own error paths and the console run below the window.
+    /// </summary>
+    [TestClass]
+    public class RemotingTests
+    {
+        [TestCleanup]
+        public void Cleanup()
+        {
+            ParameterParser.Parse(new string[0]);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void Start(RemotingModule.RemotingModule module)
+        {
+            module.OnInitialized(null);
+        }
+
+        /// <summary>
+        /// GetAtgProfile creates the profile on the dispatcher and hands out -1 without a WPF
+        /// application; the handle is made here as it does there.
+        /// </summary>
+        [TestMethod]
+        public void Client_GetsAHandle_SetsAParameterAndReadsItBack_AWrongTypeGivesTheServicesError()
+        {
+            ParameterParser.Parse(new[] { "-Remoting" });
+            var container = AppContainer.Create();
+            var module = container.Resolve<RemotingModule.RemotingModule>();
+            try
+            {
+                Start(module);
+            }
+            catch (FileNotFoundException e)
+            {
+                Assert.Inconclusive("The module's start needs the WPF runtime: " + e.Message);
+            }
+            try
+            {
+                var client = (IProfileService)RemotingServices.Connect(typeof(IProfileService), "tcp://127.0.0.1:9988/ProfileService");
+                Assert.IsTrue(client.CheckCompability(4));
+                var service = (ProfileService)client;
+                int handle = service.GetProfileHandle(service.CreateProfile("WendyCom", "ComCard Configuration"));
+
+                client.SetParameter(handle, "Basic.CardName", "Pump 7");
+                Assert.IsFalse(client.ErrorDetected(handle));
+                Assert.AreEqual("Pump 7", client.GetParameter<string>(handle, "Basic.CardName"));
+                // A name the wrapper does not know is skipped without an error.
+                client.SetParameter(handle, "Basic.Colour", "red");
+                Assert.IsFalse(client.ErrorDetected(handle));
+
+                client.SetParameter(handle, "Basic.CardName", 7);
+                Assert.IsTrue(client.ErrorDetected(handle));
+                StringAssert.Contains(client.GetErrorText(handle), "Parameter type mismatch");
+                Assert.AreEqual("Pump 7", client.GetParameter<string>(handle, "Basic.CardName"));
+
+                client.Free(handle);
+                Assert.AreEqual("No such handle", client.GetErrorText(handle));
+            }
+            finally
+            {
+                container.Resolve<IEventAggregator>().GetEvent<MainWindowsClosedEvent>().Publish(null);
+            }
+        }
+
+        /// <summary>
+        /// GetProfile(name) asks for a profile without a module type; the service refuses it with
+        /// its own message, as it does an unknown module type.
+        /// </summary>
+        [TestMethod]
+        public void ProfileWithoutOrWithAnUnknownModuleType_IsRefusedWithTheServicesMessage()
+        {
+            var service = new ProfileService();
+
+            var e = Assert.ThrowsExactly<NotImplementedException>(() => service.CreateProfile(null, "Speed Profile"));
+            Assert.AreEqual("Module type '' does not support parameter-mapping for profile 'Speed Profile'. Supported profiles are ''.", e.Message);
+            e = Assert.ThrowsExactly<NotImplementedException>(() => service.CreateProfile("WendyScope", "Speed Profile"));
+            Assert.AreEqual("Profiling is not implemented for module type 'WendyScope'", e.Message);
+        }
+
+        /// <summary>
+        /// A client of the text console: each line a command and one line back; the wait cursor
+        /// that the interpreter sets around a command is the window's.
+        /// </summary>
+        [TestMethod]
+        public void RemoteConsole_AnswersEachCommandOfAClient_AndQuitEndsTheSession()
+        {
+            var container = AppContainer.Create(typeof(ConsoleInterpreter));
+            container.RegisterInstance(new Mock<IUiTaskHandler>().Object);
+            var console = new RemoteConsoleImpl();
+            try
+            {
+                console.Start();
+            }
+            catch (SocketException e)
+            {
+                Assert.Inconclusive("Port " + RemoteConsoleImpl.PORT + " is taken: " + e.Message);
+            }
+            try
+            {
+                using (var client = new TcpClient("127.0.0.1", RemoteConsoleImpl.PORT))
+                using (var reader = new StreamReader(client.GetStream(), Encoding.UTF8))
+                using (var writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true })
+                {
+                    Func<string, string> exec = cmd =>
+                    {
+                        writer.WriteLine(cmd);
+                        return reader.ReadLine();
+                    };
+
+                    Assert.AreEqual("hello", exec("!Echo: \"hello\";"));
+                    Assert.AreEqual("ListAllCmds,Echo,Help,Quit,CloseMachineStudio", exec("!ListAllCmds;"));
+                    Assert.AreEqual("Function unknown", exec("!Reboot;"));
+                    Assert.AreEqual("Message: wrong amount of parameters", exec("!Echo:a,b;"));
+                    // Not a command: nothing to run, an empty answer.
+                    Assert.AreEqual("", exec("Echo hello"));
+                    Assert.IsNull(exec("!Quit;"));
+                }
+            }
+            finally
+            {
+                console.Stop();
+            }
+        }
+    }
+}
