@@ -16,6 +16,8 @@ namespace RalveZo
             DeviceType = new TelterenComCardDeviceType();
         }
 
+        public override string LicensePrefix => "CP";
+
         public override bool CheckInterfaceVersion(short major, ushort minor, ushort build, ushort revision)
         {
             return major == 2 && minor == 0 && build == 0 && revision == 0;

@@ -27,12 +27,18 @@ namespace IxveRa
     /// a service config in container 1; its state machine checks the interface version, registers
     /// for block events, reads that config with the status tree and keeps them current.
     /// </summary>
-    public class WendyComCardDevice : WendyBaseDevice<AbstractServiceConfig>, ITabView, IIpConnectable
+    public class WendyComCardDevice : WendyBaseDevice<AbstractServiceConfig>, ITabView, IIpConnectable, ILicenseApplicableDevice
     {
         /// <summary>
         /// Name under which the com card's configuration is kept in the service data of container 1.
         /// </summary>
         public const string ServiceName = "ComCardService";
+
+        /// <summary>
+        /// The card family's part of a licence key's checksum (the systems' licence dialog); the
+        /// card itself checks the licence.
+        /// </summary>
+        public virtual string LicensePrefix => "CC";
 
         protected TabViewModel _tabs;
 

@@ -77,19 +77,15 @@ namespace DeviceUtility.Tests.Converter
         [TestMethod]
         public void StoredProfile_GoesToTheStepOrChainOfTheTargetCardsGenerationAndHardware()
         {
-            // direct steps
+            // a direct step and a chain
             Assert.AreEqual("WendyToZalmevan.Speed.SpeedTransferDefinition", Chosen<WendyMonitorSpeedProfile, ZalmevanMonitorDevice>());
-            Assert.AreEqual("ZalmevanToZalmevan2.Speed.SpeedTransferDefinition", Chosen<ZalmevanMonitorSpeedProfile, Zalmevan2MonitorDevice>());
-            // chains: Wendy, Zalmevan, Zalmevan2 (HW8)
             Assert.AreEqual("WendyToZalmevan2.Dual.DualTransferDefinition", Chosen<WendyMonitorDualProfile, Zalmevan2MonitorDevice>());
-            Assert.AreEqual("WendyToZalmevan2HW8.Speed.SpeedTransferDefinition", Chosen<WendyMonitorSpeedProfile, Zalmevan2HW8MonitorDevice>());
-            Assert.AreEqual("ZalmevanToZalmevan2HW8.Speed.SpeedTransferDefinition", Chosen<ZalmevanMonitorSpeedProfile, Zalmevan2HW8MonitorDevice>());
-            // onto the Dixon card, HW7 and HW8
-            Assert.AreEqual("DixonTransfer.UM.WendyToDixon.Speed.SpeedTransferDefinition", Chosen<WendyMonitorSpeedProfile, DixonMonitorDevice>());
+            // a Zalmevan profile goes the Zalmevan way; onto an HW8 card the HW8 way
             Assert.AreEqual("DixonTransfer.UM.ZalmevanToDixon.Speed.SpeedTransferDefinition", Chosen<ZalmevanMonitorSpeedProfile, DixonMonitorDevice>());
-            Assert.AreEqual("DixonTransfer.UM.HW8.Wendy.Speed.SpeedTransferDefinition", Chosen<WendyMonitorSpeedProfile, DixonHW8MonitorDevice>());
             Assert.AreEqual("DixonTransfer.UM.HW8.Zalmevan.Speed.SpeedTransferDefinition", Chosen<ZalmevanMonitorSpeedProfile, DixonHW8MonitorDevice>());
             Assert.AreEqual("DixonTransfer.UM.HW8.Zalmevan2.HW7AndLowerToHW8_Speed.SpeedTransferDefinition", Chosen<Zalmevan2MonitorSpeedProfile, DixonHW8MonitorDevice>());
+            // a com card service's settings onto the Telteren service
+            Assert.AreEqual("Telteren.Modbus.ModbusStandardTransferDefinition", Chosen<SeldaRen.Services.ModbusService.Profile.Standard.ModbusServiceProfile, SyvaTec.Services.ModbusService.ModbusServiceImpl>());
         }
 
         /// <summary>

@@ -41,42 +41,30 @@ namespace DeviceUtility.Tests.DeviceFunctions
             return AppContainer.Create().Resolve<ISettingsManager>();
         }
 
+        /// <summary>
+        /// As RecentHostAddrGroup.Add (a connected host) and Remove (an entry's remove command) do
+        /// it: read, change, save. A host connected again is kept once, first. The group and the
+        /// connect (ConnectHostRibbonBtn) are WPF.
+        /// </summary>
         [TestMethod]
         public void RecentHosts_AreKeptAcrossARestart_ARemovedOneIsGone()
         {
             Assert.AreEqual(0, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.Count());
+            foreach (var url in new[] { "atg://127.0.0.2:4838/", "atg://127.0.0.1/", "atg://127.0.0.2:4838/" })
+            {
+                var started = NewStart();
+                var kept = started.GetSettings<RecentHostIpSettings>(Key);
+                kept.AddToList(new Uri(url));
+                started.SaveSettings(Key, kept);
+            }
 
-            var stored = new RecentHostIpSettings();
-            stored.HostUrls.Add("atg://127.0.0.1/");
-            stored.HostUrls.Add("atg://127.0.0.2:4838/");
-            NewStart().SaveSettings(Key, stored);
-
-            // the group's Remove: read, remove, save
             var settings = NewStart();
             var recent = settings.GetSettings<RecentHostIpSettings>(Key);
-            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/"), new Uri("atg://127.0.0.2:4838/") }, recent.RecentHostIps.ToList());
+            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.2:4838/"), new Uri("atg://127.0.0.1/") }, recent.RecentHostIps.ToList());
             recent.RemoveFromList(recent.RecentHostIps.First()); // the entry's Url, as the group hands it on
             settings.SaveSettings(Key, recent);
 
-            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.2:4838/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
-        }
-
-        /// <summary>
-        /// A connected host as RecentHostAddrGroup.Add keeps it (read, add, save): first, and once
-        /// when it was already kept. The connect itself (ConnectHostRibbonBtn) is WPF.
-        /// </summary>
-        [TestMethod]
-        public void ConnectedHost_IsKeptFirst_AndOnlyOnce_AcrossARestart()
-        {
-            foreach (var url in new[] { "atg://127.0.0.1/", "atg://127.0.0.2:4838/", "atg://127.0.0.1/" })
-            {
-                var settings = NewStart();
-                var recent = settings.GetSettings<RecentHostIpSettings>(Key);
-                recent.AddToList(new Uri(url));
-                settings.SaveSettings(Key, recent);
-            }
-
-            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/"), new Uri("atg://127.0.0.2:4838/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
+            CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Text;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.Parameter;
 using CommonUIInterface.UiTaskHandler;
+using DravaRia.AtgCommunication;
 using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
@@ -14,6 +15,7 @@ using Prism.Events;
 using RemotingInterface;
 using RemotingModule;
 using RemotingModule.RemoteConsole;
+using ValdeVia.Profile;
 
 namespace DeviceUtility.Tests.Remoting
 {
@@ -99,6 +101,27 @@ namespace DeviceUtility.Tests.Remoting
             Assert.AreEqual("Module type '' does not support parameter-mapping for profile 'Speed Profile'. Supported profiles are ''.", e.Message);
             e = Assert.ThrowsExactly<NotImplementedException>(() => service.CreateProfile("WendyScope", "Speed Profile"));
             Assert.AreEqual("Profiling is not implemented for module type 'WendyScope'", e.Message);
+        }
+
+        /// <summary>
+        /// The ComCard Pro's "Allow reboot by Modbus/OPC UA" (a Basic parameter of its wrapper, which
+        /// runs on the dispatcher): a change marks the settings changed, is written into the
+        /// configuration's basis info and read back from the card's bytes as loaded, not changed.
+        /// </summary>
+        [TestMethod]
+        public void ComCardProAllowReboot_WrittenIntoTheConfiguration_IsReadBack()
+        {
+            AppContainer.Create();
+            var settings = new DixonComCardBasicViewModel("A6500-CP", "ATG-System");
+            settings.AllowReboot = true;
+            Assert.IsTrue(settings.HasChanges);
+            var config = new AtgContainer();
+            settings.WriteToContainer(config);
+
+            var read = new DixonComCardBasicViewModel("A6500-CP", "ATG-System");
+            read.ReadFromContainer(AtgContainer.FromBytes(config.GetBytes()));
+            Assert.IsTrue(read.AllowReboot);
+            Assert.IsFalse(read.HasChanges);
         }
 
         /// <summary>

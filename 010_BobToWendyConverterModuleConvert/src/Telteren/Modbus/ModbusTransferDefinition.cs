@@ -11,11 +11,29 @@ namespace BobToWendyConverterModule.Converter.Telteren.Modbus
     /// </summary>
     internal static class ModbusInputRegisterTransferHelper
     {
-        public static SyvaTec.Services.ModbusService.MuceGroup TransferMuceGroup(SeldaRen.Services.ModbusService.MuceGroup source)
+        public static SeldaRen.Services.ModbusService.MuceGroup TransferMuceGroup(SeldaRen.Services.ModbusService.MuceGroup source)
         {
             // Only the id and title are carried over; everything else on the new group keeps its
             // defaults.
-            return new SyvaTec.Services.ModbusService.MuceGroup { Id = source.Id, Title = source.Title };
+            return new SeldaRen.Services.ModbusService.MuceGroup { Id = source.Id, Title = source.Title };
+        }
+
+        public static SeldaRen.Services.ModbusService.AbstractModbusUserCfgElement TransferMuce(SeldaRen.Services.ModbusService.AbstractModbusUserCfgElement source)
+        {
+            // A new item of the same type on the same value and path, with what the Modbus
+            // settings store of it: start register, group, bit position and length.
+            var muce = source.CreateNew();
+            muce.StartRegister = source.StartRegister;
+            muce.GroupId = source.GroupId;
+            if (muce is SeldaRen.Services.ModbusService.IBitPositioning bitPositioning)
+            {
+                bitPositioning.BitPos = ((SeldaRen.Services.ModbusService.IBitPositioning)source).BitPos;
+            }
+            if (muce is SeldaRen.Services.ModbusService.TextModbusUserCfgElement)
+            {
+                muce.Size = source.Size;
+            }
+            return muce;
         }
     }
 
@@ -50,7 +68,7 @@ namespace BobToWendyConverterModule.Converter.Telteren.Modbus
             return config;
         }
 
-        private void TransferSettings(SeldaRen.Services.ModbusService.Profile.Standard.Groups.ModbusSettingsViewModel src, SyvaTec.Services.ModbusService.Profile.Common.ModbusSettingsViewModel dest)
+        private void TransferSettings(SeldaRen.Services.ModbusService.Profile.Standard.Groups.ModbusSettingsViewModel src, SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups.ModbusSettingsViewModel dest)
         {
             dest.Primarymasteraddress = src.Primarymasteraddress;
             dest.Secondarymasteraddress = src.Secondarymasteraddress;
@@ -99,7 +117,7 @@ namespace BobToWendyConverterModule.Converter.Telteren.Modbus
         /// <summary>
         /// Only the register range swap flag is carried over for holding registers.
         /// </summary>
-        private void TransferHoldingRegisterSettings(SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel src, SyvaTec.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel dest)
+        private void TransferHoldingRegisterSettings(SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel src, SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel dest)
 		{
             dest.SwapRegisterRangesEnabled = src.SwapRegisterRangesEnabled;
         }
@@ -133,7 +151,7 @@ namespace BobToWendyConverterModule.Converter.Telteren.Modbus
             return config;
         }
 
-        private void TransferSettings(SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups.ModbusSettingsViewModel src, SyvaTec.Services.ModbusService.Profile.Common.ModbusSettingsViewModel dest)
+        private void TransferSettings(SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups.ModbusSettingsViewModel src, SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups.ModbusSettingsViewModel dest)
         {
             dest.Primarymasteraddress = src.Primarymasteraddress;
             dest.Secondarymasteraddress = src.Secondarymasteraddress;
@@ -178,7 +196,7 @@ namespace BobToWendyConverterModule.Converter.Telteren.Modbus
             }
         }
 
-        private void TransferHoldingRegisterSettings(SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel src, SyvaTec.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel dest)
+        private void TransferHoldingRegisterSettings(SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel src, SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel dest)
         {
             dest.SwapRegisterRangesEnabled = src.SwapRegisterRangesEnabled;
         }
