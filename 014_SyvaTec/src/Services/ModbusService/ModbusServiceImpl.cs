@@ -40,13 +40,16 @@ namespace SyvaTec.Services.ModbusService
     /// its config state also reflects whether the mapping is in sync.
     /// </summary>
     public class ModbusServiceImpl : AbstractCPServiceBase<AbstractServiceConfig>,
-        IReportable, ITunableComCardParameter, ITabView
+        IReportable, ITunableComCardParameter, ITabView, IModbusService
     {
         /// <summary>
         /// Passed to AbstractServiceConfig when building or clearing this service's config, so it
         /// must stay stable across versions.
         /// </summary>
         public const string ServiceName = "TelterenModbusService";
+
+        string IModbusService.ServiceName => ServiceName;
+
         private AbstractStatusElement _mbStatusRoot;
 
 
@@ -156,6 +159,14 @@ namespace SyvaTec.Services.ModbusService
         {
             InnerState = UiStateAggregator.GetWorstState(ModbusCPU2DataDiodeState, ModbusMappingState, ModbusMappingInfoState, Lan2OfCPDisabledState);
 
+        }
+
+        /// <summary>
+        /// The state of the mapping that the update state builds.
+        /// </summary>
+        public void SetState(StateEnum state)
+        {
+            ModbusMappingState = state;
         }
         private void System_DeviceListChanged(object sender, EventArgs e)
         {

@@ -38,7 +38,7 @@ namespace SeldaRen.Services.ModbusService
     /// <summary>
     /// Class to create a Modbus service
     /// </summary>
-    public class     ModbusServiceImpl : AbstractCCServiceBase<AbstractServiceConfig>, IReportable,ITunableComCardParameter,ITabView
+    public class     ModbusServiceImpl : AbstractCCServiceBase<AbstractServiceConfig>, IReportable,ITunableComCardParameter,ITabView, IModbusService
     {
         #region Constants
 
@@ -46,6 +46,8 @@ namespace SeldaRen.Services.ModbusService
         /// The name of this service. It must be unique within a system
         /// </summary>
         public new const string ServiceName = "ModbusService";
+
+        string IModbusService.ServiceName => ServiceName;
 
         /// <summary>
         /// Default Maximum Bytes for reading and writing metadata blocks in the Global Data

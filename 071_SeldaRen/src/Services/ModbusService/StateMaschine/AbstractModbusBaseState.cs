@@ -119,11 +119,11 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
     }
 
     /// <summary>
-    /// Null when no context is set or the additional context is not a ModbusServiceImpl.
+    /// Null when no context is set or the additional context is not a Modbus service.
     /// </summary>
-    protected ModbusServiceImpl Service
+    protected IModbusService Service
     {
-      get { return Context?.AdditionalContext as ModbusServiceImpl; }
+      get { return Context?.AdditionalContext as IModbusService; }
     }
   }
 }

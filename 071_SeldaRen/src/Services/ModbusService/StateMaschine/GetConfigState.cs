@@ -111,7 +111,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         Service.ModbusBsonRoot = MetaDataHelper.GetModbusMetaData(container);
 
         OnServiceConfigRecvEvent configEvt = new OnServiceConfigRecvEvent(
-          AbstractServiceConfig.CreateServiceConfig(container, "ModbusService", null));
+          AbstractServiceConfig.CreateServiceConfig(container, Service.ServiceName, null));
 
         Context.OnStateMachineEvent(configEvt);
       }

@@ -149,13 +149,13 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         }
 
         /// <summary>
-        /// Uses the service's limit when the context carries a ModbusServiceImpl. Otherwise it uses
+        /// Uses the service's limit when the context carries a Modbus service. Otherwise it uses
         /// 16376 bytes.
         /// </summary>
         private int GetMetaDataMaxBytes()
         {
             // use constant value as fallback if fetch value from service fails
-            return (Context?.AdditionalContext as ModbusServiceImpl)?.GetMetaDataMaxBytes() ?? 16376;
+            return (Context?.AdditionalContext as IModbusService)?.GetMetaDataMaxBytes() ?? 16376;
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         /// the next element.
         /// </summary>
         public static void AddMapping(ModbusRange groupRange, string Prefix, BsonDocument doc,
-            IEnumerable<WendyBaseDevice> allBobBaseDevice, ModbusServiceImpl StateProvider = null)
+            IEnumerable<WendyBaseDevice> allBobBaseDevice, IModbusService StateProvider = null)
         {
             string path = doc.GetElementValue<string>(Prefix + "path");
             if (String.IsNullOrEmpty(path))
@@ -328,7 +328,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         /// elements (addr 100, len 2) and (addr 110, len 4) give StartAddr 100 and Length 14.
         /// </summary>
         public static IEnumerable<ModbusRange> CreateDynamicModbusMappings(BsonDocument doc,
-            IEnumerable<WendyBaseDevice> allBobBaseDevice, ModbusServiceImpl StateProvider = null)
+            IEnumerable<WendyBaseDevice> allBobBaseDevice, IModbusService StateProvider = null)
         {
             List<ModbusRange> res = new List<ModbusRange>();
             // Recalculating is set first. Any failure in AddMapping then replaces it with Failed.
@@ -999,8 +999,8 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         }
 
         /// <summary>
-        /// Does nothing unless a running config is loaded. Only the two known profile names produce
-        /// mappings. For any other name the hash table is still updated, but no RG entries are
+        /// Does nothing unless a running config is loaded. Only the known profile names (standard and
+        /// free-assignable, of either card family) produce mappings. For any other name the hash table is still updated, but no RG entries are
         /// written.
         /// </summary>
         private void CreateModbusMapping(BsonDocument modbusBson, BsonDocument statusBson)
@@ -1032,6 +1032,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                 switch (profileName)
                 {
                     case "FreeAssignableModbusProfile":
+                    case "TelterenFreeAssignableModbusProfile":
                         modbusMappings = CreateModbusMapping(allBobBaseDevice.ToList(), Service.System.InterfaceVersion, swapRegisterRanges)
                             .ToList();
 
@@ -1063,6 +1064,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                             Service);
                         break;
                     case "ModbusServiceProfile":
+                    case "TelterenModbusServiceProfile":
                         modbusMappings = CreateModbusMapping(allBobBaseDevice.ToList(), Service.System.InterfaceVersion, swapRegisterRanges)
                             .ToList();
                         modbusRanges = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice,
