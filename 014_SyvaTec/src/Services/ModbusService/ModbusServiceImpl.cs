@@ -50,6 +50,8 @@ namespace SyvaTec.Services.ModbusService
 
         string IModbusService.ServiceName => ServiceName;
 
+        AbstractState IModbusService.CreateUpdateMappingsState() => new StateMaschine.UpdateMappingsState();
+
         private AbstractStatusElement _mbStatusRoot;
 
 
@@ -366,7 +368,7 @@ namespace SyvaTec.Services.ModbusService
                     // In the free-assignable profile, the generated mapping keeps entries only for
                     // ranges with register type 3 or 4; all other ranges are emptied before the
                     // table is built.
-                    var freeModus = UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true);
+                    var freeModus = StateMaschine.UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true);
                     var propertiesFree = typeof(WendyBaseInterface.Modbus.WendyModbusMappingSet)
                          .GetProperties()
                          .Where(x => x.PropertyType.IsAssignableFrom(typeof(ModbusRange)));
@@ -404,7 +406,7 @@ namespace SyvaTec.Services.ModbusService
                                                       .Select(x => CreateCustomReportModbusItem(x));
                     return items.Concat(dynamicItems).ToList();
                 case "TelterenModbusServiceProfile":
-                    var registers = ModbusReportHelper.GetMbTable(UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true), devices);
+                    var registers = ModbusReportHelper.GetMbTable(StateMaschine.UpdateMappingsState.CreateModbusMapping(devices, System.InterfaceVersion, swapHoldingRegisterRangesEnabled, true), devices);
                     var userRegisters = ModbusReportHelper.GetMbTable(devices, RunningConfig.ConfigBson);
 
                     var staticItems = registers.OrderBy(x => x.registerType)

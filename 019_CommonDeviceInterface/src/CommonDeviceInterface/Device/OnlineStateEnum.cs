@@ -195,6 +195,13 @@ namespace CommonDeviceInterface.Device
         /// </summary>
         WrongPort = 0x20,
 
-        NoResponse = 0x21
+        NoResponse = 0x21,
+
+        /// <summary>
+        /// A ComCard Pro service that is online and busy (014's Modbus service while it builds and
+        /// sends the mapping); its next state sets it back.
+        /// </summary>
+        [LedColor("icoOnline")]
+        Working = 0x22
     }
 }

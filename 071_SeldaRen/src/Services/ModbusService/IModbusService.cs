@@ -2,6 +2,7 @@ using BsonParser;
 using CommonDeviceInterface.Device;
 using CommonUIInterfaces.UiMessages;
 using DravaRia.AtgCommunication;
+using DravaRia.StateMaschine;
 using GenericUIModule.ViewModels;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
@@ -45,5 +46,10 @@ namespace SeldaRen.Services.ModbusService
         int GetMetaDataMaxBytes();
 
         void SetState(StateEnum state);
+
+        /// <summary>
+        /// The state that builds and sends this service's mapping (each card family has its own).
+        /// </summary>
+        AbstractState CreateUpdateMappingsState();
     }
 }

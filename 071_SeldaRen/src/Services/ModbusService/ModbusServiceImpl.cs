@@ -49,6 +49,8 @@ namespace SeldaRen.Services.ModbusService
 
         string IModbusService.ServiceName => ServiceName;
 
+        AbstractState IModbusService.CreateUpdateMappingsState() => new UpdateMappingsState();
+
         /// <summary>
         /// Default Maximum Bytes for reading and writing metadata blocks in the Global Data
         /// </summary>

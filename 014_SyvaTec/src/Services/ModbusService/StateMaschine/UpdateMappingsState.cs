@@ -9,7 +9,7 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
     using DravaRia.StateMaschine;
     using PelraVia.GeneratedCode;
     using RalveZo;
-    using SyvaTec.Services.ModbusService.Profile.Common;
+    using global::SyvaTec.Services.ModbusService.Profile.Common;
     using BsonParser;
     using log4net;
     using CommonDeviceInterface.Device;
@@ -24,6 +24,10 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
     using System.Diagnostics.CodeAnalysis;
     using System.Reflection;
     using CommonUIInterfaces.UiMessages;
+    using SeldaRen.Services.ModbusService.StateMaschine;
+    using MucePath = SeldaRen.Services.ModbusService.MucePath;
+    using ModbusHoldingRegisterViewModel = SeldaRen.Services.ModbusService.Profile.Common.ModbusHoldingRegisterViewModel;
+    using ModbusRegistertypeEnum = WendyBaseInterface.Modbus.ModbusRangeRegisterType;
 
     [SuppressMessage("ReSharper", "once CheckNamespace")]
     public class UpdateMappingsState : AbstractModbusBaseState
@@ -172,11 +176,11 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
                             case ModbusUserCfgGroupType.INT8:
                                 if (unsigned)
                                 {
-                                    groupRange.AddUInt8Mapping(addr, x, rackNo, slotNo, bitpos: (ushort)bitpos);
+                                    groupRange.AddUInt8Mapping(addr, x, rackNo, slotNo, destinationBit: (ushort)bitpos);
                                 }
                                 else
                                 {
-                                    groupRange.AddInt8Mapping(addr, x, rackNo, slotNo, bitpos: (ushort)bitpos);
+                                    groupRange.AddInt8Mapping(addr, x, rackNo, slotNo, bitOffset: (ushort)bitpos);
                                 }
                                 break;
                             case ModbusUserCfgGroupType.INT16:
@@ -274,9 +278,9 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
             int customRangeLength = 0;
 
             // Find min and max addr values
-            if (doc.GetElement($"Modbus.UserConfiguration.Elements.{i}")?.Elements.Count > 0)
+            if (doc.GetSubDocument($"Modbus.UserConfiguration.Elements.{i}")?.Elements.Count > 0)
             {
-                while (doc.GetElement($"Modbus.UserConfiguration.Elements.{i}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"Modbus.UserConfiguration.Elements.{i}")?.Elements.Count > 0)
                 {
                     var Prefix = $"Modbus.UserConfiguration.Elements.{i}.";
                     var addr = doc.GetElementValue<int>(Prefix + "addr");
@@ -303,10 +307,10 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
                 Name = "CustomRange",
                 StartAddr = (ushort)minAddr,
                 Length = customRangeLength > ushort.MaxValue ? ushort.MaxValue : (ushort)customRangeLength,
-                Registertype = (byte)ModbusRegistertypeEnum.HoldingRegister
+                Registertype = (byte)ModbusRegistertypeEnum.Register
             };
             i = 1;
-            while (doc.GetElement("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
+            while (doc.GetSubDocument("Modbus.UserConfiguration.Elements." + i)?.Elements.Count > 0)
             {
                 this.AddMapping(groupRange, "Modbus.UserConfiguration.Elements." + i + ".", doc, allBobBaseDevice, StateProvider);
                 i++;
@@ -857,18 +861,18 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
                         {
                             if (prop.GetValue(wendyModbusMappingSet) is ModbusRange range &&
                                 (range.Registertype != (int)ModbusRegistertypeEnum.InputRegister 
-                                && range.Registertype != (int)ModbusRegistertypeEnum.InputCoils))
+                                && range.Registertype != (int)ModbusRegistertypeEnum.Coil))
                             {
                                 range.ModbusMapping.Clear();
                                 range.InUse = false;
                             }
                         }
                     }
-                    dynamicModbusMapping = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice, Service);
+                    dynamicModbusMapping = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice, Service as ModbusServiceImpl);
                     break;
                 case "TelterenModbusServiceProfile":
                     modbusMapping        = CreateModbusMapping(allBobBaseDevice, Service.System.InterfaceVersion, swapHoldingRegisterRanges);
-                    dynamicModbusMapping = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice, Service);
+                    dynamicModbusMapping = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice, Service as ModbusServiceImpl);
                     break;
                 default:
                     modbusMapping        = new List<WendyModbusMappingSet>();

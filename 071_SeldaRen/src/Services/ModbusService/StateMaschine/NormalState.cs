@@ -48,7 +48,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
 
     public override AbstractState DoModbusMappingUpdate(DoModbusMappingUpdateEvent evt)
     {
-      return new UpdateMappingsState();
+      return Service.CreateUpdateMappingsState();
     }
 
     public AbstractState OnConfigSend(OnConfigSendEvent evt)
@@ -180,7 +180,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             Log.DebugFormat("<{0}(!IsPwdProtected: syncFail: {1}, this.Service.SyncState: {2} modbusSyncFailCnt {3}, modbusSyncFailThreshold: {4})",
               MethodBase.GetCurrentMethod().Name, SyncFail, Service.SyncState, _modbusSyncFailureCount, _modbusSyncFailThreshold);
             _modbusSyncFailureCount = 0;
-            return new UpdateMappingsState();
+            return Service.CreateUpdateMappingsState();
           }
           Log.DebugFormat("<{0}(IsPwdProtected: syncFail: {1}, this.Service.SyncState: {2} modbusSyncFailCnt {3}, modbusSyncFailThreshold: {4})",
               MethodBase.GetCurrentMethod().Name, SyncFail, Service.SyncState, _modbusSyncFailureCount, _modbusSyncFailThreshold);

@@ -442,7 +442,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                 }
 
                 // retry sending...            
-                return new UpdateMappingsState();
+                return Service.CreateUpdateMappingsState();
             }
 
             Log.Error("OnContainerSendFailed: Failed to sync modbus mappings (send container failed)!", evt.OccurredException);
@@ -999,8 +999,8 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         }
 
         /// <summary>
-        /// Does nothing unless a running config is loaded. Only the known profile names (standard and
-        /// free-assignable, of either card family) produce mappings. For any other name the hash table is still updated, but no RG entries are
+        /// Does nothing unless a running config is loaded. Only the two known profile names produce
+        /// mappings. For any other name the hash table is still updated, but no RG entries are
         /// written.
         /// </summary>
         private void CreateModbusMapping(BsonDocument modbusBson, BsonDocument statusBson)
@@ -1032,7 +1032,6 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                 switch (profileName)
                 {
                     case "FreeAssignableModbusProfile":
-                    case "TelterenFreeAssignableModbusProfile":
                         modbusMappings = CreateModbusMapping(allBobBaseDevice.ToList(), Service.System.InterfaceVersion, swapRegisterRanges)
                             .ToList();
 
@@ -1064,7 +1063,6 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                             Service);
                         break;
                     case "ModbusServiceProfile":
-                    case "TelterenModbusServiceProfile":
                         modbusMappings = CreateModbusMapping(allBobBaseDevice.ToList(), Service.System.InterfaceVersion, swapRegisterRanges)
                             .ToList();
                         modbusRanges = CreateDynamicModbusMappings(Service.RunningConfig.ConfigBson, allBobBaseDevice,
