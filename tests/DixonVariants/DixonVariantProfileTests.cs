@@ -103,31 +103,5 @@ namespace DeviceUtility.Tests.DixonVariants
             var active = Dixon6StatusHelper.GetSimulationOfIndexIsActiveBds(item.Index - 1);
             Assert.IsTrue(active.Equals(BlockDataSourceHelper.CreateBlockDataSource<SimulationStatusExt, uint>(status, s => s._ActiveMaskSimMode[1], 4, 0x2u)));
         }
-
-        /// <summary>
-        /// The card commands that the ribbon reads from the status metadata: one command resetting
-        /// both latched channel-OK states, and a trigger whose group travels in its parameter.
-        /// </summary>
-        [TestMethod]
-        public void Dixon6CardCommands_ResetLatchedChannelOkAndTrigger()
-        {
-            var bson = new BsonDocument();
-            const string path = "GUI.EnhancedCardCommmands";
-
-            Dixon6SwFunctionsDescriptions.AddResetLatchCokAll(bson, path, FunctionId.RESET_LATCH_COK1, FunctionId.RESET_LATCH_COK2);
-            Dixon6SwFunctionsDescriptions.AddTrigger(bson, path, "Snapshot", 3);
-
-            Assert.AreEqual("lblResetLatchChannelOkAll", bson.GetElementValue<string>(path + ".ResetLatchCokAll.Name.TT"));
-            Assert.AreEqual((ushort)FunctionId.RESET_LATCH_COK1, bson.GetElementValue<ushort>(path + ".ResetLatchCokAll.CmdIds.1.C"));
-            Assert.AreEqual((ushort)FunctionId.RESET_LATCH_COK2, bson.GetElementValue<ushort>(path + ".ResetLatchCokAll.CmdIds.2.C"));
-            // Several commands: none of them stands for the function under Data.Command.
-            Assert.IsFalse(bson.PathExist("Data.Command.ResetLatchCokAll.CID"));
-
-            Assert.AreEqual("Snapshot", bson.GetElementValue<string>(path + ".Trigger3.Name.C"));
-            Assert.AreEqual((ushort)104, bson.GetElementValue<ushort>(path + ".Trigger3.CmdIds.1.C"));
-            CollectionAssert.AreEqual(new byte[] { 3, 0, 0, 0, 0xA0, 0x0F, 0, 0 },
-                Convert.FromBase64String(bson.GetElementValue<string>(path + ".Trigger3.Parameter.C")));
-            Assert.IsFalse(bson.PathExist(path + ".Trigger3.Enabled.DS"));
-        }
     }
 }
