@@ -12,6 +12,7 @@ using CommonUIInterfaces.UiMessages;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule;
 using WendyProfileModule.Common;
+using OrderAnalysisHelper = DixonProfileModule.Common.OrderAnalysisHelper;
 using WendyProfileModule.Interfaces;
 using GenericUIModule.ViewModels;
 using GenericUIModule.WidgetDescription;

@@ -11,6 +11,7 @@ using CommonUIInterfaces.I18n;
 using WendyProfilModule.Groups;
 using WendyProfileModule;
 using WendyProfileModule.Common;
+using OrderAnalysisHelper = DixonProfileModule.Common.OrderAnalysisHelper;
 using WendyProfileModule.Interfaces;
 using log4net;
 using CommonServiceLocator;
