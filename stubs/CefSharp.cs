@@ -3,7 +3,6 @@
 // nothing (an address gives an empty page at once), runs no script and answers every script with an
 // empty result, and the page never calls the objects bound for it.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
@@ -85,8 +84,7 @@ namespace CefSharp
     public enum CefState
     {
         Default,
-        Enabled,
-        Disabled
+        Enabled
     }
 
     public class BrowserSettings
@@ -155,16 +153,13 @@ namespace CefSharp
         void Register(string name, object objectToBind, bool isAsync = true);
     }
 
-    /// <summary>Keeps the objects bound for the page; no page asks for them.</summary>
+    /// <summary>No page asks for an object, so none is resolved or bound.</summary>
     public class JavascriptObjectRepository : IJavascriptObjectRepository
     {
-        private readonly Dictionary<string, object> _objects = new Dictionary<string, object>();
-
         public event EventHandler<JavascriptBindingEventArgs> ResolveObject;
 
         public void Register(string name, object objectToBind, bool isAsync = true)
         {
-            _objects[name] = objectToBind;
         }
     }
 
@@ -174,13 +169,7 @@ namespace CefSharp
 
         bool CanExecuteJavascriptInMainFrame { get; }
 
-        bool IsBrowserInitialized { get; }
-
-        bool IsLoading { get; }
-
         event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
-
-        event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
 
         void Load(string url);
     }
@@ -269,8 +258,6 @@ namespace CefSharp.Wpf
         public bool IsBrowserInitialized { get; private set; }
 
         public bool CanExecuteJavascriptInMainFrame => IsBrowserInitialized;
-
-        public bool IsLoading => false;
 
         public string Address
         {

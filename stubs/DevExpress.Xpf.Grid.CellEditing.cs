@@ -6,16 +6,13 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Grid
 {
-    /// <summary>A cell: its row handle, its column and the binding path of its value.</summary>
+    /// <summary>A cell: its column and the binding path of its value.</summary>
     public class GridCell
     {
-        public GridCell(int rowHandle, ColumnBase column)
+        public GridCell(ColumnBase column)
         {
-            RowHandle = rowHandle;
             Column = column;
         }
-
-        public int RowHandle { get; }
 
         public ColumnBase Column { get; }
 
@@ -36,7 +33,7 @@ namespace DevExpress.Xpf.Grid
     {
         extension(GridCellValidationEventArgs e)
         {
-            public GridCell Cell => new GridCell(e.RowHandle, e.Column);
+            public GridCell Cell => new GridCell(e.Column);
 
             public object CellValue => e.Value;
         }

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress.Xpf.Grid (DevExpress WPF data grid and tree list, not served here) as plain
 // WPF classes: GridControl and TreeListControl are ItemsControls whose rows are their items (a row
 // handle is the item's index; the plain grid has no group rows, so no handle is negative), a view
-// (TableView, TreeListView) belongs to one control, columns raise Validate for a cell edit. Also
+// (TableView, TreeListView) belongs to one control, columns declare Validate (the plain grid edits in
+// its item templates and raises it for no cell). Also
 // the column filter types, the tree list's drag-and-drop manager, ValidationEventArgs of
 // DevExpress.Xpf.Editors and BestFitMode / IDragElement of DevExpress.Xpf.Core. The table view's
 // grid menu event and the arguments of a custom row sort are declared; the plain grid opens no menu
@@ -25,7 +26,6 @@ namespace DevExpress.Xpf.Core
     public enum BestFitMode
     {
         Default,
-        AllRows,
         VisibleRows,
     }
 
@@ -64,7 +64,6 @@ namespace DevExpress.Xpf.Grid
         None,
         Row,
         MultipleRow,
-        Cell,
     }
 
     /// <summary>A grid or tree list: its rows are the items of ItemsSource, a row handle an item's index.</summary>
@@ -175,12 +174,7 @@ namespace DevExpress.Xpf.Grid
 
     public enum GridMenuType
     {
-        Column,
-        RowCell,
-        GroupPanel,
-        TotalSummary,
-        GroupSummary,
-        FixedTotalSummary
+        Column
     }
 
     public delegate void GridMenuEventHandler(object sender, GridMenuEventArgs e);
@@ -300,13 +294,6 @@ namespace DevExpress.Xpf.Grid
     {
         /// <summary>Raised for an edited cell of this column before the value is taken.</summary>
         public event GridCellValidationEventHandler Validate;
-
-        /// <summary>Runs the Validate handlers for a cell edit; true when the value is taken.</summary>
-        public bool RaiseValidate(GridCellValidationEventArgs e)
-        {
-            Validate?.Invoke(this, e);
-            return e.IsValid;
-        }
     }
 
     public class GridColumnCollection : ObservableCollection<GridColumn>
@@ -315,22 +302,19 @@ namespace DevExpress.Xpf.Grid
 
     public class GridRowValidationEventArgs : ValidationEventArgs
     {
-        public GridRowValidationEventArgs(object source, object value, int rowHandle, object row)
+        public GridRowValidationEventArgs(object source, object value, object row)
             : base(null, source, value)
         {
-            RowHandle = rowHandle;
             Row = row;
         }
-
-        public int RowHandle { get; }
 
         public object Row { get; }
     }
 
     public class GridCellValidationEventArgs : GridRowValidationEventArgs
     {
-        public GridCellValidationEventArgs(object source, object value, int rowHandle, object row, ColumnBase column)
-            : base(source, value, rowHandle, row)
+        public GridCellValidationEventArgs(object source, object value, object row, ColumnBase column)
+            : base(source, value, row)
         {
             Column = column;
         }
@@ -359,11 +343,8 @@ namespace DevExpress.Xpf.Grid
     {
         public GridFilterColumn(ColumnBase column, bool useDomainDataSourceRestrictions, bool useWcfSource)
         {
-            Column = column;
             FieldName = column?.FieldName;
         }
-
-        public ColumnBase Column { get; }
 
         public string FieldName { get; }
 
@@ -390,20 +371,10 @@ namespace DevExpress.Xpf.Grid.DragDrop
     public enum TableDragIndicatorPosition
     {
         None,
-        Top,
-        Bottom,
-        InRow,
     }
 
     public class TreeListNode
     {
-        public TreeListNode(object content)
-        {
-            Content = content;
-        }
-
-        public object Content { get; }
-
         public ObservableCollection<TreeListNode> Nodes { get; } = new ObservableCollection<TreeListNode>();
 
         public bool HasVisibleChildren => Nodes.Count > 0;
@@ -444,12 +415,9 @@ namespace DevExpress.Xpf.Grid.DragDrop
 
         public bool IsDropMarkerVisible { get; set; } = true;
 
-        /// <summary>The position of the drop marker last shown.</summary>
-        public TableDragIndicatorPosition DropMarkerPosition { get; private set; }
-
+        /// <summary>The plain grid draws no drop marker.</summary>
         public virtual void ShowDropMarker(UIElement element, TableDragIndicatorPosition dragIndicatorPosition)
         {
-            DropMarkerPosition = dragIndicatorPosition;
         }
 
         protected virtual IDragElement CreateDragElement(Point offset, FrameworkElement owner)
@@ -465,14 +433,8 @@ namespace DevExpress.Xpf.Grid.DragDrop
 
     public class TreeListDragDropManager : DragDropManagerBase
     {
+        /// <summary>Declared; the plain tree list starts no drag, so it raises none.</summary>
         public event TreeListStartDragEventHandler StartDrag;
-
-        /// <summary>Asks the StartDrag handlers whether a row may be dragged.</summary>
-        protected bool RaiseStartDrag(TreeListStartDragEventArgs e)
-        {
-            StartDrag?.Invoke(this, e);
-            return e.CanDrag;
-        }
     }
 }
 
@@ -500,9 +462,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
     public enum ErrorType
     {
         None,
-        Default,
-        Information,
-        Warning,
         Critical,
     }
 }

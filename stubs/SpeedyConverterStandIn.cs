@@ -2,7 +2,7 @@
 // converter that answers the telegram protocol of 059 SpeedyConverterModule at byte level. It is
 // present only when a test attaches it (FTDI.Attach) or the environment variable
 // FTD2XX_STANDIN_CONVERTER names its serial number. It measures nothing: its status is a fixed
-// BSON document, its configuration and factory settings are the bytes the program last wrote.
+// BSON document, its configuration is the bytes the program last wrote.
 //
 // Frames (little endian): ProtocolID (2 bytes; 1 request/response, 2 notification), length of the
 // data (2 bytes), data.
@@ -11,10 +11,10 @@
 // Notification data: data type (4; 1 status, 2 time data, 3 reset, 4 calibration state), payload.
 // StartCalibration (payload: the procedure byte) is answered, then reported done with a calibration
 // state notification {CalState: procedure}.
-// Telegram ids: 1 GetStatus, 2 GetConfig, 3 GetTimeData, 4 SetConfig, 5 StartCalibration,
-// 6 RegisterData, 7 UnregisterData, 8 Heartbeat, 9 PreReset (not answered), 10 SetFactorySettings,
-// 11 GetFactorySettings, 12 SetAutoConfig, 13 ResetToFactoryDefault.
-// Configuration, status and factory settings are BSON documents in 015's layout with 4-byte
+// Telegram ids it answers (those the program sends): 1 GetStatus, 2 GetConfig, 4 SetConfig,
+// 5 StartCalibration, 6 RegisterData, 7 UnregisterData, 8 Heartbeat, 9 PreReset (not answered),
+// 12 SetAutoConfig, 13 ResetToFactoryDefault.
+// Configuration and status are BSON documents in 015's layout with 4-byte
 // alignment (each value starts at a multiple of its size, up to 4, from the document start).
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,6 @@ namespace FTD2XX_NET
             SerialNumber = serialNumber;
             DefaultConfig = EmptyDocument;
             Config = DefaultConfig;
-            FactorySettings = EmptyDocument;
             Status = DefaultStatus();
         }
 
@@ -59,16 +58,11 @@ namespace FTD2XX_NET
         /// <summary>What ResetToFactoryDefault restores.</summary>
         public byte[] DefaultConfig { get; set; }
 
-        public byte[] FactorySettings { get; set; }
-
         /// <summary>The status document (BSON bytes) of GetStatus and of the status notification.</summary>
         public byte[] Status { get; set; }
 
         /// <summary>Telegram ids the converter leaves unanswered.</summary>
         public HashSet<ushort> Unanswered { get; } = new HashSet<ushort>();
-
-        /// <summary>Every request received, as (telegram id, payload).</summary>
-        public List<Tuple<ushort, byte[]>> Requests { get; } = new List<Tuple<ushort, byte[]>>();
 
         public static byte[] EmptyDocument => new byte[] { 0 };
 
@@ -159,10 +153,6 @@ namespace FTD2XX_NET
             ushort telegramId = BitConverter.ToUInt16(data, 0);
             ushort seqId = BitConverter.ToUInt16(data, 2);
             byte[] payload = data.Skip(4).ToArray();
-            lock (Requests)
-            {
-                Requests.Add(Tuple.Create(telegramId, payload));
-            }
             if (Unanswered.Contains(telegramId))
             {
                 return;
@@ -190,7 +180,6 @@ namespace FTD2XX_NET
                         SetRegistered(payload[0], telegramId == 6);
                     }
                     break;
-                case 3: // GetTimeData
                 case 8: // Heartbeat
                     break;
                 case 5: // StartCalibration: the procedure is done at once and reported as the calibration state
@@ -198,12 +187,6 @@ namespace FTD2XX_NET
                     break;
                 case 9: // PreReset: the converter restarts into its bootloader and sends nothing
                     return;
-                case 10: // SetFactorySettings
-                    FactorySettings = payload;
-                    break;
-                case 11: // GetFactorySettings
-                    answer = FactorySettings;
-                    break;
                 case 13: // ResetToFactoryDefault
                     Config = DefaultConfig;
                     break;
@@ -262,12 +245,6 @@ namespace FTD2XX_NET
                 byte[] payload = type == 1 ? Status : type == 2 ? new byte[200] : new byte[0];
                 Send(NOTIFICATION, BitConverter.GetBytes((uint)type).Concat(payload).ToArray());
             }
-        }
-
-        /// <summary>Sends a reset notification, as the converter does when it restarts.</summary>
-        public void SendReset()
-        {
-            Send(NOTIFICATION, BitConverter.GetBytes(3u));
         }
 
         private void Send(ushort protocolId, byte[] data)

@@ -20,8 +20,7 @@ namespace System.Runtime.Remoting
 
     public enum WellKnownObjectMode
     {
-        Singleton = 1,
-        SingleCall = 2
+        Singleton = 1
     }
 
     public static class RemotingConfiguration
@@ -29,7 +28,6 @@ namespace System.Runtime.Remoting
         private class WellKnownService
         {
             public Type Type;
-            public WellKnownObjectMode Mode;
             public object Instance;
         }
 
@@ -39,14 +37,11 @@ namespace System.Runtime.Remoting
         {
             lock (Services)
             {
-                Services[objectUri] = new WellKnownService { Type = type, Mode = mode };
+                Services[objectUri] = new WellKnownService { Type = type };
             }
         }
 
-        /// <summary>
-        /// The object that a call to the URI reaches: the one instance of a singleton, a new one for
-        /// each single call.
-        /// </summary>
+        /// <summary>The object that a call to the URI reaches: the one instance of the singleton.</summary>
         internal static object GetServiceObject(string objectUri)
         {
             lock (Services)
@@ -54,10 +49,6 @@ namespace System.Runtime.Remoting
                 if (!Services.TryGetValue(objectUri, out var service))
                 {
                     throw new RemotingException("Requested Service not found");
-                }
-                if (service.Mode == WellKnownObjectMode.SingleCall)
-                {
-                    return Activator.CreateInstance(service.Type);
                 }
                 return service.Instance ??= Activator.CreateInstance(service.Type);
             }
@@ -146,10 +137,7 @@ namespace System.Runtime.Remoting.Lifetime
     public enum LeaseState
     {
         Null = 0,
-        Initial = 1,
-        Active = 2,
-        Renewing = 3,
-        Expired = 4
+        Initial = 1
     }
 
     public interface ILease

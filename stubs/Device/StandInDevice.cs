@@ -68,10 +68,6 @@ namespace DeviceStandIn
 
         /// <summary>The password of the card's commands; empty: none set.</summary>
         public string Password { get; set; } = "";
-        /// <summary>The time the program set last (SetTime).</summary>
-        public DateTime? Time { get; set; }
-        public bool TelnetEnabled { get; set; }
-        public int Reboots { get; set; }
         /// <summary>The error the card answers a multi-block write with; 0: it takes the blocks.</summary>
         public uint MultiBlocksRefusal { get; set; }
     }
@@ -337,11 +333,9 @@ namespace DeviceStandIn
             byte[] answer = new byte[0];
             lock (card)
             {
-                if (cmdId == ComCardCommandIds.SET_TIME)
+                if (cmdId == ComCardCommandIds.SET_TIME || cmdId == ComCardCommandIds.ENABLE_TELNET_SERVICE || cmdId == new Reboot().GetCmdId())
                 {
-                    var time = new SetTime(DateTime.MinValue);
-                    ByteSerializer.ByteSerializer.FillFields(time, payload);
-                    card.Time = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Min, time.Sec, (int)(time.MicroSec / 1000));
+                    // taken; the stand-in keeps no clock, telnet service or restarts
                 }
                 else if (cmdId == ComCardCommandIds.SET_PASSWORD)
                 {
@@ -356,14 +350,6 @@ namespace DeviceStandIn
                     {
                         error = Unauthorized;
                     }
-                }
-                else if (cmdId == ComCardCommandIds.ENABLE_TELNET_SERVICE)
-                {
-                    card.TelnetEnabled = true;
-                }
-                else if (cmdId == new Reboot().GetCmdId())
-                {
-                    card.Reboots++;
                 }
                 else if (cmdId == new ValdeVia.Commands.SendText("").GetCmdId())
                 {

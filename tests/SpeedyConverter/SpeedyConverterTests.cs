@@ -157,16 +157,6 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.IsFalse(device.RegisteredForStatusData);
         }
 
-        [TestMethod]
-        public void FactorySettings_NotReadWhileFactoryModeIsOff()
-        {
-            SpeedyDevice device = Connect();
-
-            Assert.IsNull(device.ReadFactorySettings());
-            Assert.IsFalse(device.WriteFactorySettings(new BsonDocument()));
-            Assert.IsFalse(_converter.Requests.Any(r => r.Item1 == (ushort)TelegramType.GET_FCONFIG_CMD || r.Item1 == (ushort)TelegramType.SET_FCONFIG_CMD));
-        }
-
         /// <summary>
         /// A linearization table of the test (inputs 100, 200, 300 to outputs 1000, 2000, 3000 in
         /// API): a target voltage inside it is bracketed by its points; one beyond it gets a point

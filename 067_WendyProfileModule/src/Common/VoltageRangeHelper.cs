@@ -11,12 +11,6 @@ namespace WendyProfileModule.Common
     public static class VoltageRangeHelper
     {
         /// <summary>
-        /// Check method of a valid input voltage range: a voltage below the minimum (no signal) or
-        /// above the maximum (overload) is out of range.
-        /// </summary>
-        public const CheckMethod MIN_AMPLITUDE_OVERLOAD = CheckMethod.WINDOW_OUTSIDE;
-
-        /// <summary>
         /// Writes all four settings without validation, so a min above max is stored as given.
         /// </summary>
         public static void SetVoltageRange(VoltageRange voltageRange, float min, float max, float hysteresis = 0, CheckMethod checkMethod = CheckMethod.WINDOW_OUTSIDE)

@@ -86,7 +86,7 @@ namespace DixonProfileModule.SwFunctions
                 bson.SetElement(path + ".Trigger" + grpId + ".Enabled.DS", enabledDS);
             }
 
-            // Every trigger gets exactly one command, always CheckExtCmd, whatever name or group
+            // Every trigger gets exactly one command, always TRIGGER_GROUP, whatever name or group
             // is passed.
             bson.SetElement(path + ".Trigger" + grpId + ".CmdIds.1.C", (ushort)FunctionId.TRIGGER_GROUP);
         }

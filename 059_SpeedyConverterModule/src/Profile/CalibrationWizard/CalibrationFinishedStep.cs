@@ -9,12 +9,9 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard
     /// </summary>
     public class CalibrationFinishedStep : AbstractWizardPage, IWizardPageWithResult<bool>
     {
-        private readonly AbstractConfigProfile _profile;
-
         public CalibrationFinishedStep(AbstractConfigProfile profile, string errorMsg)
             : base("SpeedyConverterModule", "lblCalibrationFinished")
         {
-            _profile = profile;
             ErrorMsg = errorMsg;
             HasNext = false;
             NextIsActive = false;

@@ -23,7 +23,6 @@ namespace SpeedyConverterModule.Profile.ConfigurationDatabase
 
         private readonly ISpeedyCfgDatabase _speedyCfgDatabase;
         private readonly ResourceDictionary _strings;
-        private readonly IDatabase _componentDatabase;
         private readonly List<ConfigurationChangeSet> _changes = new List<ConfigurationChangeSet>();
 
         public event EventHandler<ConfigurationChangeSet> OnNewConfigurationEvent;
@@ -32,7 +31,6 @@ namespace SpeedyConverterModule.Profile.ConfigurationDatabase
         {
             _speedyCfgDatabase = speedyCfgDatabase;
             _strings = strings;
-            _componentDatabase = componentDatabase;
         }
 
         public void AddConfigurationChange(ISpeedyCfgDataKey key, string property, int prio = 1)

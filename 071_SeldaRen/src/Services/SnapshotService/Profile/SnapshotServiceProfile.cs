@@ -64,12 +64,6 @@ namespace SeldaRen.Services.SnapshotService.Profile
             }
         }
 
-        public SnapshotOverviewViewModel Overview => _overview;
-
-        public ServiceSettingsViewModel ServiceSettings => _serviceSettings;
-
-        public SnapshotTimezonesettings TimezoneSettings => _timezoneSettings;
-
         public IEnumerable<CollectionTaskOverviewViewModel> CollectionTasks => _collectionTasks;
 
         /// <summary>
