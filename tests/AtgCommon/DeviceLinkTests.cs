@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using AtgCommonModule.AtgComInterface;
 using AtgCommonModule.IpAutoDiscoverService;
 using CommonDeviceInterface.IPConnect;
@@ -28,37 +26,13 @@ namespace DeviceUtility.Tests.AtgCommon
             _container = AppContainer.Create();
         }
 
-        /// <summary>
-        /// A free TCP port of 127.0.0.1 below 32768: the discovery packet carries the port as a
-        /// signed 16-bit value, as AtgIpAutoDiscoverService reads it.
-        /// </summary>
-        private static int FreePort()
-        {
-            for (int port = 20000 + Environment.ProcessId % 10000; ; port++)
-            {
-                var listener = new TcpListener(IPAddress.Loopback, port);
-                try
-                {
-                    listener.Start();
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    listener.Stop();
-                }
-            }
-        }
-
         [TestMethod]
         public void Discovery_ListsTheStandInWithItsAddress()
         {
             var service = (AtgIpAutoDiscoverService)_container.Resolve<IIpAutoDiscoverService>();
             var found = new BlockingCollection<AutoDiscoverItem>();
             service.OnDeviceDiscovered += (s, item) => found.Add(item);
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             try
             {
                 using (var device = new StandInDevice(port, new Card[0], "Rack 7"))
@@ -86,7 +60,7 @@ namespace DeviceUtility.Tests.AtgCommon
         [TestMethod]
         public void Connect_PingsAndOpensACardConnection()
         {
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             using (var device = new StandInDevice(port, new[] { new Card(0, 3) }))
             {
                 device.CardProtocols[17] = (card, payload) => new[] { ((ushort)17, new[] { card.Slot }.Concat(payload).ToArray()) };
@@ -118,7 +92,7 @@ namespace DeviceUtility.Tests.AtgCommon
         [TestMethod]
         public void Connect_RefusedPort_Fails()
         {
-            IPhysicalLayer layer = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", FreePort());
+            IPhysicalLayer layer = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", TestPorts.FreePort());
 
             Assert.IsFalse(layer.Connect());
             Assert.IsFalse(layer.Connected);

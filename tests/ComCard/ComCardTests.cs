@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -62,26 +60,6 @@ namespace DeviceUtility.Tests.ComCard
             locator.Setup(x => x.GetInstance<IProjectManager>()).Returns((IProjectManager)null);
             locator.Setup(x => x.GetInstance<INavigationManager>()).Returns((INavigationManager)null);
             ServiceLocator.SetLocatorProvider(() => locator.Object);
-        }
-
-        private static int FreePort()
-        {
-            for (int port = 21000 + Environment.ProcessId % 10000; ; port++)
-            {
-                var listener = new TcpListener(IPAddress.Loopback, port);
-                try
-                {
-                    listener.Start();
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    listener.Stop();
-                }
-            }
         }
 
         /// <summary>
@@ -265,7 +243,7 @@ namespace DeviceUtility.Tests.ComCard
             var comCard = new Card(0, 1);
             comCard.Containers[rackContainer.Index] = rackContainer;
 
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             AtgContainer received;
             using (var device = new StandInDevice(port, new[] { comCard }))
             {
@@ -303,7 +281,7 @@ namespace DeviceUtility.Tests.ComCard
         {
             var comCard = new Card(0, 1);
             comCard.Containers[ComCardContainerIDs.InfoContainer] = InfoContainer(InfoBlock(0, 0));
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             using (var device = new StandInDevice(port, new[] { comCard }) { Legacy = true })
             {
                 device.Start();

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using AtgCommonModule.IpAutoDiscoverService;
 using CommonDeviceInterface.IPConnect;
@@ -20,29 +18,6 @@ namespace DeviceUtility.Tests.DeviceFunctions
     [TestClass]
     public class HostDiscoveryTests
     {
-        /// <summary>
-        /// A free TCP port of 127.0.0.1 below 32768 (the announcement carries it as a signed 16-bit value).
-        /// </summary>
-        private static int FreePort()
-        {
-            for (int port = 21000 + Environment.ProcessId % 10000; ; port++)
-            {
-                var listener = new TcpListener(IPAddress.Loopback, port);
-                try
-                {
-                    listener.Start();
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    listener.Stop();
-                }
-            }
-        }
-
         private static void WaitUntil(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
@@ -59,14 +34,14 @@ namespace DeviceUtility.Tests.DeviceFunctions
             var container = AppContainer.Create();
             var manager = container.Resolve<IIpAutoDiscoverManager>();
             var service = (AtgIpAutoDiscoverService)container.Resolve<IIpAutoDiscoverService>();
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             int newPort;
             try
             {
                 using (var device = new StandInDevice(port, new Card[0], "Rack 7"))
                 {
                     device.Start();
-                    newPort = FreePort();
+                    newPort = TestPorts.FreePort();
                     WaitUntil(() => manager.DiscoveredItems.Count > 0);
                     AutoDiscoverItem item = manager.DiscoveredItems[0];
                     DateTime firstContact = item.LastContact;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -95,26 +93,6 @@ namespace DeviceUtility.Tests.DixonDevice
             Assert.IsNull(notTuned.Item2);
         }
 
-        private static int FreePort()
-        {
-            for (int port = 22000 + Environment.ProcessId % 10000; ; port++)
-            {
-                var listener = new TcpListener(IPAddress.Loopback, port);
-                try
-                {
-                    listener.Start();
-                    return port;
-                }
-                catch (SocketException)
-                {
-                }
-                finally
-                {
-                    listener.Stop();
-                }
-            }
-        }
-
         /// <summary>
         /// One data exchange command as 068's EnhancedDataExechangeImpl sends it on a card link of
         /// 003's framing (protocol 18: command id, sequence number, payload); the answer's error code
@@ -156,7 +134,7 @@ namespace DeviceUtility.Tests.DixonDevice
         {
             var card = new Card(0, 3);
             card.Containers[1] = Config(Limits(5f));
-            int port = FreePort();
+            int port = TestPorts.FreePort();
             using (var device = new StandInDevice(port, new[] { card }))
             {
                 device.Start();

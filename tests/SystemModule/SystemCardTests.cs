@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using AtgCommonModule.AtgComInterface;
 using CommonCalculationInterface;
@@ -52,10 +50,7 @@ namespace DeviceUtility.Tests.SystemModule
 
         private void Start(params SystemUser[] users)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestPorts.FreePort();
             var card = new Card(0, 1) { Containers = { [1] = new AtgContainer { Index = 1 } } };
             card.Users.AddRange(users);
             _device = new StandInDevice(port, new[] { card });
