@@ -121,6 +121,7 @@ namespace DeviceStandIn
                 else if (cmdId == EnterBootloaderId || cmdId == ExitBootloaderId)
                 {
                     card.InBootloader = cmdId == EnterBootloaderId;
+                    Restart();
                 }
                 else if (cmdId == FirmwareBlockId || cmdId == BootloaderBlockId || cmdId == ImageWriteId)
                 {

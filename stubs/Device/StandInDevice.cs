@@ -10,13 +10,15 @@
 // A card connection's packets go to the handler registered for their protocol id in CardProtocols;
 // packets to an absent card or protocol get no answer. The stand-in answers as every card does:
 // - data exchange (68's protocol 18): blocks and containers read and written (a block is found in
-//   any container of the card), registrations accepted;
+//   any container of the card), the card info, registrations kept per link and the changes they ask
+//   for notified (CardAnswers.cs);
 // - the Dixon cards' multi-block write (043's command 20 of protocol 18: block count, then the
 //   blocks): all blocks written, or none when one is not held; a test switches the card's refusal
 //   (MultiBlocksRefusal: 7 authorisation required, 22 system program locked, 23 validation failed);
-// - card commands (protocol 17, 064's command classes): set time, set password (the new password
-//   with the hash of new and current password; the card keeps it), enable telnet, reboot, and the
-//   developer console's text, whose reply is the text back;
+// - card commands (protocol 17, 064's command classes): set password (the new password with the
+//   hash of new and current password; the card keeps it), enable telnet, the developer console's
+//   text, whose reply is the text back, and set time, reboot and reset to factory defaults
+//   (CardAnswers.cs);
 // - when started as a legacy card (Legacy), only 009's data exchange (protocol 2, get block) instead
 //   of protocol 18;
 // - the ComCard Pro system card's logins, user commands, licence refusal and files (SystemAnswers.cs);
@@ -47,6 +49,7 @@ using DravaRia;
 using DravaRia.AtgCommunication;
 using IxveRa.Commands;
 using PelraVia;
+using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyProtocolModule.EnhancedDataExechangeProtocol;
 using LegacyGetBlockCmd = BobComCardModule.DataExchangeProtocol.GetBlockCmd;
 
@@ -130,6 +133,7 @@ namespace DeviceStandIn
 
         public void Start()
         {
+            KeepFactoryContainers();
             _listener.Start();
             _running = true;
             new Thread(Accept) { IsBackground = true, Name = "Device-Accept" }.Start();
@@ -173,9 +177,10 @@ namespace DeviceStandIn
         private void Serve(TcpClient client)
         {
             var link = new StreamLink(client.GetStream());
+            _link = link;
             try
             {
-                while (_running)
+                while (_running && !_restart)
                 {
                     foreach (var answer in Answer(TransportLayerPackage.Recv(link)))
                     {
@@ -273,6 +278,7 @@ namespace DeviceStandIn
                         else
                         {
                             holder.SetBlock(written.Address, written);
+                            Changed(card, holder, written);
                         }
                         break;
                     case ExchangeCmd.Fi_GetContainer:
@@ -289,6 +295,7 @@ namespace DeviceStandIn
                     case ExchangeCmd.Fi_SetContainer:
                         AtgContainer received = AtgContainer.FromBytes(payload);
                         card.Containers[received.Index] = received;
+                        Changed(card, received, received.AllBlocks.Select(b => b.Item2).ToArray());
                         break;
                     case (ExchangeCmd)20:
                         // 043's multi-block write: block count (32 bits), then the blocks
@@ -307,12 +314,17 @@ namespace DeviceStandIn
                             for (int i = 0; i < blocks.Count; i++)
                             {
                                 holders[i].SetBlock(blocks[i].Address, blocks[i]);
+                                Changed(card, holders[i], blocks[i]);
                             }
                         }
                         break;
+                    case ExchangeCmd.Fi_GetCardInfo:
+                        answer = CardInfo(card);
+                        break;
                     case ExchangeCmd.Fi_RegisterNotification:
                     case (ExchangeCmd)10:
-                        // registrations and their release are accepted
+                        // registrations and their release, kept per link
+                        Register(card, cmd == ExchangeCmd.Fi_RegisterNotification, payload);
                         break;
                     default:
                         yield break;
@@ -333,9 +345,21 @@ namespace DeviceStandIn
             byte[] answer = new byte[0];
             lock (card)
             {
-                if (cmdId == ComCardCommandIds.SET_TIME || cmdId == ComCardCommandIds.ENABLE_TELNET_SERVICE || cmdId == new Reboot().GetCmdId())
+                if (cmdId == ComCardCommandIds.ENABLE_TELNET_SERVICE)
                 {
-                    // taken; the stand-in keeps no clock, telnet service or restarts
+                    // taken; the stand-in keeps no telnet service
+                }
+                else if (cmdId == ComCardCommandIds.SET_TIME)
+                {
+                    SetTime(card, payload);
+                }
+                else if (cmdId == new Reboot().GetCmdId())
+                {
+                    Restart();
+                }
+                else if (cmdId == new ResetToFactoryDefaultCommand().GetCmdId())
+                {
+                    ResetToFactoryDefaults(card);
                 }
                 else if (cmdId == ComCardCommandIds.SET_PASSWORD)
                 {
@@ -434,7 +458,11 @@ namespace DeviceStandIn
 
             public void Write(byte[] buffer)
             {
-                _stream.Write(buffer, 0, buffer.Length);
+                // answers and the notifications of other links' writes
+                lock (_stream)
+                {
+                    _stream.Write(buffer, 0, buffer.Length);
+                }
             }
 
             public byte[] Read(int len)

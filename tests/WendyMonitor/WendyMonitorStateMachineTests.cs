@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -12,6 +11,8 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonServiceLocator;
 using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.I18n;
+using DeviceStandIn;
+using DeviceUtility.Tests.WendyProtocol;
 using DravaRia;
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
@@ -27,17 +28,20 @@ using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
-using WendyBaseInterface.WendyProtocol.EnhancedNotificationProtocol;
 using WendyMonitorModule;
 using WendyProfileModule;
+using WendyProtocolModule.EnhancedCommandExecutionProtocol;
+using WendyProtocolModule.EnhancedDataExechangeProtocol;
 using Serializer = ByteSerializer.ByteSerializer;
 
 namespace DeviceUtility.Tests.WendyMonitor
 {
     /// <summary>
     /// The monitor card's states (066) run by the device's own state machine (003's factory,
-    /// resolved from the App container as the device resolves it), with the Wendy protocol
-    /// interfaces mocked in the container and answering as a card does. WendyMonitorDevice cannot
+    /// resolved from the App container as the device resolves it), on card 0-3 of the device
+    /// stand-in through the program's Wendy protocols (068; the data exchange and the command
+    /// execution left unconstructed, as their constructors hold WPF) on a link of its TCP layer
+    /// (StandInSocket). WendyMonitorDevice cannot
     /// be created here: its constructor sets its device type, whose names come from the i18n
     /// manager, a contract with WPF ResourceDictionaries. So the test device runs the base
     /// constructor only (services, protocol interfaces, state machine, subscriptions), leaves out
@@ -93,16 +97,16 @@ namespace DeviceUtility.Tests.WendyMonitor
             }
         }
 
-        private Mock<IEnhancedDataExechange> _data;
-        private Mock<IEnhancedNotification> _notification;
-        private Mock<IAtgSocket> _socket;
+        private IContainer _container;
         private RecordingStateMachineFactory _states;
         private AtgContainer _config;
+        private Card _card;
+        private StandInDevice _device;
 
         [TestInitialize]
         public void CreateCard()
         {
-            var container = AppContainer.Create();
+            var container = _container = AppContainer.Create();
             // No application runs here: GUI work is dropped, as UiTaskHandlerImpl does then.
             container.RegisterInstance<IUiTaskHandler>(new Mock<IUiTaskHandler>().Object);
             container.RegisterInstance<IRegionManager>(new RegionManager());
@@ -112,26 +116,15 @@ namespace DeviceUtility.Tests.WendyMonitor
 
             _config = CreateConfig(100);
 
-            // The card: in its application, configuration in container 1, its info block (card
-            // info and versions of the tree), the status block and the status metadata block
-            // readable, every registration accepted.
-            _data = new Mock<IEnhancedDataExechange>();
-            _data.Setup(x => x.GetCardInfoAsync(It.IsAny<Action<Exception, CardBaseInfo>>()))
-                .Callback<Action<Exception, CardBaseInfo>>(cb => cb(null, CardInfo(CardBaseInfo.FLAG_CARD_IN_APPLICATION)));
-            _data.Setup(x => x.GetContainerAsync(1, It.IsAny<Action<Exception, AtgContainer>>()))
-                .Callback<ushort, Action<Exception, AtgContainer>>((id, cb) => cb(null, AtgContainer.FromBytes(_config.GetBytes())));
-            _data.Setup(x => x.GetBlockAsync(StatusBlock.Component, StatusBlock.Index, It.IsAny<Action<Exception, AbstractBlock>>()))
-                .Callback<byte, byte, Action<Exception, AbstractBlock>>((c, i, cb) => cb(null, Status(120)));
-            _data.Setup(x => x.GetBlockAsync(20, 1, It.IsAny<Action<Exception, AbstractBlock>>()))
-                .Callback<byte, byte, Action<Exception, AbstractBlock>>((c, i, cb) => cb(null, new Info { ComponentAddr = c, Index = i }));
-            _data.Setup(x => x.GetBlockAsync(BlockAddress.COMPONENT_METADATA, 2, It.IsAny<Action<Exception, AbstractBlock>>()))
-                .Callback<byte, byte, Action<Exception, AbstractBlock>>((c, i, cb) => cb(null, StatusMetaDataBlock()));
-            _data.Setup(x => x.RegisterBlockUpdateAsync(It.IsAny<byte>(), It.IsAny<byte>(), It.IsAny<Action<Exception>>()))
-                .Callback<byte, byte, Action<Exception>>((c, i, cb) => cb(null));
-            container.RegisterInstance<IEnhancedDataExechange>(_data.Object);
-            _notification = new Mock<IEnhancedNotification>();
-            container.RegisterInstance<IEnhancedNotification>(_notification.Object);
-            container.RegisterInstance<IEnhancedCommandExecution>(new Mock<IEnhancedCommandExecution>().Object);
+            // The card: configuration in container 1, its info block (versions of the tree) in
+            // container 2.
+            _card = new Card(0, 3);
+            _card.Containers[1] = AtgContainer.FromBytes(_config.GetBytes());
+            _card.Containers[2] = new AtgContainer { Index = 2 };
+            _card.Containers[2].SetBlock(new BlockAddress(BlockAddress.COMPONENT_INFO, 1), new Info());
+            _device = new StandInDevice(TestPorts.FreePort(), new[] { _card });
+            container.RegisterInstance<IEnhancedDataExechange>(StandInSocket.Protocol<EnhancedDataExechangeImpl>());
+            container.RegisterInstance<IEnhancedCommandExecution>(StandInSocket.Protocol<CommandExecutionImpl>());
 
             // The i18n manager holds WPF ResourceDictionaries and cannot be created here, nor the
             // components database, which imports it; the configuration only keeps both, so they
@@ -142,9 +135,12 @@ namespace DeviceUtility.Tests.WendyMonitor
             locator.Setup(x => x.GetInstance<Ii18nManager>()).Returns((Ii18nManager)null);
             locator.Setup(x => x.GetInstance<IDatabase>()).Returns((IDatabase)null);
             ServiceLocator.SetLocatorProvider(() => locator.Object);
+        }
 
-            _socket = new Mock<IAtgSocket>();
-            _socket.SetupGet(x => x.ConnectionQuality).Returns(ConnectionQualityEnum.OK);
+        [TestCleanup]
+        public void Cleanup()
+        {
+            _device.Dispose();
         }
 
         /// <summary>
@@ -180,26 +176,26 @@ namespace DeviceUtility.Tests.WendyMonitor
             return block;
         }
 
-        private static CardBaseInfo CardInfo(uint flags)
-        {
-            var bytes = new byte[12];
-            BitConverter.GetBytes(flags).CopyTo(bytes, 4);
-            return Serializer.CreateAndFill<CardBaseInfo>(bytes);
-        }
-
         /// <summary>
         /// As the system device does: a device with a key goes offline and clears its socket; the
         /// system then hands it the card's connection.
         /// </summary>
-        private HeadlessMonitorDevice Connect(IAtgSocket socket)
+        private HeadlessMonitorDevice Connect()
         {
+            _device.Start();
             _states.States.Clear();
             var device = (HeadlessMonitorDevice)RuntimeHelpers.GetUninitializedObject(typeof(HeadlessMonitorDevice));
             typeof(WendyBaseDevice<AbstractWendyConfig>).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes).Invoke(device, null);
             device.Key = new AtgDeviceKey(0x41, 0, "1234");
             WaitFor("OffineState");
-            device.AtgSocket = socket;
+            device.AtgSocket = new StandInSocket(_container, _device.Port, _card.Address);
             return device;
+        }
+
+        /// <summary>The data exchange requests with the command and the start of the payload given, sent on the link.</summary>
+        private static int Requests(IAtgSocket link, ExchangeCmd cmd, params byte[] payload)
+        {
+            return ((StandInSocket)link).Exchanged.Count(x => x[0] == (byte)cmd && x.Skip(2).Take(payload.Length).SequenceEqual(payload));
         }
 
         private void WaitFor(string state)
@@ -226,10 +222,11 @@ namespace DeviceUtility.Tests.WendyMonitor
         [TestMethod]
         public void Connect_ReadsConfigurationAndStatus_ReachesNormal_AndGoesOfflineWhenTheLinkDrops()
         {
-            var device = Connect(_socket.Object);
+            var device = Connect();
             try
             {
                 WaitFor("NormalState");
+                IAtgSocket link = device.AtgSocket;
 
                 Assert.AreEqual(OnlineStateEnum.Online, device.OnlineState);
                 Assert.AreEqual("Monitor 1", device.RunningConfig.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1).GetValue<string>("Card.Name"));
@@ -237,12 +234,12 @@ namespace DeviceUtility.Tests.WendyMonitor
                 Assert.AreEqual(100.0, ((NumericStatusValueElement)root["Data.Speed"]).Value);
                 Assert.IsTrue(((BoolStatusValueElement)root["GUI.Online"]).Value);
                 Assert.AreEqual(ProfileHelper.GetStatusMetaData(_config).GetDocumentHash(), device.BsonRoot.GetDocumentHash());
-                _data.Verify(x => x.RegisterBlockUpdateAsync(BlockAddress.COMPONENT_METADATA, 2, It.IsAny<Action<Exception>>()), Times.Once);
-                _data.Verify(x => x.RegisterBlockUpdateAsync(StatusBlock.Component, StatusBlock.Index, It.IsAny<Action<Exception>>()), Times.Never);
-                _data.Verify(x => x.GetBlockAsync(StatusBlock.Component, StatusBlock.Index, It.IsAny<Action<Exception, AbstractBlock>>()), Times.Once);
-                _data.Verify(x => x.GetBlockAsync(BlockAddress.COMPONENT_METADATA, 2, It.IsAny<Action<Exception, AbstractBlock>>()), Times.Once);
+                Assert.AreEqual(1, Requests(link, ExchangeCmd.Fi_RegisterNotification, 2, 0, 0, 0, BlockAddress.COMPONENT_METADATA, 2));
+                Assert.AreEqual(0, Requests(link, ExchangeCmd.Fi_RegisterNotification, 2, 0, 0, 0, StatusBlock.Component, StatusBlock.Index));
+                Assert.AreEqual(1, Requests(link, ExchangeCmd.Fi_GetBlock, StatusBlock.Component, StatusBlock.Index));
+                Assert.AreEqual(1, Requests(link, ExchangeCmd.Fi_GetBlock, BlockAddress.COMPONENT_METADATA, 2));
 
-                _socket.Raise(x => x.ConnectionLost += null, _socket.Object, new IOException("link down"));
+                _device.Dispose();
 
                 Assert.IsTrue(SpinWait.SpinUntil(() => _states.States.Count(x => x == "OffineState") == 2, 5000));
                 // The status metadata block read with the status is the one of the configuration,
@@ -258,21 +255,20 @@ namespace DeviceUtility.Tests.WendyMonitor
         }
 
         /// <summary>
-        /// A status block the card fails to give four times in a row is reported malformed and
-        /// skipped; the read goes on with the next block and ends in Normal.
+        /// A status block the card does not hold (it answers invalid block) four times in a row is
+        /// reported malformed and skipped; the read goes on with the next block and ends in Normal.
         /// </summary>
         [TestMethod]
         public void StatusRead_SkipsABlockThatFailsFourTimes_AndStillReachesNormal()
         {
-            _data.Setup(x => x.GetBlockAsync(StatusBlock.Component, StatusBlock.Index, It.IsAny<Action<Exception, AbstractBlock>>()))
-                .Callback<byte, byte, Action<Exception, AbstractBlock>>((c, i, cb) => cb(new TimeoutException(), null));
-            var device = Connect(_socket.Object);
+            _card.Containers[1].DeleteBlock((short)((StatusBlock.Component << 8) | StatusBlock.Index));
+            var device = Connect();
             try
             {
                 WaitFor("NormalState");
 
-                _data.Verify(x => x.GetBlockAsync(StatusBlock.Component, StatusBlock.Index, It.IsAny<Action<Exception, AbstractBlock>>()), Times.Exactly(4));
-                _data.Verify(x => x.GetBlockAsync(BlockAddress.COMPONENT_METADATA, 2, It.IsAny<Action<Exception, AbstractBlock>>()), Times.Once);
+                Assert.AreEqual(4, Requests(device.AtgSocket, ExchangeCmd.Fi_GetBlock, StatusBlock.Component, StatusBlock.Index));
+                Assert.AreEqual(1, Requests(device.AtgSocket, ExchangeCmd.Fi_GetBlock, BlockAddress.COMPONENT_METADATA, 2));
                 Assert.AreEqual(OnlineStateEnum.Online, device.OnlineState);
             }
             finally
@@ -282,13 +278,14 @@ namespace DeviceUtility.Tests.WendyMonitor
         }
 
         /// <summary>
-        /// A status metadata block with another document (the profile changed on the card) that
-        /// the card notifies reads the configuration again, and the tree follows the new one.
+        /// A status metadata block with another document (the profile changed on the card),
+        /// written by a second link, is notified to the link that registered it: the configuration
+        /// is read again, and the tree follows the new one.
         /// </summary>
         [TestMethod]
         public void ChangedStatusMetaData_ReadsTheConfigurationAgain()
         {
-            var device = Connect(_socket.Object);
+            var device = Connect();
             try
             {
                 WaitFor("NormalState");
@@ -296,10 +293,13 @@ namespace DeviceUtility.Tests.WendyMonitor
                 other.SetElement("Data.Limit.C", 7.5f);
                 _config.SetStatusMetaData(other);
 
-                _notification.Raise(x => x.BlockChanged += null, _notification.Object, StatusMetaDataBlock());
+                using (var writer = new StandInSocket(_container, _device.Port, _card.Address))
+                {
+                    StandInSocket.Protocol<EnhancedDataExechangeImpl>(writer).SetBlock(StatusMetaDataBlock());
+                }
 
                 Assert.IsTrue(SpinWait.SpinUntil(() => _states.States.Count(x => x == "NormalState") == 2, 5000));
-                _data.Verify(x => x.GetContainerAsync(1, It.IsAny<Action<Exception, AtgContainer>>()), Times.Exactly(2));
+                Assert.AreEqual(2, Requests(device.AtgSocket, ExchangeCmd.Fi_GetContainer, 1, 0));
                 var root = (StatusNodeElement)device.StatusRoot;
                 Assert.AreEqual(7.5, ((NumericStatusValueElement)root["Data.Limit"]).Value);
                 Assert.IsNull(root["Data.Speed"]);
