@@ -517,10 +517,10 @@ namespace DryIoc
         {
             var importType = ImportType(definition);
             if (definition.Cardinality != ImportCardinality.ZeroOrMore && importType != null
-                && definition.ContractName == AttributedModelServices.GetContractName(importType)
-                && TryGetCollectionItemType(importType, out var itemType))
+                && TryGetCollectionItemType(importType, out var itemType)
+                && (definition.ContractName == AttributedModelServices.GetContractName(importType) || definition.ContractName == AttributedModelServices.GetContractName(itemType)))
             {
-                // DryIoc's wrapper: a single import of IEnumerable<T> takes every export of T.
+                // DryIoc's wrapper: a single import of IEnumerable<T> (plain or [Import(typeof(T))]) takes every export of T.
                 var exportDefinition = new ExportDefinition(definition.ContractName, new Dictionary<string, object>
                 {
                     { CompositionConstants.ExportTypeIdentityMetadataName, AttributedModelServices.GetTypeIdentity(importType) }

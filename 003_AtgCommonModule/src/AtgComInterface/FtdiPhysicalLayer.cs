@@ -120,7 +120,7 @@ namespace AtgCommonModule.AtgComInterface
 
         public ConnectionQualityEnum ConnectionQuality
         {
-            get { return ConnectionQualityEnum.FullConnectivity; }
+            get { return ConnectionQualityEnum.LimitedConnectivity; }
         }
     }
 }

@@ -864,20 +864,27 @@ namespace TalraRa.Profile
 		}
 
 		/// <summary>
-		/// The basic settings first, then one group per network slot shown in the logic editor
-		/// page: UiOrder 1001 for network 1000, so UiOrder - 1001 is the network's index in the page.
+		/// The basic settings first, then one group per network slot with its editor: UiOrder 1001
+		/// for network 1000, so UiOrder - 1001 is the network's index as the editor page counts it.
 		/// </summary>
 		protected override IEnumerable<ProfileConfigGroup> CreateConfigGroups()
 		{
 			this._profileConfigGroups = new List<ProfileConfigGroup>();
 			this._profileConfigGroups.AddRange(this._basicModel.ConfigGroups);
+			this.NetworkEditorViewModelList.Clear();
 			for (int i = 0; i < this._configBlock.Networks.Count; i++)
 			{
-				UserNamedProfileConfigGroup group = new UserNamedProfileConfigGroup(x => WpfBrowser.View, null, new WendyGroupSummary { Type = GroupType.RelayCardNetwork })
+				NetworkGate network = this._configBlock.Networks[i];
+				NetworkEditorViewModel nevm = new NetworkEditorViewModel(network, this._configBlock, this._userDefinedNamesModel);
+				this.NetworkEditorViewModelList.Add(nevm);
+				PropertyChangedEventManager.AddHandler(nevm, this.Nevm_PropertyChanged, string.Empty);
+				PropertyChangedEventManager.AddHandler(network, this.Network_PropertyChanged, "HasError");
+				UserNamedProfileConfigGroup group = new UserNamedProfileConfigGroup(x => new NetworkEditorView { DataContext = x }, nevm, new WendyGroupSummary { Type = GroupType.RelayCardNetwork })
 				{
-					UiOrder = this._configBlock.Networks[i].ID + 1
+					UiOrder = network.ID + 1
 				};
 				group.SetDisplayName(string.Format(PropertyHelper.GetLocalizedString("lblModule_P0", "TalraRa"), i + 1));
+				group.CheckLevel = network.HasError ? CheckLevel.Error : CheckLevel.Ok;
 				this._profileConfigGroups.Add(group);
 			}
 			return this._profileConfigGroups;

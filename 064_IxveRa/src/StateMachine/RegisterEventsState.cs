@@ -26,6 +26,12 @@ namespace IxveRa.StateMachine
 
         public AbstractState OnEventsRegistered(OnEventsRegisteredEvent evt)
         {
+            // Registration is chained one type at a time: block changed, then block removed.
+            if (evt.Type == EventTypes.BlockChange)
+            {
+                Device.EnhancedDataExechange.RegisterEventsAsync(EventTypes.BlockRemove, OnEventsRegistered);
+                return this;
+            }
             return new GetConfigState();
         }
 
@@ -38,10 +44,7 @@ namespace IxveRa.StateMachine
         public override void EnterState()
         {
             Device.OnlineState = OnlineStateEnum.Connecting;
-            // Both event types are requested in one call, with one callback reporting the result.
-            Device.EnhancedDataExechange.RegisterEventsAsync(
-                EventTypes.BlockChange | EventTypes.BlockRemove,
-                OnEventsRegistered);
+            Device.EnhancedDataExechange.RegisterEventsAsync(EventTypes.BlockChange, OnEventsRegistered);
         }
 
         private void OnEventsRegistered(EventTypes type, System.Exception ex)
