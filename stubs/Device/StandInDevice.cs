@@ -10,27 +10,32 @@
 // A card connection's packets go to the handler registered for their protocol id in CardProtocols;
 // packets to an absent card or protocol get no answer. The stand-in answers as every card does:
 // - data exchange (68's protocol 18): blocks and containers read and written (a block is found in
-//   any container of the card), registrations accepted;
+//   any container of the card), registrations accepted; a status block (component 4) is the card's
+//   own: a write of one is refused with 1, the code of a block the card does not take;
 // - the Dixon cards' multi-block write (043's command 20 of protocol 18: block count, then the
-//   blocks): all blocks written, or none when one is not held; a test switches the card's refusal
-//   (MultiBlocksRefusal: 7 authorisation required, 22 system program locked, 23 validation failed);
+//   blocks): all blocks written, or none when one is not held or is a status block; a test
+//   switches the card's refusal (MultiBlocksRefusal: 7 authorisation required, 22 system program
+//   locked, 23 validation failed);
 // - card commands (protocol 17, 064's command classes): set time, set password (the new password
-//   with the hash of new and current password; the card keeps it), enable telnet, reboot, and the
-//   developer console's text, whose reply is the text back;
+//   with the hash of new and current password; the card keeps it, a wrong current password is
+//   refused with 5, invalid parameter), enable telnet, reboot, and the developer console's text,
+//   whose reply is the text back;
 // - when started as a legacy card (Legacy), only 009's data exchange (protocol 2, get block) instead
 //   of protocol 18;
 // - the ComCard Pro system card's logins, user commands, licence refusal and files (SystemAnswers.cs);
+// - the classic com card's login, and the refusals while a card has a password and the link has not
+//   logged in (LoginAnswers.cs);
 // - the cards' bootloader: firmware blocks and images, entering and leaving it, EEPROM erasure, with
 //   its refusal while the card's password protection is on (BootloaderAnswers.cs).
 //
-// Run: dotnet run --project stubs/Device -- [port] [folder] [--legacy] [--user name:password] [--password]
+// Run: dotnet run --project stubs/Device -- [port] [folder] [--legacy] [--user name:password] [--password password]
 //   port     TCP port on 127.0.0.1, 4838 by default
 //   folder   one subfolder per card, named "<rack>-<slot>" (e.g. "0-1", "0-3"), holding that card's
 //            container files (the bytes of AtgContainer.GetBytes()) and in a subfolder "sd" the
-//            files of its SD card
+//            files and folders of its SD card
 //   --legacy the cards answer as legacy com cards
 //   --user   a user of the system card (0-1) with every right
-//   --password the cards' password protection is on
+//   --password the cards' password, and their password protection is on
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,6 +117,7 @@ namespace DeviceStandIn
             CardProtocols[LegacyProtocol] = LegacyDataExchange;
             UseSystemAnswers();
             UseBootloaderAnswers();
+            UseLogin();
         }
 
         public int Port { get; }
@@ -266,7 +272,7 @@ namespace DeviceStandIn
                     case ExchangeCmd.Fi_SetBlock:
                         AbstractBlock written = AbstractBlock.GetBlockFrom(payload).First();
                         AtgContainer holder = card.Containers.Values.FirstOrDefault(c => c.AllBlocks.Any(b => b.Item2.Address == written.Address));
-                        if (holder == null)
+                        if (holder == null || written.ComponentAddr == BlockAddress.COMPONENT_STATUSMANAGER)
                         {
                             error = InvalidBlock;
                         }
@@ -288,7 +294,14 @@ namespace DeviceStandIn
                         break;
                     case ExchangeCmd.Fi_SetContainer:
                         AtgContainer received = AtgContainer.FromBytes(payload);
-                        card.Containers[received.Index] = received;
+                        if (received.AllBlocks.Any(b => b.Item2.ComponentAddr == BlockAddress.COMPONENT_STATUSMANAGER))
+                        {
+                            error = InvalidBlock;
+                        }
+                        else
+                        {
+                            card.Containers[received.Index] = received;
+                        }
                         break;
                     case (ExchangeCmd)20:
                         // 043's multi-block write: block count (32 bits), then the blocks
@@ -298,7 +311,7 @@ namespace DeviceStandIn
                         {
                             error = card.MultiBlocksRefusal;
                         }
-                        else if (blocks.Count != BitConverter.ToInt32(payload, 0) || holders.Contains(null))
+                        else if (blocks.Count != BitConverter.ToInt32(payload, 0) || holders.Contains(null) || blocks.Any(b => b.ComponentAddr == BlockAddress.COMPONENT_STATUSMANAGER))
                         {
                             error = InvalidBlock;
                         }
@@ -348,7 +361,7 @@ namespace DeviceStandIn
                     }
                     else
                     {
-                        error = Unauthorized;
+                        error = InvalidParam;
                     }
                 }
                 else if (cmdId == new ValdeVia.Commands.SendText("").GetCmdId())
@@ -464,10 +477,11 @@ namespace DeviceStandIn
         public static int Main(string[] args)
         {
             bool legacy = args.Contains("--legacy");
-            bool password = args.Contains("--password");
+            int passwordArg = Array.IndexOf(args, "--password");
+            string password = passwordArg >= 0 && passwordArg + 1 < args.Length ? args[passwordArg + 1] : null;
             int userArg = Array.IndexOf(args, "--user");
             string[] user = userArg >= 0 && userArg + 1 < args.Length ? args[userArg + 1].Split(':', 2) : null;
-            args = args.Where((a, i) => a != "--legacy" && a != "--password" && (userArg < 0 || (i != userArg && i != userArg + 1))).ToArray();
+            args = args.Where((a, i) => a != "--legacy" && (passwordArg < 0 || (i != passwordArg && i != passwordArg + 1)) && (userArg < 0 || (i != userArg && i != userArg + 1))).ToArray();
             int port = args.Length > 0 ? int.Parse(args[0]) : DefaultPort;
             var cards = new List<Card>();
             UseProgramBlocks();
@@ -484,7 +498,8 @@ namespace DeviceStandIn
                 }
                 foreach (Card card in device.Cards.Values)
                 {
-                    card.PasswordProtection = password;
+                    card.PasswordProtection = password != null;
+                    card.Password = password ?? "";
                 }
                 device.Start();
                 Console.WriteLine("Device stand-in on 127.0.0.1:{0}, cards {1}; Ctrl+C ends it.", port,
@@ -513,10 +528,7 @@ namespace DeviceStandIn
                     card.Containers[container.Index] = container;
                 }
                 string sd = Path.Combine(cardFolder, "sd");
-                foreach (string file in Directory.Exists(sd) ? Directory.GetFiles(sd, "*", SearchOption.AllDirectories) : new string[0])
-                {
-                    card.Files["/" + Path.GetRelativePath(sd, file).Replace('\\', '/')] = File.ReadAllBytes(file);
-                }
+                card.SdCard = Directory.Exists(sd) ? sd : null;
                 cards.Add(card);
             }
             return cards;

@@ -5,8 +5,10 @@
 //   change the password first), the connection info of the logged-in user, the user commands (add,
 //   modify, delete, get, lock, change own and another user's password), and the licence, which the
 //   stand-in always refuses (error 5): it makes no licence valid;
-// - data exchange (protocol 18, 068's commands): file listing by page and file data of the files a
-//   test or the command line gives the card.
+// - data exchange (protocol 18, 068's commands): file listing by page and file data of the card's
+//   SD card, a folder that a test or the command line gives it, under the program's paths ("\"
+//   separated from the card's root); its files and folders carry their own size and time (their
+//   last write, UTC); a file that is not there is answered with 1 (NoSuchFile).
 // The users are kept by the card; after every change their list is written into the card's user
 // overview block (UserOverallStatus) when the card holds one. Set time, the version check and the
 // services' blocks are the stand-in's common answers (StandInDevice.cs).
@@ -45,8 +47,8 @@ namespace DeviceStandIn
         /// <summary>The user logged in last on this card.</summary>
         public SystemUser LoggedIn { get; set; }
 
-        /// <summary>The card's files by full path ("/" separated, e.g. "/log/events.bin").</summary>
-        public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
+        /// <summary>The folder that holds the files and folders of the card's SD card; null: none.</summary>
+        public string SdCard { get; set; }
     }
 
     public partial class StandInDevice
@@ -61,6 +63,8 @@ namespace DeviceStandIn
         private const int FilesPerPage = 50;
         private const int FileInfoLength = 272;
         private const ushort DirectoryAttribute = 0x10;
+        // the card's "no such file" (068's GetFileDataCmd hands it on as FileNotFoundException)
+        private const uint NoSuchFile = 1;
 
         private void UseSystemAnswers()
         {
@@ -238,12 +242,10 @@ namespace DeviceStandIn
                 if (cmd == ExchangeCmd.Fi_ListFiles)
                 {
                     ushort page = BitConverter.ToUInt16(payload, 0);
-                    string folder = Encoding.ASCII.GetString(payload, 4, 256).TrimEnd('\0').TrimEnd('/') + "/";
+                    var folder = new DirectoryInfo(SdPath(card, Encoding.ASCII.GetString(payload, 4, 256).TrimEnd('\0')));
                     // the folder's files and subfolders, one entry each
-                    var entries = card.Files.Where(f => f.Key.StartsWith(folder, StringComparison.Ordinal))
-                        .GroupBy(f => f.Key.Substring(folder.Length).Split('/')[0])
-                        .Select(g => (Name: g.Key, Folder: g.Any(f => f.Key.Substring(folder.Length).Contains('/')), Size: g.Count() == 1 ? g.First().Value.Length : 0))
-                        .OrderBy(e => e.Name).ToList();
+                    List<FileSystemInfo> entries = card.SdCard != null && folder.Exists
+                        ? folder.GetFileSystemInfos().OrderBy(e => e.Name, StringComparer.Ordinal).ToList() : new List<FileSystemInfo>();
                     var onPage = entries.Skip(page * FilesPerPage).Take(FilesPerPage).ToList();
                     answer = new byte[4 + FilesPerPage * FileInfoLength];
                     BitConverter.GetBytes((ushort)onPage.Count).CopyTo(answer, 0);
@@ -251,11 +253,11 @@ namespace DeviceStandIn
                     for (int i = 0; i < onPage.Count; i++)
                     {
                         int offset = 4 + i * FileInfoLength;
-                        BitConverter.GetBytes((uint)(onPage[i].Folder ? 0 : onPage[i].Size)).CopyTo(answer, offset);
-                        BitConverter.GetBytes(onPage[i].Folder ? DirectoryAttribute : (ushort)0).CopyTo(answer, offset + 4);
-                        BitConverter.GetBytes((ushort)2000).CopyTo(answer, offset + 6);
-                        answer[offset + 8] = 1;
-                        answer[offset + 9] = 1;
+                        DateTime time = onPage[i].LastWriteTimeUtc;
+                        BitConverter.GetBytes((uint)(onPage[i] is FileInfo file ? file.Length : 0)).CopyTo(answer, offset);
+                        BitConverter.GetBytes(onPage[i] is DirectoryInfo ? DirectoryAttribute : (ushort)0).CopyTo(answer, offset + 4);
+                        BitConverter.GetBytes((ushort)time.Year).CopyTo(answer, offset + 6);
+                        new[] { (byte)time.Month, (byte)time.Day, (byte)time.Hour, (byte)time.Minute, (byte)time.Second }.CopyTo(answer, offset + 8);
                         Encoding.ASCII.GetBytes(onPage[i].Name).Take(255).ToArray().CopyTo(answer, offset + 16);
                     }
                 }
@@ -263,19 +265,25 @@ namespace DeviceStandIn
                 {
                     uint position = BitConverter.ToUInt32(payload, 0);
                     uint size = BitConverter.ToUInt32(payload, 4);
-                    string name = Encoding.ASCII.GetString(payload, 8, 256).TrimEnd('\0');
-                    if (!card.Files.TryGetValue(name, out byte[] data) || position > data.Length)
+                    string name = SdPath(card, Encoding.ASCII.GetString(payload, 8, 256).TrimEnd('\0'));
+                    if (card.SdCard == null || !File.Exists(name))
                     {
-                        error = InvalidBlock;
+                        error = NoSuchFile;
                     }
                     else
                     {
-                        byte[] part = data.Skip((int)position).Take((int)Math.Min(size, data.Length - position)).ToArray();
+                        byte[] part = File.ReadAllBytes(name).Skip((int)position).Take((int)size).ToArray();
                         answer = Concat(BitConverter.GetBytes((uint)part.Length), part);
                     }
                 }
             }
             return new[] { ((ushort)DataType.EnhancedDataExechange, Reply(packet, BitConverter.GetBytes(error), answer)) };
+        }
+
+        /// <summary>A path of the program's ("\" separated, from the card's root) in the card's SD card folder.</summary>
+        private static string SdPath(Card card, string path)
+        {
+            return Path.Combine(new[] { card.SdCard ?? "" }.Concat(path.Split('\\', StringSplitOptions.RemoveEmptyEntries)).ToArray());
         }
 
         private static bool IsLastAdmin(Card card, SystemUser user)

@@ -26,7 +26,7 @@ namespace DeviceUtility.Tests.SystemModule
             AppContainer.Create();
         }
 
-        private static byte[] Record(uint seqNo, DateTime time, ushort eventNo, byte level, byte channel, uint extendedId, byte rack, byte slot, string message)
+        internal static byte[] Record(uint seqNo, DateTime time, ushort eventNo, byte level, byte channel, uint extendedId, byte rack, byte slot, string message)
         {
             byte[] text = Encoding.ASCII.GetBytes(message);
             var body = new List<byte>();

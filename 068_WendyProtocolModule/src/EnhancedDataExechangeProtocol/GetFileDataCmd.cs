@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 
@@ -52,6 +53,11 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
       {
         case 0u: // OK
           if (Callback != null) Callback(null, Result);
+          break;
+
+        case 1u: // No such file
+          ErrorException = new FileNotFoundException(null, fileName);
+          if (Callback != null) Callback(new FileNotFoundException(null, fileName), null);
           break;
 
         case 7u: // AuthorisationRequired
