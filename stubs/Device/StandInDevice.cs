@@ -199,6 +199,11 @@ namespace DeviceStandIn
             }
             finally
             {
+                if (_restart)
+                {
+                    // the card restarts once its answer has gone out
+                    Thread.Sleep(200);
+                }
                 client.Close();
                 lock (_clients)
                 {
