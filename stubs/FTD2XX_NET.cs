@@ -2,7 +2,8 @@
 // detector and USB link call. There is no USB device here: the list is empty and no device opens,
 // unless a stand-in device is attached (FTDI.Attach, by a test), or the environment variable
 // FTD2XX_STANDIN_CONVERTER names the serial number of a stand-in Speedy converter
-// (SpeedyConverterStandIn) for a run of the program.
+// (SpeedyConverterStandIn) for a run of the program. As with the driver, a device that one FTDI
+// object holds open does not open for another.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,6 +48,7 @@ namespace FTD2XX_NET
         public const string STANDIN_CONVERTER_VARIABLE = "FTD2XX_STANDIN_CONVERTER";
 
         private static readonly List<IStandInDevice> attached = new List<IStandInDevice>();
+        private static readonly HashSet<IStandInDevice> opened = new HashSet<IStandInDevice>();
 
         static FTDI()
         {
@@ -108,9 +110,18 @@ namespace FTD2XX_NET
         {
             lock (attached)
             {
-                device = attached.FirstOrDefault(d => d.SerialNumber == serialnumber);
+                IStandInDevice found = attached.FirstOrDefault(d => d.SerialNumber == serialnumber);
+                if (found == null)
+                {
+                    return FT_STATUS.FT_DEVICE_NOT_FOUND;
+                }
+                if (found != device && !opened.Add(found))
+                {
+                    return FT_STATUS.FT_DEVICE_NOT_OPENED;
+                }
+                device = found;
             }
-            return device != null ? FT_STATUS.FT_OK : FT_STATUS.FT_DEVICE_NOT_FOUND;
+            return FT_STATUS.FT_OK;
         }
 
         public FT_STATUS SetBaudRate(uint baudRate)
@@ -174,7 +185,14 @@ namespace FTD2XX_NET
         public FT_STATUS Close()
         {
             FT_STATUS status = OpenStatus;
-            device = null;
+            lock (attached)
+            {
+                if (device != null)
+                {
+                    opened.Remove(device);
+                }
+                device = null;
+            }
             return status;
         }
 

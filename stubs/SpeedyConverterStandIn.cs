@@ -14,6 +14,12 @@
 // Telegram ids it answers (those the program sends): 1 GetStatus, 2 GetConfig, 4 SetConfig,
 // 5 StartCalibration, 6 RegisterData, 7 UnregisterData, 8 Heartbeat, 9 PreReset (not answered),
 // 12 SetAutoConfig, 13 ResetToFactoryDefault.
+// A PreReset with system reset (parameter bit 0x20) restarts it into its bootloader, which speaks the
+// STM32 USART bootloader protocol as 059's FlashFirmwareTask sends it: INIT (0x7F), then commands as
+// the byte and its complement, their data followed by the XOR of its bytes, each answered ACK (0x79)
+// or NACK (0x1F): extended erase (0x44; mass erase 0xFFFF only), write (0x31; address, then up to
+// 256 bytes) into a flash from 0x08000000 that it keeps (Firmware), go (0x21; address), after which
+// it answers as the converter again.
 // Configuration and status are BSON documents in 015's layout with 4-byte
 // alignment (each value starts at a multiple of its size, up to 4, from the document start).
 using System;
@@ -35,10 +41,24 @@ namespace FTD2XX_NET
         private const ushort REQUEST_RESPONSE = 1;
         private const ushort NOTIFICATION = 2;
 
+        private const ushort PRERESET_SYSTEMRESET = 0x20;
+        private const byte BOOT_INIT = 0x7F;
+        private const byte BOOT_ACK = 0x79;
+        private const byte BOOT_NACK = 0x1F;
+        private const byte BOOT_GO = 0x21;
+        private const byte BOOT_WRITE = 0x31;
+        private const byte BOOT_EXT_ERASE = 0x44;
+        private const uint FLASH_START = 0x08000000;
+
         private readonly List<byte> input = new List<byte>();
         private readonly List<byte> output = new List<byte>();
         private readonly HashSet<byte> registered = new HashSet<byte>();
         private Timer notificationTimer;
+        private readonly List<byte> flash = new List<byte>();
+        private bool bootloader;
+        private bool bootInitialized;
+        private byte? bootCommand;
+        private uint? writeAddress;
 
         public SpeedyConverterStandIn(string serialNumber)
         {
@@ -60,6 +80,18 @@ namespace FTD2XX_NET
 
         /// <summary>The status document (BSON bytes) of GetStatus and of the status notification.</summary>
         public byte[] Status { get; set; }
+
+        /// <summary>The flash from 0x08000000 on, as the bootloader wrote it.</summary>
+        public byte[] Firmware
+        {
+            get
+            {
+                lock (input)
+                {
+                    return flash.ToArray();
+                }
+            }
+        }
 
         /// <summary>Telegram ids the converter leaves unanswered.</summary>
         public HashSet<ushort> Unanswered { get; } = new HashSet<ushort>();
@@ -102,7 +134,7 @@ namespace FTD2XX_NET
             lock (input)
             {
                 input.AddRange(data);
-                while (input.Count >= 4)
+                while (!bootloader && input.Count >= 4)
                 {
                     int length = BitConverter.ToUInt16(input.ToArray(), 2);
                     if (input.Count < 4 + length)
@@ -117,7 +149,102 @@ namespace FTD2XX_NET
                         HandleRequest(frameData);
                     }
                 }
+                while (bootloader && BootloaderStep())
+                {
+                }
             }
+        }
+
+        /// <summary>
+        /// Handles the next step of the bootloader protocol that the input holds; false when its
+        /// bytes are not all there.
+        /// </summary>
+        private bool BootloaderStep()
+        {
+            if (!bootInitialized)
+            {
+                // Before INIT the bootloader ignores what it gets.
+                if (input.Count == 0)
+                {
+                    return false;
+                }
+                bootInitialized = input[0] == BOOT_INIT;
+                input.RemoveAt(0);
+                if (bootInitialized)
+                {
+                    SendBoot(BOOT_ACK);
+                }
+                return true;
+            }
+            if (bootCommand == null)
+            {
+                if (input.Count < 2)
+                {
+                    return false;
+                }
+                byte received = input[0];
+                bool known = input[1] == (byte)~received && (received == BOOT_EXT_ERASE || received == BOOT_WRITE || received == BOOT_GO);
+                input.RemoveRange(0, 2);
+                bootCommand = known ? received : (byte?)null;
+                SendBoot(known ? BOOT_ACK : BOOT_NACK);
+                return true;
+            }
+
+            // Erase: 2 bytes and checksum; address: 4 bytes and checksum; data: count - 1, the
+            // bytes and checksum.
+            int needed = bootCommand == BOOT_EXT_ERASE ? 3 : bootCommand == BOOT_WRITE && writeAddress.HasValue ? (input.Count > 0 ? input[0] + 3 : 1) : 5;
+            if (input.Count < needed)
+            {
+                return false;
+            }
+            byte[] part = input.Take(needed).ToArray();
+            input.RemoveRange(0, needed);
+            bool ok = part.Aggregate((byte)0, (x, b) => (byte)(x ^ b)) == 0;
+            byte command = bootCommand.Value;
+            bootCommand = null;
+            if (ok && command == BOOT_EXT_ERASE)
+            {
+                ok = part[0] == 0xFF && part[1] == 0xFF;
+                if (ok)
+                {
+                    flash.Clear();
+                }
+            }
+            else if (ok && command == BOOT_WRITE && !writeAddress.HasValue)
+            {
+                uint address = (uint)(part[0] << 24 | part[1] << 16 | part[2] << 8 | part[3]);
+                ok = address >= FLASH_START;
+                if (ok)
+                {
+                    writeAddress = address;
+                    bootCommand = BOOT_WRITE;
+                }
+            }
+            else if (ok && command == BOOT_WRITE)
+            {
+                int offset = (int)(writeAddress.Value - FLASH_START);
+                while (flash.Count < offset + part.Length - 2)
+                {
+                    // Erased flash reads 0xFF.
+                    flash.Add(0xFF);
+                }
+                for (int i = 1; i < part.Length - 1; i++)
+                {
+                    flash[offset + i - 1] = part[i];
+                }
+            }
+            else if (ok && command == BOOT_GO)
+            {
+                // The converter starts its firmware and answers as before.
+                bootloader = false;
+                bootInitialized = false;
+            }
+            if (command == BOOT_WRITE && bootCommand == null)
+            {
+                writeAddress = null;
+            }
+            SendBoot(ok ? BOOT_ACK : BOOT_NACK);
+            return true;
         }
 
         public int BytesAvailable
@@ -185,7 +312,15 @@ namespace FTD2XX_NET
                 case 5: // StartCalibration: the procedure is done at once and reported as the calibration state
                     calibrated = payload.Length > 0 ? payload[0] : 0;
                     break;
-                case 9: // PreReset: the converter restarts into its bootloader and sends nothing
+                case 9: // PreReset: not answered; with a system reset the converter restarts into its bootloader
+                    if (payload.Length >= 2 && (BitConverter.ToUInt16(payload, 0) & PRERESET_SYSTEMRESET) != 0)
+                    {
+                        bootloader = true;
+                        foreach (byte dataType in registered.ToArray())
+                        {
+                            SetRegistered(dataType, false);
+                        }
+                    }
                     return;
                 case 13: // ResetToFactoryDefault
                     Config = DefaultConfig;
@@ -254,6 +389,15 @@ namespace FTD2XX_NET
                 output.AddRange(BitConverter.GetBytes(protocolId));
                 output.AddRange(BitConverter.GetBytes((ushort)data.Length));
                 output.AddRange(data);
+                Monitor.PulseAll(output);
+            }
+        }
+
+        private void SendBoot(byte answer)
+        {
+            lock (output)
+            {
+                output.Add(answer);
                 Monitor.PulseAll(output);
             }
         }

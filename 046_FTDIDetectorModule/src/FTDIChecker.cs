@@ -1,22 +1,17 @@
-using System;
-using System.Runtime.InteropServices;
+using FTD2XX_NET;
 
 namespace FTDIDetectorModule
 {
 	/// <summary>
-	/// Tells whether FTDI's D2XX driver is on this machine: FTD2XX_NET's FTDI class needs its native
-	/// library (ftd2xx.dll, installed with the driver) and cannot be used without it.
+	/// Tells whether FTDI's D2XX driver is on this machine: FTD2XX_NET, through which the program
+	/// reaches the driver, answers the device count only when the driver is there.
 	/// </summary>
 	public static class FTDIChecker
 	{
 		public static bool IsDriverInstalled()
 		{
-			if ( NativeLibrary.TryLoad( "ftd2xx.dll", out IntPtr handle ) )
-			{
-				NativeLibrary.Free( handle );
-				return true;
-			}
-			return false;
+			uint count = 0;
+			return new FTDI().GetNumberOfDevices( ref count ) == FTDI.FT_STATUS.FT_OK;
 		}
 	}
 }

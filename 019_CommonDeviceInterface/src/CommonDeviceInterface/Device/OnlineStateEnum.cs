@@ -109,8 +109,9 @@ namespace CommonDeviceInterface.Device
         /// <summary>
         /// States of the Speedy converter (059 SpeedyDevice): connected with its configuration not
         /// yet read (NotVerified), without a configuration (CfgNo), online with a valid configuration
-        /// (OnlineValid, OnlineDateValid), measuring a linearization line or point of a calibration
-        /// (MeasureLine, TakeMeasure), in its bootloader (Boost, ForceFirmware).
+        /// (OnlineValid, the name under which the converter is Online; OnlineDateValid), measuring a
+        /// linearization line or point of a calibration (MeasureLine, TakeMeasure), in its
+        /// bootloader (Boost, ForceFirmware).
         /// </summary>
         [LedColor("icoPending")]
         NotVerified = 0x10,
@@ -119,7 +120,7 @@ namespace CommonDeviceInterface.Device
         CfgNo = 0x11,
 
         [LedColor("icoOnline")]
-        OnlineValid = 0x12,
+        OnlineValid = Online,
 
         [LedColor("icoOnline")]
         OnlineDateValid = 0x13,
