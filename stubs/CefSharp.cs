@@ -139,11 +139,11 @@ namespace CefSharp
 
     public class ConsoleMessageEventArgs : EventArgs
     {
-        public string Source { get; set; }
+        public string Source { get; }
 
-        public int Line { get; set; }
+        public int Line { get; }
 
-        public string Message { get; set; }
+        public string Message { get; }
     }
 
     public interface IJavascriptObjectRepository
@@ -205,12 +205,6 @@ namespace CefSharp.Event
 {
     public class JavascriptBindingEventArgs : EventArgs
     {
-        public JavascriptBindingEventArgs(IJavascriptObjectRepository objectRepository, string objectName)
-        {
-            ObjectRepository = objectRepository;
-            ObjectName = objectName;
-        }
-
         public IJavascriptObjectRepository ObjectRepository { get; }
 
         public string ObjectName { get; }

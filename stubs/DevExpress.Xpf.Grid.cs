@@ -40,16 +40,9 @@ namespace DevExpress.Xpf.Editors
     /// <summary>Arguments of an edit's validation: the handler sets IsValid, ErrorType and ErrorContent.</summary>
     public class ValidationEventArgs : RoutedEventArgs
     {
-        public ValidationEventArgs(RoutedEvent routedEvent, object source, object value)
-            : base(routedEvent, source)
-        {
-            Value = value;
-            IsValid = true;
-        }
-
         public object Value { get; }
 
-        public bool IsValid { get; set; }
+        public bool IsValid { get; set; } = true;
 
         public ErrorType ErrorType { get; set; }
 
@@ -164,11 +157,6 @@ namespace DevExpress.Xpf.Grid
 
     public class RowEventArgs : RoutedEventArgs
     {
-        public RowEventArgs(int rowHandle)
-        {
-            RowHandle = rowHandle;
-        }
-
         public int RowHandle { get; }
     }
 
@@ -181,11 +169,6 @@ namespace DevExpress.Xpf.Grid
 
     public class GridMenuEventArgs : RoutedEventArgs
     {
-        public GridMenuEventArgs(GridMenuType menuType)
-        {
-            MenuType = menuType;
-        }
-
         public GridMenuType MenuType { get; }
     }
 
@@ -302,23 +285,11 @@ namespace DevExpress.Xpf.Grid
 
     public class GridRowValidationEventArgs : ValidationEventArgs
     {
-        public GridRowValidationEventArgs(object source, object value, object row)
-            : base(null, source, value)
-        {
-            Row = row;
-        }
-
         public object Row { get; }
     }
 
     public class GridCellValidationEventArgs : GridRowValidationEventArgs
     {
-        public GridCellValidationEventArgs(object source, object value, object row, ColumnBase column)
-            : base(source, value, row)
-        {
-            Column = column;
-        }
-
         public ColumnBase Column { get; }
     }
 
@@ -382,11 +353,6 @@ namespace DevExpress.Xpf.Grid.DragDrop
 
     public class TreeListViewHitInfo
     {
-        public TreeListViewHitInfo(int rowHandle)
-        {
-            RowHandle = rowHandle;
-        }
-
         public int RowHandle { get; }
     }
 
@@ -394,14 +360,7 @@ namespace DevExpress.Xpf.Grid.DragDrop
 
     public class TreeListStartDragEventArgs : EventArgs
     {
-        public TreeListStartDragEventArgs(TreeListNode node, TreeListViewHitInfo hitInfo)
-        {
-            Node = node;
-            HitInfo = hitInfo;
-            CanDrag = true;
-        }
-
-        public bool CanDrag { get; set; }
+        public bool CanDrag { get; set; } = true;
 
         public TreeListNode Node { get; }
 

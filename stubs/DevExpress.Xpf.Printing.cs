@@ -219,20 +219,13 @@ namespace DevExpress.Xpf.Printing.PreviewControl
 
     public class ExportOptionsViewModel
     {
-        private ExportOptionsViewModel(ExportFormat format)
-        {
-            Format = format;
-        }
-
-        public ExportFormat Format { get; }
-
         public string FileName { get; set; }
 
         public bool OpenFileAfterExport { get; set; } = true;
 
         public static ExportOptionsViewModel Create(PrintingSystemBase printingSystem, ExportFormat format)
         {
-            return new ExportOptionsViewModel(format);
+            return new ExportOptionsViewModel();
         }
     }
 

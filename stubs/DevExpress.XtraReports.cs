@@ -81,12 +81,9 @@ namespace DevExpress.XtraReports.UI
     {
         public ExpressionBinding(string eventName, string propertyName, string expression)
         {
-            EventName = eventName;
             PropertyName = propertyName;
             Expression = expression;
         }
-
-        public string EventName { get; set; }
 
         public string PropertyName { get; set; }
 
@@ -99,24 +96,13 @@ namespace DevExpress.XtraReports.UI
 
     public class XRControlCollection : IEnumerable<XRControl>
     {
-        private readonly XRControl _owner;
         private readonly List<XRControl> _controls = new List<XRControl>();
-
-        internal XRControlCollection(XRControl owner)
-        {
-            _owner = owner;
-        }
 
         /// <summary>The direct child of that name, or null.</summary>
         public XRControl this[string name] => _controls.FirstOrDefault(c => c.Name == name);
 
-        public XRControl this[int index] => _controls[index];
-
-        public int Count => _controls.Count;
-
         public void Add(XRControl control)
         {
-            control.Parent = _owner;
             _controls.Add(control);
         }
 
@@ -125,14 +111,6 @@ namespace DevExpress.XtraReports.UI
             foreach (var control in controls)
             {
                 Add(control);
-            }
-        }
-
-        public void Remove(XRControl control)
-        {
-            if (_controls.Remove(control))
-            {
-                control.Parent = null;
             }
         }
 
@@ -151,7 +129,7 @@ namespace DevExpress.XtraReports.UI
     {
         public XRControl()
         {
-            Controls = new XRControlCollection(this);
+            Controls = new XRControlCollection();
         }
 
         public string Name { get; set; }
@@ -164,17 +142,17 @@ namespace DevExpress.XtraReports.UI
 
         public float HeightF { get; set; }
 
-        public float WidthF { get; set; }
-
         public SizeF SizeF
         {
-            get => new SizeF(WidthF, HeightF);
+            get => new SizeF(_widthF, HeightF);
             set
             {
-                WidthF = value.Width;
+                _widthF = value.Width;
                 HeightF = value.Height;
             }
         }
+
+        private float _widthF;
 
         public PointFloat LocationFloat { get; set; }
 
@@ -208,8 +186,6 @@ namespace DevExpress.XtraReports.UI
         public ExpressionBindingCollection ExpressionBindings { get; } = new ExpressionBindingCollection();
 
         public XRControlCollection Controls { get; }
-
-        public XRControl Parent { get; internal set; }
 
 
         /// <summary>The control of that name among the children (and, when deep, their children), or null.</summary>
@@ -372,9 +348,6 @@ namespace DevExpress.XtraReports.UI
     public class ReportPrintOptions
     {
         public int DetailCountAtDesignTime { get; set; }
-
-        /// <summary>How often the detail band prints, with no row, when the data source yields none.</summary>
-        public int DetailCountOnEmptyDataSource { get; set; } = 1;
     }
 
     public abstract class Band : XRControl
@@ -498,13 +471,7 @@ namespace DevExpress.XtraReports.UI
 
     public class BandCollection : IEnumerable<Band>
     {
-        private readonly XtraReport _report;
         private readonly List<Band> _bands = new List<Band>();
-
-        internal BandCollection(XtraReport report)
-        {
-            _report = report;
-        }
 
         /// <summary>The first band of that kind, or null.</summary>
         public Band this[BandKind kind] => _bands.FirstOrDefault(b => b.BandKind == kind);
@@ -520,7 +487,6 @@ namespace DevExpress.XtraReports.UI
 
         public void Add(Band band)
         {
-            band.Parent = _report;
             _bands.Add(band);
         }
 
@@ -547,7 +513,7 @@ namespace DevExpress.XtraReports.UI
     {
         public XtraReport()
         {
-            Bands = new BandCollection(this);
+            Bands = new BandCollection();
         }
 
         public BandCollection Bands { get; }
@@ -668,7 +634,7 @@ namespace DevExpress.XtraReports.UI
             return members;
         }
 
-        /// <summary>The report's text: margins, headers, each group and row, footers. With no data source the detail prints once; with no rows, DetailCountOnEmptyDataSource times.</summary>
+        /// <summary>The report's text: margins, headers, each group and row, footers. With no data source, or no rows, the detail prints once.</summary>
         internal List<string> PrintLines()
         {
             var lines = new List<string>();
@@ -707,14 +673,11 @@ namespace DevExpress.XtraReports.UI
 
                 if (DataSource != null && rows.Count == 0)
                 {
-                    // No rows: the detail prints on its own (no groups), as often as the options say.
+                    // No rows: the detail prints once on its own (no groups).
                     CurrentRow = null;
-                    for (int i = 0; i < ReportPrintOptions.DetailCountOnEmptyDataSource; i++)
+                    foreach (var detail in Bands.Where(b => b.BandKind == BandKind.Detail))
                     {
-                        foreach (var detail in Bands.Where(b => b.BandKind == BandKind.Detail))
-                        {
-                            lines.AddRange(detail.PrintBand(new ReportPrinter(this, null)));
-                        }
+                        lines.AddRange(detail.PrintBand(new ReportPrinter(this, null)));
                     }
                 }
                 else

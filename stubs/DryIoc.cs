@@ -758,16 +758,6 @@ namespace DryIoc
         }
     }
 
-    public static class Resolver
-    {
-        public static T Resolve<T>(this IResolver resolver, IfUnresolved ifUnresolved = IfUnresolved.Throw)
-        {
-            return (T)resolver.Resolve(typeof(T), ifUnresolved);
-        }
-
-
-    }
-
     public static class Registrator
     {
         /// <summary>Registers the instance under its static type T.</summary>

@@ -111,11 +111,6 @@ namespace Prism.Regions
         private string _name;
         private IRegionManager _regionManager;
 
-        public Region()
-            : this(RegionActivation.Multiple)
-        {
-        }
-
         public Region(RegionActivation activation)
         {
             Activation = activation;

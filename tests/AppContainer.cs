@@ -40,6 +40,15 @@ namespace DeviceUtility.Tests
             container.Resolve<IBlockManager>().RegisterBlocks(LoadableTypes.Of(typeof(BlockManager).Assembly));
             return container;
         }
+
+        /// <summary>
+        /// A service of the container, asked for as the program's MefServiceLocatorAdapter2 asks:
+        /// by type, with no key.
+        /// </summary>
+        public static T Resolve<T>(this IResolver container)
+        {
+            return (T)container.Resolve(typeof(T), serviceKey: null);
+        }
     }
 
     /// <summary>

@@ -1,9 +1,5 @@
-using System;
-using System.Collections.Concurrent;
 using System.Linq;
 using AtgCommonModule.AtgComInterface;
-using AtgCommonModule.IpAutoDiscoverService;
-using CommonDeviceInterface.IPConnect;
 using DeviceStandIn;
 using DravaRia.AtgCommunication;
 using DryIoc;
@@ -12,8 +8,9 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.AtgCommon
 {
     /// <summary>
-    /// 003's link against the device stand-in (stubs/Device) on 127.0.0.1: discovery by its UDP
-    /// announcement, the TCP link with its ping and a card's packages, and a refused port.
+    /// 003's link against the device stand-in (stubs/Device) on 127.0.0.1: the TCP link with its
+    /// ping and a card's packages, and a refused port (discovery by its UDP announcement: in
+    /// tests/DeviceFunctions).
     /// </summary>
     [TestClass]
     public class DeviceLinkTests
@@ -24,31 +21,6 @@ namespace DeviceUtility.Tests.AtgCommon
         public void Init()
         {
             _container = AppContainer.Create();
-        }
-
-        [TestMethod]
-        public void Discovery_ListsTheStandInWithItsAddress()
-        {
-            var service = (AtgIpAutoDiscoverService)_container.Resolve<IIpAutoDiscoverService>();
-            var found = new BlockingCollection<AutoDiscoverItem>();
-            service.OnDeviceDiscovered += (s, item) => found.Add(item);
-            int port = TestPorts.FreePort();
-            try
-            {
-                using (var device = new StandInDevice(port, new Card[0], "Rack 7"))
-                {
-                    device.Start();
-
-                    Assert.IsTrue(found.TryTake(out AutoDiscoverItem item, 5000));
-                    Assert.AreEqual(new Uri($"atg://127.0.0.1:{port}"), item.Url);
-                    Assert.AreEqual("A6500-CC: Rack 7 [127.0.0.1]", item.Name);
-                    Assert.AreEqual("A6500-CC: Rack 7", item.UniqueID);
-                }
-            }
-            finally
-            {
-                service.Stop();
-            }
         }
 
         /// <summary>

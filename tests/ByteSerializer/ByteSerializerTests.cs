@@ -14,8 +14,8 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.Serialization
 {
     /// <summary>
-    /// Byte layout of the blocks of 008 and the container of 001, written and read through
-    /// ByteSerializer.
+    /// Byte layout of the blocks of 008, written and read through ByteSerializer (the container of
+    /// 001 in tests/DravaRia).
     /// </summary>
     [TestClass]
     public class ByteSerializerTests
@@ -31,41 +31,6 @@ namespace DeviceUtility.Tests.Serialization
             var locator = new Mock<IServiceLocator>();
             locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
             ServiceLocator.SetLocatorProvider(() => locator.Object);
-        }
-
-        [TestMethod]
-        public void Container_WithBlocks_ReadsBackEqual()
-        {
-            var info = new BasisInfo();
-            info.SetValue("Card.Name", "Pump 1");
-            var status = new SystemStatus { _SystemStatus = 0x80000001, _AmbienteTemperature = 41.5f };
-            status._MonitoringStatus[3] = 0xBEEF;
-            var card = new CardStatus { _rack = 2, _serialnumber = "SN-123" };
-            var container = new AtgContainer { Index = 1 };
-            container.SetBlock(new BlockAddress(BlockAddress.COMPONENT_METADATA, 1), info);
-            container.SetBlock(new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1), status);
-            container.SetBlock(new BlockAddress(16, 1), card);
-
-            var bytes = container.GetBytes();
-            var copy = AtgContainer.FromBytes(bytes);
-
-            // Container header 8 bytes, then each block's 12-byte header and its body.
-            Assert.AreEqual(8 + HeaderLength + 2048 + HeaderLength + 220 + HeaderLength + 28, bytes.Length);
-            CollectionAssert.AreEqual(bytes, copy.GetBytes());
-            var status2 = copy.GetBlock<SystemStatus>(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1);
-            Assert.AreEqual(0x80000001u, status2._SystemStatus);
-            Assert.AreEqual(41.5f, status2._AmbienteTemperature);
-            Assert.AreEqual(0xBEEF, status2._MonitoringStatus[3]);
-            Assert.AreEqual("SN-123", copy.GetBlock<CardStatus>(16, 1)._serialnumber);
-            Assert.AreEqual("Pump 1", copy.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1).GetValue<string>("Card.Name"));
-        }
-
-        [TestMethod]
-        public void ByteLength_IsTheSizeTheBlocksState()
-        {
-            Assert.AreEqual(HeaderLength, Serializer.ByteLength(new DravaRia.AtgCommunication.BlockHeader()));
-            Assert.AreEqual(16384, Serializer.ByteLength(new MetaDataZip16k()));
-            Assert.AreEqual(12288, Serializer.ByteLength(new EventMessages12k()));
         }
 
         [TestMethod]

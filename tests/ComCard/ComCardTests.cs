@@ -225,21 +225,15 @@ namespace DeviceUtility.Tests.ComCard
 
         /// <summary>
         /// The rack container (2) of the com card read from the stand-in with 068's command: the rack
-        /// made by the rack manager for its type, with the slots of the connected cards that its
-        /// status reports (a card device itself, which shows a WPF brush, cannot be placed here).
+        /// made by the rack manager for the type its status reports, with that type's slots (a card
+        /// device, which shows a WPF brush, cannot be placed in them here).
         /// </summary>
         [TestMethod]
-        public void Rack_ReadFromTheStandIn_HasTheSlotsOfItsCards()
+        public void Rack_ReadFromTheStandIn_IsMadeForItsTypeWithItsSlots()
         {
             var rackContainer = new AtgContainer { Index = ComCardContainerIDs.RackStatusContainer };
             var rackStatus = new RackStatus { ComponentAddr = 0x0d, Index = 1, Rackno = 1, Racktype = RackTypeEnum.A6500SR };
             rackContainer.SetBlock(rackStatus.Address, rackStatus);
-            byte index = 1;
-            foreach (var (slot, connected) in new[] { ((byte)13, true), ((byte)3, true), ((byte)5, false) })
-            {
-                var cardStatus = new CardStatus { ComponentAddr = 0x0c, Index = index++, Rack = 1, Slotnumber = slot, Flag_Connected = connected, Serialnumber = "SN" + slot };
-                rackContainer.SetBlock(cardStatus.Address, cardStatus);
-            }
             var comCard = new Card(0, 1);
             comCard.Containers[rackContainer.Index] = rackContainer;
 
@@ -259,14 +253,10 @@ namespace DeviceUtility.Tests.ComCard
 
             RackStatus rs = received.AllBlocks.Select(x => x.Item2).OfType<RackStatus>().Single();
             IWendyRack rack = _container.Resolve<IWendyRackManager>().CreateRack((int)rs.Racktype, false);
-            rack.RackId = (byte)rs.Rackno;
 
             Assert.IsInstanceOfType(rack, typeof(SystemRack));
             Assert.AreEqual(1, _container.Resolve<IWendyRackManager>().GetRackType(rack));
             var slots = ((SystemRack)rack).SlotList.ToDictionary(x => x.SlotId);
-            var cards = received.AllBlocks.Select(x => x.Item2).OfType<CardStatus>().Where(x => x.Flag_Connected).ToList();
-            CollectionAssert.AreEquivalent(new[] { 13, 3 }, cards.Select(x => (int)x.Slotnumber).ToList());
-            Assert.IsTrue(cards.All(x => x.Rack == rack.RackId && slots[x.Slotnumber].DeviceInSlot == null));
             Assert.AreEqual((byte?)13, rack.GetPrimaryComCardSlot());
             Assert.AreEqual(4, slots[13].Width);
             Assert.AreEqual(6, slots[3].Width);

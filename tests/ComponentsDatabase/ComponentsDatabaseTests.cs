@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Windows.Input;
-using System.Xml.Serialization;
 using BsonParser;
 using CommonAdministrativeInterface.Settings;
 using CommonDAVFramework.Attributes;
@@ -16,10 +13,10 @@ using CommonUIInterface.AppHandling;
 using ComponentsDatabaseModule;
 using ComponentsDatabaseModule.Database;
 using DAVFrameworkImplModule;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using Prism.Events;
+using SettingsModule;
 
 namespace DeviceUtility.Tests.ComponentsDatabase
 {
@@ -31,32 +28,6 @@ namespace DeviceUtility.Tests.ComponentsDatabase
     [TestClass]
     public class ComponentsDatabaseTests
     {
-        /// <summary>
-        /// Keeps what is saved as XML text, as 057's settings manager keeps it in a file.
-        /// </summary>
-        private class XmlSettingsManager : ISettingsManager
-        {
-            private readonly Dictionary<string, string> _store = new Dictionary<string, string>();
-
-            public T GetSettings<T>(string key) where T : new() => GetGlobalSettings<T>(key);
-
-            public void SaveSettings<T>(string key, T settings) where T : new() => SaveGlobalSettings(key, settings);
-
-            public T GetGlobalSettings<T>(string key) where T : new()
-            {
-                return _store.TryGetValue(key, out var xml) ? (T)new XmlSerializer(typeof(T)).Deserialize(new StringReader(xml)) : new T();
-            }
-
-            public void SaveGlobalSettings<T>(string key, T settings) where T : new()
-            {
-                var writer = new StringWriter();
-                new XmlSerializer(typeof(T)).Serialize(writer, settings);
-                _store[key] = writer.ToString();
-            }
-
-            public ICommand ShowSettingCommand => null;
-        }
-
         /// <summary>
         /// Any component type, for the generic GetComponent of a mocked database.
         /// </summary>
@@ -84,18 +55,31 @@ namespace DeviceUtility.Tests.ComponentsDatabase
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         }
 
+        /// <summary>
+        /// The user's components as DatabaseImpl.saveUserSettings and Refresh keep them: in the
+        /// global settings of 057's settings manager (under DatabaseImpl's type name there; the
+        /// global folder is the machine's, so the test keeps them under its own key).
+        /// </summary>
         [TestMethod]
         public void UserComponent_SavedThroughSettingsManager_IsReadBackAsCustomComponent()
         {
-            var settings = new XmlSettingsManager();
+            const string key = "ComponentsDatabaseTests";
+            var settings = AppContainer.Create().Resolve<ISettingsManager>();
             var userSensor = new SeismicSensor { ID = Guid.NewGuid(), NameNew = "My sensor", Sensitivity = 20f, PreferredMountingDirection = MountingDirection.Vertical, Impedance = 1875 };
             var saved = new XMLDatabase();
             saved.ComponentsList.Add(userSensor);
             saved.ComponentsList.Add(new VoltageInputComponent { ID = Guid.NewGuid(), NameNew = "My input", CoarseVoltageRange = CoarseVoltageRangeEnum._minus15To15Volt });
 
-            // DatabaseImpl.saveUserSettings and Refresh use its type name as the key.
-            settings.SaveGlobalSettings(nameof(DatabaseImpl), saved);
-            var loaded = settings.GetGlobalSettings<XMLDatabase>(nameof(DatabaseImpl));
+            XMLDatabase loaded;
+            try
+            {
+                settings.SaveGlobalSettings(key, saved);
+                loaded = settings.GetGlobalSettings<XMLDatabase>(key);
+            }
+            finally
+            {
+                File.Delete(new AppFolder().GetPluginGlobalDataFolder("settings") + @"\" + key); // joined as the settings manager joins it
+            }
 
             Assert.AreEqual(2, loaded.ComponentsList.Count);
             var sensor = (SeismicSensor)loaded.ComponentsList[0];

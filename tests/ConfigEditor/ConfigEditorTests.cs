@@ -24,9 +24,10 @@ namespace DeviceUtility.Tests.ConfigEditor
 {
     /// <summary>
     /// The device catalogue of 026 (DeviceManager) and the config profile manager of 027, resolved
-    /// from the App container as the program joins them. No device factory, profile factory or
-    /// transfer definition is in the build yet, so the tests register their own in the container
-    /// the way exports arrive (the project stores the test config of ProjectTests). The catalogue
+    /// from the App container as the program joins them. The program's device and profile
+    /// factories need WPF at construction here, so the tests register their own in the container
+    /// the way exports arrive (the project stores the test config of ProjectTests); the program's
+    /// transfer definitions are chosen in tests/Converter. The catalogue
     /// also imports the project manager, the message provider and the i18n manager, whose
     /// implementations need WPF here: the first two are mocks, the i18n manager is the program's own
     /// class left unconstructed (nothing on these paths calls it); the profile factories are made
@@ -142,22 +143,6 @@ namespace DeviceUtility.Tests.ConfigEditor
             Assert.IsNull(profiles.CreateProfileFromConfig(null));
             // a stored profile that its factory takes for another device does not fit this one
             Assert.IsFalse(profiles.DevicenIsCompatibleToConfig(new TestConfig { Value = "Monitor|Pump 1" }, Device("relay")));
-        }
-
-        [TestMethod]
-        public void Transfer_TakesTheDefinitionOfHighestPriorityForTheProfileAndTheTargetDevice()
-        {
-            var container = CreateContainer();
-            container.RegisterInstance<AbstractConfigProfileFactory>(TestProfileFactory.Create("Monitor", "older", 1));
-            container.RegisterInstance<ITransferDefinition>(new TestTransfer("older", "newer", 1));
-            container.RegisterInstance<ITransferDefinition>(new TestTransfer("older", "newer", 5));
-            container.RegisterInstance<ITransferDefinition>(new TestTransfer("older", "other", 9));
-            var profiles = container.Resolve<IConfigProfileManager>();
-
-            var moved = (TestConfig)profiles.Transfer(new TestConfig { Value = "Monitor|Pump 1" }, Device("newer"));
-
-            Assert.AreEqual("Monitor|Pump 1 (priority 5)", moved.Value);
-            Assert.IsNull(profiles.Transfer(new TestConfig { Value = "Monitor|Pump 1" }, Device("third")));
         }
 
         private class TestDeviceFactory : IDeviceFactory

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
-using CommonDAVFramework.Attributes;
 using CommonDAVFramework.Helper;
-using CommonDeviceInterface.Device;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace DeviceUtility.Tests.DAVFramework
@@ -86,15 +84,6 @@ namespace DeviceUtility.Tests.DAVFramework
             Assert.AreEqual(7, MagicMark.HandleMagicMark<int>(typeof(Model), "!Name")(model));
             Assert.AreEqual(5, MagicMark.HandleMagicMark(typeof(Model), "Name", 5)(model));
             Assert.AreEqual(5, MagicMark.HandleMagicMark(typeof(Model), "!Missing", 5)(model));
-        }
-
-        [TestMethod]
-        public void EnumExtensions_LedColorOfAStateUnderEitherName()
-        {
-            // Alarm is another name of Danger; both must give the alarm LED.
-            Assert.AreEqual("icoAlarm", StateEnum.Alarm.GetAttribute<LedColorAttribute>().LedBrush);
-            Assert.AreEqual("icoAlarm", StateEnum.Danger.GetAttribute<LedColorAttribute>().LedBrush);
-            Assert.AreEqual("icoConfigStateConflictWaring", ConfigStateEnum.NotInSync.GetAttribute<LedColorAttribute>().LedBrush);
         }
 
         public class Model : INotifyPropertyChanged

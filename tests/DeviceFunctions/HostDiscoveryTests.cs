@@ -5,7 +5,6 @@ using System.Threading;
 using AtgCommonModule.IpAutoDiscoverService;
 using CommonDeviceInterface.IPConnect;
 using DeviceStandIn;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace DeviceUtility.Tests.DeviceFunctions
@@ -51,6 +50,7 @@ namespace DeviceUtility.Tests.DeviceFunctions
                     Assert.AreEqual(1, manager.DiscoveredItems.Count);
                     Assert.AreEqual(new Uri($"atg://127.0.0.1:{port}"), item.Url);
                     Assert.AreEqual("A6500-CC: Rack 7 [127.0.0.1]", item.Name);
+                    Assert.AreEqual("A6500-CC: Rack 7", item.UniqueID);
                 }
 
                 using (var device = new StandInDevice(newPort, new Card[0], "Rack 7"))

@@ -6,7 +6,6 @@ using CommonProjectInterface.Library;
 using CommonServiceLocator;
 using CommonUIInterface.Navigation;
 using DeviceFunctionsModule.ViewModel;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using Prism.Events;
@@ -67,6 +66,7 @@ namespace DeviceUtility.Tests.DeviceFunctions
             Assert.IsTrue(card.CanCreateVirtualClone() && _manager.HasAnyCopyToTarget(card));
             var copyDialog = new MoveCopyToDialogViewModel(card, MoveCopyEnum.Copy);
             Assert.IsNull(copyDialog.SelectedDevice, "nothing chosen: the buttons do nothing");
+            Assert.IsFalse(copyDialog.Root.Focusable, "the top is no target");
             copyDialog.Root.Children.First().IsSelected = true;
             var target = copyDialog.SelectedDevice;
             Assert.IsTrue(target.CanCopyTo(card));
@@ -78,6 +78,7 @@ namespace DeviceUtility.Tests.DeviceFunctions
             Assert.IsTrue(copy.RunningConfig.ContentEquals(config));
             Assert.AreEqual("Turbine 3", copy.RunningConfig.BSon.GetElementValue<string>("DeviceInfo.DeviceName"));
             Assert.AreSame(card, project.PhysicalDevices.Devices.Single());
+            Assert.AreEqual(0, project.LibraryDevices.Devices.Count, "only the chosen folder takes it");
 
             // a device of the plant cannot be moved; its virtual copy can, to either folder
             Assert.IsFalse(_manager.HasAnyMoveToTarget(card));

@@ -4,7 +4,6 @@ using System.Linq;
 using CommonAdministrativeInterface.Settings;
 using CommonUIInterface.Parameter;
 using DeviceFunctionsModule.ViewModel;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace DeviceUtility.Tests.DeviceFunctions
@@ -43,8 +42,9 @@ namespace DeviceUtility.Tests.DeviceFunctions
 
         /// <summary>
         /// As RecentHostAddrGroup.Add (a connected host) and Remove (an entry's remove command) do
-        /// it: read, change, save. A host connected again is kept once, first. The group and the
-        /// connect (ConnectHostRibbonBtn) are WPF.
+        /// it: read, change, save. A host connected again is kept once, first. Nothing saved, or a
+        /// damaged file, reads as the default (no host). The group and the connect
+        /// (ConnectHostRibbonBtn) are WPF.
         /// </summary>
         [TestMethod]
         public void RecentHosts_AreKeptAcrossARestart_ARemovedOneIsGone()
@@ -65,6 +65,10 @@ namespace DeviceUtility.Tests.DeviceFunctions
             settings.SaveSettings(Key, recent);
 
             CollectionAssert.AreEqual(new[] { new Uri("atg://127.0.0.1/") }, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.ToList());
+
+            // kept under the folder given by -settings_path; damaged, it reads as no host
+            File.WriteAllText(Directory.EnumerateFiles(_dir, "*" + Key, SearchOption.AllDirectories).Single(), "no xml");
+            Assert.AreEqual(0, NewStart().GetSettings<RecentHostIpSettings>(Key).RecentHostIps.Count());
         }
     }
 }

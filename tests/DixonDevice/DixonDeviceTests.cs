@@ -1,23 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using AtgCommonModule.AtgComInterface;
 using DeviceStandIn;
-using DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol;
 using DixonProtocolModule.EnhancedDataExechangeProtocol;
-using DravaRia;
 using DravaRia.AtgCommunication;
-using DravaRia.TunableParameters;
 using DryIoc;
-using FenbeRio;
-using FenbeRio.ConfigDifference;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Moq;
 using PelraVia.GeneratedCode;
-using WendyBaseInterface;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using WendyProtocolModule.EnhancedDataExechangeProtocol;
 
@@ -25,10 +16,9 @@ namespace DeviceUtility.Tests.DixonDevice
 {
     /// <summary>
     /// The Dixon monitor card (041, 043, 029). The device and the data exchange (068's base of 043's)
-    /// hold WPF types and cannot be created here; the jobs run below them: the tunable check of a
-    /// configuration with the device's whitelist and the blocks it sends, 043's multi-block command
-    /// on a card link of 003's framing to the device stand-in, and the Dixon2 factories as the device
-    /// factory manager asks them.
+    /// hold WPF types and cannot be created here; the job runs below them: 043's multi-block command
+    /// (which sends the tuned blocks, see tests/TempProc) on a card link of 003's framing to the
+    /// device stand-in. The Dixon2 factories are asked in tests/DixonVariants.
     /// </summary>
     [TestClass]
     public class DixonDeviceTests
@@ -58,39 +48,6 @@ namespace DeviceUtility.Tests.DixonDevice
             container.SetBlock(info.Address, info);
             container.SetBlock(monitoring.Address, monitoring);
             return container;
-        }
-
-        /// <summary>
-        /// A new limit of the running configuration is tunable: the check hands on the changed
-        /// monitoring block (and the BasisInfo that goes along), and they are sent in one
-        /// multi-block write with their revisions raised. A new data source of the same block is
-        /// outside the whitelist: the configuration has to be sent whole.
-        /// </summary>
-        [TestMethod]
-        public void TunableCheck_ALimitIsTunable_AndSentInOneMultiBlockWrite_ADataSourceIsNot()
-        {
-            AtgContainer running = Config(Limits(5f));
-
-            var tuned = ConfigUpdateHelper.CheckTunableChanges(running, Config(Limits(7.5f)), DixonMonitorWhiteList.WhiteList);
-
-            Assert.AreEqual(TunableCheckResult.TunableChangesOnly, tuned.Item1);
-            AbstractBlock[] toSend = tuned.Item2.Select(x => x.Item2).ToArray();
-            Assert.AreEqual(7.5f, toSend.OfType<Monitoring>().Single()._Threshold._UpperLimitValue);
-            Assert.AreEqual(1, toSend.OfType<BasisInfo>().Count());
-
-            var exchange = new Mock<IDixonDataExechange>();
-            AbstractBlock[] sent = null;
-            exchange.Setup(x => x.SetMultiBlocks(It.IsAny<AbstractBlock[]>())).Callback<AbstractBlock[]>(b => sent = b);
-            ConfigUpdateHelper.SendTuningConfigBlocks(exchange.Object, toSend);
-            CollectionAssert.AreEquivalent(toSend, sent);
-            Assert.IsTrue(sent.All(x => x.Revision == 1));
-
-            Monitoring rewired = Limits(5f);
-            rewired._DataSource = new BlockAddress(7, 2, 0);
-            var notTuned = ConfigUpdateHelper.CheckTunableChanges(running, Config(rewired), DixonMonitorWhiteList.WhiteList);
-
-            Assert.AreEqual(TunableCheckResult.NonTunableChanges, notTuned.Item1);
-            Assert.IsNull(notTuned.Item2);
         }
 
         /// <summary>
@@ -184,50 +141,6 @@ namespace DeviceUtility.Tests.DixonDevice
                     layer.Disconnect();
                 }
             }
-        }
-
-        private static Info CardInfo(uint hardware, short major, ushort minor, ushort build)
-        {
-            var info = new Info { ComponentAddr = BlockAddress.COMPONENT_INFO, Index = 1, Hardwareversion = hardware };
-            info.Interfaceversion.Major = major;
-            info.Interfaceversion.Minor = minor;
-            info.Interfaceversion.Build = build;
-            return info;
-        }
-
-        /// <summary>
-        /// A factory made as MEF makes it, but without its constructor: the device type it lists
-        /// registers its names with the i18n manager, whose dictionaries need WPF; the card check
-        /// reads only the module types.
-        /// </summary>
-        private static IWendyDeviceFactory Factory<T>() where T : IWendyDeviceFactory
-        {
-            object factory = RuntimeHelpers.GetUninitializedObject(typeof(T));
-            typeof(T).GetField("moduleTypes", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(factory, new ModuleTypes());
-            return (IWendyDeviceFactory)factory;
-        }
-
-        /// <summary>
-        /// As the device factory manager asks them with a slot's key and info block: the Dixon2 card
-        /// (Wendy monitor card, interface 1.3.1.0) is taken by the Dixon2 factory below hardware 8
-        /// and by the HW8 factory from 8 on; another interface version or another key by neither.
-        /// </summary>
-        [TestMethod]
-        public void Dixon2Factories_TakeTheirCardsKeyAndInterfaceVersion_AndRefuseAnother()
-        {
-            IWendyDeviceFactory dixon2 = Factory<Dixon2MonitorDeviceFactory>();
-            IWendyDeviceFactory dixon2Hw8 = Factory<Dixon2HW8MonitorDeviceFactory>();
-            var monitorCard = new AtgDeviceKey(new ModuleTypes().Wendymonitorcard, 0);
-
-            Assert.IsTrue(dixon2.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(7, 1, 3, 1)));
-            Assert.IsFalse(dixon2Hw8.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(7, 1, 3, 1)));
-            Assert.IsTrue(dixon2Hw8.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(8, 1, 3, 1)));
-            Assert.IsFalse(dixon2.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(8, 1, 3, 1)));
-
-            Assert.IsFalse(dixon2.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(7, 1, 3, 0)));
-            Assert.IsFalse(dixon2Hw8.CanCreateDevice(null, 1, 3, monitorCard, CardInfo(8, 1, 4, 0)));
-            Assert.IsFalse(dixon2.CanCreateDevice(null, 1, 3, new AtgDeviceKey(new ModuleTypes().Monitorcard, 0), CardInfo(7, 1, 3, 1)));
-            Assert.IsFalse(dixon2.CanCreateDevice(null, 1, 3, new AtgDeviceKey(new ModuleTypes().Wendymonitorcard, 1), CardInfo(7, 1, 3, 1)));
         }
     }
 }

@@ -20,10 +20,10 @@ namespace DeviceUtility.Tests.DixonVariants
 {
     /// <summary>
     /// The device side of the Dixon4, Dixon5 and Dixon6 monitor cards (Dixon4MonitorModule, 034,
-    /// 037). Devices and factories hold WPF types in their constructors (ribbon, i18n dictionaries),
-    /// so they are made here without them, as the Dixon2 tests do; the jobs run below: the card
-    /// check the device factory manager asks of each factory, and the blocks that Dixon6 writes to
-    /// and reads from the card for simulation and software switches.
+    /// 037) and of the Dixon2 card (029). Devices and factories hold WPF types in their
+    /// constructors (ribbon, i18n dictionaries), so they are made here without them; the jobs run
+    /// below: the card check the device factory manager asks of each factory, and the blocks that
+    /// Dixon6 writes to and reads from the card for simulation and software switches.
     /// </summary>
     [TestClass]
     public class DixonVariantDeviceTests
@@ -37,7 +37,10 @@ namespace DeviceUtility.Tests.DixonVariants
             return info;
         }
 
-        /// <summary>A factory as MEF makes it, without the constructor that lists its device type.</summary>
+        /// <summary>
+        /// A factory as MEF makes it, without the constructor that lists its device type (which
+        /// registers its names with the i18n manager); the card check reads only the module types.
+        /// </summary>
         private static IWendyDeviceFactory Factory<T>() where T : IWendyDeviceFactory
         {
             object factory = RuntimeHelpers.GetUninitializedObject(typeof(T));
@@ -48,10 +51,10 @@ namespace DeviceUtility.Tests.DixonVariants
         /// <summary>
         /// Each card (Wendy monitor card key, interface version of its family, hardware below 8 or
         /// from 8 on) is claimed by exactly its own factory among all Dixon monitor factories; a
-        /// card with another key is claimed by none.
+        /// card of another interface version, or with another key, is claimed by none.
         /// </summary>
         [TestMethod]
-        public void EachDixonCard_IsClaimedByItsOwnFactoryAlone_AndAnotherKeyByNone()
+        public void EachDixonCard_IsClaimedByItsOwnFactoryAlone_AnotherKeyOrVersionByNone()
         {
             var factories = new Dictionary<string, IWendyDeviceFactory>
             {
@@ -66,6 +69,8 @@ namespace DeviceUtility.Tests.DixonVariants
             };
             var cards = new Dictionary<string, Info>
             {
+                ["Dixon2"] = CardInfo(7, 1, 3, 1),
+                ["Dixon2HW8"] = CardInfo(8, 1, 3, 1),
                 ["Dixon4"] = CardInfo(7, 1, 3, 2),
                 ["Dixon4HW8"] = CardInfo(8, 1, 3, 2),
                 ["Dixon5"] = CardInfo(7, 1, 3, 3),
@@ -80,8 +85,14 @@ namespace DeviceUtility.Tests.DixonVariants
                 var takenBy = factories.Where(f => f.Value.CanCreateDevice(null, 1, 3, monitorCard, card.Value)).Select(f => f.Key);
                 CollectionAssert.AreEqual(new[] { card.Key }, takenBy.ToArray(), card.Key);
 
-                var otherKey = new AtgDeviceKey(new ModuleTypes().Monitorcard, 0);
-                Assert.IsFalse(factories.Values.Any(f => f.CanCreateDevice(null, 1, 3, otherKey, card.Value)), card.Key);
+                foreach (var otherKey in new[] { new AtgDeviceKey(new ModuleTypes().Monitorcard, 0), new AtgDeviceKey(new ModuleTypes().Wendymonitorcard, 1) })
+                {
+                    Assert.IsFalse(factories.Values.Any(f => f.CanCreateDevice(null, 1, 3, otherKey, card.Value)), card.Key);
+                }
+            }
+            foreach (var otherVersion in new[] { CardInfo(7, 1, 3, 0), CardInfo(8, 1, 3, 0) })
+            {
+                Assert.IsFalse(factories.Values.Any(f => f.CanCreateDevice(null, 1, 3, monitorCard, otherVersion)));
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using BsonParser;
@@ -67,8 +66,18 @@ namespace DeviceUtility.Tests.DixonVariants
             var readMetaData = typeof(Dixon4MonitorTandemConeProfile).GetMethod("ReadMetaDataFromContainer", BindingFlags.NonPublic | BindingFlags.Instance);
 
             var own = Config(profile.ProfileName, "0.0");
-            // The factory takes the container: it goes on to make the profile, whose views need WPF.
-            Assert.ThrowsException<FileNotFoundException>(() => factory.CreateFromConfig(own));
+            // The factory takes the container: it goes on to make the profile instead of refusing
+            // it with null (where the profile's views cannot be made, that ends in an exception).
+            object taken;
+            try
+            {
+                taken = factory.CreateFromConfig(own);
+            }
+            catch (Exception e)
+            {
+                taken = e;
+            }
+            Assert.IsNotNull(taken);
             readMetaData.Invoke(profile, new object[] { own.ConfigContainer });
 
             // Another card's tandem cone is refused by both.

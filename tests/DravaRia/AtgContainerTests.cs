@@ -9,6 +9,7 @@ using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
+using PelraVia.GeneratedCode;
 using Serializer = ByteSerializer.ByteSerializer;
 
 namespace DeviceUtility.Tests.Communication
@@ -47,14 +48,24 @@ namespace DeviceUtility.Tests.Communication
         [TestMethod]
         public void FromBytes_GivesTheBlocksBackAndTheSameBytes()
         {
-            var bytes = CreateContainer().GetBytes();
+            var container = CreateContainer();
+            var status = new SystemStatus { _SystemStatus = 0x80000001, _AmbienteTemperature = 41.5f };
+            status._MonitoringStatus[3] = 0xBEEF;
+            container.SetBlock(new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1), status);
+            var bytes = container.GetBytes();
             var copy = AtgContainer.FromBytes(bytes);
 
+            // Container header 8 bytes, then each block's 12-byte header and its body.
+            Assert.AreEqual(8 + 12 + 2048 + 12 + 3 + 12 + 220, bytes.Length);
             CollectionAssert.AreEqual(bytes, copy.GetBytes());
             Assert.AreEqual(7, copy.Index);
             var info = copy.GetBlock<BasisInfo>(new BlockAddress<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1));
             Assert.AreEqual("Pump 1", info.GetValue<string>("Card.Name"));
             Assert.AreEqual((ushort)3, info.Revision);
+            var status2 = copy.GetBlock<SystemStatus>(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1);
+            Assert.AreEqual(0x80000001u, status2._SystemStatus);
+            Assert.AreEqual(41.5f, status2._AmbienteTemperature);
+            Assert.AreEqual(0xBEEF, status2._MonitoringStatus[3]);
             // A block type the program does not know passes through with its bytes.
             var unknown = copy.AllBlocks.Single(x => x.Item1 == (short)((90 << 8) + 2)).Item2 as UnknownBlock;
             Assert.AreEqual(UnregisteredType, unknown.BlockType);

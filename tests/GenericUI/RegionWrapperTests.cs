@@ -1,4 +1,5 @@
-using System.Linq;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using CommonUIInterface.Regions;
 using DryIoc;
 using DryIoc.MefAttributedModel;
@@ -23,19 +24,23 @@ namespace DeviceUtility.Tests.GenericUI
             container.RegisterInstance<IRegionManager>(regionManager);
             var main = container.Resolve<IMainRegionWrapper>();
             var second = container.Resolve<ISecondMainRegionWrapper>();
-            int changes = 0;
-            main.ActiveViewsCollectionChanged += (s, e) => changes++;
+            var changes = new List<NotifyCollectionChangedEventArgs>();
+            main.ActiveViewsCollectionChanged += (s, e) => changes.Add(e);
 
-            // The region is registered after the wrapper was made, as the shell does.
-            var region = new Region { Name = "MainRegion" };
+            // The region is registered after the wrapper was made, as the shell does (a content
+            // control: the view added is the active one).
+            var region = new Region(RegionActivation.SingleActive) { Name = "MainRegion" };
             regionManager.Regions.Add(region);
             var view = new object();
             region.Add(view);
-            region.Activate(view);
 
             Assert.AreSame(region, main.Region);
             Assert.IsNull(second.Region);
-            Assert.IsTrue(changes >= 2);
+            // The new region is announced without arguments, then its activated view.
+            Assert.AreEqual(2, changes.Count);
+            Assert.IsNull(changes[0]);
+            Assert.AreEqual(NotifyCollectionChangedAction.Add, changes[1].Action);
+            Assert.AreSame(view, changes[1].NewItems[0]);
             Assert.IsTrue(main.ActiveViews.Contains(view));
         }
     }

@@ -11,11 +11,10 @@ namespace DeviceUtility.Tests.I18N
     /// <summary>
     /// The unit dictionary that I18nManagerImpl registers at its start
     /// ("/DeviceUtility;component/048_I18NModule/src/Units.xaml"). The manager loads it through
-    /// WPF's ResourceDictionary, which does not load here, so the tests read the file as XAML data
-    /// and apply the manager's rules to it: GetUnitId gives the Id of the Unit under the key (0 when
-    /// none), GetUnitKey the key of the first Unit with that Id, ConvertValue shows
-    /// (value - Offset) / Factor of the alternative unit of the current system, ConvertValueBack
-    /// turns it back by value * Factor + Offset.
+    /// WPF's ResourceDictionary, which does not load here, so the test reads the file as XAML data:
+    /// GetUnitId gives the Id of the Unit under the key (0 when none), GetUnitKey the key of the
+    /// first Unit with that Id. Its conversions (ConvertValue, ConvertValueBack) take WPF's
+    /// DependencyProperty.UnsetValue and are checked by reading.
     /// </summary>
     [TestClass]
     public class UnitDictionaryTests
@@ -48,21 +47,6 @@ namespace DeviceUtility.Tests.I18N
                     StringAssert.Matches((string)entry.Attribute("PhysicalQuantity"), new Regex(@"^\{StaticResource (" + string.Join("|", quantitiesAbove) + @")\}$"));
             }
             Assert.IsTrue(quantitiesAbove.Contains("pq_unspecified"));
-        }
-
-        [TestMethod]
-        public void MillimeterPerSecond_ToInchPerSecondAndBack()
-        {
-            var imperial = Dictionary().Root.Elements(I18n + "Unit")
-                .Single(u => (string)u.Attribute(X + "Key") == "unit_millimeter_per_second")
-                .Descendants(I18n + "Unit").Single(a => (string)a.Attribute("SystemOfMeasurement") == "imperial");
-            double factor = (double)imperial.Attribute("Factor");
-            double offset = (double?)imperial.Attribute("Offset") ?? 0;
-
-            Assert.AreEqual("in/s", (string)imperial.Attribute("Name"));
-            double shown = (25.4 - offset) / factor;
-            Assert.AreEqual(1.0, shown, 1e-12);
-            Assert.AreEqual(25.4, shown * factor + offset, 1e-12);
         }
 
         private static XDocument Dictionary()

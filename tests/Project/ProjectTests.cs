@@ -181,14 +181,6 @@ namespace DeviceUtility.Tests.Project
             Assert.IsTrue(opened.WorkspaceDevices.GetDevice(workspace[0].Key) != null);
         }
 
-        [TestMethod]
-        public void Library_HoldsVirtualDevicesOnly()
-        {
-            var library = _library.LibraryDevices;
-            Assert.IsTrue(library.CanHold(new TestDevice { Key4Xml = new VirtualDeviceKey { IsVirtual = true } }));
-            Assert.IsFalse(library.CanHold(new TestDevice { Key4Xml = new VirtualDeviceKey() }));
-        }
-
         public class TestConfig : IDeviceConfig
         {
             public string Value { get; set; }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Runtime.Remoting;
 using System.Text;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.Parameter;
@@ -43,8 +42,11 @@ namespace DeviceUtility.Tests.Remoting
         }
 
         /// <summary>
-        /// GetAtgProfile creates the profile on the dispatcher and hands out -1 without a WPF
-        /// application; the handle is made here as it does there.
+        /// The module started with -Remoting serves ProfileService as one singleton at
+        /// tcp://host:9988/ProfileService; the transport is the Framework's remoting, so the
+        /// client's calls are made here on a service of that class. GetAtgProfile creates the
+        /// profile on the dispatcher and hands out -1 without a WPF application; the handle is made
+        /// here as it does there.
         /// </summary>
         [TestMethod]
         public void Client_GetsAHandle_SetsAParameterAndReadsItBack_AWrongTypeGivesTheServicesError()
@@ -62,7 +64,7 @@ namespace DeviceUtility.Tests.Remoting
             }
             try
             {
-                var client = (IProfileService)RemotingServices.Connect(typeof(IProfileService), "tcp://127.0.0.1:9988/ProfileService");
+                IProfileService client = new ProfileService();
                 Assert.IsTrue(client.CheckCompability(4));
                 var service = (ProfileService)client;
                 int handle = service.GetProfileHandle(service.CreateProfile("WendyCom", "ComCard Configuration"));

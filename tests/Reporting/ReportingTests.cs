@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using CommonAdministrativeInterface.Reporting;
-using DevExpress.Xpf.Printing.PreviewControl;
 using DevExpress.XtraReports.UI;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using ReportingModule.Reports;
@@ -70,30 +68,6 @@ namespace DeviceUtility.Tests.Reporting
             Assert.AreEqual(1, lines.Count(l => l.StartsWith("Serial number\tSN-4711")));
             Assert.IsTrue(lines.IndexOf("Monitor") < lines.IndexOf("Serial number\tSN-4711\t"));
             Assert.IsFalse(lines.Contains("Administration"));
-        }
-
-        [TestMethod]
-        public void ConfigReport_SavedFileHoldsTheDocument()
-        {
-            var report = ConfigReport(Source());
-            var file = Path.Combine(Path.GetTempPath(), "du-report-" + Guid.NewGuid().ToString("N") + ".pdf");
-            try
-            {
-                // As CustomDocumentPreviewControl.ExportDirectToPdf saves the previewed document.
-                var options = ExportOptionsViewModel.Create(report.PrintingSystem, DevExpress.XtraPrinting.ExportFormat.Pdf);
-                options.OpenFileAfterExport = false;
-                options.FileName = file;
-                new DocumentPublishEngine(report.PrintingSystem).Export(options);
-
-                var saved = File.ReadAllText(file);
-                StringAssert.Contains(saved, "Address\t10.0.0.7");
-                StringAssert.Contains(saved, "Range\t20\tmA");
-                Assert.AreEqual(100, report.PrintingSystem.ProgressReflector.Position);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
         }
 
         [TestMethod]

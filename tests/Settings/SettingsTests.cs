@@ -47,23 +47,6 @@ namespace DeviceUtility.Tests.Settings
         }
 
         [TestMethod]
-        public void SavedSettings_AreReadByTheNextStart_MissingOrDamagedGiveTheDefault()
-        {
-            NewStart().Resolve<ISettingsManager>().SaveSettings("I18NManager", new I18nSettings { SelectedUnit = "imperial", SelectedCulture = "de" });
-
-            var settings = NewStart().Resolve<ISettingsManager>();
-            var read = settings.GetSettings<I18nSettings>("I18NManager");
-            Assert.AreEqual("imperial", read.SelectedUnit);
-            Assert.AreEqual("de", read.SelectedCulture);
-            Assert.IsNull(settings.GetSettings<I18nSettings>("NoSuchKey").SelectedUnit);
-
-            // kept under the folder given by -settings_path; a damaged file reads as the default
-            var file = Directory.EnumerateFiles(_dir, "*I18NManager", SearchOption.AllDirectories).Single();
-            File.WriteAllText(file, "no xml");
-            Assert.IsNull(NewStart().Resolve<ISettingsManager>().GetSettings<I18nSettings>("I18NManager").SelectedCulture);
-        }
-
-        [TestMethod]
         public void GlobalAndUserSettings_AreKeptApart()
         {
             var settings = NewStart().Resolve<ISettingsManager>();

@@ -139,7 +139,10 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual(TelegramType.GET_CONFIG_CMD, timedOut?.TelegramId);
             Assert.AreEqual((ushort)ErrorIDs.TIMEOUT, timedOut.ErrorId);
             // The next command is answered as before.
-            Assert.AreEqual(-10f, (float)device.MeasureValue());
+            var status = new BsonDocument();
+            status.SetElement(SpeedyDevice.STATUS_RAWUOUTDAC, -12.5f);
+            _converter.Status = status.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
+            Assert.AreEqual(-12.5f, (float)device.MeasureValue());
         }
 
         [TestMethod]

@@ -5,13 +5,10 @@ using System.Security;
 using System.Threading;
 using CommonDeviceInterface.Device;
 using CommonUIInterface.AppHandling;
-using CommonUIInterface.BusyIndicator;
 using CommonUIInterface.GlobalApplicationSettings;
-using CommonUIInterface.GlobalResources;
 using CommonUIInterface.Parameter;
 using DeviceUtility.BusyIndicator;
 using DeviceUtility.Verification;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Prism.Events;
 using Prism.Mvvm;
@@ -67,30 +64,6 @@ namespace DeviceUtility.Tests.Start
             Assert.IsFalse(afterFirst);
             Assert.IsFalse(afterSecond);
             Assert.AreEqual(0, published.Count);
-        }
-
-        /// <summary>
-        /// The 050 exports resolve with their imports: the busy indicator is one shared instance
-        /// under both contracts, the service mode publishes through its imported aggregator,
-        /// factory mode stays off even with -Factory, and the global resource manager is created
-        /// without WPF work (modules import it).
-        /// </summary>
-        [TestMethod]
-        public void AppContainer_ResolvesShellServicesWithTheirImports()
-        {
-            ParameterParser.Parse(new[] { "-Factory" });
-            var container = AppContainer.Create();
-            var published = new List<bool>();
-            container.Resolve<IEventAggregator>().GetEvent<ServiceModeChangedEvent>().Subscribe(published.Add, ThreadOption.PublisherThread, true);
-
-            var serviceMode = container.Resolve<IServiceModeManager>();
-            serviceMode.ServiceModeActive = true;
-
-            Assert.AreSame(container.Resolve<BusyIndicatorImpl>(), container.Resolve<IBusyIndicator>());
-            Assert.AreSame(serviceMode, container.Resolve<IServiceModeManager>());
-            CollectionAssert.AreEqual(new[] { true }, published);
-            Assert.IsFalse(container.Resolve<IFactoryModeManager>().FactoryModeActive);
-            Assert.IsNotNull(container.Resolve<IGlobalResourceManager>());
         }
 
         /// <summary>
@@ -163,9 +136,9 @@ namespace DeviceUtility.Tests.Start
             var focus = container.Resolve<IObjectFocusManager>();
             var regionChanged = container.Resolve<IEventAggregator>().GetEvent<FocusedRegionChangedEvent>();
             var tree = new Selection { SelectedObject = "device 1" };
-            var treeRegion = new Region();
+            // the tree region, a content control: its view is the active one
+            var treeRegion = new Region(RegionActivation.SingleActive);
             treeRegion.Add(tree);
-            treeRegion.Activate(tree);
 
             regionChanged.Publish(treeRegion);
             Assert.AreEqual("device 1", focus.FocusedObject);

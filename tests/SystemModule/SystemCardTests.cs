@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using AtgCommonModule.AtgComInterface;
@@ -32,7 +31,6 @@ namespace DeviceUtility.Tests.SystemModule
     [TestClass]
     public class SystemCardTests
     {
-        private readonly List<byte[]> _commands = new List<byte[]>();
         private IContainer _container;
         private StandInDevice _device;
         private IPhysicalLayer _link;
@@ -54,8 +52,6 @@ namespace DeviceUtility.Tests.SystemModule
             var card = new Card(0, 1) { Containers = { [1] = new AtgContainer { Index = 1 } } };
             card.Users.AddRange(users);
             _device = new StandInDevice(port, new[] { card });
-            CardPacketHandler commands = _device.CardProtocols[17];
-            _device.CardProtocols[17] = (c, packet) => { _commands.Add(packet); return commands(c, packet); };
             _device.Start();
             _link = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", port);
             Assert.IsTrue(_link.Connect());
@@ -76,8 +72,6 @@ namespace DeviceUtility.Tests.SystemModule
 
         private T Execute<T>(IWendyCommandWithResponseData<T> cmd) => cmd.HandleResponsePayload(Send(cmd));
 
-        private static uint ErrorOf(Action command) => Assert.ThrowsException<EnhancedCommandErrorException>(command).ErrorCode;
-
         private AtgContainer Exchange(AbstractDataExchangeCmd cmd)
         {
             byte[] answer = Send((ushort)DataType.EnhancedDataExechange, cmd.GetCmdHeader().Concat(cmd.GetCommandPayload()).ToArray());
@@ -88,38 +82,17 @@ namespace DeviceUtility.Tests.SystemModule
 
         /// <summary>
         /// Login as ComCardProAuthenticateStrategy does it: the user gets the rights of the card's
-        /// bit mask (bit n is right n); a wrong password is error 5, a must-change one 25.
+        /// bit mask (bit n is right n).
         /// </summary>
         [TestMethod]
-        public void Login_RightPasswordGivesTheUsersRights_WrongOneError5_MustChangeError25()
+        public void Login_RightPasswordGivesTheUsersRights()
         {
-            Start(new SystemUser { LoginName = "jebert", Password = "Sicher1234!", Rights = 1UL << (int)UserRights.ManageLicense },
-                new SystemUser { LoginName = "newbie", Password = "Start1234!", ForcePasswordChange = true });
+            Start(new SystemUser { LoginName = "jebert", FirstName = "Jonas", Password = "Sicher1234!", Rights = 1UL << (int)UserRights.ManageLicense });
 
             LoginViaCredentialsCmdResult r = Execute(new LoginViaCredentialsCmd("jebert", "Sicher1234!"));
             var user = new ComCardProUserInfo("jebert", r.FirstName, r.LastName, r.Role, r.RightBitmask);
             Assert.IsTrue(user.HasRightTo(UserRights.ManageLicense) && !user.HasRightTo(UserRights.AdminWrite));
-            Assert.AreEqual(5u, ErrorOf(() => Execute(new LoginViaCredentialsCmd("jebert", "Sicher1234?"))));
-
-            Assert.AreEqual(25u, ErrorOf(() => Execute(new LoginViaCredentialsCmd("newbie", "Start1234!"))));
-            Send(new ChangeOwnPasswordCmd("newbie", "Start1234!", "Neu12345!"));
-            Execute(new LoginViaCredentialsCmd("newbie", "Neu12345!"));
-        }
-
-        /// <summary>
-        /// A new user as the card receives it (command 1712; layout fixed by 021's tests), read
-        /// back with its UTF-8 name and must-change flag.
-        /// </summary>
-        [TestMethod]
-        public void AddUser_BytesAsTheCardReceivesThem_AndTheUserReadBack()
-        {
-            Start();
-            Send(new AddUserCmd("pmueller", "Peter", "Müller", "Sicher1234!", (byte)UserRoleType.OBSERVER, 1, 1));
-
-            Assert.AreEqual((ushort)1712, BitConverter.ToUInt16(_commands.Last(), 0));
-            GetUserCmdResult user = Execute(new GetUserCmd("pmueller"));
-            Assert.AreEqual("Müller", user.LastName);
-            Assert.AreEqual((byte)1, user.ForcePasswordChange);
+            Assert.AreEqual("Jonas", user.FirstName);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
+using DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol;
 using DravaRia.AtgCommunication;
 using DravaRia.TunableParameters;
 using DryIoc;
@@ -19,8 +20,9 @@ namespace DeviceUtility.Tests.TempProc
     /// The tunable update of the Dixon temperature/process card (045): the device compares the
     /// running configuration with a new one through 041's ConfigUpdateHelper and its own whitelist
     /// (limits, hysteresis, delay, latching and suppression of the Monitoring blocks, the whole
-    /// BasisInfo, the metadata). The device's constructor builds its WPF state aggregator, so the
-    /// device is left unconstructed; the comparison uses none of it.
+    /// BasisInfo, the metadata) and sends the tunable blocks through its data exchange (a mock here;
+    /// 043's multi-block command on the stand-in is in tests/DixonDevice). The device's constructor
+    /// builds its WPF state aggregator, so the device is left unconstructed; neither step uses it.
     /// </summary>
     [TestClass]
     public class TempProcTunableTests
@@ -60,19 +62,34 @@ namespace DeviceUtility.Tests.TempProc
             return device;
         }
 
+        /// <summary>
+        /// A new limit is tunable: the check hands on the changed monitor (and the BasisInfo that
+        /// goes along), which the device sends in one multi-block write with their revisions raised.
+        /// </summary>
         [TestMethod]
-        public void ChangedLimit_IsTunable_AndItsMonitorIsAmongTheBlocksToSend()
+        public void ChangedLimit_IsTunable_AndItsMonitorIsSentInOneMultiBlockWrite()
         {
             var running = Config(3500, new BlockAddress(3, 1, 1));
             var changed = Config(3600, new BlockAddress(3, 1, 1));
+            var device = Device();
 
-            var check = Device().CheckTunableChanges(running, changed);
+            var check = device.CheckTunableChanges(running, changed);
 
             Assert.AreEqual(TunableCheckResult.TunableChangesOnly, check.Item1);
             var monitor = (Monitoring)check.Item2.Single(x => x.Item2 is Monitoring).Item2;
             Assert.AreEqual(3600f, monitor.Threshold.Upperlimitvalue);
+            Assert.AreEqual(1, check.Item2.Count(x => x.Item2 is BasisInfo));
             // The unchanged sensor block is not sent.
             Assert.IsFalse(check.Item2.Any(x => x.Item2 is SensorTempProcess));
+
+            var exchange = new Mock<IDixonDataExechange>();
+            AbstractBlock[] sent = null;
+            exchange.Setup(x => x.SetMultiBlocks(It.IsAny<AbstractBlock[]>())).Callback<AbstractBlock[]>(b => sent = b);
+            typeof(DixonTempProcDevice).GetProperty(nameof(DixonTempProcDevice.EnhancedDataExechange)).SetValue(device, exchange.Object);
+            AbstractBlock[] toSend = check.Item2.Select(x => x.Item2).ToArray();
+            device.SendTuningConfigBlocks(toSend);
+            CollectionAssert.AreEquivalent(toSend, sent);
+            Assert.IsTrue(sent.All(x => x.Revision == 1));
         }
 
         [TestMethod]

@@ -42,8 +42,9 @@ namespace DeviceUtility.Tests.UIMessage
         {
             var container = AppContainer.Create();
             var regionManager = new RegionManager();
+            // The shell's regions: MsgRegion an items control (all views active), the others content controls.
             foreach (var name in regionNames)
-                regionManager.Regions.Add(new Region { Name = name });
+                regionManager.Regions.Add(new Region(name == "MsgRegion" ? RegionActivation.AllActive : RegionActivation.SingleActive) { Name = name });
             container.RegisterInstance<IRegionManager>(regionManager);
             return container;
         }

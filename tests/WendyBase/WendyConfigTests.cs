@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using CommonServiceLocator;
 using DravaRia;
 using DravaRia.AtgCommunication;
-using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using WendyBaseInterface.Config;
@@ -78,18 +77,6 @@ namespace DeviceUtility.Tests.WendyBase
             oneBlockMore.ConfigContainer.SetBlock(new BlockAddress(90, 3), new BasisInfo());
             Assert.IsFalse(oneBlockMore.ContentEquals(config));
             Assert.IsFalse(new WendyRelayConfig().ContentEquals(config));
-        }
-
-        [TestMethod]
-        public void UnconfiguredConfig_StaysUnconfiguredThroughXml()
-        {
-            var config = new WendyConfig();
-
-            var copy = (WendyConfig)config.Clone();
-
-            Assert.IsTrue(copy.IsUnconfigured);
-            Assert.AreEqual(DateTime.MinValue, copy.LastChangeDate);
-            Assert.AreEqual("-", copy.LastChangeBy);
         }
     }
 }

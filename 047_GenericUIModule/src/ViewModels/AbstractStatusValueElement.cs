@@ -9,8 +9,6 @@ namespace GenericUIModule.ViewModels
     {
         private T _value;
         private readonly bool _onlyIfActive;
-        private readonly double? _trendingDuration;
-        private readonly bool? _importantValue;
 
         protected AbstractStatusValueElement(string name, ushort? uid, T constant)
             : base(name, uid)
@@ -22,8 +20,6 @@ namespace GenericUIModule.ViewModels
             : base(name, uid)
         {
             _onlyIfActive = onlyIfActive;
-            _trendingDuration = trendingDuration;
-            _importantValue = importantValue;
         }
 
         public T Value
@@ -38,22 +34,6 @@ namespace GenericUIModule.ViewModels
         public bool OnlyIfActive
         {
             get { return _onlyIfActive; }
-        }
-
-        /// <summary>
-        /// Duration of the trend of the value (TD of the metadata); null without trend.
-        /// </summary>
-        public double? TrendingDuration
-        {
-            get { return _trendingDuration; }
-        }
-
-        /// <summary>
-        /// IV of the metadata; null when not given.
-        /// </summary>
-        public bool? ImportantValue
-        {
-            get { return _importantValue; }
         }
 
         /// <summary>

@@ -1,19 +1,15 @@
 namespace GenericUIModule.ViewModels
 {
     /// <summary>
-    /// One widget of a card's channel as an overview lists it: the widget node with the channel's
-    /// point id and name.
+    /// One widget of a card's channel as an overview lists it: the channel's point id and name.
     /// </summary>
     public class OverviewItem
     {
         public OverviewItem(StatusNodeElement widget, TextStatusValueElement pointId, TextStatusValueElement name)
         {
-            Widget = widget;
             PointId = pointId;
             Name = name;
         }
-
-        public StatusNodeElement Widget { get; }
 
         public TextStatusValueElement PointId { get; }
 

@@ -11,15 +11,9 @@ namespace SeldaRen.Services.ModbusService
     {
         public CustomDataControlDragElement(DragDropManagerBase manager, Point offset, FrameworkElement owner)
         {
-            Manager = manager;
             Offset = offset;
-            Owner = owner;
         }
 
-        public DragDropManagerBase Manager { get; }
-
         public Point Offset { get; }
-
-        public FrameworkElement Owner { get; }
     }
 }

@@ -20,8 +20,8 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.HW8.Zalmevan2.HW
 		private Lazy<IConfigProfileManager> _configProfileManager;
 
 		/// <summary>
-		/// The number passed to the base is kept as it stands; what it selects is defined in the
-		/// base class.
+		/// Priority 77, as the other HW8 definitions from an older card (HW8 to HW8 takes 76); the
+		/// profile manager takes the definition of highest priority.
 		/// </summary>
 		public SpeedTransferDefinition() : base(77) { }
 
