@@ -67,17 +67,17 @@ namespace DeviceUtility.Tests.DixonVariants
 
             var own = Config(profile.ProfileName, "0.0");
             // The factory takes the container: it goes on to make the profile instead of refusing
-            // it with null (where the profile's views cannot be made, that ends in an exception).
-            object taken;
+            // it with null (where the profile's views cannot be made, its constructor throws).
+            bool taken;
             try
             {
-                taken = factory.CreateFromConfig(own);
+                taken = factory.CreateFromConfig(own) != null;
             }
             catch (Exception e)
             {
-                taken = e;
+                taken = e.StackTrace.Contains(nameof(Dixon4MonitorTandemConeProfile) + "..ctor");
             }
-            Assert.IsNotNull(taken);
+            Assert.IsTrue(taken);
             readMetaData.Invoke(profile, new object[] { own.ConfigContainer });
 
             // Another card's tandem cone is refused by both.
