@@ -24,7 +24,7 @@ namespace DeviceStandIn
         private bool _passwordProtection;
 
         /// <summary>
-        /// The card refuses its bootloader's commands; set after the containers, so that the com
+        /// The card refuses its bootloader's commands to a link not logged in; set after the containers, so that the com
         /// card status held then shows it.
         /// </summary>
         public bool PasswordProtection
@@ -110,7 +110,7 @@ namespace DeviceStandIn
                     return null;
                 }
 
-                if (card.PasswordProtection)
+                if (card.PasswordProtection && !_linkLoggedIn)
                 {
                     error = NoRights;
                 }
