@@ -8,6 +8,7 @@ using System.Threading;
 using AtgCommonModule.AtgComInterface;
 using CommonDeviceInterface.DeviceFunctions;
 using DeviceStandIn;
+using DeviceUtility.Tests.WendyProtocol;
 using DixonBaseInterface.DixonProtocol.EnhancedDataExechangeProtocol;
 using DravaRia.AtgCommunication;
 using DryIoc;
@@ -86,15 +87,7 @@ namespace DeviceUtility.Tests.SystemModule
             Directory.Delete(_sd, true);
         }
 
-        private T Protocol<T>() where T : class
-        {
-            object protocol = RuntimeHelpers.GetUninitializedObject(typeof(T));
-            GC.SuppressFinalize(protocol);
-            typeof(T).GetField("pendingCmd", Private).SetValue(protocol, Activator.CreateInstance(typeof(T).GetField("pendingCmd", Private).FieldType));
-            typeof(T).GetField("socketMutex", Private).SetValue(protocol, new object());
-            typeof(T).GetProperty("Socket").SetValue(protocol, _link.Object);
-            return (T)protocol;
-        }
+        private T Protocol<T>() where T : class => StandInSocket.Protocol<T>(_link.Object);
 
         /// <summary>The strategy as SystemConnector starts it on the com card's connection.</summary>
         private ComCardAuthenticateStrategy Strategy()
