@@ -193,6 +193,7 @@ namespace DeviceUtility.Tests.SystemModule
             var e = Assert.ThrowsException<FileNotFoundException>(() => exchange.GetFileDataAsync(@"\eventlogs\missing.log").GetAwaiter().GetResult());
 
             Assert.AreEqual(@"\eventlogs\missing.log", e.FileName);
+            Assert.AreEqual(@"File '\eventlogs\missing.log' is not on the card.", e.Message);
         }
     }
 }

@@ -56,8 +56,8 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
           break;
 
         case 1u: // No such file
-          ErrorException = new FileNotFoundException(null, fileName);
-          if (Callback != null) Callback(new FileNotFoundException(null, fileName), null);
+          ErrorException = new FileNotFoundException("File '" + fileName + "' is not on the card.", fileName);
+          if (Callback != null) Callback(new FileNotFoundException("File '" + fileName + "' is not on the card.", fileName), null);
           break;
 
         case 7u: // AuthorisationRequired
