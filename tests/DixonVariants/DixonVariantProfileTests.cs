@@ -1,4 +1,4 @@
-using System;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using BsonParser;
@@ -66,18 +66,6 @@ namespace DeviceUtility.Tests.DixonVariants
             var readMetaData = typeof(Dixon4MonitorTandemConeProfile).GetMethod("ReadMetaDataFromContainer", BindingFlags.NonPublic | BindingFlags.Instance);
 
             var own = Config(profile.ProfileName, "0.0");
-            // The factory takes the container: it goes on to make the profile instead of refusing
-            // it with null (where the profile's views cannot be made, its constructor throws).
-            bool taken;
-            try
-            {
-                taken = factory.CreateFromConfig(own) != null;
-            }
-            catch (Exception e)
-            {
-                taken = e.StackTrace.Contains(nameof(Dixon4MonitorTandemConeProfile) + "..ctor");
-            }
-            Assert.IsTrue(taken);
             readMetaData.Invoke(profile, new object[] { own.ConfigContainer });
 
             // Another card's tandem cone is refused by both.
@@ -85,6 +73,16 @@ namespace DeviceUtility.Tests.DixonVariants
             Assert.IsNull(factory.CreateFromConfig(dixon6));
             var refused = Assert.ThrowsException<TargetInvocationException>(() => readMetaData.Invoke(profile, new object[] { dixon6.ConfigContainer }));
             StringAssert.Contains(refused.InnerException.Message, "\"Profile.Name\"");
+
+            // The factory makes the profile from its own container (the profile's views need WPF).
+            try
+            {
+                Assert.IsInstanceOfType(factory.CreateFromConfig(own), typeof(Dixon4MonitorTandemConeProfile));
+            }
+            catch (FileNotFoundException e)
+            {
+                Assert.Inconclusive("The profile's constructor needs the WPF runtime: " + e.Message);
+            }
         }
 
         /// <summary>
