@@ -6,7 +6,9 @@
 // - registrations for the changes of a block or a container (command 9, released by 10), kept per
 //   link: when a block or container of the card is written, by any link, every link registered for
 //   it gets the notification that 068's decoder reads (protocol 19: event type 2 and the block, or 6
-//   and the container);
+//   and the container); a registration that names no block or container is for every block or
+//   container of the card; a registration for block removals (type 7) is kept, and no removal is
+//   notified;
 // - set time (command 102): the time is kept in the card's current-time status block (CurrentTime,
 //   4/5, where 012 and 064 read it), when the card holds one;
 // - reboot (064's command 50), entering and leaving the bootloader: the card restarts: its answer
@@ -34,6 +36,7 @@ namespace DeviceStandIn
         private const ushort NotificationProtocol = 19;
         private const uint BlockChange = (uint)EventTypes.BlockChange;
         private const uint ContainerChange = (uint)EventTypes.ContainerChange;
+        private const uint BlockRemove = (uint)EventTypes.BlockRemove;
         // the program's address on the link (003's sockets send from 0)
         private const ushort ProgramAddress = 0;
 
@@ -44,9 +47,9 @@ namespace DeviceStandIn
         [ThreadStatic]
         private static bool _restart;
 
-        /// <summary>The registrations of each link: card address, event type, block address or container id.</summary>
-        private readonly Dictionary<StreamLink, HashSet<(ushort Card, uint Type, ushort Id)>> _registrations =
-            new Dictionary<StreamLink, HashSet<(ushort, uint, ushort)>>();
+        /// <summary>The registrations of each link: card address, event type, block address or container id (null: all).</summary>
+        private readonly Dictionary<StreamLink, HashSet<(ushort Card, uint Type, ushort? Id)>> _registrations =
+            new Dictionary<StreamLink, HashSet<(ushort, uint, ushort?)>>();
 
         private void KeepFactoryContainers()
         {
@@ -72,21 +75,22 @@ namespace DeviceStandIn
 
         /// <summary>
         /// A registration (or its release) of the link: event type (16 bits), 2 bytes, then the
-        /// block's component and index or the container id.
+        /// block's component and index or the container id, which a registration for the whole type
+        /// leaves out.
         /// </summary>
         private void Register(Card card, bool register, byte[] payload)
         {
             uint type = BitConverter.ToUInt16(payload, 0);
-            if (_link == null || (type != BlockChange && type != ContainerChange))
+            if (_link == null || (type != BlockChange && type != ContainerChange && type != BlockRemove))
             {
                 return;
             }
-            ushort id = type == BlockChange ? (ushort)((payload[4] << 8) | payload[5]) : BitConverter.ToUInt16(payload, 4);
+            ushort? id = payload.Length < 6 ? null : type == BlockChange ? (ushort)((payload[4] << 8) | payload[5]) : BitConverter.ToUInt16(payload, 4);
             lock (_registrations)
             {
                 if (!_registrations.TryGetValue(_link, out var registrations))
                 {
-                    _registrations[_link] = registrations = new HashSet<(ushort, uint, ushort)>();
+                    _registrations[_link] = registrations = new HashSet<(ushort, uint, ushort?)>();
                 }
                 if (register)
                 {
@@ -99,18 +103,21 @@ namespace DeviceStandIn
             }
         }
 
-        /// <summary>The written blocks to the links registered for them, their container to those registered for it.</summary>
+        /// <summary>
+        /// The written blocks to the links registered for them or for all blocks, their container to
+        /// those registered for it or for all containers.
+        /// </summary>
         private void Changed(Card card, AtgContainer container, params AbstractBlock[] blocks)
         {
-            var changes = blocks.Select(b => (Key: (Card: card.Address, Type: BlockChange, Id: (ushort)((b.ComponentAddr << 8) | b.Index)), Data: b.GetBlockBytes()))
-                .Append((Key: (Card: card.Address, Type: ContainerChange, Id: container.Index), Data: container.GetBytes())).ToList();
+            var changes = blocks.Select(b => (Key: (Card: card.Address, Type: BlockChange, Id: (ushort?)((b.ComponentAddr << 8) | b.Index)), Data: b.GetBlockBytes()))
+                .Append((Key: (Card: card.Address, Type: ContainerChange, Id: (ushort?)container.Index), Data: container.GetBytes())).ToList();
             lock (_registrations)
             {
                 foreach (var link in _registrations.ToList())
                 {
                     try
                     {
-                        foreach (var change in changes.Where(c => link.Value.Contains(c.Key)))
+                        foreach (var change in changes.Where(c => link.Value.Contains(c.Key) || link.Value.Contains((c.Key.Card, c.Key.Type, null))))
                         {
                             new TransportLayerPackage
                             {

@@ -8,6 +8,8 @@ using CommonDeviceInterface.Device;
 using CommonProjectInterface.Project;
 using CommonServiceLocator;
 using CommonUIInterface.UiTaskHandler;
+using DeviceStandIn;
+using DeviceUtility.Tests.WendyProtocol;
 using DravaRia;
 using DravaRia.AtgCommunication;
 using DravaRia.StateMaschine;
@@ -21,14 +23,17 @@ using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
-using WendyBaseInterface.WendyProtocol.EnhancedNotificationProtocol;
+using WendyProtocolModule.EnhancedCommandExecutionProtocol;
+using WendyProtocolModule.EnhancedDataExechangeProtocol;
 
 namespace DeviceUtility.Tests.ComCard
 {
     /// <summary>
     /// The com card's states (064) run by the device's own state machine (003's factory from the
-    /// App container), with the Wendy protocol interfaces mocked in the container: on connection
-    /// the card's interface version is read and the card registered for its block events.
+    /// App container), on com card 0-1 of the device stand-in through the program's Wendy
+    /// protocols (068; the data exchange and the command execution left unconstructed, as their
+    /// constructors hold WPF) on a link of its TCP layer (StandInSocket): on connection the card's
+    /// interface version is read and the card registered for its block events.
     /// WendyComCardDevice sets a device type whose names are WPF resources, so the test device
     /// runs the base constructor only and leaves out the service lookups that are WPF.
     /// </summary>
@@ -54,6 +59,12 @@ namespace DeviceUtility.Tests.ComCard
             }
         }
 
+        /// <summary>
+        /// Block changes and block removals are registered for the whole card, each answered, the
+        /// configuration is read on the same link; a block that a second link writes comes to the
+        /// com card's link as the block-changed event. The status tree built next takes the i18n
+        /// manager's WPF dictionaries: it is not built here.
+        /// </summary>
         [TestMethod]
         public void Connect_RegistersBlockChangesAndBlockRemovals_ThenReadsTheConfiguration()
         {
@@ -72,17 +83,18 @@ namespace DeviceUtility.Tests.ComCard
                 }));
             container.RegisterInstance<IStateMachineFactory>(recording.Object);
 
-            // The card: interface 1.0 in its info block, every registration accepted.
-            var data = new Mock<IEnhancedDataExechange>();
-            var info = new Info();
+            // The com card: interface 1.0 in its info block, its configuration in container 1.
+            var card = new Card(0, 1);
+            var info = new Info { ComponentAddr = BlockAddress.COMPONENT_INFO, Index = 1 };
             info.Interfaceversion.Major = 1;
-            data.Setup(x => x.GetBlockAsync(20, 1, It.IsAny<Action<Exception, AbstractBlock>>()))
-                .Callback<byte, byte, Action<Exception, AbstractBlock>>((c, i, cb) => cb(null, info));
-            data.Setup(x => x.RegisterEventsAsync(It.IsAny<EventTypes>(), It.IsAny<Action<EventTypes, Exception>>()))
-                .Callback<EventTypes, Action<EventTypes, Exception>>((type, cb) => cb(type, null));
-            container.RegisterInstance<IEnhancedDataExechange>(data.Object);
-            container.RegisterInstance<IEnhancedNotification>(new Mock<IEnhancedNotification>().Object);
-            container.RegisterInstance<IEnhancedCommandExecution>(new Mock<IEnhancedCommandExecution>().Object);
+            card.Containers[1] = new AtgContainer { Index = 1 };
+            AbstractServiceConfig.EmbedServiceConfig(card.Containers[1], new AbstractServiceConfig(WendyComCardDevice.ServiceName) { LastChangeBy = "jebert" });
+            card.Containers[2] = new AtgContainer { Index = 2 };
+            card.Containers[2].SetBlock(info.Address, info);
+            using var stand = new StandInDevice(TestPorts.FreePort(), new[] { card });
+            stand.Start();
+            container.RegisterInstance<IEnhancedDataExechange>(StandInSocket.Protocol<EnhancedDataExechangeImpl>());
+            container.RegisterInstance<IEnhancedCommandExecution>(StandInSocket.Protocol<CommandExecutionImpl>());
 
             // The project manager holds WPF types; the version check only keeps it.
             var appLocator = ServiceLocator.Current;
@@ -97,11 +109,21 @@ namespace DeviceUtility.Tests.ComCard
             GC.SuppressFinalize(device);
             device.Key = new AtgDeviceKey(0x41, 0, "1234");
             Assert.IsTrue(SpinWait.SpinUntil(() => states.Contains("OfflineState"), 5000), string.Join(", ", states));
-            device.AtgSocket = new Mock<IAtgSocket>().Object;
+            var link = new StandInSocket(container, stand.Port, card.Address);
+            device.AtgSocket = link;
+            var changed = new ConcurrentQueue<AbstractBlock>();
+            device.Notification.BlockChanged += (s, b) => changed.Enqueue(b);
 
-            Assert.IsTrue(SpinWait.SpinUntil(() => states.Contains("GetConfigState"), 5000), string.Join(", ", states));
-            data.Verify(x => x.RegisterEventsAsync(EventTypes.BlockChange, It.IsAny<Action<EventTypes, Exception>>()), Times.Once);
-            data.Verify(x => x.RegisterEventsAsync(EventTypes.BlockRemove, It.IsAny<Action<EventTypes, Exception>>()), Times.Once);
+            Assert.IsTrue(SpinWait.SpinUntil(() => device.RunningConfig?.LastChangeBy == "jebert", 5000), string.Join(", ", states));
+            using (var writer = new StandInSocket(container, stand.Port, card.Address))
+            {
+                StandInSocket.Protocol<EnhancedDataExechangeImpl>(writer).SetBlock(info);
+            }
+
+            Assert.IsTrue(SpinWait.SpinUntil(() => changed.Any(b => b is Info), 5000));
+            CollectionAssert.AreEqual(new[] { "OfflineState", "CheckVersionState", "RegisterEventsState", "GetConfigState" }, states.Take(4).ToArray());
+            Assert.AreSame(link, device.AtgSocket);
+            link.Dispose();
         }
     }
 }
