@@ -10,6 +10,7 @@ using CommonDeviceInterface.Device;
 using CommonDeviceInterfaces.Device;
 using CommonProjectInterface.Project;
 using CommonUIInterface.AppHandling;
+using CommonUIInterface.GlobalApplicationSettings;
 using CommonUIInterface.UiTaskHandler;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
@@ -23,6 +24,8 @@ using Prism.Events;
 using ProjectModule;
 using SpeedyConverterModule;
 using SpeedyConverterModule.Bootloader;
+using SpeedyConverterModule.Protocol.Commands;
+using SpeedyConverterModule.Protocol.Tasks;
 
 namespace DeviceUtility.Tests.SpeedyConverter
 {
@@ -111,6 +114,44 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual("JUMPED", states.Last());
             CollectionAssert.AreEqual(image.Concat(new byte[3]).ToArray(), _converter.Firmware);
             Assert.AreEqual(OnlineStateEnum.Online, device.OnlineState);
+        }
+
+        /// <summary>
+        /// A converter left in its bootloader connects as Boost; the emergency flash (no reset) takes
+        /// its own firmware over the link to the bootloader and brings the converter back online
+        /// with its configuration.
+        /// </summary>
+        [TestMethod]
+        public void ConverterLeftInItsBootloader_ConnectsAsBoost_EmergencyFlashBringsItOnline()
+        {
+            var config = new AbstractSpeedyConfig();
+            config.BSon.SetElement("DeviceInfo.DeviceName", "Turbine 3");
+            _converter.Config = config.BSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
+            SpeedyDevice device = Connect();
+            // A flash cut off after its first step, the reset into the bootloader.
+            device.CommandHandler.ExecSync(new PreResetCmd() { RequestData = BitConverter.GetBytes(FlashFirmwareTask.PRERESET_WITH_SYSTEMRESET) });
+            device.Disconnect();
+
+            device.Connect();
+            // The USB detector connects it again at each poll.
+            device.Connect();
+            var factory = ServiceLocator.Current.GetAllInstances<IBootLoaderFactory>().OfType<SpeedyBootLoaderFactory>().Single();
+            Assert.AreEqual(OnlineStateEnum.Boost, device.OnlineState);
+            Assert.IsTrue(device is ISpeedyDevice && device.IsUserAllowedToChangeFirmware() && factory.CanCreateBootLoader(device));
+
+            // As the firmware buttons do for a converter in Boost.
+            ServiceLocator.Current.GetInstance<IServiceModeManager>().EmergencyFwUpdateActive = true;
+            byte[] image = new byte[600];
+            new Random(35).NextBytes(image);
+            IBootLoader bootLoader = factory.CreateBootLoader(device);
+            IFirmwarePackage firmware = new[] { Package("OtherConverter", new byte[] { 1, 2, 3, 4 }), Package("Speedy", image) }.Single(x => bootLoader.CanUploadImage(x.Image, x.ContentDescription));
+            var states = new List<string>();
+            Assert.IsTrue(bootLoader.UploadImage((p, s) => states.Add(s), firmware.Image, firmware.ContentDescription.TargetDevice));
+
+            Assert.AreEqual("JUMPED", states.Last());
+            CollectionAssert.AreEqual(image, _converter.Firmware);
+            Assert.AreEqual(OnlineStateEnum.Online, device.OnlineState);
+            Assert.AreEqual("Turbine 3", device.RunningConfig.BSon.GetElementValue<string>("DeviceInfo.DeviceName"));
         }
 
         /// <summary>A configuration written to a converter without one: it is online at once.</summary>

@@ -13,7 +13,8 @@ namespace SpeedyConverterModule.Protocol.Tasks
     /// (STM32 USART bootloader protocol): the converter is reset into its bootloader (PreReset),
     /// the link is taken over, then INIT, erase, WRITE in blocks of 256 bytes and GO; afterwards
     /// the converter is connected again. In an emergency the converter already runs its
-    /// bootloader, so the reset is left out.
+    /// bootloader, so the reset is left out; one that Connect found in its bootloader (Boost) is
+    /// flashed over the link Connect left open to it.
     /// </summary>
     public class FlashFirmwareTask : ITask
     {
@@ -68,17 +69,17 @@ namespace SpeedyConverterModule.Protocol.Tasks
                     Thread.Sleep(100);
                 }
                 _device.BlockCommunication = true;
+                // A converter that Connect found in its bootloader (Boost) hands over the link to
+                // the bootloader it started.
+                _socket = _device.BootloaderLink;
+                _device.BootloaderLink = null;
                 _device.Disconnect();
 
-                _socket = new SpeedyFTDISocket(_device);
-                if (!_socket.Connect(new FTDIConnectionSettings() { BaudRate = BOOTLOADER_BAUDRATE, Parity = PARITY_EVEN }))
-                {
-                    throw new STBootException("Failed to open the converter's bootloader link");
-                }
-
                 Report(stateCallback, new FlashStateProgressEventArgs(FlashStates.INITIALIZING, 0));
-                _socket.Write(new[] { (byte)STCmds.INIT });
-                WaitForAck(ACK_TIMEOUT);
+                if (_socket == null)
+                {
+                    StartBootloader();
+                }
                 Report(stateCallback, new FlashStateProgressEventArgs(FlashStates.INITIALIZED, 0));
 
                 Report(stateCallback, new FlashStateProgressEventArgs(FlashStates.ERASING, 0));
@@ -116,6 +117,33 @@ namespace SpeedyConverterModule.Protocol.Tasks
                 _device.BlockCommunication = false;
                 Finished = true;
                 _device.Connect();
+            }
+        }
+
+        /// <summary>
+        /// Opens the link to the converter's bootloader and starts the bootloader (INIT, answered
+        /// with ACK). When the link does not open or the bootloader does not answer, it closes the
+        /// link and throws. SpeedyDevice.Connect asks with it whether a converter that does not
+        /// answer its telegrams runs its bootloader.
+        /// </summary>
+        internal SpeedyFTDISocket StartBootloader()
+        {
+            _socket = new SpeedyFTDISocket(_device);
+            try
+            {
+                if (!_socket.Connect(new FTDIConnectionSettings() { BaudRate = BOOTLOADER_BAUDRATE, Parity = PARITY_EVEN }))
+                {
+                    throw new STBootException("Failed to open the converter's bootloader link");
+                }
+                _socket.Write(new[] { (byte)STCmds.INIT });
+                WaitForAck(ACK_TIMEOUT);
+                return _socket;
+            }
+            catch
+            {
+                _socket.Disconnect();
+                _socket = null;
+                throw;
             }
         }
 
