@@ -103,6 +103,7 @@ namespace DravaRia
             var sn = reader.GetAttribute(nameof(SerialNumber));
             var st = reader.GetAttribute(nameof(Subtype));
             var mt = reader.GetAttribute(nameof(Modultype));
+            reader.Skip();
 
             this.SerialNumber = sn;
             // Invariant culture matches WriteXml, so files round-trip regardless of the user's
