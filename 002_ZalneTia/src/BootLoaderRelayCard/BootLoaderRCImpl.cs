@@ -64,7 +64,7 @@ namespace ZalneTia.BootLoaderRelayCard
         /// <returns></returns>
         private Info GetInfoBlock()
         {
-            // Each exception costs one attempt and a one-second pause. After five failed attempts
+            // Each exception or missing info block costs one attempt and a one-second pause. After five failed attempts
             // null is returned.
             Info info = null;
             var retryCount = 0;
@@ -74,6 +74,12 @@ namespace ZalneTia.BootLoaderRelayCard
                 try
                 {
                     info = device.EnhancedDataExechange.GetBlock(20, 1) as Info;
+                    if (info == null)
+                    {
+                        Log.Error(string.Format("Failed to get Info Block. Retries={0}", retryCount));
+                        Thread.Sleep(1000);
+                        retryCount++;
+                    }
                 }
                 catch (Exception e)
                 {
