@@ -86,6 +86,11 @@ namespace ZalneTia.BootLoaderUMTP
                 try
                 {
                     _info = this.device.EnhancedDataExechange.GetBlock(20, 1) as Info;
+                    if (_info == null)
+                    {
+                        Thread.Sleep(1000);
+                        errCount++;
+                    }
                 }
                 catch (Exception ex)
                 {
