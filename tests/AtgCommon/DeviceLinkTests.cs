@@ -1,4 +1,8 @@
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using AtgCommonModule.AtgComInterface;
 using DeviceStandIn;
 using DravaRia.AtgCommunication;
@@ -54,6 +58,46 @@ namespace DeviceUtility.Tests.AtgCommon
                 {
                     layer.Disconnect();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The device closes the link inside a package: the package is not taken as complete.
+        /// </summary>
+        [TestMethod]
+        public void Recv_LinkClosedInsideAPackage_Fails()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Task device = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = client.GetStream();
+                    var ping = new byte[14];
+                    for (int read = 0; read < ping.Length; )
+                    {
+                        read += stream.Read(ping, read, ping.Length - read);
+                    }
+                    // the ping's answer from address 1 to 0 (protocol 5, payload 0, 1)
+                    stream.Write(new byte[] { 1, 0, 0, 0, 1, 0, 5, 0, 14, 0, 0, 0, 0, 1 });
+                    // a package of 16 bytes from card 3 (protocol 17), of which 13 are sent
+                    stream.Write(new byte[] { 1, 0, 0, 0, 3, 0, 17, 0, 16, 0, 0, 0, 42 });
+                }
+            });
+            IPhysicalLayer layer = _container.Resolve<ITcpPhysicalLayerFactory>().Create("127.0.0.1", port);
+            try
+            {
+                Assert.IsTrue(layer.Connect());
+                device.Wait();
+
+                Assert.ThrowsExactly<EndOfStreamException>(() => TransportLayerPackage.Recv(layer));
+            }
+            finally
+            {
+                layer.Disconnect();
+                listener.Stop();
             }
         }
 

@@ -273,9 +273,15 @@ namespace AtgCommonModule.AtgComInterface
                     if (bytes == 0)
                     {
                         CheckTlsAlert(readBytes, res);
+                        break;
                     }
 
                     readBytes += bytes;
+                }
+
+                if (readBytes < len)
+                {
+                    throw new EndOfStreamException(string.Format("Connection closed after {0} of {1} bytes", readBytes, len));
                 }
 
                 return res;
