@@ -65,5 +65,30 @@ namespace DeviceUtility.Tests.DeviceFunctions
                 service.Stop();
             }
         }
+
+        /// <summary>
+        /// A port above 32767 is carried as the unsigned 16 bits of the announcement.
+        /// </summary>
+        [TestMethod]
+        public void DiscoveredDevice_OnAPortAbove32767_IsListedWithItsPort()
+        {
+            var container = AppContainer.Create();
+            var manager = container.Resolve<IIpAutoDiscoverManager>();
+            var service = (AtgIpAutoDiscoverService)container.Resolve<IIpAutoDiscoverService>();
+            int port = TestPorts.FreeHighPort();
+            try
+            {
+                using (var device = new StandInDevice(port, new Card[0], "Rack 8"))
+                {
+                    device.Start();
+                    WaitUntil(() => manager.DiscoveredItems.Count > 0);
+                    Assert.AreEqual(new Uri($"atg://127.0.0.1:{port}"), manager.DiscoveredItems[0].Url);
+                }
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
     }
 }

@@ -136,8 +136,8 @@ public class AtgIpAutoDiscoverService : IIpAutoDiscoverService
     private void HandleDiscoverdDevice(IPEndPoint ip, byte[] broadcast, string cardName)
     {
         string name = Encoding.ASCII.GetString(broadcast, 8, 20);
-        // The port is read as a signed 16-bit value, so values above 32767 come out negative.
-        short port = BitConverter.ToInt16(broadcast, PackLen);
+        // The port is read as an unsigned 16-bit value.
+        ushort port = BitConverter.ToUInt16(broadcast, PackLen);
 
         AutoDiscoverItem item = new AutoDiscoverItem();
         item.LastContact = DateTime.Now;
