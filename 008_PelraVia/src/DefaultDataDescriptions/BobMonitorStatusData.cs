@@ -118,7 +118,7 @@ namespace PelraVia.DefaultDataDescriptions
         bsonDoc.SetElement(path + "Zero2Peak.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.StatusDataStatic, float>(address, (blk) => blk._Zero2Peak));
         bsonDoc.SetElement(path + "TachoFrequency.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.StatusDataStatic, float>(address, (blk) => blk._TachoFrequency));
         bsonDoc.SetElement(path + "RestartTime.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.StatusDataStatic, uint>(address, (blk) => blk._RestartTime));
-        bsonDoc.SetElement(path + "VoltageDC.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.StatusData, float>(address, (blk) => blk._VoltageDC));
+        bsonDoc.SetElement(path + "VoltageDC.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.StatusDataStatic, float>(address, (blk) => blk._VoltageDC));
       }
     }
 
