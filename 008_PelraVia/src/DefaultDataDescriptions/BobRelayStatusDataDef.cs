@@ -241,10 +241,10 @@ namespace PelraVia.DefaultDataDescriptions
             var addr = new BlockAddress(4, 1);
             for (int i = 0; i < 64; i++)
             {
-                // The last argument here is i % 8, with values 0 to 7. The fixed sections above
-                // pass 1 << ((n - 1) % 8) in this position instead.
+                // The last argument here is 1 << (i % 8), the same mask scheme that the fixed
+                // sections above pass as 1 << ((n - 1) % 8).
                 doc.SetElement(pathPrefix + "Developer.Status.Marker." + (i + 1) + ".DS",
-                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._marker[i / 8], 1, (byte)(i % 8)));
+                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._marker[i / 8], 1, (byte)(1 << (i % 8))));
             }
         }
 
@@ -258,7 +258,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int i = 0; i < 32; i++)
             {
                 doc.SetElement(pathPrefix + "Developer.Status.TimerState." + (i + 1) + ".DS",
-                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._timer_state[i / 8], 1, (byte)(i % 8)));
+                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._timer_state[i / 8], 1, (byte)(1 << (i % 8))));
             }
         }
 
@@ -271,7 +271,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int i = 0; i < 16; i++)
             {
                 doc.SetElement(pathPrefix + "Developer.Status.BusInput." + (i + 1) + ".DS",
-                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._bi_state[i / 8], 1, (byte)(i % 8)));
+                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._bi_state[i / 8], 1, (byte)(1 << (i % 8))));
             }
         }
 
@@ -284,7 +284,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int i = 0; i < 16; i++)
             {
                 doc.SetElement(pathPrefix + "Developer.Status.BusOutput." + (i + 1) + ".DS",
-                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._bo_state[i / 8], 1, (byte)(i % 8)));
+                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._bo_state[i / 8], 1, (byte)(1 << (i % 8))));
             }
         }
 
@@ -298,7 +298,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int i = 0; i < 256; i++)
             {
                 doc.SetElement(pathPrefix + "Developer.Status.Logic." + (i + 1) + ".DS",
-                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._logic_block_state[i / 8], 1, (byte)(i % 8)));
+                    BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(addr, (blk) => blk._logic_block_state[i / 8], 1, (byte)(1 << (i % 8))));
             }
         }
 
