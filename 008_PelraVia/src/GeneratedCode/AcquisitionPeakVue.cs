@@ -99,11 +99,13 @@ namespace PelraVia.GeneratedCode
 				}
 				
 				/// <summary>
-				/// The numeric fields keep the default 0, including the gain.
+				/// The numeric fields keep the default 0, except the gain, which defaults to 1.
 				/// </summary>
 				private void initVars()
 				{
 					_DataSource = new BlockAddress();
+					
+					_InputGainAC = 1;
 					
 					_BandpassFilterAC = new DigitalFilter();
 					
