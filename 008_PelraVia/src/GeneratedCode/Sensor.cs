@@ -52,8 +52,7 @@ namespace PelraVia.GeneratedCode {
 		}
         void initVars()
         {
-			// A default of 0 lies outside the 100 to 5000 range validator, though the label treats
-			// 0 as no correction.
+			// A default of 0 means no correction; other accepted values lie in the 100 to 5000 range.
 			_ExMode_BarrierResistorValue = 0;
 			// New sensors start as eddy current with supply disabled and no unit.
 			_Type = SensorType.EDDYCURRENT;
@@ -64,6 +63,14 @@ namespace PelraVia.GeneratedCode {
 			_SensorUnitSelect = SensorUnits.NO_UNIT;
         }
 		protected void CheckMarks() { }
+
+		/// <summary>
+		/// 0 means no correction; any other value lies in 100 to 5000.
+		/// </summary>
+		private string BarrierResistorMin()
+		{
+			return _ExMode_BarrierResistorValue == 0 ? "0" : "100";
+		}
 
 
 
@@ -84,7 +91,7 @@ namespace PelraVia.GeneratedCode {
 		[Group("Channel X")]
 		[Description("lblSupportresistorvalueinohm1005000ohm0meansnocorrection")]
 		[Unit("unit_ohm", "false")]
-		[RangeValidator(Min = "100", Max = "5000")]
+		[RangeValidator(Min = "!BarrierResistorMin", Max = "5000")]
 		public short Exmode_Barrierresistorvalue
 		{
 			get { return _ExMode_BarrierResistorValue; }

@@ -69,6 +69,14 @@ namespace PelraVia.GeneratedCode {
         }
 		protected void CheckMarks() { }
 
+		/// <summary>
+		/// 0 means no correction; any other value lies in 100 to 5000.
+		/// </summary>
+		private string BarrierResistorMin()
+		{
+			return _ExMode_BarrierResistorValue == 0 ? "0" : "100";
+		}
+
 
 
 		/// <summary>
@@ -90,7 +98,7 @@ namespace PelraVia.GeneratedCode {
 		[Group("Channel X")]
 		[Description("lblSupportresistorvalueinohm1005000ohm0meansnocorrection")]
 		[Unit("unit_ohm", "false")]
-		[RangeValidator(Min = "100", Max = "5000")]
+		[RangeValidator(Min = "!BarrierResistorMin", Max = "5000")]
 		public short Exmode_Barrierresistorvalue
 		{
 			get { return _ExMode_BarrierResistorValue; }
