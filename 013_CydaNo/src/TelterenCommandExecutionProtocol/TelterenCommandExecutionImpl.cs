@@ -124,19 +124,19 @@ namespace CydaNo.TelterenCommandExecutionProtocol
 
             #region sanity-checks
 
-            // Unlike the method without response data, a missing socket returns default(T) here
-            // instead of throwing IOException, and the command is never sent.
+            // As in the method without response data, a missing socket throws IOException here
+            // and the command is never sent.
             if (Socket == null)
             {
                 if (Log.IsDebugEnabled) Log.DebugFormat("<{0}((Socket==null): {1})", MethodBase.GetCurrentMethod().Name, Socket == null);
-                return default(T);
+                throw new IOException("Socket is null!");
             }
 
             #endregion
 
             if (Log.IsDebugEnabled) Log.DebugFormat("Send(cmd), cmd.ComdId: {0}", cmd.GetCmdId());
             var cmdHandle = Send(cmd);
-            if (cmdHandle == null) return default(T);
+            if (cmdHandle == null) throw new IOException("Socket is null!");
             if (Log.IsDebugEnabled) Log.DebugFormat("...after Send(cmd), cmdHandle.ComdId: {0}", cmdHandle.CmdId);
 
             // This uses the same 250 ms slicing and 5000 ms default as the method without response

@@ -377,7 +377,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
     }
 
     /// <summary>
-    /// Unlike the void overload, a missing socket returns default(T) instead of throwing.
+    /// As in the void overload, a missing socket throws IOException and the command is not sent.
     /// </summary>
     public virtual T ExcuteCmd<T>(IWendyCommandWithResponseData<T> cmd, ICredentials credentials = null, UInt32 timeout = 0)
     {
@@ -394,7 +394,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
           Log.DebugFormat("<{0}((Socket==null): {1})", MethodBase.GetCurrentMethod().Name, Socket == null);
         }
 
-        return default(T);
+        throw new IOException("Socket is null!");
       }
 
       if (Log.IsDebugEnabled)
@@ -404,7 +404,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
       CommandHandel cmdHandle = Send(cmd);
       if (cmdHandle == null)
       {
-        return default(T);
+        throw new IOException("Socket is null!");
       }
       if (Log.IsDebugEnabled)
       {
