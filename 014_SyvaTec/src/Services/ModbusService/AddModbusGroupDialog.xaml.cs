@@ -71,9 +71,9 @@ namespace SyvaTec.Services.ModbusService
             // Assigning through the property runs validation. If the found register is 0, the
             // value equals the default field and validation does not run.
             startRegister = FindStartRegister();
-            // Forces the dialog to ready after construction, overriding what the first validation
-            // set.
-            _dialog.ResultReady = true;
+            // The group name is still empty after construction, so the dialog starts as not ready,
+            // keeping any error the first validation set.
+            hasErrors = _hasErrors || (_groupName == "");
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace SyvaTec.Services.ModbusService
 
             // Clears the message only when both checks pass.
             errorMessage = string.Empty;
-            hasErrors = false;
+            hasErrors = (_groupName == "");
         }
     }
 }

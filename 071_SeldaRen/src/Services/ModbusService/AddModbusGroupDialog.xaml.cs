@@ -82,8 +82,9 @@ namespace SeldaRen.Services.ModbusService
             // entry.
             startRegister = this._registerLayout.Where(o => o.Occupied == false).Min(r => r.RegisterNumber);
             _i18nString = new I18NResourceDictionary() { ModuleId = "SeldaRen" };
-            // The dialog starts as ready regardless of the validation just run.
-            _dialog.ResultReady = true;
+            // The group name is still empty after construction, so the dialog starts as not ready,
+            // keeping any error the first validation set.
+            hasErrors = _hasErrors || (_groupName == "");
         }
 
         /// <summary>
@@ -198,7 +199,7 @@ namespace SeldaRen.Services.ModbusService
             }
 
             errorMessage = string.Empty;
-            hasErrors = false;
+            hasErrors = (_groupName == "");
         }
     }
 }
