@@ -60,6 +60,29 @@ namespace DeviceUtility.Tests.SystemModule
         }
 
         [TestMethod]
+        public void UserConfiguration_ElementWhoseSourceWasDeleted_GivesNoRow()
+        {
+            var doc = new BsonDocument();
+            AddGroup(doc, 1, 1, "Pumps");
+            AddElement(doc, 1, "Racks.R=1,S=3.root.Data.Channel1.Value", "FLOAT32", 100, 0, 2, 1);
+            // Deleting an element's source leaves its path empty, and it is saved so.
+            AddElement(doc, 2, "", "FLOAT32", 102, 0, 2, 1);
+            AddElement(doc, 3, "Racks.R=1,S=4.root.Data.Channel2.Value", "FLOAT32", 104, 0, 2, 1);
+
+            var received = new BsonDocument();
+            received.Read(doc.GetBytes());
+
+            // The system's Modbus service (071) and the ComCard Pro's (014) read it alike.
+            var rows = ModbusReportHelper.GetMbTable(Enumerable.Empty<WendyBaseDevice>(), received)
+                .Select(x => $"{x.addr}|{x.DataScr}").ToArray();
+            var proRows = SyvaTec.Services.ModbusService.ModbusReportHelper.GetMbTable(Enumerable.Empty<WendyBaseDevice>(), received)
+                .Select(x => $"{x.addr}|{x.DataScr}").ToArray();
+
+            CollectionAssert.AreEqual(new[] { "100|Channel1.Value", "104|Channel2.Value" }, rows);
+            CollectionAssert.AreEqual(rows, proRows);
+        }
+
+        [TestMethod]
         public void StaticRanges_NameTheDataTypeOfEachMapping()
         {
             var set = new WendyModbusMappingSet(1, 3);

@@ -93,9 +93,10 @@ namespace SyvaTec.Services.ModbusService {
                 // Elements whose group id matches no group get an empty group title.
                 string groupTitle = groups.FirstOrDefault( g => g.Id == groupId )?.Title ?? "";
                 var mbTableItem = CreateTableItem( elePrefix, groupTitle, doc );
-                // CreateTableItem returns null for elements without a path, so the list can
-                // contain null entries.
-                mustDescriptions.Add( mbTableItem );
+                // CreateTableItem returns null for elements without a path; such elements are
+                // skipped.
+                if( mbTableItem != null )
+                    mustDescriptions.Add( mbTableItem );
                 c++;
             }
 

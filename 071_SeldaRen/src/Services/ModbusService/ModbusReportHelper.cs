@@ -120,10 +120,11 @@ namespace SeldaRen.Services.ModbusService
                 int groupId = doc.GetElementValue<int>($"{Prefix}group");
                 MuceGroup grp = Groups.Where(g => g.Id == groupId).FirstOrDefault();
                 string PrefixTitle = grp == null ? "" : grp.Title;
-                // CreateTableItem returns null for an element without a path, and that null is
-                // still added to the list.
+                // CreateTableItem returns null for an element without a path; such elements are
+                // skipped.
                 var MBDetail= CreateTableItem(Prefix, PrefixTitle, doc);
-                tmpList.Add(MBDetail);
+                if (MBDetail != null)
+                    tmpList.Add(MBDetail);
                 MuceCnt++;
             }
 
