@@ -334,8 +334,8 @@ namespace SyvaTec.Services.ModbusService
         }
 
         /// <summary>
-        /// Only ModbusReportSource is built here. StatusReportSource passes IsSupportedReportType,
-        /// yet this method returns default(T) for it.
+        /// Only ModbusReportSource is built here. StatusReportSource passes IsSupportedReportType
+        /// and is left to the base class.
         /// </summary>
         public override T GetReportData<T>()
         {
@@ -345,6 +345,8 @@ namespace SyvaTec.Services.ModbusService
                 modbusItemList.AddRange(GetModbusConfigData());
                 return (T)(object)new ModbusReportSource(modbusItemList) { ConfigData = base.GetReportData<ConfigReportSource>() };
             }
+            if (typeof(T).IsAssignableFrom(typeof(StatusReportSource)))
+                return base.GetReportData<T>();
             return default(T);
         }
         /// <summary>

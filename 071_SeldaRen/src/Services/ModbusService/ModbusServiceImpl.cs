@@ -284,6 +284,8 @@ namespace SeldaRen.Services.ModbusService
                 return (T)(IReportSource)new ModbusReportSource(item_list) { ConfigData =
                         base.GetReportData<ConfigReportSource>() };
             }
+            if (typeof(T).IsAssignableFrom(typeof(StatusReportSource)))
+                return base.GetReportData<T>();
             return default(T);
         }
 
