@@ -72,6 +72,17 @@ namespace SyvaTec.Services.ModbusService {
         private int _size;
 
         public NumericModbusUserCfgElement( NumericStatusValueElement element ) : base( element ) {}
+        /// <summary>
+        /// Overridden so Path changes raise PropertyChanged; the base auto-property does not.
+        /// </summary>
+        public override string Path {
+            get => base.Path;
+            set {
+                base.Path = value;
+                RaisePropertyChanged( nameof( Path ) );
+            }
+        }
+
         public override int Size {
             get {
                 // Bytes of the boxed value's type halved to registers, e.g. double 8 -> 4, float 4

@@ -13,6 +13,23 @@ namespace SeldaRen.Services.ModbusService
 
         public NumericModbusUserCfgElement(NumericStatusValueElement element) : base(element) { }
 
+        /// <summary>
+        /// Overridden so Path changes raise PropertyChanged (the delete command of the real and
+        /// integer elements follows them); the base auto-property does not.
+        /// </summary>
+        public override string Path
+        {
+            get
+            {
+                return base.Path;
+            }
+            internal set
+            {
+                base.Path = value;
+                RaisePropertyChanged("Path");
+            }
+        }
+
         public override int Size
         {
             get {
