@@ -1479,6 +1479,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 }
 
                 DevicesData = new StatusNodeTree(Root);
+                this._filteredRackDataItems.Clear();
                 this.FindRecursiveInRackData(this.DevicesData);
 
                 // Mappings whose path is not found among the listed leaves show their raw path

@@ -1867,8 +1867,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                     }
                 }
                 DevicesData = new StatusNodeTree(devicesdata);
-                // FilteredRackDataItems is not cleared here, so DisplayPath is resolved against
-                // the current filter's matches together with the leaves added now.
+                FilteredRackDataItems.Clear();
                 FindRecursiveInRackData(DevicesData);
                 foreach (var muce in _muces)
                 {

@@ -1636,6 +1636,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 }
 
                 this.DevicesData = new StatusNodeTree(rackStructuredDatas);
+                this._filteredRackDataItems.Clear();
                 FindRecursiveInRackData(this.DevicesData);
 
                 // Points found in the tree show its display path. All others show their raw path.
