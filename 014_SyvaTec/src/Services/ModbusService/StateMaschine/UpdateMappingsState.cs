@@ -164,7 +164,8 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
             {
                 if (statusDataElement != null && (statusDataElement["Data"] is StatusNodeElement basicCardElement)
                     && basicCardElement[statusElementPath] is AbstractStatusElement abstractStatusElement
-                    && DataTypeEqual(abstractStatusElement, dataType))
+                    && DataTypeEqual(abstractStatusElement, dataType)
+                    && dataType != ModbusUserCfgGroupType.INT64)
                 {
                     basicCardElement.MapUid(statusElementPath, x =>
                     {

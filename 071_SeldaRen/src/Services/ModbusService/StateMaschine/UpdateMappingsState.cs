@@ -253,9 +253,10 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                     case ModbusUserCfgGroupType.FLOAT32:
                                         groupRange.AddFloat32Mapping(addr, uid, rackNo, slotNo);
                                         break;
-                                    // 64-bit types pass DataTypeEqual but get no mapping. They
-                                    // only take up address space in the range.
+                                    // 64-bit types pass DataTypeEqual but get no mapping, so
+                                    // the state is set to Error.
                                     case ModbusUserCfgGroupType.INT64:
+                                        StateProvider?.SetState(StateEnum.Error);
                                         break;
                                     case ModbusUserCfgGroupType.STRING:
                                         // The configured len is doubled before it is passed on. A
