@@ -178,7 +178,7 @@ namespace SyvaTec.Services.OPCService
         /// </summary>
         protected void RebootAllComCardsInSystem()
         {
-            var s = (IDeviceContainer)System;
+            var s = System as IDeviceContainer;
             var l = s?.GetAllDevice()?.OfType<WendyComCardDevice>().Where(x => x.OnlineState == OnlineStateEnum.Online);
             // If the system is not a device container, only this service's own card is rebooted.
             if (l == null)
