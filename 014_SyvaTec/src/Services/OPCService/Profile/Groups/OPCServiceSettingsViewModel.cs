@@ -40,6 +40,7 @@ namespace SyvaTec.Services.OPCService.Profile.Groups
         private readonly BlockAddress<NetworkServiceCfg> _networkConfigAddress;
         private readonly BlockAddress<ComCardProOpcConfiguration> _opcSecurityConfigAddress;
         private bool _hasChanges;
+        private bool _ownHasChanges;
         private OPCPoliciesViewModel _opcpoliciesViewModel;
         private IValueListViewModel _valueListViewModel;
         private string _tabDisplayName;
@@ -110,7 +111,7 @@ namespace SyvaTec.Services.OPCService.Profile.Groups
             _changeDetector = new ChangeDetector<OPCServiceSettingsViewModel>(this);
             // The detector reports through the private HasChanges setter, which raises
             // PropertyChanged only when the flag actually flips.
-            _changeDetector.SetHasChanges = (x) => this.HasChanges = x;
+            _changeDetector.SetHasChanges = (x) => { _ownHasChanges = x; this.HasChanges = x || this.OPCPoliciesViewModel.HasChanges; };
 
             // Only the properties listed here count as changes. A new persisted property must be
             // added here too, or edits to it will not set HasChanges.
@@ -164,9 +165,9 @@ namespace SyvaTec.Services.OPCService.Profile.Groups
         {
             if (e.PropertyName == "HasChanges")
             {
-                // Copies the policies flag as is. Whichever of this detector and the policies view
-                // model reports last decides the flag this page shows.
-                this.HasChanges = this.OPCPoliciesViewModel.HasChanges;
+                // Combines the policies flag with this page's own detector flag, so either one
+                // marks the page as changed.
+                this.HasChanges = this.OPCPoliciesViewModel.HasChanges || _ownHasChanges;
             }
         }
 
