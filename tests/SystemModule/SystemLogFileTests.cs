@@ -71,6 +71,21 @@ namespace DeviceUtility.Tests.SystemModule
         }
 
         [TestMethod]
+        public void LogFile_EndingInATruncatedRecord_GivesTheEntriesBeforeIt()
+        {
+            var time = new DateTime(2024, 3, 1, 8, 30, 15, DateTimeKind.Utc);
+            byte[] second = Record(42, time.AddSeconds(2), 70, 3, 20, 3, 2, 7, "done");
+            // The file ends within the second record's header, after its event number.
+            byte[] file = Record(41, time, 66, 2, 12, 3, 1, 4, "ok")
+                .Concat(second.Take(18))
+                .ToArray();
+
+            var entries = LogEventFile.ParseLogFileBytesToEntryList(LogSource.LogFile, file);
+
+            CollectionAssert.AreEqual(new uint[] { 41 }, entries.Select(x => x.SeqNr).ToArray());
+        }
+
+        [TestMethod]
         public void Record_WithABadCrc_IsRefused()
         {
             byte[] file = Record(41, new DateTime(2024, 3, 1, 8, 30, 15, DateTimeKind.Utc), 66, 2, 12, 3, 1, 4, "ok");

@@ -123,11 +123,12 @@ public class LogEventFile
                 // Skips CRC16 and trailing length to the next marker.
                 offset = offset2 + 4;
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException)
             {
-                // Reading past the end throws ArgumentException; device syslog data may end in a
-                // truncated record, so the entries so far are returned. Other sources rethrow, and
-                // bad marker, length or CRC throws for every source.
+                // Reading past the end throws ArgumentException or IndexOutOfRangeException;
+                // device syslog data may end in a truncated record, so the entries so far are
+                // returned. Other sources rethrow, and bad marker, length or CRC throws for every
+                // source.
                 if (logSource == LogSource.DeviceSyslog)
                     return result;
                 else

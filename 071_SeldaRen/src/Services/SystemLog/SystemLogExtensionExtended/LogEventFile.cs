@@ -106,7 +106,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                     // Moves on past the CRC and the trailing length, 4 bytes.
                     start = temp_star + 4;
                 }
-                catch (ArgumentException e)
+                catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException)
                 {
                     if (logSource == default(LogSource))
                         return logList;
