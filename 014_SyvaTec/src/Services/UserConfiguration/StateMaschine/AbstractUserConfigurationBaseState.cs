@@ -51,7 +51,7 @@ namespace SyvaTec.Services.UserConfiguration.StateMaschine
                 }
             });
 
-            if (blk is BasisInfo) {
+            if (evt.Block is BasisInfo) {
                 return new UpdateConfigState();
             } else {
                 return this;
