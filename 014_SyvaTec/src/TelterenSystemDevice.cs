@@ -492,7 +492,7 @@ namespace SyvaTec
                     _preView = CreatePreView();
                 }
 
-                return _view;
+                return _preView;
             }
         }
 
@@ -1233,6 +1233,11 @@ namespace SyvaTec
                     {
                         break;
                     }
+                }
+
+                if (type == null || !typeof(IWendyRack).IsAssignableFrom(type))
+                {
+                    throw new XmlException("Unsupported rack type: " + fullName);
                 }
 
                 var deviceSerializer = new XmlSerializer(type);

@@ -517,7 +517,7 @@ namespace SeldaRen
                 {
                     _preView = CreatePreView();
                 }
-                return _view;
+                return _preView;
             }
         }
 
