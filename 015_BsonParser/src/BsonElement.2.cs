@@ -161,6 +161,7 @@ namespace BsonParser
 				// TimeStamp
 				case BsonTypeIds.Timestamp:
 					element = new BsonDateTimeElement();
+					element.BsonTypeId = b;
 					break;
 
 				// invalid or empty typeId, stop processing

@@ -115,6 +115,23 @@ namespace DeviceUtility.Tests.Bson
         }
 
         [TestMethod]
+        public void Read_Timestamp_WritesTheSameBytes()
+        {
+            // t: timestamp (type 140), the same 8-byte value as a date and time.
+            var time = new DateTime(2024, 3, 1, 8, 30, 15, DateTimeKind.Utc);
+            byte[] bytes = new byte[] { 140, (byte)'t', 0 }
+                .Concat(BitConverter.GetBytes(time.ToFileTimeUtc()))
+                .Concat(new byte[] { 0 })
+                .ToArray();
+
+            var doc = new BsonDocument();
+            doc.Read(bytes);
+
+            Assert.AreEqual(time, doc.GetElementValue<DateTime>("t"));
+            CollectionAssert.AreEqual(bytes, doc.GetBytes());
+        }
+
+        [TestMethod]
         public void Read_UnknownTypeId_Throws()
         {
             var bytes = Sample.ToArray();
