@@ -73,7 +73,7 @@ namespace CommonAdministrativeInterface.Reporting
         public bool IsSupportedReportType<T>() where T : IReportSource
         {
             // Matches when T is this type or a base/interface of it.
-            return typeof(CaliVeriReportSource).IsAssignableFrom(typeof(T));
+            return typeof(T).IsAssignableFrom(typeof(CaliVeriReportSource));
         }
 
         public T GetReportData<T>() where T : IReportSource
