@@ -177,7 +177,10 @@ namespace CommonAdministrativeInterface.Reporting
             using (MemoryStream stream = new MemoryStream())
             {
                 encoder.Save(stream);
-                bitmap = new System.Drawing.Bitmap(stream);
+                using (System.Drawing.Bitmap streamBitmap = new System.Drawing.Bitmap(stream))
+                {
+                    bitmap = new System.Drawing.Bitmap(streamBitmap);
+                }
             }
 
             return bitmap;
