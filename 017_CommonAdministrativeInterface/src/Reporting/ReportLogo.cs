@@ -86,6 +86,7 @@ namespace CommonAdministrativeInterface.Reporting
                 _isDefault = value;
                 RaisePropertyChanged("IsDefault");
                 RaisePropertyChanged("CustomPath");
+                RaisePropertyChanged("Path");
             }
         }
 
