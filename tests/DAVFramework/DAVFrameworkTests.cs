@@ -76,6 +76,21 @@ namespace DeviceUtility.Tests.DAVFramework
         }
 
         [TestMethod]
+        public void ChangeDetector_ClearingAValueIsAChange()
+        {
+            var model = new Model { Name = "a" };
+            var detector = new ChangeDetector<Model>(model);
+            detector.Add(x => x.Name);
+            detector.SetOriginals();
+
+            model.Name = null;
+            Assert.IsTrue(detector.HasChanges);
+
+            model.Name = "a";
+            Assert.IsFalse(detector.HasChanges);
+        }
+
+        [TestMethod]
         public void MagicMark_BindsMethodsAndPropertiesNamedAfterTheMark()
         {
             var model = new Model { Name = "7", Count = 3 };

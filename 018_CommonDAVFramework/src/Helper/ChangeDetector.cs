@@ -74,7 +74,7 @@ namespace CommonDAVFramework.Helper
         #region Methods
 
         /// <summary>
-        /// A null current value counts as unchanged even when the baseline was not null. Otherwise
+        /// A null current value counts as changed only when the baseline was not null. Otherwise
         /// the values are compared with Equals on the current value, so reference types without an
         /// Equals override compare by identity.
         /// </summary>
@@ -85,7 +85,7 @@ namespace CommonDAVFramework.Helper
                 object currentValue = this.cache[e.PropertyName].Pinfo.GetValue(this._observedObject);
                 if (currentValue == null)
                 {
-                    this.cache[e.PropertyName].HasChanges = false;
+                    this.cache[e.PropertyName].HasChanges = this.cache[e.PropertyName].OriginalValue != null;
                 }
                 else
                 {
