@@ -80,7 +80,7 @@ namespace CommonDAVFramework.Helper
         /// </summary>
         private void ObservedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (this.cache.ContainsKey(e.PropertyName))
+            if (e.PropertyName != null && this.cache.ContainsKey(e.PropertyName))
             {
                 object currentValue = this.cache[e.PropertyName].Pinfo.GetValue(this._observedObject);
                 if (currentValue == null)

@@ -62,7 +62,7 @@ namespace CommonDAVFramework.Helper
         private void obj_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             this.RaisePropertyChanged(e.PropertyName);
-            if (this.sub.ContainsKey(e.PropertyName))
+            if (e.PropertyName != null && this.sub.ContainsKey(e.PropertyName))
             {
                 this.sub[e.PropertyName].PropertyChanged -= DeepChangeWatcher_PropertyChanged;
                 this.sub[e.PropertyName] = new DeepChangeWatcher((INotifyPropertyChanged)this.obj.GetType().GetProperty(e.PropertyName).GetValue(this.obj), e.PropertyName);
