@@ -71,7 +71,7 @@ namespace CommonDAVFramework.Helper
                         repItem.LedColor = repItem.EnumValue.GetAttribute<LedColorAttribute>() != null ? repItem.EnumValue.GetAttribute<LedColorAttribute>().Color.ToString() : LedColorEnum.GRAY.ToString();
                     }
                     else
-                        repItem.LedColor = repItem.EnumValue.GetAttribute<LedColorAttribute>() != null ? repItem.EnumValue.GetAttribute<LedColorAttribute>().Color.ToString() : LedColorEnum.GRAY.ToString();
+                        repItem.LedColor = LedColorEnum.GRAY.ToString();
 
                 }
                 else if (blist.Value is AbstractSelectionValueGetterSetter)
