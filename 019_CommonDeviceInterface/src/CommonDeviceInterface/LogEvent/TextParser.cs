@@ -177,7 +177,7 @@ public class TextParser
     public static int ParseToIntExp(Tokenizer token, Context ctx)
     {
         CheckType(token, ExpType.ToInt);
-        // StaticInt is not accepted here, unlike in ParseToStringExp.
+        // StaticInt is accepted here, as in ParseToStringExp.
         switch ((ExpType)token.Peek())
         {
             case ExpType.StaticString:
@@ -187,6 +187,7 @@ public class TextParser
             case ExpType.GlobalParam:
                 return ParseStringToInt(ParseStringExp(token, ctx));
 
+            case ExpType.StaticInt:
             case ExpType.ToInt:
             case ExpType.ExtendedId:
                 return ParseIntExp(token, ctx);
