@@ -356,7 +356,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("1") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("1") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("1") + ".C", false);
             }
 
             metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_VALUE("2") + ".DS", feeder.Band2BlockDataSource);
@@ -373,7 +373,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("2") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("2") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("2") + ".C", false);
             }
 
             
@@ -390,7 +390,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("3") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("3") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("3") + ".C", false);
             }
 
             
@@ -407,7 +407,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("4") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("4") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("4") + ".C", false);
             }
 
             
@@ -424,7 +424,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("5") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("5") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("5") + ".C", false);
             }
 
 
@@ -441,7 +441,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("6") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("6") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("6") + ".C", false);
             }
 
 
@@ -458,7 +458,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("7") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("7") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("7") + ".C", false);
             }
 
             metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_VALUE("8") + ".DS", feeder.Band8BlockDataSource);
@@ -474,7 +474,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_ALERT_ALARM_STATE("8") + ".C", false);
-                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("8") + ".DS", false);
+                metadata.SetElement(path + UIMetaDataBandsWidgetPaths.BAND_DANGER_ALARM_STATE("8") + ".C", false);
             }
             
             // Limit suppression metadata is written only for an enabled output with suppression

@@ -303,7 +303,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("1") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("1") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("1") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("2") + ".DS", feeder.Band2BlockDataSource);
@@ -327,7 +327,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("2") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("2") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("2") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("3") + ".DS", feeder.Band3BlockDataSource);
@@ -350,7 +350,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("3") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("3") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("3") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("4") + ".DS", feeder.Band4BlockDataSource);
@@ -373,7 +373,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("4") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("4") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("4") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("5") + ".DS", feeder.Band5BlockDataSource);
@@ -396,7 +396,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("5") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("5") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("5") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("6") + ".DS", feeder.Band6BlockDataSource);
@@ -419,7 +419,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("6") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("6") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("6") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("7") + ".DS", feeder.Band7BlockDataSource);
@@ -442,7 +442,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("7") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("7") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("7") + ".C", false);
             }
 
             basisBlock.SetElement(metaDataResultPath + BG.BAND_VALUE("8") + ".DS", feeder.Band8BlockDataSource);
@@ -465,7 +465,7 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
             else
             {
                 basisBlock.SetElement(metaDataResultPath + BG.BAND_ALERT_ALARM_STATE("8") + ".C", false);
-                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("8") + ".DS", false);
+                basisBlock.SetElement(metaDataResultPath + BG.BAND_DANGER_ALARM_STATE("8") + ".C", false);
             }
 
             // Only the first monitoring block, the alert block of band 1, is passed as the
