@@ -538,12 +538,12 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                 {
                     case 1:
                         bson.SetElement($"GUI.CardCommmands.Ids.{number}.C", (ushort)3);
-                        bson.SetElement($"GUI.CardCommmands.Name.C", "ResetLatch1");
+                        bson.SetElement($"GUI.CardCommmands.Name.{number}.C", "ResetLatch1");
                         break;
 
                     case 2:
                         bson.SetElement($"GUI.CardCommmands.Ids.{number}.C", (ushort)4);
-                        bson.SetElement($"GUI.CardCommmands.Name.C", "ResetLatch2");
+                        bson.SetElement($"GUI.CardCommmands.Name.{number}.C", "ResetLatch2");
                         break;
 
                     default:

@@ -584,13 +584,13 @@ namespace CommonProfileModule.Profile.DigitalOutputSubparts
                     case 1:
                         {
                             metaData.SetElement("GUI.CardCommmands.Ids." + number + ".C", (ushort)3);
-                            metaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch1");
+                            metaData.SetElement("GUI.CardCommmands.Name." + number + ".C", "ResetLatch1");
                         }
                         break;
                     case 2:
                         {
                             metaData.SetElement("GUI.CardCommmands.Ids." + number + ".C", (ushort)4);
-                            metaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch2");
+                            metaData.SetElement("GUI.CardCommmands.Name." + number + ".C", "ResetLatch2");
                         }
                         break;
                 }

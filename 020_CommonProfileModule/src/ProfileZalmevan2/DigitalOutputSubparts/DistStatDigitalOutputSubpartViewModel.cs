@@ -431,11 +431,11 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
 				{
 					case 1:
 						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)3);
-						statusMetaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch1");
+						statusMetaData.SetElement("GUI.CardCommmands.Name." + number.ToString() + ".C", "ResetLatch1");
 						break;
 					case 2:
 						statusMetaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)4);
-						statusMetaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch2");
+						statusMetaData.SetElement("GUI.CardCommmands.Name." + number.ToString() + ".C", "ResetLatch2");
 						break;
 				}
 			}

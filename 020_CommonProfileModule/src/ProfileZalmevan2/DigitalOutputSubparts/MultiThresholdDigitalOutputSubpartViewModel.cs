@@ -892,15 +892,13 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
                 switch (number)
                 {
                     case 1:
-                        // Both channels write the same Name key, so when both latch the channel
-                        // written last wins. Ids are kept per channel: 3 for channel 1, 4 for
-                        // channel 2.
+                        // Ids and Name are kept per channel: 3 for channel 1, 4 for channel 2.
                         metaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)3);
-                        metaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch1");
+                        metaData.SetElement("GUI.CardCommmands.Name." + number.ToString() + ".C", "ResetLatch1");
                         break;
                     case 2:
                         metaData.SetElement("GUI.CardCommmands.Ids." + number.ToString() + ".C", (ushort)4);
-                        metaData.SetElement("GUI.CardCommmands.Name.C", "ResetLatch2");
+                        metaData.SetElement("GUI.CardCommmands.Name." + number.ToString() + ".C", "ResetLatch2");
                         break;
                 }
             }

@@ -1285,19 +1285,19 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                     break;
             }
 
-            // The reset-latch command id is 3 for output 1 and 4 for output 2. The shared Name key
-            // is overwritten by whichever output writes last.
+            // The reset-latch command id is 3 for output 1 and 4 for output 2, each with its own
+            // Name key.
             if (EnableLatching)
             {
                 switch (Number)
                 {
                     case 1:
                         metaDataDoc.SetElement("GUI.CardCommmands.Ids." + Number.ToString() + ".C", (ushort)3);
-                        metaDataDoc.SetElement("GUI.CardCommmands.Name.C", "ResetLatch1");
+                        metaDataDoc.SetElement("GUI.CardCommmands.Name." + Number.ToString() + ".C", "ResetLatch1");
                         break;
                     case 2:
                         metaDataDoc.SetElement("GUI.CardCommmands.Ids." + Number.ToString() + ".C", (ushort)4);
-                        metaDataDoc.SetElement("GUI.CardCommmands.Name.C", "ResetLatch2");
+                        metaDataDoc.SetElement("GUI.CardCommmands.Name." + Number.ToString() + ".C", "ResetLatch2");
                         break;
                 }
             }
