@@ -109,8 +109,11 @@ namespace CommonProfileModule.Profile
 
       _digitalOutNumber = digitalOutNumber;
 
-      // Reading the channel from the first feeder means at least one feeder must be passed in.
-      _measureChannel = availableFeeder.FirstOrDefault().MeasureChannel;
+      // The channel is read from the first feeder; without feeders it keeps its default.
+      if (_selectedFeeder != null)
+      {
+        _measureChannel = _selectedFeeder.MeasureChannel;
+      }
 
       InitSubpartViewModels();
 
@@ -441,9 +444,9 @@ namespace CommonProfileModule.Profile
       ushort noOfUsedInputs = 0;
       foreach (AbstractDigitalOutputSubpartViewModel subPart in _digitalOutputSubpartsDictionary[SelectedFeeder])
       {
+        WriteAlertLogicOrBlocks(container, subPart, noOfUsedInputs, logicOrAlert, logicOrDanger);
         if (subPart.FunctionAvailable && subPart.FunctionEnabled)
         {
-          WriteAlertLogicOrBlocks(container, subPart, noOfUsedInputs, logicOrAlert, logicOrDanger);
           noOfUsedInputs++;
         }
       }
