@@ -2002,6 +2002,10 @@ namespace CommonProfileModule.Profile.DistStatCombined
             _changeDetector.Add(x => x.PointId);
             _changeDetector.Add(x => x.MeasuringShift);
             _changeDetector.Add(x => x.ShiftAffectsMeasuringRange);
+            _changeDetector.Add(x => x.MeasuringInvert);
+            _changeDetector.Add(x => x.RampAngle1);
+            _changeDetector.Add(x => x.AutoModeIntersectionPoint);
+            _changeDetector.Add(x => x.ManualIntersectionPoint);
 
             // The current values become the clean baseline. ReadFromContainer calls this again
             // after loading.

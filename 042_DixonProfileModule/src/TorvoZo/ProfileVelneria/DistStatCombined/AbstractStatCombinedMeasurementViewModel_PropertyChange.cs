@@ -1294,8 +1294,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         #region Change detection
 
         /// <summary>
-        /// Starts tracking after the defaults are set. Ramp angle, intersection point settings and
-        /// the automatic mode are not tracked, so editing them does not raise HasChanges.
+        /// Starts tracking after the defaults are set.
         /// </summary>
         private void InitChangeDetector()
         {
@@ -1317,6 +1316,9 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
             _changeDetector.Add(x => x.MeasuringInvert);
             _changeDetector.Add(x => x.MeasuringShift);
             _changeDetector.Add(x => x.ShiftAffectsMeasuringRange);
+            _changeDetector.Add(x => x.RampAngle1);
+            _changeDetector.Add(x => x.AutoModeIntersectionPoint);
+            _changeDetector.Add(x => x.ManualIntersectionPoint);
             _changeDetector.SetOriginals();
         }
 
