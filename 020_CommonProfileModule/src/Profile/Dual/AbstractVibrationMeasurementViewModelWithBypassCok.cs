@@ -93,9 +93,8 @@ namespace CommonProfileModule.Profile.Dual
             BlockDataSource BypassChXBDS, 
             SystemStateConst ssc)
         {
-            // The data source reads the BYPASS bit of the system status block, and it replaces the
-            // BypassChXBDS parameter in both branches.
-            var bypassChXBDS = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(this._ba_SystemState, (blk) => blk._SystemStatus, 4, ssc.BYPASS);
+            // The channel-specific data source passed in as BypassChXBDS is used in both branches.
+            var bypassChXBDS = BypassChXBDS;
 
             if (BypassAffectsCok)
             {
