@@ -172,7 +172,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
             {
                 // Changes can come from several child view models, so the flag is the OR of all of
                 // them and not only this model's own detector.
-                this.HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _changeDetector.HasChanges;
+                this.HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _linViewModel.HasChanges || _changeDetector.HasChanges;
             }
         }
 
