@@ -1118,6 +1118,7 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             {
                 _measuringShift = value;
                 RaisePropertyChanged("MeasuringShift");
+                RaisePropertyChanged("MeasuringShiftµm");
                 UpdateMeasuringRange(_measuringBegin, _measuringEnd, _measuringShift);
             }
         }

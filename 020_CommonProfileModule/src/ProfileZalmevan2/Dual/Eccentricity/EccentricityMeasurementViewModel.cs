@@ -1101,6 +1101,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             {
                 _measuringShift = value;
                 RaisePropertyChanged("MeasuringShift");
+                RaisePropertyChanged("MeasuringShiftµm");
                 UpdateMeasuringRange(_measuringBegin, _measuringEnd, _measuringShift);
             }
         }

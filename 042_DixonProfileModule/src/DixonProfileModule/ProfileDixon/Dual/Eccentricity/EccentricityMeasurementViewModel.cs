@@ -1439,6 +1439,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             {
                 _measuringShift = value;
                 RaisePropertyChanged("MeasuringShift");
+                RaisePropertyChanged("MeasuringShiftµm");
                 UpdateMeasuringRange(_measuringBegin, _measuringEnd, _measuringShift);            
             }
         }
