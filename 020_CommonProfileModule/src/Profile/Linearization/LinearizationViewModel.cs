@@ -822,6 +822,8 @@ namespace CommonProfileModule.Profile.Linearization
         private void CheckResults_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             CheckLinearizationTable();
+            AddPointCmd.RaiseCanExecuteChanged();
+            RemovePointCmd.RaiseCanExecuteChanged();
         }
 
         public CheckResult CheckLinearizationTable()
