@@ -323,7 +323,8 @@ namespace CommonProfileModule.Profile.Speed
 
         private void Measurement2_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            CurrentOut2.InputRangeMax = (float)Measurement2.Maximumspeed;
+            if (CurrentOut2 != null)
+                CurrentOut2.InputRangeMax = (float)Measurement2.Maximumspeed;
         }
 
         protected virtual void CreateAdditionalViewModels() { }
@@ -889,8 +890,8 @@ namespace CommonProfileModule.Profile.Speed
         }
 
         /// <summary>
-        /// Leaves out the current outputs, although the constructor forwards their HasChanges
-        /// notifications.
+        /// Includes the current outputs, whose HasChanges notifications the constructor also
+        /// forwards. The second one counts only when present.
         /// </summary>
         public override bool HasChanges
         {
@@ -902,6 +903,8 @@ namespace CommonProfileModule.Profile.Speed
                     || _input2.HasChanges
                     || _measurement1.HasChanges
                     || _measurement2.HasChanges
+                    || _currentOut1.HasChanges
+                    || (_currentOut2 != null && _currentOut2.HasChanges)
                     || _digitalOutPins.HasChanges;
             }
         }
