@@ -7,6 +7,7 @@ using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.AbsoluteShaftVibration;
 using CommonProfileModule.Profile.SMax.AbsoluteBearingVibration;
+using CommonProfileModule.Profile.Speed;
 using CommonProfileModule.ProfileZalmevan2.SMax.RelativShaftVibration;
 using CommonProjectInterface.Project;
 using CommonUIInterfaces.I18n;
@@ -23,6 +24,7 @@ using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyProfileModule.Interfaces;
 
 namespace DeviceUtility.Tests.CommonProfile
 {
@@ -120,6 +122,58 @@ namespace DeviceUtility.Tests.CommonProfile
             var noSocket = (UnsupportedWendyDevice)Manager(failing.Object).CreateDevice(null, 2, 5, key);
             Assert.AreEqual(UnsupportedDeviceState.NoSocket, noSocket.UDState);
             failing.Verify(x => x.CanCreateDevice(null, It.IsAny<byte>(), It.IsAny<byte>(), It.IsAny<IDeviceKey>(), It.IsAny<AbstractBlock>()), Times.Never());
+        }
+
+        /// <summary>
+        /// A speed channel's test value wrapper as its measurement makes it (the constructor needs
+        /// WPF's weak event manager, so the inner source is set as the constructor sets it).
+        /// </summary>
+        private static T TestValueSource<T>(NumericScalarSource inner)
+        {
+            var source = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+            typeof(T).GetField("inner", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(source, inner);
+            return source;
+        }
+
+        /// <summary>
+        /// The channel's test value manager (11, 1) of a read configuration, pointing at source.
+        /// </summary>
+        private static TestValueManagerInteger TestValueManager(BlockAddress source)
+        {
+            var manager = new AtgContainer { Index = 1 }.GetBlock<TestValueManagerInteger>(11, 1);
+            manager.Datasource = source;
+            return manager;
+        }
+
+        [TestMethod]
+        public void SpeedTestValue_EachReadTakesTheSourceItsManagerPointsAt()
+        {
+            // The speed channel reads both wrappers from its manager, one after the other, and the
+            // one left on says which source the test value replaces.
+            var speed = TestValueSource<ExtendedNumericTestScalarSource>(new ExtendedNumericScalarSource("Speed") { Source = new BlockAddress(31, 1, 1) });
+            var acc = TestValueSource<NumericTestValueScalarSource>(new NumericScalarSource("Acceleration") { Source = new BlockAddress(31, 1, 2) });
+            void Read(BlockAddress managerSource)
+            {
+                var manager = TestValueManager(managerSource);
+                speed.Read(manager);
+                acc.Read(manager);
+            }
+
+            Read(new BlockAddress(31, 1, 1));
+            Assert.IsTrue(speed.EnableTestValueBypass);
+            Assert.IsFalse(acc.EnableTestValueBypass);
+            // The value shown is the manager's output, its status block (40, 1).
+            Assert.AreEqual((byte)40, speed.ValueSource?.Component);
+
+            // A configuration read next with the test value on the acceleration.
+            Read(new BlockAddress(31, 1, 2));
+            Assert.IsFalse(speed.EnableTestValueBypass, "the speed keeps the test value of the configuration read before");
+            Assert.IsTrue(acc.EnableTestValueBypass);
+            Assert.AreEqual((byte)40, acc.ValueSource?.Component);
+
+            // And one without a test value.
+            Read(new BlockAddress());
+            Assert.IsFalse(acc.EnableTestValueBypass, "the acceleration keeps the test value of the configuration read before");
         }
 
         /// <summary>

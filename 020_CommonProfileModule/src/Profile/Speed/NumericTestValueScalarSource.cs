@@ -85,6 +85,7 @@ namespace CommonProfileModule.Profile.Speed
             }
             else
             {
+                EnableTestValueBypass = false;
                 Source = inner.Source;
                 TestSource = inner.Source;
                 ValueSource = inner.ValueSource;

@@ -96,8 +96,8 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
         /// <summary>
         /// Bypass counts as configured only when the manager's data source equals the inner source.
-        /// Read never clears EnableTestValueBypass and does not set ValueSource when bypass is
-        /// found. Write must run afterwards to restore the test value source.
+        /// Then ValueSource comes from the manager's status block, as after Write; otherwise the
+        /// bypass is turned off.
         /// </summary>
         public void Read(TestValueManagerInteger tvm)
         {
@@ -107,9 +107,11 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 Timeout = tvm.Timeout;
                 TestValue = tvm.Testvalue;
                 TestSource = tvm.Address.GetValueAddr(1);
+                ValueSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<TestValueStatus, int>(new BlockAddress(40, tvm.Index, 0), p => p._ValueInt32);
             }
             else
             {
+                EnableTestValueBypass = false;
                 Source = inner.Source;
                 TestSource = inner.Source;
                 ValueSource = inner.ValueSource;

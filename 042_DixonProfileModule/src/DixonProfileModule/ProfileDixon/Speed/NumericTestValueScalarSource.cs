@@ -64,8 +64,8 @@ namespace DixonProfileModule.ProfileDixon.Speed
 
         /// <summary>
         /// Detection relies on the manager's data source equalling the inner source. A match
-        /// enables bypass but leaves Source and ValueSource unchanged until Write runs, and a
-        /// mismatch does not reset EnableTestValueBypass.
+        /// enables bypass and takes ValueSource from the manager's status block, as Write does;
+        /// a mismatch turns the bypass off.
         /// </summary>
         public void Read(TestValueManagerInteger tvm)
         {
@@ -75,9 +75,11 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 Timeout = tvm.Timeout;
                 TestValue = tvm.Testvalue;
                 TestSource = tvm.Address.GetValueAddr(1);
+                ValueSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<TestValueStatus, int>(new BlockAddress(40, tvm.Index, 0), p => p._ValueInt32);
             }
             else
             {
+                EnableTestValueBypass = false;
                 Source = inner.Source;
                 TestSource = inner.Source;
                 ValueSource = inner.ValueSource;
