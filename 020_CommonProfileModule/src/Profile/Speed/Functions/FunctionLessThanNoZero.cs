@@ -74,10 +74,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
             monitor.Statussource = scalarMeasurement.MeasurementNotOkSource;
             monitor.Enablelimitsuppr = limitSuppression;
             // The limit goes from engineering units to raw integer using the inverse scale plus
-            // the offset. ReadFromContainer multiplies by Scale again but never removes the
-            // offset, so a round trip only returns limitB when Offset is zero.
+            // the offset. ReadFromContainer removes the offset and multiplies by Scale again, so a
+            // round trip returns limitB.
             monitor.Threshold.Lowerlimitvalue = AbstractFunction.ConvertToInt(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
-            monitor.Threshold.Lowerhysteresisvalue = AbstractFunction.ConvertToInt(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
+            monitor.Threshold.Lowerhysteresisvalue = AbstractFunction.ConvertToInt(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, 0);
             // Only the lower threshold is used. The upper limit is pinned at int.MaxValue with
             // zero hysteresis so it never trips, and the read side rejects any other value.
             monitor.Threshold.Upperlimitvalue = int.MaxValue;
@@ -226,7 +226,7 @@ namespace CommonProfileModule.Profile.Speed.Functions
                     throw new ProfileConstandException("monitor.Resetlatchfct");
             }
             // Reverses the write-side scaling, for example raw 150 with Scale 0.1 gives 15.0.
-            limitB = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            limitB = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // LimitA and the alarm delay are unused by this function, so they are always returned
             // as 0.
             limitA = 0;
