@@ -77,7 +77,7 @@ namespace CommonProfileModule.Profile.Speed
         }
         /// <summary>
         /// The bypass counts as enabled only when the manager's data source is exactly the inner
-        /// source; ValueSource is not switched here.
+        /// source; ValueSource then comes from the manager's status block, as after Write.
         /// </summary>
         public void Read(TestValueManagerInteger tvm)
         {
@@ -87,6 +87,7 @@ namespace CommonProfileModule.Profile.Speed
                 Timeout = tvm.Timeout;
                 TestValue = tvm.Testvalue;
                 TestSource = tvm.Address.GetValueAddr(1);
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<TestValueStatus, int>(new BlockAddress(40, tvm.Index, 0), blk => blk._ValueInt32);
             }
             else
             {

@@ -82,6 +82,7 @@ namespace CommonProfileModule.Profile.Speed
                 Timeout = tvm.Timeout;
                 TestValue = tvm.Testvalue;
                 TestSource = tvm.Address.GetValueAddr(1);
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<TestValueStatus, int>(new BlockAddress(40, tvm.Index, 0), blk => blk._ValueInt32);
             }
             else
             {
