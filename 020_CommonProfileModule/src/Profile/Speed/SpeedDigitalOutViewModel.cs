@@ -47,7 +47,7 @@ namespace CommonProfileModule.Profile.Speed
 
     public SpeedDigitalOutViewModel(AbstarctDigitalInProcessingPart<WendyMonitorFunctionProperty> _feederDI, IEnumerable<IScalarMeasurement> feeder = null)
     {
-      _feederMeasurements = feeder;
+      _feederMeasurements = feeder ?? Enumerable.Empty<IScalarMeasurement>();
       feederDI = _feederDI;
       // The event is only subscribed for a non-redundant digital-in view model. The initial call
       // sets availability right away instead of waiting for the first event.
