@@ -137,9 +137,9 @@ namespace CommonProfileModule.Profile
                 case "OrderAnalysis":
                     this.SelectedAnalysis = AnalysisEnum.OrderAnalysis;
                     MeasureVibDyn measureVibDyn = container.GetBlock<MeasureVibDyn>(_ba_MeasureVibDyn);
-                    // FirstOrDefault returns null when the stored order number is not in Orders,
-                    // and the CheckOrders call below then throws a NullReferenceException on
-                    // .Value rather than a ProfileConstandException.
+                    // FirstOrDefault returns null when the stored order number is not in Orders;
+                    // the CheckOrders call below then compares against NaN and throws a
+                    // ProfileConstandException for that slot.
                     this.Na = this.Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[0].Ordernumber);
                     this.Nb = this.Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[1].Ordernumber);
                     this.Nc = this.Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[2].Ordernumber);
@@ -150,7 +150,7 @@ namespace CommonProfileModule.Profile
                     // entry; any mismatch throws, so a read of an order analysis either yields all
                     // five orders or stops here before the reference values and data log request
                     // are read.
-                    this.CheckOrders(measureVibDyn.Measvibdyn, this.Na.Value, this.Nb.Value, this.Nc.Value, this.Nd.Value, this.Ne.Value);
+                    this.CheckOrders(measureVibDyn.Measvibdyn, this.Na?.Value ?? float.NaN, this.Nb?.Value ?? float.NaN, this.Nc?.Value ?? float.NaN, this.Nd?.Value ?? float.NaN, this.Ne?.Value ?? float.NaN);
 
                     // #37813 - Setting the refvalues.
                     if (vibrMeasViewModel != null)

@@ -239,15 +239,15 @@ namespace DixonProfileModule.ProfileDixon
                     if(mExt != null)
                     {
                         // Each stored order number is matched to an entry of Orders by exact
-                        // value. If no entry matches, FirstOrDefault yields the default, and the
-                        // following Na.Value access depends on that default.
+                        // value. If no entry matches, FirstOrDefault yields null, which is checked
+                        // as NaN and so throws ProfileConstandException for that slot.
                         Na = Orders.FirstOrDefault(x => x.Value == mExt._MeasVibDyn.Orderanalysis[0].Ordernumber);
                         Nb = Orders.FirstOrDefault(x => x.Value == mExt._MeasVibDyn.Orderanalysis[1].Ordernumber);
                         Nc = Orders.FirstOrDefault(x => x.Value == mExt._MeasVibDyn.Orderanalysis[2].Ordernumber);
                         Nd = Orders.FirstOrDefault(x => x.Value == mExt._MeasVibDyn.Orderanalysis[3].Ordernumber);
                         Ne = Orders.FirstOrDefault(x => x.Value == mExt._MeasVibDyn.Orderanalysis[4].Ordernumber);
 
-                        CheckOrders(mExt.Measvibdyn, Na.Value, Nb.Value, Nc.Value, Nd.Value, Ne.Value);
+                        CheckOrders(mExt.Measvibdyn, Na?.Value ?? float.NaN, Nb?.Value ?? float.NaN, Nc?.Value ?? float.NaN, Nd?.Value ?? float.NaN, Ne?.Value ?? float.NaN);
 
                         // Reference values are copied into the measurement view model only when
                         // one is passed in; otherwise only the five orders are loaded.
@@ -275,7 +275,7 @@ namespace DixonProfileModule.ProfileDixon
                         Nd = Orders.FirstOrDefault(x => x.Value == mNoExt._MeasVibDyn.Orderanalysis[3].Ordernumber);
                         Ne = Orders.FirstOrDefault(x => x.Value == mNoExt._MeasVibDyn.Orderanalysis[4].Ordernumber);
 
-                        CheckOrders(mNoExt.Measvibdyn, Na.Value, Nb.Value, Nc.Value, Nd.Value, Ne.Value);
+                        CheckOrders(mNoExt.Measvibdyn, Na?.Value ?? float.NaN, Nb?.Value ?? float.NaN, Nc?.Value ?? float.NaN, Nd?.Value ?? float.NaN, Ne?.Value ?? float.NaN);
 
                         if (vibrMeasViewModel != null)
                         {
