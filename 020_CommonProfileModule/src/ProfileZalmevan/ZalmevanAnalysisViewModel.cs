@@ -150,15 +150,15 @@ namespace CommonProfileModule.ProfileZalmevan
                     SelectedAnalysis = AnalysisEnum.OrderAnalysis;
                     MeasureVibDynExt measureVibDyn = container.GetBlock<MeasureVibDynExt>(_ba_MeasureVibDyn);
                     // FirstOrDefault yields null when the stored order number is not one of the
-                    // offered Orders, and then Na.Value throws on the next line.
+                    // offered Orders.
                     Na = Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[0].Ordernumber);
                     Nb = Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[1].Ordernumber);
                     Nc = Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[2].Ordernumber);
                     Nd = Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[3].Ordernumber);
                     Ne = Orders.FirstOrDefault(x => x.Value == measureVibDyn._MeasVibDyn.Orderanalysis[4].Ordernumber);
-                    // After the matching lookup this comparison always passes, since each N value
-                    // came from the same field.
-                    CheckOrders(measureVibDyn.Measvibdyn, Na.Value, Nb.Value, Nc.Value, Nd.Value, Ne.Value);
+                    // A matched N value came from the same field and passes; an unmatched one is
+                    // passed as NaN, so the comparison throws ProfileConstandException for it.
+                    CheckOrders(measureVibDyn.Measvibdyn, Na?.Value ?? float.NaN, Nb?.Value ?? float.NaN, Nc?.Value ?? float.NaN, Nd?.Value ?? float.NaN, Ne?.Value ?? float.NaN);
 
                     if (vibrMeasViewModel is not null)
                     {
