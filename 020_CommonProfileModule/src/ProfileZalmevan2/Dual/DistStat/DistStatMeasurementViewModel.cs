@@ -124,7 +124,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             {
                 // The change flag combines this view model with its child models. A child reset
                 // does not clear changes still pending here.
-                HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _changeDetector.HasChanges;
+                HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _linViewModel.HasChanges || _changeDetector.HasChanges;
             }
         }
 
