@@ -86,7 +86,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             InitSubviewmodels();
             InitBlockAddress();
 
-            _digitalOutputViewModel.SetDefaultLimits();
+            _digitalOutputViewModel?.SetDefaultLimits();
         }
 
         protected override void InitSubviewmodels()
@@ -196,7 +196,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             {
                 throw new ProfileLoadException("Profile name missing: Zalmevan2Eccentricity");
             }
-            if (blockByLid.PathExist("Profile.Version"))
+            if (blockByLid.PathExist(text2))
             {
                 if (blockByLid.GetValue<string>(text2) != PROFILE_PART_VERSION)
                 {

@@ -91,9 +91,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             this.InitSubviewmodels();
             this.InitBlockAddress();
 
-            // Throws if _feederDI was null, because InitSubviewmodels then creates no digital
-            // output.
-            this._digitalOutputViewModel.SetDefaultLimits();
+            // Without a _feederDI, InitSubviewmodels creates no digital output, so there are no
+            // limits to set.
+            this._digitalOutputViewModel?.SetDefaultLimits();
         }
 
         protected override DigitalOutputViewModel CreateMeasurementDigitalOutput(EccentricityMeasurementViewModel measurement, SensorInputViewModel sensorInput, IBasicOperationModeSettings basicFeeder)
