@@ -242,6 +242,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
                     item.PropertyChanged -= OnPointPropertyChanged;
                 }
             }
+            AddPointCmd.RaiseCanExecuteChanged();
+            RemovePointCmd.RaiseCanExecuteChanged();
         }
 
         private void Init()
@@ -513,6 +515,10 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
 
         private void AddPoint(LinearizationPoint point)
         {
+            if (!CanAddPoint(point))
+            {
+                return;
+            }
             LinearizationPoint newPnt = new LinearizationPoint();
             int currIdx = this.Points.IndexOf(point);
             // IndexOf returns -1 when the point is null or not in the list. In that case the new
