@@ -61,6 +61,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             initMinMaxValues();
             PropertyChangedEventManager.AddHandler(feederMeasurement, Measurement_PropertyChanged, nameof(feederMeasurement.Maximumspeed));
             PropertyChangedEventManager.AddHandler(feederMeasurement, Measurement_PropertyChanged, nameof(feederMeasurement.ChannelOff));
+            InitChangeDetector();
         }
 
         /// <summary>
@@ -97,8 +98,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
 
         /// <summary>
         /// Records the current four values as originals, so HasChanges becomes true only after they
-        /// differ from that snapshot. Call this after loading values, or the loaded values count as
-        /// edits.
+        /// differ from that snapshot. ReadFromContainer takes the loaded values as new originals.
         /// </summary>
         private void InitChangeDetector()
         {
@@ -465,6 +465,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
             MinTriggerRange = deltaValueDetectionBlock.Mintriggerrange/ 1000;
             PosDelta = deltaValueDetectionBlock.Deltavaluepositive / 1000;
             NegDelta = deltaValueDetectionBlock.Deltavaluenegative / 1000;
+
+            _changeDetector.SetOriginals();
         }
 
         #endregion configContainer
