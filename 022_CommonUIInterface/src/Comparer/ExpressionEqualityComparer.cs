@@ -20,8 +20,9 @@ namespace CommonUIInterface.Comparer
 
         public int GetHashCode(T obj)
         {
-            // Throws when the selector returns null, although Equals accepts null keys.
-            return selector(obj).GetHashCode();
+            // A null key hashes to zero, matching Equals, which accepts null keys.
+            object key = selector(obj);
+            return key == null ? 0 : key.GetHashCode();
         }
     }
 }
