@@ -80,8 +80,8 @@ namespace CommonUIInterface.I18n
             }
             else
             {
-                // When AlternativeUnits is null the comparison is false and the else branch runs.
-                if(measureUnit.AlternativeUnits?.Count == 0)
+                // When AlternativeUnits is null or empty the unit's own description is shown.
+                if((measureUnit.AlternativeUnits?.Count ?? 0) == 0)
                 {
                     return GetUnitDesciption(measureUnit);
                 }
