@@ -33,6 +33,10 @@ namespace CommonUIInterface.Logging
                                   SafeOpenFile(this.File, false);
                                   rollBeforeNextAppend = false;
                 }
+                else
+                {
+                                  base.AdjustFileBeforeAppend();
+                }
         }
     }
 }
