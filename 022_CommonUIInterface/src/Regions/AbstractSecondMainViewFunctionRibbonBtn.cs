@@ -49,6 +49,8 @@ namespace CommonUIInterface.Regions
             {
                 CurrentContext = (T)settingsView.DataContext;
                 Command = getCommand(CurrentContext);
+                if (HideIfInterfaceIsNotImplemented)
+                    Visibility = Visibility.Visible;
             }
             else
             {
