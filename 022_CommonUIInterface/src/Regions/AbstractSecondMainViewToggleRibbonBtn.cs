@@ -76,6 +76,8 @@ namespace CommonUIInterface.Regions
             if (settingsView != null && settingsView.DataContext != null && settingsView.DataContext is T)
             {
                 CurrentT = (T)settingsView.DataContext;
+                if (HideIfInterfaceIsNotImplemented)
+                    Visibility = Visibility.Visible;
             }
             else
             {
