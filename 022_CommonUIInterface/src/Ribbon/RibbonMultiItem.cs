@@ -32,11 +32,19 @@ namespace CommonUIInterface.Ribbon
                 {
                     var ribbonItem = x as RibbonItem;
 
-                    if(ribbonItem?.Command != null)
-                        ribbonItem.Command.CanExecuteChanged += Command_CanExecuteChanged;
+                    HookItem(ribbonItem);
                 }
             }
             Command_CanExecuteChanged();
+        }
+
+        private void HookItem(RibbonItem ribbonItem)
+        {
+            if(ribbonItem?.Command != null)
+                ribbonItem.Command.CanExecuteChanged += Command_CanExecuteChanged;
+            var multiItem = ribbonItem as RibbonMultiItem;
+            if (multiItem != null)
+                multiItem.PropertyChanged += Command_CanExecuteChanged;
         }
 
         /// <summary>
@@ -84,7 +92,16 @@ namespace CommonUIInterface.Ribbon
             get { return _ribbonItems; }
             set
             {
+                if (_ribbonItems != null)
+                    _ribbonItems.CollectionChanged -= RibbonItems_CollectionChanged;
                 _ribbonItems = value;
+                if (_ribbonItems != null)
+                {
+                    _ribbonItems.CollectionChanged += RibbonItems_CollectionChanged;
+                    foreach (var item in _ribbonItems)
+                        HookItem(item);
+                    Command_CanExecuteChanged();
+                }
                 RaisePropertyChanged();
             }
         }
