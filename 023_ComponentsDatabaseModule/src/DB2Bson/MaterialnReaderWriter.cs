@@ -32,7 +32,7 @@ namespace ComponentsDatabaseModule.DB2Bson
 
     /// <summary>
     /// Returns null when CanRead fails. Name and ID come from fixed "Settings..." keys rather than
-    /// from the given path, so only the numeric fields depend on path.
+    /// from the given path; ID falls back to the GUID at path when its key is missing.
     /// </summary>
     public override BaseComponent Read(BsonDocument bson, string path)
     {
@@ -42,7 +42,7 @@ namespace ComponentsDatabaseModule.DB2Bson
         result.NameNew = bson.GetElementValueOrFallback<string>("Settings.UI.TargetMat", null);
         result.VersionNo = int.MaxValue;
         result.IsReadOnly = false;
-        result.ID = Guid.Parse(bson.GetElementValueOrFallback<string>("Settings.ConfigRestore.TargetMatGUID", null));
+        result.ID = Guid.Parse(bson.GetElementValueOrFallback<string>("Settings.ConfigRestore.TargetMatGUID", bson.GetElementValueOrFallback<string>(path, "")));
 
         Read(bson, path, result);
 
