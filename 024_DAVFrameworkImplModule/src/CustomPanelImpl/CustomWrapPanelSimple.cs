@@ -42,8 +42,8 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
 
             columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
             Size childConstrains = new Size();
-            // Each child gets one column's width minus 0.5 so that rounding cannot push a full row
-            // past the panel width.
+            // Each child gets its weight times one column's width, which is reduced by 0.5 so that
+            // rounding cannot push a full row past the panel width.
             childConstrains.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
             childConstrains.Height = constraint.Height;
             double x = 0;
@@ -53,7 +53,7 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             for (int i = 0; i < _items.Count; i++)
             {
                 var child = _items[i];
-                child.Measure(childConstrains);
+                child.Measure(new Size(childConstrains.Width * CustomPanel.GetColumnWeight(child), childConstrains.Height));
                 // multiple items can occopy the same row, so we calculate the positions to determin the maxWidth
                 if (rowWidth + CustomPanel.GetColumnWeight(child) > columnCnt)
                 {
@@ -65,7 +65,7 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
                 x = Math.Max(x, child.DesiredSize.Height);
             }
             accY += x;
-            return new Size() { Height = accY, Width = Math.Max(constraint.Width, MinChildWidth) };
+            return new Size() { Height = accY, Width = double.IsInfinity(constraint.Width) ? Math.Max(MinChildWidth, _items.Cast<UIElement>().Select(c => c.DesiredSize.Width).DefaultIfEmpty(0).Max()) : Math.Max(constraint.Width, MinChildWidth) };
         }
 
         /// <summary>
