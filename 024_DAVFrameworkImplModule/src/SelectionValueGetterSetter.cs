@@ -106,7 +106,7 @@ namespace DAVFrameworkImplModule
 			// Clearing keeps the same collection instance, so bound controls see the changes
 			// without rebinding.
 			PossibleValues.Clear();
-			if (selectionSrcName != null)
+			if (selectionSrcName != null && model != null)
 			{
 				// If the named source property does not exist, GetProperty returns null and this
 				// line throws.
