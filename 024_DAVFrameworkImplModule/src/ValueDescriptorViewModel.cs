@@ -225,16 +225,18 @@ namespace DAVFrameworkImplModule
             if (getUnit != null)
             {
                 string srcUnitKey = getUnit(_model);
-                // Value is read here without a null check. A property whose type matched no editor
-                // (arrays, or types outside the list) has a null Value, so this line fails for it.
+                // A property whose type matched no editor (arrays, or types outside the list) has
+                // a null Value, so only this view model's Unit is set for it.
                 if (_i18nManager != null)
                 {
-                    Value.Unit = _i18nManager.GetUnitName(srcUnitKey);
+                    if (Value != null)
+                        Value.Unit = _i18nManager.GetUnitName(srcUnitKey);
                     this.Unit = _i18nManager.GetUnitName(srcUnitKey);
                 }
                 else
                 {
-                    Value.Unit = srcUnitKey;
+                    if (Value != null)
+                        Value.Unit = srcUnitKey;
                     this.Unit = srcUnitKey;
                 }
             }
@@ -354,9 +356,9 @@ namespace DAVFrameworkImplModule
                 {
                     SetProperty<bool>(ref _active, value, "Active");
                     // Keeps the editor's Active state in step. It runs only on an actual change,
-                    // so the editor is never told about the initial true value. A null Value would
-                    // throw here.
-                    this.Value.Active = value;
+                    // so the editor is never told about the initial true value.
+                    if (Value != null)
+                        this.Value.Active = value;
                 }
             }
         }
@@ -560,7 +562,8 @@ namespace DAVFrameworkImplModule
 
             if (toCheck)
             {
-                Value.Validate(checkResults);
+                if (Value != null)
+                    Value.Validate(checkResults);
                 try
                 {
                     // Keeps only the results that mention this property by name. Distinct removes
@@ -579,7 +582,8 @@ namespace DAVFrameworkImplModule
             }
             else
             {
-                Value.ClearValidation();
+                if (Value != null)
+                    Value.ClearValidation();
             }
             // The result is null rather than empty when nothing matched or validation was skipped.
             // Bindings must handle a null CheckResults.
