@@ -151,7 +151,8 @@ namespace DeviceFunctionsModule.Ribbons
 
         private void EraseEeprom()
         {
-            if (CurrentDevice == null) { return; }
+            IDevice device = CurrentDevice;
+            if (device == null) { return; }
 
             // The confirmation texts come from the shared global dictionary, not from this
             // module's dictionary.
@@ -165,8 +166,8 @@ namespace DeviceFunctionsModule.Ribbons
                 return;
             }
 
-            // CurrentDevice is read when the busy task runs, not when it is queued.
-            _busyIndicator.QueueBusyTask(t => EraseEepromTask(t, CurrentDevice), (e, o) => { }, "Erase EEPROM");
+            // The device is taken when the erase is requested, not read when the busy task runs.
+            _busyIndicator.QueueBusyTask(t => EraseEepromTask(t, device), (e, o) => { }, "Erase EEPROM");
         }
 
         /// <summary>
