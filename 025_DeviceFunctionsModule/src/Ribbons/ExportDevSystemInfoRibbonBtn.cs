@@ -160,8 +160,10 @@ namespace DeviceFunctionsModule.Ribbons
                 var langDict = i18nManager.Value.GetResourceDictionary("SharedDictionaries_Gobal");
                 _busyIndicator.QueueBusyTask(downloadTask, langDict["msgExportingMaintananceSystemInfo"]);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Mouse.OverrideCursor = null;
+                MessageBox.Show(ex.Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             finally
             {
