@@ -192,12 +192,12 @@ namespace DeviceFunctionsModule.Ribbons
             var cf = ObjCard as IConfigurableDevice;
             try
             {
-                Config = cf.RecvConfig();
-                Profile = _configProfileManager.CreateProfileFromConfig(Config as IDeviceConfig);
+                var config = cf.RecvConfig();
+                var profile = _configProfileManager.CreateProfileFromConfig(config as IDeviceConfig);
 
                 // this is a typeconversion to take over changed properties made by a wendy6 device in line
                 // this is only permitted in a config with current the new fw version
-                var newCfg = Profile.CreateNewDefaultConfig();
+                var newCfg = profile.CreateNewDefaultConfig();
                 if (newCfg != null)
                 {
                     _configEditor.SetLastChange(newCfg);
@@ -211,8 +211,8 @@ namespace DeviceFunctionsModule.Ribbons
                     // synchronously there.
                     UiTaskHandler.DoInGUISync(() =>
                         {
-                            Profile.WriteToContainerSpecial(newCfg, ctx);
-                            Profile.ReadFromContainer(newCfg);
+                            profile.WriteToContainerSpecial(newCfg, ctx);
+                            profile.ReadFromContainer(newCfg);
                         });
 
 
