@@ -56,7 +56,7 @@ namespace DeviceFunctionsModule.ViewModel
         {
             get
             {
-                return GetSelect(Root);
+                return Root == null ? null : GetSelect(Root);
             }
         }
 
