@@ -263,7 +263,7 @@ namespace DeviceUtilityConfigureModule.DialogViews
             if (SelectSource == null)
                 return false;
             // A null value means compatibility has not been computed yet. A background task
-            // computes it, and its callback re-queries CanOpen. Until then, the command stays
+            // computes it, and on success its callback re-queries CanOpen. Until then, the command stays
             // disabled.
             if (SelectSource.CompatibleConfiguration == null)
             {
@@ -283,6 +283,11 @@ namespace DeviceUtilityConfigureModule.DialogViews
 
         private void UpdateCompatibleConfigCallback(Exception exception, object o)
         {
+            if (exception != null)
+            {
+                _msgProvider.ShowModalMsg(_i18nResources["lblError"] as string, _i18nResources["msgUnableToLoadUnsuitableConfigFile"], ButtonSetEnum.Ok, ErrorLevelEnum.Warning);
+                return;
+            }
             OpenCmd.RaiseCanExecuteChanged();
         }
     }
