@@ -116,6 +116,8 @@ namespace DeviceUtilityConfigureModule.HistoricConfigs
                     // null and clears the profile.
                     SelectedItem = NamedConfigList.FirstOrDefault();
                 }
+
+                RaisePropertyChanged("NamedConfigList");
             });
         }
 
