@@ -43,7 +43,7 @@ namespace DeviceFunctionsModule.Ribbons
             if (report != null)
             {
                 cmd = new DelegateCommand(() => report.ShowReport(Reportable),
-                    () => Reportable != null && report.IsSupportedReport(Reportable) && HasConfig);
+                    () => Reportable != null && report != null && report.IsSupportedReport(Reportable) && HasConfig);
                 Command = cmd;
 
                 _objectFocusManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<IObjectFocusManager>();

@@ -31,10 +31,10 @@ namespace DeviceUtilityConfigureModule.Ribbons
 
             cmd = new DelegateCommand(() =>
             {
-                // report is not checked for null here or in CanExecute.
-                report.ShowReport(Reportable);
+                // report is checked for null here and in CanExecute.
+                report?.ShowReport(Reportable);
             },
-                () => Reportable != null && report.IsSupportedReport(Reportable));
+                () => Reportable != null && report != null && report.IsSupportedReport(Reportable));
             Command = cmd;
 
             _objectFocusManager = ServiceLocator.Current.GetInstance<IObjectFocusManager>();
