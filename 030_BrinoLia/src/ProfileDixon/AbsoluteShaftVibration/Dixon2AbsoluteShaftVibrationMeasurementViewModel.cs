@@ -262,9 +262,9 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
         public override void ReadFromContainer(AtgContainer configContainer)
         {
             BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            // An id that matches none of the available evaluations gives a null selection.
+            // An id that matches none of the available evaluations falls back to the default 0-P.
             byte evalId = basisInfo.GetValue<byte>(EvaluationMetaPath);
-            SelectedEvaluation = AvailableEvaluations.FirstOrDefault(x => x.EvaluationId == evalId);
+            SelectedEvaluation = AvailableEvaluations.FirstOrDefault(x => x.EvaluationId == evalId) ?? _displacement0P;
 
             // The evaluation is set before the base reads the rest, so the range update from the
             // base read reaches the sources of the new list.
