@@ -204,9 +204,8 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
                 throw new ProfileLoadException("Profile name missing: " + PROFILE_PART_NAME);
             }
 
-            // Presence is tested at "Profile.Version" while the value is read from the per-channel
-            // version path; those are separate paths.
-            if (profileName.PathExist("Profile.Version"))
+            // Presence and value are both taken from the per-channel version path.
+            if (profileName.PathExist(profilePartVersionPath))
             {
                 if (profileName.GetValue<string>(profilePartVersionPath) != PROFILE_PART_VERSION &&
                     profileName.GetValue<string>(profilePartVersionPath) != PROFILE_PART_VERSION_0_1 &&

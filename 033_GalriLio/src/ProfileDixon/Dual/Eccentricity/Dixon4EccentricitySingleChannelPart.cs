@@ -90,9 +90,8 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
                 throw new ProfileLoadException("Profile name missing: " + Dixon4EccentricitySingleChannelPart.PROFILE_PART_NAME);
             }
 
-            // The presence check uses the fixed path "Profile.Version", but the value is read from
-            // the channel-specific version path, so the two paths can differ.
-            if (basicInfo.PathExist("Profile.Version"))
+            // The presence check and the read both use the channel-specific version path.
+            if (basicInfo.PathExist(profileVersionPath))
             {
                 if (!IsValidProfileVersion(basicInfo.GetValue<string>(profileVersionPath)))
                 {

@@ -258,9 +258,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
                 throw new ProfileLoadException("Profile name missing: " + PROFILE_PART_NAME);
             }
 
-            // Presence is tested on "Profile.Version", but the value validated is taken from the
-            // channel-specific version path.
-            if (_ba_BasisInfo.PathExist("Profile.Version"))
+            // Presence and value are both taken from the channel-specific version path.
+            if (_ba_BasisInfo.PathExist(ProfilePartVersionPath))
             {
                 if (!IsValidProfileVersion(_ba_BasisInfo.GetValue<string>(ProfilePartVersionPath)))
                 {
