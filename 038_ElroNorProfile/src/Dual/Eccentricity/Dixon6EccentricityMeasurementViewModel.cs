@@ -316,11 +316,10 @@ namespace ElroNor.Profile.Dual.Eccentricity
             }
 
             // Check the profile version
-            if (basisInfo.PathExist("Profile.Version"))
+            if (basisInfo.PathExist(ProfilePartVersionPath))
             {
-                // Whether the version exists is checked at the fixed "Profile.Version" path, but
-                // the value is read from this channel's version path; both must resolve for the
-                // check to pass.
+                // Whether the version exists and its value are both checked at this channel's
+                // version path.
                 if (!IsValidProfileVersion(basisInfo.GetValue<string>(ProfilePartVersionPath)))
                 {
                     throw new ProfileConstandException("Profile.Version");
