@@ -376,10 +376,11 @@ namespace FenbeRio.Simulation
                 // items with equal Index keep the order they were added in, because OrderBy is
                 // stable.
                 var list = tempSimItems.OrderBy(x => (byte)x.Index);
-                // SimItems is replaced, not refilled, so anything bound to the old collection
-                // keeps the old list; the Clear in CreateSimulationActivationModel only empties
-                // that old instance and raises no property change for the new one.
+                // SimItems is replaced, not refilled, and a property change is raised so that
+                // bindings move to the new collection; the Clear in CreateSimulationActivationModel
+                // only empties the old instance.
                 SimItems = new ObservableCollection<SimItem>(list);
+                RaisePropertyChanged(nameof(SimItems));
             }
         }
 

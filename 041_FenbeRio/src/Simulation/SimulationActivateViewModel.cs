@@ -51,6 +51,8 @@ namespace FenbeRio.Simulation
             _simModel = simModel;
             _device = device;
             SimItems = simModel.SimItems;
+            // Weak, as below: a list the model rebuilds while the dialog is open replaces this one.
+            PropertyChangedEventManager.AddHandler(simModel, SimModel_SimItemsChanged, nameof(SimulationActivateModel.SimItems));
 
 
             _parentWendySystem = _device.GetParentSystem();
@@ -63,6 +65,15 @@ namespace FenbeRio.Simulation
 
             this.InitSimTimes();
             this.InitChangeDetector();
+        }
+
+        private void SimModel_SimItemsChanged(object sender, PropertyChangedEventArgs e)
+        {
+            SimItems = _simModel.SimItems;
+            RaisePropertyChanged(nameof(NumSimItems));
+            RaisePropertyChanged(nameof(BoolSimItems));
+            RaisePropertyChanged(nameof(DiSimItems));
+            RaisePropertyChanged(nameof(OperationModeSimItems));
         }
 
         private void CurrentSystemProgramState_Changed(object sender, PropertyChangedEventArgs e)
