@@ -31,7 +31,7 @@ namespace FenbeRio.Simulation
         /// <summary>
         /// Strips the channel text from the evaluation so it is not shown twice.
         /// </summary>
-        public virtual string Description => $"{Channel} - {((EvalTranslationOrFallback.Contains(this.Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback)}";
+        public virtual string Description => $"{Channel} - {((this.Channel.Length > 0 && EvalTranslationOrFallback.Contains(this.Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback)}";
 
         public virtual bool Simulate { get => _simulate; set { _simulate = value; RaisePropertyChanged(); ValueChanged = true; } }
 
@@ -192,7 +192,7 @@ namespace FenbeRio.Simulation
         {
             get
             {
-                var eval = (EvalTranslationOrFallback.Contains(Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback;
+                var eval = (Channel.Length > 0 && EvalTranslationOrFallback.Contains(Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback;
                 // Modbus items show the input name in place of the channel; others append it in
                 // brackets, and an empty name shows the channel alone.
                 return (InputChannelName.Length == 0) ? $"{Channel} - {eval}" : (InputChannelId == SimInputChannelType.Di_Modbus) ? $"{InputChannelName} - {eval}" : $"{Channel} - {eval} ({InputChannelName})";
@@ -317,7 +317,7 @@ namespace FenbeRio.Simulation
             set { _Value = value == 0 ? 1 : value; RaisePropertyChanged(); RaisePropertyChanged(nameof(this.IsOp_1)); RaisePropertyChanged(nameof(this.IsOp_2)); RaisePropertyChanged(nameof(this.IsOp_3)); RaisePropertyChanged(nameof(this.IsOp_4)); ValueChanged = true; }
         }
 
-        public float UpdateValue { set { _Value = value == 0 ? 1 : value; RaisePropertyChanged(nameof(this.Value)); } }
+        public float UpdateValue { set { _Value = value == 0 ? 1 : value; RaisePropertyChanged(nameof(this.Value)); RaisePropertyChanged(nameof(this.IsOp_1)); RaisePropertyChanged(nameof(this.IsOp_2)); RaisePropertyChanged(nameof(this.IsOp_3)); RaisePropertyChanged(nameof(this.IsOp_4)); } }
 
         /// <summary>
         /// Each radio setter sets a fixed mode and raises all four flags so the group stays
@@ -382,7 +382,7 @@ namespace FenbeRio.Simulation
         {
             get
             {
-                var eval = (EvalTranslationOrFallback.Contains(Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback;
+                var eval = (Channel.Length > 0 && EvalTranslationOrFallback.Contains(Channel)) ? EvalTranslationOrFallback.Replace(Channel, "") : EvalTranslationOrFallback;
                 return (InputChannelName.Length == 0) ? $"{Channel} - {eval}" : $"{Channel} - {eval} ({InputChannelName})";
             }
         }
