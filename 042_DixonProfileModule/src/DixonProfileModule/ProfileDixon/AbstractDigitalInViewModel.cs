@@ -551,7 +551,7 @@ namespace DixonProfileModule.ProfileDixon
                     }
                 }
                 else
-                    dixonMonitorFunctionProperty.UseOff = true;//if all off use OFF
+                    dixonMonitorFunctionProperty.UseOff = !dixonMonitorFunctionProperty.UseDin1 && !dixonMonitorFunctionProperty.UseDin2 && !dixonMonitorFunctionProperty.UseDin3 && !dixonMonitorFunctionProperty.UseDin4 && !dixonMonitorFunctionProperty.UseDin5;//if all off use OFF
             }
         }
 
