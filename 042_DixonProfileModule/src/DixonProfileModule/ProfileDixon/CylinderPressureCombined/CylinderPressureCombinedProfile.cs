@@ -293,7 +293,7 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
             return new DigitalOutputViewModel( ChannelNo, 
                 new IOutputSettings[] { os1 }, 
                 measurement, 
-                this.Input1,
+                sensorInput,
                 _feederDI,
                 this.BasicSetting,
                 availableFeeder );
