@@ -85,6 +85,7 @@ namespace DixonProfileModule.ProfileDixon
                     OperationModeFct.UseDin5 = false;
                     OperationModeFct.UseModbus = false;
                 }
+                AddTripLimitFunctions(AllAvailableFunctions);
                 updateOpDiTable();
                 UpdateDinEnabled(OperationModeFct);
             }
