@@ -349,9 +349,10 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputMapping
             Do4Row.PossiblyImpactingDataSourceObjects = GeneratePossiblyImpactingDataSourceObjects(allSourcesDanger, Do4Row.DefaultAssociatedChannel, Do4Row.PossiblyImpactingDataSourceObjects);
             Do5Row.PossiblyImpactingDataSourceObjects = GeneratePossiblyImpactingDataSourceObjects(allSourcesAlert, Do5Row.DefaultAssociatedChannel, Do5Row.PossiblyImpactingDataSourceObjects);
 
-            // Only DO 1's new items get the LimitSuppressionEnabled handler. The weak event
+            // Only DO 1's and DO 2's new items get the LimitSuppressionEnabled handler; together they
+            // hold every danger and alert subpart. The weak event
             // manager keeps one subscription per call, and this runs again on every source change.
-            foreach (var possImpactItem in do1PossiblyImpactingDataSourceObjects)
+            foreach (var possImpactItem in do1PossiblyImpactingDataSourceObjects.Concat(Do2Row.PossiblyImpactingDataSourceObjects))
             {
                 if (possImpactItem.AlarmSubpart != null)
                 {
