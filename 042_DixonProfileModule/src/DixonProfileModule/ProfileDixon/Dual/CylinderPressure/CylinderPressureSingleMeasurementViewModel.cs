@@ -955,7 +955,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
                     simulationModeChannelType,
                     "lblCompressionRatioChamber2",
                     "unit_none",
-                    new BlockAddress(3, (byte)ChannelNumber, 8));
+                    new BlockAddress(3, (byte)ChannelNumber, 15));
             _scalarCompressionRatio2 = new(
                 name: "CompressionRatio2",
                 moduleId: "DixonProfileModule",
