@@ -192,7 +192,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			// The aggregate flag combines all sub view models, so a change in one is not masked by
 			// the others.
 			if (e.PropertyName == "HasChanges")
-				HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _changeDetector.HasChanges;
+				HasChanges = _runUpDownViewModel.HasChanges || _analysisViewModel.HasChanges || _linViewModel.HasChanges || _changeDetector.HasChanges;
 		}
 	
 		private void InitChangeDetector()
@@ -907,11 +907,12 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				// Field indices are 1-based and contiguous. Optional bypass fields shift the
 				// sensor, signal and card-health fields down, so the counter must advance in this
 				// order.
-				int fieldCount = 1;
+				int fieldCount = 0;
 				var fieldIndex = fieldCount.ToString();
 	
 				if (_feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
 				{
+					fieldIndex = (++fieldCount).ToString();
 					BlockDataSource _SystemStateBypass1and2 = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, uint>(_ba_SystemState,
 					blk => blk._SystemStatus, new ushort?(4), new uint?(_SystemStateConst.BYPASS_CH1));
 					mdCh.SetElement(uiPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(fieldIndex) + ".TT", "lblNoBypass1To2");
