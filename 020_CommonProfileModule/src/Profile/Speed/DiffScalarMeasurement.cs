@@ -115,9 +115,12 @@ namespace CommonProfileModule.Profile.Speed
             diffspeed.Id = 9;
             _scalarSources.Add(diffspeed);
 
-            // Seeds the maximum range from the first feeder, which is cast to
+            // Seeds the maximum range from every feeder, each of which is cast to
             // AbstractSpeedMeasurementViewModel in the handler, so it must be of that type.
-            viewModel_PropertyChanged(feederMeasurements.First(), new PropertyChangedEventArgs("MaxRangeSpeed"));
+            foreach (var viewModel in feederMeasurements)
+            {
+                viewModel_PropertyChanged(viewModel, new PropertyChangedEventArgs("MaxRangeSpeed"));
+            }
         }
 
         private void InitBlockAddresses()

@@ -75,9 +75,9 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 ValueSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(new BlockAddress(32, 1, 0), blk => blk._DiffSpeed),
             };
             _scalarSources.Add(diffspeed);
-            // Seeds maxRanges and MaxRangeSpeed from feeder 1 only. Feeder 2's entry stays 0 until
-            // it raises its own MaxRangeSpeed change.
+            // Seeds maxRanges and MaxRangeSpeed from both feeders.
             ViewModel_PropertyChanged(feederMeasurement1, new PropertyChangedEventArgs("MaxRangeSpeed"));
+            ViewModel_PropertyChanged(feederMeasurement2, new PropertyChangedEventArgs("MaxRangeSpeed"));
 
         }
 
