@@ -317,13 +317,13 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
                     throw new WendyBaseInterface.WendyProfile.ProfileConstandException("monitor.Resetlatchfct");
                 }
             }
-            // The raw values are converted back using the scale only. The offset applied during
-            // writing is not removed here.
-            limitB = monitor.Threshold.Lowerlimitvalue * ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Scale;
+            // The raw values are converted back by removing the offset applied during writing
+            // and then applying the scale.
+            limitB = (monitor.Threshold.Lowerlimitvalue - ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Offset) * ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Scale;
             // Limit A and the alarm delay are not stored for this function, so they always read
             // back as zero.
             limitA = 0.0;
-            hysteresis = monitor.Threshold.Lowerhysteresisvalue * ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Lowerhysteresisvalue - ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Offset) * ((WendyProfileModule.Interfaces.NumericScalarSource)scalarSource).Scale;
             alarmDelay = 0.0F;
             #endregion
 
