@@ -688,10 +688,10 @@ namespace CommonProfileModule.Profile.Speed
             acc_with_test_value.EnableTestValueBypass = Testvalue_Enabled && _testValueSourceSelect == TestvalueSourceSelect.ACCELERATION && !IsRedundant;
 
             int val = 0;
-            // The test value is scaled to thousandths, rounded and formatted with at most one
-            // decimal. Only a result that parses as a whole int is kept; otherwise val stays 0.
+            // The test value is scaled to thousandths and rounded to a whole number. A result
+            // outside the int range does not parse, and val stays 0.
             // Example: 12.5 rpm becomes 12500.
-            _ = int.TryParse(Math.Round(Testvalue * 1000, 3).ToString("0.#"), out val); // Limit decimal places to three (unit rpm)
+            _ = int.TryParse(Math.Round(Testvalue * 1000, 0).ToString("0"), out val); // Limit decimal places to three (unit rpm)
             speed_with_test_value.TestValue = val;
             speed_with_test_value.Timeout = Timeout;
 

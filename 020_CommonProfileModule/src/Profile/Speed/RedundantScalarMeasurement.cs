@@ -324,7 +324,7 @@ namespace CommonProfileModule.Profile.Speed
             this.speed_with_test_value.EnableTestValueBypass = this.measurement1.Testvalue_Enabled && this.measurement1.Testvaluesourceselect == TestvalueSourceSelect.SPEED;
             this.acc_with_test_value.EnableTestValueBypass = this.measurement1.Testvalue_Enabled && this.measurement1.Testvaluesourceselect == TestvalueSourceSelect.ACCELERATION;
             var testvalue_i = 0;
-            int.TryParse((Math.Round(measurement1.Testvalue * 1000, 3)).ToString("0.#"), out testvalue_i);
+            int.TryParse((Math.Round(measurement1.Testvalue * 1000, 0)).ToString("0"), out testvalue_i);
             this.speed_with_test_value.TestValue = testvalue_i;
             this.speed_with_test_value.Timeout = this.measurement1.Timeout;
             this.speed_with_test_value.Write(bl_test_value_manager);

@@ -775,7 +775,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             int testValueInt = 0;
             // The test value is stored in thousandths: 1.5 becomes 1500. If the text does not
             // parse as an integer, 0 is written.
-            int.TryParse(Math.Round(Testvalue * 1000, 3).ToString("0.#"), out testValueInt);
+            int.TryParse(Math.Round(Testvalue * 1000, 0).ToString("0"), out testValueInt);
             speed_with_test_value.TestValue = testValueInt;
             speed_with_test_value.Timeout = Timeout;
             acc_with_test_value.TestValue = testValueInt;

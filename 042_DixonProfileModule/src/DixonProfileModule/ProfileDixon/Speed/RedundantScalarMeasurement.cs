@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq.Expressions;
 
 using DravaRia.AtgCommunication;
@@ -406,7 +407,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // The test value is turned into thousandths to match the block scale, so 12.345
             // becomes 12345. If the text cannot be parsed as an int, for example when it is out of
             // range, TryParse leaves 0.
-            int.TryParse(Math.Round(measurement1.Testvalue * 1000.0d, 3).ToString("0.#"), out testvalueBinary);
+            int.TryParse(Math.Round(measurement1.Testvalue * 1000.0d, 0).ToString("0", CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out testvalueBinary);
 
             speed_with_test_value.TestValue = testvalueBinary;
             speed_with_test_value.Timeout = measurement1.Timeout;
