@@ -57,7 +57,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         {
             this._input1 = _input1;
             this._input2 = _input2;
-            _feederMeasurements = feeder;
+            _feederMeasurements = feeder ?? Enumerable.Empty<IScalarMeasurement>();
             feederDI = _feederDI;
             InitOutputs();
             InitChangeDetector();
