@@ -232,13 +232,13 @@ namespace DixonProfileModule.ProfileDixon
 			// An order is rejected when cutoff_cpm / order <= max speed. Example: a 1000 Hz cutoff
 			// gives 60000 CPM. At order 20 that allows 3000, so a speed range max of 3000 or more
 			// flags this order.
-			if (maxSpeedOrderFrequency/orderMin.NumericalValue <= (float) BandOrderSpeedRangeMax)
+			if (orderMin != null && maxSpeedOrderFrequency/orderMin.NumericalValue <= (float) BandOrderSpeedRangeMax)
 			{
 				cr.PropertyInfos.Add(propInfoMin);
 				cr.Message = InvalidSpeedOrderFreqCombinationText;
 			}
 
-			if (maxSpeedOrderFrequency/orderMax.NumericalValue <= (float) BandOrderSpeedRangeMax)
+			if (orderMax != null && maxSpeedOrderFrequency/orderMax.NumericalValue <= (float) BandOrderSpeedRangeMax)
 			{
 				cr.PropertyInfos.Add(propInfoMax);
 				cr.Message = InvalidSpeedOrderFreqCombinationText;
