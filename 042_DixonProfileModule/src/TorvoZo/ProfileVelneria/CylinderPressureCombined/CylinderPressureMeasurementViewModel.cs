@@ -1590,8 +1590,8 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
 
             _scalarMinimumPressure2.Id = 44;
             _scalarMinimumPressure2.Source = sim9.getBlock();
-            // This uses the same field index as chamber 1, index 8, as it stands.
-            var sim10 = simManager.createNewItem(SimChannelType.Me_Ch_C, "lblCompressionRatioChamber2", "unit_none", new BlockAddress(0x03, 0x01, 8));
+            // Chamber 2 fields sit seven indexes after their chamber 1 counterparts, so this is index 15.
+            var sim10 = simManager.createNewItem(SimChannelType.Me_Ch_C, "lblCompressionRatioChamber2", "unit_none", new BlockAddress(0x03, 0x01, 15));
 
             _scalarCompressionRatio2 = new NumericScalarSource("CompressionRatio2", "TorvoZo", "lblCompressionRatioChamber2");
             _scalarCompressionRatio2.ValueSource = GetSimulationModeValueSource(sim10);
