@@ -2468,10 +2468,13 @@ namespace CommonProfileModule.Profile.DistStatCombined
             SetCustomSettings("^Measurement$", basisInfo.GetValue<bool>("MeasurementCS"));
 
             // The key is matched to the stored tach selection by index and component. Static
-            // measurement 1 is the reference for both channels.
-            SelectedKeySource = KeySources.FirstOrDefault(x =>
+            // measurement 1 is the reference for both channels. If nothing matches, the
+            // time-based source (index 0) is used.
+            SelectedKeySource = KeySources.Where(x =>
                 x.Value.Index == measureStatic1.Measstatic.Speedsetting.Tachselect.Index &&
-                x.Value.Component == measureStatic1.Measstatic.Speedsetting.Tachselect.Component);
+                x.Value.Component == measureStatic1.Measstatic.Speedsetting.Tachselect.Component)
+                .Concat(KeySources.Where(x => x.Value.Index == 0))
+                .FirstOrDefault();
 
             var speedsettings1 = measureStatic1.Measstatic.Speedsetting;
             var speedsettings2 = measureStatic2.Measstatic.Speedsetting;

@@ -297,10 +297,12 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
 
             SetCustomSettings("^Measurement$", basisInfo.GetValue<bool>("MeasurementCS"));
 
-            // The key source is matched on index and component; if nothing matches it becomes
-            // null, and the Value access just below throws.
-            SelectedKeySource = _keySources.FirstOrDefault(x => x.Value.Index == acqSetting1.Measstatic.Speedsetting.Tachselect.Index &&
-                                                                x.Value.Component == acqSetting1.Measstatic.Speedsetting.Tachselect.Component);
+            // The key source is matched on index and component; if nothing matches, the
+            // time-based source (index 0) is used.
+            SelectedKeySource = _keySources.Where(x => x.Value.Index == acqSetting1.Measstatic.Speedsetting.Tachselect.Index &&
+                                                                x.Value.Component == acqSetting1.Measstatic.Speedsetting.Tachselect.Component)
+                                           .Concat(_keySources.Where(x => x.Value.Index == 0))
+                                           .FirstOrDefault();
 
             // we read the channel 1 values. Ignore the values of channel 2
             var speedSetting = acqSetting1.Measstatic.Speedsetting;
