@@ -913,8 +913,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
         /// Writes the display metadata: channel OK widgets, current values, trends, sample rates,
         /// the main data path and simulation info. ScalarSources must already hold the current
         /// evaluation's sources, because the first one becomes the main value. The simulation
-        /// section reads scalarSourceTemp without a null test, so an empty or non-numeric first
-        /// source throws there.
+        /// section is written only when the first source is numeric.
         /// </summary>
         protected virtual void WriteMetadataToContainer(AtgContainer container, PelraVia.GeneratedCode.AcquisitionStatic acqSetting1, PelraVia.GeneratedCode.AcquisitionStatic acqSetting2)
         {
@@ -1258,7 +1257,8 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
 
 
             // -------------  Sim Mode Simulation -------------------------------
-            simManager.WriteMetaDataToContainer(doc, this.MeasurementKey, scalarSourceTemp.RangeMin, scalarSourceTemp.RangeMax, this.GetActiveMaskSimModeByIndex);
+            if (scalarSourceTemp != null)
+                simManager.WriteMetaDataToContainer(doc, this.MeasurementKey, scalarSourceTemp.RangeMin, scalarSourceTemp.RangeMax, this.GetActiveMaskSimModeByIndex);
             if (this._feeder1.BypassAffectsCokViewModel.BypassAffectsCok)
             {
                 StatusHelper.WriteCardBypassAffectsCokNotification(doc, this._ba_SystemState, 1);
