@@ -114,7 +114,7 @@ namespace GalveTo.Profile.Functions {
 
 			// Only fixed settings are compared; limits, hysteresis and delay are returned as
 			// stored.
-			if (!ProfileHelper.checkInactive()) {
+			if (allBlocks.Any() && !ProfileHelper.checkInactive()) {
 				if (monitor.Datasource != scalarSource.Source)
 					throw new ProfileConstandException("monitor.DataSource");
 				if (monitor.Statussource != scalarMeasurement.MeasurementNotOkSource)

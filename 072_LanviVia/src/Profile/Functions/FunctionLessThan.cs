@@ -106,7 +106,7 @@ namespace LanviVia.Profile.Functions
             var monitors = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, 6, x => x.Tag == tag);
             var monitor = monitors.Any() ? monitors[0] : WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, 6, 1, x => { x.Tag = tag; })[0];
 
-            if (!ProfileHelper.checkInactive())
+            if (monitors.Any() && !ProfileHelper.checkInactive())
             {
                 // sanity checks of read from container configuration:
                 if (monitor.Datasource != scalarSource.Source)
