@@ -149,10 +149,10 @@ namespace GalveTo.Profile
         {
             foreach (var m in configContainer.AllBlocks.Where(t => t.Item2 is MeasureTempTC).Select(i => i.Item2).Cast<MeasureTempTC>())
             {
-                // A fixed-value selection is written as the zero block address, which
-                // ReadFromContainer maps back to the fixed-value entry; every MeasureTempTC block
-                // gets the same source and fixed value.
-                m.Cjcsource = SelectedDataSource.Item2 is FixValueCJCScalarSource ? new BlockAddress(0, 0, 0) : SelectedDataSource.Item2.Source;
+                // A fixed-value selection, or no selection, is written as the zero block address,
+                // which ReadFromContainer maps back to the fixed-value entry; every MeasureTempTC
+                // block gets the same source and fixed value.
+                m.Cjcsource = SelectedDataSource == null || SelectedDataSource.Item2 is FixValueCJCScalarSource ? new BlockAddress(0, 0, 0) : SelectedDataSource.Item2.Source;
                 m.Cjcfixvalue = _CJCFixValue;
             }
         }

@@ -694,7 +694,7 @@ namespace GalveTo.Profile
             var compMask = (uint)0;
             var compSrc = string.Empty;
             byte tmp;
-            var scalarsource = _cjcViewModel.SelectedDataSource.Item1 as TempProcInputSubCh;
+            var scalarsource = _cjcViewModel.SelectedDataSource?.Item1 as TempProcInputSubCh;
             if (scalarsource != null)
             {
                 tmp = scalarsource.ChannelNo;
