@@ -383,7 +383,7 @@ namespace GalveTo.Profile
                     // This needs a SelectedSourceItem, because ToShortString is called on it
                     // directly.
                     Formula = string.Format("{0} - ({1}) / {2}",
-                        SelectedSourceItem.ToShortString(), string.Join(" + ", list), list.Count());
+                        SelectedSourceItem?.ToShortString(), string.Join(" + ", list), list.Count());
                     break;
                 case 3:
                     Formula = "max of(all selected channel values - average)";
@@ -1092,7 +1092,7 @@ namespace GalveTo.Profile
             // The range, formula and channel lines are only reported for an active mode.
             if (SelectedMode.Mode != 0) // mode none
             {
-                if (EnableAvgSelection)
+                if (EnableAvgSelection && AvailableSourceItems.Any(x => x.IsChecked))
                 {
 
                     var selected = AvailableSourceItems.Where(x => x.IsChecked);
@@ -1118,7 +1118,7 @@ namespace GalveTo.Profile
                         });
                     }
                 }
-                if (EnableDiffSelection)
+                if (EnableDiffSelection && SelectedSourceItem != null)
                 {
                     items.Add(new ReportItem()
                     {
