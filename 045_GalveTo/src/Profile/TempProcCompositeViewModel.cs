@@ -107,8 +107,8 @@ namespace GalveTo.Profile
 
         private void UpdateHasChanges()
         {
-            // Sets the field directly, so no HasChanges notification is raised here.
-            hasChanges = CompositeValues.Any(x => x.HasChanges);
+            // Sets the property, so a HasChanges notification is raised when the value differs.
+            HasChanges = CompositeValues.Any(x => x.HasChanges);
         }
 
         public bool HasChanges

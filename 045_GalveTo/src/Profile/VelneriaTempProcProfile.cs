@@ -344,6 +344,7 @@ namespace GalveTo.Profile
             PropertyChangedEventManager.AddHandler(_sensorInputModel3, HasChanges_PropertyChanged, string.Empty);
             PropertyChangedEventManager.AddHandler(_sensorInputModel4, HasChanges_PropertyChanged, string.Empty);
             PropertyChangedEventManager.AddHandler(_cjcViewModel, HasChanges_PropertyChanged, string.Empty);
+            PropertyChangedEventManager.AddHandler(_compositeViewModel, HasChanges_PropertyChanged, string.Empty);
             PropertyChangedEventManager.AddHandler(_digitalOutViewModel, HasChanges_PropertyChanged, string.Empty);
             PropertyChangedEventManager.AddHandler(_digitalInPins, HasChanges_PropertyChanged, string.Empty);
             PropertyChangedEventManager.AddHandler(_currentOutViewModel1, HasChanges_PropertyChanged, string.Empty);
