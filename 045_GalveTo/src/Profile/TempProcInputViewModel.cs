@@ -1004,20 +1004,20 @@ namespace GalveTo.Profile
             {
                 
                 bson.SetElement(subB + "Value.DS", ProcValue.Item2);
-                bson.SetElement(subB + "Value.U", i18nManager.GetUnitId(VoltageA.Item3));
+                bson.SetElement(subB + "Value.U", i18nManager.GetUnitId(ProcValue.Item3));
                 bson.SetElement(subB + "Value.IV", true);
 
                 bson.SetElement(subB + "ValueMin.DS", ProcValue2.Item2);
-                bson.SetElement(subB + "ValueMin.U", i18nManager.GetUnitId(VoltageA.Item3));
+                bson.SetElement(subB + "ValueMin.U", i18nManager.GetUnitId(ProcValue.Item3));
 
                 bson.SetElement(subB + "ValueMax.DS", ProcValue3.Item2);
-                bson.SetElement(subB + "ValueMax.U", i18nManager.GetUnitId(VoltageA.Item3));
+                bson.SetElement(subB + "ValueMax.U", i18nManager.GetUnitId(ProcValue.Item3));
 
                 bson.SetElement(subB + "ValueRangeMin.C", StartProcessValue);
-                bson.SetElement(subB + "ValueRangeMin.U", i18nManager.GetUnitId(VoltageA.Item3));
+                bson.SetElement(subB + "ValueRangeMin.U", i18nManager.GetUnitId(ProcValue.Item3));
 
                 bson.SetElement(subB + "ValueRangeMax.C", EndProcessValue);
-                bson.SetElement(subB + "ValueRangeMax.U", i18nManager.GetUnitId(VoltageA.Item3));
+                bson.SetElement(subB + "ValueRangeMax.U", i18nManager.GetUnitId(ProcValue.Item3));
                 bson.SetElement(subB + "PointId.C", PointId);
                 bson.SetElement(subB + "ChannelOK.DS", B_Mask_BDS);
                 bson.SetElement(subB + "ChannelOK.I", true);

@@ -1770,19 +1770,19 @@ namespace LanviVia.Profile
             {
                 MetaPathSensorValue = MetaDataDataPathB + "Value";
                 msettings.SetElement(MetaPathSensorValue + ".DS", procval.Item2);
-                msettings.SetElement(MetaPathSensorValue + ".U", i18nManager.GetUnitId(valuer8.Item3));
+                msettings.SetElement(MetaPathSensorValue + ".U", i18nManager.GetUnitId(procval.Item3));
                 msettings.SetElement(MetaPathSensorValue + ".IV", true);
 
                 msettings.SetElement(MetaDataDataPathB + "ValueMin" + ".DS", procvalmin.Item2);
-                msettings.SetElement(MetaDataDataPathB + "ValueMin" + ".U", i18nManager.GetUnitId(valuer8.Item3));
+                msettings.SetElement(MetaDataDataPathB + "ValueMin" + ".U", i18nManager.GetUnitId(procval.Item3));
 
                 msettings.SetElement(MetaDataDataPathB + "ValueMax" + ".DS", procvalmax.Item2);
-                msettings.SetElement(MetaDataDataPathB + "ValueMax" + ".U", i18nManager.GetUnitId(valuer8.Item3));
+                msettings.SetElement(MetaDataDataPathB + "ValueMax" + ".U", i18nManager.GetUnitId(procval.Item3));
 
                 msettings.SetElement(MetaDataDataPathB + "ValueRangeMin" + ".C", StartProcessValue);
-                msettings.SetElement(MetaDataDataPathB + "ValueRangeMin" + ".U", i18nManager.GetUnitId(valuer8.Item3));
+                msettings.SetElement(MetaDataDataPathB + "ValueRangeMin" + ".U", i18nManager.GetUnitId(procval.Item3));
                 msettings.SetElement(MetaDataDataPathB + "ValueRangeMax" + ".C", EndProcessValue);
-                msettings.SetElement(MetaDataDataPathB + "ValueRangeMax" + ".U", i18nManager.GetUnitId(valuer8.Item3));
+                msettings.SetElement(MetaDataDataPathB + "ValueRangeMax" + ".U", i18nManager.GetUnitId(procval.Item3));
                 msettings.SetElement(MetaDataDataPathB + "PointId" + ".C", PointId);
 
                 msettings.SetElement(MetaDataDataPathB + "ChannelOK" + ".DS", _chNotOkBDSB);
