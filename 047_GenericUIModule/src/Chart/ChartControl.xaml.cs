@@ -342,14 +342,12 @@ namespace GenericUIModule.Chart
         /// </summary>
         public void SetInitRange()
         {
-            // min and max are declared outside the loop, so with several bottom axes each axis
-            // accumulates the extents of the ones before it. The Y pass uses the values left by
-            // the last bottom axis.
-            double min = Double.MaxValue;
-            double max = Double.MinValue;
-
+            // min and max are declared per bottom axis, so each axis fits only its own series.
+            // The Y pass uses the X range of each series' own axis.
             foreach (var axis in Items.OfType<BottomXAxis>())
             {
+                double min = Double.MaxValue;
+                double max = Double.MinValue;
                 bool hasAny = false;
                 foreach (var series in Items.OfType<LineSeries>().Where(x => x.XAxisId == axis.Id && x.WaveForm != null))
                 {
@@ -397,9 +395,11 @@ namespace GenericUIModule.Chart
                 double maxY = Double.MinValue;
                 foreach (var series in Items.OfType<LineSeries>().Where(x => x.YAxisId == axis.Id && x.WaveForm != null))
                 {
-                    // Y extents of waveforms only consider samples inside the X window just
-                    // computed.
-                    var waveForm = series.WaveForm.GetReducedPointset(2, min, max);
+                    // Y extents of waveforms only consider samples inside the X window of the
+                    // series' own axis.
+                    var xMin = series.XAxis != null ? series.XAxis.RangeMin : Double.MaxValue;
+                    var xMax = series.XAxis != null ? series.XAxis.RangeMax : Double.MinValue;
+                    var waveForm = series.WaveForm.GetReducedPointset(2, xMin, xMax);
 
                     if (waveForm.Count > 0)
                     {
