@@ -139,7 +139,7 @@ namespace GenericUIModule
                 if (s == Device.StateEnum.Error) wState = Device.StateEnum.Error;
                 if (wState == Device.StateEnum.Alarm) continue;
 
-                if (s == Device.StateEnum.Alarm) wState = Device.StateEnum.Alarm;
+                if (s == Device.StateEnum.Alarm || s == Device.StateEnum.Warning) wState = Device.StateEnum.Alarm;
                 if (wState == Device.StateEnum.Initializing) continue;
 
                 if (s == Device.StateEnum.Initializing) wState = Device.StateEnum.Initializing;

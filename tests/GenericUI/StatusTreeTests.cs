@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using BsonParser;
+using CommonDeviceInterface.Device;
 using DravaRia.AtgCommunication;
+using GenericUIModule;
 using GenericUIModule.ViewModels;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using PelraVia.DefaultDataDescriptions;
@@ -105,6 +107,14 @@ namespace DeviceUtility.Tests.GenericUI
             Assert.IsNull(root["Data.Time"]);
             Assert.IsInstanceOfType(root["Data.Speed"], typeof(NumericStatusValueElement));
             Assert.AreEqual(3, ((StatusNodeElement)root["Data"]).Childern.Count);
+        }
+
+        [TestMethod]
+        public void WorstState_OfAWarningAndAnInitializingCard_IsTheAlarmInEitherOrder()
+        {
+            // A warning is shown as an alarm, which outranks a card still initializing.
+            Assert.AreEqual(StateEnum.Alarm, UiStateAggregator.GetWorstState(StateEnum.Warning, StateEnum.Initializing));
+            Assert.AreEqual(StateEnum.Alarm, UiStateAggregator.GetWorstState(StateEnum.Initializing, StateEnum.Warning));
         }
     }
 }
