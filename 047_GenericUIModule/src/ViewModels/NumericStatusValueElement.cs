@@ -41,10 +41,9 @@ namespace GenericUIModule.ViewModels
         }
 
         /// <summary>
-        /// Scaling and offset default to 0.0, not null, so with the defaults every new value
-        /// becomes value * 0 + 0 = 0; pass null to leave values unscaled.
+        /// Scaling and offset default to null, which leaves values unscaled.
         /// </summary>
-        public NumericStatusValueElement(string name, ushort? uid, INummericDataSource dataSource, double? scalling = 0.0, double? offset = 0.0, bool onlyIfActive = false, double? trendingDuration = null, uint decimalPlaces = 3, uint minDecimalPlaces = 0, bool? importantValue = null)
+        public NumericStatusValueElement(string name, ushort? uid, INummericDataSource dataSource, double? scalling = null, double? offset = null, bool onlyIfActive = false, double? trendingDuration = null, uint decimalPlaces = 3, uint minDecimalPlaces = 0, bool? importantValue = null)
             : base(name, uid, onlyIfActive, trendingDuration, importantValue)
         {
             this.dataSource = dataSource;
