@@ -26,7 +26,7 @@ namespace GenericUIModule.ViewModels
             bool onlyIfActive = false,
             double? trendingDuration = null,
             bool? importantValue = null)
-            : base(name, uid, onlyIfActive, trendingDuration, null)
+            : base(name, uid, onlyIfActive, trendingDuration, importantValue)
         {
             this.dataSource = dataSource;
         }
