@@ -396,6 +396,8 @@ namespace GenericUIModule.Views
             RaisePropertyChanged("Points");
             CheckLinearizationTable();
             DoLineNumbering();
+            AddPointCmd.RaiseCanExecuteChanged();
+            RemovePointCmd.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -443,6 +445,8 @@ namespace GenericUIModule.Views
             RaisePropertyChanged("Points");
             CheckLinearizationTable();
             DoLineNumbering();
+            AddPointCmd.RaiseCanExecuteChanged();
+            RemovePointCmd.RaiseCanExecuteChanged();
         }
 
         /// <summary>
