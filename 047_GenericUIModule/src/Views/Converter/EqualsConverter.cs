@@ -15,7 +15,7 @@ namespace GenericUIModule.Views.Converter
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return values.All(x => x.Equals(values.FirstOrDefault()));
+            return values.All(x => object.Equals(x, values.FirstOrDefault()));
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
