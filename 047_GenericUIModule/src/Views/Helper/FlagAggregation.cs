@@ -98,6 +98,12 @@ public class FlagAggregation : FrameworkElement
     /// </summary>
     private void Widget_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+        if (!Dispatcher.CheckAccess())
+        {
+            Dispatcher.BeginInvoke(new System.Action(() => Widget_PropertyChanged(sender, e)));
+            return;
+        }
+
         var tmpState = Device.StateEnum.Undefined;
         foreach (var widget in widgetList)
         {
