@@ -96,8 +96,8 @@ namespace GenericUIModule.Views.Widgets.ExtentedFlagsWidget
                 for (int i = 0; i < StateCnt; i++)
                 {
                     // The slot number is i + 1, so index 0 maps to "1.State".
-                    stateNodes[i] = node[(i + 1).ToString() + ".State"] as BoolStatusValueElement;
-                    colorNodes[i] = node[(i + 1).ToString() + ".Color"] as TextStatusValueElement;
+                    stateNodes[i] = node?[(i + 1).ToString() + ".State"] as BoolStatusValueElement;
+                    colorNodes[i] = node?[(i + 1).ToString() + ".Color"] as TextStatusValueElement;
 
                     if (stateNodes[i] != null)
                     {
