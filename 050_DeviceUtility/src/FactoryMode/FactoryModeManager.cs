@@ -29,7 +29,6 @@ public class FactoryModeManager : IFactoryModeManager
             if (!_factoryModeActive.HasValue)
             {
                 _factoryModeActive = ParameterParser.FlagEnabled("Factory");
-                _factoryModeActive = false;
             }
             return _factoryModeActive.Value;
         }
