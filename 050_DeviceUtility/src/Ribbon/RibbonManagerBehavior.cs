@@ -84,17 +84,19 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
         base.OnDetaching();
         AssociatedObject.BackstageOpened -= AssociatedObject_BackstageOpened;
         _ribbonMgr.OnShowRibbonApplicationMenuItem -= RibbonMgr_OnShowRibbonApplicationMenuItem;
+        ((INotifyCollectionChanged)_ribbonMgr.ApplicationMenuItems).CollectionChanged -= ApplicationMenuItems_CollectionChanged;
+        ((INotifyCollectionChanged)_ribbonMgr.Tabs).CollectionChanged -= Tabs_CollectionChanged;
     }
 
     /// <summary>
-    /// The menu is rebuilt before opening, so the tab matching e exists and can be selected; only
+    /// The menu is rebuilt after opening, so the tab matching e exists and can be selected; only
     /// items with Content become tabs, so a button item opens the backstage without a selection.
     /// </summary>
     private void RibbonMgr_OnShowRibbonApplicationMenuItem(object? sender, RibbonApplicationMenuItem e)
     {
-        RefreshApplicationMenuItems(e);
-
         (AssociatedObject.ApplicationMenu as BackstageViewControl)!.IsOpen = true;
+
+        RefreshApplicationMenuItems(e);
     }
 
     /// <summary>
