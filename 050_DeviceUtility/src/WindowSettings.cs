@@ -47,14 +47,15 @@ namespace DeviceUtility
                 return;
             }
             var screens = System.Windows.Forms.Screen.AllScreens;
-            // Bounds are truncated to int for the Forms intersection test. For example, Left 10.7
-            // becomes X 10.
+            // The Forms working areas are in physical pixels, so the saved device-independent bounds
+            // are scaled by the system DPI and truncated to int for the intersection test.
+            var scale = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width / SystemParameters.PrimaryScreenWidth;
             var rect = new System.Drawing.Rectangle
             {
-                Height = (int)Height,
-                Width = (int)Width,
-                Y = (int)Top,
-                X = (int)Left
+                Height = (int)(Height * scale),
+                Width = (int)(Width * scale),
+                Y = (int)(Top * scale),
+                X = (int)(Left * scale)
             };
             // Restores the saved geometry only if it overlaps some monitor's working area, so a
             // window saved on a monitor that has since been removed is not placed off-screen.
@@ -77,7 +78,7 @@ namespace DeviceUtility
         /// </summary>
         public static void MoveToPrimaryMonitor(Window window)
         {
-            var rect = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
+            var rect = SystemParameters.WorkArea;
             if (rect.Height <= window.Height && rect.Width <= window.Width)
             {
                 window.Left = rect.Left;
