@@ -36,8 +36,8 @@ namespace NavigationModule.DeviceFolder
         public FolderDevice()
         {
             _subDevices = new DeviceList();
-            // Devices wraps _subDevices once. Assigning SubDevices later, for example during XML
-            // deserialization, replaces the list without updating Devices, so the two can diverge.
+            // Devices wraps _subDevices. Assigning SubDevices later, for example during XML
+            // deserialization, wraps the new list again so the two stay in step.
             Devices = new ReadOnlyObservableCollection<IDevice>(_subDevices);
             _view = new FolderDeviceView()
             {
@@ -96,7 +96,12 @@ namespace NavigationModule.DeviceFolder
         public DeviceList SubDevices
         {
             get { return _subDevices; }
-            set { _subDevices = value; } 
+            set
+            {
+                _subDevices = value;
+                Devices = new ReadOnlyObservableCollection<IDevice>(_subDevices);
+                RaisePropertyChanged("Devices");
+            }
         }
 
         [System.Xml.Serialization.XmlIgnore]
