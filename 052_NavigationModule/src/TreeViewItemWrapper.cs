@@ -172,8 +172,8 @@ namespace NavigationModule
         private void list_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // Syncs children with the manager's list. Wrappers whose model is gone are removed
-            // first. Then, index by index, a new wrapper is inserted wherever the model at that
-            // position differs.
+            // first. Then, index by index, an existing wrapper is moved or a new wrapper is
+            // inserted wherever the model at that position differs.
             List<object> newChildModels = _navigationManager.GetChilds(_model, true).ToList();
 
             // remove old TreeViewItems
@@ -196,14 +196,31 @@ namespace NavigationModule
                 if (_children.Count > i)
                 {
                     TreeViewItemWrapper tmpTVIVMw = _children[i] as TreeViewItemWrapper;
-                    // A non-wrapper child or a different model at this index gets a new wrapper,
-                    // which shifts the existing ones down.
+                    // A non-wrapper child or a different model at this index gets the existing
+                    // wrapper moved here, or else a new wrapper, which shifts the others down.
                     if (tmpTVIVMw == null || tmpTVIVMw.Model != newChildModels[i])
                     {
-                        TreeViewItemWrapper node = new TreeViewItemWrapper(newChildModels[i], _mainRegion, _navigationManager, _eventAggregator);
-                        // Not needed because it is weak
-                        PropertyChangedEventManager.AddHandler(node, NewTreeViewItem_PropertyChanged, "IsSelected");
-                        _children.Insert(i, node);
+                        int existing = -1;
+                        for (int j = i + 1; j < _children.Count; j++)
+                        {
+                            TreeViewItemWrapper candidate = _children[j] as TreeViewItemWrapper;
+                            if (candidate != null && candidate.Model == newChildModels[i])
+                            {
+                                existing = j;
+                                break;
+                            }
+                        }
+                        if (existing >= 0)
+                        {
+                            _children.Move(existing, i);
+                        }
+                        else
+                        {
+                            TreeViewItemWrapper node = new TreeViewItemWrapper(newChildModels[i], _mainRegion, _navigationManager, _eventAggregator);
+                            // Not needed because it is weak
+                            PropertyChangedEventManager.AddHandler(node, NewTreeViewItem_PropertyChanged, "IsSelected");
+                            _children.Insert(i, node);
+                        }
                     }
                 }
                 else
@@ -213,6 +230,12 @@ namespace NavigationModule
                     PropertyChangedEventManager.AddHandler(node, NewTreeViewItem_PropertyChanged, "IsSelected");
                     _children.Add(node);
                 }
+            }
+            while (_children.Count > newChildModels.Count)
+            {
+                TreeViewItemViewModell extra = _children[_children.Count - 1];
+                PropertyChangedEventManager.RemoveHandler(extra, NewTreeViewItem_PropertyChanged, "IsSelected");
+                _children.RemoveAt(_children.Count - 1);
             }
             RaisePropertyChanged(nameof(Children));
         }
