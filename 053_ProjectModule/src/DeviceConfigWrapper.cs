@@ -93,9 +93,18 @@ namespace ProjectModule
 
                         {
 
-                            // GetTypes throws if any type of an assembly cannot be loaded, and
-                            // that aborts the whole scan.
-                            foreach (var sub in assembly.GetTypes().Where(x => iDeviceConfigType.IsAssignableFrom(x)))
+                            // GetTypes throws if any type of an assembly cannot be loaded; the
+                            // types that did load are still scanned.
+                            Type[] types;
+                            try
+                            {
+                                types = assembly.GetTypes();
+                            }
+                            catch (System.Reflection.ReflectionTypeLoadException ex)
+                            {
+                                types = ex.Types.Where(t => t != null).ToArray();
+                            }
+                            foreach (var sub in types.Where(x => iDeviceConfigType.IsAssignableFrom(x)))
 
                             {
 
@@ -183,6 +192,14 @@ namespace ProjectModule
             }
 
 
+
+            if (configType == null && !isEmptyElement)
+            {
+                while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
+                {
+                    reader.Skip();
+                }
+            }
 
             if (!isEmptyElement)
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Packaging;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
@@ -151,6 +152,24 @@ namespace DeviceUtility.Tests.Project
                 Assert.AreEqual("exported", ((TestConfig)((DeviceConfigWrapper)serializer.Deserialize(reader)).Config).Value);
         }
 
+        /// <summary>
+        /// A device's config history that holds a config of a module this installation lacks (its
+        /// class is not among the config types): that entry reads as no config, the others are
+        /// read.
+        /// </summary>
+        [TestMethod]
+        public void ConfigHistory_WithAConfigOfAModuleNotInstalled_HoldsTheOthers()
+        {
+            var project = new ProjectModule.Project();
+            var key = new VirtualDeviceKey { IsVirtual = true };
+            project.SetRunningConfig(key, new TestConfig { Value = "known" });
+            // history parts are named to the tenth of a second
+            Thread.Sleep(150);
+            project.SetRunningConfig(key, new ConfigOfAModuleNotInstalled { Value = "other" });
+
+            Assert.AreEqual("known", ((TestConfig)project.GetConfigHistory(key).Single()).Value);
+        }
+
         [TestMethod]
         public void DamagedProjectFile_FailsToOpen_ADamagedDeviceListLeavesOnlyThatTreeEmpty()
         {
@@ -209,6 +228,10 @@ namespace DeviceUtility.Tests.Project
             {
                 writer.WriteAttributeString(nameof(Value), Value);
             }
+        }
+
+        public class ConfigOfAModuleNotInstalled : TestConfig
+        {
         }
 
         public class TestDevice : IDevice
