@@ -367,7 +367,7 @@ namespace ProjectModule
 
             // Every configurable device takes its current running config, which replaces the
             // stored one.
-            foreach (var device in this.Traverse(this.DeviceList).OfType<IConfigurableDevice>())
+            foreach (var device in this.Traverse(this.DeviceList).Where(dev => dev.Key != null).OfType<IConfigurableDevice>())
 
             {
 
@@ -415,7 +415,7 @@ namespace ProjectModule
 
         {
 
-            var libraryDevices = this.Traverse(this.DeviceList).OfType<IConfigurableDevice>().ToList();
+            var libraryDevices = this.Traverse(this.DeviceList).Where(dev => dev.Key != null).OfType<IConfigurableDevice>().ToList();
 
             ConfigList.RemoveAll(x => !libraryDevices.Any(y => ((IDevice)y).Key.ToString() == x.Key));
 
