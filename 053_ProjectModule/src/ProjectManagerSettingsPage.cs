@@ -65,7 +65,11 @@ namespace ProjectModule
 		public ProjectManagerSettings Settings
 		{
 			get { return _settings; }
-			set { _settings = value; }
+			set
+			{
+				_settings = value;
+				RaisePropertyChanged(nameof(Settings));
+			}
 		}
 
 		public ReportingSettings ReportingSettings
