@@ -419,6 +419,7 @@ namespace RemotingModule.ProfileWrappers
             // LineNumber is one-based, so index 0 becomes line 1.
             linearizationPoint.LineNumber = idx + 1;
             lin.Points.Insert((int)idx, linearizationPoint);
+            lin.DoLineNumbering();
         }
 
         /// <summary>

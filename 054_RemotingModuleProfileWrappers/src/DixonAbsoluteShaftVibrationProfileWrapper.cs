@@ -705,6 +705,7 @@ namespace RemotingModule.ProfileWrappers
                 // LineNumber is 1-based while idx is 0-based, so idx 0 becomes line 1.
                 newpoint.LineNumber = idx + 1;
                 lin.Points.Insert(idx, newpoint);
+                lin.DoLineNumbering();
             }
         }
 

@@ -281,6 +281,7 @@ namespace RemotingModule.ProfileWrappers
                 point.LineNumber = idx + 1;
                 // Insert accepts idx up to Count; a larger idx throws ArgumentOutOfRangeException.
                 lin.Points.Insert(idx, point);
+                lin.DoLineNumbering();
             }
         }
     }

@@ -864,15 +864,15 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             if(value.Contains(";"))
             {
                 // When the index already exists, the old point is removed and the remaining points
-                // are renumbered from 1. The new point is then inserted at the same index, so the
-                // sequence ends up contiguous again.
+                // are renumbered from 1, leaving a gap at idx. The new point is then inserted at the
+                // same index, so the sequence ends up contiguous again.
                 if (idx < points.Count)
                 {
                     points.Remove(points[idx]);
                     int i = 1;
                     foreach (var item in points)
                     {
-                        item.LineNumber = i;
+                        item.LineNumber = i > idx ? i + 1 : i;
                         i++;
                     }
                 }

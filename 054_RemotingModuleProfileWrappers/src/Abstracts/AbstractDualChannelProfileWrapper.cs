@@ -487,12 +487,12 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 				if (idx < points.Count)
 				{
 					points.Remove(points[idx]);
-					// LineNumber is one-based and is renumbered after removal so it matches the
-					// list position. The new point then takes idx + 1 at its insert position.
+					// LineNumber is one-based and is renumbered after removal, leaving a gap at
+					// idx + 1, which the new point then takes at its insert position.
 					byte i = 1;
 					foreach (var point in points)
 					{
-						point.LineNumber = i;
+						point.LineNumber = i > idx ? i + 1 : i;
 						i++;
 					}
 				}
