@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
+using CommonDeviceInterface.Profile;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.Parameter;
 using CommonUIInterface.UiTaskHandler;
@@ -91,12 +92,15 @@ namespace DeviceUtility.Tests.Remoting
         }
 
         /// <summary>
-        /// GetProfile(name) asks for a profile without a module type; the service refuses it with
-        /// its own message, as it does an unknown module type.
+        /// GetProfile(name) asks for a profile without a module type; a name that no profile
+        /// factory holds is refused with the service's own message, as an unknown module type is.
         /// </summary>
         [TestMethod]
         public void ProfileWithoutOrWithAnUnknownModuleType_IsRefusedWithTheServicesMessage()
         {
+            var locator = new Mock<CommonServiceLocator.IServiceLocator>();
+            locator.Setup(l => l.GetAllInstances<AbstractConfigProfileFactory>()).Returns(new AbstractConfigProfileFactory[0]);
+            CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => locator.Object);
             var service = new ProfileService();
 
             var e = Assert.ThrowsExactly<NotImplementedException>(() => service.CreateProfile(null, "Speed Profile"));

@@ -256,6 +256,11 @@ namespace RemotingModule {
                 }
             }
 
+            if (moduleType == null) {
+                deviceProfiles = CommonServiceLocator.ServiceLocator.Current.GetAllInstances<AbstractConfigProfileFactory>().Where(x => profileName.Equals(x.ProfileName4Remoting, StringComparison.CurrentCultureIgnoreCase));
+                if (deviceProfiles.Count() == 1) { return CreateAtgProfile(deviceProfiles.First(), profileName); }
+            }
+
             if (dev is WendyBaseInterface.WendyBaseDevice) {
                 // Commendation cards need special handling, the 100A and 16A cards share the same device factory
                 if (profileFactory == null && dev is IxveRa.WendyComCardDevice) {
