@@ -151,7 +151,7 @@ namespace RemotingModule.RemoteConsole
         {
             // Only closes the main window when the "Jenkins" flag is set. Otherwise it only writes
             // a message, and the command still returns null.
-            if (ParameterParser.FlagEnabled("Jenkins")) { Application.Current.MainWindow.Close(); }
+            if (ParameterParser.FlagEnabled("Jenkins")) { UiTaskHandler.DoInGUISync(() => { Application.Current.MainWindow.Close(); }, false); }
             else {Console.WriteLine("Application can only be closed within NOGUI (e.g. Jenkins) environment."); }
             return null;
         }      
