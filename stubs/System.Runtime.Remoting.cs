@@ -34,6 +34,10 @@ namespace System.Runtime.Remoting.Channels
         string ChannelName { get; }
     }
 
+    public interface IServerChannelSinkProvider
+    {
+    }
+
     public static class ChannelServices
     {
         private static readonly List<IChannel> Channels = new List<IChannel>();
@@ -61,6 +65,10 @@ namespace System.Runtime.Remoting.Channels.Tcp
     public class TcpServerChannel : IChannel
     {
         public TcpServerChannel(int port)
+        {
+        }
+
+        public TcpServerChannel(System.Collections.IDictionary properties, IServerChannelSinkProvider sinkProvider)
         {
         }
 

@@ -44,7 +44,8 @@ namespace RemotingModule
 
                 try {
 
-                    var tc = new System.Runtime.Remoting.Channels.Tcp.TcpServerChannel(9988);
+                    var tcProps = new System.Collections.Hashtable { { "port", 9988 }, { "bindTo", System.Net.IPAddress.Loopback.ToString() } };
+                    var tc = new System.Runtime.Remoting.Channels.Tcp.TcpServerChannel(tcProps, null);
                     ChannelServices.RegisterChannel(tc, false);
                     RemotingConfiguration.RegisterWellKnownServiceType(typeof(ProfileService), "ProfileService", WellKnownObjectMode.Singleton);
 
