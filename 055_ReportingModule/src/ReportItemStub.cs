@@ -27,12 +27,8 @@ namespace ReportingModule
         /// </summary>
         public IEnumerable<ReportItem> GetReportData()
         {
-            // The second OrderBy replaces the first as the primary key instead of refining it. The
-            // result is ordered by PropsOrder. Because LINQ OrderBy is stable, GroupOrder only
-            // decides the order among items with equal PropsOrder. For example, "DigitalOut 1.1"
-            // (40/10), "AnalogOut 2.4" (65/10) and "Card name" (100/10) come before "Analyse 1.2"
-            // (30/30). ThenBy would be the call that orders within GroupOrder. Items with
-            // identical keys in both fields keep their list order.
+            // The result is ordered by GroupOrder, and ThenBy orders items by PropsOrder within
+            // each group. Items with identical keys in both fields keep their list order.
             return (new ConfigReportSource(new List<ReportItem>
             {
                 new ReportItem
@@ -300,7 +296,7 @@ namespace ReportingModule
                     GroupKey = "aaaFirstGroup",
                     StringValue = "THISONESHOULDBEEMPTY"
                 },
-            }).ReportData).OrderBy(d => d.GroupOrder).OrderBy(d => d.PropsOrder);
+            }).ReportData).OrderBy(d => d.GroupOrder).ThenBy(d => d.PropsOrder);
         }
     }
 }
