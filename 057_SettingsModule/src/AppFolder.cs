@@ -48,12 +48,12 @@ namespace SettingsModule
                 PluginsDataFolder = Path.Combine(appFolder, "plugins");
                 CheckDir(PluginsDataFolder);
             }
-            // Any failure in this block leaves the remaining properties null; later steps such as
-            // GlobalDataFolder are skipped if an earlier one throws.
+            // A help folder that cannot be created leaves only HelpFolder null; any other failure
+            // in this block leaves the remaining properties null.
             try
             {
                 DirectoryInfo curDir = Directory.GetParent(Assembly.GetEntryAssembly().Location);
-                HelpFolder = curDir.Parent.CreateSubdirectory("help").FullName;
+                try { HelpFolder = curDir.Parent.CreateSubdirectory("help").FullName; } catch { }
                 var assInf = new MyAssemblyInfo();
                 LogsFolder = globalAppFolder + @"\logs" + @"\v" + assInf.InformationalVersion;
                 // The machine-level TEMP is preferred; if it is unset or missing, the per-user
@@ -185,7 +185,7 @@ namespace SettingsModule
         public System.IO.DirectoryInfo GetExecutingDirectory()
         {
             Uri codBase = new Uri(Assembly.GetEntryAssembly().GetName().CodeBase);
-            return new System.IO.FileInfo(codBase.AbsolutePath).Directory;
+            return new System.IO.FileInfo(codBase.LocalPath).Directory;
         }
     }
 }
