@@ -117,7 +117,7 @@ namespace SpeedyBaseInterface.Configuration
         public override string ToString()
         {
             return string.Format("Sensor: {0}, Variant: {1}, CfgVersion: {2}, MRange: {3}, CableLength: {4}, A0m: {5}, A1m: {6}, A2m: {7}, A0n: {8}, A1n: {9}, A2n: {10}, KFactor0: {11}, KFactor1: {12}, KFactor2: {13}, KFactor3: {14}, Valid: {15}",
-                                                    SensorNameId, Variant, string.Join(",", CfgVersions), MRange, SystemCableLength, A0m, A1m, A2m, A0n, A1n, A2n, Kfactor0, Kfactor1, Kfactor2, Kfactor3, ValidType);
+                                                    SensorNameId, Variant, string.Join(",", CfgVersions ?? new ushort[0]), MRange, SystemCableLength, A0m, A1m, A2m, A0n, A1n, A2n, Kfactor0, Kfactor1, Kfactor2, Kfactor3, ValidType);
         }
 
         /// <summary>

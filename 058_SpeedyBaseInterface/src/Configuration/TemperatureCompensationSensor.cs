@@ -191,7 +191,7 @@ namespace SpeedyBaseInterface.Configuration
                                                  A0s, A1s, A2s, A3s
                                               );
             return string.Format("Sensor: {0}, Variant: {1}, CfgVersion: {2}, MRange: {3}, CableLength: {4}, Detune: {5}, Material: {6}, NeedsTempComp: {7}, Valid: {8}, Parameters:\t{9}",
-                                                    SensorNameId, Variant, string.Join(",", CfgVersions),MRange, SystemCableLength, Detune, MaterialNameId, NeedsTempComp, ValidType, parameters);
+                                                    SensorNameId, Variant, string.Join(",", CfgVersions ?? new ushort[0]),MRange, SystemCableLength, Detune, MaterialNameId, NeedsTempComp, ValidType, parameters);
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ public class BaseDac : AbstractDac, IBaseDataEntry, IDataValid
         var material = componentDatabase.GetComponent<MaterialComponent>(m => m.ID == MaterialGuid).FirstOrDefault();
         return string.Format(
             "Sensor: {0}, Variant: {1}, CfgVersion: {2}, MRange: {3}, CableLength: {4}, Detune: {5}, Material: {6}, Dac1: {7}, Dac2: {8}, UOutOffset: {9}, AN1: {10}, AN0: {11}, BN1: {12}, BN0: {13}, CN1: {14}, CN0: {15}, DN1: {16}, DN0: {17}, EN1: {18}, EN0: {19}, FN1: {20}, FN0: {21}, GN1: {22}, GN0: {23}, Valid: {24}",
-            sensor?.NameNew, Variant, string.Join(",", CfgVersions),
+            sensor?.NameNew, Variant, string.Join(",", CfgVersions ?? new ushort[0]),
             MRange, SystemCableLength, Detune, material?.NameNew, Dac1, Dac2, UOutOffset, 
             AN1, AN0, BN1, BN0, CN1, CN0, DN1, DN0, EN1, EN0, FN1, FN0, GN1, GN0, ValidType);
     }
