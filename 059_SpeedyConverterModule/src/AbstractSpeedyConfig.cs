@@ -206,9 +206,10 @@ namespace SpeedyConverterModule
                 }
 
                 var array2 = (byte[])null;
-                reader.ReadStartElement("MetaData");
-                if (!reader.IsEmptyElement)
+                // MetaData is optional, since WriteXml omits it when there is no metadata.
+                if (reader.IsStartElement("MetaData") && !reader.IsEmptyElement)
                 {
+                    reader.ReadStartElement("MetaData");
                     array2 = Convert.FromBase64String(reader.ReadContentAsString());
                     reader.ReadEndElement();
                     MetaDataBSon = new BsonDocument();
@@ -240,6 +241,7 @@ namespace SpeedyConverterModule
             catch (Exception exception)
             {
                 Log.Error(exception, exception);
+                throw;
             }
         }
 
