@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using BsonParser;
+using CommonAdministrativeInterface.Reporting;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using CommonUIInterfaces.I18n;
 using CommonUIInterfaces.UiMessages;
@@ -15,6 +16,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using SpeedyBaseInterface.Linearization;
 using SpeedyConverterModule;
+using SpeedyConverterModule.CaliVeriWizard;
 using SpeedyConverterModule.Protocol;
 using SpeedyConverterModule.Protocol.Telegrams;
 
@@ -179,6 +181,23 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 3000 }, beyond[0]);
             // 200 + (300 - 200) / (3000 - 2000) * (3500 - 2000)
             Assert.AreEqual(new LinearizationDataEntry { Input = 350, Output = 3500 }, beyond[1]);
+        }
+
+        /// <summary>
+        /// The calibration verification of a sensor that lies on its nominal line (8 V/mm: -2 V at
+        /// the initial air gap of 0.5 mm, -2 V per eighth of the 2 mm range): its calibration point,
+        /// measured at 1.45 mm with -9.6 V, gives the centre where -10 V lies, 1.5 mm, which the
+        /// verdict compares with the tolerances.
+        /// </summary>
+        [TestMethod]
+        public void CaliVeriCentre_OfASensorOnItsNominalLine_IsWhereMinus10VLies()
+        {
+            var header = new CaliVeriHeaderInformation { MeasuringRange = 2, ExpectedInitialAirGap = 0.5f, ReferenceSensitivity = 8 };
+            var tools = new CaliVeriTools { MeasuredCenterPoint = 1.45 };
+
+            new MeasureCaliStep(null, header, tools, -9.6, false);
+
+            Assert.AreEqual(1.5, tools.MeasuredCenterPoint, 1e-6);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace SpeedyConverterModule.CaliVeriWizard
                     var calipointVoltage = ToolInfo.MeasuredCenterPoint;
                     var voltage2 = voltageWithTolerance;
                     int diffCenterToVoltage2 = (voltageWithTolerance < -10) ? 5 : 3;
-                    double point2 = Header.ExpectedInitialAirGap + diffCenterToVoltage2 * Header.MeasuringRange / (measureValueCount);
+                    double point2 = Header.ExpectedInitialAirGap + diffCenterToVoltage2 * Header.MeasuringRange / (measureValueCount - 1);
                     double yPoint2 = -2 * (diffCenterToVoltage2 + 1);
                     double a = ((voltage2 - yPoint2) / (calipointVoltage - point2));
                     double b = voltage2 - a * calipointVoltage;
@@ -215,7 +215,11 @@ namespace SpeedyConverterModule.CaliVeriWizard
                 NextIsActive = false;
                 return;
             }
-            var voltageValue = Double.Parse(text, CultureInfo.CurrentCulture);
+            if (!Double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out var voltageValue))
+            {
+                NextIsActive = false;
+                return;
+            }
 
             NextIsActive = voltageValue >= -25 && voltageValue <= 0 &&
                                 CheckAllInputs();
