@@ -294,7 +294,7 @@ namespace SpeedyConverterModule.CaliVeriWizard
         [CrossCheckMethod]
         public CheckResult CheckEmptyCableSerial()
         {
-            if (string.IsNullOrEmpty(CableSerial))
+            if (CablePropsVisible && string.IsNullOrEmpty(CableSerial))
             {
                 string emptyPropertyName = PropertyHelper.GetDisplayName(() => CableSerial, "SpeedyConverterModule");
                 return new CheckResult
