@@ -2002,6 +2002,10 @@ namespace CommonProfileModule.Profile.DistStatCombined
             _changeDetector.Add(x => x.PointId);
             _changeDetector.Add(x => x.MeasuringShift);
             _changeDetector.Add(x => x.ShiftAffectsMeasuringRange);
+            _changeDetector.Add(x => x.MeasuringInvert);
+            _changeDetector.Add(x => x.RampAngle1);
+            _changeDetector.Add(x => x.AutoModeIntersectionPoint);
+            _changeDetector.Add(x => x.ManualIntersectionPoint);
 
             // The current values become the clean baseline. ReadFromContainer calls this again
             // after loading.
@@ -2464,10 +2468,13 @@ namespace CommonProfileModule.Profile.DistStatCombined
             SetCustomSettings("^Measurement$", basisInfo.GetValue<bool>("MeasurementCS"));
 
             // The key is matched to the stored tach selection by index and component. Static
-            // measurement 1 is the reference for both channels.
-            SelectedKeySource = KeySources.FirstOrDefault(x =>
+            // measurement 1 is the reference for both channels. If nothing matches, the
+            // time-based source (index 0) is used.
+            SelectedKeySource = KeySources.Where(x =>
                 x.Value.Index == measureStatic1.Measstatic.Speedsetting.Tachselect.Index &&
-                x.Value.Component == measureStatic1.Measstatic.Speedsetting.Tachselect.Component);
+                x.Value.Component == measureStatic1.Measstatic.Speedsetting.Tachselect.Component)
+                .Concat(KeySources.Where(x => x.Value.Index == 0))
+                .FirstOrDefault();
 
             var speedsettings1 = measureStatic1.Measstatic.Speedsetting;
             var speedsettings2 = measureStatic2.Measstatic.Speedsetting;

@@ -82,9 +82,11 @@ namespace CommonProfileModule.Profile.Speed
                 Timeout = tvm.Timeout;
                 TestValue = tvm.Testvalue;
                 TestSource = tvm.Address.GetValueAddr(1);
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<TestValueStatus, int>(new BlockAddress(40, tvm.Index, 0), blk => blk._ValueInt32);
             }
             else
             {
+                EnableTestValueBypass = false;
                 Source = inner.Source;
                 TestSource = inner.Source;
                 ValueSource = inner.ValueSource;

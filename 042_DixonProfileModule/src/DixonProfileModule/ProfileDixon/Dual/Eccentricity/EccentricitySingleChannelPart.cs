@@ -91,9 +91,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             this.InitSubviewmodels();
             this.InitBlockAddress();
 
-            // Throws if _feederDI was null, because InitSubviewmodels then creates no digital
-            // output.
-            this._digitalOutputViewModel.SetDefaultLimits();
+            // Without a _feederDI, InitSubviewmodels creates no digital output, so there are no
+            // limits to set.
+            this._digitalOutputViewModel?.SetDefaultLimits();
         }
 
         protected override DigitalOutputViewModel CreateMeasurementDigitalOutput(EccentricityMeasurementViewModel measurement, SensorInputViewModel sensorInput, IBasicOperationModeSettings basicFeeder)
@@ -258,9 +258,8 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
                 throw new ProfileLoadException("Profile name missing: " + PROFILE_PART_NAME);
             }
 
-            // Presence is tested on "Profile.Version", but the value validated is taken from the
-            // channel-specific version path.
-            if (_ba_BasisInfo.PathExist("Profile.Version"))
+            // Presence and value are both taken from the channel-specific version path.
+            if (_ba_BasisInfo.PathExist(ProfilePartVersionPath))
             {
                 if (!IsValidProfileVersion(_ba_BasisInfo.GetValue<string>(ProfilePartVersionPath)))
                 {
