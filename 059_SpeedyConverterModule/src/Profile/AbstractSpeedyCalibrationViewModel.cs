@@ -591,11 +591,16 @@ namespace SpeedyConverterModule.Profile
                         selectedCalibration == (int)AbstractCalibrationMethod.CalbrationType.Automatic ||
                         selectedCalibration == (int)AbstractCalibrationMethod.CalbrationType.Multi)
                     {
-                        // This sets the field directly, so no change notification is raised, no
-                        // handler is attached and values are not recombined; Gain and Offset stay
-                        // as read from the configuration. First throws if no available method
-                        // matches, and the catch below logs it.
+                        // This sets the field directly, so no change notification is raised and
+                        // values are not recombined; Gain and Offset stay as read from the
+                        // configuration, and later edits in the method update them. First throws
+                        // if no available method matches, and the catch below logs it.
+                        if (_selectedCalibrationMethod != null)
+                        {
+                            PropertyChangedEventManager.RemoveHandler(_selectedCalibrationMethod, SelectedCalibrationMethod_PropertyChanged, "");
+                        }
                         _selectedCalibrationMethod = AvailableCalibrationMethods.First(c => c.SelectedCalibration.Equals(selectedCalibration));
+                        PropertyChangedEventManager.AddHandler(_selectedCalibrationMethod, SelectedCalibrationMethod_PropertyChanged, "");
 
                     }
                     else
