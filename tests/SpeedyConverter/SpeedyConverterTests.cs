@@ -184,6 +184,24 @@ namespace DeviceUtility.Tests.SpeedyConverter
         }
 
         /// <summary>
+        /// With the ISO output type the table's outputs are converted (8000, 10000, 12000 become
+        /// 8033, 10000, 11967); a target beyond the table gets a point on the line through the last
+        /// two converted points, as the loop compares them.
+        /// </summary>
+        [TestMethod]
+        public void LinearizationTable_ExtrapolatedPointOfAConvertedOutputType_LiesOnTheConvertedLine()
+        {
+            var input = new LinearizationInputEntry { LinearizationIn = new List<ushort> { 100, 200, 300 } };
+            var output = new LinearizationOutputEntry { LinearizationOut = new List<ushort> { 8000, 10000, 12000 } };
+
+            var beyond = SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(input, output, SpeedyConverterModule.Profile.OuputSensitivitySelect.ISO, 13000f).ToList();
+
+            Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 11967 }, beyond[0]);
+            // 200 + (300 - 200) / (11967 - 10000) * (13000 - 10000)
+            Assert.AreEqual(new LinearizationDataEntry { Input = 353, Output = 13000 }, beyond[1]);
+        }
+
+        /// <summary>
         /// The calibration verification of a sensor that lies on its nominal line (8 V/mm: -2 V at
         /// the initial air gap of 0.5 mm, -2 V per eighth of the 2 mm range): its calibration point,
         /// measured at 1.45 mm with -9.6 V, gives the centre where -10 V lies, 1.5 mm, which the

@@ -247,9 +247,9 @@ namespace SpeedyConverterModule.Profile
 
             string settingsPath = CONFIG_RESTORE_PATH + "IsFromFile";
             c.BSon.SetElement(settingsPath, IsFromFile);
-            // ConfigurationType is stored only when version 4 or later is requested. A null device
-            // context also skips this.
-            if ((EditorDeviceContext as SpeedyDevice)?.ReqConfigVersion >= SPEEDY_CONFIG_VERSION_4)
+            // ConfigurationType is stored only when version 4 or later is requested, where a
+            // requested version of 0 counts as the latest. A null device context also skips this.
+            if (EditorDeviceContext is SpeedyDevice reqDevContext && (reqDevContext.ReqConfigVersion == 0 ? GetLatestConfigVersion() : reqDevContext.ReqConfigVersion) >= SPEEDY_CONFIG_VERSION_4)
             {
                 c.BSon.SetElement(CONFIG_RESTORE_PATH + "ConfigurationType", (short)ConfigurationType);
             }
@@ -340,8 +340,9 @@ namespace SpeedyConverterModule.Profile
             config.BSon.SetElement(settingsPath + ".Minor", (ushort)v.Minor);
             config.BSon.SetElement(settingsPath + ".Build", (ushort)v.Build);
 
-            // A zero Revision field is written only for config versions 3 and below.
-            if (devContext.ReqConfigVersion <= SPEEDY_CONFIG_VERSION_3)
+            // A zero Revision field is written only for config versions 3 and below, where a
+            // requested version of 0 counts as the latest.
+            if ((devContext.ReqConfigVersion == 0 ? GetLatestConfigVersion() : devContext.ReqConfigVersion) <= SPEEDY_CONFIG_VERSION_3)
             {
                 config.BSon.SetElement(settingsPath + ".Revision", 0);
             }
@@ -438,17 +439,16 @@ namespace SpeedyConverterModule.Profile
             }
 
             // If no point was found on one side, the result is extrapolated along the line through
-            // the first two raw entries, or through the last two when only the upper side is
+            // the first two entries, or through the last two when only the upper side is
             // missing.
             if (lowerPoint.Output == 0 || upperPoint.Output == 0xFFFF) //the number of API entries isn't sufficient, apply interpolation
             {
-                // The interpolation reads the raw LinearizationOut values, not the CalculateAPI
-                // results used in the loop above. It needs at least two entries, otherwise
-                // ElementAt throws.
+                // The interpolation reads the CalculateAPI results, as the loop above does. It
+                // needs at least two entries, otherwise ElementAt throws.
                 int start = (lowerPoint.Output == 0) ? 0 : ((new List<ushort>(outLin.LinearizationOut)).Count() - 2);
 
-                ushort output2 = (new List<ushort>(outLin.LinearizationOut)).ElementAt(start + 1);
-                ushort output1 = (new List<ushort>(outLin.LinearizationOut)).ElementAt(start);
+                ushort output2 = (new List<ushort>(AbstractSpeedyConfig.CalculateAPI(outputType, outLin.LinearizationOut))).ElementAt(start + 1);
+                ushort output1 = (new List<ushort>(AbstractSpeedyConfig.CalculateAPI(outputType, outLin.LinearizationOut))).ElementAt(start);
                 ushort input2 = (new List<ushort>(inLin.LinearizationIn)).ElementAt(start + 1);
                 ushort input1 = (new List<ushort>(inLin.LinearizationIn)).ElementAt(start);
 
