@@ -171,7 +171,7 @@ namespace SpeedyConverterModule.Profile
 
         /// <summary>
         /// Returns 0 for fewer than five readings, so callers cannot tell this apart from a true
-        /// mean of 0. The loop skips the newest reading but divides by the full count.
+        /// mean of 0. All readings are summed and divided by the full count.
         /// </summary>
         public double GetMeanValue()
         {
@@ -181,7 +181,7 @@ namespace SpeedyConverterModule.Profile
             lock (innerList)
             {
                 double sum = 0;
-                for (int i = 0; i < (Count - 1); i++)
+                for (int i = 0; i < Count; i++)
                     sum += innerList[i].Y;
                 return sum / Count;
             }
@@ -200,7 +200,7 @@ namespace SpeedyConverterModule.Profile
             lock (innerList)
             { 
                 double variance = 0;
-                for (int i = 0; i < (Count - 1); i++)
+                for (int i = 0; i < Count; i++)
                     variance += Math.Pow(innerList[i].Y - meanValue, 2) / Count;
                 return Math.Sqrt(variance);
             }
