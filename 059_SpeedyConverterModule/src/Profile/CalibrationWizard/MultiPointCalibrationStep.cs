@@ -50,9 +50,9 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard
             {
                 RaisePropertyChanged("ShowProgress");
                 // While progress is shown, every navigation button is locked so the calibration
-                // cannot be left mid-run; they come back when it ends.
+                // cannot be left mid-run; they come back when it ends, Next only if the result is ok.
                 HasNext = !ShowProgress;
-                NextIsActive = !ShowProgress;
+                NextIsActive = !ShowProgress && ResultOK;
                 BackIsActive = !ShowProgress;
                 CancelIsActive = !ShowProgress;
             }
