@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace SpeedyConverterModule.Profile.CalibrationWizard.SendConfigSteps
 {
@@ -43,10 +44,10 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard.SendConfigSteps
             bw.ProgressChanged += new ProgressChangedEventHandler(Bw_ProgressChanged);
             bw.WorkerSupportsCancellation = false;
 
-            // The transfer starts as soon as the page is constructed, so SubsequentPage and
-            // OverwriteConfigPart set in an object initializer may not yet be assigned when
+            // The transfer is queued on the dispatcher so that SubsequentPage and
+            // OverwriteConfigPart set in an object initializer are assigned before
             // StartSendConfig reads them.
-            bw.RunWorkerAsync();
+            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() => bw.RunWorkerAsync()));
         }
 
         private void Bw_ProgressChanged(object sender, ProgressChangedEventArgs e)
