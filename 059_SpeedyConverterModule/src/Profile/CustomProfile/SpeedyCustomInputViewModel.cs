@@ -69,6 +69,7 @@ namespace SpeedyConverterModule.Profile.CustomProfile
                         SensorSerialNo = config.BSon.GetElementValue<string>(prefix + ".SensSerialNo");
 
                         _sensorName = config.BSon.GetElementValue<string>(prefix + ".SensType");
+                        CableSerialNo = config.BSon.GetElementValue<string>(prefix + ".CableSerialNo");
                     }
                 }
                 catch (Exception ex)
