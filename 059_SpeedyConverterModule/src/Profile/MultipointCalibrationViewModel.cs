@@ -353,7 +353,7 @@ namespace SpeedyConverterModule.Profile
                                 {
                                     if (CalibrationMethod == null)
                                     {
-                                        CalibrationMethod = SpeedyProfile.CalibrationViewModel.MultipointCalibrationMethod;
+                                        _calibrationMethod = SpeedyProfile.CalibrationViewModel.MultipointCalibrationMethod;
                                     }
 
                                     // now adjust fSensOffset for tempComp
