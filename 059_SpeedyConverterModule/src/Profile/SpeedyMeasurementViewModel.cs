@@ -91,10 +91,9 @@ namespace SpeedyConverterModule.Profile
                         SelectedMeasuringRange = _selectedMeasuringRange_Old.Value;
                         _selectedMeasuringRange_Old = null;
                     }
-                    // Compares the enum's string form against the regex, so it only matches when
-                    // the enum is formatted as its numeric value; a named enum value formats as
-                    // its name and would fail the match, forcing the range back to ONE.
-                    if (!Regex.IsMatch(string.Format("{0}",SelectedMeasuringRange), ValidMeasuringRanges))
+                    // Compares the enum's numeric value against the regex; a range that is not
+                    // valid for the sensor is forced back to ONE.
+                    if (!Regex.IsMatch(string.Format("{0}",(int)SelectedMeasuringRange), ValidMeasuringRanges))
                     {
                         SelectedMeasuringRange = MeasuringRangeSelect.ONE;
                     }
