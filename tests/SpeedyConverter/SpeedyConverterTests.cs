@@ -147,6 +147,27 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual(-12.5f, (float)device.MeasureValue());
         }
 
+        /// <summary>
+        /// A caller that waits for an unanswered command to leave the queue is released when the
+        /// handler is disposed (as when the main window closes), instead of waiting for ever.
+        /// </summary>
+        [TestMethod]
+        public void DisposedHandler_ReleasesACallerWaitingForTheQueue()
+        {
+            SpeedyDevice device = Connect();
+            _converter.Unanswered.Add((ushort)TelegramType.HEART_BT_CMD);
+            device.CommandHandler.ExecAsync(new SpeedyConverterModule.Protocol.Commands.SendHeartbeatCmd());
+            var status = new SpeedyConverterModule.Protocol.Commands.GetStatusCmd();
+            var caller = new Thread(() => device.CommandHandler.ExecSync(status)) { IsBackground = true };
+            caller.Start();
+            Thread.Sleep(200);
+
+            device.CommandHandler.Dispose();
+
+            Assert.IsTrue(caller.Join(1000));
+            Assert.AreEqual((ushort)121, status.ErrorId);
+        }
+
         [TestMethod]
         public void StatusData_RegisteredArriveAsLiveData_UntilUnregistered()
         {

@@ -265,9 +265,15 @@ namespace SpeedyConverterModule.Protocol.Commands
             {
                 // distribute bus traffic to make certain that every command can finish with an answer before the timeout-time while up to 4 commands could be sent
                 // this slows down different commands, not a single one!
-                while(pendingCommands.Count > 0)
+                while(ShouldRun && pendingCommands.Count > 0)
                 {
                     if (Monitor.Wait(pendingCommands, 100) && Log.IsDebugEnabled) Log.DebugFormat("After Wait; now can add the next command, pendingCommands.Count: {4}; SeqId: {0}, TelegramId: 0x{1:X4}, Done: {2}, ErrorId: 0x{3:X4}", cmd.SeqId, cmd.TelegramId, cmd.Done, cmd.ErrorId, pendingCommands.Count);
+                }
+                if (!ShouldRun)
+                {
+                    cmd.ErrorId = 121; // std error id
+                    cmd.Done = true;
+                    return;
                 }
 
                 if (Log.IsDebugEnabled) Log.DebugFormat("add cmd.SeqId {0} to pendingCommands...", cmd.SeqId);
