@@ -132,7 +132,8 @@ public class DisableTemperatureCompensationRibbonBtn : AbstractCalibratableDevic
     {
         // CalibratableDevice is read again when the task runs, so a device change after
         // confirmation is picked up here.
-        var ez1000Device = CalibratableDevice as IConfigurableDevice;
+        var device = CalibratableDevice;
+        var ez1000Device = device as IConfigurableDevice;
         if (ez1000Device is null)
         {
             return null;
@@ -179,7 +180,7 @@ public class DisableTemperatureCompensationRibbonBtn : AbstractCalibratableDevic
 
         try
         {
-            CalibratableDevice.SendConfig(speedyConfig, false);
+            device.SendConfig(speedyConfig, false);
             Log.Warn($"Configuration that has been sent after the change:\n{speedyConfig.BSon.GetContentAsString()}");
         }
         catch (Exception e)
