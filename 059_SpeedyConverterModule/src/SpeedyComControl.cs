@@ -235,10 +235,9 @@ namespace SpeedyConverterModule
             run = false;
             try
             {
-                // Threads are joined for up to 2000 ms each and aborted after that; only threads
-                // in the Running state are handled, so a thread blocked in Wait or Sleep is
-                // skipped.
-                if (SendTelegramThread != null && SendTelegramThread.ThreadState == ThreadState.Running)
+                // Threads are joined for up to 2000 ms each and aborted after that; every live
+                // thread is handled except the calling thread, which ends its own loop.
+                if (SendTelegramThread != null && SendTelegramThread.IsAlive && SendTelegramThread != Thread.CurrentThread)
                 {
                     if (!SendTelegramThread.Join(2000))
                     {
@@ -252,7 +251,7 @@ namespace SpeedyConverterModule
             }
             try
             {
-                if (ReceiveTelegramThread != null && ReceiveTelegramThread.ThreadState == ThreadState.Running)
+                if (ReceiveTelegramThread != null && ReceiveTelegramThread.IsAlive && ReceiveTelegramThread != Thread.CurrentThread)
                 {
                     if (!ReceiveTelegramThread.Join(2000))
                     {
@@ -332,7 +331,7 @@ namespace SpeedyConverterModule
                     {
                         Log.Error(e, e);
                         // Any write failure drops the whole connection. DisconnectSocket runs here
-                        // on this thread, so its join on this thread times out and ends in Abort.
+                        // on this thread, which is not joined and leaves its loop once run is false.
                         DisconnectSocket();
                     }
                 }
