@@ -36,7 +36,8 @@ namespace SpeedyConverterModule
         const uint READ_BUFFER_SIZE = 256;
         /// <summary>
         /// Sends the buffer in chunks of at most MaxWriteSize bytes and loops until every byte is
-        /// accepted; on a closed device it silently sends nothing.
+        /// accepted or 30 writes in a row accept nothing; on a closed device it silently sends
+        /// nothing.
         /// </summary>
         public void Write(byte[] buffer, uint MaxWriteSize = MAX_WRITE_SIZE)
         {
@@ -56,6 +57,7 @@ namespace SpeedyConverterModule
                 #region Send Message
                 uint numBytesWritten = 0;
                 uint numBytesWrittenTotal = 0;
+                int errCounter = 0;
                 do
                 {
                     if ( Log.IsDebugEnabled )
@@ -80,6 +82,15 @@ namespace SpeedyConverterModule
                     if ( ftStatus != FTDI.FT_STATUS.FT_OK )
                     {
                         throw new Exception("Failed to write to device (error " + ftStatus.ToString() + ")");
+                    }
+
+                    // A write that accepts nothing before the write timeout counts as one failed
+                    // attempt; a write that accepts bytes resets the counter, so only 30
+                    // consecutive empty writes end the send.
+                    errCounter = numBytesWritten == 0 ? errCounter + 1 : 0;
+                    if ( errCounter >= 30 && numBytesWrittenTotal < buffer.Length )
+                    {
+                        throw new Exception(string.Format("Failed to write to device, only {0} of {1} bytes written", numBytesWrittenTotal, buffer.Length));
                     }
 
                 } while ( numBytesWrittenTotal < buffer.Length ); // Do it until we have written the complete package
