@@ -14,8 +14,10 @@ namespace SpeedyConverterModule.StatusParser
             {
                 string[] parts = bsonStringElement.Value.Split('@');
                 string typ = parts[0];
-                // A string with no '@' throws IndexOutOfRangeException here; anything after a
+                // A string with no '@' yields no data source; anything after a
                 // second '@' is dropped.
+                if (parts.Length < 2)
+                    return null;
                 string Path = parts[1];
                 switch (typ)
                 {
