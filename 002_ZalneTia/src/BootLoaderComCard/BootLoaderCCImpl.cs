@@ -76,7 +76,8 @@ namespace ZalneTia.BootLoaderComCard
 
 
     /// <summary>
-    /// Tries up to 5 times, pausing 1 s after each exception. Returns null if every attempt throws.
+    /// Tries up to 5 times, pausing 1 s after each failed attempt (an exception or no block).
+    /// Returns null if every attempt fails.
     /// </summary>
     private AbstractBlock GetInfoBlock()
     {
@@ -92,6 +93,10 @@ namespace ZalneTia.BootLoaderComCard
         catch (Exception ex)
         {
           Log.Error($"Failed to get Info Block. Retries={connectErrCnt}", ex);
+        }
+
+        if (infoBlock == null)
+        {
           Thread.Sleep(1000);
           connectErrCnt++;
         }

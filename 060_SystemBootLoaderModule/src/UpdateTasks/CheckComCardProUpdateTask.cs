@@ -141,8 +141,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
         /// <summary>
         /// Returns null after 5 failed attempts with 1 s between them, about 5 s of waiting; a call
-        /// that returns null without throwing ends the loop at once, because the counter only
-        /// advances on exceptions.
+        /// that returns null without throwing counts as a failed attempt.
         /// </summary>
         private static AbstractBlock GetInfoBlock(WendyBaseDevice device)
         {
@@ -160,6 +159,10 @@ namespace SystemBootLoaderModule.UpdateTasks
                 catch (Exception ex)
                 {
                     Log.Error($"Failed to get Info Block. Retries={i}", ex);
+                }
+
+                if (infoBlock == null)
+                {
                     Thread.Sleep(1000);
                     i++;
                 }
