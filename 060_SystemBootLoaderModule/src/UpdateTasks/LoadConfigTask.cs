@@ -207,6 +207,7 @@ public class LoadConfigTask : AbstractConfigTask
                 catch (Exception ex)
                 {
                     Log.Error(ex, ex);
+                    cfg = null;
                 }
             }
             else
@@ -276,6 +277,8 @@ public class LoadConfigTask : AbstractConfigTask
                         this, TaskExceptionSeverity.ERROR, true,
                         (string)i18nString["lblUnlockKeySwitch"]);
                 }
+
+                throw new UpdateTaskException(new Exception(string.Format((string)i18nString["lblErrorConfigNotRestorable_X"], dev.DisplayName)), this, TaskExceptionSeverity.WARN, false, string.Format((string)i18nString["msgRestorConfigurationOf_X_Manually_Y"], dev.DisplayName, configFilePath));
             }
 
             if (Log.IsDebugEnabled)
