@@ -140,6 +140,7 @@ public class UpdateComCardTask : UpdateTask
             else
             {
                 ReportProgess(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
+                return;
             }
 
             if (Log.IsDebugEnabled)
@@ -148,12 +149,13 @@ public class UpdateComCardTask : UpdateTask
             }
 
             // blPacks or fwPacks may be found but not uploaded, for example a bootloader package
-            // while only FIRMWARE is requested. The bootloader check below then fails the task.
+            // while only FIRMWARE is requested. The bootloader check below only applies when the
+            // bootloader was uploaded.
             if ((!bootloaderSuccessful && !firmwareSuccessful) || finishedUpdateParts == UpdatePartsEnum.NONE)
             {
                 throw new UpdateTaskException(new Exception("Update of firmware and/or bootloader failed!"), this, TaskExceptionSeverity.ERROR, IsSystemUpOrDowngrade, i18nString["msgNoteTrySingleFWUpdate"] as string);
             }
-            else if (blPacks != null && !bootloaderSuccessful)
+            else if (blPacks != null && !bootloaderSuccessful && finishedUpdateParts != UpdatePartsEnum.FIRMWARE)
             {
                 if (Log.IsDebugEnabled)
                 {
