@@ -121,6 +121,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                         else
                         {
                             ReportProgess(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
+                            return;
                         }
                     }
                     catch (InvalidSysProgStateException invalidSysProgStateException)
