@@ -45,7 +45,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
             var sys = (dev as WendyBaseDevice).GetParentSystem();
 
-            while (sys.OnlineState == OnlineStateEnum.Connecting) // Just in case we are catching it early
+            while (sys.OnlineState == OnlineStateEnum.Connecting && !ct.IsCancellationRequested) // Just in case we are catching it early
             {
                 Thread.Sleep(1500);
             }
