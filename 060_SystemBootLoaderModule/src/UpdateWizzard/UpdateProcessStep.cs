@@ -45,8 +45,8 @@ namespace SystemBootLoaderModule.UpdateWizzard
 
         /// <summary>
         /// Throws when no updater matches the device or when no tasks come back. Maintenance mode
-        /// is switched on before authentication, so it is already on if authentication is aborted
-        /// or fails.
+        /// is switched on before authentication and off again if authentication is aborted or
+        /// fails.
         /// </summary>
         public UpdateProcessStep(string moduleId, string HeadlineId, IDevice _dev, IEnumerable<IFirmwarePackage> _firmwarePackages, ObservableCollection<CompatibilitySet> _compatibilityCollection) : base(moduleId, HeadlineId)
         {
@@ -143,6 +143,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
             if (authenticationAttemptResult != AuthenticationAttemptResult.Success)
             {
                 Log.Warn(i18nString["msgAuthenticationFailed"] as string);
+                sysUpdater.SetMaintenanceMode(device, false);
                 OverallResult = UpdateTaskState.DoneError;
                 OverallResultInfo = i18nString["msgAuthenticationFailed"] as string;
                 this.CancelIsActive = true;
