@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Input;
 using CefSharp;
+using CefSharp.Event;
 using CommonServiceLocator;
 using CommonUIInterface.WebBrowser;
 using CommonUIInterfaces.UiMessages;
@@ -26,6 +27,7 @@ namespace WebBrowserModule
         private bool _IsFrameLoadEnd;
         private string _jScript;
         private DelegateCommand _sendJScriptCmd;
+        private EventHandler<JavascriptBindingEventArgs> _resolveObjectHandler;
 
         protected CefSharpAbstractBrowser()
         {
@@ -153,23 +155,26 @@ namespace WebBrowserModule
 
         public void RegisterJSonObjects(IDictionary<string, object> objectsToRegister)
         {
-            foreach (var objectToRegister in objectsToRegister)
+            IJavascriptObjectRepository repository = WebBrowser.JavascriptObjectRepository;
+            if (_resolveObjectHandler != null)
             {
-                // Binding is resolved when the page asks for an object by name. The name must be a
-                // key in the dictionary, and null values are not registered.
-                WebBrowser.JavascriptObjectRepository.ResolveObject += (sender, e) =>
-                {
-                    IJavascriptObjectRepository repo = e.ObjectRepository;
-                    object resolvedObject = objectsToRegister[e.ObjectName];
-                    if (resolvedObject != null)
-                    {
-                        // The third argument binds the object asynchronously, so its methods
-                        // return promises to page script.
-                        repo.Register(e.ObjectName, resolvedObject, true);
-                    }
-
-                };
+                repository.ResolveObject -= _resolveObjectHandler;
             }
+            // Binding is resolved when the page asks for an object by name. The name must be a
+            // key in the dictionary, and null values are not registered.
+            _resolveObjectHandler = (sender, e) =>
+            {
+                IJavascriptObjectRepository repo = e.ObjectRepository;
+                object resolvedObject = objectsToRegister[e.ObjectName];
+                if (resolvedObject != null)
+                {
+                    // The third argument binds the object asynchronously, so its methods
+                    // return promises to page script.
+                    repo.Register(e.ObjectName, resolvedObject, true);
+                }
+
+            };
+            repository.ResolveObject += _resolveObjectHandler;
         }
 
         /// <summary>
