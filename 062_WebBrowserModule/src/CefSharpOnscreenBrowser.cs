@@ -335,6 +335,7 @@ namespace WebBrowserModule
             // Set in any view and cleared only when a new device is assigned. It blocks
             // CanShowOnlineView and forces read-only on the next online-state change.
             ConfigChangedWhileInEditOrOnlineView = true;
+            ShowOnlineViewCmd.RaiseCanExecuteChanged();
 
             //change view to read-only
             if (ShowOnlineView)
