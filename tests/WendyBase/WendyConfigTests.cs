@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using CommonServiceLocator;
@@ -8,12 +9,14 @@ using DravaRia.AtgCommunication;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using WendyBaseInterface.Config;
+using WendyBaseInterface.MetaDataHelper;
 
 namespace DeviceUtility.Tests.WendyBase
 {
     /// <summary>
     /// WendyConfig of 063: a card configuration (one container) written to XML as the project
-    /// stores it (base64 container, "Date" attribute) and read back.
+    /// stores it (base64 container, "Date" attribute) and read back; a service config embedded in
+    /// a card's container.
     /// </summary>
     [TestClass]
     public class WendyConfigTests
@@ -24,9 +27,11 @@ namespace DeviceUtility.Tests.WendyBase
             // The blocks find their types through the App container's block manager. The database
             // and the i18n manager that every config takes from the locator (null here) are read
             // only by NeedsMaintenance, and the database needs WPF here.
-            var blockManager = AppContainer.Create().Resolve<IBlockManager>();
+            var container = AppContainer.Create();
             var locator = new Mock<IServiceLocator>();
-            locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(blockManager);
+            locator.Setup(x => x.GetInstance<IBlockManager>()).Returns(container.Resolve<IBlockManager>());
+            // A service config keeps its settings in the service data through the meta data helper.
+            locator.Setup(x => x.GetInstance<IWendyMetaDataHelper>()).Returns(container.Resolve<IWendyMetaDataHelper>());
             ServiceLocator.SetLocatorProvider(() => locator.Object);
         }
 
@@ -77,6 +82,29 @@ namespace DeviceUtility.Tests.WendyBase
             oneBlockMore.ConfigContainer.SetBlock(new BlockAddress(90, 3), new BasisInfo());
             Assert.IsFalse(oneBlockMore.ContentEquals(config));
             Assert.IsFalse(new WendyRelayConfig().ContentEquals(config));
+        }
+
+        /// <summary>
+        /// A service config as a card holds it after a send (its block list written by
+        /// CreateRevisedContainer), read back, given another block and embedded as the services
+        /// embed it: the service lists only the blocks it now uses, so it reads back.
+        /// </summary>
+        [TestMethod]
+        public void ServiceConfigEmbeddedAfterASend_ListsOnlyTheBlocksItNowUses()
+        {
+            var config = new AbstractServiceConfig("TestService");
+            config.ConfigContainer.SetBlock(new BlockAddress(90, 2), new BasisInfo());
+            config.ConfigContainer.SetBlock(new BlockAddress(90, 3), new BasisInfo());
+            AtgContainer card = config.CreateRevisedContainer(new AtgContainer());
+
+            var read = AbstractServiceConfig.CreateServiceConfig(card, "TestService");
+            read.ConfigContainer.DeleteBlock(new BlockAddress(90, 3).ToShort());
+            read.ConfigContainer.SetBlock(new BlockAddress(90, 4), new BasisInfo());
+            AbstractServiceConfig.EmbedServiceConfig(card, read);
+
+            var readAgain = AbstractServiceConfig.CreateServiceConfig(card, "TestService");
+            CollectionAssert.AreEquivalent(new[] { new BlockAddress(90, 2).ToShort(), new BlockAddress(90, 4).ToShort() },
+                readAgain.ConfigContainer.AllBlocks.Select(x => x.Item1).ToArray());
         }
     }
 }

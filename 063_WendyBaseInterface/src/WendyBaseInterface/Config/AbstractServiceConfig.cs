@@ -347,9 +347,8 @@ namespace WendyBaseInterface.Config
                     }
                 }
             }
-            // Keys start at "UsedBlocks.2" here, while CreateRevisedContainer starts at
-            // "UsedBlocks.0".
-            int idx = 1;
+            // Keys start at "UsedBlocks.0" here, as in CreateRevisedContainer.
+            int idx = -1;
             var used_blks = s.ConfigContainer.AllBlocks.Select(x => x.Item2);
             foreach (var blk in used_blks)
             {
