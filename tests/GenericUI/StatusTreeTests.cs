@@ -109,6 +109,39 @@ namespace DeviceUtility.Tests.GenericUI
             Assert.AreEqual(3, ((StatusNodeElement)root["Data"]).Childern.Count);
         }
 
+        /// <summary>
+        /// A time data block (type 0x8B source as the monitor status data registers it) with 2049
+        /// four-byte samples, more than the 8192 bytes that TimeData reads: the first 2048 are
+        /// kept.
+        /// </summary>
+        [TestMethod]
+        public void TimeDataOfMoreThan8192SampleBytes_KeepsTheFirst8192()
+        {
+            var bson = new BsonDocument();
+            bson.SetElement("Data.Signal.DS", BlockDataSourceHelper.CreateTimeDataBlockDataSource(new BlockAddress(71, 1), 2068));
+            var received = new BsonDocument();
+            received.Read(bson.GetBytes());
+            var root = new WendyStatusParser().GetStatusTree("Status", received.Elements) as StatusNodeElement;
+            var stream = new MemoryStream();
+            var bw = new BinaryWriter(stream);
+            // Sample rate, current frame, sample count, scale, width code (6: UInt32).
+            bw.Write(62500f);
+            bw.Write(0u);
+            bw.Write(2049u);
+            bw.Write(1f);
+            bw.Write(6u);
+            for (uint i = 0; i < 2049; i++)
+            {
+                bw.Write(i);
+            }
+
+            root.HandleChange(new UnknownBlock { ComponentAddr = 71, Index = 1, BlockBytes = stream.ToArray() });
+
+            double[] samples = ((TimeDataStatusValueElement)root["Data.Signal"]).Value.Samples;
+            Assert.AreEqual(2048, samples.Length);
+            Assert.AreEqual(2047.0, samples[2047]);
+        }
+
         [TestMethod]
         public void WorstState_OfAWarningAndAnInitializingCard_IsTheAlarmInEitherOrder()
         {

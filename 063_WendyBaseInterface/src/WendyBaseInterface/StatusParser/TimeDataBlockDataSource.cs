@@ -61,8 +61,8 @@ namespace WendyBaseInterface.StatusParser
                     uint frames_number = BitConverter.ToUInt32(bytes, blkDS.Offset + 8);
                     float time_actu_appel = BitConverter.ToSingle(bytes, blkDS.Offset + 12);
                     uint sizeFrames = BitConverter.ToUInt32(bytes, blkDS.Offset + 16);
-                    // Samples are copied into a fixed 8192-byte buffer, whatever their actual
-                    // count.
+                    // Samples are copied into a fixed 8192-byte buffer; samples beyond it are
+                    // dropped, as TimeData reads no more than 8192 bytes.
                     byte[] frames = new byte[8192];
                     int lenToCopy = 0;
                     // The width code sets bytes per sample: 1 to 2 give one byte, 3 to 4 give two,
@@ -91,7 +91,7 @@ namespace WendyBaseInterface.StatusParser
                         value = null;
                         return DataStateEnum.Failed;
                     }
-                    Array.Copy(bytes, blkDS.Offset + 20, frames, 0, lenToCopy);
+                    Array.Copy(bytes, blkDS.Offset + 20, frames, 0, Math.Min(lenToCopy, frames.Length));
 
                     value = new TimeData(hydphase, actualframe, frames_number, time_actu_appel, sizeFrames, frames);
                     return DataStateEnum.Success;
