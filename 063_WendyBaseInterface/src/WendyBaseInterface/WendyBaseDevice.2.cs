@@ -1263,8 +1263,8 @@ namespace WendyBaseInterface
       Rect bounds = VisualTreeHelper.GetDescendantBounds(target);
 
       // The bitmap is rendered at 196 DPI, not the WPF default of 96.
-      RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)(bounds.Width + offsetWidth),
-                                              (int)(bounds.Height + offsetHeight), 196, 196, PixelFormats.Pbgra32);
+      RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)((bounds.Width + offsetWidth) * 196.0 / 96.0),
+                                              (int)((bounds.Height + offsetHeight) * 196.0 / 96.0), 196, 196, PixelFormats.Pbgra32);
 
       DrawingVisual visual = new DrawingVisual();
 
