@@ -192,7 +192,10 @@ namespace IxveRa.Profile
             result.AddRange(_autoDiscoverSettingsViewModel.ConfigGroups);
 
             result.AddRange(_configSettingsViewModel.ConfigGroups);
-            result.AddRange(_mobilAppSettingsViewModel.ConfigGroups);
+            if (_mobilAppSettingsViewModel != null)
+            {
+                result.AddRange(_mobilAppSettingsViewModel.ConfigGroups);
+            }
 
             return result;
         }
@@ -212,7 +215,10 @@ namespace IxveRa.Profile
                 _ipSettingsViewModel.WriteToContainer(profileCfg.ConfigContainer);
                 _autoDiscoverSettingsViewModel.WriteToContainer(profileCfg.ConfigContainer);
                 _configSettingsViewModel.WriteToContainer(cfgBlockConfig);
-                _mobilAppSettingsViewModel.WriteToContainer(cfgBlockMobile);
+                if (_mobilAppSettingsViewModel != null)
+                {
+                    _mobilAppSettingsViewModel.WriteToContainer(cfgBlockMobile);
+                }
                 
                 WriteMetaDataToContainer(profileCfg);
                 WriteStatusMetaDataToContainer(profileCfg.ConfigContainer);
@@ -788,7 +794,10 @@ namespace IxveRa.Profile
                 _ipSettingsViewModel.ReadFromContainer(profileCfg.ConfigContainer);
                 _autoDiscoverSettingsViewModel.ReadFromContainer(profileCfg.ConfigContainer);
                 _configSettingsViewModel.ReadFromContainer(cfgBlockConfig);
-                _mobilAppSettingsViewModel.ReadFromContainer(cfgBlockMobile);
+                if (_mobilAppSettingsViewModel != null)
+                {
+                    _mobilAppSettingsViewModel.ReadFromContainer(cfgBlockMobile);
+                }
 
                 // This check runs after the view models have already read their values. A mismatch
                 // therefore throws with the view models already holding data from the rejected
