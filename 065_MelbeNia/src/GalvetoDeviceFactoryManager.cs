@@ -39,28 +39,35 @@ namespace MelbeNia
       {
         var ede = ServiceLocator.Current.GetInstance<IEnhancedDataExechange>();
         ede.Socket = melvazoSocket;
-        // The block is read once and handed to every factory, so each probe avoids its own read.
-        var block = ede.GetBlock(20, 1);
-        ede.CleanUp();
-
-        foreach (var melvazoFactory in melvazoFactories)
+        try
         {
-          try
+          // The block is read once and handed to every factory, so each probe avoids its own read.
+          var block = ReadAndCleanUp(ede, e => e.GetBlock(20, 1));
+
+          foreach (var melvazoFactory in melvazoFactories)
           {
-            // First factory that accepts wins; order follows the MEF import order.
-            if (melvazoFactory.CanCreateDevice(melvazoSocket, rack, slot, key, block))
+            try
             {
-              createdDevice = melvazoFactory.CreateDevice(melvazoSocket, rack, slot, key);
-              break;
+              // First factory that accepts wins; order follows the MEF import order.
+              if (melvazoFactory.CanCreateDevice(melvazoSocket, rack, slot, key, block))
+              {
+                createdDevice = melvazoFactory.CreateDevice(melvazoSocket, rack, slot, key);
+                break;
+              }
+            }
+            catch (Exception ex)
+            {
+              // A throwing factory is logged and skipped; if no later factory succeeds the
+              // placeholder reports LimitedConnection rather than UnknownDeviceType.
+              Log.Error(ex, ex);
+              udState = UnsupportedDeviceState.LimitedConnection;
             }
           }
-          catch (Exception ex)
-          {
-            // A throwing factory is logged and skipped; if no later factory succeeds the
-            // placeholder reports LimitedConnection rather than UnknownDeviceType.
-            Log.Error(ex, ex);
-            udState = UnsupportedDeviceState.LimitedConnection;
-          }
+        }
+        catch (Exception ex)
+        {
+          Log.Error(ex, ex);
+          udState = UnsupportedDeviceState.LimitedConnection;
         }
       }
       else
@@ -74,6 +81,18 @@ namespace MelbeNia
       }
 
       return createdDevice;
+    }
+
+    private static T ReadAndCleanUp<T>(IEnhancedDataExechange ede, Func<IEnhancedDataExechange, T> read)
+    {
+      try
+      {
+        return read(ede);
+      }
+      finally
+      {
+        ede.CleanUp();
+      }
     }
 
     #endregion Public Methods

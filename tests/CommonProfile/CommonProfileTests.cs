@@ -124,6 +124,18 @@ namespace DeviceUtility.Tests.CommonProfile
             failing.Verify(x => x.CanCreateDevice(null, It.IsAny<byte>(), It.IsAny<byte>(), It.IsAny<IDeviceKey>(), It.IsAny<AbstractBlock>()), Times.Never());
         }
 
+        [TestMethod]
+        public void CardThatDoesNotAnswerTheInfoRead_BecomesAnUnreachableDevice()
+        {
+            var socket = new Mock<IAtgSocket>().Object;
+            var key = new AtgDeviceKey(7, 0);
+            _data.Setup(x => x.GetBlock(20, 1)).Throws(new TimeoutException());
+
+            var device = (UnsupportedWendyDevice)Manager(new Mock<IWendyDeviceFactory>().Object).CreateDevice(socket, 1, 4, key);
+            Assert.AreEqual(UnsupportedDeviceState.LimitedConnection, device.UDState);
+            _data.Verify(x => x.CleanUp(), Times.Once());
+        }
+
         /// <summary>
         /// A speed channel's test value wrapper as its measurement makes it (the constructor needs
         /// WPF's weak event manager, so the inner source is set as the constructor sets it).
