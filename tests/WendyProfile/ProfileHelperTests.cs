@@ -180,6 +180,21 @@ namespace DeviceUtility.Tests.WendyProfile
         }
 
         [TestMethod]
+        public void SpeedSettingCheck_WithCalculatedTimeout_ReportsADifferentStoredTimeout()
+        {
+            var tach = new BlockAddress(24, 1);
+            var setting = new SpeedSetting();
+            SpeedsettingsHelper.SetSpeedsettingWithTachAndDefaultsAndTimeoutCalc(setting, tach, 3000, 3000, 250, 50, 3500, 1.0 / 6, 2, 4, Decimation.FREQ_4000HZ, 1024);
+            Assert.AreEqual(10u, setting.Timeout);
+
+            // The card holds another timeout: the check reports it and leaves it as it is.
+            setting.Timeout = 20;
+            Assert.ThrowsException<ProfileConstandException>(() => SpeedsettingsHelper.CheckSpeedsettingWithTachAndDefaultsAndTimeoutCalc(
+                setting, tach, 3000, 3000, 250, 50, 3500, 1.0 / 6, 2, 4, Decimation.FREQ_4000HZ, 1024));
+            Assert.AreEqual(20u, setting.Timeout);
+        }
+
+        [TestMethod]
         public void ProfileChecks_AreOffInDeveloperModeOnly()
         {
             var range = new VoltageRange();

@@ -432,8 +432,8 @@ namespace WendyProfileModule.Common
             if (overSpeed >= ushort.MaxValue)
                 speedTolerance = (int)((overSpeed - nominalSpeed) * 0.5);
 
-            speedSetting.Tachselect = tachSource;
-            speedSetting.Timeout = GetTimeout(subspeed, nominalSpeed);
+            if (speedSetting.Timeout != GetTimeout(subspeed, nominalSpeed))
+                throw new ProfileConstandException("SpeedSetting.Timeout");
 
             // The start block length uses the timeout computed from subspeed and nominalSpeed just
             // above.
