@@ -142,7 +142,7 @@ namespace WendyProfilModule.Groups {
             // Only properties declared on the model's runtime type are considered. Change
             // notifications for names that are not properties, including an empty name, are
             // ignored.
-            PropertyInfo pi = _model.GetType().GetProperty(e.PropertyName);
+            PropertyInfo pi = e.PropertyName == null ? null : _model.GetType().GetProperty(e.PropertyName);
             if (pi != null) {
                 string group = pi.GetAttributeValue<GroupAttribute, string>(ga => ga.Group);
                 // GroupCustomSetting is used as a regular expression here. A change to a property
