@@ -5,9 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CommonDeviceInterface.DeviceFunctions;
+using CommonUIInterface.UiTaskHandler;
 using DravaRia.AtgCommunication;
 using DryIoc;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Moq;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using WendyBaseInterface.WendyProtocol.EnhancedNotificationProtocol;
 using WendyProtocolModule.EnhancedDataExechangeProtocol;
@@ -62,7 +64,10 @@ namespace DeviceUtility.Tests.WendyProtocol
                 Task.Run(() => targets.ForEach(h => h(packet)));
             }
 
-            public void SendPacket(ushort protocolId, byte[] packet) => throw new NotSupportedException();
+            /// <summary>Packets sent to the card.</summary>
+            public BlockingCollection<byte[]> Sent { get; } = new BlockingCollection<byte[]>();
+
+            public void SendPacket(ushort protocolId, byte[] packet) => Sent.Add(packet);
 
             public void Ping()
             {
@@ -157,6 +162,32 @@ namespace DeviceUtility.Tests.WendyProtocol
             Assert.AreEqual((byte)0, entry.LogLevel);
             Assert.AreEqual(new DateTime(2024, 1, 2, 3, 4, 5, 500, DateTimeKind.Utc), entry.Time);
             Assert.AreEqual("Relay 1 on", entry.Msg);
+        }
+
+        /// <summary>
+        /// The card refuses a block (validation failed, 23) while the GUI thread sends on the same
+        /// exchange: the refusal's message runs on the GUI thread after that send, which goes through.
+        /// </summary>
+        [TestMethod]
+        public void BlockValidationFailure_WhileTheGuiSends_ShowsItsMessageAfterTheGuisSend()
+        {
+            var container = AppContainer.Create();
+            var card = new CardSocket();
+            var exchange = StandInSocket.Protocol<EnhancedDataExechangeImpl>(card);
+            var guiSent = new BlockingCollection<bool>();
+            var gui = new Mock<IUiTaskHandler>();
+            gui.Setup(x => x.DoInGUISync(It.IsAny<Action>(), It.IsAny<bool>(), It.IsAny<TimeSpan?>()))
+                .Callback(() => guiSent.Add(Task.Run(() => exchange.SetBlockAsync(Info("Pump 4"), ex => { })).Wait(2000)));
+            container.RegisterInstance(gui.Object);
+
+            Exception refusal = null;
+            exchange.SetBlockAsync(Info("Pump 3"), ex => refusal = ex);
+            byte[] request = card.Sent.Take();
+            card.Feed((ushort)DataType.EnhancedDataExechange, request.Take(4).Concat(BitConverter.GetBytes(23u)).ToArray());
+
+            Assert.IsTrue(guiSent.TryTake(out bool sent, 10000));
+            Assert.IsTrue(sent);
+            Assert.IsInstanceOfType<BlockValidationFailedException>(refusal);
         }
     }
 }

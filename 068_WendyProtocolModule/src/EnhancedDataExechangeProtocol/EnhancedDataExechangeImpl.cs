@@ -202,6 +202,7 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 			UInt16 seqNo = BitConverter.ToUInt16(packet, 2);
 			UInt32 errCode = BitConverter.ToUInt32(packet, 4);
 
+			bool showValidationMsg = false;
 			lock (pendingCmd)
 			{
 				bool found = false;
@@ -227,13 +228,9 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 						catch (BlockValidationFailedException ex)
 						{
 							log.Error($"Input validation failed (CmdId: 0x{cmd.CmdId:X4} SeqNo: 0x{cmd.SeqNo:X4} ErrCode: 0x{errCode:X4} ScrAddr: 0x{(socket == null ? 0xffff : socket.ConnectedAddr):X4})", ex);
-							// The message is shown synchronously on the GUI thread while
-							// pendingCmd is still locked, so other senders and the timeout sweep
-							// wait until the UI call returns.
-							UiTaskHandler.DoInGUISync(() =>
-							{
-								_msgProvider.Value.ShowMsg(globalResourceDictionary.Value["lblBlockValidationFailed"] as string, ErrorLevelEnum.Error);
-							});
+							// The message is shown on the GUI thread after pendingCmd has been
+							// released.
+							showValidationMsg = true;
 						}
 						catch (Exception ex)
 						{
@@ -254,6 +251,14 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 						}
 					}
 				}
+			}
+
+			if (showValidationMsg)
+			{
+				UiTaskHandler.DoInGUISync(() =>
+				{
+					_msgProvider.Value.ShowMsg(globalResourceDictionary.Value["lblBlockValidationFailed"] as string, ErrorLevelEnum.Error);
+				});
 			}
 		}
 		#endregion
