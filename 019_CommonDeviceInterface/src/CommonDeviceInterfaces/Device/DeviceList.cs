@@ -45,7 +45,7 @@ namespace CommonDeviceInterfaces.Device
                     }
                 }
 
-                if (type == null)
+                if (type == null || !typeof(IDevice).IsAssignableFrom(type))
                 {
                     throw new Exception($"Unkown device type: {className}");
                 }

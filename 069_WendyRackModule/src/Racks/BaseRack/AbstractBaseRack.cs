@@ -449,7 +449,7 @@ namespace WendyRackModule.Racks.BaseRack
             // Only an Enforced placement can reach here with an occupied slot, because a Preferred
             // slot that is taken is dropped above and the fallback search picks only empty slots.
             // The previous occupant is offered to the nearest ancestor whose CanHold accepts it.
-            // If no ancestor accepts it, the slot reference is overwritten anyway.
+            // If no ancestor accepts it, it is removed from this rack's device list.
             if (s != null)
             {
                 if (s.DeviceInSlot != null)
@@ -464,6 +464,10 @@ namespace WendyRackModule.Racks.BaseRack
                     if (parent != null)
                     {
                         prj.MoveDevice(s.DeviceInSlot, parent);
+                    }
+                    else
+                    {
+                        _devices.Remove(s.DeviceInSlot);
                     }
                 }
                 s.DeviceInSlot = dev;
@@ -833,7 +837,7 @@ namespace WendyRackModule.Racks.BaseRack
                     }
                 }
 
-                if (type == null)
+                if (type == null || !typeof(IRackMountedDevice).IsAssignableFrom(type))
                 {
                     throw new Exception($"Unkown device type: {className}");
                 }
