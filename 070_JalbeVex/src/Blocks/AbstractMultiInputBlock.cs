@@ -123,9 +123,9 @@ namespace JalbeVex.Blocks
             {
                 sb.AppendFormat("{0},", input.ToJson(GetAdditionalInputJson()));
             }
-            // This drops the trailing comma after the last input. With no inputs it removes the
-            // "[" instead.
-            sb.Remove(sb.Length - 1, 1);
+            // This drops the trailing comma after the last input or the additional entry. With
+            // neither, nothing is removed.
+            if (sb[sb.Length - 1] == ',') sb.Remove(sb.Length - 1, 1);
             sb.Append("]}");
             return sb.ToString();
         }
