@@ -112,9 +112,8 @@ namespace JalbeVex.Blocks
                 CustomNames.Append(",\"CustomNames\":[");
                 foreach (var item in UserDefinedNames)
                 {
-                    // Names are written without JSON escaping, so a quote or backslash in a name
-                    // produces invalid JSON.
-                    CustomNames.AppendFormat("{{\"TargetID\":{0},\"Name\":\"{1}\"}},", item.Key, item.Value);
+                    // Names are written as escaped JSON strings.
+                    CustomNames.AppendFormat("{{\"TargetID\":{0},\"Name\":{1}}},", item.Key, JsonConvert.ToString(item.Value));
                 }
                 // Drops the trailing comma; an empty dictionary still yields "CustomNames":[].
                 if (UserDefinedNames.Count > 0) 
