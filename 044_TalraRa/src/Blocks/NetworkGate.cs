@@ -178,11 +178,11 @@ namespace TalraRa.Blocks
 
 
         /// <summary>
-        /// Returns null for an empty network, so callers must handle a missing entry.
+        /// Returns null for an empty network or a leaf root, so callers must handle a missing entry.
         /// </summary>
         public override string ToJson()
         {
-            if (Root == null)
+            if (!(Root is AbstractGate))
             {
                 return null;
             }

@@ -59,9 +59,9 @@ namespace JalbeVex.Blocks
         }
 
         public override byte[] GetBytes() {
-            if (Root == null)
+            // A leaf root, or no root, gives an empty body.
+            if (!(Root is AbstractGate))
                 return new byte[0];
-            // Root is cast to AbstractGate. A LogicLeaf root gives null here.
             return GateFactory.GetBlockBytes(GateFactory.TraversBlocks(Root as AbstractGate));
         }
 
@@ -151,8 +151,9 @@ namespace JalbeVex.Blocks
         /// </summary>
         public override string ToJson()
         {
-            // An empty network is given as null, not as an empty object.
-            if (Root == null)
+            // An empty network, or one whose root is a plain leaf, is given as null, not as an
+            // empty object.
+            if (!(Root is AbstractGate))
                 return null;
 
             var result = new StringBuilder("{");
