@@ -168,8 +168,8 @@ namespace JalbeVex.Blocks
         #region public methods
 
         /// <summary>
-        /// Only keys still in the dictionary are written; a name removed by the user is not cleared
-        /// in the metadata document.
+        /// The names in the metadata document are replaced by those in the dictionary, so a name
+        /// removed by the user is removed from the document too.
         /// </summary>
         public void WriteToContainer(IDeviceConfig config)
         {
@@ -178,6 +178,7 @@ namespace JalbeVex.Blocks
             var container = (config as WendyRelayConfig).MetaContainer;
 
             var document = ProfileHelper.GetStatusMetaData(container);
+            document.RemoveElement("UserDefinedNames");
 
             foreach (UInt16 j in UserDefinedNames.Keys)
             {
