@@ -122,7 +122,7 @@ namespace SeldaRen
                         for (int i = 0; i < wendyServices.Count; i++)
                         {
                             var ser = wendyServices[i] as WendyBaseInterface.WendyServices.AbstractServiceBase<AbstractServiceConfig>;
-                            var copyService = (copySystem.SystemExtensions.OfType<ServiceListViewModel>())?.FirstOrDefault()?.Services.FirstOrDefault(service => service.GetType() == ser.GetType())
+                            var copyService = (copySystem.SystemExtensions.OfType<ServiceListViewModel>())?.FirstOrDefault()?.Services.FirstOrDefault(service => service.GetType() == ser?.GetType())
                                 as IConfigurableDevice;
 
                             var serviceConfigClone = (copyService?.RunningConfigGen?.Clone() as AbstractServiceConfig);
