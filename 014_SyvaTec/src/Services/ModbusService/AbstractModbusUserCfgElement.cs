@@ -248,16 +248,15 @@ namespace SyvaTec.Services.ModbusService
         }
 
         /// <summary>
-        /// For "prefix.Data.name", shows "prefix, \nregister-name | type"; the text before "Data."
-        /// must be at least one character plus separator, since dataIndex - 1 is taken as its
-        /// length.
+        /// For "prefix.Data.name", shows "prefix, \nregister-name | type"; if "Data." is at index 0,
+        /// the prefix is empty.
         /// </summary>
         public override string ToString()
         {
             if (DisplayPath != null && DisplayPath.Contains("Data."))
             {
                 int dataIndex = DisplayPath.IndexOf("Data.");
-                return String.Format("{3}, \n{2}-{0} | {1}", DisplayPath.Substring(dataIndex + 5), ElementType, _registerNumber, DisplayPath.Substring(0, dataIndex - 1));
+                return String.Format("{3}, \n{2}-{0} | {1}", DisplayPath.Substring(dataIndex + 5), ElementType, _registerNumber, DisplayPath.Substring(0, Math.Max(0, dataIndex - 1)));
             }
             else
             {

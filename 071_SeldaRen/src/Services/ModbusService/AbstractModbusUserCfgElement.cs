@@ -235,11 +235,11 @@ namespace SeldaRen.Services.ModbusService
             // For a display path containing "Data.", shows the part before it (minus the preceding
             // separator character), then the start register and the part after "Data.". Example:
             // "Dev.Data.Temp" at register 5 gives "Dev, \n5-Temp | type". If "Data." is at index
-            // 0, idx - 1 is negative and Substring throws.
+            // 0, the part before it is empty.
             if (DisplayPath != null && DisplayPath.Contains("Data."))
             {
                 int idx = DisplayPath.IndexOf("Data.");
-                return String.Format("{3}, \n{2}-{0} | {1}", DisplayPath.Substring(idx + 5), ElementType, _registerNumber, DisplayPath.Substring(0, idx - 1));
+                return String.Format("{3}, \n{2}-{0} | {1}", DisplayPath.Substring(idx + 5), ElementType, _registerNumber, DisplayPath.Substring(0, Math.Max(0, idx - 1)));
             }
             return String.Format("{0} | {1}", Path, ElementType);
         }
