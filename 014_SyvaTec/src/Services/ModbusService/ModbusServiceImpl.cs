@@ -345,9 +345,7 @@ namespace SyvaTec.Services.ModbusService
                 modbusItemList.AddRange(GetModbusConfigData());
                 return (T)(object)new ModbusReportSource(modbusItemList) { ConfigData = base.GetReportData<ConfigReportSource>() };
             }
-            if (typeof(T).IsAssignableFrom(typeof(StatusReportSource)))
-                return base.GetReportData<T>();
-            return default(T);
+            return base.GetReportData<T>();
         }
         /// <summary>
         /// Builds report rows by profile: user-assigned registers first, then the generated static
@@ -474,9 +472,8 @@ namespace SyvaTec.Services.ModbusService
             // "R:03,S:12 - ".
             res.Channel = "R:" + x.Rack.ToString().PadLeft(2, '0') + ",S:" + x.Slot.ToString().PadLeft(2, '0') + " - "
                           + Regex.Replace(x.DataScr, @"^(.*)(Rack[0-9]+\.Slot[0-9]+\.)(root\.Data\.)(.*$)", "$1$4");
-            // Removes the brackets but keeps the text around them; because of the repeated group,
-            // only the last character before "[" survives in $1.
-            res.Value = string.IsNullOrEmpty(x.Info) ? "" : Regex.Replace(x.Info, @"^([^\[])*(\[?)([^\]]*)(\]?)(.*)$", "$1$3$5");
+            // Removes the brackets but keeps the text around them.
+            res.Value = string.IsNullOrEmpty(x.Info) ? "" : Regex.Replace(x.Info, @"^([^\[]*)(\[?)([^\]]*)(\]?)(.*)$", "$1$3$5");
 
 
 

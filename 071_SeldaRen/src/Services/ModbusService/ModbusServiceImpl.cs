@@ -284,9 +284,7 @@ namespace SeldaRen.Services.ModbusService
                 return (T)(IReportSource)new ModbusReportSource(item_list) { ConfigData =
                         base.GetReportData<ConfigReportSource>() };
             }
-            if (typeof(T).IsAssignableFrom(typeof(StatusReportSource)))
-                return base.GetReportData<T>();
-            return default(T);
+            return base.GetReportData<T>();
         }
 
         protected virtual List<ReportModbusItem> GetModbusConfigData()
@@ -402,7 +400,7 @@ namespace SeldaRen.Services.ModbusService
             // These cases are usually for enumeration the text part shall be kept, and only the numeration number shall be transfered to value part
             // Example: [2] Fault Slot 02 ( Type ) -> 0: [2] Fault Slot 02 ( Type ) 1: 2
             retVal.Value = string.IsNullOrEmpty(x.Info) ? "" :
-                            Regex.Replace(x.Info, @"^([^\[])*(\[?)([^\]]*)(\]?)(.*)$", @"$1$3$5");
+                            Regex.Replace(x.Info, @"^([^\[]*)(\[?)([^\]]*)(\]?)(.*)$", @"$1$3$5");
 
             return retVal;
         }
