@@ -853,6 +853,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             {
                 i.PropertyChanged += MucePropertyChanged;
             }
+            HasChanges = true;
         }
 
         public ICommand EditGroupTitle { get; private set; }

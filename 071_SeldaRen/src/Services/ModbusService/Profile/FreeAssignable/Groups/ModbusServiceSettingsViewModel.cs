@@ -1049,6 +1049,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             {
                 m.PropertyChanged += MucePropertyChanged;
             }
+            HasChanges = true;
         }
 
         private bool OnCanDeleteModbusUserConfigGroup()

@@ -872,6 +872,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             foreach (AbstractModbusUserCfgElement item in this._muces) {
                 item.PropertyChanged += MucePropertyChanged;
             }
+            this.HasChanges = true;
         }
 
         public ICommand EditGroupTitle { get; private set; }
