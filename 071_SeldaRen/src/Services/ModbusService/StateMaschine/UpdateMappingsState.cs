@@ -436,10 +436,10 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             {
                 var result = Service.AtgSocket.ForceAuthentication();
 
-                // When authentication succeeds the machine moves to NormalState.
+                // When authentication succeeds the mappings are rebuilt and sent again.
                 if (result == CommonDeviceInterface.DeviceFunctions.AuthenticationAttemptResult.Success)
                 {
-                    return new NormalState();
+                    return new UpdateMappingsState();
                 }
 
                 // retry sending...            
