@@ -71,8 +71,8 @@ namespace SeldaRen.Services.ModbusService
         public override int Size
         {
             get => _size;
-            // ElementType depends on Size, so both notifications are raised.
-            set { _size = value; RaisePropertyChanged("Size"); RaisePropertyChanged("ElementType"); }
+            // ElementType and EndRegister depend on Size, so all three notifications are raised.
+            set { _size = value; RaisePropertyChanged("Size"); RaisePropertyChanged("ElementType"); RaisePropertyChanged("EndRegister"); }
         }
         #region IDropable
 
