@@ -138,6 +138,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
         private void MyUpdateEventList(object sender, PropertyChangedEventArgs e)
         {
             PropertyChangedEventManager.RemoveHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.EditorDeviceContext));
+            PropertyChangedEventManager.RemoveHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.SelectedGroup));
             UpdateEventList();
         }
 
@@ -145,12 +146,14 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
         {
             if (this.Profile != null && this.Profile.EditorDeviceContext == null)
             {
+                PropertyChangedEventManager.RemoveHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.EditorDeviceContext));
+                PropertyChangedEventManager.RemoveHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.SelectedGroup));
                 PropertyChangedEventManager.AddHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.EditorDeviceContext));
                 PropertyChangedEventManager.AddHandler(this.Profile, MyUpdateEventList, nameof(this.Profile.SelectedGroup));
                 return;
             }
             
-            if (this.Profile.EditorDeviceContext is SnapshotServiceImpl svc)
+            if (this.Profile?.EditorDeviceContext is SnapshotServiceImpl svc)
             {
                 IEnumerable<EventItem> available = svc.GetAvailableEvents();
                 foreach (EventItem item in _eventList)
