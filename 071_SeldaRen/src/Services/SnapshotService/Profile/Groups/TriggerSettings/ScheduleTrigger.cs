@@ -1224,8 +1224,9 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
             _changeDetector.Add(x => x.IsWeekly);
             _changeDetector.Add(x => x.Time);
             _changeDetector.Add(x => x.SelectedOrdinal);
+            _changeDetector.Add(x => x.RepeatInterval);
             // Recording originals here makes the starting defaults the unchanged state.
-            // RepeatInterval is not tracked, so editing it alone does not set HasChanges.
+            // RepeatInterval is tracked, so editing it alone sets HasChanges.
             _changeDetector.SetOriginals();
         }
     }
