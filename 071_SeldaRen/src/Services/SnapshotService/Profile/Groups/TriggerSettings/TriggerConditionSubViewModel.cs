@@ -276,8 +276,11 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
             {
                 _selectedCard = value;
                 RaisePropertyChanged("SelectedCard");
-                // Only notifications are raised. The selected data point is not cleared, so it can
-                // still belong to a card that is no longer selected.
+                // A selected data point that does not belong to the newly selected card is cleared.
+                if (_selectedCardConstrainItem != null && (value == null || _selectedCardConstrainItem.Rack != value.Rack || _selectedCardConstrainItem.Slot != value.Slot))
+                {
+                    SelectedCardConstrainItem = null;
+                }
                 RaisePropertyChanged("SelectedCardConstrainItem");
                 RaisePropertyChanged("AvailableConstrainItems");
             }
