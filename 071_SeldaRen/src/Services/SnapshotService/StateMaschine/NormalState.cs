@@ -225,7 +225,10 @@ public class NormalState : AbstractSnapshotBaseState
         // Component 4, index 4 changing means the configuration changed, so the config is read
         // again.
         if (abstractBlock.ComponentAddr == 4 && abstractBlock.Index == 4)
+        {
+            timer?.Dispose();
             return new GetConfigState();
+        }
         return base.OnBlockChanged(evt);
     }
 }
