@@ -234,7 +234,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
         /// Scans all of LogList, sorted by SeqNr, for jumps greater than one. Each jump is stored
         /// as a pair of SeqNrs. Duplicate jumps from repeated calls are removed by Distinct, which
         /// depends on how MissingEventObj defines equality. It then shows the non-modal dialog and
-        /// clears the lost-events flag and the error state.
+        /// clears the lost-events flag and recomputes the state from the remaining flags.
         /// </summary>
         private void ShowLostEvents() {
 
@@ -255,7 +255,6 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
             lostEvents.DataContext = this;
             msgProvider.Value.ShowNonModalMsg(i18nManager.GetResourceDictionary("SeldaRen")["titleSystemEventsLost"] as string, lostEvents, ButtonSetEnum.Ok, ErrorLevelEnum.Warning);
             LostEvents = false;
-            State = StateEnum.Ok;
 
         }
 
@@ -525,12 +524,14 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
         public void EnsureMinLoadedLogEntriesCount() {
             lock (taskMutex) {
                 if (task == null) {
-                    task = LogEventHelper.GetLogItems(EnhancedDataExechange, 20000);
-                    foreach (var evt in task.GetAwaiter().GetResult()) {
-                        AddLogItem(evt);
+                    try {
+                        task = LogEventHelper.GetLogItems(EnhancedDataExechange, 20000);
+                        foreach (var evt in task.GetAwaiter().GetResult()) {
+                            AddLogItem(evt);
+                        }
+                    } finally {
+                        task = null;
                     }
-
-                    task = null;
                 }
             }
         }
