@@ -39,6 +39,12 @@ namespace SyvaTec.StateMachine
 
         public AbstractState OnVersionInfoReceivedFailed(OnBlockRecvFailedEvent evt)
         {
+            // EnterState raises this event when the queue is empty: the timer and fallback path.
+            if (current == null)
+            {
+                return ContinueWithoutCandidates();
+            }
+
             _receiveFailedCount++;
             // After the fourth failure the search gives up and restarts from the version check.
             if (_receiveFailedCount > 3)
@@ -47,8 +53,7 @@ namespace SyvaTec.StateMachine
                 return new CheckVersionState();
             }
 
-            // With a socket set, the same card is asked again; EnterState raises this event with
-            // no socket when the queue is empty.
+            // With a socket set, the same card is asked again.
             if (dataExchangeProto?.Socket != null)
             {
                 dataExchangeProto.GetBlockAsync(4, 1, (ex, block) => ComCardStatusRecv(ex, block));
@@ -94,22 +99,27 @@ namespace SyvaTec.StateMachine
             }
             else
             {
-                // With no active card, the first full pass starts a timer and goes back to
-                // racking. After more than 5 seconds rack 0, slot 1 is used as the default.
-                if (SystemDevice.SearchForActiveConnectionSince == DateTime.MinValue)
-                {
-                    SystemDevice.SearchForActiveConnectionSince = DateTime.Now;
-                }
-                else if ((DateTime.Now - SystemDevice.SearchForActiveConnectionSince).TotalSeconds > 5)
-                {
-                    SystemDevice.SearchForActiveConnectionSince = DateTime.MinValue;
-                    SystemDevice.SetActiveConnection(0, 1);
-
-                    return new RegisterForContainerChangesState();
-                }
-
-                return new RackingState();
+                return ContinueWithoutCandidates();
             }
+        }
+
+        private AbstractState ContinueWithoutCandidates()
+        {
+            // With no active card, the first full pass starts a timer and goes back to racking.
+            // After more than 5 seconds rack 0, slot 1 is used as the default.
+            if (SystemDevice.SearchForActiveConnectionSince == DateTime.MinValue)
+            {
+                SystemDevice.SearchForActiveConnectionSince = DateTime.Now;
+            }
+            else if ((DateTime.Now - SystemDevice.SearchForActiveConnectionSince).TotalSeconds > 5)
+            {
+                SystemDevice.SearchForActiveConnectionSince = DateTime.MinValue;
+                SystemDevice.SetActiveConnection(0, 1);
+
+                return new RegisterForContainerChangesState();
+            }
+
+            return new RackingState();
         }
 
         public override void EnterState()

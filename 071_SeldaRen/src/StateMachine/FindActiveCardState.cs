@@ -42,10 +42,16 @@ namespace SeldaRen.StateMachine
 
         /// <summary>
         /// After four failed reads in this instance the search restarts from the version check; a
-        /// missing socket restarts it at once.
+        /// missing socket restarts it at once, and an empty candidate queue takes the timer and
+        /// fallback path.
         /// </summary>
         public AbstractState OnVersionInfoReceivedFailed(OnBlockRecvFailedEvent evt)
         {
+            if (current == null)
+            {
+                return ContinueWithoutCandidates();
+            }
+
             _receiveFailedCount++;
             if (_receiveFailedCount > 3)
             {
@@ -92,21 +98,7 @@ namespace SeldaRen.StateMachine
                 return new FindActiveCardState(toCheck);
             }
 
-            // With no candidates left, the first pass starts a timer; once a pass ends more than 5
-            // seconds after it started, rack 0 slot 1 is used as the fallback connection.
-            if (SystemDevice.SearchForActiveConnectionSince == DateTime.MinValue)
-            {
-                SystemDevice.SearchForActiveConnectionSince = DateTime.Now;
-            }
-            else if ((DateTime.Now - SystemDevice.SearchForActiveConnectionSince).TotalSeconds > 5)
-            {
-                SystemDevice.SearchForActiveConnectionSince = DateTime.MinValue;
-                SystemDevice.SetActiveConnection(0, 1);
-                return new RegisterForContainerChangesState();
-            }
-
-            // Rereads the rack, which rebuilds the candidate queue for another pass.
-            return new RackingState();
+            return ContinueWithoutCandidates();
         }
 
         public override void EnterState()
@@ -132,6 +124,25 @@ namespace SeldaRen.StateMachine
                 Context.OnStateMachineEvent(new OnBlockRecvEvent(block));
             else
                 Context.OnStateMachineEvent(new OnBlockRecvFailedEvent());
+        }
+
+        private AbstractState ContinueWithoutCandidates()
+        {
+            // With no candidates left, the first pass starts a timer; once a pass ends more than 5
+            // seconds after it started, rack 0 slot 1 is used as the fallback connection.
+            if (SystemDevice.SearchForActiveConnectionSince == DateTime.MinValue)
+            {
+                SystemDevice.SearchForActiveConnectionSince = DateTime.Now;
+            }
+            else if ((DateTime.Now - SystemDevice.SearchForActiveConnectionSince).TotalSeconds > 5)
+            {
+                SystemDevice.SearchForActiveConnectionSince = DateTime.MinValue;
+                SystemDevice.SetActiveConnection(0, 1);
+                return new RegisterForContainerChangesState();
+            }
+
+            // Rereads the rack, which rebuilds the candidate queue for another pass.
+            return new RackingState();
         }
 
         public AbstractState OnActiveConnectionChanged(ActiveConnectionChangedEvt evt)
