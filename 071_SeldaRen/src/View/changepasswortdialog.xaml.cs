@@ -46,9 +46,9 @@ namespace SeldaRen.View
 
         private string _message = "";
         /// <summary>
-        /// Starts true, so ready is reported before any key or focus event has run UpdateMessage.
+        /// Starts false, so ready is not reported before any key or focus event has run UpdateMessage.
         /// </summary>
-        private bool _resultReady = true;
+        private bool _resultReady = false;
 
         public ChangePasswortDialog(bool isPasswordProtected)
         {
