@@ -35,6 +35,7 @@ namespace SeldaRen
                 if (x != null)
                     _parent.UserDisplayName = x;
             });
+            WatchedDevice_PropertyChanged(this.WatchedDevice, new PropertyChangedEventArgs(nameof(this.WatchedDevice.StatusRoot)));
         }
 
         ~WendyDeviceStatusWatcher()
