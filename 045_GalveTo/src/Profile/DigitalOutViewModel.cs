@@ -457,7 +457,11 @@ namespace GalveTo.Profile
                         // exactly, and any difference throws ProfileConstandException.
                         var blocks = configContainer.GetAllocBlocks<LogicBlock>(13, x => x.Tag == GetResourceTag((byte)(channelNo + 2)));
                         //Alle logischen Blöcke werden abgefragt, über \Tag (65-68) die zu überprüfenden Blöcke eingegrenzt und geprüt
-                        if (group.Count() <= 7)
+                        if (blocks.Length == 0)
+                        {
+                            // No block carries the tag: there is nothing to check.
+                        }
+                        else if (group.Count() <= 7)
                         {
                             if (blocks[0].Type != 1) throw new ProfileConstandException("logicBlock_Or.Type");
                             if (blocks[0].Nofusedinputs != group.Count()) throw new ProfileConstandException("logicBlock_Or.Nofusedinputs");

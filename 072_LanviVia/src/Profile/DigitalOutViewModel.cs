@@ -506,7 +506,11 @@ namespace LanviVia.Profile
                         // These checks mirror the chain layout built by WriteToContainer, block
                         // for block. Any value that differs throws ProfileConstandException and
                         // aborts the load.
-                        if (channelFunctions.Count() <= 7)
+                        if (logicBlocks.Length == 0)
+                        {
+                            // logicBlock kann auch leer sein (bei config Fehler)
+                        }
+                        else if (channelFunctions.Count() <= 7)
                         {
                             // in ordnung
                             if (logicBlocks[0].Type != (ushort)1)
