@@ -79,6 +79,19 @@ namespace DeviceUtility.Tests.TempProc
         }
 
         [TestMethod]
+        public void OutputWithoutItsMonitor_ReadsAZeroAddressAndAddsNoBlock()
+        {
+            var container = new AtgContainer { Index = 1 };
+
+            ((LanviVia.Profile.Functions.FunctionLessThan)RuntimeHelpers.GetUninitializedObject(typeof(LanviVia.Profile.Functions.FunctionLessThan)))
+                .ReadFromContainer(container, 2, _input.Object, _temperature, false, out _, out _, out _, out _, out var result);
+            Assert.AreEqual(new BlockAddress(0, 0, 0), result);
+            Function<FunctionLessThan>().ReadFromContainer(container, 2, _input.Object, _temperature, false, out _, out _, out _, out _, out result);
+            Assert.AreEqual(new BlockAddress(0, 0, 0), result);
+            Assert.AreEqual(0, ProfileHelper.GetAllocBlocks<Monitoring>(container, 6, x => true).Length);
+        }
+
+        [TestMethod]
         public void MonitorWrittenByAnotherFunction_IsRefusedWhenRead()
         {
             var container = new AtgContainer { Index = 1 };

@@ -93,8 +93,8 @@ namespace GalveTo.Profile.Functions {
 		}
 
 		/// <summary>
-		/// Unlike the other readers, a missing block is allocated here rather than reported as
-		/// zeros, so reading can add a block to the container.
+		/// Finds the block by tag; with none found, all outputs are zero and result is an all-zero
+		/// address.
 		/// </summary>
 		public override void ReadFromContainer(
 			AtgContainer configContainer, byte number,
@@ -108,9 +108,15 @@ namespace GalveTo.Profile.Functions {
 			var latchResetAddress = GetFunctionAddress(number);
 
 			PelraVia.GeneratedCode.Monitoring[] allBlocks = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, 6, x => x.Tag == tag);
-			var monitor = allBlocks.Any()
-				? allBlocks.First()
-				: ProfileHelper.AllocBlocks<Monitoring>(configContainer, 6, 1, (x) => { x.Tag = tag; })[0];
+			if (!allBlocks.Any()) {
+				limitA = 0.0;
+				limitB = 0.0;
+				hysteresis = 0.0;
+				alarmDelay = 0;
+				result = new BlockAddress(0, 0, 0);
+				return;
+			}
+			var monitor = allBlocks.First();
 
 			// Only fixed settings are compared; limits, hysteresis and delay are returned as
 			// stored.

@@ -104,7 +104,16 @@ namespace LanviVia.Profile.Functions
 
 
             var monitors = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, 6, x => x.Tag == tag);
-            var monitor = monitors.Any() ? monitors[0] : WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, 6, 1, x => { x.Tag = tag; })[0];
+            if (!monitors.Any())
+            {
+                limitA = 0;
+                limitB = 0;
+                hysteresis = 0;
+                alarmDelay = 0;
+                result = new BlockAddress(0, 0, 0);
+                return;
+            }
+            var monitor = monitors[0];
 
             if (monitors.Any() && !ProfileHelper.checkInactive())
             {
