@@ -71,9 +71,9 @@ namespace SyvaTec.Services.ModbusService
             // Assigning through the property runs validation. If the found register is 0, the
             // value equals the default field and validation does not run.
             startRegister = FindStartRegister();
-            // The group name is still empty after construction, so the dialog starts as not ready,
-            // keeping any error the first validation set.
-            hasErrors = _hasErrors || (_groupName == "");
+            // Validation runs again for that case; with the group name still empty, the dialog
+            // starts as not ready.
+            ValidateStartRegister();
         }
 
         /// <summary>
@@ -126,9 +126,9 @@ namespace SyvaTec.Services.ModbusService
                 {
                     _groupName = value;
                     RaisePropertyChanged("groupName");
-                    // An empty group name marks the input as erroneous. Any non-empty name clears
-                    // the error, even if the start register is invalid.
-                    hasErrors = (_groupName == "");
+                    // An empty group name marks the input as erroneous, and a start register error
+                    // stays.
+                    hasErrors = (_groupName == "") || (_errorMessage != string.Empty);
                 }
             }
         }

@@ -77,14 +77,14 @@ namespace SeldaRen.Services.ModbusService
             // Sets the backing field to the minimum first, so the later assignment through the
             // property differs from it and runs validation.
             _startRegister = _modbusRegisterRanges.MinRegister;
-
-            // Starts at the lowest free register. Min throws if the layout has no unoccupied
-            // entry.
-            startRegister = this._registerLayout.Where(o => o.Occupied == false).Min(r => r.RegisterNumber);
             _i18nString = new I18NResourceDictionary() { ModuleId = "SeldaRen" };
-            // The group name is still empty after construction, so the dialog starts as not ready,
-            // keeping any error the first validation set.
-            hasErrors = _hasErrors || (_groupName == "");
+
+            // Starts at the lowest free register, or at the minimum register if the layout has no
+            // unoccupied entry.
+            startRegister = this._registerLayout.Where(o => o.Occupied == false).Select(r => r.RegisterNumber).DefaultIfEmpty(_modbusRegisterRanges.MinRegister).Min();
+            // Validation runs again, as the assignment skips it for the minimum register; with the
+            // group name still empty, the dialog starts as not ready.
+            ValidateStartRegister();
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace SeldaRen.Services.ModbusService
             _modbusRegisterRanges = modbusRegisterRanges;
             _startRegister = _modbusRegisterRanges.MinRegister;
 
-            startRegister = this._registerLayout.Where(o => o.Occupied == false).Min(r => r.RegisterNumber);
+            startRegister = this._registerLayout.Where(o => o.Occupied == false).Select(r => r.RegisterNumber).DefaultIfEmpty(_modbusRegisterRanges.MinRegister).Min();
             _i18nString = new I18NResourceDictionary() { ModuleId = "SeldaRen" };
         }
 
@@ -154,8 +154,8 @@ namespace SeldaRen.Services.ModbusService
                 {
                     _groupName = value;
                     this.RaisePropertyChanged("groupName");
-                    // An empty group name counts as an error.
-                    hasErrors = _groupName == "";
+                    // An empty group name counts as an error, and a start register error stays.
+                    hasErrors = _groupName == "" || _errorMessage != string.Empty;
                 }
             }
         }
