@@ -1104,6 +1104,7 @@ namespace SyvaTec
 
         public void CleanUp()
         {
+            GC.SuppressFinalize(this);
             // Disconnecting first stops socket events while the child devices, services and
             // extensions are being cleaned up.
             Disconnect();

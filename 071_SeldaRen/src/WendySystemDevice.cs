@@ -1092,6 +1092,7 @@ namespace SeldaRen
 
         public void CleanUp()
         {
+            GC.SuppressFinalize(this);
             // Disconnecting first stops socket callbacks before the devices, services and
             // extensions are cleaned up.
             Disconnect();
