@@ -147,6 +147,27 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual(-12.5f, (float)device.MeasureValue());
         }
 
+        /// <summary>
+        /// A caller that waits for an unanswered command to leave the queue is released when the
+        /// handler is disposed (as when the main window closes), instead of waiting for ever.
+        /// </summary>
+        [TestMethod]
+        public void DisposedHandler_ReleasesACallerWaitingForTheQueue()
+        {
+            SpeedyDevice device = Connect();
+            _converter.Unanswered.Add((ushort)TelegramType.HEART_BT_CMD);
+            device.CommandHandler.ExecAsync(new SpeedyConverterModule.Protocol.Commands.SendHeartbeatCmd());
+            var status = new SpeedyConverterModule.Protocol.Commands.GetStatusCmd();
+            var caller = new Thread(() => device.CommandHandler.ExecSync(status)) { IsBackground = true };
+            caller.Start();
+            Thread.Sleep(200);
+
+            device.CommandHandler.Dispose();
+
+            Assert.IsTrue(caller.Join(1000));
+            Assert.AreEqual((ushort)121, status.ErrorId);
+        }
+
         [TestMethod]
         public void StatusData_RegisteredArriveAsLiveData_UntilUnregistered()
         {
@@ -181,6 +202,24 @@ namespace DeviceUtility.Tests.SpeedyConverter
             Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 3000 }, beyond[0]);
             // 200 + (300 - 200) / (3000 - 2000) * (3500 - 2000)
             Assert.AreEqual(new LinearizationDataEntry { Input = 350, Output = 3500 }, beyond[1]);
+        }
+
+        /// <summary>
+        /// With the ISO output type the table's outputs are converted (8000, 10000, 12000 become
+        /// 8033, 10000, 11967); a target beyond the table gets a point on the line through the last
+        /// two converted points, as the loop compares them.
+        /// </summary>
+        [TestMethod]
+        public void LinearizationTable_ExtrapolatedPointOfAConvertedOutputType_LiesOnTheConvertedLine()
+        {
+            var input = new LinearizationInputEntry { LinearizationIn = new List<ushort> { 100, 200, 300 } };
+            var output = new LinearizationOutputEntry { LinearizationOut = new List<ushort> { 8000, 10000, 12000 } };
+
+            var beyond = SpeedyConverterModule.Profile.AbstractSpeedyConfigProfile.GetLinPointsAroundTargetVoltage(input, output, SpeedyConverterModule.Profile.OuputSensitivitySelect.ISO, 13000f).ToList();
+
+            Assert.AreEqual(new LinearizationDataEntry { Input = 300, Output = 11967 }, beyond[0]);
+            // 200 + (300 - 200) / (11967 - 10000) * (13000 - 10000)
+            Assert.AreEqual(new LinearizationDataEntry { Input = 353, Output = 13000 }, beyond[1]);
         }
 
         /// <summary>
