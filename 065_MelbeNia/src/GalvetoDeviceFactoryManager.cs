@@ -42,7 +42,15 @@ namespace MelbeNia
         try
         {
           // The block is read once and handed to every factory, so each probe avoids its own read.
-          var block = ReadAndCleanUp(ede, e => e.GetBlock(20, 1));
+          AbstractBlock block;
+          try
+          {
+            block = ede.GetBlock(20, 1);
+          }
+          finally
+          {
+            ede.CleanUp();
+          }
 
           foreach (var melvazoFactory in melvazoFactories)
           {
@@ -81,18 +89,6 @@ namespace MelbeNia
       }
 
       return createdDevice;
-    }
-
-    private static T ReadAndCleanUp<T>(IEnhancedDataExechange ede, Func<IEnhancedDataExechange, T> read)
-    {
-      try
-      {
-        return read(ede);
-      }
-      finally
-      {
-        ede.CleanUp();
-      }
     }
 
     #endregion Public Methods
