@@ -26,7 +26,7 @@ namespace PelraVia
 		/// <summary>
 		/// Class to id, filled in step with the first map so both always hold the same pairs.
 		/// </summary>
-		private Dictionary<Type, uint> _blockTypesRevers = new Dictionary<Type, uint>();
+		private Dictionary<Type, uint> _blockTypesReverse = new Dictionary<Type, uint>();
 		
 		public void RegisterBlocks(Assembly assembly)
 		{
@@ -48,7 +48,7 @@ namespace PelraVia
 					if (!_blockTypes.ContainsKey(blockTypeAttribute.BlockTypeId))
 					{
 						_blockTypes[blockTypeAttribute.BlockTypeId] = item;
-						_blockTypesRevers[item] = blockTypeAttribute.BlockTypeId;
+						_blockTypesReverse[item] = blockTypeAttribute.BlockTypeId;
 					}
 					else
 					{
@@ -118,9 +118,9 @@ namespace PelraVia
 			{
 				return 0u;
 			}
-			if (_blockTypesRevers.ContainsKey(blockType))
+			if (_blockTypesReverse.ContainsKey(blockType))
 			{
-				return _blockTypesRevers[blockType];
+				return _blockTypesReverse[blockType];
 			}
 			return 0u;
 		}
