@@ -136,14 +136,14 @@ namespace PelraVia
 			// One header object and one header buffer are reused for every record; FillFields
 			// overwrites them each pass.
 			BlockHeader blockHeader = new BlockHeader();
-			uint num = 0u;
-			uint num2 = (uint)ByteSerializer.ByteSerializer.ByteLength(blockHeader);
-			byte[] array = new byte[num2];
-			while (num < buffer.Length)
+			uint offset = 0u;
+			uint headerLength = (uint)ByteSerializer.ByteSerializer.ByteLength(blockHeader);
+			byte[] headerBytes = new byte[headerLength];
+			while (offset < buffer.Length)
 			{
 				// A trailing fragment shorter than a header aborts the whole parse and no blocks
 				// are returned.
-				if (num + num2 > buffer.Length)
+				if (offset + headerLength > buffer.Length)
 				{
                     if (log.IsErrorEnabled)
                     {
@@ -151,23 +151,23 @@ namespace PelraVia
                     }
 					throw new MalformedBlockException("Malformed Block: Not enough header Bytes");
 				}
-				Array.Copy(buffer, num, array, 0L, num2);
-				num += num2;
-				ByteSerializer.ByteSerializer.FillFields(blockHeader, array);
+				Array.Copy(buffer, offset, headerBytes, 0L, headerLength);
+				offset += headerLength;
+				ByteSerializer.ByteSerializer.FillFields(blockHeader, headerBytes);
 				// A body that runs past the end of the buffer also aborts the whole parse, unlike
 				// a size mismatch below.
-				if (num + blockHeader.Len > buffer.Length)
+				if (offset + blockHeader.Len > buffer.Length)
 				{
-					string text = string.Format("Malformed Block: Not enough body Bytes for Block (Blocktype: {0} Component: {1} Index: {2})", blockHeader.Blocktype, blockHeader.Component, blockHeader.Index);
+					string message = string.Format("Malformed Block: Not enough body Bytes for Block (Blocktype: {0} Component: {1} Index: {2})", blockHeader.Blocktype, blockHeader.Component, blockHeader.Index);
                     if (log.IsErrorEnabled)
                     {
-                        log.Error(text);
+                        log.Error(message);
                     }
-					throw new MalformedBlockException(text);
+					throw new MalformedBlockException(message);
 				}
-				byte[] array2 = new byte[blockHeader.Len];
-				Array.Copy(buffer, num, array2, 0L, blockHeader.Len);
-				num += blockHeader.Len;
+				byte[] bodyBytes = new byte[blockHeader.Len];
+				Array.Copy(buffer, offset, bodyBytes, 0L, blockHeader.Len);
+				offset += blockHeader.Len;
 				Type type = GetType(blockHeader.Blocktype);
 				if (type != null)
 				{
@@ -182,16 +182,16 @@ namespace PelraVia
 						// Each block's declared byte length must equal Len exactly; a mismatch or
 						// a failing FillFields turns only this record into a MalformedBlock and
 						// parsing continues.
-						if (ByteSerializer.ByteSerializer.ByteLength(abstractBlock) != array2.Length)
+						if (ByteSerializer.ByteSerializer.ByteLength(abstractBlock) != bodyBytes.Length)
 						{
-							string text2 = string.Format("Malformed Block: {0}, Expected Bytes: {1}, Actual Bytes: {2}, Expected Blocktype: {3}", abstractBlock.GetType().Name, ByteSerializer.ByteSerializer.ByteLength(abstractBlock), array2.Length, type.Name);
+							string message = string.Format("Malformed Block: {0}, Expected Bytes: {1}, Actual Bytes: {2}, Expected Blocktype: {3}", abstractBlock.GetType().Name, ByteSerializer.ByteSerializer.ByteLength(abstractBlock), bodyBytes.Length, type.Name);
                             if (log.IsErrorEnabled)
                             {
-                                log.Error(text2);
+                                log.Error(message);
                             }
-							throw new MalformedBlockException(text2);
+							throw new MalformedBlockException(message);
 						}
-						ByteSerializer.ByteSerializer.FillFields(abstractBlock, array2);
+						ByteSerializer.ByteSerializer.FillFields(abstractBlock, bodyBytes);
 					}
 					catch (Exception ex)
 					{
@@ -203,7 +203,7 @@ namespace PelraVia
 							ComponentAddr = blockHeader.Component,
 							Revision = blockHeader.Revision,
 							BlockType = blockHeader.Blocktype,
-							BlockBytes = array2
+							BlockBytes = bodyBytes
 						};
 					}
 					list.Add(abstractBlock);
@@ -217,7 +217,7 @@ namespace PelraVia
 					((AbstractBlock)unknownBlock).ComponentAddr = blockHeader.Component;
 					((AbstractBlock)unknownBlock).Revision = blockHeader.Revision;
 					unknownBlock.BlockType = blockHeader.Blocktype;
-					unknownBlock.BlockBytes = array2;
+					unknownBlock.BlockBytes = bodyBytes;
 					list.Add(unknownBlock);
 				}
 			}
