@@ -213,9 +213,9 @@ namespace PelraVia
 					// Ids with no registered class are kept as UnknownBlock with their raw bytes
 					// instead of being dropped, so the block order and count match the buffer.
 					UnknownBlock unknownBlock = new UnknownBlock();
-					((AbstractBlock)unknownBlock).Index = blockHeader.Index;
-					((AbstractBlock)unknownBlock).ComponentAddr = blockHeader.Component;
-					((AbstractBlock)unknownBlock).Revision = blockHeader.Revision;
+					unknownBlock.Index = blockHeader.Index;
+					unknownBlock.ComponentAddr = blockHeader.Component;
+					unknownBlock.Revision = blockHeader.Revision;
 					unknownBlock.BlockType = blockHeader.Blocktype;
 					unknownBlock.BlockBytes = bodyBytes;
 					list.Add(unknownBlock);
