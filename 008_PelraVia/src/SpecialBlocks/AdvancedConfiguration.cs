@@ -217,14 +217,14 @@ namespace PelraVia.SpecialBlocks
         /// <summary>
         /// deserializes the bson document structure from the gateway
         /// </summary>
-        /// <param name="intput">The data that should be deserialized.</param>
+        /// <param name="input">The data that should be deserialized.</param>
         /// <param name="info">Information about the field which contains this block.</param>
-        public void Deserialize(byte[] intput, IncludeInStreamAttribute info)
+        public void Deserialize(byte[] input, IncludeInStreamAttribute info)
         {
             byte[] buffer = new byte[1024];
             // Exactly 1024 bytes are taken; an input shorter than that makes Array.Copy throw, and
             // anything beyond is ignored.
-            Array.Copy(intput, 0, buffer, 0, buffer.Length);
+            Array.Copy(input, 0, buffer, 0, buffer.Length);
 
             // Reads into the existing document object rather than replacing it, so BsonDoc keeps
             // its identity.
