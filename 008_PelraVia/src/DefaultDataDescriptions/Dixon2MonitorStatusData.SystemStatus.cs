@@ -143,7 +143,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int blockNr = 1; blockNr <= 20; blockNr++)
             {
                 var funBlockPath = prefix + @"FunctionStatus." + blockNr.ToString() + @".";
-                AddSystemStatusFuctionData(doc, funBlockPath, ba_SystemState, (blk) => blk._FunctionStatus[blockNr - 1]);
+                AddSystemStatusFunctionData(doc, funBlockPath, ba_SystemState, (blk) => blk._FunctionStatus[blockNr - 1]);
             }
             for (int blockNr = 1; blockNr <= 40; blockNr++)
             {

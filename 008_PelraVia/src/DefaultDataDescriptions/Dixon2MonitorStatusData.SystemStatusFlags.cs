@@ -227,23 +227,23 @@ namespace PelraVia.DefaultDataDescriptions
         /// Registers the raw 16-bit function state word and the enable and active flags under
         /// pathPrefix, with the block address and field selector supplied by the caller.
         /// </summary>
-        private static void AddSystemStatusFuctionData(
+        private static void AddSystemStatusFunctionData(
             BsonDocument doc,
             string pathPrefix,
             DravaRia.AtgCommunication.BlockAddress ba_SystemState,
-            System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatusExt, UInt16>> fuctionBlockExp)
+            System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatusExt, UInt16>> functionBlockExp)
         {
             GeneratedCode.FunctionStateConst functionStateFlags = new GeneratedCode.FunctionStateConst();
 
             doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatusExt, UInt16>(
                     ba_SystemState,
-                    fuctionBlockExp));
+                    functionBlockExp));
             doc.SetElement(pathPrefix + "STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatusExt, UInt16>(
                     ba_SystemState,
-                    fuctionBlockExp, 2, (UInt32)functionStateFlags.STATUS_FUNC_ENABLE));
+                    functionBlockExp, 2, (UInt32)functionStateFlags.STATUS_FUNC_ENABLE));
             doc.SetElement(pathPrefix + "STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatusExt, UInt16>(
                     ba_SystemState,
-                    fuctionBlockExp, 2, (UInt32)functionStateFlags.STATUS_FUNC_ACTIVE));
+                    functionBlockExp, 2, (UInt32)functionStateFlags.STATUS_FUNC_ACTIVE));
         }
     }
 

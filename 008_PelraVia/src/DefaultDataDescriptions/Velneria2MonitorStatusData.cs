@@ -141,7 +141,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int blockNr = 1; blockNr <= 6; blockNr++)
             {
                 var path = p + "FunctionStatus." + blockNr + ".";
-                AddSystemStatusFuctionData(doc, path, blk, x => x._FunctionStatus[blockNr - 1]);
+                AddSystemStatusFunctionData(doc, path, blk, x => x._FunctionStatus[blockNr - 1]);
             }
 
             for (int blockNr = 1; blockNr <= 40; blockNr++)
