@@ -15,13 +15,13 @@ public static partial class Dixon6MonitorStatusData {
     /// one entry per flag. Every bit entry passes postBitsLength 2, matching the UInt16 width of
     /// the selected field.
     /// </summary>
-    private static void AddSystemStatusFuctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, UInt16>> fuctionBlockExp) {
+    private static void AddSystemStatusFunctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, UInt16>> functionBlockExp) {
         FunctionStateConst i = new FunctionStateConst();
-        doc.SetElement(pathPrefix + $"Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, fuctionBlockExp));
+        doc.SetElement(pathPrefix + $"Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp));
         // Bit masks come from a FunctionStateConst instance, so the names here and the masks there
         // must stay paired; swapping a mask silently relabels a flag.
-        doc.SetElement(pathPrefix + $"STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, fuctionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ENABLE));
-        doc.SetElement(pathPrefix + $"STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, fuctionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ACTIVE));
+        doc.SetElement(pathPrefix + $"STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ENABLE));
+        doc.SetElement(pathPrefix + $"STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ACTIVE));
     }
 
     /// <summary>

@@ -63,7 +63,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int blockNr = 1; blockNr <= 20; ++blockNr)
             {
                 var path = pathPrefixSubMenu + "FunctionStatus." + blockNr + ".";
-                AddSystemStatusFuctionData(doc, path, ba_SystemState, blk => blk._FunctionStatus[blockNr - 1]);
+                AddSystemStatusFunctionData(doc, path, ba_SystemState, blk => blk._FunctionStatus[blockNr - 1]);
             }
 
             // With 40 entries, the paths run "MonitoringStatus.1." through "MonitoringStatus.40.",

@@ -108,7 +108,7 @@ namespace PelraVia.DefaultDataDescriptions
         var index = blockNr;
         var currentFunctionPath = path + ("FunctionStatus." + index + ".");
 
-        AddSystemStatusFuctionData(doc, currentFunctionPath, systemStatusBlockAddress, blk => blk._FunctionStatus[index - 1]);
+        AddSystemStatusFunctionData(doc, currentFunctionPath, systemStatusBlockAddress, blk => blk._FunctionStatus[index - 1]);
       }
 
       for (int blockNr = 1; blockNr <= 40; blockNr += 1)
