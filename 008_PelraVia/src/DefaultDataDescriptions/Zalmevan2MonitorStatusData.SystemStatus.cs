@@ -162,7 +162,7 @@ namespace PelraVia.DefaultDataDescriptions
       for (int blockNr = 1; blockNr <= 20; blockNr++)
       {
         var pathPrefix_functionStatus = prefix_developerStatusSystem + $"FunctionStatus.{blockNr}.";
-        AddSystemStatusFuctionData(doc, pathPrefix_functionStatus, ba_SystemState,
+        AddSystemStatusFunctionData(doc, pathPrefix_functionStatus, ba_SystemState,
           blk => blk._FunctionStatus[blockNr - 1]);
       }
 

@@ -189,19 +189,19 @@ namespace PelraVia.DefaultDataDescriptions
         }
         /// <summary>
         /// Adds the enable and active flags for one function word. The caller picks the field
-        /// through fuctionBlockExp and supplies a prefix that keeps the names apart between
+        /// through functionBlockExp and supplies a prefix that keeps the names apart between
         /// functions.
         /// </summary>
-        private static void AddSystemStatusFuctionData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> fuctionBlockExp)
+        private static void AddSystemStatusFunctionData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> functionBlockExp)
         {
             FunctionStateConst functionStateConst = new FunctionStateConst();
             // This entry is the whole 16-bit function word. The two masked entries below show
             // single flags from the same field.
-            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, fuctionBlockExp));
+            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, functionBlockExp));
             doc.SetElement(pathPrefix + "STATUS_FUNC_ENABLE.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, fuctionBlockExp, 2, (uint)functionStateConst.STATUS_FUNC_ENABLE));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, functionBlockExp, 2, (uint)functionStateConst.STATUS_FUNC_ENABLE));
             doc.SetElement(pathPrefix + "STATUS_FUNC_ACTIVE.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, fuctionBlockExp, 2, (uint)functionStateConst.STATUS_FUNC_ACTIVE));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, ushort>(ba_SystemState, functionBlockExp, 2, (uint)functionStateConst.STATUS_FUNC_ACTIVE));
 
         }
 

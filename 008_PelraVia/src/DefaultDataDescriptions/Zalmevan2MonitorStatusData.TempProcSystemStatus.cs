@@ -145,7 +145,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int blockNr = 1; blockNr <= 6; blockNr++)
             {
                 var path = rootPath + "FunctionStatus." + blockNr + ".";
-                AddSystemStatusFuctionData(doc, path, blockAddress, blk => blk._FunctionStatus[blockNr - 1]);
+                AddSystemStatusFunctionData(doc, path, blockAddress, blk => blk._FunctionStatus[blockNr - 1]);
             }
 
             // Monitoring is the largest group, with 40 entries, "MonitoringStatus.1." through
