@@ -304,7 +304,7 @@ namespace PelraVia.DefaultDataDescriptions
       {
         string str = DeveloperStatusSystemText + "FunctionStatus." + blockNr + ".";
 
-        AddSystemStatusFuctionData(doc, str, block1,
+        AddSystemStatusFunctionData(doc, str, block1,
             (blk => blk._FunctionStatus[blockNr - 1]));
       }
 
@@ -432,16 +432,16 @@ namespace PelraVia.DefaultDataDescriptions
     /// <summary>
     /// Publishes a function status word as its raw value plus its enable and active flags.
     /// </summary>
-    private static void AddSystemStatusFuctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> fuctionBlockExp)
+    private static void AddSystemStatusFunctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> functionBlockExp)
     {
       GeneratedCode.FunctionStateConst const1 = new GeneratedCode.FunctionStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, fuctionBlockExp));
+        ba_SystemState, functionBlockExp));
       doc.SetElement(pathPrefix + "STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, fuctionBlockExp, 2, const1.STATUS_FUNC_ENABLE));
+        ba_SystemState, functionBlockExp, 2, const1.STATUS_FUNC_ENABLE));
       doc.SetElement(pathPrefix + "STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, fuctionBlockExp, 2, const1.STATUS_FUNC_ACTIVE));
+        ba_SystemState, functionBlockExp, 2, const1.STATUS_FUNC_ACTIVE));
     }
 
     /// <summary>
@@ -591,7 +591,7 @@ namespace PelraVia.DefaultDataDescriptions
       {
         string str = DeveloperStatusSystemText + "FunctionStatus." + blockNr + ".";
 
-        AddSystemStatusFuctionData(doc, str, block1,
+        AddSystemStatusFunctionData(doc, str, block1,
             (blk => blk._FunctionStatus[blockNr - 1]));
       }
 
