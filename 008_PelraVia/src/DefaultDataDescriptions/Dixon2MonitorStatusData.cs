@@ -26,17 +26,17 @@ namespace PelraVia.DefaultDataDescriptions
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel1.CurrTime.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, int>>)(blk => blk._CurrTime), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, int>>)(blk => blk._CurrTime), (ushort?)null, (uint?)null)
 				);
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel1.Peak2Peak.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, float>>)(blk => blk._Peak2Peak), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, float>>)(blk => blk._Peak2Peak), (ushort?)null, (uint?)null)
 				);
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel1.Zero2Peak.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, float>>)(blk => blk._Zero2Peak), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, float>>)(blk => blk._Zero2Peak), (ushort?)null, (uint?)null)
 				);
 
 			// Channel 2 differs only in the middle address part (2), so its entries must come
@@ -45,17 +45,17 @@ namespace PelraVia.DefaultDataDescriptions
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel2.CurrTime.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, int>>)(blk => blk._CurrTime), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, int>>)(blk => blk._CurrTime), (ushort?)null, (uint?)null)
 				);
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel2.Peak2Peak.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, float>>)(blk => blk._Peak2Peak), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, float>>)(blk => blk._Peak2Peak), (ushort?)null, (uint?)null)
 				);
 			doc.SetElement
 				(
 					pathPrefix + $"Developer.Status.PeakVueChannel2.Zero2Peak.DS",
-					BlockDataSourceHelper.CreateBlockDataSource((BlockAddress)(blockAddress), (Expression<Func<PeakVueStatus, float>>)(blk => blk._Zero2Peak), (ushort?)null, (uint?)null)
+					BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (Expression<Func<PeakVueStatus, float>>)(blk => blk._Zero2Peak), (ushort?)null, (uint?)null)
 				);
 
 		}
