@@ -94,14 +94,14 @@ namespace PelraVia.DefaultDataDescriptions
         /// <summary>
         /// Only a single "Raw.DS" entry is registered, holding the unsplit ushort status word.
         /// </summary>
-        private static void AddDeltaValueDetectData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> p)
+        private static void AddDeltaValueDetectData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> deltaValueBlockExp)
         {
-            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, p));
+            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, deltaValueBlockExp));
         }
 
-        private static void AddConverterStatusData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> p)
+        private static void AddConverterStatusData(BsonDocument doc, String pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, ushort>> converterBlockExp)
         {
-            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, p));
+            doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, converterBlockExp));
         }
 
         /// <summary>
