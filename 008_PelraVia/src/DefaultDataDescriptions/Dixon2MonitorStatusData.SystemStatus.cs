@@ -147,13 +147,13 @@ namespace PelraVia.DefaultDataDescriptions
             }
             for (int blockNr = 1; blockNr <= 40; blockNr++)
             {
-                var funBlockPath = prefix + @"MonitoringStatus." + blockNr.ToString() + @".";
-                AddSystemStatusMonitorData(doc, funBlockPath, ba_SystemState, (blk) => blk._MonitoringStatus[blockNr - 1]);
+                var monitorBlockPath = prefix + @"MonitoringStatus." + blockNr.ToString() + @".";
+                AddSystemStatusMonitorData(doc, monitorBlockPath, ba_SystemState, (blk) => blk._MonitoringStatus[blockNr - 1]);
             }
             for (int blockNr = 1; blockNr <= 8; blockNr++)
             {
-                var funBlockPath = prefix + @"ConverterStatus." + blockNr.ToString() + @".";
-                AddConverterStatusData(doc, funBlockPath, ba_SystemState, (blk) => blk._ConverterStatus[blockNr - 1]);
+                var converterBlockPath = prefix + @"ConverterStatus." + blockNr.ToString() + @".";
+                AddConverterStatusData(doc, converterBlockPath, ba_SystemState, (blk) => blk._ConverterStatus[blockNr - 1]);
             }
             for (int blockNr = 1; blockNr <= 2; blockNr++)
             {
