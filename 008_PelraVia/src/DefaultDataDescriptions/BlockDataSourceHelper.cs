@@ -43,82 +43,82 @@ namespace PelraVia.DefaultDataDescriptions
         {
             // The offset comes from the field selected by exp. The cast to UInt16 is unchecked, so
             // an offset above 65535 wraps.
-            var p = global::ByteSerializer.ByteSerializer.GetPositionInfo(exp);
-            var a = new BlockDataSource();
-            a.Component = ba.Component;
-            a.Index = ba.Index;
-            a.Offset = (UInt16) p.Offset;
+            var position = global::ByteSerializer.ByteSerializer.GetPositionInfo(exp);
+            var dataSource = new BlockDataSource();
+            dataSource.Component = ba.Component;
+            dataSource.Index = ba.Index;
+            dataSource.Offset = (UInt16) position.Offset;
             // This check comes first, so a bit-mask source gets code 0x08 whatever the field type.
             // A bitMask without len is ignored, and the field's own type decides the code.
             if (bitMask.HasValue && len.HasValue)
             {
-                a.ScrDataType =  0x08;
-                a.Lenght = len.Value;
-                a.BitMask = bitMask.Value;
+                dataSource.ScrDataType =  0x08;
+                dataSource.Lenght = len.Value;
+                dataSource.BitMask = bitMask.Value;
             }
-            else if (p.ScrType == typeof(sbyte))
+            else if (position.ScrType == typeof(sbyte))
             {
                 // For every numeric type, len is ignored. Only bit-mask, string and Time sources
                 // store a length.
-                a.ScrDataType =  0x84;
+                dataSource.ScrDataType =  0x84;
             }
-            else if (p.ScrType == typeof(byte))
+            else if (position.ScrType == typeof(byte))
             {
-                a.ScrDataType =  0x80;
+                dataSource.ScrDataType =  0x80;
             }
-            else if (p.ScrType == typeof(UInt16))
+            else if (position.ScrType == typeof(UInt16))
             {
-                a.ScrDataType =  0x81;
+                dataSource.ScrDataType =  0x81;
             }
-            else if (p.ScrType == typeof(Int16))
+            else if (position.ScrType == typeof(Int16))
             {
-                a.ScrDataType =  0x85;
+                dataSource.ScrDataType =  0x85;
             }
-            else if (p.ScrType == typeof(Int32))
+            else if (position.ScrType == typeof(Int32))
             {
-                a.ScrDataType =  0x10;
+                dataSource.ScrDataType =  0x10;
             }
-            else if (p.ScrType == typeof(UInt32))
+            else if (position.ScrType == typeof(UInt32))
             {
-                a.ScrDataType =  0x82;
+                dataSource.ScrDataType =  0x82;
             }
-            else if (p.ScrType == typeof(Int64))
+            else if (position.ScrType == typeof(Int64))
             {
-                a.ScrDataType =  0x12;
+                dataSource.ScrDataType =  0x12;
             }
-            else if (p.ScrType == typeof(UInt64))
+            else if (position.ScrType == typeof(UInt64))
             {
-                a.ScrDataType =  0x83;
+                dataSource.ScrDataType =  0x83;
             }
-            else if (p.ScrType == typeof(float))
+            else if (position.ScrType == typeof(float))
             {
-                a.ScrDataType =  0x86;
+                dataSource.ScrDataType =  0x86;
             }
-            else if (p.ScrType == typeof(double))
+            else if (position.ScrType == typeof(double))
             {
-                a.ScrDataType =  0x01;
+                dataSource.ScrDataType =  0x01;
             }
-            else if (p.ScrType == typeof(string))
+            else if (position.ScrType == typeof(string))
             {
-                a.ScrDataType =  0x02;
+                dataSource.ScrDataType =  0x02;
                 // Strings have no fixed size, so a missing len throws.
                 if (len.HasValue)
                 {
-                    a.Lenght = len.Value;
+                    dataSource.Lenght = len.Value;
                 }
                 else
                 {
                     throw new Exception("Missing len Parameter");
                 }
             }
-            else if (p.ScrType.Name == "Time")
+            else if (position.ScrType.Name == "Time")
             {
                 // Matched by type name, so any type named Time matches, whatever its namespace. As
                 // with strings, len is required.
-                a.ScrDataType =  0x8C;
+                dataSource.ScrDataType =  0x8C;
                 if (len.HasValue)
                 {
-                    a.Lenght = len.Value;
+                    dataSource.Lenght = len.Value;
                 }
                 else
                 {
@@ -132,7 +132,7 @@ namespace PelraVia.DefaultDataDescriptions
                 throw new Exception("Wrong Src Type");
             }
 
-            return a;
+            return dataSource;
         }
 
         /// <summary>
