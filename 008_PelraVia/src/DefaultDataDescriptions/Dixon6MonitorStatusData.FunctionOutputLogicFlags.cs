@@ -16,12 +16,12 @@ public static partial class Dixon6MonitorStatusData {
     /// the selected field.
     /// </summary>
     private static void AddSystemStatusFunctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, UInt16>> functionBlockExp) {
-        FunctionStateConst i = new FunctionStateConst();
+        FunctionStateConst functionStateFlags = new FunctionStateConst();
         doc.SetElement(pathPrefix + $"Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp));
         // Bit masks come from a FunctionStateConst instance, so the names here and the masks there
         // must stay paired; swapping a mask silently relabels a flag.
-        doc.SetElement(pathPrefix + $"STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ENABLE));
-        doc.SetElement(pathPrefix + $"STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: i.STATUS_FUNC_ACTIVE));
+        doc.SetElement(pathPrefix + $"STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: functionStateFlags.STATUS_FUNC_ENABLE));
+        doc.SetElement(pathPrefix + $"STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, functionBlockExp, postBitsLength: 2, postBits: functionStateFlags.STATUS_FUNC_ACTIVE));
     }
 
     /// <summary>
@@ -29,19 +29,19 @@ public static partial class Dixon6MonitorStatusData {
     /// from the field the expression selects within ba_SystemState.
     /// </summary>
     private static void AddSystemStatusCurrentOutData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, UInt16>> currentOutBlockExp) {
-        CurrentOutStateConst i = new();
+        CurrentOutStateConst currentOutStateFlags = new();
         doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp));
         // Each output mode gets its own entry, so a consumer checks the mode by reading whichever
         // mode entry is set rather than decoding the raw word.
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_0_20MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_4_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_4_20MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_20_0MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_4MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_20_4MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_21MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_0_21MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_21_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_MODE_21_0MA));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESS_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_SUPPRESS_ON));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESSED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_SUPPRESSED));
-        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_BREAKPOINT.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: i.STATUS_CURR_OUT_BREAKPOINT));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_0_20MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_4_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_4_20MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_20_0MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_4MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_20_4MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_21MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_0_21MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_21_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_MODE_21_0MA));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESS_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_SUPPRESS_ON));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESSED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_SUPPRESSED));
+        doc.SetElement(pathPrefix + "STATUS_CURR_OUT_BREAKPOINT.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, currentOutBlockExp, postBitsLength: 2, postBits: currentOutStateFlags.STATUS_CURR_OUT_BREAKPOINT));
     }
 
     /// <summary>
@@ -49,16 +49,16 @@ public static partial class Dixon6MonitorStatusData {
     /// members of DigitalOutStateConst, while the document keys drop the underscore.
     /// </summary>
     private static void AddSystemStatusDigitalOutData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, Expression<Func<SystemStatusExt, UInt16>> digitalOutBlockExp) {
-        DigitalOutStateConst i = new DigitalOutStateConst();
+        DigitalOutStateConst digitalOutStateFlags = new DigitalOutStateConst();
         doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp));
         // Key names must stay stable because other parts of the program look these entries up by
         // path.
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_ON));
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_INVERT_ENABLED));
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_INVERT_ACTIVE));
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_BYPASS_ENABLED));
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_BYPASS_ACTIVE));
-        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_LOGIC_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: i._STATUS_DIG_OUT_LOGIC_ON));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_ON));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_INVERT_ENABLED));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_INVERT_ACTIVE));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_BYPASS_ENABLED));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_BYPASS_ACTIVE));
+        doc.SetElement(pathPrefix + "STATUS_DIG_OUT_LOGIC_ON.DS", BlockDataSourceHelper.CreateBlockDataSource(ba_SystemState, digitalOutBlockExp, postBitsLength: 2, postBits: digitalOutStateFlags._STATUS_DIG_OUT_LOGIC_ON));
     }
 
     /// <summary>
