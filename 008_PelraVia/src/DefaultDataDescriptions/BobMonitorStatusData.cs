@@ -379,30 +379,30 @@ namespace PelraVia.DefaultDataDescriptions
     /// </summary>
     private static void AddSystemStatusMonitorData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> monitorBlockExp)
     {
-      GeneratedCode.MonitorStateConst const1 = new GeneratedCode.MonitorStateConst();
+      GeneratedCode.MonitorStateConst monitorStateFlags = new GeneratedCode.MonitorStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
         ba_SystemState, monitorBlockExp));
       doc.SetElement(pathPrefix + "STATUS_MON_GWM_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_GWM_ACTIVE));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_GWM_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_MON_GWM_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_GWM_ENABLED));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_GWM_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_MON_IS_NOK.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_IS_NOK));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_IS_NOK));
       doc.SetElement(pathPrefix + "STATUS_MON_LATCH_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_LATCH_ACTIVE));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_LATCH_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_MON_LATCH_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_LATCH_ENABLED));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_LATCH_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_MON_LOWER_HYST_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_LOWER_HYST_ON));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_LOWER_HYST_ON));
       doc.SetElement(pathPrefix + "STATUS_MON_UPPER_HYST_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_UPPER_HYST_ON));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_UPPER_HYST_ON));
       doc.SetElement(pathPrefix + "STATUS_MON_SUPPR_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_SUPPR_ACTIVE));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_SUPPR_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_MON_SUPPR_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_SUPPR_ENABLED));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_SUPPR_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_MON_PROCVAL_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, monitorBlockExp, 2, const1.STATUS_MON_PROCVAL_ENABLED));
+        ba_SystemState, monitorBlockExp, 2, monitorStateFlags.STATUS_MON_PROCVAL_ENABLED));
     }
 
     /// <summary>
@@ -411,22 +411,22 @@ namespace PelraVia.DefaultDataDescriptions
     /// </summary>
     private static void AddSystemStatusDigitalInData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> digitalInBlockExp)
     {
-      GeneratedCode.DigitalInStateConst const1 = new GeneratedCode.DigitalInStateConst();
+      GeneratedCode.DigitalInStateConst digitalInStateFlags = new GeneratedCode.DigitalInStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
         ba_SystemState, digitalInBlockExp));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_ENABLED));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_ACTIVE));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_POLARITY_HIGH.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_POLARITY_HIGH));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_POLARITY_HIGH));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_DEBOUNCE_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_DEBOUNCE_ENABLED));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_DEBOUNCE_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_DEBOUNCE_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_DEBOUNCE_ON));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_DEBOUNCE_ON));
       doc.SetElement(pathPrefix + "STATUS_DIG_IN_DEBOUNCE_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalInBlockExp, 2, const1.STATUS_DIG_IN_DEBOUNCE_ACTIVE));
+        ba_SystemState, digitalInBlockExp, 2, digitalInStateFlags.STATUS_DIG_IN_DEBOUNCE_ACTIVE));
     }
 
     /// <summary>
@@ -434,14 +434,14 @@ namespace PelraVia.DefaultDataDescriptions
     /// </summary>
     private static void AddSystemStatusFunctionData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> functionBlockExp)
     {
-      GeneratedCode.FunctionStateConst const1 = new GeneratedCode.FunctionStateConst();
+      GeneratedCode.FunctionStateConst functionStateFlags = new GeneratedCode.FunctionStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
         ba_SystemState, functionBlockExp));
       doc.SetElement(pathPrefix + "STATUS_FUNC_ENABLE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, functionBlockExp, 2, const1.STATUS_FUNC_ENABLE));
+        ba_SystemState, functionBlockExp, 2, functionStateFlags.STATUS_FUNC_ENABLE));
       doc.SetElement(pathPrefix + "STATUS_FUNC_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, functionBlockExp, 2, const1.STATUS_FUNC_ACTIVE));
+        ba_SystemState, functionBlockExp, 2, functionStateFlags.STATUS_FUNC_ACTIVE));
     }
 
     /// <summary>
@@ -450,28 +450,28 @@ namespace PelraVia.DefaultDataDescriptions
     /// </summary>
     private static void AddSystemStatusCurrentOutData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> currentOutBlockExp)
     {
-      GeneratedCode.CurrentOutStateConst const1 = new GeneratedCode.CurrentOutStateConst();
+      GeneratedCode.CurrentOutStateConst currentOutStateFlags = new GeneratedCode.CurrentOutStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
         ba_SystemState, currentOutBlockExp));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_0_20MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_0_20MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_4_20MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_4_20MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_4_20MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_20_0MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_20_0MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_20_4MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_20_4MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_20_4MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_0_21MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_0_21MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_0_21MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_MODE_21_0MA.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_MODE_21_0MA));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_MODE_21_0MA));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESS_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_SUPPRESS_ON));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_SUPPRESS_ON));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_SUPPRESSED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_SUPPRESSED));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_SUPPRESSED));
       doc.SetElement(pathPrefix + "STATUS_CURR_OUT_BREAKPOINT.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, currentOutBlockExp, 2, const1.STATUS_CURR_OUT_BREAKPOINT));
+        ba_SystemState, currentOutBlockExp, 2, currentOutStateFlags.STATUS_CURR_OUT_BREAKPOINT));
     }
 
     /// <summary>
@@ -481,22 +481,22 @@ namespace PelraVia.DefaultDataDescriptions
     /// </summary>
     private static void AddSystemStatusDigitalOutData(BsonDocument doc, string pathPrefix, BlockAddress ba_SystemState, System.Linq.Expressions.Expression<Func<GeneratedCode.SystemStatus, UInt16>> digitalOutBlockExp)
     {
-      GeneratedCode.DigitalOutStateConst const1 = new GeneratedCode.DigitalOutStateConst();
+      GeneratedCode.DigitalOutStateConst digitalOutStateFlags = new GeneratedCode.DigitalOutStateConst();
 
       doc.SetElement(pathPrefix + "Raw.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
         ba_SystemState, digitalOutBlockExp));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_ON));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_ON));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_INVERT_ENABLED));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_INVERT_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_INVERT_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_INVERT_ACTIVE));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_INVERT_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ENABLED.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_BYPASS_ENABLED));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_BYPASS_ENABLED));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_BYPASS_ACTIVE.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_BYPASS_ACTIVE));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_BYPASS_ACTIVE));
       doc.SetElement(pathPrefix + "STATUS_DIG_OUT_LOGIC_ON.DS", BlockDataSourceHelper.CreateBlockDataSource<GeneratedCode.SystemStatus, UInt16>(
-        ba_SystemState, digitalOutBlockExp, 2, const1._STATUS_DIG_OUT_LOGIC_ON));
+        ba_SystemState, digitalOutBlockExp, 2, digitalOutStateFlags._STATUS_DIG_OUT_LOGIC_ON));
     }
 
     /// <summary>
