@@ -21,42 +21,42 @@ namespace PelraVia.DefaultDataDescriptions
             // One address serves every entry below. All fields of a channel are read from the same
             // block, and only the selector lambda picks the field. The channel number is the
             // second address part, so each channel reads its own block.
-            BlockAddress blockAdress = new BlockAddress(36, channelNo, 0);
+            BlockAddress blockAddress = new BlockAddress(36, channelNo, 0);
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".CurrTime.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, uint>(blockAdress, blk => blk._CurrTime));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, uint>(blockAddress, blk => blk._CurrTime));
             // The Min, current and Max values for voltage, current, resistor, temperature and
             // process are registered as triples. Keep the three names of a triple in step when
             // renaming.
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MinVoltageValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MinVoltageValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MinVoltageValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".VoltageValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._VoltageValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._VoltageValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MaxVoltageValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MaxVoltageValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MaxVoltageValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MinCurrentValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MinCurrentValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MinCurrentValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".CurrentValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._CurrentValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._CurrentValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MaxCurrentValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MaxCurrentValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MaxCurrentValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MinResistorValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MinResistorValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MinResistorValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".ResistorValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._ResistorValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._ResistorValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MaxResistorValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MaxResistorValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MaxResistorValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MinTemperatureValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MinTemperatureValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MinTemperatureValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".TemperatureValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._TemperatureValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._TemperatureValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MaxTemperatureValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MaxTemperatureValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MaxTemperatureValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MinProcessValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MinProcessValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MinProcessValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".ProcessValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._ProcessValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._ProcessValue));
             doc.SetElement(pathPrefix + "Developer.Status.TempProc" + channelNo + ".MaxProcessValue.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAdress, blk => blk._MaxProcessValue));
+                BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, Single>(blockAddress, blk => blk._MaxProcessValue));
         }
 
         /// <summary>
@@ -69,43 +69,43 @@ namespace PelraVia.DefaultDataDescriptions
             // Every system status entry in this method reads from this single address, including
             // the ones added by the helpers and loops below. Only the selector lambda differs
             // between entries.
-            BlockAddress blk = new BlockAddress(25, 1, 0);
-            // This prefix already contains pathPrefix. Paths built from p must not add pathPrefix
+            BlockAddress blockAddress = new BlockAddress(25, 1, 0);
+            // This prefix already contains pathPrefix. Paths built from rootPath must not add pathPrefix
             // again, or the prefix would appear twice.
-            var p = pathPrefix + "Developer.Status.System.";
+            var rootPath = pathPrefix + "Developer.Status.System.";
 
-            // This literal path equals p + "AmbienteTemperature.DS". Keep it consistent with p if
+            // This literal path equals rootPath + "AmbienteTemperature.DS". Keep it consistent with rootPath if
             // the base path changes.
             doc.SetElement(pathPrefix + "Developer.Status.System.AmbienteTemperature.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, float>(blk, x => x._AmbienteTemperature));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, float>(blockAddress, x => x._AmbienteTemperature));
 
             // Path numbers are 1-based while the array indices are 0-based, so CurrentOut.1 maps
             // to _CurrentOut[0].
             doc.SetElement(pathPrefix + "Developer.Status.System.CurrentOut.1.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blk, x => x._CurrentOut[0]));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blockAddress, x => x._CurrentOut[0]));
 
             doc.SetElement(pathPrefix + "Developer.Status.System.CurrentOut.2.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blk, x => x._CurrentOut[1]));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blockAddress, x => x._CurrentOut[1]));
 
             doc.SetElement(pathPrefix + "Developer.Status.System.CurrentOut.3.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blk, x => x._CurrentOut[2]));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blockAddress, x => x._CurrentOut[2]));
 
             doc.SetElement(pathPrefix + "Developer.Status.System.CurrentOut.4.DS",
-                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blk, x => x._CurrentOut[3]));
+                BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blockAddress, x => x._CurrentOut[3]));
 
 
             // This prefix ends with a dot and not ".DS", because the helper appends its own entry
             // names below this node.
-            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.1.", blk,
+            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.1.", blockAddress,
                 x => x._CurrentOutStatus[0]);
 
-            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.2.", blk,
+            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.2.", blockAddress,
                 x => x._CurrentOutStatus[1]);
 
-            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.3.", blk,
+            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.3.", blockAddress,
                 x => x._CurrentOutStatus[2]);
 
-            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.4.", blk,
+            AddSystemStatusCurrentOutData(doc, pathPrefix + "Developer.Status.System.CurrentOutState.4.", blockAddress,
                 x => x._CurrentOutStatus[3]);
 
 
@@ -114,44 +114,44 @@ namespace PelraVia.DefaultDataDescriptions
             // 6 functions and 40 monitoring entries. Path numbering starts at 1 in each loop.
             for (int blockNr = 1; blockNr <= 2; blockNr++)
             {
-                var path = p + "DigitalInStatus." + blockNr + ".";
-                AddSystemStatusDigitalInData(doc, path, blk, x => x._DigitalInStatus[blockNr - 1]);
+                var path = rootPath + "DigitalInStatus." + blockNr + ".";
+                AddSystemStatusDigitalInData(doc, path, blockAddress, x => x._DigitalInStatus[blockNr - 1]);
             }
 
             for (int blockNr = 1; blockNr <= 6; blockNr++)
             {
-                var path = p + "DigitalOutStatus." + blockNr + ".";
-                AddSystemStatusDigitalOutData(doc, path, blk, x => x._DigitalOutStatus[blockNr - 1]);
+                var path = rootPath + "DigitalOutStatus." + blockNr + ".";
+                AddSystemStatusDigitalOutData(doc, path, blockAddress, x => x._DigitalOutStatus[blockNr - 1]);
             }
 
             for (int blockNr = 1; blockNr <= 5; blockNr++)
             {
                 // Unlike the other loops, this path ends in ".DS". Each display value is a single
                 // UInt16 entry and not a subtree.
-                var path = p + "DisplayStatus." + blockNr + ".DS";
-                doc.SetElement(path, BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blk, x => x._DisplayStatus[blockNr - 1]));
+                var path = rootPath + "DisplayStatus." + blockNr + ".DS";
+                doc.SetElement(path, BlockDataSourceHelper.CreateBlockDataSource<SystemStatusExt, UInt16>(blockAddress, x => x._DisplayStatus[blockNr - 1]));
             }
 
             for (int blockNr = 1; blockNr <= 20; blockNr++)
             {
-                var path = p + "Logic." + blockNr + ".";
-                AddSystemStatusLogicData(doc, path, blk, x => x._LogicStatus[blockNr - 1]);
+                var path = rootPath + "Logic." + blockNr + ".";
+                AddSystemStatusLogicData(doc, path, blockAddress, x => x._LogicStatus[blockNr - 1]);
             }
 
             for (int blockNr = 1; blockNr <= 6; blockNr++)
             {
-                var path = p + "FunctionStatus." + blockNr + ".";
-                AddSystemStatusFunctionData(doc, path, blk, x => x._FunctionStatus[blockNr - 1]);
+                var path = rootPath + "FunctionStatus." + blockNr + ".";
+                AddSystemStatusFunctionData(doc, path, blockAddress, x => x._FunctionStatus[blockNr - 1]);
             }
 
             for (int blockNr = 1; blockNr <= 40; blockNr++)
             {
-                var path = p + "MonitoringStatus." + blockNr + ".";
-                AddSystemStatusMonitorData(doc, path, blk, x => x._MonitoringStatus[blockNr - 1]);
+                var path = rootPath + "MonitoringStatus." + blockNr + ".";
+                AddSystemStatusMonitorData(doc, path, blockAddress, x => x._MonitoringStatus[blockNr - 1]);
             }
 
             // Flags
-            AddSystemStatusFlags(doc, p);
+            AddSystemStatusFlags(doc, rootPath);
         }
     }
 }
