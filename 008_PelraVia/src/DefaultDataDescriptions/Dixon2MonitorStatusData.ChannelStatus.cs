@@ -19,7 +19,7 @@ namespace PelraVia.DefaultDataDescriptions
             for (int i = 1; i <= 2; i++)
             {
                 // The cast to byte cannot lose data, because i only takes the values 1 and 2.
-                BlockAddress blockAddr = new BlockAddress((byte)49, (byte)i, 0);
+                BlockAddress blockAddr = new BlockAddress(49, (byte)i, 0);
                 // The trailing dot is needed because each value name is appended directly. With
                 // the default empty prefix and i = 1, the first key is
                 // "Developer.Status.DistStatChannel1.CurrTime.DS". A caller's prefix is prepended
@@ -49,8 +49,8 @@ namespace PelraVia.DefaultDataDescriptions
         public static void AddStatusDataCombDistStatCh(BsonDocument doc, string pathPrefix = "")
         {
             BlockAddress blockAddr = new BlockAddress(
-                (byte)39,
-                (byte)1,
+                39,
+                1,
                 0);
 
             doc.SetElement(pathPrefix + "Developer.Status.ChannelCombDistStat.CurrTime.DS",
@@ -75,8 +75,8 @@ namespace PelraVia.DefaultDataDescriptions
         public static void AddStatusDataCombCh(BsonDocument doc, string pathPrefix = "")
         {
             BlockAddress blockAddr = new BlockAddress(
-                (byte)33,
-                (byte)1,
+                33,
+                1,
                 0);
 
             doc.SetElement(pathPrefix + "Developer.Status.ChannelComb.CurrTime.DS",
@@ -107,8 +107,8 @@ namespace PelraVia.DefaultDataDescriptions
         public static void AddSpeedStatusDataCh1AndCh2(BsonDocument doc, string pathPrefix = "")
         {
             BlockAddress blockAddr = new BlockAddress(
-                (byte)32,
-                (byte)1,
+                32,
+                1,
                 0);
 
             // Channel 1 entries. Each line pairs a key with a StatusDataSpeedExt field and that
@@ -170,8 +170,8 @@ namespace PelraVia.DefaultDataDescriptions
             // fields from the block they are given. Every registration from here on reads from
             // (32, 2, 0).
             blockAddr = new BlockAddress(
-                (byte)32,
-                (byte)2,
+                32,
+                2,
                 0);
 
             // Channel 2 entries. They mirror the channel 1 list above in the same order and with

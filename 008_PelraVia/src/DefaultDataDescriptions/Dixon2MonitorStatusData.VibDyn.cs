@@ -27,7 +27,7 @@ namespace PelraVia.DefaultDataDescriptions
             // The lambdas of the two channels are identical, so only this address decides which
             // channel's data a path shows. Swapping or mistyping the middle byte would silently
             // show the other channel under the wrong name.
-            BlockAddress address = new BlockAddress((byte)24, (byte)0x01, (short)0); //Start address of the blockdata array 24, 1
+            BlockAddress address = new BlockAddress(24, 0x01, 0); //Start address of the blockdata array 24, 1
 
             // The generic argument must match the type of the selected member. CurrTime is read as
             // int, CurrentSpeedRange as Int16, and every other value here as float; changing a
@@ -130,7 +130,7 @@ namespace PelraVia.DefaultDataDescriptions
             // The address variable is reassigned rather than a new one declared. Every source
             // registered from here on must take the channel 2 address, and any channel 1 entry
             // added below this line would wrongly read channel 2.
-            address = new BlockAddress((byte)24, (byte)0x02, (short)0); //Start address of the blockdata array 24, 2
+            address = new BlockAddress(24, 0x02, 0); //Start address of the blockdata array 24, 2
 
             // This channel 2 list mirrors channel 1 entry for entry, with only "VibDynChannel2" in
             // the path and the address above differing. Any path added, removed or retyped for one
