@@ -13,7 +13,7 @@ namespace PelraVia.DefaultDataDescriptions
             // All system status entries share this one block address. Changing it moves the raw
             // word and every bit entry below together, since each call reads _SystemStatus through
             // the same address.
-            BlockAddress ba_blk = new BlockAddress((byte)25, (byte)1, (short)0);
+            BlockAddress ba_blk = new BlockAddress(25, 1, 0);
             SystemStateConst SystemStateConstGen = new SystemStateConst();
 
             // Every entry of this method sits under this root, so the prefix passed in must
