@@ -20,7 +20,7 @@ namespace PelraVia.DefaultDataDescriptions
         {
             // Every entry in this method reads from this one block address. All the flags on the
             // developer screen therefore come from the same block as the Raw word.
-            BlockAddress ba_SystemState = new BlockAddress((byte)25, (byte)1, (short)0);
+            BlockAddress ba_SystemState = new BlockAddress(25, 1, 0);
             // The masks are read from instance members, so a new constants object is created on
             // each call. Nothing from it is kept after the method returns.
             SystemStateConst systemStateConst = new SystemStateConst();
