@@ -17,7 +17,7 @@ namespace PelraVia.DefaultDataDescriptions
             {
                 Component = ba.Component,
                 Index = ba.Index,
-                Offset = (UInt16) 0,
+                Offset = 0,
                 ScrDataType = 0x8B,
                 Lenght = len
                 };                       
@@ -33,7 +33,7 @@ namespace PelraVia.DefaultDataDescriptions
             {
                 Component = ba.Component,
                 Index = ba.Index,
-                Offset = (UInt16) 0,
+                Offset = 0,
                 ScrDataType = 0xFF
             };
         }
