@@ -48,11 +48,11 @@ namespace DixonProfileModule.ProfileDixon.Dual
       CheckResult checkResult = null;
       if (this.GetCustomSettings("^Measurement$") && this.SelectedKeySource.Value.Index != 0)
       {
-        double num = this.NominalSpeed - this.SpeedTolerance;
+        double minspeed = this.NominalSpeed - this.SpeedTolerance;
         // The over-speed check is gated on the lower band edge being positive, like the sub-speed
         // check, but compares against the upper edge. Example: nominal 3000, tolerance 100 flags
         // any OverSpeed below 3100.
-        if ((num > 0 && this.OverSpeed < this.NominalSpeed + this.SpeedTolerance))
+        if ((minspeed > 0 && this.OverSpeed < this.NominalSpeed + this.SpeedTolerance))
         {
           string displayName1 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.OverSpeed), "DixonProfileModule");
           string displayName2 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.NominalSpeed), "DixonProfileModule");
@@ -71,24 +71,24 @@ namespace DixonProfileModule.ProfileDixon.Dual
     public CheckResult CheckKeySetting()
     {
       CheckResult checkResult = null;
-      bool flag1 = true;
-      bool flag2 = true;
+      bool useDin1 = true;
+      bool useDin2 = true;
       // Both key inputs count as available unless the profile is a dual-monitor profile, so other
       // profiles never produce a key-source error.
       if (this.Profile is DixonMonitorDualProfile monitorDualProfile)
       {
-        flag1 = monitorDualProfile.DigitalIn.Key1Fct.UseDin1;
-        flag2 = monitorDualProfile.DigitalIn.Key2Fct.UseDin2;
+        useDin1 = monitorDualProfile.DigitalIn.Key1Fct.UseDin1;
+        useDin2 = monitorDualProfile.DigitalIn.Key2Fct.UseDin2;
       }
       // Tach 1 needs digital input 1 and Tach 2 needs digital input 2. Only the first failing case
       // is reported, and the selected key source is the property that gets marked.
-      if (this.SelectedKeySource.Value == this._ba_Tach1 && !flag1)
+      if (this.SelectedKeySource.Value == this._ba_Tach1 && !useDin1)
       {
         checkResult = new CheckResult();
         checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey1Selected", "DixonProfileModule"));
         checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<KeySource>((Expression<Func<KeySource>>) (() => this.SelectedKeySource)));
       }
-      else if (this.SelectedKeySource.Value == this._ba_Tach2 && !flag2)
+      else if (this.SelectedKeySource.Value == this._ba_Tach2 && !useDin2)
       {
         checkResult = new CheckResult();
         checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey2Selected", "DixonProfileModule"));
@@ -100,44 +100,42 @@ namespace DixonProfileModule.ProfileDixon.Dual
     public virtual uint GetChannelNOkDelayedMask(int channelNo)
     {
       SystemStateConst srcStateConst = new SystemStateConst();
-      uint num = 0;
       // Device-wide error bits are in every channel's mask, whatever the channel number.
-      uint channelNOkDelayedMask1 = num | srcStateConst.SW_ERR | srcStateConst.HW_ERR | srcStateConst.STATUS_NOT_OPERATIONAL | srcStateConst.TEMP_SHUTDOWN | srcStateConst.ERR_DELAYED;
+      uint channelNOkDelayedMask = srcStateConst.SW_ERR | srcStateConst.HW_ERR | srcStateConst.STATUS_NOT_OPERATIONAL | srcStateConst.TEMP_SHUTDOWN | srcStateConst.ERR_DELAYED;
       // Bypass bits are added only when the feeder settings say bypass affects channel OK. Both
       // bypass groups go into the mask of either channel.
       if (this._feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
-        channelNOkDelayedMask1 |= srcStateConst.BYPASS_CH1;
+        channelNOkDelayedMask |= srcStateConst.BYPASS_CH1;
       if (this._feeder.BypassAffectsCokViewModel.Bypass4and5AffectsCok)
-        channelNOkDelayedMask1 |= srcStateConst.BYPASS_CH2;
+        channelNOkDelayedMask |= srcStateConst.BYPASS_CH2;
       // Only channel numbers 1 and 2 add sensor and signal bits. Any other number returns just the
       // common and bypass bits.
       if (channelNo == 1)
       {
-        channelNOkDelayedMask1 = channelNOkDelayedMask1 | srcStateConst.SENSOR_IDX1_NOK | srcStateConst.SENSOR_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX1_NOK | srcStateConst.SIGNAL_AC_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX1_NOK | srcStateConst.SIGNAL_DC_IDX1_NOK_DELAYED;
+        channelNOkDelayedMask = channelNOkDelayedMask | srcStateConst.SENSOR_IDX1_NOK | srcStateConst.SENSOR_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX1_NOK | srcStateConst.SIGNAL_AC_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX1_NOK | srcStateConst.SIGNAL_DC_IDX1_NOK_DELAYED;
       }
       if (channelNo == 2)
       {
-        channelNOkDelayedMask1 = channelNOkDelayedMask1 | srcStateConst.SENSOR_IDX2_NOK | srcStateConst.SENSOR_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX2_NOK | srcStateConst.SIGNAL_AC_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX2_NOK | srcStateConst.SIGNAL_DC_IDX2_NOK_DELAYED;
+        channelNOkDelayedMask = channelNOkDelayedMask | srcStateConst.SENSOR_IDX2_NOK | srcStateConst.SENSOR_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX2_NOK | srcStateConst.SIGNAL_AC_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX2_NOK | srcStateConst.SIGNAL_DC_IDX2_NOK_DELAYED;
       }
-      return channelNOkDelayedMask1;
+      return channelNOkDelayedMask;
     }
 
     public uint GetChannelNOkDelayedOnlyMask(int channelNo)
     {
       SystemStateConst srcStateConst = new SystemStateConst();
-      uint num = 0;
       // Holds only the delayed-error bits, without the immediate ones and without bypass bits.
       // Channels other than 1 and 2 get only ERR_DELAYED.
-      uint delayedOnlyMask1 = num | srcStateConst.ERR_DELAYED;
+      uint delayedOnlyMask = srcStateConst.ERR_DELAYED;
       if (channelNo == 1)
       {
-        delayedOnlyMask1 = delayedOnlyMask1 | srcStateConst.SENSOR_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX1_NOK_DELAYED;
+        delayedOnlyMask = delayedOnlyMask | srcStateConst.SENSOR_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX1_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX1_NOK_DELAYED;
       }
       if (channelNo == 2)
       {
-        delayedOnlyMask1 = delayedOnlyMask1 | srcStateConst.SENSOR_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX2_NOK_DELAYED;
+        delayedOnlyMask = delayedOnlyMask | srcStateConst.SENSOR_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_AC_IDX2_NOK_DELAYED | srcStateConst.SIGNAL_DC_IDX2_NOK_DELAYED;
       }
-      return delayedOnlyMask1;
+      return delayedOnlyMask;
     }
 
     protected string EvaluationMetaPath
