@@ -29,14 +29,14 @@ namespace DixonProfileModule.ProfileDixon.Dual
         // SubSpeed of 2950 is reported.
         if (minspeed > 0 && this.SubSpeed > minspeed)
         {
-          string displayName1 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.SubSpeed), "DixonProfileModule");
-          string displayName2 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.NominalSpeed), "DixonProfileModule");
-          string displayName3 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.SpeedTolerance), "DixonProfileModule");
+          string displayName1 = PropertyHelper.GetDisplayName<double>(() => this.SubSpeed, "DixonProfileModule");
+          string displayName2 = PropertyHelper.GetDisplayName<double>(() => this.NominalSpeed, "DixonProfileModule");
+          string displayName3 = PropertyHelper.GetDisplayName<double>(() => this.SpeedTolerance, "DixonProfileModule");
           checkResult = new CheckResult();
-          checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0MustBeLessThan1Including2", "DixonProfileModule"), (object) displayName1, (object) displayName2, (object) displayName3);
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.SubSpeed)));
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.NominalSpeed)));
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.SpeedTolerance)));
+          checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0MustBeLessThan1Including2", "DixonProfileModule"), displayName1, displayName2, displayName3);
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.SubSpeed));
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.NominalSpeed));
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.SpeedTolerance));
         }
       }
       return checkResult;
@@ -54,14 +54,14 @@ namespace DixonProfileModule.ProfileDixon.Dual
         // any OverSpeed below 3100.
         if ((minspeed > 0 && this.OverSpeed < this.NominalSpeed + this.SpeedTolerance))
         {
-          string displayName1 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.OverSpeed), "DixonProfileModule");
-          string displayName2 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.NominalSpeed), "DixonProfileModule");
-          string displayName3 = PropertyHelper.GetDisplayName<double>((Expression<Func<double>>) (() => this.SpeedTolerance), "DixonProfileModule");
+          string displayName1 = PropertyHelper.GetDisplayName<double>(() => this.OverSpeed, "DixonProfileModule");
+          string displayName2 = PropertyHelper.GetDisplayName<double>(() => this.NominalSpeed, "DixonProfileModule");
+          string displayName3 = PropertyHelper.GetDisplayName<double>(() => this.SpeedTolerance, "DixonProfileModule");
           checkResult = new CheckResult();
-          checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1Including2", "DixonProfileModule"), (object) displayName1, (object) displayName2, (object) displayName3);
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.OverSpeed)));
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.NominalSpeed)));
-          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>((Expression<Func<double>>) (() => this.SpeedTolerance)));
+          checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1Including2", "DixonProfileModule"), displayName1, displayName2, displayName3);
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.OverSpeed));
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.NominalSpeed));
+          checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<double>(() => this.SpeedTolerance));
         }
       }
       return checkResult;
@@ -86,13 +86,13 @@ namespace DixonProfileModule.ProfileDixon.Dual
       {
         checkResult = new CheckResult();
         checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey1Selected", "DixonProfileModule"));
-        checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<KeySource>((Expression<Func<KeySource>>) (() => this.SelectedKeySource)));
+        checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<KeySource>(() => this.SelectedKeySource));
       }
       else if (this.SelectedKeySource.Value == this._ba_Tach2 && !useDin2)
       {
         checkResult = new CheckResult();
         checkResult.Message = string.Format(PropertyHelper.GetLocalizedString("lblNoDigitalInForKey2Selected", "DixonProfileModule"));
-        checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<KeySource>((Expression<Func<KeySource>>) (() => this.SelectedKeySource)));
+        checkResult.PropertyInfos.Add(PropertyHelper.GetProperty<KeySource>(() => this.SelectedKeySource));
       }
       return checkResult;
     }
