@@ -129,13 +129,13 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             Init();
             XUnitId = "unit_volt";
             YUnitId = _sensorInput.UnitId;
-            LinearizationPoint item = new LinearizationPoint
+            LinearizationPoint firstPoint = new LinearizationPoint
             {
                 LineNumber = 1,
                 Voltage = -18f,
                 PositionInMm = 1f
             };
-            LinearizationPoint item2 = new LinearizationPoint
+            LinearizationPoint secondPoint = new LinearizationPoint
             {
                 LineNumber = 2,
                 Voltage = -2f,
@@ -145,8 +145,8 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             // defaults get property hooks, range updates and validation just like later points.
             Points.CollectionChanged += Points_CollectionChanged;
             Points.CollectionChanged += CheckResults_CollectionChanged;
-            Points.Add(item);
-            Points.Add(item2);
+            Points.Add(firstPoint);
+            Points.Add(secondPoint);
             UpdateMinMaxRange();
             InitTimer();
             // The change detector snapshots its originals last, so the default points count as
@@ -165,21 +165,21 @@ namespace DixonProfileModule.ProfileDixon.Linearization
 
         private void UpdatePositionRange()
         {
-            float num = -1000f;
-            float num2 = 1000f;
+            float positionMin = -1000f;
+            float positionMax = 1000f;
             if (_sensorInput.SelectedSensorType == typeof(VoltageInputComponent))
             {
                 // For a voltage-input sensor, each point's position limits are 125% of half the
                 // measuring range, centred on zero. Example: a range of 40 mm gives limits of
                 // -25..25. Other sensor types keep the fixed limits of -1000..1000.
-                float num3 = (float)GetMeasuringRange() / 2f;
-                num = (0f - num3) * 1.25f;
-                num2 = num3 * 1.25f;
+                float halfRange = (float)GetMeasuringRange() / 2f;
+                positionMin = (0f - halfRange) * 1.25f;
+                positionMax = halfRange * 1.25f;
             }
             foreach (LinearizationPoint item in Points)
             {
-                item.PositionMin = num;
-                item.PositionMax = num2;
+                item.PositionMin = positionMin;
+                item.PositionMax = positionMax;
             }
         }
 
@@ -217,9 +217,9 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             }
             if (e.OldItems != null)
             {
-                foreach (INotifyPropertyChanged item2 in e.OldItems.Cast<INotifyPropertyChanged>())
+                foreach (INotifyPropertyChanged item in e.OldItems.Cast<INotifyPropertyChanged>())
                 {
-                    item2.PropertyChanged -= OnPointPropertyChanged;
+                    item.PropertyChanged -= OnPointPropertyChanged;
                 }
             }
             UpdateMinMaxRange();
@@ -358,7 +358,6 @@ namespace DixonProfileModule.ProfileDixon.Linearization
         protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
         {
             List<ProfileConfigGroup> list = new List<ProfileConfigGroup>();
-            List<ProfileConfigGroup> list2 = list;
             string moduleName = "DixonProfileModule";
             string resourceKey = ResKeyLinearizationName;
             Func<object, FrameworkElement> viewFactory = (object x) => new LinearizationView
@@ -370,7 +369,7 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             davGroupSummary.Column = OverviewColumn.Processing;
             davGroupSummary.Channel = MeasureChannel;
             davGroupSummary.Type = GroupType.LinearisationInput;
-            list2.Add(new I18nProfileConfigGroup(moduleName, resourceKey, viewFactory, viewModel, davGroupSummary, GetReportItems, null));
+            list.Add(new I18nProfileConfigGroup(moduleName, resourceKey, viewFactory, viewModel, davGroupSummary, GetReportItems, null));
             return list;
         }
 
@@ -509,13 +508,13 @@ namespace DixonProfileModule.ProfileDixon.Linearization
         private void AddPoint(LinearizationPoint point)
         {
             LinearizationPoint linearizationPoint = new LinearizationPoint();
-            int num = Points.IndexOf(point);
+            int index = Points.IndexOf(point);
             linearizationPoint.VoltageMin = _sensorInput.ValidDCRangeMin;
             linearizationPoint.VoltageMax = _sensorInput.ValidDCRangeMax;
             linearizationPoint.PositionUnit = _sensorInput.UnitId;
             // The new point goes right after the one the command was invoked on. A point that is
             // not in the list gives an index of -1, so the new point is inserted at the top.
-            Points.Insert(num + 1, linearizationPoint);
+            Points.Insert(index + 1, linearizationPoint);
             RaisePropertyChanged("Points");
             UpdatePositionRange();
             ValidateLinearizationTable();
@@ -670,76 +669,76 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             {
                 return;
             }
-            double num = Points[0].PositionInMm;
-            double num2 = Points[0].PositionInMm;
+            double min = Points[0].PositionInMm;
+            double max = Points[0].PositionInMm;
             for (int i = 1; i < Points.Count; i++)
             {
-                if (Points[i].PositionInMm < num)
+                if (Points[i].PositionInMm < min)
                 {
-                    num = Points[i].PositionInMm;
+                    min = Points[i].PositionInMm;
                 }
-                if (Points[i].PositionInMm > num2)
+                if (Points[i].PositionInMm > max)
                 {
-                    num2 = Points[i].PositionInMm;
+                    max = Points[i].PositionInMm;
                 }
             }
-            MinPositionValue = num;
-            MaxPositionValue = num2;
-            num = Points[0].DisplayPosition;
-            num2 = Points[0].DisplayPosition;
+            MinPositionValue = min;
+            MaxPositionValue = max;
+            min = Points[0].DisplayPosition;
+            max = Points[0].DisplayPosition;
             for (int j = 1; j < Points.Count; j++)
             {
-                if (Points[j].DisplayPosition < num)
+                if (Points[j].DisplayPosition < min)
                 {
-                    num = Points[j].DisplayPosition;
+                    min = Points[j].DisplayPosition;
                 }
-                if (Points[j].DisplayPosition > num2)
+                if (Points[j].DisplayPosition > max)
                 {
-                    num2 = Points[j].DisplayPosition;
+                    max = Points[j].DisplayPosition;
                 }
             }
-            MinMaxRange4Chart(ref num, ref num2);
-            YRangeMin = num;
-            YRangeMax = num2;
-            num = Points[0].Voltage;
-            num2 = Points[0].Voltage;
+            MinMaxRange4Chart(ref min, ref max);
+            YRangeMin = min;
+            YRangeMax = max;
+            min = Points[0].Voltage;
+            max = Points[0].Voltage;
             for (int k = 1; k < Points.Count; k++)
             {
-                if (Points[k].Voltage < num)
+                if (Points[k].Voltage < min)
                 {
-                    num = Points[k].Voltage;
+                    min = Points[k].Voltage;
                 }
-                if (Points[k].Voltage > num2)
+                if (Points[k].Voltage > max)
                 {
-                    num2 = Points[k].Voltage;
+                    max = Points[k].Voltage;
                 }
             }
-            MinVoltageValue = num;
-            MaxVoltageValue = num2;
-            MinMaxRange4Chart(ref num, ref num2);
+            MinVoltageValue = min;
+            MaxVoltageValue = max;
+            MinMaxRange4Chart(ref min, ref max);
             // Once padded, the voltage axis is widened by a further 5 V each way and snapped to a
             // multiple of 5. The int cast truncates toward zero, so -7.3 becomes -12.3, then
             // -2.46, then -10.
-            num -= 5.0;
-            num /= 5.0;
-            num = (int)num * 5;
-            num2 += 5.0;
-            num2 /= 5.0;
-            num2 = (int)num2 * 5;
-            XRangeMin = num;
-            XRangeMax = num2;
+            min -= 5.0;
+            min /= 5.0;
+            min = (int)min * 5;
+            max += 5.0;
+            max /= 5.0;
+            max = (int)max * 5;
+            XRangeMin = min;
+            XRangeMax = max;
             // Tick spacing depends on the span: under 25 V it is 5, under 50 V it is 10, under 100
             // V it is 20. For wider spans it is 0, so the chart picks its own spacing.
-            double num3 = num2 - num;
-            if (num3 < 25.0)
+            double span = max - min;
+            if (span < 25.0)
             {
                 XInterval = 5.0;
             }
-            else if (num3 < 50.0)
+            else if (span < 50.0)
             {
                 XInterval = 10.0;
             }
-            else if (num3 < 100.0)
+            else if (span < 100.0)
             {
                 XInterval = 20.0;
             }
@@ -787,11 +786,11 @@ namespace DixonProfileModule.ProfileDixon.Linearization
 
         public void DoLineNumbering()
         {
-            int num = 1;
+            int lineNumber = 1;
             foreach (LinearizationPoint point in Points)
             {
-                point.LineNumber = num;
-                num++;
+                point.LineNumber = lineNumber;
+                lineNumber++;
             }
         }
 
@@ -800,86 +799,86 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             // The padding step is 2% of the span, rounded up to the next value in the 1-2-5
             // series. A span under 1E-05 is treated as 1 so that identical values still get a
             // visible axis.
-            double num = Math.Abs(MaxRange - MinRange);
-            if (num < 1E-05)
+            double span = Math.Abs(MaxRange - MinRange);
+            if (span < 1E-05)
             {
-                num = 1.0;
+                span = 1.0;
             }
-            double num2 = num * 0.02;
-            if (num2 > 1000.0)
+            double step = span * 0.02;
+            if (step > 1000.0)
             {
-                num2 = 2000.0;
+                step = 2000.0;
             }
-            else if (num2 > 500.0)
+            else if (step > 500.0)
             {
-                num2 = 1000.0;
+                step = 1000.0;
             }
-            else if (num2 > 200.0)
+            else if (step > 200.0)
             {
-                num2 = 500.0;
+                step = 500.0;
             }
-            else if (num2 > 100.0)
+            else if (step > 100.0)
             {
-                num2 = 200.0;
+                step = 200.0;
             }
-            else if (num2 > 50.0)
+            else if (step > 50.0)
             {
-                num2 = 100.0;
+                step = 100.0;
             }
-            else if (num2 > 20.0)
+            else if (step > 20.0)
             {
-                num2 = 50.0;
+                step = 50.0;
             }
-            else if (num2 > 10.0)
+            else if (step > 10.0)
             {
-                num2 = 20.0;
+                step = 20.0;
             }
-            else if (num2 > 5.0)
+            else if (step > 5.0)
             {
-                num2 = 10.0;
+                step = 10.0;
             }
-            else if (num2 > 2.0)
+            else if (step > 2.0)
             {
-                num2 = 5.0;
+                step = 5.0;
             }
-            else if (num2 > 1.0)
+            else if (step > 1.0)
             {
-                num2 = 2.0;
+                step = 2.0;
             }
-            else if (num2 > 0.5)
+            else if (step > 0.5)
             {
-                num2 = 1.0;
+                step = 1.0;
             }
-            else if (num2 > 0.2)
+            else if (step > 0.2)
             {
-                num2 = 0.5;
+                step = 0.5;
             }
-            else if (num2 > 0.1)
+            else if (step > 0.1)
             {
-                num2 = 0.2;
+                step = 0.2;
             }
-            else if (num2 > 0.05)
+            else if (step > 0.05)
             {
-                num2 = 0.1;
+                step = 0.1;
             }
-            else if (num2 > 0.02)
+            else if (step > 0.02)
             {
-                num2 = 0.05;
+                step = 0.05;
             }
-            else if (num2 > 0.01)
+            else if (step > 0.01)
             {
-                num2 = 0.02;
+                step = 0.02;
             }
-            else if (num2 > 0.0)
+            else if (step > 0.0)
             {
-                num2 = 0.01;
+                step = 0.01;
             }
             // Values are rounded out to a multiple of the step with two steps of margin each side.
             // Example: range 20..40 gives span 20, raw step 0.4, rounded up to 0.5, so the axis
             // runs 19..41. The int cast truncates toward zero, so a negative bound gets slightly
             // less outward margin than a positive one.
-            MinRange = ((int)(MinRange / num2) - 2) * num2;
-            MaxRange = ((int)(MaxRange / num2) + 2) * num2;
+            MinRange = ((int)(MinRange / step) - 2) * step;
+            MaxRange = ((int)(MaxRange / step) + 2) * step;
         }
 
         public CommonDeviceInterfaces.Device.IConfigurableDevice EditorDeviceContext
@@ -912,12 +911,12 @@ namespace DixonProfileModule.ProfileDixon.Linearization
                     wendyBaseDevice.StatusRoot is StatusNodeElement statusNodeElement && 
                     statusNodeElement["Helper.VoltageDC." + ChannelNumber] is NumericStatusValueElement numericStatusValueElement)
                 {
-                    float num = (float)numericStatusValueElement.Value;
-                    if (FloatHelper.CompareAlmostEqual((float)CurrentVoltageValue, num, 0.001f))
+                    float voltage = (float)numericStatusValueElement.Value;
+                    if (FloatHelper.CompareAlmostEqual((float)CurrentVoltageValue, voltage, 0.001f))
                     {
                         return;
                     }
-                    CurrentVoltageValue = num;
+                    CurrentVoltageValue = voltage;
                 }
             }
             catch
@@ -948,9 +947,9 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             get
             {
                 // This needs at least one point, because FirstOrDefault would return null here.
-                string value = Points.FirstOrDefault().PositionGetterSetter.Value;
-                string value2 = Points.LastOrDefault().PositionGetterSetter.Value;
-                return $"{value} ... {value2} {_i18nManager.GetUnitName("unit_millimeter")}";
+                string firstPosition = Points.FirstOrDefault().PositionGetterSetter.Value;
+                string lastPosition = Points.LastOrDefault().PositionGetterSetter.Value;
+                return $"{firstPosition} ... {lastPosition} {_i18nManager.GetUnitName("unit_millimeter")}";
             }
             set
             {
@@ -962,20 +961,20 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             double volt2SIFactor = _sensorInput.Volt2SIFactor;
             double validDCRangeMin = _sensorInput.ValidDCRangeMin;
             double validDCRangeMax = _sensorInput.ValidDCRangeMax;
-            double num = (validDCRangeMax - validDCRangeMin) * volt2SIFactor;
+            double measuringRange = (validDCRangeMax - validDCRangeMin) * volt2SIFactor;
             // Micrometre sensors are divided by 1000 so that the range comes out in millimetres.
             // Every other unit, millimetre included, uses the plain product of the DC span and the
             // factor.
             switch (_sensorInput.UnitId)
             {
                 case "unit_micrometer":
-                    num = (validDCRangeMax - validDCRangeMin) * volt2SIFactor / 1000.0;
+                    measuringRange = (validDCRangeMax - validDCRangeMin) * volt2SIFactor / 1000.0;
                     break;
                 case "unit_millimeter":
-                    num = (validDCRangeMax - validDCRangeMin) * volt2SIFactor;
+                    measuringRange = (validDCRangeMax - validDCRangeMin) * volt2SIFactor;
                     break;
             }
-            return num;
+            return measuringRange;
         }
 
         public void AdjustToFeeder()
@@ -989,20 +988,20 @@ namespace DixonProfileModule.ProfileDixon.Linearization
             // last point to the highest. Their positions are set to plus and minus half the
             // measuring range, with the sign falling as the voltage rises. This needs at least one
             // point, because First and Last throw on an empty list.
-            LinearizationPoint linearizationPoint = Points.First();
-            LinearizationPoint linearizationPoint2 = Points.Last();
-            linearizationPoint.Voltage = (float)_sensorInput.ValidDCRangeMin;
-            linearizationPoint2.Voltage = (float)_sensorInput.ValidDCRangeMax;
+            LinearizationPoint firstPoint = Points.First();
+            LinearizationPoint lastPoint = Points.Last();
+            firstPoint.Voltage = (float)_sensorInput.ValidDCRangeMin;
+            lastPoint.Voltage = (float)_sensorInput.ValidDCRangeMax;
             double allowedVoltageMin = GetAllowedVoltageMin();
             double allowedVoltageMax = GetAllowedVoltageMax();
-            foreach (LinearizationPoint point2 in Points)
+            foreach (LinearizationPoint point in Points)
             {
-                point2.VoltageMin = allowedVoltageMin;
-                point2.VoltageMax = allowedVoltageMax;
+                point.VoltageMin = allowedVoltageMin;
+                point.VoltageMax = allowedVoltageMax;
             }
-            float num = (float)GetMeasuringRange() / 2f;
-            linearizationPoint.PositionInMm = num;
-            linearizationPoint2.PositionInMm = 0f - num;
+            float halfRange = (float)GetMeasuringRange() / 2f;
+            firstPoint.PositionInMm = halfRange;
+            lastPoint.PositionInMm = 0f - halfRange;
             ValidateLinearizationTable();
         }
 
