@@ -150,12 +150,12 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 container.GetBlock<BasisInfo>(10, 1).SetValue("GV-DOut" + Number + ".Enabled", true);
                 // Allocates exactly two monitoring blocks stamped with this output's tag.
                 // ReadFromContainer finds them again through this tag.
-                Monitoring[] array = ProfileHelper.AllocBlocks<Monitoring>(container, 6, 2, delegate (Monitoring x)
+                Monitoring[] monitoringBlocks = ProfileHelper.AllocBlocks<Monitoring>(container, 6, 2, delegate (Monitoring x)
                 {
                     x.Tag = tag;
                 });
-                Monitoring alertMonitoring = array[0];
-                Monitoring dangerMonitoring = array[1];
+                Monitoring alertMonitoring = monitoringBlocks[0];
+                Monitoring dangerMonitoring = monitoringBlocks[1];
                 SetMonitoring(alertMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
                 SetMonitoring(dangerMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
                 AlertSource = ((AbstractBlock)alertMonitoring).Address.GetValueAddr((short)1);
@@ -164,7 +164,7 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 // because the metadata data sources are built from the block addresses and
                 // indexes.
                 AddLogEvents(container);
-                WriteMetaDataToContainer(container, array);
+                WriteMetaDataToContainer(container, monitoringBlocks);
             }
             else if (FunctionAvailable)
             {
@@ -181,94 +181,94 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
         private void WriteMetaDataToContainer(AtgContainer container, Monitoring[] monitoringBlks, int priority = 1)
         {
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
-            string text = ((IAnalysisGap)feeder).MetaDataGuiPathAnalysisGap + ".Widgets." + UIMetaDataPaths.GetWidgetName("GapVoltage", "LinGaugeStatic", "DO" + Number);
-            string text2 = ((IAnalysisGap)feeder).MetaDataDataPathAnalysisGap + ".GapVoltage.";
-            UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, text, priority, GuiWidgetOrder.GAP_VOLTAGE, DisplayNameLblParts[0]);
+            string widgetPath = ((IAnalysisGap)feeder).MetaDataGuiPathAnalysisGap + ".Widgets." + UIMetaDataPaths.GetWidgetName("GapVoltage", "LinGaugeStatic", "DO" + Number);
+            string dataPath = ((IAnalysisGap)feeder).MetaDataDataPathAnalysisGap + ".GapVoltage.";
+            UIMetaDataLinGaugeStaticWidgetPaths.SetUiWidget(statusMetaData, widgetPath, priority, GuiWidgetOrder.GAP_VOLTAGE, DisplayNameLblParts[0]);
             if (monitoringBlks != null)
             {
                 // Each alarm level is one block that has both a lower and an upper limit. The Neg
                 // and Pos entries therefore share the same state and latch source, and differ only
                 // in which threshold and hysteresis field they read.
                 var monitoring = monitoringBlks[MonitoringAlertAlarm];
-                BlockDataSource value = MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(((AbstractBlock)monitoring).Index);
-                BlockDataSource value2 = MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(((AbstractBlock)monitoring).Index);
-                BlockDataSource value3 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._LowerLimitValue, null, null);
-                BlockDataSource value4 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._LowerHysteresisValue, null, null);
-                BlockDataSource value5 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._UpperLimitValue, null, null);
-                BlockDataSource value6 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._UpperHysteresisValue, null, null);
+                BlockDataSource alertState = MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(((AbstractBlock)monitoring).Index);
+                BlockDataSource alertLatched = MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(((AbstractBlock)monitoring).Index);
+                BlockDataSource alertLowerLimit = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._LowerLimitValue, null, null);
+                BlockDataSource alertLowerHysteresis = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._LowerHysteresisValue, null, null);
+                BlockDataSource alertUpperLimit = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._UpperLimitValue, null, null);
+                BlockDataSource alertUpperHysteresis = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)monitoring).Address, (Monitoring blk) => blk._Threshold._UpperHysteresisValue, null, null);
                 var blkDanger = monitoringBlks[MonitoringDangerAlarm];
-                BlockDataSource value7 = MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(((AbstractBlock)blkDanger).Index);
-                BlockDataSource value8 = MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(((AbstractBlock)blkDanger).Index);
-                BlockDataSource value9 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._LowerLimitValue, null, null);
-                BlockDataSource value10 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._LowerHysteresisValue, null, null);
-                BlockDataSource value11 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._UpperLimitValue, null, null);
-                BlockDataSource value12 = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._UpperHysteresisValue, null, null);
-                statusMetaData.SetElement(text + ".NegAlertAlarm.State.DS", value);
-                statusMetaData.SetElement(text + ".NegAlertAlarm.Latched.DS", value2);
-                statusMetaData.SetElement(text + ".NegAlertAlarm.Threshold.DS", value3);
-                statusMetaData.SetElement(text + ".NegAlertAlarm.Hysteresis.DS", value4);
-                statusMetaData.SetElement(text + ".PosAlertAlarm.State.DS", value);
-                statusMetaData.SetElement(text + ".PosAlertAlarm.Latched.DS", value2);
-                statusMetaData.SetElement(text + ".PosAlertAlarm.Threshold.DS", value5);
-                statusMetaData.SetElement(text + ".PosAlertAlarm.Hysteresis.DS", value6);
-                statusMetaData.SetElement(text + ".NegDangerAlarm.State.DS", value7);
-                statusMetaData.SetElement(text + ".NegDangerAlarm.Latched.DS", value8);
-                statusMetaData.SetElement(text + ".NegDangerAlarm.Threshold.DS", value9);
-                statusMetaData.SetElement(text + ".NegDangerAlarm.Hysteresis.DS", value10);
-                statusMetaData.SetElement(text + ".PosDangerAlarm.State.DS", value7);
-                statusMetaData.SetElement(text + ".PosDangerAlarm.Latched.DS", value8);
-                statusMetaData.SetElement(text + ".PosDangerAlarm.Threshold.DS", value11);
-                statusMetaData.SetElement(text + ".PosDangerAlarm.Hysteresis.DS", value12);
-                statusMetaData.SetElement(text2 + "AlarmEnabled.C", true);
-                statusMetaData.SetElement(text2 + "AlertState.DS", value);
-                statusMetaData.SetElement(text2 + "AlertLatched.DS", value2);
-                statusMetaData.SetElement(text2 + "DangerState.DS", value7);
-                statusMetaData.SetElement(text2 + "DangerLatched.DS", value8);
-                statusMetaData.SetElement(text2 + "PosAlertLimit.DS", value5);
-                statusMetaData.SetElement(text2 + "PosAlertHysteresis.DS", value6);
-                statusMetaData.SetElement(text2 + "PosDangerLimit.DS", value11);
-                statusMetaData.SetElement(text2 + "PosDangerHysteresis.DS", value12);
-                statusMetaData.SetElement(text2 + "NegAlertLimit.DS", value3);
-                statusMetaData.SetElement(text2 + "NegAlertHysteresis.DS", value4);
-                statusMetaData.SetElement(text2 + "NegDangerLimit.DS", value9);
-                statusMetaData.SetElement(text2 + "NegDangerHysteresis.DS", value10);
+                BlockDataSource dangerState = MonitoringBlockDataSourceHelper.CreateMonitoringNokBDS(((AbstractBlock)blkDanger).Index);
+                BlockDataSource dangerLatched = MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS(((AbstractBlock)blkDanger).Index);
+                BlockDataSource dangerLowerLimit = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._LowerLimitValue, null, null);
+                BlockDataSource dangerLowerHysteresis = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._LowerHysteresisValue, null, null);
+                BlockDataSource dangerUpperLimit = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._UpperLimitValue, null, null);
+                BlockDataSource dangerUpperHysteresis = global::PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(((AbstractBlock)blkDanger).Address, (Monitoring blk) => blk._Threshold._UpperHysteresisValue, null, null);
+                statusMetaData.SetElement(widgetPath + ".NegAlertAlarm.State.DS", alertState);
+                statusMetaData.SetElement(widgetPath + ".NegAlertAlarm.Latched.DS", alertLatched);
+                statusMetaData.SetElement(widgetPath + ".NegAlertAlarm.Threshold.DS", alertLowerLimit);
+                statusMetaData.SetElement(widgetPath + ".NegAlertAlarm.Hysteresis.DS", alertLowerHysteresis);
+                statusMetaData.SetElement(widgetPath + ".PosAlertAlarm.State.DS", alertState);
+                statusMetaData.SetElement(widgetPath + ".PosAlertAlarm.Latched.DS", alertLatched);
+                statusMetaData.SetElement(widgetPath + ".PosAlertAlarm.Threshold.DS", alertUpperLimit);
+                statusMetaData.SetElement(widgetPath + ".PosAlertAlarm.Hysteresis.DS", alertUpperHysteresis);
+                statusMetaData.SetElement(widgetPath + ".NegDangerAlarm.State.DS", dangerState);
+                statusMetaData.SetElement(widgetPath + ".NegDangerAlarm.Latched.DS", dangerLatched);
+                statusMetaData.SetElement(widgetPath + ".NegDangerAlarm.Threshold.DS", dangerLowerLimit);
+                statusMetaData.SetElement(widgetPath + ".NegDangerAlarm.Hysteresis.DS", dangerLowerHysteresis);
+                statusMetaData.SetElement(widgetPath + ".PosDangerAlarm.State.DS", dangerState);
+                statusMetaData.SetElement(widgetPath + ".PosDangerAlarm.Latched.DS", dangerLatched);
+                statusMetaData.SetElement(widgetPath + ".PosDangerAlarm.Threshold.DS", dangerUpperLimit);
+                statusMetaData.SetElement(widgetPath + ".PosDangerAlarm.Hysteresis.DS", dangerUpperHysteresis);
+                statusMetaData.SetElement(dataPath + "AlarmEnabled.C", true);
+                statusMetaData.SetElement(dataPath + "AlertState.DS", alertState);
+                statusMetaData.SetElement(dataPath + "AlertLatched.DS", alertLatched);
+                statusMetaData.SetElement(dataPath + "DangerState.DS", dangerState);
+                statusMetaData.SetElement(dataPath + "DangerLatched.DS", dangerLatched);
+                statusMetaData.SetElement(dataPath + "PosAlertLimit.DS", alertUpperLimit);
+                statusMetaData.SetElement(dataPath + "PosAlertHysteresis.DS", alertUpperHysteresis);
+                statusMetaData.SetElement(dataPath + "PosDangerLimit.DS", dangerUpperLimit);
+                statusMetaData.SetElement(dataPath + "PosDangerHysteresis.DS", dangerUpperHysteresis);
+                statusMetaData.SetElement(dataPath + "NegAlertLimit.DS", alertLowerLimit);
+                statusMetaData.SetElement(dataPath + "NegAlertHysteresis.DS", alertLowerHysteresis);
+                statusMetaData.SetElement(dataPath + "NegDangerLimit.DS", dangerLowerLimit);
+                statusMetaData.SetElement(dataPath + "NegDangerHysteresis.DS", dangerLowerHysteresis);
             }
             else
             {
-                statusMetaData.SetElement(text2 + "AlarmEnabled.C", false);
-                statusMetaData.SetElement(text2 + "AlertState.C", false);
-                statusMetaData.SetElement(text2 + "AlertLatched.C", false);
-                statusMetaData.SetElement(text2 + "DangerState.C", false);
-                statusMetaData.SetElement(text2 + "DangerLatched.C", false);
-                statusMetaData.SetElement(text2 + "PosAlertLimit.C", 0f);
-                statusMetaData.SetElement(text2 + "PosAlertHysteresis.C", 0f);
-                statusMetaData.SetElement(text2 + "PosDangerLimit.C", 0f);
-                statusMetaData.SetElement(text2 + "PosDangerHysteresis.C", 0f);
-                statusMetaData.SetElement(text2 + "NegAlertLimit.C", 0f);
-                statusMetaData.SetElement(text2 + "NegAlertHysteresis.C", 0f);
-                statusMetaData.SetElement(text2 + "NegDangerLimit.C", 0f);
-                statusMetaData.SetElement(text2 + "NegDangerHysteresis.C", 0f);
+                statusMetaData.SetElement(dataPath + "AlarmEnabled.C", false);
+                statusMetaData.SetElement(dataPath + "AlertState.C", false);
+                statusMetaData.SetElement(dataPath + "AlertLatched.C", false);
+                statusMetaData.SetElement(dataPath + "DangerState.C", false);
+                statusMetaData.SetElement(dataPath + "DangerLatched.C", false);
+                statusMetaData.SetElement(dataPath + "PosAlertLimit.C", 0f);
+                statusMetaData.SetElement(dataPath + "PosAlertHysteresis.C", 0f);
+                statusMetaData.SetElement(dataPath + "PosDangerLimit.C", 0f);
+                statusMetaData.SetElement(dataPath + "PosDangerHysteresis.C", 0f);
+                statusMetaData.SetElement(dataPath + "NegAlertLimit.C", 0f);
+                statusMetaData.SetElement(dataPath + "NegAlertHysteresis.C", 0f);
+                statusMetaData.SetElement(dataPath + "NegDangerLimit.C", 0f);
+                statusMetaData.SetElement(dataPath + "NegDangerHysteresis.C", 0f);
             }
             // The gauge scale is the fixed range GapVoltageRangeMin..GapVoltageRangeMax. The start
-            // value is the maximum, which is 0 V.
-            statusMetaData.SetElement(text + ".MeasRangeMax.C", GapVoltageRangeMax);
-            statusMetaData.SetElement(text + ".MeasRangeMax.DP", 0);
-            statusMetaData.SetElement(text + ".MeasRangeMin.C", GapVoltageRangeMin);
-            statusMetaData.SetElement(text + ".MeasRangeMin.DP", 0);
-            statusMetaData.SetElement(text + ".StartValue.C", GapVoltageRangeMax);
-            statusMetaData.SetElement(text + ".Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
-            statusMetaData.SetElement(text + ".Value.DP", 2);
-            statusMetaData.SetElement(text + ".Unit.C", "unit_volt");
-            statusMetaData.SetElement(text + ".COK.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkBlockDataSource);
-            statusMetaData.SetElement(text2 + "PosAlertLimit.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "PosAlertHysteresis.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "PosDangerLimit.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "PosDangerHysteresis.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "NegAlertLimit.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "NegAlertHysteresis.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "NegDangerLimit.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "NegDangerHysteresis.U", "unit_volt");
-            statusMetaData.SetElement(text2 + "Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
+            // alertState is the maximum, which is 0 V.
+            statusMetaData.SetElement(widgetPath + ".MeasRangeMax.C", GapVoltageRangeMax);
+            statusMetaData.SetElement(widgetPath + ".MeasRangeMax.DP", 0);
+            statusMetaData.SetElement(widgetPath + ".MeasRangeMin.C", GapVoltageRangeMin);
+            statusMetaData.SetElement(widgetPath + ".MeasRangeMin.DP", 0);
+            statusMetaData.SetElement(widgetPath + ".StartValue.C", GapVoltageRangeMax);
+            statusMetaData.SetElement(widgetPath + ".Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
+            statusMetaData.SetElement(widgetPath + ".Value.DP", 2);
+            statusMetaData.SetElement(widgetPath + ".Unit.C", "unit_volt");
+            statusMetaData.SetElement(widgetPath + ".COK.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkBlockDataSource);
+            statusMetaData.SetElement(dataPath + "PosAlertLimit.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "PosAlertHysteresis.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "PosDangerLimit.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "PosDangerHysteresis.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "NegAlertLimit.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "NegAlertHysteresis.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "NegDangerLimit.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "NegDangerHysteresis.U", "unit_volt");
+            statusMetaData.SetElement(dataPath + "Value.DS", ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageBlockDataSource);
             ProfileHelper.SetStatusMetaData(container, statusMetaData);
         }
 
