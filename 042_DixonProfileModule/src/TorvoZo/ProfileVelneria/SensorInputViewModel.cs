@@ -503,13 +503,13 @@ namespace DixonProfileModule.ProfileDixon
             // The angle is given in degrees and converted to radians. For example, at 60°: Vertical
             // gives max·|cos| = max·0.5, and Horizontal gives max·|1−cos| = max·0.5. At 90°,
             // Vertical gives 0 and Horizontal gives the full max.
-            double num = Math.PI * (mountingAngle / 180.0);
+            double angleInRadians = Math.PI * (mountingAngle / 180.0);
             // Any other mounting direction, such as Angle45Dec or Omnidirectional, gives 0. The caller
             // then raises that to the 0.1 floor.
             return (float)(mountingDirection switch
             {
-                MountingDirection.Vertical => maxLiftingCurrent * Math.Abs(Math.Cos(num)),
-                MountingDirection.Horizontal => maxLiftingCurrent * Math.Abs(1.0 - Math.Cos(num)),
+                MountingDirection.Vertical => maxLiftingCurrent * Math.Abs(Math.Cos(angleInRadians)),
+                MountingDirection.Horizontal => maxLiftingCurrent * Math.Abs(1.0 - Math.Cos(angleInRadians)),
                 _ => 0.0,
             });
         }
@@ -530,12 +530,12 @@ namespace DixonProfileModule.ProfileDixon
             BsonParser.BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
             // The live component database takes priority. The copy saved in the container's status
             // metadata is used only when the database does not return the ID.
-            T val = _componentDatabase.GetComponent<T>((T c) => c.ID == componentId).FirstOrDefault();
-            if (val == null)
+            T component = _componentDatabase.GetComponent<T>((T c) => c.ID == componentId).FirstOrDefault();
+            if (component == null)
             {
-                val = _componentDatabase.ReadFromBson<T>(statusMetaData, UIMetaDataPaths.UsedComponentsPath(componentId));
+                component = _componentDatabase.ReadFromBson<T>(statusMetaData, UIMetaDataPaths.UsedComponentsPath(componentId));
             }
-            return (T)(object)val ?? val;
+            return component;
         }
 
         public virtual void WriteToContainer(DravaRia.AtgCommunication.AtgContainer container)
@@ -698,8 +698,8 @@ namespace DixonProfileModule.ProfileDixon
                     supplyValue = CalculateLiftingCurrent(seismicSensor.PreferredMountingDirection, MountingAngle, seismicSensor.CurrentOffset);
                     // The lifting current never goes below 0.1. When the clamp applies, four-wire
                     // wiring is also written as a DC current type instead of AC.
-                    bool flag = supplyValue <= 0.1f;
-                    if (flag)
+                    bool isClamped = supplyValue <= 0.1f;
+                    if (isClamped)
                     {
                         supplyValue = 0.1f;
                     }
@@ -712,7 +712,7 @@ namespace DixonProfileModule.ProfileDixon
                             sensor.Type = SensorType.SEISMIC;
                             break;
                         case ConnectionTypeEnum.FourWire:
-                            if (flag)
+                            if (isClamped)
                             {
                                 sensor.Type = SensorType.SEISMIC;
                             }
@@ -931,10 +931,10 @@ namespace DixonProfileModule.ProfileDixon
             PointId = basisInfo.GetValue<string>($"PointId{ChannelNumber}");
             // A missing ID falls back to the Guid.Empty text. A malformed stored string makes
             // Guid.Parse throw.
-            Guid componentId = Guid.Parse(basisInfo.GetValueOrFallback($"SensorID{ChannelNumber}", Guid.Empty.ToString()));
-            SelectedSensor = GetUsedComponent<SensorComponent>(container, componentId);
-            Guid componentId2 = Guid.Parse(basisInfo.GetValueOrFallback($"ExProtectionID{ChannelNumber}", Guid.Empty.ToString()));
-            SelectedExProtection = GetUsedComponent<ExProtectionComponent>(container, componentId2);
+            Guid sensorId = Guid.Parse(basisInfo.GetValueOrFallback($"SensorID{ChannelNumber}", Guid.Empty.ToString()));
+            SelectedSensor = GetUsedComponent<SensorComponent>(container, sensorId);
+            Guid exProtectionId = Guid.Parse(basisInfo.GetValueOrFallback($"ExProtectionID{ChannelNumber}", Guid.Empty.ToString()));
+            SelectedExProtection = GetUsedComponent<ExProtectionComponent>(container, exProtectionId);
             SensorSupplySelect supplyMode = SensorSupplySelect.DISABLED;
             float supplyValue = 0f;
             float inputRangeMin = 0f;
@@ -944,9 +944,9 @@ namespace DixonProfileModule.ProfileDixon
             CheckMethod checkMethod = CheckMethod.WINDOW_INSIDE;
             if (SelectedSensor is EddyCurrentSensor || SelectedSensor is CommonDeviceInterface.ComponentsDatabase.IEZEddyCurrentSensor)
             {
-                Guid componentId3 = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
+                Guid converterId = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
                 SensorSupplyBoost = basisInfo.GetValueOrFallback($"SensorSupplyBoost{ChannelNumber}", fallbackValue: false);
-                SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, componentId3);
+                SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, converterId);
                 supplyMode = SensorSupplySelect.VOLTAGE;
                 // The read path needs a converter here. If none can be resolved, the property
                 // access fails.
@@ -958,8 +958,8 @@ namespace DixonProfileModule.ProfileDixon
             }
             if (SelectedSensorIsCE134)
             {
-                Guid componentId4 = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
-                SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, componentId4);
+                Guid converterId = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
+                SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, converterId);
                 supplyMode = SensorSupplySelect.DISABLED;
                 supplyValue = (SensorSupplyBoost ? (-26f) : SelectedConverter.SupplyVoltage);
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
@@ -969,9 +969,9 @@ namespace DixonProfileModule.ProfileDixon
             }
             if (SelectedSensor is InductiveSensor)
             {
-                string text = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
+                string converterName = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
                 Guid guid = Guid.Parse(basisInfo.GetValueOrFallback<string>($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
-                SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, text);
+                SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, converterName);
                 supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
@@ -982,9 +982,9 @@ namespace DixonProfileModule.ProfileDixon
 
             if (SelectedSensor is LVDTSensor)
             {
-                string text = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
+                string converterName = basisInfo.GetValueOrFallback<string>($"Converter{ChannelNumber}", (string)null);
                 Guid guid = Guid.Parse(basisInfo.GetValueOrFallback<string>($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
-                SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, text);
+                SelectedConverter = _componentDatabase.GetComponent<CommonDeviceInterface.ComponentsDatabase.ICONConverter>(guid, converterName);
                 supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
@@ -1030,22 +1030,22 @@ namespace DixonProfileModule.ProfileDixon
             if (SelectedSensor is HallSensor)
             {
                 HallSensor hallSensor = (HallSensor)SelectedSensor;
-                bool flag = false;
+                bool isLoadResistorOn = false;
                 // The load resistor is looked up only if its name key exists. Otherwise the Hall
                 // range falls back to ±25 with no check, matching the write path.
                 if (basisInfo.PathExist($"LoadResistor{ChannelNumber}"))
                 {
-                    Guid componentId5 = Guid.Parse(basisInfo.GetValueOrFallback($"LoadResistorID{ChannelNumber}", Guid.Empty.ToString()));
-                    SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, componentId5);
-                    flag = SelectedLoadResistor.IsLoadResistorOn;
+                    Guid loadResistorId = Guid.Parse(basisInfo.GetValueOrFallback($"LoadResistorID{ChannelNumber}", Guid.Empty.ToString()));
+                    SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, loadResistorId);
+                    isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
                 }
                 supplyMode = SensorSupplySelect.VOLTAGE;
                 supplyValue = hallSensor.VoltageSupply;
-                inputRangeMin = (flag ? hallSensor.DCEuMin : (-25f));
-                inputRangeMax = (flag ? hallSensor.DCEuMax : 25f);
+                inputRangeMin = (isLoadResistorOn ? hallSensor.DCEuMin : (-25f));
+                inputRangeMax = (isLoadResistorOn ? hallSensor.DCEuMax : 25f);
                 hysteresis = 0.5f;
                 sensorUnit = SensorUnits.NO_UNIT;
-                checkMethod = (flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF);
+                checkMethod = (isLoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF);
             }
             if (SelectedSensor is MagneticPickupSensor)
             {
@@ -1517,14 +1517,14 @@ namespace DixonProfileModule.ProfileDixon
                 // Captured before the field is overwritten. Custom settings are reset only when
                 // one sensor is replaced by a different one. Going from null to a sensor, as the
                 // first load does, keeps the stored custom values.
-                bool flag = _selectSensor != null && !((object)_selectSensor).Equals(value);
+                bool isSensorReplaced = _selectSensor != null && !((object)_selectSensor).Equals(value);
                 _selectSensor = value;
                 UpdateRangesAndCo();
                 UpdateMountingAngle();
                 RaisePropertyChanged("SelectedSensor");
                 RaisePropertyChanged("Sensor");
                 OnSelectedSensorChanged();
-                if (flag)
+                if (isSensorReplaced)
                 {
                     UseCustomSettings = false;
                 }
@@ -2733,9 +2733,9 @@ namespace DixonProfileModule.ProfileDixon
                             _volt2SIFactor = SelectedSensor.Volt2Value;
                             // The AC window is centred on zero with a span equal to the DC span.
                             // For example, 0 to 10 V gives AC limits of -5 to +5.
-                            double num = Math.Abs(voltageInputComponent.MaxVoltage - voltageInputComponent.MinVoltage);
-                            _validACRangeMin = 0.0 - num / 2.0;
-                            _validACRangeMax = num / 2.0;
+                            double dcSpan = Math.Abs(voltageInputComponent.MaxVoltage - voltageInputComponent.MinVoltage);
+                            _validACRangeMin = 0.0 - dcSpan / 2.0;
+                            _validACRangeMax = dcSpan / 2.0;
                             _validDCRangeMin = voltageInputComponent.MinVoltage;
                             _validDCRangeMax = voltageInputComponent.MaxVoltage;
                             _validACDCRangeMin = voltageInputComponent.MinVoltage;
