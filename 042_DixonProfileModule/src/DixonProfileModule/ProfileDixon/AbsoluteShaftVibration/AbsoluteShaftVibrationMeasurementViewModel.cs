@@ -181,13 +181,12 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
 
         protected virtual DixonAnalysisViewModel CreateAnalysisViewModel(ISensorInput feeder, int channelNumber)
         {
-            var obj = new DixonAnalysisViewModel(channelNumber, feeder, true, this, new AnalysisEnum[]
+            return new DixonAnalysisViewModel(channelNumber, feeder, true, this, new AnalysisEnum[]
             {
                             AnalysisEnum.BandAnalysis,
                             AnalysisEnum.EnergyInBandAnalysis,
                             AnalysisEnum.OrderAnalysis,
             });
-            return obj;
         }
 
         /// <summary>
@@ -712,11 +711,11 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             meta[UIMetaDataPaths.CARD_INFO_FIELD_NAME("CC", "CHC") + ".TT"] = "lblPointIdCombined";
             meta[UIMetaDataPaths.CARD_INFO_FIELD_VALUE("CC", "CHC") + ".C"] = PointId;
 
-            if (ScalarSources.FirstOrDefault(x => x is NumericScalarSource) is NumericScalarSource val)
+            if (ScalarSources.FirstOrDefault(x => x is NumericScalarSource) is NumericScalarSource numericSource)
             {
                 meta[UIMetaDataPaths.CARD_INFO_FIELD_NAME("CC", "CHV") + ".TT"] = "lblValue";
-                meta[UIMetaDataPaths.CARD_INFO_FIELD_UNIT("CC", "CHV") + ".C"] = val.UnitId;
-                meta[UIMetaDataPaths.CARD_INFO_FIELD_VALUE("CC", "CHV") + ".DS"] = val.ValueSource;
+                meta[UIMetaDataPaths.CARD_INFO_FIELD_UNIT("CC", "CHV") + ".C"] = numericSource.UnitId;
+                meta[UIMetaDataPaths.CARD_INFO_FIELD_VALUE("CC", "CHV") + ".DS"] = numericSource.ValueSource;
             }
 
             // Ch1+Ch2 Info:
@@ -966,25 +965,25 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             meta["Data.IO.BypassCH1.DS"] = externalBypassDataSource;
             meta["Data.IO.BypassCH2.DS"] = externalBypassDataSource;
 
-            var val2 = ScalarSources.FirstOrDefault() as NumericScalarSource;
-            if (val2 != null)
+            var firstSource = ScalarSources.FirstOrDefault() as NumericScalarSource;
+            if (firstSource != null)
             {
-                meta[MetaDataDataPath + ".Value.DS"] = val2.ValueSource;
-                meta[MetaDataDataPath + ".Value.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[MetaDataDataPath + ".Value.DS"] = firstSource.ValueSource;
+                meta[MetaDataDataPath + ".Value.U"] = i18NManager.GetUnitId(firstSource.UnitId);
                 meta[MetaDataDataPath + ".Value.IV"] = true;
-                if (val2.Scale != 1)
+                if (firstSource.Scale != 1)
                 {
-                    meta[MetaDataDataPath + ".Value.S"] = val2.Scale;
+                    meta[MetaDataDataPath + ".Value.S"] = firstSource.Scale;
                 }
-                if (val2.Offset != 0)
+                if (firstSource.Offset != 0)
                 {
-                    meta[MetaDataDataPath + ".Value.O"] = val2.Offset;
+                    meta[MetaDataDataPath + ".Value.O"] = firstSource.Offset;
                 }
 
-                meta[MetaDataDataPath + ".ValueRangeMin.C"] = val2.RangeMin;
-                meta[MetaDataDataPath + ".ValueRangeMin.U"] = i18NManager.GetUnitId(val2.UnitId);
-                meta[MetaDataDataPath + ".ValueRangeMax.C"] = val2.RangeMax;
-                meta[MetaDataDataPath + ".ValueRangeMax.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[MetaDataDataPath + ".ValueRangeMin.C"] = firstSource.RangeMin;
+                meta[MetaDataDataPath + ".ValueRangeMin.U"] = i18NManager.GetUnitId(firstSource.UnitId);
+                meta[MetaDataDataPath + ".ValueRangeMax.C"] = firstSource.RangeMax;
+                meta[MetaDataDataPath + ".ValueRangeMax.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[MetaDataDataPath + ".ChannelOK.DS"] = channelsAll;
                 meta[MetaDataDataPath + ".ChannelOK.I"] = true;
@@ -1033,22 +1032,22 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
                    new BlockAddress(24, 2, 0), s => s._Zero2Peak);
 
                 meta[channelDataPath + ".Channel1.Value0P.DS"] = Ch1Value0P;
-                meta[channelDataPath + ".Channel1.Value0P.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel1.Value0P.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel2.Value0P.DS"] = Ch2Value0P;
-                meta[channelDataPath + ".Channel2.Value0P.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel2.Value0P.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel1.ValueRangeMin.C"] = 0f;
-                meta[channelDataPath + ".Channel1.ValueRangeMin.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel1.ValueRangeMin.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel2.ValueRangeMin.C"] = 0f;
-                meta[channelDataPath + ".Channel2.ValueRangeMin.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel2.ValueRangeMin.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel1.ValueRangeMax.C"] = (float)MeasuringRange;
-                meta[channelDataPath + ".Channel1.ValueRangeMax.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel1.ValueRangeMax.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel2.ValueRangeMax.C"] = (float)MeasuringRange;
-                meta[channelDataPath + ".Channel2.ValueRangeMax.U"] = i18NManager.GetUnitId(val2.UnitId);
+                meta[channelDataPath + ".Channel2.ValueRangeMax.U"] = i18NManager.GetUnitId(firstSource.UnitId);
 
                 meta[channelDataPath + ".Channel1.TimeData.DS"] = ds;
                 meta[channelDataPath + ".Channel1.TimeData.OA"] = true;
@@ -1056,7 +1055,7 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
                 meta[channelDataPath + ".Channel2.TimeData.OA"] = true;
 
                 meta[MetaDataDataPath + ".Evaluation.C"] = SelectedEvaluation.EvaluationId;
-                meta[MetaDataDataPath + ".Measurement.PhysicalQuantity.C"] = (byte)CommonUIInterface.I18n.Units.GetPhysicalQuantity(val2.UnitId).Id;
+                meta[MetaDataDataPath + ".Measurement.PhysicalQuantity.C"] = (byte)CommonUIInterface.I18n.Units.GetPhysicalQuantity(firstSource.UnitId).Id;
             }
 
             if (_analysisViewModel1.OrderAnalysisActiv)
@@ -1076,9 +1075,9 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
             GenericUIModule.WidgetDescription.CapturableChannelsMetaDataPaths.SetChannelInfo(meta, 1, _feeder1.PointId, cardName, machine, MeasurementDisplayName, (float)_feeder1.Volt2SIFactor, _feeder1.UnitId, CommonUIInterface.I18n.Units.GetPhysicalQuantity(_feeder1.UnitId).Name, "Data.Channel1.ChannelOK");
             GenericUIModule.WidgetDescription.CapturableChannelsMetaDataPaths.SetChannelInfo(meta, 2, _feeder2.PointId, cardName, machine, MeasurementDisplayName, (float)_feeder2.Volt2SIFactor, _feeder2.UnitId, CommonUIInterface.I18n.Units.GetPhysicalQuantity(_feeder2.UnitId).Name, "Data.Channel2.ChannelOK");
 
-            // val2 is dereferenced here outside the null check above, so ScalarSources must start
+            // firstSource is dereferenced here outside the null check above, so ScalarSources must start
             // with a numeric source.
-            simManager.WriteMetaDataToContainer(meta, MeasurementKey, val2.RangeMin, val2.RangeMax, GetActiveMaskSimModeByIndex);
+            simManager.WriteMetaDataToContainer(meta, MeasurementKey, firstSource.RangeMin, firstSource.RangeMax, GetActiveMaskSimModeByIndex);
 
             if (_feeder1.BypassAffectsCokViewModel.BypassAffectsCok)
             {
