@@ -335,12 +335,12 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
     /// </summary>
     private string StripParamName(string paraName)
     {
-        string text = paraName;
-        if (text.Contains("."))
+        string name = paraName;
+        if (name.Contains("."))
         {
-            text = text.Substring(text.LastIndexOf('.') + 1);
+            name = name.Substring(name.LastIndexOf('.') + 1);
         }
-        return text;
+        return name;
     }
 
     /// <summary>
@@ -350,7 +350,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
     private void SetParameter(string paraName, object value)
     {
         // The value must be a string; any other type makes this cast throw.
-        string text = (string)value;
+        string sourceName = (string)value;
         // First throws when nothing matches, so the null branch below is never reached for an
         // unknown name.
         DixonMonitorFunctionProperty dixonMonitorFunctionProperty = DigitalInPins.AllAvailableFunctions.First((DixonMonitorFunctionProperty x) => x.DisplayName == StripParamName(paraName));
@@ -363,7 +363,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
             dixonMonitorFunctionProperty.UseDin5 = false;
             dixonMonitorFunctionProperty.UseModbus = false;
             dixonMonitorFunctionProperty.UseOff = false;
-            switch (text)
+            switch (sourceName)
             {
                 case "DIn 1":
                     dixonMonitorFunctionProperty.UseDin1 = true;
@@ -389,7 +389,7 @@ public abstract partial class AbstractMonitorSpeedProfile : AbstractDixonConfigP
                 // Any value outside the listed set throws, after all flags have already been
                 // cleared.
                 default:
-                    throw new Exception(text + " unknown!");
+                    throw new Exception(sourceName + " unknown!");
             }
             return;
         }
