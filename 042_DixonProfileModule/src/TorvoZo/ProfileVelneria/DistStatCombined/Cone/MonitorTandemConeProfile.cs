@@ -55,10 +55,10 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined.Cone
         {
             // Each channel gets its own bypass view model and static sensor input for the given
             // channel number.
-            BypassAffectsCokViewModel b1 = new BypassAffectsCokViewModel(channelNo, true);
+            BypassAffectsCokViewModel bypassAffectsCok = new BypassAffectsCokViewModel(channelNo, true);
             // Only eddy current, inductive, LVDT and voltage input components can be selected; the
             // lower and upper limit checks depend on the tandem state when they run.
-            SensorInputStaticViewModel s1 = new SensorInputStaticViewModel(channelNo, ChannelEnum.ChannelComb, b1, 
+            SensorInputStaticViewModel sensorInput = new SensorInputStaticViewModel(channelNo, ChannelEnum.ChannelComb, bypassAffectsCok, 
                 x => x is AbstractEddyCurrentSensor || x is InductiveSensor || x is LVDTSensor || x is VoltageInputComponent,
                 x => CheckLowerSensorLimit(x),
                 x => CheckUpperSensorLimit(x))
@@ -69,8 +69,8 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined.Cone
             };
             // Called after the defaults are assigned, so the default converter, Ex protection and
             // sensor become the original state.
-            s1.SetOriginals();
-            return s1;
+            sensorInput.SetOriginals();
+            return sensorInput;
         }
 
         public bool CheckLowerSensorLimit(SensorComponent sensor)
