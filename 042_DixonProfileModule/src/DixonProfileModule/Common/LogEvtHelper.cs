@@ -84,8 +84,8 @@ namespace DixonProfileModule.Common
 
             // EventInfo.NUM counts the mapping entries written. It starts at 0 when missing, so
             // the first event sets it to 1, and it is raised once per call, duplicates included.
-            int val = bson.GetElementValueOrFallback<int>(UIMetaDataPaths.EVENT_INFO_NUM_PATH, 0) + 1;
-            bson.SetElement(UIMetaDataPaths.EVENT_INFO_NUM_PATH, val);
+            int eventCount = bson.GetElementValueOrFallback<int>(UIMetaDataPaths.EVENT_INFO_NUM_PATH, 0) + 1;
+            bson.SetElement(UIMetaDataPaths.EVENT_INFO_NUM_PATH, eventCount);
 
             bson.SetElement(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState, ".LL"), (byte)logLevel);
             bson.SetElement(UIMetaDataPaths.EventMappingEntryPath(logEventAddress, eventState, ".CH"), (byte)channelNo);
