@@ -118,8 +118,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     return x.Tag == tag;
                 });
-                Monitoring alertMonitoring = allocBlocks[0];
-                Monitoring dangerMonitoring = allocBlocks[1];
+                Monitoring alertMonitoring = allocBlocks[MonitoringAlertAlarm];
+                Monitoring dangerMonitoring = allocBlocks[MonitoringDangerAlarm];
                 // Only Lowerhysteresisvalue is read back. This works because SetMonitoring writes
                 // the same value to both hysteresis fields, and CheckMonitoring enforces that they
                 // are equal.
@@ -154,8 +154,8 @@ namespace DixonProfileModule.ProfileDixon.DigitalOutputSubparts
                 {
                     x.Tag = tag;
                 });
-                Monitoring alertMonitoring = monitoringBlocks[0];
-                Monitoring dangerMonitoring = monitoringBlocks[1];
+                Monitoring alertMonitoring = monitoringBlocks[MonitoringAlertAlarm];
+                Monitoring dangerMonitoring = monitoringBlocks[MonitoringDangerAlarm];
                 SetMonitoring(alertMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperAlertGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerAlertGapVoltageTreshold);
                 SetMonitoring(dangerMonitoring, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).GapVoltageSource, ((global::DixonProfileModule.Interfaces.IGapVoltageSource)feeder).MeasurementNotOkSource, UpperDangerGapVoltageTreshold, Hysteresis, LimitSuppressionEnabled, LowerDangerGapVoltageTreshold);
                 AlertSource = ((AbstractBlock)alertMonitoring).Address.GetValueAddr((short)1);
