@@ -215,8 +215,7 @@ namespace DixonProfileModule.ProfileDixon.DistStatCombined
                     // The magnitudes are taken first so a table reaching further negative than
                     // positive still widens the range; the factor 2 leaves room for two channels
                     // combined into one value.
-                    var temp = new double[] { _linViewModel1.MaxPositionValue, _linViewModel2.MaxPositionValue, _linViewModel1.MinPositionValue, _linViewModel2.MinPositionValue}.Select(x => Math.Abs(x)).Max() * 2f;
-                    return temp;
+                    return new double[] { _linViewModel1.MaxPositionValue, _linViewModel2.MaxPositionValue, _linViewModel1.MinPositionValue, _linViewModel2.MinPositionValue}.Select(x => Math.Abs(x)).Max() * 2f;
                 }
                 else
                 {
