@@ -146,8 +146,7 @@ namespace DixonProfileModule.ProfileDixon.SMax.AbsoluteBearingVibrationLF
         protected override string GetReportProfileNames()
         {
             // The lookup yields null if the key is missing or does not hold a string.
-            var ret = i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[("lblSMaxAbsoluteBearingVibrationLf")] as string;
-            return ret;
+            return i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[("lblSMaxAbsoluteBearingVibrationLf")] as string;
         }
 
         protected override string GetReportProfileId()
