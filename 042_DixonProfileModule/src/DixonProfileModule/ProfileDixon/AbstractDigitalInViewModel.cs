@@ -777,8 +777,7 @@ namespace DixonProfileModule.ProfileDixon
         {
             get
             {
-                string txt = i18nManager.GetResourceDictionary("DixonProfileModule")["lblDigitalInputs"] as string;
-                return txt;
+                return i18nManager.GetResourceDictionary("DixonProfileModule")["lblDigitalInputs"] as string;
             }
         }
 
