@@ -59,8 +59,7 @@ namespace DixonProfileModule.ProfileDixon
 
         private SoftwareSwitch createBlockInContainer(AtgContainer configContainer)
         {
-            var retVal = configContainer.GetBlock<SoftwareSwitch>(MyBlockAddress);
-            return retVal;
+            return configContainer.GetBlock<SoftwareSwitch>(MyBlockAddress);
         }
     }
 
