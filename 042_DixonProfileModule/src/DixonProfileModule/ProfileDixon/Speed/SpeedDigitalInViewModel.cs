@@ -968,8 +968,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
                 // input functions. For example, Bypass on DI2 and ResetLatchOut1 on DI3 gives 2.
                 int pinCount = AllAvailableFunctions.Count(f => !f.UseOff);
 
-                string ret = string.Format(i18nManager.GetResourceDictionary("DixonProfileModule")["lblDigitalInFct"] as string,                    pinCount);
-                return ret;
+                return string.Format(i18nManager.GetResourceDictionary("DixonProfileModule")["lblDigitalInFct"] as string,                    pinCount);
             }
         }
 
@@ -978,8 +977,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             get
             {
                 // The pin placeholder is filled with the fixed range text for the five inputs.
-                string ret = string.Format(i18nManager.GetResourceDictionary("DixonProfileModule")["lblInputPin"] as string,                  " 1-5 ");
-                return ret;
+                return string.Format(i18nManager.GetResourceDictionary("DixonProfileModule")["lblInputPin"] as string,                  " 1-5 ");
             }
         }
 
