@@ -318,8 +318,7 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
         /// </summary>
         protected override string GetReportProfileNames()
         {
-            string sMeasuredValue1 = i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblCylinderpressureCombined"] as string;
-            return sMeasuredValue1;
+            return i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblCylinderpressureCombined"] as string;
         }
 
         protected override string GetReportProfileId()
