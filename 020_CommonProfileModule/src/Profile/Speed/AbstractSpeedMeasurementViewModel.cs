@@ -810,8 +810,8 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdHeadFlag + ".HeadFlag.State.DS", chokBlockDataSource);
 
             string trendIdWarning = "";
-            int num = 1;
-            string flagNr = num.ToString();
+            int flagIndex = 1;
+            string flagNr = flagIndex.ToString();
             BlockDataSource bsonElement = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState, blk => blk._SystemStatus, 4, GetBypassMask(bypassMask, ssc));
 
             // When bypass affects channel OK, the protection flag is added to the COK head flag
@@ -840,17 +840,15 @@ namespace CommonProfileModule.Profile.Speed
             // GetChannelNOkMask).
             if (!isHallSensor() || CheckChannelOKInStandstill())
             {
-                int val = num;
-                num = val + 1;
-                flagNr = num.ToString();
+                flagIndex++;
+                flagNr = flagIndex.ToString();
                 v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblSensor");
                 v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "ChNotOk");
                 v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Ok");
                 v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_STATE(flagNr) + ".DS", logicStatusSensBlockDataSource);
             }
-            int val1 = num;
-            num = val1 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblSignal");
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "ChNotOk");
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Ok");
@@ -858,37 +856,32 @@ namespace CommonProfileModule.Profile.Speed
 
             
 
-            int val2 = num;
-            num = val2 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblCardHealth");
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "ChNotOk");
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Ok");
             v1BsonChannel.SetElement(trendIdHeadFlag + UIMetaDataFlagsWidgetPaths.FLAG_STATE(flagNr) + ".DS", bootupBlockDataSource);
 
             trendIdWarning = "";
-            // num is incremented before each use, so warning flags are numbered from 2. Status
-            // flags start at 1 because num is 0, and status value fields start at 2.
-            num = 1;
-            flagNr = num.ToString();
+            // flagIndex is incremented before each use, so warning flags are numbered from 2. Status
+            // flags start at 1 because flagIndex is 0, and status value fields start at 2.
+            flagIndex = 1;
+            flagNr = flagIndex.ToString();
 
             trendIdWarning = MetaDataGuiPath + ".Widgets.WarningFlags";
             
             UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdWarning, 1, GuiWidgetOrder.WARNING_FLAGS, "lblWarningFlags");
 
-            val2 = num;
-
-            num = val2 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblGap");
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "ChNotOk");
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Ok");
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_STATE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(ba_SpeedMeasurementState, blk => blk._GapWarning, 1, 1));
 
-            val2 = num;
-
-            num = val2 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblOverflow");
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "ChNotOk");
             v1BsonChannel.SetElement(trendIdWarning + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Ok");
@@ -897,18 +890,16 @@ namespace CommonProfileModule.Profile.Speed
 
 
             string trendIdStatus = "";
-            num = 0;
+            flagIndex = 0;
             trendIdStatus = MetaDataGuiPath + ".Widgets.StatusFlagsSpeed";
             UIMetaDataFlagsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 1, GuiWidgetOrder.STATUS_FLAGS, "lblStatusFlags");
             // The test value flag and its notification are only written when a test value is
             // enabled. Standstill and rotation then move up by one flag number.
             if (Testvalue_Enabled)
             {
-                int val3 = num;
+                flagIndex++;
 
-                num = val3 + 1;
-
-                flagNr = num.ToString();
+                flagNr = flagIndex.ToString();
 
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblTestValue");
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "Blue");
@@ -920,37 +911,31 @@ namespace CommonProfileModule.Profile.Speed
                 v1BsonChannel.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", "TestValueActive") + ".TT", "lblTestValueActive");
             }
 
-            int val4 = num;
+            flagIndex++;
 
-            num = val4 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblStandstill");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "Blue");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Gray");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_STATE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(ba_SpeedMeasurementState, blk => blk._Standstill, 1, 1));
 
-            val4 = num;
+            flagIndex++;
 
-            num = val4 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_NAME(flagNr) + ".TT", "lblRotationDir");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(flagNr) + ".C", "Blue");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(flagNr) + ".C", "Gray");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFlagsWidgetPaths.FLAG_STATE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, byte>(ba_SpeedMeasurementState, blk => blk._RotDirection, 1, 1));
 
-            num = 1;
-            flagNr = num.ToString();
+            flagIndex = 1;
+            flagNr = flagIndex.ToString();
             trendIdStatus = string.Concat(MetaDataGuiPath, ".Widgets.StatusValues");
             GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.SetUiWidget(v1BsonChannel, trendIdStatus, 2, GuiWidgetOrder.STATUS_VALUES, "lblStatusValues");
-            int num1 = num;
+            flagIndex++;
 
-            num = num1 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblSpeed");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", speed.ValueSource);
@@ -959,11 +944,9 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE_VALID(flagNr) + ".DS", chokBlockDataSource);
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_rotations_per_minute");
 
-            num1 = num;
+            flagIndex++;
 
-            num = num1 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lbl___min");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(ba_SpeedMeasurementState, blk => blk._MinSpeed));
@@ -972,11 +955,9 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE_VALID(flagNr) + ".DS", chokBlockDataSource);
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_rotations_per_minute");
 
-            num1 = num;
+            flagIndex++;
 
-            num = num1 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lbl___max");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, int>(ba_SpeedMeasurementState, blk => blk._MaxSpeed));
@@ -985,10 +966,8 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE_VALID(flagNr) + ".DS", chokBlockDataSource);
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_rotations_per_minute");
 
-            num1 = num;
-
-            num = num1 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblAcc");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", acc.ValueSource);
@@ -997,10 +976,8 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE_VALID(flagNr) + ".DS", chokBlockDataSource);
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_rotations_per_minute_per_second");
 
-            num1 = num;
-
-            num = num1 + 1;
-            flagNr = num.ToString();
+            flagIndex++;
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblSensSigMin");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(ba_SpeedMeasurementState, blk => blk._SensMin));
@@ -1008,11 +985,9 @@ namespace CommonProfileModule.Profile.Speed
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".O", 0f);
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_volt");
 
-            num1 = num;
+            flagIndex++;
 
-            num = num1 + 1;
-
-            flagNr = num.ToString();
+            flagNr = flagIndex.ToString();
 
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblSensSigMax");
             v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(ba_SpeedMeasurementState, blk => blk._SensMax));
@@ -1023,11 +998,9 @@ namespace CommonProfileModule.Profile.Speed
             // TriggerLimitActive.
             if (Inputmode == InputModeSelect.STATIC)
             {
-                int val5 = num;
+                flagIndex++;
 
-                num = val5 + 1;
-
-                flagNr = num.ToString();
+                flagNr = flagIndex.ToString();
 
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblTrigLvlMin");
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(ba_SpeedMeasurementState, blk => blk._TriggerLevelMin));
@@ -1035,11 +1008,9 @@ namespace CommonProfileModule.Profile.Speed
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".O", 0f);
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(flagNr) + ".C", "unit_volt");
 
-                num1 = num;
+                flagIndex++;
 
-                num = num1 + 1;
-
-                flagNr = num.ToString();
+                flagNr = flagIndex.ToString();
 
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(flagNr) + ".TT", "lblTrigLvlMax");
                 v1BsonChannel.SetElement(trendIdStatus + GenericUIModule.WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(flagNr) + ".DS", BlockDataSourceHelper.CreateBlockDataSource<StatusDataSpeedExt, short>(ba_SpeedMeasurementState, blk => blk._TriggerLevelMax));
