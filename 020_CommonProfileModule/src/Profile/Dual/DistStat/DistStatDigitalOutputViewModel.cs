@@ -202,7 +202,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       logicBlock2.Type = (ushort) 1;
       // Counts the enabled subparts. It is both the next free input slot in each OR block and,
       // after the loop, that block's used-input count.
-      ushort num = 0;
+      ushort usedInputCount = 0;
       // Only subparts of the selected feeder are written. The entries kept for other feeders stay
       // in memory but never reach the container.
       foreach (DistStatDigitalOutputSubpartViewModel digitalOutputSubpart in this._digitalOutputSubpartsDictionary[this.SelectedFeeder])
@@ -212,14 +212,14 @@ namespace CommonProfileModule.Profile.Dual.DistStat
           digitalOutputSubpart.WriteToContainer(container);
           if (digitalOutputSubpart.FunctionEnabled)
           {
-            logicBlock1.Input[(int) num] = digitalOutputSubpart.AlertSource;
-            logicBlock2.Input[(int) num] = digitalOutputSubpart.DangerSource;
-            ++num;
+            logicBlock1.Input[usedInputCount] = digitalOutputSubpart.AlertSource;
+            logicBlock2.Input[usedInputCount] = digitalOutputSubpart.DangerSource;
+            ++usedInputCount;
           }
         }
       }
-      logicBlock1.Nofusedinputs = num;
-      logicBlock2.Nofusedinputs = num;
+      logicBlock1.Nofusedinputs = usedInputCount;
+      logicBlock2.Nofusedinputs = usedInputCount;
       // Each relay and each red LED slot is driven by value 1 of its OR block's address, so the
       // relay trips when any enabled subpart raises that level.
       block2.Datasource = logicBlock1.Address.GetValueAddr((short) 1);
@@ -266,7 +266,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         throw new ProfileConstandException("LogicOrAlert.Type", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 270);
       if (logicBlock2.Type != (ushort) 1)
         throw new ProfileConstandException("LogicOrDanger.Type", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 272);
-      ushort num = 0;
+      ushort usedInputCount = 0;
       // This loop must walk the subparts in the same order and apply the same FunctionAvailable
       // and FunctionEnabled filters as WriteToContainer. The input slot index only advances for
       // enabled subparts, so any change in order or filtering shifts every later slot and the
@@ -278,20 +278,20 @@ namespace CommonProfileModule.Profile.Dual.DistStat
           digitalOutputSubpart.ReadFromContainer(container);
           if (digitalOutputSubpart.FunctionEnabled)
           {
-            if (logicBlock1.Input[(int) num] != digitalOutputSubpart.AlertSource)
+            if (logicBlock1.Input[usedInputCount] != digitalOutputSubpart.AlertSource)
               throw new ProfileConstandException("LogicOrAlert.Input[0]", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 284);
-            if (logicBlock2.Input[(int) num] != digitalOutputSubpart.DangerSource)
+            if (logicBlock2.Input[usedInputCount] != digitalOutputSubpart.DangerSource)
               throw new ProfileConstandException("LogicOrDanger.Input[0]", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 286);
-            ++num;
+            ++usedInputCount;
           }
         }
       }
       // The used-input count is checked after the loop because only then is the number of enabled
       // subparts known. It catches a container with extra inputs that the per-slot checks would
       // not reach.
-      if ((int) logicBlock1.Nofusedinputs != (int) num)
+      if (logicBlock1.Nofusedinputs != usedInputCount)
         throw new ProfileConstandException("LogicOrAlert.Nofusedinputs", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 293);
-      if ((int) logicBlock2.Nofusedinputs != (int) num)
+      if (logicBlock2.Nofusedinputs != usedInputCount)
         throw new ProfileConstandException("LogicOrDanger.Nofusedinputs", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 295);
       // The current values become the baseline for change tracking only once every check above has
       // passed, so a failed read leaves HasChanges measured against the earlier state.
@@ -471,9 +471,9 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         DistStatDigitalOutputSubpartViewModel simpleThresholdViewModel = this.getSimpleThresholdViewModel();
         if (simpleThresholdViewModel != null && simpleThresholdViewModel.FunctionEnabled)
         {
-          float num1 = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          float num2 = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          format = string.Format("{0:0.###} ... {1:0.###} {2}", (object) num1, (object) num2, (object) this.i18nManager.GetUnitName("unit_millimeter"));
+          float negativeThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          float positiveThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          format = string.Format("{0:0.###} ... {1:0.###} {2}", negativeThreshold, positiveThreshold, this.i18nManager.GetUnitName("unit_millimeter"));
         }
         return format;
       }
@@ -496,9 +496,9 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         DistStatDigitalOutputSubpartViewModel simpleThresholdViewModel = this.getSimpleThresholdViewModel();
         if (simpleThresholdViewModel != null && simpleThresholdViewModel.FunctionEnabled)
         {
-          float num1 = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          float num2 = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          format = string.Format("{0:0.###} ... {1:0.###} {2}", (object) num1, (object) num2, (object) this.i18nManager.GetUnitName("unit_millimeter"));
+          float negativeThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          float positiveThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          format = string.Format("{0:0.###} ... {1:0.###} {2}", negativeThreshold, positiveThreshold, this.i18nManager.GetUnitName("unit_millimeter"));
         }
         return format;
       }
