@@ -113,13 +113,13 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
 		protected override IEnumerable<ProfileConfigGroup> CreateConfigGroups()
 		{
-			List<ProfileConfigGroup> obj = new List<ProfileConfigGroup>();
-			obj.AddRange(_sensorInputViewModel.ConfigGroups);
-			obj.AddRange(_linearizationInputViewModel.ConfigGroups);
-			obj.AddRange(_distStatMeasurementViewModel.ConfigGroups);
-			obj.AddRange(_analogOutputViewModel.ConfigGroups);
-			obj.AddRange(_digitalOutputViewModel.ConfigGroups);
-			return obj;
+			List<ProfileConfigGroup> configGroups = new List<ProfileConfigGroup>();
+			configGroups.AddRange(_sensorInputViewModel.ConfigGroups);
+			configGroups.AddRange(_linearizationInputViewModel.ConfigGroups);
+			configGroups.AddRange(_distStatMeasurementViewModel.ConfigGroups);
+			configGroups.AddRange(_analogOutputViewModel.ConfigGroups);
+			configGroups.AddRange(_digitalOutputViewModel.ConfigGroups);
+			return configGroups;
 		}
 
 		public override void ReadFromContainer(AtgContainer configContainer)
