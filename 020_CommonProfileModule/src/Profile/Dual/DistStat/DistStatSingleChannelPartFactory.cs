@@ -69,15 +69,15 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 			list.Add(resourceDictionary["lblDistance"] as string);
 			list.Add(resourceDictionary["lblRoddrop"] as string);
 			list.Add(resourceDictionary["lblRodgap"] as string);
-			string text = "";
+			string supportedEvaluations = "";
 			foreach (string item in list)
 			{
-				text = text + item + ", ";
+				supportedEvaluations = supportedEvaluations + item + ", ";
 			}
 			// Drops the trailing ", ". For example "Distance, Roddrop, Rodgap, " becomes
 			// "Distance, Roddrop, Rodgap". The list is never empty here.
-			text = text.Substring(0, text.Length - 2);
-			SupportedEvaluations = text;
+			supportedEvaluations = supportedEvaluations.Substring(0, supportedEvaluations.Length - 2);
+			SupportedEvaluations = supportedEvaluations;
 		}
 	}
 }
