@@ -76,15 +76,15 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
 			list.Add(resourceDictionary["lblRoddrop"] as string);
 			list.Add(resourceDictionary["lblRodgap"] as string);
 			list.Add(resourceDictionary["lblRoddropTriggerMode"] as string);
-			string text = "";
+			string supportedEvaluations = "";
 			foreach (string item in list)
 			{
-				text = text + item + ", ";
+				supportedEvaluations = supportedEvaluations + item + ", ";
 			}
 			// Strips the trailing ", ". For example, "A, B, " becomes "A, B". The list always has
 			// four entries, so the string is never shorter than two characters.
-			text = text.Substring(0, text.Length - 2);
-			base.SupportedEvaluations = text;
+			supportedEvaluations = supportedEvaluations.Substring(0, supportedEvaluations.Length - 2);
+			base.SupportedEvaluations = supportedEvaluations;
 		}
 	}
 }
