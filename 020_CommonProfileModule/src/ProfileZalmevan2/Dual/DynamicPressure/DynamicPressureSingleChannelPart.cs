@@ -63,10 +63,10 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure
         protected override void WritePartMetaDataToContainer(AtgContainer configContainer)
         {
             var basisinfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            var path = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
-            var path2 = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
-            basisinfo.SetValue(path, ProfilePartName);
-            basisinfo.SetValue(path2, ProfilePartVersion);
+            var namePath = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
+            var versionPath = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
+            basisinfo.SetValue(namePath, ProfilePartName);
+            basisinfo.SetValue(versionPath, ProfilePartVersion);
 
             BsonDocument bsonDoc = ProfileHelper.GetStatusMetaData(configContainer);
             if (ChannelNo == 1)
@@ -88,15 +88,15 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure
         protected override void ReadPartMetaDataFromContainer(AtgContainer configContainer)
         {
             var basisinfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            var path = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
-            var path2 = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
+            var namePath = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
+            var versionPath = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
 
-            if (basisinfo.GetValue<string>(path) != ProfilePartName)
+            if (basisinfo.GetValue<string>(namePath) != ProfilePartName)
             {
                 throw new ProfileConstandException("ProfileName");
             }
 
-            if (basisinfo.GetValue<string>(path2) != ProfilePartVersion)
+            if (basisinfo.GetValue<string>(versionPath) != ProfilePartVersion)
             {
                 throw new ProfileConstandException("ProfileVersion");
             }
