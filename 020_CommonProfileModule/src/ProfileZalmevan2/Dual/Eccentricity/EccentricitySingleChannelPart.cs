@@ -183,11 +183,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
         private void ReadBasisInfoFromContainer(AtgContainer configContainer)
         {
             BasisInfo blockByLid = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            string text = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
-            string text2 = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
-            if (blockByLid.PathExist(text))
+            string profilePartNamePath = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
+            string profilePartVersionPath = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
+            if (blockByLid.PathExist(profilePartNamePath))
             {
-                if (blockByLid.GetValue<string>(text) != ProfilePartName && blockByLid.GetValue<string>(text) != "EccentricitySingleChannelPart")
+                if (blockByLid.GetValue<string>(profilePartNamePath) != ProfilePartName && blockByLid.GetValue<string>(profilePartNamePath) != "EccentricitySingleChannelPart")
                 {
                     throw new ProfileConstandException("ProfileName");
                 }
@@ -196,9 +196,9 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
             {
                 throw new ProfileLoadException("Profile name missing: Zalmevan2Eccentricity");
             }
-            if (blockByLid.PathExist(text2))
+            if (blockByLid.PathExist(profilePartVersionPath))
             {
-                if (blockByLid.GetValue<string>(text2) != PROFILE_PART_VERSION)
+                if (blockByLid.GetValue<string>(profilePartVersionPath) != PROFILE_PART_VERSION)
                 {
                     throw new ProfileConstandException("ProfileVersion");
                 }
