@@ -283,22 +283,22 @@ namespace CommonProfileModule.Profile.RunUpDown
 			// The status metadata is changed on a fetched document and stored back at the end; the
 			// elements take effect only after SetStatusMetaData.
 			BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
-			string text = data.MetaDataGuiPath + ".TimeDataWidgets";
-			text += ".Rud";
+			string widgetPath = data.MetaDataGuiPath + ".TimeDataWidgets";
+			widgetPath += ".Rud";
 			NumericScalarSource numericScalarSource = data.ScalarSources.OfType<NumericScalarSource>().First();
-			statusMetaData.SetElement(text + ".UIType.Name.C", "RunUpDown");
-			statusMetaData.SetElement(text + ".UIType.Version.C", 1);
-			statusMetaData.SetElement(text + ".UIPriority.C", 2);
-			statusMetaData.SetElement(text + ".UIOrder.C", 10);
-			statusMetaData.SetElement(text + ".Name.C", "");
-			statusMetaData.SetElement(text + ".UnitId.C", numericScalarSource.UnitId);
-			statusMetaData.SetElement(text + ".ValueRangeMin.C", numericScalarSource.RangeMin);
-			statusMetaData.SetElement(text + ".ValueRangeMax.C", numericScalarSource.RangeMax);
-			statusMetaData.SetElement(text + ".SpeedRangeMin.C", SpeedLimitMin);
-			statusMetaData.SetElement(text + ".SpeedRangeMax.C", SpeedLimitMax);
+			statusMetaData.SetElement(widgetPath + ".UIType.Name.C", "RunUpDown");
+			statusMetaData.SetElement(widgetPath + ".UIType.Version.C", 1);
+			statusMetaData.SetElement(widgetPath + ".UIPriority.C", 2);
+			statusMetaData.SetElement(widgetPath + ".UIOrder.C", 10);
+			statusMetaData.SetElement(widgetPath + ".Name.C", "");
+			statusMetaData.SetElement(widgetPath + ".UnitId.C", numericScalarSource.UnitId);
+			statusMetaData.SetElement(widgetPath + ".ValueRangeMin.C", numericScalarSource.RangeMin);
+			statusMetaData.SetElement(widgetPath + ".ValueRangeMax.C", numericScalarSource.RangeMax);
+			statusMetaData.SetElement(widgetPath + ".SpeedRangeMin.C", SpeedLimitMin);
+			statusMetaData.SetElement(widgetPath + ".SpeedRangeMax.C", SpeedLimitMax);
 			// The data source is built from block 64 with this channel's number, not the block 65
 			// written above.
-			statusMetaData.SetElement(text + ".Data.DS", BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(64, _number, 0)));
+			statusMetaData.SetElement(widgetPath + ".Data.DS", BlockDataSourceHelper.CreateBlockDataSource(new BlockAddress(64, _number, 0)));
 			ProfileHelper.SetStatusMetaData(container, statusMetaData);
 		}
 
