@@ -694,12 +694,12 @@ namespace CommonProfileModule.Profile
             get
             {
                 // One function on pin 1 shows its name; zero or several show the formatted count.
-                var num = AllAvailableFunctions.Count(f => f.UseDin1);
-                if (num == 1)
+                var functionCount = AllAvailableFunctions.Count(f => f.UseDin1);
+                if (functionCount == 1)
                 {
                     return (AllAvailableFunctions.First(f => f.UseDin1).DisplayName);
                 }
-                return (string.Format(i18nManager.GetResourceDictionary("CommonProfileModule")["lblDigitalInFct"] as string, num));
+                return (string.Format(i18nManager.GetResourceDictionary("CommonProfileModule")["lblDigitalInFct"] as string, functionCount));
             }
         }
 
@@ -715,12 +715,12 @@ namespace CommonProfileModule.Profile
         {
             get
             {
-                var num = AllAvailableFunctions.Count(f => f.UseDin2);
-                if (num == 1)
+                var functionCount = AllAvailableFunctions.Count(f => f.UseDin2);
+                if (functionCount == 1)
                 {
                     return (AllAvailableFunctions.First(f => f.UseDin2).DisplayName);
                 }
-                return (string.Format(i18nManager.GetResourceDictionary("CommonProfileModule")["lblDigitalInFct"] as string, num));
+                return (string.Format(i18nManager.GetResourceDictionary("CommonProfileModule")["lblDigitalInFct"] as string, functionCount));
             }
         }
 
