@@ -351,8 +351,8 @@ namespace CommonProfileModule.Profile
       peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
       peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Triggersourcevalue = speedstarttriggervalue;
       peakVue.Measpeakvue.Speedsetting.Speedstarttriggermodedefault.Speedvalue = 2950;
-      int num2 = peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode.Length;
-      for (int i = 0; i < num2; i++)
+      int triggerModeCount = peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode.Length;
+      for (int i = 0; i < triggerModeCount; i++)
       {
         peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourceselect = TriggerModeTypes.FIXBLOCKLEN;
         peakVue.Measpeakvue.Speedsetting.Speedstarttriggermode[i].Triggersourcevalue = speedstarttriggervalue;
