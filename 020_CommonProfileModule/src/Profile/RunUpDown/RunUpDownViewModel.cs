@@ -220,28 +220,28 @@ namespace CommonProfileModule.Profile.RunUpDown
 				Enable = block.GetValue<bool>(RunUpDownEnablePath);
 				if (Enable)
 				{
-					Rud block2 = container.GetBlock<Rud>(65, _number);
-					SpeedLimitMin = block2.Speedlimitmin;
-					SpeedLimitMax = block2.Speedlimitmax;
+					Rud rudBlock = container.GetBlock<Rud>(65, _number);
+					SpeedLimitMin = rudBlock.Speedlimitmin;
+					SpeedLimitMax = rudBlock.Speedlimitmax;
 					// Must match the sample count written in WriteToContainer, or reading a saved
 					// profile fails.
-					if (block2.Nofsamples != 100)
+					if (rudBlock.Nofsamples != 100)
 					{
 						throw new ProfileConstandException("runUpDown.Nofsamples");
 					}
 					// Component and Index are compared one by one, so the tachometer source must
 					// match the caller's source exactly.
-					if (block2.Tachselect.Component != TachoSource.Component || block2.Tachselect.Index != TachoSource.Index)
+					if (rudBlock.Tachselect.Component != TachoSource.Component || rudBlock.Tachselect.Index != TachoSource.Index)
 					{
 						throw new ProfileConstandException("runUpDown.Tachselect");
 					}
 					// First() throws if the measurement has no NumericScalarSource; the same holds
 					// in WriteToContainer and WriteMetadataToContainer.
-					if (block2.Datasource != data.ScalarSources.OfType<NumericScalarSource>().First().Source)
+					if (rudBlock.Datasource != data.ScalarSources.OfType<NumericScalarSource>().First().Source)
 					{
 						throw new ProfileConstandException("runUpDown.Datasource");
 					}
-					if (block2.Diagnoseenabled != 1)
+					if (rudBlock.Diagnoseenabled != 1)
 					{
 						throw new ProfileConstandException("runUpDown.Diagnoseenabled");
 					}
