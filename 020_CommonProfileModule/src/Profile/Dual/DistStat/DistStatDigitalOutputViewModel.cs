@@ -187,19 +187,19 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
     public void WriteToContainer(AtgContainer container)
     {
-      BasisInfo block1 = container.GetBlock<BasisInfo>(this.ba_basisInfo);
+      BasisInfo basisInfo = container.GetBlock<BasisInfo>(this.ba_basisInfo);
       // Two logic blocks are taken from block type 13 and tagged with this output's tag. The tag
       // is what lets ReadFromContainer find the same pair again.
-      LogicBlock[] logicBlockArray = ProfileHelper.AllocBlocks<LogicBlock>(container, (byte) 13, 2, (Action<LogicBlock>) (x => x.Tag = this.tag));
-      LogicBlock logicBlock1 = logicBlockArray[0];
-      LogicBlock logicBlock2 = logicBlockArray[1];
-      DigitalOut block2 = container.GetBlock<DigitalOut>(this.ba_digitalOutAlert);
-      DigitalOut block3 = container.GetBlock<DigitalOut>(this.ba_digitalOutDanger);
-      Display block4 = container.GetBlock<Display>(this.ba_ledRed);
-      block1.SetValue("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder", ((IEnumerable<IMeasurement>) this.AvailableFeeder).ToList<IMeasurement>().IndexOf(this.SelectedFeeder));
+      LogicBlock[] allocatedBlocks = ProfileHelper.AllocBlocks<LogicBlock>(container, (byte) 13, 2, (Action<LogicBlock>) (x => x.Tag = this.tag));
+      LogicBlock logicOrAlert = allocatedBlocks[0];
+      LogicBlock logicOrDanger = allocatedBlocks[1];
+      DigitalOut digitalOutAlert = container.GetBlock<DigitalOut>(this.ba_digitalOutAlert);
+      DigitalOut digitalOutDanger = container.GetBlock<DigitalOut>(this.ba_digitalOutDanger);
+      Display ledRed = container.GetBlock<Display>(this.ba_ledRed);
+      basisInfo.SetValue("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder", ((IEnumerable<IMeasurement>) this.AvailableFeeder).ToList<IMeasurement>().IndexOf(this.SelectedFeeder));
       this.WriteCOKToContainer(container);
-      logicBlock1.Type = (ushort) 1;
-      logicBlock2.Type = (ushort) 1;
+      logicOrAlert.Type = (ushort) 1;
+      logicOrDanger.Type = (ushort) 1;
       // Counts the enabled subparts. It is both the next free input slot in each OR block and,
       // after the loop, that block's used-input count.
       ushort usedInputCount = 0;
@@ -212,59 +212,59 @@ namespace CommonProfileModule.Profile.Dual.DistStat
           digitalOutputSubpart.WriteToContainer(container);
           if (digitalOutputSubpart.FunctionEnabled)
           {
-            logicBlock1.Input[usedInputCount] = digitalOutputSubpart.AlertSource;
-            logicBlock2.Input[usedInputCount] = digitalOutputSubpart.DangerSource;
+            logicOrAlert.Input[usedInputCount] = digitalOutputSubpart.AlertSource;
+            logicOrDanger.Input[usedInputCount] = digitalOutputSubpart.DangerSource;
             ++usedInputCount;
           }
         }
       }
-      logicBlock1.Nofusedinputs = usedInputCount;
-      logicBlock2.Nofusedinputs = usedInputCount;
+      logicOrAlert.Nofusedinputs = usedInputCount;
+      logicOrDanger.Nofusedinputs = usedInputCount;
       // Each relay and each red LED slot is driven by value 1 of its OR block's address, so the
       // relay trips when any enabled subpart raises that level.
-      block2.Datasource = logicBlock1.Address.GetValueAddr((short) 1);
-      block2.Circuitmode = this.SelectedCircuitMode.EnumEntry;
-      block2.Bypassfct = this.ba_externBlocking;
-      block2.Enablebypass = true;
-      block3.Datasource = logicBlock2.Address.GetValueAddr((short) 1);
-      block3.Circuitmode = this.SelectedCircuitMode.EnumEntry;
-      block3.Bypassfct = this.ba_externBlocking;
-      block3.Enablebypass = true;
+      digitalOutAlert.Datasource = logicOrAlert.Address.GetValueAddr((short) 1);
+      digitalOutAlert.Circuitmode = this.SelectedCircuitMode.EnumEntry;
+      digitalOutAlert.Bypassfct = this.ba_externBlocking;
+      digitalOutAlert.Enablebypass = true;
+      digitalOutDanger.Datasource = logicOrDanger.Address.GetValueAddr((short) 1);
+      digitalOutDanger.Circuitmode = this.SelectedCircuitMode.EnumEntry;
+      digitalOutDanger.Bypassfct = this.ba_externBlocking;
+      digitalOutDanger.Enablebypass = true;
       // On the red LED, slot 1 blinks slowly on alert and slot 2 stays lit on danger. These slots
       // and patterns have to agree with the alert and danger sources above.
-      block4.Defaultledpattern = this.ledstateConst._LED_CHAN_OFF;
-      block4.Ledout[1].Datasource = logicBlock1.Address.GetValueAddr((short) 1);
-      block4.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_SLOW;
-      block4.Ledout[2].Datasource = logicBlock2.Address.GetValueAddr((short) 1);
-      block4.Ledout[2].Ledpattern = this.ledstateConst.LED_CHAN_ON;
+      ledRed.Defaultledpattern = this.ledstateConst._LED_CHAN_OFF;
+      ledRed.Ledout[1].Datasource = logicOrAlert.Address.GetValueAddr((short) 1);
+      ledRed.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_SLOW;
+      ledRed.Ledout[2].Datasource = logicOrDanger.Address.GetValueAddr((short) 1);
+      ledRed.Ledout[2].Ledpattern = this.ledstateConst.LED_CHAN_ON;
       // The status sources read the system status block at index Address.Index - 1, so they follow
       // whichever block indices AllocBlocks handed out on this write.
-      this.WriteStatusMetaDataToContainer(container, BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicBlock1.Address.Index - 1]), (ushort) 2, new uint?(1U)), BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicBlock2.Address.Index - 1]), (ushort) 2, new uint?(1U)));
+      this.WriteStatusMetaDataToContainer(container, BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicOrAlert.Address.Index - 1]), (ushort) 2, new uint?(1U)), BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicOrDanger.Address.Index - 1]), (ushort) 2, new uint?(1U)));
     }
 
     public void ReadFromContainer(AtgContainer container)
     {
-      BasisInfo block1 = container.GetBlock<BasisInfo>(this.ba_basisInfo);
+      BasisInfo basisInfo = container.GetBlock<BasisInfo>(this.ba_basisInfo);
       // Both logic blocks are found by the tag set for this output number at write time. Index 0
       // is the alert OR and index 1 the danger OR, matching the order WriteToContainer gives them.
       LogicBlock[] allocBlocks = ProfileHelper.GetAllocBlocks<LogicBlock>(container, (byte) 13, (Predicate<LogicBlock>) (x => x.Tag == this.tag));
-      LogicBlock logicBlock1 = allocBlocks[0];
-      LogicBlock logicBlock2 = allocBlocks[1];
-      DigitalOut block2 = container.GetBlock<DigitalOut>(this.ba_digitalOutAlert);
+      LogicBlock logicOrAlert = allocBlocks[0];
+      LogicBlock logicOrDanger = allocBlocks[1];
+      DigitalOut digitalOutAlert = container.GetBlock<DigitalOut>(this.ba_digitalOutAlert);
       // Circuit mode is read only from the alert relay block, because the write step gives the
       // alert and danger relays the same mode. If no entry matches, SelectedCircuitMode becomes
       // null.
-      this.SelectedCircuitMode = this.AvailableCircuitMode.FirstOrDefault<CircuitModeI18NWrapper>((Func<CircuitModeI18NWrapper, bool>) (c => c.EnumEntry == block2.Circuitmode));
+      this.SelectedCircuitMode = this.AvailableCircuitMode.FirstOrDefault<CircuitModeI18NWrapper>((Func<CircuitModeI18NWrapper, bool>) (c => c.EnumEntry == digitalOutAlert.Circuitmode));
       // The stored value is a position in AvailableFeeder, so the feeder list must keep the same
       // order between writing and reading. An index outside the list throws here.
-      this.SelectedFeeder = this.AvailableFeeder.ToList<IMeasurement>()[block1.GetValue<int>("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder")];
+      this.SelectedFeeder = this.AvailableFeeder.ToList<IMeasurement>()[basisInfo.GetValue<int>("DOut" + this._digitalOutNumber.ToString() + ".SelectedFeeder")];
       this.ReadCOKFromContainer(container);
       // Reading back is a check as well as a load: any logic block whose Type differs from the
       // value written by WriteToContainer makes this throw, so the container must have been
       // produced by the same write rules.
-      if (logicBlock1.Type != (ushort) 1)
+      if (logicOrAlert.Type != (ushort) 1)
         throw new ProfileConstandException("LogicOrAlert.Type", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 270);
-      if (logicBlock2.Type != (ushort) 1)
+      if (logicOrDanger.Type != (ushort) 1)
         throw new ProfileConstandException("LogicOrDanger.Type", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 272);
       ushort usedInputCount = 0;
       // This loop must walk the subparts in the same order and apply the same FunctionAvailable
@@ -278,9 +278,9 @@ namespace CommonProfileModule.Profile.Dual.DistStat
           digitalOutputSubpart.ReadFromContainer(container);
           if (digitalOutputSubpart.FunctionEnabled)
           {
-            if (logicBlock1.Input[usedInputCount] != digitalOutputSubpart.AlertSource)
+            if (logicOrAlert.Input[usedInputCount] != digitalOutputSubpart.AlertSource)
               throw new ProfileConstandException("LogicOrAlert.Input[0]", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 284);
-            if (logicBlock2.Input[usedInputCount] != digitalOutputSubpart.DangerSource)
+            if (logicOrDanger.Input[usedInputCount] != digitalOutputSubpart.DangerSource)
               throw new ProfileConstandException("LogicOrDanger.Input[0]", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 286);
             ++usedInputCount;
           }
@@ -289,9 +289,9 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       // The used-input count is checked after the loop because only then is the number of enabled
       // subparts known. It catches a container with extra inputs that the per-slot checks would
       // not reach.
-      if (logicBlock1.Nofusedinputs != usedInputCount)
+      if (logicOrAlert.Nofusedinputs != usedInputCount)
         throw new ProfileConstandException("LogicOrAlert.Nofusedinputs", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 293);
-      if (logicBlock2.Nofusedinputs != usedInputCount)
+      if (logicOrDanger.Nofusedinputs != usedInputCount)
         throw new ProfileConstandException("LogicOrDanger.Nofusedinputs", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadFromContainer), 295);
       // The current values become the baseline for change tracking only once every check above has
       // passed, so a failed read leaves HasChanges measured against the earlier state.
@@ -303,40 +303,40 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       // With no container, nothing is written and no exception is raised.
       if (container == null)
         return;
-      DigitalOut block1 = container.GetBlock<DigitalOut>(this.ba_digitalOutCOK);
-      Display block2 = container.GetBlock<Display>(this.ba_ledGreen);
+      DigitalOut digitalOutCOKBlock = container.GetBlock<DigitalOut>(this.ba_digitalOutCOK);
+      Display ledGreen = container.GetBlock<Display>(this.ba_ledGreen);
       // The channel-ok relay is always written with bypass off and mode 1, independent of the
       // user's circuit mode selection. ReadCOKFromContainer rejects any other values.
-      block1.Enablebypass = false;
-      block1.Circuitmode = (CircuitMode) 1;
-      block1.Datasource = this.ba_channelOkSource;
-      block2.Defaultledpattern = this.ledstateConst.LED_CHAN_ON;
+      digitalOutCOKBlock.Enablebypass = false;
+      digitalOutCOKBlock.Circuitmode = (CircuitMode) 1;
+      digitalOutCOKBlock.Datasource = this.ba_channelOkSource;
+      ledGreen.Defaultledpattern = this.ledstateConst.LED_CHAN_ON;
       // The fast-blink slot for the global card warning is written only when such an address was
       // passed in. The read check skips it under the same condition.
       if (this.ba_globalCardWarning != (BlockAddress) null)
       {
-        block2.Ledout[0].Datasource = this.ba_globalCardWarning;
-        block2.Ledout[0].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_FAST;
+        ledGreen.Ledout[0].Datasource = this.ba_globalCardWarning;
+        ledGreen.Ledout[0].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_FAST;
       }
-      block2.Ledout[1].Datasource = this.ba_channelNotOkSource;
-      block2.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_OFF;
-      block2.Ledout[2].Datasource = this.ba_channelDelayedNotOkSource;
-      block2.Ledout[2].Ledpattern = this.ledstateConst._LED_CHAN_BLINK_SLOW;
+      ledGreen.Ledout[1].Datasource = this.ba_channelNotOkSource;
+      ledGreen.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_OFF;
+      ledGreen.Ledout[2].Datasource = this.ba_channelDelayedNotOkSource;
+      ledGreen.Ledout[2].Ledpattern = this.ledstateConst._LED_CHAN_BLINK_SLOW;
     }
 
     private void ReadCOKFromContainer(AtgContainer container)
     {
       if (container == null)
         return;
-      DigitalOut block1 = container.GetBlock<DigitalOut>(this.ba_digitalOutCOK);
-      Display block2 = container.GetBlock<Display>(this.ba_ledGreen);
-      if (block1.Enablebypass)
+      DigitalOut digitalOutCOKBlock = container.GetBlock<DigitalOut>(this.ba_digitalOutCOK);
+      Display ledGreen = container.GetBlock<Display>(this.ba_ledGreen);
+      if (digitalOutCOKBlock.Enablebypass)
         throw new ProfileConstandException("DigitalOut.Cok.Enablebypass", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 349);
-      if ((int) block1.Circuitmode != 1)
+      if ((int) digitalOutCOKBlock.Circuitmode != 1)
         throw new ProfileConstandException("DigitalOut.Cok.Circuitmode", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 351);
-      if (block1.Datasource != this.ba_channelOkSource)
+      if (digitalOutCOKBlock.Datasource != this.ba_channelOkSource)
         throw new ProfileConstandException("DigitalOut.Cok.Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 354);
-      if ((int) block2.Defaultledpattern != (int) this.ledstateConst.LED_CHAN_ON)
+      if ((int) ledGreen.Defaultledpattern != (int) this.ledstateConst.LED_CHAN_ON)
         throw new ProfileConstandException("Display.LedGreen.Defaultledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 357);
       // When ProfileHelper.checkInactive returns true, the green LED slot checks below are
       // skipped. The relay and the default pattern have already been checked at this point.
@@ -344,18 +344,18 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         return;
       if (this.ba_globalCardWarning != (BlockAddress) null)
       {
-        if (block2.Ledout[0].Datasource != this.ba_globalCardWarning)
+        if (ledGreen.Ledout[0].Datasource != this.ba_globalCardWarning)
           throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 363);
-        if ((int) block2.Ledout[0].Ledpattern != (int) this.ledstateConst.LED_CHAN_BLINK_FAST)
+        if ((int) ledGreen.Ledout[0].Ledpattern != (int) this.ledstateConst.LED_CHAN_BLINK_FAST)
           throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW]Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 364);
       }
-      if (block2.Ledout[1].Datasource != this.ba_channelNotOkSource)
+      if (ledGreen.Ledout[1].Datasource != this.ba_channelNotOkSource)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 367);
-      if ((int) block2.Ledout[1].Ledpattern != (int) this.ledstateConst.LED_CHAN_OFF)
+      if ((int) ledGreen.Ledout[1].Ledpattern != (int) this.ledstateConst.LED_CHAN_OFF)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_MID]Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 368);
-      if (block2.Ledout[2].Datasource != this.ba_channelDelayedNotOkSource)
+      if (ledGreen.Ledout[2].Datasource != this.ba_channelDelayedNotOkSource)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 370);
-      if ((int) block2.Ledout[2].Ledpattern != (int) this.ledstateConst._LED_CHAN_BLINK_SLOW)
+      if ((int) ledGreen.Ledout[2].Ledpattern != (int) this.ledstateConst._LED_CHAN_BLINK_SLOW)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 371);
     }
 
