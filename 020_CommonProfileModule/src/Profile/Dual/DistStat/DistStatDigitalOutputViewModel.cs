@@ -222,21 +222,21 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       logicOrDanger.Nofusedinputs = usedInputCount;
       // Each relay and each red LED slot is driven by value 1 of its OR block's address, so the
       // relay trips when any enabled subpart raises that level.
-      digitalOutAlert.Datasource = logicOrAlert.Address.GetValueAddr((short) 1);
+      digitalOutAlert.Datasource = logicOrAlert.Address.GetValueAddr(ProfileHelper.DIAG);
       digitalOutAlert.Circuitmode = this.SelectedCircuitMode.EnumEntry;
       digitalOutAlert.Bypassfct = this.ba_externBlocking;
       digitalOutAlert.Enablebypass = true;
-      digitalOutDanger.Datasource = logicOrDanger.Address.GetValueAddr((short) 1);
+      digitalOutDanger.Datasource = logicOrDanger.Address.GetValueAddr(ProfileHelper.DIAG);
       digitalOutDanger.Circuitmode = this.SelectedCircuitMode.EnumEntry;
       digitalOutDanger.Bypassfct = this.ba_externBlocking;
       digitalOutDanger.Enablebypass = true;
       // On the red LED, slot 1 blinks slowly on alert and slot 2 stays lit on danger. These slots
       // and patterns have to agree with the alert and danger sources above.
       ledRed.Defaultledpattern = this.ledstateConst._LED_CHAN_OFF;
-      ledRed.Ledout[1].Datasource = logicOrAlert.Address.GetValueAddr((short) 1);
-      ledRed.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_SLOW;
-      ledRed.Ledout[2].Datasource = logicOrDanger.Address.GetValueAddr((short) 1);
-      ledRed.Ledout[2].Ledpattern = this.ledstateConst.LED_CHAN_ON;
+      ledRed.Ledout[ProfileHelper.LED_PRIORITY_MID].Datasource = logicOrAlert.Address.GetValueAddr(ProfileHelper.DIAG);
+      ledRed.Ledout[ProfileHelper.LED_PRIORITY_MID].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_SLOW;
+      ledRed.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Datasource = logicOrDanger.Address.GetValueAddr(ProfileHelper.DIAG);
+      ledRed.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern = this.ledstateConst.LED_CHAN_ON;
       // The status sources read the system status block at index Address.Index - 1, so they follow
       // whichever block indices AllocBlocks handed out on this write.
       this.WriteStatusMetaDataToContainer(container, BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicOrAlert.Address.Index - 1]), (ushort) 2, new uint?(1U)), BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(new BlockAddress((byte) 25, (byte) 1, (short) 0), (Expression<Func<SystemStatus, ushort>>) (s => s._LogicStatus[logicOrDanger.Address.Index - 1]), (ushort) 2, new uint?(1U)));
@@ -315,13 +315,13 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       // passed in. The read check skips it under the same condition.
       if (this.ba_globalCardWarning != (BlockAddress) null)
       {
-        ledGreen.Ledout[0].Datasource = this.ba_globalCardWarning;
-        ledGreen.Ledout[0].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_FAST;
+        ledGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Datasource = this.ba_globalCardWarning;
+        ledGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Ledpattern = this.ledstateConst.LED_CHAN_BLINK_FAST;
       }
-      ledGreen.Ledout[1].Datasource = this.ba_channelNotOkSource;
-      ledGreen.Ledout[1].Ledpattern = this.ledstateConst.LED_CHAN_OFF;
-      ledGreen.Ledout[2].Datasource = this.ba_channelDelayedNotOkSource;
-      ledGreen.Ledout[2].Ledpattern = this.ledstateConst._LED_CHAN_BLINK_SLOW;
+      ledGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Datasource = this.ba_channelNotOkSource;
+      ledGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Ledpattern = this.ledstateConst.LED_CHAN_OFF;
+      ledGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Datasource = this.ba_channelDelayedNotOkSource;
+      ledGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern = this.ledstateConst._LED_CHAN_BLINK_SLOW;
     }
 
     private void ReadCOKFromContainer(AtgContainer container)
@@ -344,18 +344,18 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         return;
       if (this.ba_globalCardWarning != (BlockAddress) null)
       {
-        if (ledGreen.Ledout[0].Datasource != this.ba_globalCardWarning)
+        if (ledGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Datasource != this.ba_globalCardWarning)
           throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 363);
-        if ((int) ledGreen.Ledout[0].Ledpattern != (int) this.ledstateConst.LED_CHAN_BLINK_FAST)
+        if ((int) ledGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW].Ledpattern != (int) this.ledstateConst.LED_CHAN_BLINK_FAST)
           throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_LOW]Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 364);
       }
-      if (ledGreen.Ledout[1].Datasource != this.ba_channelNotOkSource)
+      if (ledGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Datasource != this.ba_channelNotOkSource)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 367);
-      if ((int) ledGreen.Ledout[1].Ledpattern != (int) this.ledstateConst.LED_CHAN_OFF)
+      if ((int) ledGreen.Ledout[ProfileHelper.LED_PRIORITY_MID].Ledpattern != (int) this.ledstateConst.LED_CHAN_OFF)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_MID]Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 368);
-      if (ledGreen.Ledout[2].Datasource != this.ba_channelDelayedNotOkSource)
+      if (ledGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Datasource != this.ba_channelDelayedNotOkSource)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Datasource", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 370);
-      if ((int) ledGreen.Ledout[2].Ledpattern != (int) this.ledstateConst._LED_CHAN_BLINK_SLOW)
+      if ((int) ledGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern != (int) this.ledstateConst._LED_CHAN_BLINK_SLOW)
         throw new ProfileConstandException("Display.LedGreen.Ledout[ProfileHelper.LED_PRIORITY_HIGH].Ledpattern", "d:\\AzureAgent\\1\\s\\src\\CommonProfileModule\\Profile\\Dual\\DistStat\\DistStatDigitalOutputViewModel.cs", nameof (ReadCOKFromContainer), 371);
     }
 
