@@ -48,7 +48,7 @@ namespace CommonProfileModule.Profile
                     // set before writing an order analysis.
                     this.SetOrders(measureVibDyn.Measvibdyn, this.Na.Value, this.Nb.Value, this.Nc.Value, this.Nd.Value, this.Ne.Value);
 
-                    // #37813 - Set order reference phase from view model
+                    // Set order reference phase from view model
                     if (vibrMeasViewModel != null)
                     {
                         // The double view-model values are narrowed to float; the peak reference
@@ -100,7 +100,7 @@ namespace CommonProfileModule.Profile
                     break;
             }
 
-            // #36600: workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
+            // workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
             // only BobMonitorDyn083 channel is used for peak vue waveform.
             BlockAddress dataLogReq = new BlockAddress(3, (byte)ChannelNumber, (short)3);
             // The waveform request targets the channel two above this one with the SigStk_793
@@ -152,7 +152,7 @@ namespace CommonProfileModule.Profile
                     // are read.
                     this.CheckOrders(measureVibDyn.Measvibdyn, this.Na?.Value ?? float.NaN, this.Nb?.Value ?? float.NaN, this.Nc?.Value ?? float.NaN, this.Nd?.Value ?? float.NaN, this.Ne?.Value ?? float.NaN);
 
-                    // #37813 - Setting the refvalues.
+                    // Setting the refvalues.
                     if (vibrMeasViewModel != null)
                     {
                         vibrMeasViewModel.NaOrderPhaseRefValue = measureVibDyn._MeasVibDyn.Orderanalysis[0].Refvaluephase;
@@ -246,7 +246,7 @@ namespace CommonProfileModule.Profile
                     break;
             }
 
-            // #36600: workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
+            // workaround for peak vue waveform. Long term fix would be to have a datalogreq pair selection
             // only BobMonitorDyn083 channel is used for peak vue waveform.
             BlockAddress dataLogReq = new BlockAddress(3, (byte)ChannelNumber, (short)3);
             // Must build the same two addresses as WriteToContainer, otherwise a configuration
