@@ -1192,7 +1192,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 statusMetaData.SetElement(MetaDataDataPath + ".ValueRangeMax.C", ScalarSource.RangeMax);
                 statusMetaData.SetElement(MetaDataDataPath + ".ValueRangeMax.U", i18nManager.GetUnitId(ScalarSource.UnitId));
 
-                //#4128: add measured evaluation to status meta data
+                //add measured evaluation to status meta data
                 byte evaluateMeasurement = 0;
                 if (SelectedEvaluation == _displacementDistance)
                 {
@@ -1212,7 +1212,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 }
                 statusMetaData.SetElement(MetaDataDataPath + ".Evaluation.C", evaluateMeasurement);
 
-                //Physical Quantity for Measurement measS: #1652
+                //Physical Quantity for Measurement measS
                 statusMetaData.SetElement(MetaDataDataPath + ".Measurement.PhysicalQuantity.C", (byte)CommonUIInterface.I18n.Units.GetPhysicalQuantity(ScalarSource.UnitId).Id);
 
             }
