@@ -357,7 +357,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SpeedHW8
         }
     }
 
-    // b19509910 avoid check in standstill if sensor is MPU; else gld/atg issue: device et al
+    // avoid check in standstill if sensor is MPU; else gld/atg issue: device et al
     protected override bool CheckChannelOKInStandstill()
     {
         // For a magnetic pickup the standstill check always reports OK.
