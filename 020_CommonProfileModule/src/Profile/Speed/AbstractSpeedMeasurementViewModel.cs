@@ -2379,7 +2379,7 @@ namespace CommonProfileModule.Profile.Speed
 
             // The checks run in order and the first failure is returned. The symmetry checks only
             // apply once c1 is within 20000.
-            double c1 = calc1();
+            double c1 = calcToothFrequency();
             if (c1 > 20000)
             {
                 checkResult = new CheckResult()
@@ -2390,7 +2390,7 @@ namespace CommonProfileModule.Profile.Speed
                 return checkResult;
             }
 
-            double c2 = calc2(c1);
+            double c2 = calcShortPulseFrequency(c1);
 
             // The static input mode allows half the c2 frequency of the dynamic mode: 20000
             // against 40000.
@@ -2503,7 +2503,7 @@ namespace CommonProfileModule.Profile.Speed
             return checkResult;
         }
 
-        private double calc1()
+        private double calcToothFrequency()
         {
             if (Numberofteeth != 0)
             {
@@ -2516,7 +2516,7 @@ namespace CommonProfileModule.Profile.Speed
             return 0;
         }
 
-        private double calc2(double c1)
+        private double calcShortPulseFrequency(double c1)
         {
             if (Symmetry != 0)
             {
