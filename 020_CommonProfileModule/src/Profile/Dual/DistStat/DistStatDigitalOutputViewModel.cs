@@ -183,7 +183,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
     /// The display name is the localized outputs label followed by the output number, for example
     /// "... 2" for output 2.
     /// </summary>
-    public string Name => this.i18nManager.GetResourceDictionary("CommonProfileModule")[(object) "lblDigitalOutputs"]?.ToString() + " " + this._digitalOutNumber.ToString();
+    public string Name => this.i18nManager.GetResourceDictionary("CommonProfileModule")["lblDigitalOutputs"]?.ToString() + " " + this._digitalOutNumber.ToString();
 
     public void WriteToContainer(AtgContainer container)
     {
@@ -467,12 +467,12 @@ namespace CommonProfileModule.Profile.Dual.DistStat
         // With no enabled subpart the summary shows the localized "disabled" text. Otherwise it
         // shows the negative and positive danger limits converted as millimeters, for example
         // "-1.5 ... 2.25 mm" with up to three decimals.
-        string format = this.i18nManager.GetResourceDictionary("CommonProfileModule")[(object) "lblDisabled"] as string;
+        string format = this.i18nManager.GetResourceDictionary("CommonProfileModule")["lblDisabled"] as string;
         DistStatDigitalOutputSubpartViewModel simpleThresholdViewModel = this.getSimpleThresholdViewModel();
         if (simpleThresholdViewModel != null && simpleThresholdViewModel.FunctionEnabled)
         {
-          float negativeThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          float positiveThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          float negativeThreshold = (float) this.i18nManager.ConvertValue(Convert.ToSingle((object) simpleThresholdViewModel.NegDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), "unit_millimeter");
+          float positiveThreshold = (float) this.i18nManager.ConvertValue(Convert.ToSingle((object) simpleThresholdViewModel.PosDangerAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), "unit_millimeter");
           format = string.Format("{0:0.###} ... {1:0.###} {2}", negativeThreshold, positiveThreshold, this.i18nManager.GetUnitName("unit_millimeter"));
         }
         return format;
@@ -492,12 +492,12 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       get
       {
         // Same rule as Danger, using the alert thresholds.
-        string format = this.i18nManager.GetResourceDictionary("CommonProfileModule")[(object) "lblDisabled"] as string;
+        string format = this.i18nManager.GetResourceDictionary("CommonProfileModule")["lblDisabled"] as string;
         DistStatDigitalOutputSubpartViewModel simpleThresholdViewModel = this.getSimpleThresholdViewModel();
         if (simpleThresholdViewModel != null && simpleThresholdViewModel.FunctionEnabled)
         {
-          float negativeThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.NegAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
-          float positiveThreshold = (float) this.i18nManager.ConvertValue((object) Convert.ToSingle((object) simpleThresholdViewModel.PosAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), (object) "unit_millimeter");
+          float negativeThreshold = (float) this.i18nManager.ConvertValue(Convert.ToSingle((object) simpleThresholdViewModel.NegAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), "unit_millimeter");
+          float positiveThreshold = (float) this.i18nManager.ConvertValue(Convert.ToSingle((object) simpleThresholdViewModel.PosAlertAlarmThreshold, (IFormatProvider) CultureInfo.InvariantCulture), "unit_millimeter");
           format = string.Format("{0:0.###} ... {1:0.###} {2}", negativeThreshold, positiveThreshold, this.i18nManager.GetUnitName("unit_millimeter"));
         }
         return format;
@@ -521,7 +521,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       catch (Exception ex)
       {
         if (DistStatDigitalOutputViewModel.log.IsWarnEnabled)
-          DistStatDigitalOutputViewModel.log.Warn((object) "Error while getSimpleThresholdViewModel()", ex);
+          DistStatDigitalOutputViewModel.log.Warn("Error while getSimpleThresholdViewModel()", ex);
       }
       return (DistStatDigitalOutputSubpartViewModel) null;
     }
@@ -634,9 +634,9 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       // Depends on _cfgGroup, so it should only run after ConfigGroups has been created. Subpart
       // entries are added only for subparts that are both available and enabled, the same set that
       // is written to the logic blocks.
-      reportItems.AddRange((IEnumerable<ReportItem>) ReportItemCreator.GetReportItemList((object) this, this.Name, "(Output)|(Output_O)", this.ResKeyGroupName, this._cfgGroup.UiOrder, 100));
+      reportItems.AddRange(ReportItemCreator.GetReportItemList(this, this.Name, "(Output)|(Output_O)", this.ResKeyGroupName, this._cfgGroup.UiOrder, 100));
       foreach (DistStatDigitalOutputSubpartViewModel digitalOutputSubpart in this.DigitalOutputSubparts.Where<DistStatDigitalOutputSubpartViewModel>((Func<DistStatDigitalOutputSubpartViewModel, bool>) (d => d.FunctionAvailable && d.FunctionEnabled)))
-        reportItems.AddRange((IEnumerable<ReportItem>) ReportItemCreator.GetReportItemList((object) digitalOutputSubpart, this.Name, "(Output)|(Output_O)", this.ResKeyGroupName, this._cfgGroup.UiOrder, 100));
+        reportItems.AddRange(ReportItemCreator.GetReportItemList(digitalOutputSubpart, this.Name, "(Output)|(Output_O)", this.ResKeyGroupName, this._cfgGroup.UiOrder, 100));
       return reportItems;
     }
 
