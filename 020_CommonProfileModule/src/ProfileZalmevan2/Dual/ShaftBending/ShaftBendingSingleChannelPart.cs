@@ -96,8 +96,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending
          var blockAtgCommunication = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
          var nameAtgPath = AbstractSingleChannelPartFactory.GetProfilePartNamePath(this.ChannelNo);
          var versionAtgPath = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(this.ChannelNo);
-         blockAtgCommunication.SetValue(nameAtgPath, (string)this.ProfilePartName);
-         blockAtgCommunication.SetValue(versionAtgPath, (string)this.ProfilePartVersion);
+         blockAtgCommunication.SetValue(nameAtgPath, this.ProfilePartName);
+         blockAtgCommunication.SetValue(versionAtgPath, this.ProfilePartVersion);
          var metaData = WendyProfileModule.ProfileHelper.GetStatusMetaData(configContainer);
 
          // Only channels 1 and 2 get a profile id; any other channel number leaves the metadata
