@@ -76,7 +76,7 @@ namespace CommonProfileModule.Profile.SMax
       catch (Exception ex)
       {
         if (AbstractSMaxProfile.Log.IsErrorEnabled)
-          AbstractSMaxProfile.Log.Error((object) "Unable to get dependencies", ex);
+          AbstractSMaxProfile.Log.Error("Unable to get dependencies", ex);
       }
       // Runs from the base constructor, so the abstract factories execute before any derived
       // constructor body or field initializer has run.
@@ -98,7 +98,7 @@ namespace CommonProfileModule.Profile.SMax
     /// </summary>
     protected virtual void InitSubviewmodels()
     {
-      this._overviewModel = new WendyOverviewModel((object) this);
+      this._overviewModel = new WendyOverviewModel(this);
       this._overviewModel.Profile = (AbstractConfigProfile) this;
       this._basicModel = new WendyMonitorBasicViewModel(((WendyBaseInterface.WendyDeviceType) new WendyBaseInterface.WendyMonitorDeviceType()).DisplayName, "ATG-System for A6500-CC");
       this._basicModel.Profile = (AbstractConfigProfile) this;
@@ -250,9 +250,9 @@ namespace CommonProfileModule.Profile.SMax
     protected virtual void ReadMetaDataFromContainer(AtgContainer configContainer)
     {
       BasisInfo block = configContainer.GetBlock<BasisInfo>((byte) 10, (byte) 1);
-      if ((string) block.GetValue<string>("Profile.Name") != this.ProfileName)
+      if (block.GetValue<string>("Profile.Name") != this.ProfileName)
         throw new ProfileConstandException("Profile.Name");
-      if ((string) block.GetValue<string>("Profile.Version") != this.ProfileVersion)
+      if (block.GetValue<string>("Profile.Version") != this.ProfileVersion)
         throw new ProfileConstandException("Profile.Version");
     }
 
