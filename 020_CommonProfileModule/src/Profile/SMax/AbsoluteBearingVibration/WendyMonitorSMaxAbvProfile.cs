@@ -60,7 +60,7 @@ namespace CommonProfileModule.Profile.SMax.AbsoluteBearingVibration
     /// <summary>
     /// Returns null if the shared dictionary has no string under this key.
     /// </summary>
-    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[(object) "lblSMaxAbsoluteBearingVibration"] as string;
+    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSMaxAbsoluteBearingVibration"] as string;
 
     protected override string GetReportProfileId() => "lblRptProfile";
   }
