@@ -62,7 +62,7 @@ namespace CommonProfileModule.Profile.SMax.RelativShaftVibrationLF
     /// <summary>
     /// Returns null if the shared dictionary has no string under this key.
     /// </summary>
-    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[(object) "lblSMaxRelativeShaftVibrationLf"] as string;
+    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSMaxRelativeShaftVibrationLf"] as string;
 
     protected override string GetReportProfileId() => "lblRptProfile";
   }
