@@ -60,7 +60,7 @@ namespace CommonProfileModule.Profile.SMax.AbsoluteBearingVibrationLF
     /// <summary>
     /// Returns null if the shared dictionary has no string under this key.
     /// </summary>
-    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[(object) "lblSMaxAbsoluteBearingVibrationLf"] as string;
+    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSMaxAbsoluteBearingVibrationLf"] as string;
 
     protected override string GetReportProfileId() => "lblRptProfile";
   }
