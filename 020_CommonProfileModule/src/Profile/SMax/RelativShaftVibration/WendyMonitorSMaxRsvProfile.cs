@@ -57,7 +57,7 @@ namespace CommonProfileModule.Profile.SMax.RelativShaftVibration
     /// <summary>
     /// Returns null if the shared dictionary has no string under this key.
     /// </summary>
-    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[(object) "lblSMaxRelativeShaftVibration"] as string;
+    protected override string GetReportProfileNames() => i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSMaxRelativeShaftVibration"] as string;
 
     protected override string GetReportProfileId() => "lblRptProfile";
   }
