@@ -29,8 +29,7 @@ namespace CommonProfileModule.ProfileZalmevan2.SMax
         /// </summary>
         protected override DigitalOutputViewModel CreateMeasurementDigitalOutput(int ChannelNo, IChannelOk measurement, AbstractDigitalInViewModel _feederDI = null, params IMeasurement[] availableFeeder)
         {
-            var model = new Zalmevan2DigitalOutputViewModel(ChannelNo, measurement, _feederDI, availableFeeder);
-            return model;
+            return new Zalmevan2DigitalOutputViewModel(ChannelNo, measurement, _feederDI, availableFeeder);
         }
 
         protected override void InitDigitalInViewModel()
