@@ -155,17 +155,17 @@ namespace CommonProfileModule.Profile.SMax
     protected override IEnumerable<ProfileConfigGroup> CreateConfigGroups()
     {
       List<ProfileConfigGroup> profileConfigGroupList = new List<ProfileConfigGroup>();
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._overviewModel.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._basicModel.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._input1.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._input2.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._smaxMeasurement.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._currentOut1.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._currentOut2.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._digitalOut1.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this._digitalOut2.ConfigGroups);
-      profileConfigGroupList.AddRange((IEnumerable<ProfileConfigGroup>) this.DigitalInPins.ConfigGroups);
-      return (IEnumerable<ProfileConfigGroup>) profileConfigGroupList;
+      profileConfigGroupList.AddRange(this._overviewModel.ConfigGroups);
+      profileConfigGroupList.AddRange(this._basicModel.ConfigGroups);
+      profileConfigGroupList.AddRange(this._input1.ConfigGroups);
+      profileConfigGroupList.AddRange(this._input2.ConfigGroups);
+      profileConfigGroupList.AddRange(this._smaxMeasurement.ConfigGroups);
+      profileConfigGroupList.AddRange(this._currentOut1.ConfigGroups);
+      profileConfigGroupList.AddRange(this._currentOut2.ConfigGroups);
+      profileConfigGroupList.AddRange(this._digitalOut1.ConfigGroups);
+      profileConfigGroupList.AddRange(this._digitalOut2.ConfigGroups);
+      profileConfigGroupList.AddRange(this.DigitalInPins.ConfigGroups);
+      return profileConfigGroupList;
     }
 
     /// <summary>
