@@ -65,14 +65,13 @@ namespace CommonProfileModule.Profile
       if (BandAnalysisActiv || EnergyInBandAnalysisActiv)
       {
         // Max must be strictly greater than min. The message arguments take Max as {0} and Min as
-        // {1}, matching the "0 must be greater than 1" text even though the local names are
-        // swapped.
+        // {1}, matching the "0 must be greater than 1" text.
         if (Band1RangeMax <= Band1RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band1RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band1RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band1RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band1RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band1RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band1RangeMin));
         }
@@ -87,10 +86,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band2RangeMax <= Band2RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band2RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band2RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band2RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band2RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band2RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band2RangeMin));
         }
@@ -105,10 +104,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band3RangeMax <= Band3RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band3RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band3RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band3RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band3RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band3RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band3RangeMin));
         }
@@ -123,10 +122,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band4RangeMax <= Band4RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band4RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band4RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band4RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band4RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band4RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band4RangeMin));
         }
@@ -141,10 +140,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band5RangeMax <= Band5RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band5RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band5RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band5RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band5RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band5RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band5RangeMin));
         }
@@ -159,10 +158,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band6RangeMax <= Band6RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band6RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band6RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band6RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band6RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band6RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band6RangeMin));
         }
@@ -177,10 +176,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band7RangeMax <= Band7RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band7RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band7RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band7RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band7RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band7RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band7RangeMin));
         }
@@ -195,10 +194,10 @@ namespace CommonProfileModule.Profile
       {
         if (Band8RangeMax <= Band8RangeMin)
         {
-          string min = PropertyHelper.GetDisplayName(() => Band8RangeMax, "CommonProfileModule");
-          string max = PropertyHelper.GetDisplayName(() => Band8RangeMin, "CommonProfileModule");
+          string maxName = PropertyHelper.GetDisplayName(() => Band8RangeMax, "CommonProfileModule");
+          string minName = PropertyHelper.GetDisplayName(() => Band8RangeMin, "CommonProfileModule");
           res = new CheckResult();
-          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), min, max);
+          res.Message = String.Format(PropertyHelper.GetLocalizedString("lbl0MustBeGreaterThan1", "CommonProfileModule"), maxName, minName);
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band8RangeMax));
           res.PropertyInfos.Add(PropertyHelper.GetProperty(() => Band8RangeMin));
         }
