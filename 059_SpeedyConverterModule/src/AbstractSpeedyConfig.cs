@@ -130,10 +130,10 @@ namespace SpeedyConverterModule
                     return DateTime.FromFileTimeUtc(DateTime.Now.ToFileTimeUtc());
                 }
 
-                long num = BSon.GetElementValueOrFallback("DeviceInfo.DateLastChange", 0L);
+                long fileTime = BSon.GetElementValueOrFallback("DeviceInfo.DateLastChange", 0L);
                 // A stored value of 0, the default written by GetDefaultConfig, yields
                 // default(DateTime) rather than the file-time epoch.
-                return num == 0L ? default(DateTime) : DateTime.FromFileTimeUtc(num);
+                return fileTime == 0L ? default(DateTime) : DateTime.FromFileTimeUtc(fileTime);
             }
             set
             {
@@ -191,13 +191,13 @@ namespace SpeedyConverterModule
                 reader.ReadStartElement("Config");
                 if (!reader.IsEmptyElement)
                 {
-                    var array = Convert.FromBase64String(reader.ReadContentAsString());
+                    var configBytes = Convert.FromBase64String(reader.ReadContentAsString());
                     reader.ReadEndElement();
                     BSon = new BsonDocument();
                     // An empty Config element still gives an empty document rather than null.
-                    if (array.Length != 0)
+                    if (configBytes.Length != 0)
                     {
-                        BSon.Read(array, SpeedyComControl.SPEEDY_ALIGNMENT);
+                        BSon.Read(configBytes, SpeedyComControl.SPEEDY_ALIGNMENT);
                     }
                 }
                 else
@@ -205,17 +205,17 @@ namespace SpeedyConverterModule
                     BSon = new BsonDocument();
                 }
 
-                var array2 = (byte[])null;
+                var metaDataBytes = (byte[])null;
                 // MetaData is optional, since WriteXml omits it when there is no metadata.
                 if (reader.IsStartElement("MetaData") && !reader.IsEmptyElement)
                 {
                     reader.ReadStartElement("MetaData");
-                    array2 = Convert.FromBase64String(reader.ReadContentAsString());
+                    metaDataBytes = Convert.FromBase64String(reader.ReadContentAsString());
                     reader.ReadEndElement();
                     MetaDataBSon = new BsonDocument();
-                    if (array2.Length != 0)
+                    if (metaDataBytes.Length != 0)
                     {
-                        MetaDataBSon.Read(array2, SpeedyComControl.SPEEDY_ALIGNMENT);
+                        MetaDataBSon.Read(metaDataBytes, SpeedyComControl.SPEEDY_ALIGNMENT);
                     }
                 }
                 else
@@ -250,10 +250,10 @@ namespace SpeedyConverterModule
         {
             // A null document is written as an empty Config element, which ReadXml reads back as
             // an empty document.
-            var array = new byte[0];
+            var configBytes = new byte[0];
             if (BSon != null)
             {
-                array = BSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
+                configBytes = BSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
             }
 
             // The date is written in UTC as "yyyyMMddHHmmss", the same format ReadXml parses with
@@ -263,9 +263,9 @@ namespace SpeedyConverterModule
                                         LastChangeDate.ToUniversalTime().ToString(
                                                                                   "yyyyMMddHHmmss",
                                                                                   CultureInfo.InvariantCulture));
-            var text = Convert.ToBase64String(array);
+            var configText = Convert.ToBase64String(configBytes);
             writer.WriteStartElement("Config");
-            writer.WriteString(text);
+            writer.WriteString(configText);
             writer.WriteEndElement();
             // Without metadata, no MetaData element is written at all.
             if (MetaDataBSon == null)
@@ -273,9 +273,9 @@ namespace SpeedyConverterModule
                 return;
             }
 
-            var text2 = Convert.ToBase64String(MetaDataBSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT));
+            var metaDataText = Convert.ToBase64String(MetaDataBSon.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT));
             writer.WriteStartElement("MetaData");
-            writer.WriteString(text2);
+            writer.WriteString(metaDataText);
             writer.WriteEndElement();
         }
 
@@ -299,34 +299,33 @@ namespace SpeedyConverterModule
         {
             Log.Debug(">" + MethodBase.GetCurrentMethod().Name);
             var abstractSpeedyConfig = new AbstractSpeedyConfig();
-            var text = "DeviceInfo";
-            var text2 = "Settings.UI";
-            var text3 = "Settings.ConfigRestore";
-            abstractSpeedyConfig.BSon.SetElement(text + ".DeviceName", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Machine", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Area", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Plant", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".UserLastChange", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".DateLastChange", 0L);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".PointId", "");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".SensType", "EZ 10801 (5 m)");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".SensVariant", "");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".SensCableLength", speedyCfgDataKey.SystemCableLength);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".SensSerialNo", "");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".ExtCableType", "No extension cable");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".ExtCableVariant", "");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".ExtCableLength", 0f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CableSerialNo", "");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".SysCableLength", speedyCfgDataKey.SystemCableLength);
-            abstractSpeedyConfig.BSon.SetElement(text3 + ".SensGUID", "9ADEC92E-991D-4BA6-B9B2-3D5015B8E556");
-            abstractSpeedyConfig.BSon.SetElement(text3 + ".CableGUID", "aba50c14-1776-4c14-9ba9-2dd3f60624bb");
+            var deviceInfoPrefix = "DeviceInfo";
+            var uiPrefix = "Settings.UI";
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".DeviceName", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Machine", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Area", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Plant", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".UserLastChange", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".DateLastChange", 0L);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".PointId", "");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".SensType", "EZ 10801 (5 m)");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".SensVariant", "");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".SensCableLength", speedyCfgDataKey.SystemCableLength);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".SensSerialNo", "");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".ExtCableType", "No extension cable");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".ExtCableVariant", "");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".ExtCableLength", 0f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CableSerialNo", "");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".SysCableLength", speedyCfgDataKey.SystemCableLength);
+            abstractSpeedyConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".SensGUID", "9ADEC92E-991D-4BA6-B9B2-3D5015B8E556");
+            abstractSpeedyConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".CableGUID", "aba50c14-1776-4c14-9ba9-2dd3f60624bb");
             // MRange is stored divided by 10, so an MRange of 10 gives a factor of 1.0.
             // GetMRangeMinMax applies the same scaling.
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".MeasuringRangeFactor", speedyCfgDataKey.MRange / 10f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".TargetMat", "42CrMo4");
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".Detune", speedyCfgDataKey.Detune);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".UOut", 8f);
-            abstractSpeedyConfig.BSon.SetElement(text3 + ".TargetMatGUID", speedyCfgDataKey.Material.ToString());
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".MeasuringRangeFactor", speedyCfgDataKey.MRange / 10f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".TargetMat", "42CrMo4");
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".Detune", speedyCfgDataKey.Detune);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".UOut", 8f);
+            abstractSpeedyConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".TargetMatGUID", speedyCfgDataKey.Material.ToString());
             // Throws when the database has no linearization data for this key, so no default
             // config exists without it.
             WriteDefaultLinearizationValues(
@@ -341,14 +340,14 @@ namespace SpeedyConverterModule
                                     new ushort[] {
                                                      speedyCfgDataKey.CfgVersion
                                     });
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CalUglSensGain", 1f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CalUglSensOffset", 0f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CalUglCableGain", 1f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CalFSensCableOffset", 0f);
-            abstractSpeedyConfig.BSon.SetElement(text2 + ".CalFSensOffset", 0f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CalUglSensGain", 1f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CalUglSensOffset", 0f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CalUglCableGain", 1f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CalFSensCableOffset", 0f);
+            abstractSpeedyConfig.BSon.SetElement(uiPrefix + ".CalFSensOffset", 0f);
             WriteDefaultLinearizationPoints(speedyCfgDataKey, abstractSpeedyConfig);
-            abstractSpeedyConfig.BSon.SetElement(text3 + ".SelectedCalibration", 0);
-            abstractSpeedyConfig.BSon.SetElement(text3 + ".ConfigurationType", (short)ConfigurationType.Undefined);
+            abstractSpeedyConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".SelectedCalibration", 0);
+            abstractSpeedyConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".ConfigurationType", (short)ConfigurationType.Undefined);
             Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
             return abstractSpeedyConfig;
         }
@@ -368,18 +367,18 @@ namespace SpeedyConverterModule
                 return null;
             }
 
-            var list = new List<LinearizationDataEntry>();
-            var enumerator = linIn.LinearizationIn.GetEnumerator();
-            var enumerator2 = CalculateAPI(outputType, linOut.LinearizationOut).GetEnumerator();
-            while (enumerator.MoveNext() && enumerator2.MoveNext())
+            var entries = new List<LinearizationDataEntry>();
+            var inputEnumerator = linIn.LinearizationIn.GetEnumerator();
+            var outputEnumerator = CalculateAPI(outputType, linOut.LinearizationOut).GetEnumerator();
+            while (inputEnumerator.MoveNext() && outputEnumerator.MoveNext())
             {
-                list.Add(new LinearizationDataEntry {
-                                                        Input = enumerator.Current,
-                                                        Output = enumerator2.Current
+                entries.Add(new LinearizationDataEntry {
+                                                        Input = inputEnumerator.Current,
+                                                        Output = outputEnumerator.Current
                                                     });
             }
 
-            return list.Count <= 0 ? null : list;
+            return entries.Count <= 0 ? null : entries;
         }
 
 
@@ -390,8 +389,7 @@ namespace SpeedyConverterModule
         public static AbstractSpeedyConfig GetDefaultConfigDemo(SpeedyCfgDataKey speedyCfgDataKey)
         {
             var defaultConfig = GetDefaultConfig(speedyCfgDataKey);
-            var text = "Settings.ConfigRestore";
-            defaultConfig.BSon.SetElement(text + ".SensGUID", "30988D3E-999F-4053-BC6C-795C3D9784E8");
+            defaultConfig.BSon.SetElement(PREFIX_CONFIG_RESTORE + ".SensGUID", "30988D3E-999F-4053-BC6C-795C3D9784E8");
             // This sets the passed-in key itself, unlike WriteEasyCalibrationValues, which works
             // on a clone.
             speedyCfgDataKey.SystemCableLength = 10f;
@@ -407,16 +405,16 @@ namespace SpeedyConverterModule
         public static AbstractSpeedyConfig GetTestConfig(SpeedyCfgDataKey speedyCfgDataKey)
         {
             var abstractSpeedyConfig = GetDefaultConfig(speedyCfgDataKey);
-            var text = "DeviceInfo";
-            var text2 = "Settings.UI";
-            abstractSpeedyConfig.BSon.SetElement(text + ".DeviceName", "!!! TEST CONFIGURATION !!!");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Machine", "!!! DO NOT USE IN PRODUCTION ENVIRONMENTS !!!");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Area", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".Plant", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".UserLastChange", "");
-            abstractSpeedyConfig.BSon.SetElement(text + ".DateLastChange", 0L);
+            var deviceInfoPrefix = "DeviceInfo";
+            var uiPrefix = "Settings.UI";
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".DeviceName", "!!! TEST CONFIGURATION !!!");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Machine", "!!! DO NOT USE IN PRODUCTION ENVIRONMENTS !!!");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Area", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".Plant", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".UserLastChange", "");
+            abstractSpeedyConfig.BSon.SetElement(deviceInfoPrefix + ".DateLastChange", 0L);
             abstractSpeedyConfig.BSon.SetElement(
-                                                 text2 + ".PointId",
+                                                 uiPrefix + ".PointId",
                                                  "!!! TEST CONFIGURATION - DO NOT USE IN PRODUCTION ENVIRONMENTS !!!");
             // Runs a second time with defaultCompensation set, overwriting the sensor AG, AO and
             // AS terms written by GetDefaultConfig.
@@ -478,8 +476,8 @@ namespace SpeedyConverterModule
 
             // After a full block the text ends with ",\r\n\t" (4 chars); otherwise it ends with a
             // single ",".
-            var num = i % blockSize == 0 ? 4 : 1;
-            stringBuilder.Remove(stringBuilder.Length - num, num);
+            var separatorLength = i % blockSize == 0 ? 4 : 1;
+            stringBuilder.Remove(stringBuilder.Length - separatorLength, separatorLength);
             return stringBuilder.ToString();
         }
 
@@ -491,29 +489,29 @@ namespace SpeedyConverterModule
         /// <param name="config">The configuration to write</param>
         public static void WriteBaseDacValues(ISpeedyCfgDataKey speedyCfgDataKey, AbstractSpeedyConfig config)
         {
-            var key = speedyConfigDatabase.GetBaseDac(speedyCfgDataKey);
-            var text = "Settings.Debug";
-            config.BSon.SetElement(text + ".ConfigVersion", speedyCfgDataKey.CfgVersion);
-            config.BSon.SetElement(text + ".Dac1Value", (float)key.Dac1);
-            config.BSon.SetElement(text + ".Dac2Value", (float)key.Dac2);
-            config.BSon.SetElement(text + ".UOutOffset", (float)key.UOutOffset);
-            var text2 = "Settings.Debug.ScatterComp";
-            config.BSon.SetElement(text2 + ".AN.1", (float)key.AN1);
-            config.BSon.SetElement(text2 + ".AN.0", (float)key.AN0);
-            config.BSon.SetElement(text2 + ".BN.1", (float)key.BN1);
-            config.BSon.SetElement(text2 + ".BN.0", (float)key.BN0);
-            config.BSon.SetElement(text2 + ".CN.1", (float)key.CN1);
-            config.BSon.SetElement(text2 + ".CN.0", (float)key.CN0);
-            config.BSon.SetElement(text2 + ".DN.1", (float)key.DN1);
-            config.BSon.SetElement(text2 + ".DN.0", (float)key.DN0);
-            config.BSon.SetElement(text2 + ".EN.1", (float)key.EN1);
-            config.BSon.SetElement(text2 + ".EN.0", (float)key.EN0);
+            var baseDac = speedyConfigDatabase.GetBaseDac(speedyCfgDataKey);
+            var debugPrefix = "Settings.Debug";
+            config.BSon.SetElement(debugPrefix + ".ConfigVersion", speedyCfgDataKey.CfgVersion);
+            config.BSon.SetElement(debugPrefix + ".Dac1Value", (float)baseDac.Dac1);
+            config.BSon.SetElement(debugPrefix + ".Dac2Value", (float)baseDac.Dac2);
+            config.BSon.SetElement(debugPrefix + ".UOutOffset", (float)baseDac.UOutOffset);
+            var scatterCompPrefix = "Settings.Debug.ScatterComp";
+            config.BSon.SetElement(scatterCompPrefix + ".AN.1", (float)baseDac.AN1);
+            config.BSon.SetElement(scatterCompPrefix + ".AN.0", (float)baseDac.AN0);
+            config.BSon.SetElement(scatterCompPrefix + ".BN.1", (float)baseDac.BN1);
+            config.BSon.SetElement(scatterCompPrefix + ".BN.0", (float)baseDac.BN0);
+            config.BSon.SetElement(scatterCompPrefix + ".CN.1", (float)baseDac.CN1);
+            config.BSon.SetElement(scatterCompPrefix + ".CN.0", (float)baseDac.CN0);
+            config.BSon.SetElement(scatterCompPrefix + ".DN.1", (float)baseDac.DN1);
+            config.BSon.SetElement(scatterCompPrefix + ".DN.0", (float)baseDac.DN0);
+            config.BSon.SetElement(scatterCompPrefix + ".EN.1", (float)baseDac.EN1);
+            config.BSon.SetElement(scatterCompPrefix + ".EN.0", (float)baseDac.EN0);
             // FN terms exist from config version 2 and GN terms from version 4; older versions get
             // no such keys.
             if (speedyCfgDataKey.CfgVersion >= AbstractSpeedyConfigProfile.SPEEDY_CONFIG_VERSION_2)
             {
-                config.BSon.SetElement(text2 + ".FN.1", (float)key.FN1);
-                config.BSon.SetElement(text2 + ".FN.0", (float)key.FN0);
+                config.BSon.SetElement(scatterCompPrefix + ".FN.1", (float)baseDac.FN1);
+                config.BSon.SetElement(scatterCompPrefix + ".FN.0", (float)baseDac.FN0);
             }
 
             if (speedyCfgDataKey.CfgVersion < AbstractSpeedyConfigProfile.SPEEDY_CONFIG_VERSION_4)
@@ -521,36 +519,36 @@ namespace SpeedyConverterModule
                 return;
             }
 
-            config.BSon.SetElement(text2 + ".GN.1", (float)key.GN1);
-            config.BSon.SetElement(text2 + ".GN.0", (float)key.GN0);
+            config.BSon.SetElement(scatterCompPrefix + ".GN.1", (float)baseDac.GN1);
+            config.BSon.SetElement(scatterCompPrefix + ".GN.0", (float)baseDac.GN0);
         }
 
 
         private static void WriteEasyCalibrationValues(ISpeedyCfgDataKey speedyCfgDataKey, AbstractSpeedyConfig config)
         {
             var easyCalibrationData = speedyConfigDatabase.GetEasyCalibrationData(speedyCfgDataKey);
-            var text = "Settings.Debug";
-            config.BSon.SetElement(text + ".ECalDac1", easyCalibrationData.ECalDac1);
-            config.BSon.SetElement(text + ".ECalDac2", easyCalibrationData.ECalDac2);
-            text = "Settings.Debug.Calibration";
-            config.BSon.SetElement(text + ".FSensTol", easyCalibrationData.FsensTol);
-            config.BSon.SetElement(text + ".UglTol", easyCalibrationData.UglTol);
-            config.BSon.SetElement(text + ".FTFSensCal", easyCalibrationData.FTFSensCal);
-            config.BSon.SetElement(text + ".FTUglCal", easyCalibrationData.FTUglCal);
-            text = "Settings.Debug.Calibration.1";
-            config.BSon.SetElement(text + ".Dac1Value", easyCalibrationData.ECalDac1);
-            config.BSon.SetElement(text + ".Dac2Value", easyCalibrationData.ECalDac2);
-            config.BSon.SetElement(text + ".FSens", easyCalibrationData.Fsens1);
-            config.BSon.SetElement(text + ".Ugl", easyCalibrationData.Ugl1);
-            config.BSon.SetElement(text + ".SensAMG", easyCalibrationData.SensAMG1);
-            config.BSon.SetElement(text + ".SensANG", easyCalibrationData.SensANG1);
-            config.BSon.SetElement(text + ".SensAMO", easyCalibrationData.SensAMO1);
-            config.BSon.SetElement(text + ".SensANO", easyCalibrationData.SensANO1);
+            var prefix = "Settings.Debug";
+            config.BSon.SetElement(prefix + ".ECalDac1", easyCalibrationData.ECalDac1);
+            config.BSon.SetElement(prefix + ".ECalDac2", easyCalibrationData.ECalDac2);
+            prefix = "Settings.Debug.Calibration";
+            config.BSon.SetElement(prefix + ".FSensTol", easyCalibrationData.FsensTol);
+            config.BSon.SetElement(prefix + ".UglTol", easyCalibrationData.UglTol);
+            config.BSon.SetElement(prefix + ".FTFSensCal", easyCalibrationData.FTFSensCal);
+            config.BSon.SetElement(prefix + ".FTUglCal", easyCalibrationData.FTUglCal);
+            prefix = "Settings.Debug.Calibration.1";
+            config.BSon.SetElement(prefix + ".Dac1Value", easyCalibrationData.ECalDac1);
+            config.BSon.SetElement(prefix + ".Dac2Value", easyCalibrationData.ECalDac2);
+            config.BSon.SetElement(prefix + ".FSens", easyCalibrationData.Fsens1);
+            config.BSon.SetElement(prefix + ".Ugl", easyCalibrationData.Ugl1);
+            config.BSon.SetElement(prefix + ".SensAMG", easyCalibrationData.SensAMG1);
+            config.BSon.SetElement(prefix + ".SensANG", easyCalibrationData.SensANG1);
+            config.BSon.SetElement(prefix + ".SensAMO", easyCalibrationData.SensAMO1);
+            config.BSon.SetElement(prefix + ".SensANO", easyCalibrationData.SensANO1);
             // The clone keeps the caller's key unchanged while the second calibration set is
             // looked up at 10 m of cable.
-            var speedyCfgDataKey2 = speedyCfgDataKey.Clone();
-            speedyCfgDataKey2.SystemCableLength = 10f;
-            WriteEasyCal2Dacs(config, speedyCfgDataKey2);
+            var speedyCfgDataKey10m = speedyCfgDataKey.Clone();
+            speedyCfgDataKey10m.SystemCableLength = 10f;
+            WriteEasyCal2Dacs(config, speedyCfgDataKey10m);
         }
 
 
@@ -561,15 +559,15 @@ namespace SpeedyConverterModule
         private static void WriteEasyCal2Dacs(AbstractSpeedyConfig config, ISpeedyCfgDataKey speedyCfgDataKey_10m)
         {
             var easyCalibrationData = speedyConfigDatabase.GetEasyCalibrationData(speedyCfgDataKey_10m);
-            var text = "Settings.Debug.Calibration.2";
-            config.BSon.SetElement(text + ".Dac1Value", easyCalibrationData.ECalDac1);
-            config.BSon.SetElement(text + ".Dac2Value", easyCalibrationData.ECalDac2);
-            config.BSon.SetElement(text + ".FSens", easyCalibrationData.Fsens1);
-            config.BSon.SetElement(text + ".Ugl", 42460);
-            config.BSon.SetElement(text + ".SensAMG", easyCalibrationData.SensAMG1);
-            config.BSon.SetElement(text + ".SensANG", easyCalibrationData.SensANG1);
-            config.BSon.SetElement(text + ".SensAMO", easyCalibrationData.SensAMO1);
-            config.BSon.SetElement(text + ".SensANO", easyCalibrationData.SensANO1);
+            var prefix = "Settings.Debug.Calibration.2";
+            config.BSon.SetElement(prefix + ".Dac1Value", easyCalibrationData.ECalDac1);
+            config.BSon.SetElement(prefix + ".Dac2Value", easyCalibrationData.ECalDac2);
+            config.BSon.SetElement(prefix + ".FSens", easyCalibrationData.Fsens1);
+            config.BSon.SetElement(prefix + ".Ugl", 42460);
+            config.BSon.SetElement(prefix + ".SensAMG", easyCalibrationData.SensAMG1);
+            config.BSon.SetElement(prefix + ".SensANG", easyCalibrationData.SensANG1);
+            config.BSon.SetElement(prefix + ".SensAMO", easyCalibrationData.SensAMO1);
+            config.BSon.SetElement(prefix + ".SensANO", easyCalibrationData.SensANO1);
         }
 
 
@@ -580,66 +578,66 @@ namespace SpeedyConverterModule
             ushort[] cfgVersions,
             bool defaultCompensation = false)
         {
-            var text = "Settings.Debug.TempCompConv.KFactor";
-            var num = 0;
+            var prefix = "Settings.Debug.TempCompConv.KFactor";
+            var index = 0;
             // From version 4 there are four K factors under KFactor.0 to KFactor.3. Before that
             // only Kfactor1 is stored, directly at the KFactor path.
             if (cfgVersions.Any(x => x >= AbstractSpeedyConfigProfile.SPEEDY_CONFIG_VERSION_4))
             {
-                config.BSon.SetElement($"{text}.{num}", tempCompConv.Kfactor0);
-                config.BSon.SetElement($"{text}.{++num}", tempCompConv.Kfactor1);
-                config.BSon.SetElement($"{text}.{++num}", tempCompConv.Kfactor2);
-                config.BSon.SetElement($"{text}.{++num}", tempCompConv.Kfactor3);
+                config.BSon.SetElement($"{prefix}.{index}", tempCompConv.Kfactor0);
+                config.BSon.SetElement($"{prefix}.{++index}", tempCompConv.Kfactor1);
+                config.BSon.SetElement($"{prefix}.{++index}", tempCompConv.Kfactor2);
+                config.BSon.SetElement($"{prefix}.{++index}", tempCompConv.Kfactor3);
             }
             else
             {
-                config.BSon.SetElement(text, tempCompConv.Kfactor1);
+                config.BSon.SetElement(prefix, tempCompConv.Kfactor1);
             }
 
-            text = "Settings.Debug.TempCompConv.AM.";
-            num = 0;
-            config.BSon.SetElement(text + num, tempCompConv.A0m);
-            config.BSon.SetElement(text + ++num, tempCompConv.A1m);
-            config.BSon.SetElement(text + ++num, tempCompConv.A2m);
-            text = "Settings.Debug.TempCompConv.AN.";
-            num = 0;
-            config.BSon.SetElement(text + num, tempCompConv.A0n);
-            config.BSon.SetElement(text + ++num, tempCompConv.A1n);
-            config.BSon.SetElement(text + ++num, tempCompConv.A2n);
-            text = "Settings.Debug.TempCompSens.AM.";
-            num = 0;
-            config.BSon.SetElement(text + num, tempCompSens.A0m);
-            config.BSon.SetElement(text + ++num, tempCompSens.A1m);
-            config.BSon.SetElement(text + ++num, tempCompSens.A2m);
-            config.BSon.SetElement(text + ++num, tempCompSens.A3m);
-            config.BSon.SetElement(text + ++num, tempCompSens.A4m);
-            text = "Settings.Debug.TempCompSens.AN.";
-            num = 0;
-            config.BSon.SetElement(text + num, tempCompSens.A0n);
-            config.BSon.SetElement(text + ++num, tempCompSens.A1n);
-            config.BSon.SetElement(text + ++num, tempCompSens.A2n);
-            config.BSon.SetElement(text + ++num, tempCompSens.A3n);
-            config.BSon.SetElement(text + ++num, tempCompSens.A4n);
-            text = "Settings.Debug.TempCompSens.AG.";
-            num = 0;
+            prefix = "Settings.Debug.TempCompConv.AM.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, tempCompConv.A0m);
+            config.BSon.SetElement(prefix + ++index, tempCompConv.A1m);
+            config.BSon.SetElement(prefix + ++index, tempCompConv.A2m);
+            prefix = "Settings.Debug.TempCompConv.AN.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, tempCompConv.A0n);
+            config.BSon.SetElement(prefix + ++index, tempCompConv.A1n);
+            config.BSon.SetElement(prefix + ++index, tempCompConv.A2n);
+            prefix = "Settings.Debug.TempCompSens.AM.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, tempCompSens.A0m);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A1m);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A2m);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A3m);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A4m);
+            prefix = "Settings.Debug.TempCompSens.AN.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, tempCompSens.A0n);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A1n);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A2n);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A3n);
+            config.BSon.SetElement(prefix + ++index, tempCompSens.A4n);
+            prefix = "Settings.Debug.TempCompSens.AG.";
+            index = 0;
             // With defaultCompensation the sensor terms are neutral: gain 1 with all higher gain
             // terms 0, and zero offset and slope terms.
-            config.BSon.SetElement(text + num, defaultCompensation ? 1f : tempCompSens.A0g);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A1g);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A2g);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A3g);
-            text = "Settings.Debug.TempCompSens.AO.";
-            num = 0;
-            config.BSon.SetElement(text + num, defaultCompensation ? 0.0f : tempCompSens.A0o);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A1o);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A2o);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A3o);
-            text = "Settings.Debug.TempCompSens.AS.";
-            num = 0;
-            config.BSon.SetElement(text + num, defaultCompensation ? 0.0f : tempCompSens.A0s);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A1s);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A2s);
-            config.BSon.SetElement(text + ++num, defaultCompensation ? 0.0f : tempCompSens.A3s);
+            config.BSon.SetElement(prefix + index, defaultCompensation ? 1f : tempCompSens.A0g);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A1g);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A2g);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A3g);
+            prefix = "Settings.Debug.TempCompSens.AO.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, defaultCompensation ? 0.0f : tempCompSens.A0o);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A1o);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A2o);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A3o);
+            prefix = "Settings.Debug.TempCompSens.AS.";
+            index = 0;
+            config.BSon.SetElement(prefix + index, defaultCompensation ? 0.0f : tempCompSens.A0s);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A1s);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A2s);
+            config.BSon.SetElement(prefix + ++index, defaultCompensation ? 0.0f : tempCompSens.A3s);
         }
 
 
@@ -660,23 +658,23 @@ namespace SpeedyConverterModule
                                                        .FirstOrDefault();
                 if (eZ10801Sensor != null)
                 {
-                    var num2 = speedyCfgDataKey.MRange / 10f;
-                    var num3 = eZ10801Sensor.MRangeMin * num2;
-                    var num4 = eZ10801Sensor.MRangeMax * num2;
+                    var rangeFactor = speedyCfgDataKey.MRange / 10f;
+                    var rangeMin = eZ10801Sensor.MRangeMin * rangeFactor;
+                    var rangeMax = eZ10801Sensor.MRangeMax * rangeFactor;
                     var sensorGap = speedyConfigDatabase.GetSensorGap(speedyCfgDataKey);
                     // Without a gap entry, 0.5 is used.
-                    var num = (float)(sensorGap?.Gap ?? 0.5);
+                    var offset = (float)(sensorGap?.Gap ?? 0.5);
                     // A negative lower limit is lifted by its own size too, so min never ends up
                     // below the gap. For example, MRange 10, sensor min -0.2 and max 2, gap 0.5:
                     // offset 0.7, result (0.5, 2.7).
-                    if (num3 < 0f)
+                    if (rangeMin < 0f)
                     {
-                        num += Abs(num3);
+                        offset += Abs(rangeMin);
                     }
 
-                    num3 += num;
-                    num4 += num;
-                    tuple = new Tuple<float, float>(num3, num4);
+                    rangeMin += offset;
+                    rangeMax += offset;
+                    tuple = new Tuple<float, float>(rangeMin, rangeMax);
                 }
             }
 
@@ -688,8 +686,8 @@ namespace SpeedyConverterModule
             IEnumerable<LinearizationDataEntry> linData,
             AbstractSpeedyConfig config)
         {
-            var text = "Settings.UI.Lin.Value.{0}.I";
-            var text2 = "Settings.UI.Lin.Value.{0}.O";
+            var inputPath = "Settings.UI.Lin.Value.{0}.I";
+            var outputPath = "Settings.UI.Lin.Value.{0}.O";
             // Null or empty data throws NullReferenceException, so callers cannot get a config
             // with no linearization table.
             if (linData != null && linData.Count() > 0)
@@ -698,8 +696,8 @@ namespace SpeedyConverterModule
                 // again each time.
                 for (var i = 0; i < linData.Count(); i++)
                 {
-                    config.BSon.SetElement(string.Format(text2, i), linData.ElementAt(i).Output);
-                    config.BSon.SetElement(string.Format(text, i), linData.ElementAt(i).Input);
+                    config.BSon.SetElement(string.Format(outputPath, i), linData.ElementAt(i).Output);
+                    config.BSon.SetElement(string.Format(inputPath, i), linData.ElementAt(i).Input);
                 }
 
                 return;
@@ -724,15 +722,15 @@ namespace SpeedyConverterModule
                                 speedyCfgDataKey?.OutputType);
             }
 
-            var text = "Settings.ConfigRestore.Dac.{0}.Pos";
-            var text2 = "Settings.ConfigRestore.Dac.{0}.Volt";
+            var positionPath = "Settings.ConfigRestore.Dac.{0}.Pos";
+            var voltagePath = "Settings.ConfigRestore.Dac.{0}.Volt";
             var mRangeMinMax = GetMRangeMinMax(speedyCfgDataKey);
-            config.BSon.SetElement(string.Format(text, 1), mRangeMinMax.Item2);
-            config.BSon.SetElement(string.Format(text2, 1), -18f);
-            config.BSon.SetElement(string.Format(text, 2), (mRangeMinMax.Item2 - mRangeMinMax.Item1) / 2f + mRangeMinMax.Item1);
-            config.BSon.SetElement(string.Format(text2, 2), -10f);
-            config.BSon.SetElement(string.Format(text, 3), mRangeMinMax.Item1);
-            config.BSon.SetElement(string.Format(text2, 3), -2f);
+            config.BSon.SetElement(string.Format(positionPath, 1), mRangeMinMax.Item2);
+            config.BSon.SetElement(string.Format(voltagePath, 1), -18f);
+            config.BSon.SetElement(string.Format(positionPath, 2), (mRangeMinMax.Item2 - mRangeMinMax.Item1) / 2f + mRangeMinMax.Item1);
+            config.BSon.SetElement(string.Format(voltagePath, 2), -10f);
+            config.BSon.SetElement(string.Format(positionPath, 3), mRangeMinMax.Item1);
+            config.BSon.SetElement(string.Format(voltagePath, 3), -2f);
             if (Log.IsDebugEnabled)
             {
                 Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
@@ -754,22 +752,22 @@ namespace SpeedyConverterModule
                 return inputs;
             }
 
-            var num = 2000;
-            var num2 = 18000;
-            var num3 = 7.87f;
-            var num4 = (short)(num2 - num);
-            var num5 = (short)(num3 * 2f * 1000f);
-            var num6 = (short)((num2 + num) / 2);
-            var list = new List<ushort>();
+            var isoMin = 2000;
+            var isoMax = 18000;
+            var apiVolts = 7.87f;
+            var isoSpan = (short)(isoMax - isoMin);
+            var apiSpan = (short)(apiVolts * 2f * 1000f);
+            var center = (short)((isoMax + isoMin) / 2);
+            var result = new List<ushort>();
             foreach (var item in inputs)
             {
                 // ushort and short promote to int, so the product cannot overflow a short. A
                 // negative result would wrap in the ushort cast.
-                var item2 = (item - num6) * num5 / num4 + num6;
-                list.Add((ushort)item2);
+                var scaled = (item - center) * apiSpan / isoSpan + center;
+                result.Add((ushort)scaled);
             }
 
-            return list;
+            return result;
         }
 
 
@@ -779,20 +777,20 @@ namespace SpeedyConverterModule
         /// </summary>
         public static IEnumerable<ushort> CalculateISO(IEnumerable<ushort> API_Inputs)
         {
-            var num = 8f;
-            var num2 = (short)2130;
-            var num3 = (short)17870;
-            var num4 = (short)(num * 2f * 1000f);
-            var num5 = 15737.5f;
-            var num6 = (short)((num3 + num2) / 2);
-            var list = new List<ushort>();
+            var isoVolts = 8f;
+            var apiMin = (short)2130;
+            var apiMax = (short)17870;
+            var isoSpan = (short)(isoVolts * 2f * 1000f);
+            var apiSpan = 15737.5f;
+            var center = (short)((apiMax + apiMin) / 2);
+            var result = new List<ushort>();
             foreach (var item in API_Inputs)
             {
-                var item2 = (item - num6) * num4 / num5 + num6;
-                list.Add((ushort)item2);
+                var scaled = (item - center) * isoSpan / apiSpan + center;
+                result.Add((ushort)scaled);
             }
 
-            return list;
+            return result;
         }
 
 
@@ -811,9 +809,9 @@ namespace SpeedyConverterModule
 
         public bool? GetAlreadyCalibratedConfig()
         {
-            var text = "Settings.ConfigRestore.AlreadyCalibratedConfig";
+            var path = "Settings.ConfigRestore.AlreadyCalibratedConfig";
             // null means the flag was never stored, which is different from false.
-            return BSon.PathExist(text) ? (bool?)BSon.GetElementValue<bool>(text) : null;
+            return BSon.PathExist(path) ? (bool?)BSon.GetElementValue<bool>(path) : null;
         }
 
         #endregion
