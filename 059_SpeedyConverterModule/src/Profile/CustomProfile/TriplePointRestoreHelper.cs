@@ -14,18 +14,18 @@ internal class TriplePointRestoreHelper
 	public static IEnumerable<LinearizationDataEntry> CalculateOriginalOutputValues(IEnumerable<LinearizationDataEntry> ISO_Out, OuputSensitivitySelect outputType, float pointMaxVoltage, float pointMidVoltage, float pointMinVoltage)
 	{
 		short u_max_ISO_API = (short)((outputType != 0) ? (-2130) : (-2000));
-		short u_min_ISO_API = -10000;
-		short u_min_ISO_API2 = (short)((outputType != 0) ? (-17870) : (-18000));
-		IEnumerable<LinearizationDataEntry> first = CalculateOriginalOutputs(ISO_Out, pointMidVoltage, pointMaxVoltage, u_min_ISO_API, u_max_ISO_API);
-		IEnumerable<LinearizationDataEntry> second = CalculateOriginalOutputs(ISO_Out, pointMinVoltage, pointMidVoltage, u_min_ISO_API2, u_min_ISO_API);
+		short u_mid_ISO_API = -10000;
+		short u_min_ISO_API = (short)((outputType != 0) ? (-17870) : (-18000));
+		IEnumerable<LinearizationDataEntry> first = CalculateOriginalOutputs(ISO_Out, pointMidVoltage, pointMaxVoltage, u_mid_ISO_API, u_max_ISO_API);
+		IEnumerable<LinearizationDataEntry> second = CalculateOriginalOutputs(ISO_Out, pointMinVoltage, pointMidVoltage, u_min_ISO_API, u_mid_ISO_API);
 		float myValue = Math.Abs(pointMidVoltage) * 1000f;
-		int num = FindNearestIndex(first, myValue);
-		int num2 = FindNearestIndex(second, myValue);
-		float num3 = Math.Abs(first.ElementAt(num).Output - myValue);
-		float num4 = Math.Abs(second.ElementAt(num2).Output - myValue);
+		int firstIndex = FindNearestIndex(first, myValue);
+		int secondIndex = FindNearestIndex(second, myValue);
+		float firstDistance = Math.Abs(first.ElementAt(firstIndex).Output - myValue);
+		float secondDistance = Math.Abs(second.ElementAt(secondIndex).Output - myValue);
 		// If the first segment fits at least as well, its nearest entry is kept. Otherwise the
 		// split is at the second segment's nearest index.
-		int index = ((!(num3 <= num4)) ? num2 : (num + 1));
+		int index = ((!(firstDistance <= secondDistance)) ? secondIndex : (firstIndex + 1));
 		return first.Take(index).Concat(second.Skip(index));
 	}
 
@@ -37,38 +37,38 @@ internal class TriplePointRestoreHelper
 	private static IEnumerable<LinearizationDataEntry> CalculateOriginalOutputs(IEnumerable<LinearizationDataEntry> ISO_Out, float linPoint_Min, float linPoint_Max, short U_min_ISO_API, short U_max_ISO_API)
 	{
 		// Decimal math avoids float rounding. Identical U bounds would divide by zero.
-		decimal num = Math.Abs(U_max_ISO_API) - Math.Abs(U_min_ISO_API);
-		decimal num2 = (Math.Abs(U_max_ISO_API) + Math.Abs(U_min_ISO_API)) / 2;
-		decimal d = Math.Abs((decimal)linPoint_Max) * 1000m - Math.Abs((decimal)linPoint_Min) * 1000m;
-		decimal num3 = (Math.Abs((decimal)linPoint_Max) * 1000m + Math.Abs((decimal)linPoint_Min) * 1000m) / 2m;
-		List<LinearizationDataEntry> list = new List<LinearizationDataEntry>();
+		decimal uSpan = Math.Abs(U_max_ISO_API) - Math.Abs(U_min_ISO_API);
+		decimal uCenter = (Math.Abs(U_max_ISO_API) + Math.Abs(U_min_ISO_API)) / 2;
+		decimal pointSpan = Math.Abs((decimal)linPoint_Max) * 1000m - Math.Abs((decimal)linPoint_Min) * 1000m;
+		decimal pointCenter = (Math.Abs((decimal)linPoint_Max) * 1000m + Math.Abs((decimal)linPoint_Min) * 1000m) / 2m;
+		List<LinearizationDataEntry> outputs = new List<LinearizationDataEntry>();
 		foreach (LinearizationDataEntry item in ISO_Out)
 		{
-			decimal d2 = ((decimal)item.Output - num2) / num * d + num3;
-			list.Add(new LinearizationDataEntry
+			decimal output = ((decimal)item.Output - uCenter) / uSpan * pointSpan + pointCenter;
+			outputs.Add(new LinearizationDataEntry
 			{
 				Input = item.Input,
-				Output = (ushort)((d2 > 0m) ? Math.Round(d2) : 0m)
+				Output = (ushort)((output > 0m) ? Math.Round(output) : 0m)
 			});
 		}
-		return list;
+		return outputs;
 	}
 
 	private static int FindNearestIndex(IEnumerable<LinearizationDataEntry> list, float myValue)
 	{
 		// Returns -1 for an empty list, and ties keep the first entry.
 		int result = -1;
-		float num = float.MaxValue;
-		int num2 = 0;
+		float smallestDistance = float.MaxValue;
+		int index = 0;
 		foreach (LinearizationDataEntry item in list)
 		{
-			float num3 = Math.Abs(myValue - (float)(int)item.Output);
-			if (num3 < num)
+			float distance = Math.Abs(myValue - (float)(int)item.Output);
+			if (distance < smallestDistance)
 			{
-				num = num3;
-				result = num2;
+				smallestDistance = distance;
+				result = index;
 			}
-			num2++;
+			index++;
 		}
 		return result;
 	}
