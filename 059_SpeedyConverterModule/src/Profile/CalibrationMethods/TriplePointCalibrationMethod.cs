@@ -57,31 +57,31 @@ public class TriplePointCalibrationMethod : AbstractMultiPointCalibrationMethod
 			Log.DebugFormat(">{0}->UpdateViewModel: {1}", MethodBase.GetCurrentMethod().Name, updateViewModel);
 		}
 		Tuple<float, float> mRangeMinMax = base.FeederMeasurement.GetMRangeMinMax(base.SpeedyCfgDataKey);
-		float num = mRangeMinMax.Item2;
+		float maxPosition = mRangeMinMax.Item2;
 		// The midpoint of the range, min + (max - min) / 2.
-		float num2 = mRangeMinMax.Item1 + (mRangeMinMax.Item2 - mRangeMinMax.Item1) / 2f;
-		float num3 = mRangeMinMax.Item1;
+		float midPosition = mRangeMinMax.Item1 + (mRangeMinMax.Item2 - mRangeMinMax.Item1) / 2f;
+		float minPosition = mRangeMinMax.Item1;
 		if (Log.IsDebugEnabled)
 		{
-			Log.DebugFormat("mRangeMax: {0}, mRangeMin: {1} mit OutputType = {2})", num, num3, base.FeederMeasurement.OutputType);
+			Log.DebugFormat("mRangeMax: {0}, mRangeMin: {1} mit OutputType = {2})", maxPosition, minPosition, base.FeederMeasurement.OutputType);
 		}
 		_defaultPoints = new List<LinearizationPoint>
 		{
 			new LinearizationPoint(2)
 			{
-				PositionInMm = num,
+				PositionInMm = maxPosition,
 				Voltage = ((base.FeederMeasurement.OutputType == 0) ? (-18f) : (-17.87f)),
 				LineNumber = 1
 			},
 			new LinearizationPoint(2)
 			{
-				PositionInMm = num2,
+				PositionInMm = midPosition,
 				Voltage = -10f,
 				LineNumber = 2
 			},
 			new LinearizationPoint(2)
 			{
-				PositionInMm = num3,
+				PositionInMm = minPosition,
 				Voltage = ((base.FeederMeasurement.OutputType == 0) ? (-2f) : (-2.13f)),
 				LineNumber = 3
 			}
@@ -116,58 +116,58 @@ public class TriplePointCalibrationMethod : AbstractMultiPointCalibrationMethod
 			Log.DebugFormat(">{0}", MethodBase.GetCurrentMethod().Name);
 		}
 		IEnumerable<LinearizationDataEntry> linearizationData = base.SpeedyProfile.GetLinearizationData();
-		LinearizationPoint linearizationPoint3;
-		LinearizationPoint linearizationPoint2;
-		LinearizationPoint linearizationPoint;
+		LinearizationPoint minPoint;
+		LinearizationPoint midPoint;
+		LinearizationPoint maxPoint;
 		if (ignoreMultipointPoints)
 		{
-			linearizationPoint3 = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 3);
-			linearizationPoint2 = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 2);
-			linearizationPoint = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 1);
+			minPoint = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 3);
+			midPoint = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 2);
+			maxPoint = DefaultPoints.Find((LinearizationPoint p) => p.LineNumber == 1);
 		}
 		else
 		{
-			linearizationPoint3 = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 3);
-			linearizationPoint2 = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 2);
-			linearizationPoint = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 1);
+			minPoint = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 3);
+			midPoint = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 2);
+			maxPoint = base.MultiPointCalibrationViewModel.Points.FirstOrDefault((LinearizationPoint p) => p.LineNumber == 1);
 		}
 		// The same voltages as the default points, in millivolts. Example: -2 V becomes -2000 and
 		// -17.87 V becomes -17870.
-		short num = (short)((base.FeederMeasurement.OutputType != 0) ? (-2130) : (-2000));
-		short num2 = -10000;
-		short num3 = (short)((base.FeederMeasurement.OutputType != 0) ? (-17870) : (-18000));
+		short uMax = (short)((base.FeederMeasurement.OutputType != 0) ? (-2130) : (-2000));
+		short uMid = -10000;
+		short uMin = (short)((base.FeederMeasurement.OutputType != 0) ? (-17870) : (-18000));
 		if (Log.IsDebugEnabled)
 		{
-			Log.DebugFormat(" U_Max: {0}, U_Min: {1}, FeederMeasurement.OutputType: {2}", num, num3, base.FeederMeasurement.OutputType);
+			Log.DebugFormat(" U_Max: {0}, U_Min: {1}, FeederMeasurement.OutputType: {2}", uMax, uMin, base.FeederMeasurement.OutputType);
 		}
 		// The upper segment runs from the middle to the bottom point, and the lower segment from
 		// the top to the middle point.
-		IEnumerable<LinearizationDataEntry> source = CalculateLinearization(linearizationPoint2, linearizationPoint3, num2, num, linearizationData);
-		IEnumerable<LinearizationDataEntry> second = CalculateLinearization(linearizationPoint, linearizationPoint2, num3, num2, linearizationData);
-		List<LinearizationDataEntry> list = linearizationData.ToList();
+		IEnumerable<LinearizationDataEntry> upperSegment = CalculateLinearization(midPoint, minPoint, uMid, uMax, linearizationData);
+		IEnumerable<LinearizationDataEntry> lowerSegment = CalculateLinearization(maxPoint, midPoint, uMin, uMid, linearizationData);
+		List<LinearizationDataEntry> baseEntries = linearizationData.ToList();
 		// The last entry whose output in millivolts is still below the middle point's magnitude
 		// marks the split. If no entry matches, IndexOf returns -1 and the whole curve comes from
 		// the second segment.
-		int num4 = list.IndexOf(list.LastOrDefault((LinearizationDataEntry l) => linearizationPoint2.Voltage * 1000f < (float)(-l.Output)));
+		int splitIndex = baseEntries.IndexOf(baseEntries.LastOrDefault((LinearizationDataEntry l) => midPoint.Voltage * 1000f < (float)(-l.Output)));
 		// Both segments are assumed to have the same length as the base data, so Take and Skip
 		// line up entry by entry.
-		IEnumerable<LinearizationDataEntry> enumerable = source.Take(num4 + 1).Concat(second.Skip(num4 + 1));
+		IEnumerable<LinearizationDataEntry> linearization = upperSegment.Take(splitIndex + 1).Concat(lowerSegment.Skip(splitIndex + 1));
 		if (Log.IsDebugEnabled)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = new StringBuilder();
-			LinearizationDataEntry[] array = linearizationData.ToArray();
-			LinearizationDataEntry[] array2 = enumerable.ToArray();
+			StringBuilder isoBuilder = new StringBuilder();
+			StringBuilder calBuilder = new StringBuilder();
+			LinearizationDataEntry[] isoEntries = linearizationData.ToArray();
+			LinearizationDataEntry[] calEntries = linearization.ToArray();
 			// Pairs the base and calibrated entries by index for the log output.
-			for (int i = 0; i < array.Count(); i++)
+			for (int i = 0; i < isoEntries.Count(); i++)
 			{
-				stringBuilder.AppendFormat("{0:00000}-{1:00000},", array[i].Input, array[i].Output);
-				stringBuilder2.AppendFormat("{0:00000}-{1:00000},", array2[i].Input, array2[i].Output);
+				isoBuilder.AppendFormat("{0:00000}-{1:00000},", isoEntries[i].Input, isoEntries[i].Output);
+				calBuilder.AppendFormat("{0:00000}-{1:00000},", calEntries[i].Input, calEntries[i].Output);
 			}
-			Log.DebugFormat("*** LinISO: {0}", stringBuilder.ToString());
-			Log.DebugFormat("*** LinCal: {0}", stringBuilder2.ToString());
+			Log.DebugFormat("*** LinISO: {0}", isoBuilder.ToString());
+			Log.DebugFormat("*** LinCal: {0}", calBuilder.ToString());
 			Log.DebugFormat("<{0}", MethodBase.GetCurrentMethod().Name);
 		}
-		return enumerable;
+		return linearization;
 	}
 }
