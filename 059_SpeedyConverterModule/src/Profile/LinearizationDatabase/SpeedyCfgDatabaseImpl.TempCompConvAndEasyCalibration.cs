@@ -63,9 +63,9 @@ namespace SpeedyConverterModule.Profile.LinearizationDatabase
                 // SystemCableLength. Setting the length on speedyKey itself would change the
                 // caller's key and break the final interpolation target, which reads
                 // speedyKey.SystemCableLength.
-                ISpeedyCfgDataKey tempKeyParam0 = speedyKey.Clone() as ISpeedyCfgDataKey;
-                ISpeedyCfgDataKey tempKeyParam1 = speedyKey.Clone() as ISpeedyCfgDataKey;
-                ISpeedyCfgDataKey tempKeyParam2 = speedyKey.Clone() as ISpeedyCfgDataKey;
+                ISpeedyCfgDataKey tempKeyParam0 = speedyKey.Clone();
+                ISpeedyCfgDataKey tempKeyParam1 = speedyKey.Clone();
+                ISpeedyCfgDataKey tempKeyParam2 = speedyKey.Clone();
                 // Three or more lengths gives three distinct points. Only the first three are
                 // used, in the order the length query returned them.
                 if (2 < count)  // It will never be more than 3 however in the rare case of more than 3, Dac[0], [1] and [2] will be used
@@ -103,43 +103,43 @@ namespace SpeedyConverterModule.Profile.LinearizationDatabase
                 // narrowed to float.
                 ret = new TemperatureCompensationConverter(speedyKey)
                 {
-                    Kfactor0 = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor0,
+                    Kfactor0 = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor0,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.Kfactor0,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.Kfactor0,
                                                             speedyKey.SystemCableLength).ValueY,
-                    Kfactor1 = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor1,
+                    Kfactor1 = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor1,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.Kfactor1,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.Kfactor1,
                                                             speedyKey.SystemCableLength).ValueY,
-                    Kfactor2 = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor2,
+                    Kfactor2 = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor2,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.Kfactor2,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.Kfactor2,
                                                             speedyKey.SystemCableLength).ValueY,
-                    Kfactor3 = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor3,
+                    Kfactor3 = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.Kfactor3,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.Kfactor3,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.Kfactor3,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A0m = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A0m,
+                    A0m = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A0m,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A0m,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A0m,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A1m = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A1m,
+                    A1m = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A1m,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A1m,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A1m,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A2m = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A2m,
+                    A2m = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A2m,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A2m,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A2m,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A0n = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A0n,
+                    A0n = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A0n,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A0n,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A0n,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A1n = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A1n,
+                    A1n = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A1n,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A1n,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A1n,
                                                             speedyKey.SystemCableLength).ValueY,
-                    A2n = (float)GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A2n,
+                    A2n = GetInterpolationValue(tempKeyParam0.SystemCableLength, tempCompConv0.A2n,
                                                             tempKeyParam1.SystemCableLength, tempCompConv1.A2n,
                                                             tempKeyParam2.SystemCableLength, tempCompConv2.A2n,
                                                             speedyKey.SystemCableLength).ValueY,
@@ -185,17 +185,17 @@ namespace SpeedyConverterModule.Profile.LinearizationDatabase
 
                 // Each point gets its own clone so speedyKey keeps the requested cable length used
                 // as the interpolation target.
-                ISpeedyCfgDataKey tempKeyParam0 = speedyKey.Clone() as ISpeedyCfgDataKey;
+                ISpeedyCfgDataKey tempKeyParam0 = speedyKey.Clone();
                 tempKeyParam0.SystemCableLength = tempCableLengths.Item1;
                 EasyCalibration easyCalibration0 = easyCalibrationSets.SelectMany(x => x).
                                                                FirstOrDefault(x => x.MatchesSelection(tempKeyParam0));
 
-                ISpeedyCfgDataKey tempKeyParam1 = speedyKey.Clone() as ISpeedyCfgDataKey;
+                ISpeedyCfgDataKey tempKeyParam1 = speedyKey.Clone();
                 tempKeyParam1.SystemCableLength = tempCableLengths.Item2;
                 EasyCalibration easyCalibration1 = easyCalibrationSets.SelectMany(x => x).
                                                                 FirstOrDefault(x => x.MatchesSelection(tempKeyParam1));
 
-                ISpeedyCfgDataKey tempKeyParam2 = speedyKey.Clone() as ISpeedyCfgDataKey;
+                ISpeedyCfgDataKey tempKeyParam2 = speedyKey.Clone();
                 tempKeyParam2.SystemCableLength = tempCableLengths.Item3;
                 EasyCalibration easyCalibration2 = easyCalibrationSets.SelectMany(x => x).
                                                                 FirstOrDefault(x => x.MatchesSelection(tempKeyParam2));
