@@ -463,8 +463,8 @@ namespace SpeedyConverterModule
         {
             var stringBuilder = new StringBuilder();
             var i = 0;
-            var enumerable = bson.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
-            foreach (var b in enumerable)
+            var bytes = bson.GetBytes(SpeedyComControl.SPEEDY_ALIGNMENT);
+            foreach (var b in bytes)
             {
                 i++;
                 stringBuilder.AppendFormat("0x{0:X2},", b);
