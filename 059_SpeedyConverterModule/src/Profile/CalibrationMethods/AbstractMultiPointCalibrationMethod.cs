@@ -27,7 +27,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                 private static readonly string PATH_TO_CALUGLSENSOFFSET = "Settings.UI.CalUglSensOffset";
                 private static readonly string PATH_TO_CALUGLCABLEGAIN = "Settings.UI.CalUglCableGain";
                 private static readonly string PATH_TO_CALFSENSCABLEOFFSET = "Settings.UI.CalFSensCableOffset";
-                private static readonly string PATH_TO_CALFENSOFFSET = "Settings.UI.CalFSensOffset";
+                private static readonly string PATH_TO_CALFSENSOFFSET = "Settings.UI.CalFSensOffset";
 
                 private ChangeDetector<AbstractMultiPointCalibrationMethod> _changeDetector;
                 private int _numberOfPoints;
@@ -364,7 +364,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
 
                                                 Gain = config.BSon.GetElementValue<float>(PATH_TO_CALUGLSENSGAIN);
                                                 Offset = config.BSon.GetElementValue<float>(PATH_TO_CALUGLSENSOFFSET);
-                                                CalFSensOffset = config.BSon.GetElementValue<float>(PATH_TO_CALFENSOFFSET);
+                                                CalFSensOffset = config.BSon.GetElementValue<float>(PATH_TO_CALFSENSOFFSET);
                                                 CalUglCableGain = config.BSon.GetElementValue<float>(PATH_TO_CALUGLCABLEGAIN);
                                                 CalFSensCableOffset = config.BSon.GetElementValue<float>(PATH_TO_CALFSENSCABLEOFFSET);
 
@@ -521,7 +521,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                                         default: // If we do not know what's going on, we just write the current UI values to restore the default UI values
                                                 config.BSon.SetElement(PATH_TO_CALUGLSENSGAIN, Gain);
                                                 config.BSon.SetElement(PATH_TO_CALUGLSENSOFFSET, Offset);
-                                                config.BSon.SetElement(PATH_TO_CALFENSOFFSET, CalFSensOffset);
+                                                config.BSon.SetElement(PATH_TO_CALFSENSOFFSET, CalFSensOffset);
                                                 config.BSon.SetElement(PATH_TO_CALUGLCABLEGAIN, CalUglCableGain);
                                                 config.BSon.SetElement(PATH_TO_CALFSENSCABLEOFFSET, CalFSensCableOffset);
 
@@ -533,7 +533,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                         {
                                 config.BSon.SetElement(PATH_TO_CALUGLSENSGAIN, Gain);
                                 config.BSon.SetElement(PATH_TO_CALUGLSENSOFFSET, Offset);
-                                config.BSon.SetElement(PATH_TO_CALFENSOFFSET, CalFSensOffset);
+                                config.BSon.SetElement(PATH_TO_CALFSENSOFFSET, CalFSensOffset);
                                 config.BSon.SetElement(PATH_TO_CALUGLCABLEGAIN, CalUglCableGain);
                                 config.BSon.SetElement(PATH_TO_CALFSENSCABLEOFFSET, CalFSensCableOffset);
                                 SetScatterCompSettings(config);
@@ -569,7 +569,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                         InitConfigRestoreLinPoints(config);
                         config.BSon.SetElement(PATH_TO_CALUGLSENSGAIN, 1f);
                         config.BSon.SetElement(PATH_TO_CALUGLSENSOFFSET, 0f);
-                        config.BSon.SetElement(PATH_TO_CALFENSOFFSET, 0f);
+                        config.BSon.SetElement(PATH_TO_CALFSENSOFFSET, 0f);
                         config.BSon.SetElement(PATH_TO_CALUGLCABLEGAIN, 1f);
                         config.BSon.SetElement(PATH_TO_CALFSENSCABLEOFFSET, 0f);
 
@@ -589,7 +589,7 @@ namespace SpeedyConverterModule.Profile.CalibrationMethods
                         InitConfigRestoreLinPoints(config);
                         config.BSon.SetElement(PATH_TO_CALUGLSENSGAIN, Gain);
                         config.BSon.SetElement(PATH_TO_CALUGLSENSOFFSET, Offset);
-                        config.BSon.SetElement(PATH_TO_CALFENSOFFSET, CalFSensOffset);
+                        config.BSon.SetElement(PATH_TO_CALFSENSOFFSET, CalFSensOffset);
                         config.BSon.SetElement(PATH_TO_CALUGLCABLEGAIN, CalUglCableGain);
                         config.BSon.SetElement(PATH_TO_CALFSENSCABLEOFFSET, CalFSensCableOffset);
 
