@@ -18,7 +18,7 @@ namespace SpeedyConverterModule.Bootloader
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private readonly IServiceModeManager _maintenanceModeManager;
-        private SpeedyDevice _speedDevice = null;
+        private SpeedyDevice _speedyDevice = null;
 
         public SpeedyBootLoaderImpl()
         {
@@ -35,8 +35,8 @@ namespace SpeedyConverterModule.Bootloader
 
         public SpeedyDevice SpeedyDevice
         {
-            get { return _speedDevice; }
-            set { _speedDevice = value; RaisePropertyChanged("SpeedyDevice"); }
+            get { return _speedyDevice; }
+            set { _speedyDevice = value; RaisePropertyChanged("SpeedyDevice"); }
         }
 
         public bool CanEraseEeprom() { return false; }
