@@ -633,7 +633,7 @@ namespace SpeedyConverterModule.Profile
                 // stability check.
                 Gradients.Clear();
 
-                WaitForVoltageObject obj = new WaitForVoltageObject
+                WaitForVoltageObject waitObject = new WaitForVoltageObject
                 {
                     StopTimerResetEvent = resetEvent,
                     AdjustmentType = adjType
@@ -644,7 +644,7 @@ namespace SpeedyConverterModule.Profile
                 Timer stopTimer = null;
 
                 //wait for a constant voltage
-                stopTimer = new Timer(SaveVoltage, obj, 500, 750);
+                stopTimer = new Timer(SaveVoltage, waitObject, 500, 750);
 
                 try
                 {
@@ -695,9 +695,9 @@ namespace SpeedyConverterModule.Profile
             float voltage = GetCurrentVoltage();
             float tsens = GetCurrentTSens();
 
-            WaitForVoltageObject obj = (WaitForVoltageObject)state;
+            WaitForVoltageObject waitObject = (WaitForVoltageObject)state;
 
-            SetProgress(obj.AdjustmentType, AdjustmentStep.WAIT, 1, string.Format(strings["lblAdjusting_X"] as string, voltage));
+            SetProgress(waitObject.AdjustmentType, AdjustmentStep.WAIT, 1, string.Format(strings["lblAdjusting_X"] as string, voltage));
 
             var newTs = new TimeSpan(DateTime.Now.Ticks);
 
@@ -709,7 +709,7 @@ namespace SpeedyConverterModule.Profile
                 {
                     // The event may already be disposed if the wait has timed out. The exception
                     // is logged, not rethrown, so that the timer thread survives.
-                    obj.StopTimerResetEvent.Set();
+                    waitObject.StopTimerResetEvent.Set();
                 }
                 catch (Exception ex)
                 {
