@@ -62,7 +62,7 @@ internal class TriplePointRestoreHelper
 		int index = 0;
 		foreach (LinearizationDataEntry item in list)
 		{
-			float distance = Math.Abs(myValue - (float)(int)item.Output);
+			float distance = Math.Abs(myValue - item.Output);
 			if (distance < smallestDistance)
 			{
 				smallestDistance = distance;
