@@ -369,22 +369,22 @@ namespace ElroNor.Profile
           HallSensor selectedSensor = (HallSensor) SelectedSensor;
           // Without a switched-on load resistor, the limits open to ±25 and no check reaction is
           // configured.
-          bool flag = false;
+          bool isLoadResistorOn = false;
           if (SelectedLoadResistor != null)
           {
             basisInfo.SetValue("LoadResistor" + ChannelNumber.ToString(), SelectedLoadResistor.Name);
             basisInfo.SetValue("LoadResistorID" + ChannelNumber.ToString(), SelectedLoadResistor.ID.ToString());
             AddUsedComponent(container, (BaseComponent) SelectedLoadResistor);
-            flag = SelectedLoadResistor.IsLoadResistorOn;
+            isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
           }
           sensorSupplySelect = SensorSupplySelect.VOLTAGE;
           supplyVoltage = selectedSensor.VoltageSupply;
-          limitLower = flag ? selectedSensor.DCEuMin : -25f;
-          limitUpper = flag ? selectedSensor.DCEuMax : 25f;
+          limitLower = isLoadResistorOn ? selectedSensor.DCEuMin : -25f;
+          limitUpper = isLoadResistorOn ? selectedSensor.DCEuMax : 25f;
           hysteresis = 0.5f;
           unitSelected = SensorUnits.NO_UNIT;
           // With the load resistor on, only the DC output is checked.
-          checkReactionType = flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
+          checkReactionType = isLoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
         }
         if (SelectedSensor is SeismicSensor)
         {
@@ -394,8 +394,8 @@ namespace ElroNor.Profile
           supplyVoltage = CalculateLiftingCurrent(selectedSensor.PreferredMountingDirection, MountingAngle, (double) selectedSensor.CurrentOffset);
           // The constant is the float value 0.1 widened to double. Anything at or below that is
           // raised to 0.1.
-          bool flag = (double) supplyVoltage <= 0.09999999403953552;
-          if (flag)
+          bool isCurrentClamped = (double) supplyVoltage <= 0.09999999403953552;
+          if (isCurrentClamped)
             supplyVoltage = 0.1f;
           basisInfo.SetValue("SensorConnectionType" + ChannelNumber.ToString(), (int) ConnectionType);
           switch (ConnectionType)
@@ -406,7 +406,7 @@ namespace ElroNor.Profile
             case DixonProfileModule.ProfileDixon.ConnectionTypeEnum.FourWire:
               // When the current was clamped, a current-connected sensor is still written as a
               // plain seismic type.
-              if (flag)
+              if (isCurrentClamped)
               {
                 sensorBlock.Type = SensorType.SEISMIC;
                 break;
@@ -714,22 +714,22 @@ namespace ElroNor.Profile
       if (SelectedSensor is HallSensor)
       {
         HallSensor selectedSensor = (HallSensor) SelectedSensor;
-        bool flag = false;
+        bool isLoadResistorOn = false;
         // The load resistor is restored only if its name key exists. Without it the flag stays
         // false, giving the ±25 open limits.
         if (basisInfo.PathExist("LoadResistor" + ChannelNumber.ToString()))
         {
           Guid usedLoadResistorGuid = Guid.Parse(basisInfo.GetValueOrFallback<string>("LoadResistorID" + ChannelNumber.ToString(), Guid.Empty.ToString()));
           SelectedLoadResistor = GetUsedComponent<LoadResistor>(container, usedLoadResistorGuid);
-          flag = SelectedLoadResistor.IsLoadResistorOn;
+          isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
         }
         sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = selectedSensor.VoltageSupply;
-        limitLower = flag ? selectedSensor.DCEuMin : -25f;
-        limitUpper = flag ? selectedSensor.DCEuMax : 25f;
+        limitLower = isLoadResistorOn ? selectedSensor.DCEuMin : -25f;
+        limitUpper = isLoadResistorOn ? selectedSensor.DCEuMax : 25f;
         hysteresis = 0.5f;
         sensorUnits = SensorUnits.NO_UNIT;
-        checkMethod = flag ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
+        checkMethod = isLoadResistorOn ? CheckMethod.WINDOW_INSIDE : CheckMethod.OFF;
       }
       if (SelectedSensor is SeismicSensor)
       {
@@ -1266,9 +1266,9 @@ namespace ElroNor.Profile
               _volt2SIFactor = (double) SelectedSensor.Volt2Value;
               // The AC range is half the DC span on each side. For example, a 0..10 V window gives
               // ±5.
-              double num = Math.Abs((double) voltageInput.MaxVoltage - (double) voltageInput.MinVoltage);
-              _validACRangeMin = -(num / 2.0);
-              _validACRangeMax = num / 2.0;
+              double voltageSpan = Math.Abs((double) voltageInput.MaxVoltage - (double) voltageInput.MinVoltage);
+              _validACRangeMin = -(voltageSpan / 2.0);
+              _validACRangeMax = voltageSpan / 2.0;
               _validDCRangeMin = (double) voltageInput.MinVoltage;
               _validDCRangeMax = (double) voltageInput.MaxVoltage;
               _validACDCRangeMin = voltageInput.MinVoltage;
