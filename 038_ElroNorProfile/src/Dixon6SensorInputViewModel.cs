@@ -206,24 +206,24 @@ namespace ElroNor.Profile
     {
       _changeDetector = new ChangeDetector<Dixon6SensorInputViewModel>(this);
       _changeDetector.SetHasChanges = new Action<bool>(SetHasChanges);
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.SelectedSensor));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.SelectedConverter));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.SelectedExProtection));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.SelectedLoadResistor));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.MountingAngle));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.ConnectionType));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.SensorSupplyBoost));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => x.PointId));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.AcMin));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.AcMax));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.DcMin));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.DcMax));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.AcDcMin));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.AcDcMax));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.AcDcHysteresis));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.GlitchSuppressionEnabled));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.OverwriteSensitivity));
-      _changeDetector.Add((Expression<Func<Dixon6SensorInputViewModel, object>>) (x => (object) x.ChannelOkLatchingEnabled));
+      _changeDetector.Add(x => x.SelectedSensor);
+      _changeDetector.Add(x => x.SelectedConverter);
+      _changeDetector.Add(x => x.SelectedExProtection);
+      _changeDetector.Add(x => x.SelectedLoadResistor);
+      _changeDetector.Add(x => x.MountingAngle);
+      _changeDetector.Add(x => x.ConnectionType);
+      _changeDetector.Add(x => x.SensorSupplyBoost);
+      _changeDetector.Add(x => x.PointId);
+      _changeDetector.Add(x => x.AcMin);
+      _changeDetector.Add(x => x.AcMax);
+      _changeDetector.Add(x => x.DcMin);
+      _changeDetector.Add(x => x.DcMax);
+      _changeDetector.Add(x => x.AcDcMin);
+      _changeDetector.Add(x => x.AcDcMax);
+      _changeDetector.Add(x => x.AcDcHysteresis);
+      _changeDetector.Add(x => x.GlitchSuppressionEnabled);
+      _changeDetector.Add(x => x.OverwriteSensitivity);
+      _changeDetector.Add(x => x.ChannelOkLatchingEnabled);
       // The current values become the baseline, so a freshly built view model reports no changes.
       _changeDetector.SetOriginals();
     }
