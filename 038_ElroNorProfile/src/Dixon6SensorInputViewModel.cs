@@ -75,7 +75,7 @@ namespace ElroNor.Profile
     /// sensor gets the plain converter label. ConverterDescription below must follow the same
     /// order.
     /// </summary>
-    public override string ConverterDisplayName => (!SelectedSensorIsCE134 ? (!(SelectedSensor is KistlerVoltageInputComponent) ? ((ResourceDictionary) I18nResources)[(object) "lblConverter"] : ((ResourceDictionary) I18nResources)[(object) "lblChargeAmplifier"]) : ((ResourceDictionary) I18nResources)[(object) "lblExProtection"]) as string;
+    public override string ConverterDisplayName => (!SelectedSensorIsCE134 ? (!(SelectedSensor is KistlerVoltageInputComponent) ? I18nResources["lblConverter"] : I18nResources["lblChargeAmplifier"]) : I18nResources["lblExProtection"]) as string;
 
     public override string ConverterDescription => !SelectedSensorIsCE134 ? (!(SelectedSensor is KistlerVoltageInputComponent) ? "ttConverter" : "ttChargeAmplifier") : "ttExProtection";
 
@@ -172,7 +172,7 @@ namespace ElroNor.Profile
           return OverwriteSensitivity;
         // Kistler chain: the sensor sensitivity times the converter sensitivity. For example, 2 ×
         // 50 = 100. Any other sensor gives 0.
-        return SelectedSensor is KistlerVoltageInputComponent && SelectedConverter is KistlerConverter ? (double) SelectedSensor.Sensitivity * OverwriteSensitivity : 0.0;
+        return SelectedSensor is KistlerVoltageInputComponent && SelectedConverter is KistlerConverter ? SelectedSensor.Sensitivity * OverwriteSensitivity : 0.0;
       }
     }
 
@@ -267,7 +267,7 @@ namespace ElroNor.Profile
         basisInfo.SetValue("SensorID" + ChannelNumber.ToString(), SelectedSensor.ID.ToString());
         // Each referenced component is recorded in the container, so ReadFromContainer can resolve
         // it again by ID.
-        AddUsedComponent(container, (BaseComponent) SelectedSensor);
+        AddUsedComponent(container, SelectedSensor);
         // The branches below are independent ifs, not else-ifs. If a sensor matches more than one
         // type, the last matching branch decides the values.
         if (SelectedSensor is EddyCurrentSensor || SelectedSensor is IEZEddyCurrentSensor)
@@ -276,7 +276,7 @@ namespace ElroNor.Profile
           {
             basisInfo.SetValue("Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
             basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
-            AddUsedComponent(container, (BaseComponent) SelectedConverter);
+            AddUsedComponent(container, SelectedConverter);
             basisInfo.SetValue("SensorSupplyBoost" + ChannelNumber.ToString(), SensorSupplyBoost);
             sensorBlock.Type = SensorType.EDDYCURRENT;
             sensorSupplySelect = SensorSupplySelect.VOLTAGE;
@@ -297,7 +297,7 @@ namespace ElroNor.Profile
         {
           basisInfo.SetValue("Converter" + ChannelNumber.ToString(), SelectedConverter.Name);
           basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
-          AddUsedComponent(container, (BaseComponent) SelectedConverter);
+          AddUsedComponent(container, SelectedConverter);
           sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
           sensorSupplySelect = SensorSupplySelect.DISABLED;
           supplyVoltage = SelectedConverter.SupplyVoltage;
@@ -374,7 +374,7 @@ namespace ElroNor.Profile
           {
             basisInfo.SetValue("LoadResistor" + ChannelNumber.ToString(), SelectedLoadResistor.Name);
             basisInfo.SetValue("LoadResistorID" + ChannelNumber.ToString(), SelectedLoadResistor.ID.ToString());
-            AddUsedComponent(container, (BaseComponent) SelectedLoadResistor);
+            AddUsedComponent(container, SelectedLoadResistor);
             isLoadResistorOn = SelectedLoadResistor.IsLoadResistorOn;
           }
           sensorSupplySelect = SensorSupplySelect.VOLTAGE;
@@ -582,9 +582,9 @@ namespace ElroNor.Profile
         WriteAcDcValues(ref limitLower, ref limitUpper, ref hysteresis);
         // A disabled limit check is applied after the custom values, so a disabled side always
         // ends up at the float extreme.
-        if (!_checkLowerSensorLimitEnabled((SensorComponent) SelectedSensor))
+        if (!_checkLowerSensorLimitEnabled(SelectedSensor))
           limitLower = float.MinValue;
-        if (!_checkUpperSensorLimitEnabled((SensorComponent) SelectedSensor))
+        if (!_checkUpperSensorLimitEnabled(SelectedSensor))
           limitUpper = float.MaxValue;
         float filterCoefficient = 0.0f;
         SensorFilterMode mode;
@@ -603,12 +603,12 @@ namespace ElroNor.Profile
       {
         basisInfo.SetValue("ExProtection" + ChannelNumber.ToString(), SelectedExProtection.Name);
         basisInfo.SetValue("ExProtectionID" + ChannelNumber.ToString(), SelectedExProtection.ID.ToString());
-        AddUsedComponent(container, (BaseComponent) SelectedExProtection);
+        AddUsedComponent(container, SelectedExProtection);
         // The barrier resistor is narrowed to short. 0 means no barrier is selected.
         sensorBlock.Exmode_Barrierresistorvalue = (short) SelectedExProtection.Resistor;
       }
       else
-        sensorBlock.Exmode_Barrierresistorvalue = (short) 0;
+        sensorBlock.Exmode_Barrierresistorvalue = 0;
     }
 
     public override void ReadFromContainer(AtgContainer container)
@@ -657,10 +657,10 @@ namespace ElroNor.Profile
       }
       if (SelectedSensor is InductiveSensor)
       {
-        string valueOrFallback = basisInfo.GetValueOrFallback<string>("Converter" + ChannelNumber.ToString(), (string) null);
+        string valueOrFallback = basisInfo.GetValueOrFallback<string>("Converter" + ChannelNumber.ToString(), null);
         // The converter is resolved from the component database by ID and stored name, not from
         // the container's list of used components.
-        SelectedConverter = (AbstractConverterComponent) _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
+        SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
         sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
@@ -670,8 +670,8 @@ namespace ElroNor.Profile
       }
       if (SelectedSensor is LVDTSensor)
       {
-        string valueOrFallback = basisInfo.GetValueOrFallback<string>("Converter" + ChannelNumber.ToString(), (string) null);
-        SelectedConverter = (AbstractConverterComponent) _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
+        string valueOrFallback = basisInfo.GetValueOrFallback<string>("Converter" + ChannelNumber.ToString(), null);
+        SelectedConverter = _componentDatabase.GetComponent<ICONConverter>(Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())), valueOrFallback);
         sensorSupplySelect = SensorSupplySelect.VOLTAGE;
         supplyVoltage = SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
@@ -898,20 +898,20 @@ namespace ElroNor.Profile
       }
       // The custom settings are read after the sensor branches but before WriteAcDcValues, which
       // depends on them.
-      EnableCustomSettings = basisInfo.GetValueOrFallback<bool>(string.Format("SensorInput{0}.CustSetting", (object) ChannelNumber), false);
-      AcMin = (double) basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.AC.Min", (object) ChannelNumber), 0.0f);
-      AcMax = (double) basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.AC.Max", (object) ChannelNumber), 0.0f);
-      DcMin = (double) basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.DC.Min", (object) ChannelNumber), 0.0f);
-      DcMax = (double) basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.DC.Max", (object) ChannelNumber), 0.0f);
-      AcDcMin = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Min", (object) ChannelNumber), 0.0f);
-      AcDcMax = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Max", (object) ChannelNumber), 0.0f);
-      AcDcHysteresis = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Hysteresis", (object) ChannelNumber), 0.0f);
+      EnableCustomSettings = basisInfo.GetValueOrFallback<bool>(string.Format("SensorInput{0}.CustSetting", ChannelNumber), false);
+      AcMin = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.AC.Min", ChannelNumber), 0.0f);
+      AcMax = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.AC.Max", ChannelNumber), 0.0f);
+      DcMin = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.DC.Min", ChannelNumber), 0.0f);
+      DcMax = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.DC.Max", ChannelNumber), 0.0f);
+      AcDcMin = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Min", ChannelNumber), 0.0f);
+      AcDcMax = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Max", ChannelNumber), 0.0f);
+      AcDcHysteresis = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.ACDC.Hysteresis", ChannelNumber), 0.0f);
       // Glitch suppression is derived from the stored filter mode, not from its own key.
       GlitchSuppressionEnabled = sensorBlock.Filtermode == SensorFilterMode.EXTRA_FILTER_MODE;
-      ChannelOkLatchingEnabled = basisInfo.GetValueOrFallback<bool>(string.Format("SensorInput{0}.COkLatchingEnabled", (object) ChannelNumber), false);
+      ChannelOkLatchingEnabled = basisInfo.GetValueOrFallback<bool>(string.Format("SensorInput{0}.COkLatchingEnabled", ChannelNumber), false);
       // Without a stored override, the sensor's catalogue sensitivity is used. The setter also
       // refreshes the volt-to-SI factor.
-      OverwriteSensitivity = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.SensOverwrite", (object) ChannelNumber), (float) SelectedSensor.Sensitivity);
+      OverwriteSensitivity = basisInfo.GetValueOrFallback<float>(string.Format("SensorInput{0}.SensOverwrite", ChannelNumber), SelectedSensor.Sensitivity);
       WriteAcDcValues(ref limitLower, ref limitUpper, ref hysteresis);
       if (!_checkLowerSensorLimitEnabled(SelectedSensor))
         limitLower = float.MinValue;
@@ -939,7 +939,7 @@ namespace ElroNor.Profile
     {
       base.ResetCustomSetting();
       // Forces a change notification even when the value is already equal to DefaultSensitivity.
-      PropertyHelper.ForcePropertyChange<float>((Action<float>) (x => OverwriteSensitivity = (double) x), DefaultSensitivity);
+      PropertyHelper.ForcePropertyChange<float>(x => OverwriteSensitivity = x, DefaultSensitivity);
     }
 
     public override void SetCustomSettings(bool value)
@@ -1019,7 +1019,7 @@ namespace ElroNor.Profile
         // A selection of a different runtime type is cleared, and no default is applied.
         if (typeof (Tconv) != SelectedConverter.GetType())
         {
-          SelectedConverter = (AbstractConverterComponent) null;
+          SelectedConverter = null;
           return;
         }
         // A selection whose ID is no longer in the database is replaced by the default.
@@ -1051,11 +1051,11 @@ namespace ElroNor.Profile
         {
           case "lblPR6422":
           case "lblPR6423":
-            return (BaseComponent) _componentSelectionService.ShowSelectionDialog<AbstractConverterComponent>((AbstractConverterComponent) SelectedConverter, GetFilterForConverterSelection(false));
+            return (BaseComponent) _componentSelectionService.ShowSelectionDialog<AbstractConverterComponent>(SelectedConverter, GetFilterForConverterSelection(false));
           case "lblPR6424":
           case "lblPR6425":
           case "lblPR6426":
-            return (BaseComponent) _componentSelectionService.ShowSelectionDialog<AbstractConverterComponent>((AbstractConverterComponent) SelectedConverter, GetFilterForConverterSelection(true));
+            return (BaseComponent) _componentSelectionService.ShowSelectionDialog<AbstractConverterComponent>(SelectedConverter, GetFilterForConverterSelection(true));
           case "lblPR6426Custom002":
             // This sensor may only be paired with EZ1000 converters.
             return (BaseComponent) _componentSelectionService.ShowSelectionDialog<AbstractConverterComponent>(SelectedConverter as EZ1000Converter, (Func<AbstractConverterComponent, bool>) (c => c is EZ1000Converter));
@@ -1101,7 +1101,7 @@ namespace ElroNor.Profile
           SeismicSensor seismicSensor = (SeismicSensor) SelectedSensor;
           VoltageRangeMin = -15.5f;
           VoltageRangeMax = 15.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -4.0;
           _validACRangeMax = 4.0;
           // For example, an impedance of 10000 gives 10000 × 0.0001 × 0.75 = 0.75 as the DC
@@ -1121,7 +1121,7 @@ namespace ElroNor.Profile
         {
           VoltageRangeMin = -15.5f;
           VoltageRangeMax = 15.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -4.0;
           _validACRangeMax = 4.0;
           _validDCRangeMin = -10.0;
@@ -1139,7 +1139,7 @@ namespace ElroNor.Profile
         {
           VoltageRangeMin = -15.5f;
           VoltageRangeMax = 15.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -5.0;
           _validACRangeMax = 5.0;
           _validDCRangeMin = -5.0;
@@ -1158,9 +1158,9 @@ namespace ElroNor.Profile
           VoltageRangeMin = -0.5f;
           VoltageRangeMax = 30.5f;
           PiezoElectricSensor piezoSensor = SelectedSensor as PiezoElectricSensor;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
-          _validACRangeMin = piezoSensor != null ? (double) piezoSensor.ValidACRangeMin : -4.0;
-          _validACRangeMax = piezoSensor != null ? (double) piezoSensor.ValidACRangeMax : 4.0;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
+          _validACRangeMin = piezoSensor != null ? piezoSensor.ValidACRangeMin : -4.0;
+          _validACRangeMax = piezoSensor != null ? piezoSensor.ValidACRangeMax : 4.0;
           _validDCRangeMin = 2.0;
           _validDCRangeMax = 20.0;
           // A CE134 sensor takes its window from the converter, widened by 0.5. Without a
@@ -1175,14 +1175,14 @@ namespace ElroNor.Profile
           DefaultSensitivity = SelectedSensor.Sensitivity;
           // Changing the sensor resets both the override and the reset target to the catalogue
           // sensitivity.
-          OverwriteSensitivity = (double) SelectedSensor.Sensitivity;
+          OverwriteSensitivity = SelectedSensor.Sensitivity;
           _selectedSensorType = SelectedSensor.GetType();
         }
         else if (SelectedSensor is VoltageDrivenPiezoElectricSensor)
         {
           VoltageRangeMin = -30.5f;
           VoltageRangeMax = 0.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -4.0;
           _validACRangeMax = 4.0;
           _validDCRangeMin = -18.5;
@@ -1195,14 +1195,14 @@ namespace ElroNor.Profile
           dcOptRangeEnable = true;
           _unitId = SelectedSensor.MeasuringUnitId;
           DefaultSensitivity = SelectedSensor.Sensitivity;
-          OverwriteSensitivity = (double) SelectedSensor.Sensitivity;
+          OverwriteSensitivity = SelectedSensor.Sensitivity;
           _selectedSensorType = SelectedSensor.GetType();
         }
         else if (SelectedSensor is HallSensor)
         {
           VoltageRangeMin = -0.5f;
           VoltageRangeMax = 30.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -12.0;
           _validACRangeMax = 12.0;
           _validDCRangeMin = 0.0;
@@ -1220,7 +1220,7 @@ namespace ElroNor.Profile
         {
           VoltageRangeMin = -15.5f;
           VoltageRangeMax = 15.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -5.0;
           _validACRangeMax = 5.0;
           _validDCRangeMin = -11.0;
@@ -1248,12 +1248,12 @@ namespace ElroNor.Profile
               _volt2SIFactor = 1000.0 / MeasureChainSensitivity;
               _validACRangeMin = -5.0;
               _validACRangeMax = 5.0;
-              _validDCRangeMin = (double) selectedConverter.LowerVoltageLimit;
-              _validDCRangeMax = (double) selectedConverter.UpperVoltageLimit;
+              _validDCRangeMin = selectedConverter.LowerVoltageLimit;
+              _validDCRangeMax = selectedConverter.UpperVoltageLimit;
               _validACDCRangeMin = selectedConverter.LowerVoltageLimit;
               _validACDCRangeMax = selectedConverter.UpperVoltageLimit;
               DefaultSensitivity = selectedConverter.Sensitivity;
-              OverwriteSensitivity = (double) selectedConverter.Sensitivity;
+              OverwriteSensitivity = selectedConverter.Sensitivity;
             }
           }
           else
@@ -1263,14 +1263,14 @@ namespace ElroNor.Profile
             {
               VoltageRangeMin = voltageInput.VoltageRangeMin;
               VoltageRangeMax = voltageInput.VoltageRangeMax;
-              _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+              _volt2SIFactor = SelectedSensor.Volt2Value;
               // The AC range is half the DC span on each side. For example, a 0..10 V window gives
               // ±5.
               double voltageSpan = Math.Abs((double) voltageInput.MaxVoltage - (double) voltageInput.MinVoltage);
               _validACRangeMin = -(voltageSpan / 2.0);
               _validACRangeMax = voltageSpan / 2.0;
-              _validDCRangeMin = (double) voltageInput.MinVoltage;
-              _validDCRangeMax = (double) voltageInput.MaxVoltage;
+              _validDCRangeMin = voltageInput.MinVoltage;
+              _validDCRangeMax = voltageInput.MaxVoltage;
               _validACDCRangeMin = voltageInput.MinVoltage;
               _validACDCRangeMax = voltageInput.MaxVoltage;
             }
@@ -1288,7 +1288,7 @@ namespace ElroNor.Profile
         {
           VoltageRangeMin = -30.5f;
           VoltageRangeMax = 30.5f;
-          _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+          _volt2SIFactor = SelectedSensor.Volt2Value;
           _validACRangeMin = -24.0;
           _validACRangeMax = 24.0;
           _validDCRangeMin = -24.0;
@@ -1310,11 +1310,11 @@ namespace ElroNor.Profile
           {
             VoltageRangeMin = -0.5f;
             VoltageRangeMax = 30.5f;
-            _volt2SIFactor = (double) SelectedSensor.Volt2Value;
+            _volt2SIFactor = SelectedSensor.Volt2Value;
             _validACRangeMin = -4.5;
             _validACRangeMax = 4.5;
-            _validDCRangeMin = (double) pressureSensor.MinVoltage;
-            _validDCRangeMax = (double) pressureSensor.MaxVoltage;
+            _validDCRangeMin = pressureSensor.MinVoltage;
+            _validDCRangeMax = pressureSensor.MaxVoltage;
             _validACDCRangeMin = pressureSensor.MinVoltage;
             _validACDCRangeMax = pressureSensor.MaxVoltage;
             _validACDCRangeHysteresis = 0.1f;
@@ -1333,7 +1333,7 @@ namespace ElroNor.Profile
       DcRangeMinWarn = _validDCRangeMin;
       if (UsesExProtection)
       {
-        BaseComponent selectedExProtection = (BaseComponent) SelectedExProtection;
+        BaseComponent selectedExProtection = SelectedExProtection;
         // Only a custom barrier that disables the default DC range replaces the DC limits.
         if (selectedExProtection != null && selectedExProtection.IsCustomComponent && !SelectedExProtection.UseDefaultDCRange)
         {
