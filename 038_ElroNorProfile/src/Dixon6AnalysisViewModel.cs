@@ -137,16 +137,16 @@ namespace ElroNor.Profile
 		/// </summary>
 		protected override double GetDefaultCommonBandMeasuringRange()
 		{
-			double num = CommonBandAnalysisMeasuringRangeMax / 2.0;
-			if (num >= 10.0 && num < 1000.0)
+			double defaultRange = CommonBandAnalysisMeasuringRangeMax / 2.0;
+			if (defaultRange >= 10.0 && defaultRange < 1000.0)
 			{
-				num -= num % 10.0;
+				defaultRange -= defaultRange % 10.0;
 			}
-			else if (num > 1000.0)
+			else if (defaultRange > 1000.0)
 			{
-				num -= num % 100.0;
+				defaultRange -= defaultRange % 100.0;
 			}
-			return num;
+			return defaultRange;
 		}
 
 		public override void UpdateBandAnalysisMeasuringRangeMax()
@@ -432,7 +432,7 @@ namespace ElroNor.Profile
 		{
 			// Integration is written only when it is both available and enabled, so a stale
 			// enabled flag from another unit cannot reach the device.
-			bool flag = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
+			bool useIntegration = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
 			IBandAnalysis bandAnalysis = mcss as IBandAnalysis;
 			// Band and interval-band analyses share the AnalysisBandOrder block at _ba_Analysis.
 			// Whichever Write runs last defines its content. This path is the only one that uses a
@@ -462,7 +462,7 @@ namespace ElroNor.Profile
 			block.Numberofaverages = 2;
 			block.Evaluationtype = 1;
 			block.Usebandorder = false;
-			block.Useintegration = flag;
+			block.Useintegration = useIntegration;
 			block.Speedrangemin = 0u;
 			block.Speedrangemax = uint.MaxValue;
 			// This float literal is the nearest float to uint.MaxValue (4294967295 rounds to
@@ -473,8 +473,8 @@ namespace ElroNor.Profile
 			block.Sensitivityfactorvolttosi = (float)GetIntegratedVolt2SIFactor();
 			// This dereferences the sub-part as an IBandAnalysis without a null check, so callers
 			// must pass one.
-			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(flag, bandAnalysis.IsLowFrequencyMeasurement);
-			block.Scislopefilterorder = GetSciSlopeFilterOrder(flag);
+			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(useIntegration, bandAnalysis.IsLowFrequencyMeasurement);
+			block.Scislopefilterorder = GetSciSlopeFilterOrder(useIntegration);
 		}
 
 		protected override void ReadBandAnalysisFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
@@ -635,7 +635,7 @@ namespace ElroNor.Profile
 		protected override void WriteEnergyInBandToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
 		{
 			// Integration is written only when it is both available and enabled.
-			bool flag = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
+			bool useIntegration = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
 			IBandAnalysis bandAnalysis = mcss as IBandAnalysis;
 			AnalysisBandOrder block = container.GetBlock<AnalysisBandOrder>(_ba_Analysis);
 			block.Bandanalysissettings[0].Lowerfrequency = Band1RangeMin;
@@ -662,14 +662,14 @@ namespace ElroNor.Profile
 			block.Numberofaverages = 1;
 			block.Evaluationtype = 2;
 			block.Usebandorder = false;
-			block.Useintegration = flag;
+			block.Useintegration = useIntegration;
 			block.Speedrangemin = 0u;
 			block.Speedrangemax = uint.MaxValue;
 			block.Maxspeeddeviation = 4.2949673E+09f;
 			block.Datasource = _ba_MeasureVibDyn_ValueFftSample;
 			block.Sensitivityfactorvolttosi = (float)GetIntegratedVolt2SIFactor();
-			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(flag, bandAnalysis.IsLowFrequencyMeasurement);
-			block.Scislopefilterorder = GetSciSlopeFilterOrder(flag);
+			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(useIntegration, bandAnalysis.IsLowFrequencyMeasurement);
+			block.Scislopefilterorder = GetSciSlopeFilterOrder(useIntegration);
 		}
 
 		protected override void ReadEnergyInBandAnalysisFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart mcss)
@@ -827,7 +827,7 @@ namespace ElroNor.Profile
 
 		protected override void WriteEnergyInBandByOrdersToContainer(AtgContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel)
 		{
-			bool flag = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
+			bool useIntegration = BandAnalysisIntegrationAvailable && BandAnalysisIntegrationEnabled;
 			IBandByOrderAnalysis bandByOrderAnalysis = vibrMeasViewModel as IBandByOrderAnalysis;
 			AnalysisBandOrder block = container.GetBlock<AnalysisBandOrder>(_ba_Analysis);
 			// Order-band limits reuse the frequency fields of the block. Each Order must be set,
@@ -850,7 +850,7 @@ namespace ElroNor.Profile
 			block.Bandanalysissettings[7].Upperfrequency = Band8OrderMax.Value;
 			block.Datasource = _ba_MeasureVibDyn_ValueFftSample;
 			block.Blocksize = 1u << 15;
-			block.Useintegration = flag;
+			block.Useintegration = useIntegration;
 			// This is the only path that sets Usebandorder, uses the user's speed range, a
 			// deviation of 2 and one sideband. Read checks each of these exactly.
 			block.Usebandorder = true;
@@ -862,8 +862,8 @@ namespace ElroNor.Profile
 			block.Maxspeeddeviation = 2f;
 			block.Sensitivityfactorvolttosi = (float)GetIntegratedVolt2SIFactor();
 			block.Bandordersidebands = 1;
-			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(flag, bandByOrderAnalysis.IsLowFrequencyMeasurement);
-			block.Scislopefilterorder = GetSciSlopeFilterOrder(flag);
+			block.Scislopefiltercutofffreq = GetSciSlopeFilterCutoffFreq(useIntegration, bandByOrderAnalysis.IsLowFrequencyMeasurement);
+			block.Scislopefilterorder = GetSciSlopeFilterOrder(useIntegration);
 		}
 
 		protected override void ReadEnergyInBandByOrdersAnalysisFromContainer(AtgContainer container, IMeasurementChannelSpecificSubpart vibrMeasViewModel)
