@@ -528,7 +528,7 @@ namespace ElroNor.Profile
 					throw new ProfileConstandException("analysisBand.Datasource != _ba_MeasureVibDyn_ValueFftSample");
 				}
 				// The flag is compared only when integration is available. When it is unavailable,
-				// a stored true is accepted and silently dropped on line 421.
+				// a stored true is accepted and silently dropped above.
 				if (BandAnalysisIntegrationAvailable && analysisBand.Useintegration != BandAnalysisIntegrationEnabled)
 				{
 					throw new ProfileConstandException("analysisBand.Useintegration != BandAnalysisIntegrationEnabled");
