@@ -31,11 +31,11 @@ namespace ElroNor.Profile
         {
             // Post-increment gives the two functions consecutive addresses in block 14: OK1 gets
             // 12, OK2 gets 13. Adding another function here continues at 14.
-            byte num = 12;
+            byte functionIndex = 12;
             _ba_ResetLatchChannelOk1Fct = new BlockAddress(14,
-                num++, 1);
+                functionIndex++, 1);
             _ba_ResetLatchChannelOk2Fct = new BlockAddress(14,
-                num++, 1);
+                functionIndex++, 1);
         }
 
         public DixonMonitorFunctionProperty ResetLatchChannelOk1Fct
