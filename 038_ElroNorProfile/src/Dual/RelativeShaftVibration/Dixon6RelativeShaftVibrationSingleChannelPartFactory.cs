@@ -59,31 +59,31 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibration
 
         public void SetSupportedEvaluations()
 	    {
-		    var sh = _i18nManager.GetResourceDictionary("ElroNor");
+		    var resources = _i18nManager.GetResourceDictionary("ElroNor");
 		
-		    var helperY = new List<string>
+		    var evaluations = new List<string>
 		    {
-			    sh["lblDisplacement0P"] as string,
-			    sh["lblDisplacementPP"] as string,
-			    sh["lblDisplacementRMS"] as string,
+			    resources["lblDisplacement0P"] as string,
+			    resources["lblDisplacementPP"] as string,
+			    resources["lblDisplacementRMS"] as string,
 
-			    sh["lblVoltageInput0P"] as string,
-			    sh["lblVoltageInputPP"] as string,
-			    sh["lblVoltageInputRMS"] as string
+			    resources["lblVoltageInput0P"] as string,
+			    resources["lblVoltageInputPP"] as string,
+			    resources["lblVoltageInputRMS"] as string
 		    };
 
-		    var temp = "";
+		    var supportedEvaluations = "";
 
-		    foreach (var text in helperY)
+		    foreach (var text in evaluations)
 		    {
-			    temp += text + ", ";
+			    supportedEvaluations += text + ", ";
 		    }
 
 		    // Drops the trailing ", " added after the last name. The list always has six entries,
 		    // so the string is never shorter than two characters here.
-		    temp = temp.Substring(0, (temp.Length - 2));
+		    supportedEvaluations = supportedEvaluations.Substring(0, (supportedEvaluations.Length - 2));
 
-		    SupportedEvaluations = temp;
+		    SupportedEvaluations = supportedEvaluations;
 	    }
 
         public override string ProfilePartName4Remoting
