@@ -165,8 +165,7 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibration
 
       public override AbstractConfigProfile CreateNew()
       {
-         Dixon6MonitorSMaxAbvProfile result = new Dixon6MonitorSMaxAbvProfile();
-         return result;
+         return new Dixon6MonitorSMaxAbvProfile();
       }
    }
 }
