@@ -25,7 +25,7 @@ namespace ElroNor.Common
         /// Address of the simulation status block; every simulation and software-switch source in
         /// this class reads from it.
         /// </summary>
-        private static readonly BlockAddress _baSimState = new BlockAddress(54, 1, 0);
+        private static readonly BlockAddress _baSimState = new BlockAddress(BlockAddress.COMPONENT_SIMULATION_STATUS, 1, 0);
 
         /// <summary>
         /// Number of simulation values in the block, taken from the length of a fresh instance's
@@ -242,7 +242,7 @@ namespace ElroNor.Common
             if (simItem.Index > 0 && simItem.Index <= SimulationStatusValueCount)
                 index = simItem.Index - 1;
             // This is the same address as _baSimState, built anew on each call.
-            var _ba = new BlockAddress(54, 1, 0);
+            var _ba = new BlockAddress(BlockAddress.COMPONENT_SIMULATION_STATUS, 1, 0);
             return BlockDataSourceHelper.CreateBlockDataSource<SimulationStatusExt, float>(_ba, s => s._Value[index]);
         }
         #endregion
