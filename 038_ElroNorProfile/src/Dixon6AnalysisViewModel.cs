@@ -372,7 +372,7 @@ namespace ElroNor.Profile
 			statusMetaData.SetElement(base.AnalyseNamePath + ".C", "Band");
 			// Block 34 on this channel holds the band results. Band1 to Band8 map to _BandValues
 			// indices 0 to 7.
-			BlockAddress blkAdr = new BlockAddress(34, (byte)base.ChannelNumber);
+			BlockAddress blkAdr = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)base.ChannelNumber);
 			string metaDataPath = base.MetaDataDataPath + ".Analysis";
 			statusMetaData.SetElement(metaDataPath + ".Band1.Value.DS", BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blkAdr, (AnalysisBandOrderStatus blk) => blk._BandValues[0]));
 			statusMetaData.SetElement(metaDataPath + ".Band1.Value.U", bandUnitId);
@@ -578,7 +578,7 @@ namespace ElroNor.Profile
 			// the same status document.
 			statusMetaData.SetElement(base.AnalyseIdPath + ".C", EnergyInBandAnalyseModbusParserConst);
 			statusMetaData.SetElement(base.AnalyseNamePath + ".C", "IntervalBandByFrequency");
-			BlockAddress blkAdr = new BlockAddress(34, (byte)base.ChannelNumber);
+			BlockAddress blkAdr = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)base.ChannelNumber);
 			string metaDataPath = base.MetaDataDataPath + ".Analysis";
 			statusMetaData.SetElement(metaDataPath + ".IntervalBand1.Value.DS", BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blkAdr, (AnalysisBandOrderStatus blk) => blk._BandValues[0]));
 			statusMetaData.SetElement(metaDataPath + ".IntervalBand1.Value.U", bandUnitId);
@@ -778,7 +778,7 @@ namespace ElroNor.Profile
 			BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(container);
 			statusMetaData.SetElement(base.AnalyseIdPath + ".C", EnergyInBandByOrdersAnalyseModbusParserConst);
 			statusMetaData.SetElement(base.AnalyseNamePath + ".C", "IntervalBandByOrders");
-			BlockAddress blkAdr = new BlockAddress(34, (byte)base.ChannelNumber);
+			BlockAddress blkAdr = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)base.ChannelNumber);
 			string metaDataPath = base.MetaDataDataPath + ".Analysis";
 			statusMetaData.SetElement(metaDataPath + ".IntervalBand1.Value.DS", BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(blkAdr, (AnalysisBandOrderStatus blk) => blk._BandValues[0]));
 			statusMetaData.SetElement(metaDataPath + ".IntervalBand1.Value.U", bandUnitId);
