@@ -62,33 +62,33 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
         protected override void InitMeasurementSources()
         {
             #region ChannelOk
-            _ba_ChannelOkCh1 = new BlockAddress(4, 1, 1);
-            _ba_ChannelOkCh2 = new BlockAddress(4, 1, 2);
+            _ba_ChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 1);
+            _ba_ChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 2);
 
-            _ba_LatchableChannelOkCh1 = new BlockAddress(106, 1, 0);
-            _ba_LatchableChannelOkCh2 = new BlockAddress(106, 2, 0);
+            _ba_LatchableChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 1, 0);
+            _ba_LatchableChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 2, 0);
 
-            _ba_ChannelOkCombined = new BlockAddress(13, 1, 0); // and-block
+            _ba_ChannelOkCombined = new BlockAddress(BlockAddress.COMPONENT_LOGIC, 1, 0); // and-block
             #endregion ChannelOk
 
             // Value 1 of a latchable block is its OK output and value 2 its not-OK output; the
             // delayed sources stay on block 4 directly.
             _channel1Ok.ChannelOkSource = _ba_LatchableChannelOkCh1.  GetValueAddr(1);
             _channel1Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(2);
-            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 4);
-            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 20);
+            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 4);
+            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 20);
             
             _channel2Ok.ChannelOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(1);
             _channel2Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(2);
-            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 5);
-            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 21);
+            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 5);
+            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 21);
 
             // The overall measurement status reads from the AND block, so it is OK only when both
             // latched channel outputs are OK.
             _measurementOkSource = _ba_ChannelOkCombined.GetValueAddr(1);
             _measurementNotOkSource = _ba_ChannelOkCombined.GetValueAddr(2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, 6);
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, 22);
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 6);
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 22);
 
         }
         #endregion Init after members
