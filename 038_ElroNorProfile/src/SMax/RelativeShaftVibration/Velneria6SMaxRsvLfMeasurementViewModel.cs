@@ -44,30 +44,30 @@ namespace ElroNor.Profile.SMax.RelativeShaftVibration
             // These block addresses are fixed positions in the configuration container;
             // WriteToContainer and ReadFromContainer must use the same ones or stored
             // configurations fail the check.
-            _ba_ChannelOkCh1 = new BlockAddress(4, 1, 1);
-            _ba_ChannelOkCh2 = new BlockAddress(4, 1, 2);
-            _ba_LatchableChannelOkCh1 = new BlockAddress(106, 1, 0);
-            _ba_LatchableChannelOkCh2 = new BlockAddress(106, 2, 0);
-            _ba_ChannelOkCombined = new BlockAddress(13, 1, 0);
+            _ba_ChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 1);
+            _ba_ChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 2);
+            _ba_LatchableChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 1, 0);
+            _ba_LatchableChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 2, 0);
+            _ba_ChannelOkCombined = new BlockAddress(BlockAddress.COMPONENT_LOGIC, 1, 0);
 
             // Value 1 of a latchable block is the OK output and value 2 the not-OK output. The GUI
             // reads the latched result, not the raw channel status block.
             _channel1Ok.ChannelOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(1);
             _channel1Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(2);
-            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 4);
-            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 20);
+            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 4);
+            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 20);
 
             _channel2Ok.ChannelOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(1);
             _channel2Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(2);
-            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 5);
-            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 21);
+            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 5);
+            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 21);
 
             // The combined OK status comes from the AND block, so the measurement counts as OK
             // only when both latchable channel outputs are OK.
             _measurementOkSource = _ba_ChannelOkCombined.GetValueAddr(1);
             _measurementNotOkSource = _ba_ChannelOkCombined.GetValueAddr(2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, 6);
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, 22);
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 6);
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 22);
         }
 
         public override void WriteToContainer(AtgContainer configContainer)
