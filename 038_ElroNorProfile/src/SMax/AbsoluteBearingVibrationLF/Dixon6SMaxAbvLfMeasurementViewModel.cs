@@ -78,33 +78,33 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
         {
             // Raw channel OK status for channel 1 and channel 2 sits in block 4, instance 1, at
             // elements 1 and 2; these are the inputs fed into the latchable blocks.
-            _ba_ChannelOkCh1 = new BlockAddress(4, 1, 1);
-            _ba_ChannelOkCh2 = new BlockAddress(4, 1, 2);
+            _ba_ChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 1);
+            _ba_ChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 2);
 
             // Latchable channel OK blocks 106/1 and 106/2 carry each channel's status after the
             // optional latch, so the displayed channel OK reflects a latched fault.
-            _ba_LatchableChannelOkCh1 = new BlockAddress(106, 1, 0);
-            _ba_LatchableChannelOkCh2 = new BlockAddress(106, 2, 0);
+            _ba_LatchableChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 1, 0);
+            _ba_LatchableChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 2, 0);
 
             // Logic block 13/1 ANDs both latchable outputs into the combined measurement OK.
-            _ba_ChannelOkCombined = new BlockAddress(13, 1, 0);
+            _ba_ChannelOkCombined = new BlockAddress(BlockAddress.COMPONENT_LOGIC, 1, 0);
 
             // Value 1 of a block is used as its OK output and value 2 as its not-OK output
             // throughout this method.
             _channel1Ok.ChannelOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(1);
             _channel1Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(2);
-            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 4);
-            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 20);
+            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 4);
+            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 20);
 
             _channel2Ok.ChannelOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(1);
             _channel2Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(2);
-            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 5);
-            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 21);
+            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 5);
+            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 21);
 
             _measurementOkSource = _ba_ChannelOkCombined.GetValueAddr(1);
             _measurementNotOkSource = _ba_ChannelOkCombined.GetValueAddr(2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, 6);
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, 22);
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 6);
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 22);
         }
         #endregion
         #region reading and writing to block container
