@@ -53,16 +53,16 @@ namespace ElroNor.Profile.Dual.DistStat
         {
             // Same layout as the dynamic pressure channel: raw channel OK in block 4 and the
             // latchable copy in block 106 for each channel.
-            _ba_ChannelOk = new BlockAddress(4, 1, (short)ChannelNumber);
-            _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)ChannelNumber);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber);
             // OK and not-OK are read from the latchable block, so a latched fault stays visible
             // until it is reset.
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
-            _measurementDelayedOkSource = new BlockAddress(4,
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER,
                 1, base.GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK entry is 16 entries after the delayed OK entry.
-            _measurementDelayedNotOkSource = new BlockAddress(4,
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER,
                 1, (short)(base.GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             UpdateMeasurementNotOkBlockDataSource();
         }
