@@ -48,7 +48,7 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibration
         protected override void InitBandValueBlockDataSources()
         {
             // Set the BlockDatasources for Bands
-            BlockAddress ba_AnalysisBand = new BlockAddress(34, (byte)base.ChannelNumber, 0);
+            BlockAddress ba_AnalysisBand = new BlockAddress(BlockAddress.COMPONENT_ANALYSIS_STATUS, (byte)base.ChannelNumber, 0);
             // All eight bands read from the same block, and each source takes the band value at
             // its index from 0 to 7.
             _band1BlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<AnalysisBandOrderStatus, float>(ba_AnalysisBand, blk => blk._BandValues[0]);
@@ -64,16 +64,16 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibration
         {
             // The raw channel status is block 4, item 1, indexed by channel number; it feeds the
             // latchable block as its status source.
-            _ba_ChannelOk = new BlockAddress(4, 1, (short)base.ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)base.ChannelNumber);
             // Measurement OK and not-OK come from values 1 and 2 of the latchable block rather
             // than the raw status, so the display follows the latched state.
-            _ba_LatchableChannelOk = new BlockAddress(106, (byte)base.ChannelNumber, 0);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)base.ChannelNumber, 0);
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr(1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr(2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK entry sits 16 above the delayed OK entry in the same status
             // block.
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             // Must run after the sources above are set, since the not-OK data source is rebuilt
             // from them.
             UpdateMeasurementNotOkBlockDataSource();
