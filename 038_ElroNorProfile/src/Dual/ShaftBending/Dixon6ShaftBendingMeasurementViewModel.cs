@@ -51,16 +51,16 @@ namespace ElroNor.Profile.Dual.ShaftBending
             // The raw channel-OK status comes from block 4, instance 1, indexed by channel. The
             // latchable block 106 is instanced by channel and then takes that raw status as its
             // source.
-            _ba_ChannelOk = new BlockAddress(4, 1, ((short)ChannelNumber));
-            _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber, (short)0);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, ((short)ChannelNumber));
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, (short)0);
             // The OK and not-OK display sources read values 1 and 2 of the latchable block, so the
             // shown state follows the latch when latching is enabled.
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)(1));
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK entry sits 16 indices after the delayed OK entry in the same
             // block. For example, a delayed index of 3 gives 19.
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             // This must run after the sources above are assigned, because it builds on them.
             UpdateMeasurementNotOkBlockDataSource();
         }
