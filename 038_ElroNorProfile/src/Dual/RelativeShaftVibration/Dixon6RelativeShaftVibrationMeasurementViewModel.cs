@@ -69,20 +69,20 @@ namespace ElroNor.Profile.Dual.RelativeShaftVibration
         protected override void InitMeasurementSources()
         {
             // alter block address of COk, use status of measuremnt engine of 4.1
-            _ba_ChannelOk = new BlockAddress((byte)4, 1, (short)ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)ChannelNumber);
             // Block 106 holds the latchable channel-OK state for this channel; the OK and not-OK
             // indications are read from it, so they reflect the latched value whenever latching is
             // on.
-            _ba_LatchableChannelOk = new BlockAddress((byte)106, (byte)ChannelNumber, 0);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, 0);
 
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr(1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr(2);
 
             //adjust the state depending delayed states to the SIGNALBASED_CHANNEL_OK statemanager
-            _measurementDelayedOkSource = new BlockAddress((byte)4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK state manager sits 16 entries after its delayed OK counterpart,
             // e.g. OK at index n means not-OK at n + 16.
-            _measurementDelayedNotOkSource = new BlockAddress((byte)4, 1, (short) (GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short) (GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             // Must run after the not-OK sources above are assigned, because the block data source
             // is built from them.
             UpdateMeasurementNotOkBlockDataSource();
