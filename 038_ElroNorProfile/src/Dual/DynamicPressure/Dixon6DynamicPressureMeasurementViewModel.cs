@@ -58,16 +58,16 @@ namespace ElroNor.Profile.Dual.DynamicPressure
 
         protected override void InitMeasurementSources()
         {
-            _ba_ChannelOk = new BlockAddress(4, 1, (short)ChannelNumber);
-            _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)ChannelNumber);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber);
             // OK and not-OK come from the latchable channel-OK block rather than block 4 directly,
             // so a latched fault stays visible until it is reset.
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK source sits 16 entries after the delayed OK source in the same
             // block, so both move together if the status manager index changes.
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             // Runs after the not-OK sources are assigned, since it builds the data source from
             // them.
             UpdateMeasurementNotOkBlockDataSource();
