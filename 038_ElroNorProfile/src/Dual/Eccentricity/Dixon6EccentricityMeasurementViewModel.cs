@@ -95,16 +95,16 @@ namespace ElroNor.Profile.Dual.Eccentricity
         {
             // The raw channel OK status for this channel in the system state block; it becomes the
             // status source of the latchable block.
-            _ba_ChannelOk = new BlockAddress(4, 1, (short)ChannelNumber);
-            _ba_LatchableChannelOk = new BlockAddress(106, (byte)ChannelNumber, 0);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)ChannelNumber);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, 0);
             // OK and not-OK are read from the latchable block, so a latched fault stays visible
             // until it is reset.
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr(1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr(2);
             // Get the block address for this channel from the system state block.
-            _measurementDelayedOkSource = new BlockAddress(4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK bit sits 16 indices after the delayed OK bit in the same block.
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
 
             // Is channel not OK?
             UpdateMeasurementNotOkBlockDataSource();
