@@ -53,16 +53,16 @@ namespace ElroNor.Profile.Dual.AbsoluteBearingVibrationLF
 
         protected override void InitMeasurementSources()
         {
-            _ba_ChannelOk = new BlockAddress((byte)4, (byte)1, (short)ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)ChannelNumber);
             // Block 106 holds the latchable channel-OK state; its values 1 and 2 drive the OK and
             // not-OK display, so the shown status follows latching.
-            _ba_LatchableChannelOk = new BlockAddress((byte)106, (byte)ChannelNumber, (short)0);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, (short)0);
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
-            _measurementDelayedOkSource = new BlockAddress((byte)4, (byte)1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK entry sits 16 indices after the delayed OK entry in block (4, 1);
             // for example, a delayed index of 3 gives 19.
-            _measurementDelayedNotOkSource = new BlockAddress((byte)4, (byte)1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
             // Must run after the sources above are assigned, since it rebuilds the not-OK data
             // source from them.
             UpdateMeasurementNotOkBlockDataSource();
