@@ -42,16 +42,16 @@ namespace ElroNor.Profile.Dual.CylinderPressure
         {
             // Raw channel-OK status in block (4, 1), indexed by the channel number; it is the
             // status source for the latch block.
-            _ba_ChannelOk = new BlockAddress(4,1,(short)ChannelNumber);
+            _ba_ChannelOk = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER,1,(short)ChannelNumber);
             // The latchable channel-OK block is block 106 with the channel number as the second
             // part. OK and not-OK are read from its values 1 and 2, not from the raw status.
-            _ba_LatchableChannelOk = new BlockAddress((byte)106, (byte)ChannelNumber, (short)0);
+            _ba_LatchableChannelOk = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, (byte)ChannelNumber, (short)0);
 
             _measurementOkSource = _ba_LatchableChannelOk.GetValueAddr((short)1);
             _measurementNotOkSource = _ba_LatchableChannelOk.GetValueAddr((short)2);
-            _measurementDelayedOkSource = new BlockAddress((byte)4, 1, GetStatusManagerIndexDelayed(ChannelNumber));
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, GetStatusManagerIndexDelayed(ChannelNumber));
             // The delayed not-OK index is the delayed OK index plus 16.
-            _measurementDelayedNotOkSource = new BlockAddress((byte)4, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(GetStatusManagerIndexDelayed(ChannelNumber) + 16));
 
             _measurementNotOkBlockDataSource = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(_ba_SystemState,
               (blk) => blk._SystemStatus, (ushort)4, GetChannelNOkDelayedMask(ChannelNumber));
