@@ -32,9 +32,9 @@ namespace ElroNor.Profile
             // Post-increment gives the two functions consecutive addresses in block 14: OK1 gets
             // 12, OK2 gets 13. Adding another function here continues at 14.
             byte functionIndex = 12;
-            _ba_ResetLatchChannelOk1Fct = new BlockAddress(14,
+            _ba_ResetLatchChannelOk1Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION,
                 functionIndex++, 1);
-            _ba_ResetLatchChannelOk2Fct = new BlockAddress(14,
+            _ba_ResetLatchChannelOk2Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION,
                 functionIndex++, 1);
         }
 
