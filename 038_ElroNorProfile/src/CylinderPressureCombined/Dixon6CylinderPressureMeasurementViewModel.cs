@@ -38,33 +38,33 @@ namespace ElroNor.Profile.CylinderPressureCombined
         protected override void InitMeasurementSources()
         {
             // Per-channel status sources for the latch blocks: values 1 and 2 of block 4/1.
-            _ba_ChannelOkCh1 = new BlockAddress(4, 1, 1);
-            _ba_ChannelOkCh2 = new BlockAddress(4, 1, 2);
+            _ba_ChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 1);
+            _ba_ChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 2);
             // Instances 1 and 2 of block type 106 hold the latchable channel-ok state. The
             // displayed ok/not-ok for each channel is read from them rather than from the raw
             // status.
-            _ba_LatchableChannelOkCh1 = new BlockAddress(106, 1, 0);
-            _ba_LatchableChannelOkCh2 = new BlockAddress(106, 2, 0);
+            _ba_LatchableChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 1, 0);
+            _ba_LatchableChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 2, 0);
             // Logic block 13/1 ANDs the two latchable outputs, so the combined result honours each
             // channel's latching.
-            _ba_ChannelOkCombined = new BlockAddress(13, 1, 0);
+            _ba_ChannelOkCombined = new BlockAddress(BlockAddress.COMPONENT_LOGIC, 1, 0);
 
             _channel1Ok.ChannelOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(1);
             _channel1Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(2);
             // Delayed sources stay on block 4/1: values 4/20 for channel 1, 5/21 for channel 2 and
             // 6/22 for the combined result.
-            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 4);
-            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 20);
+            _channel1Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 4);
+            _channel1Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 20);
 
             _channel2Ok.ChannelOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(1);
             _channel2Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(2);
-            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(4, 1, 5);
-            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(4, 1, 21);
+            _channel2Ok.ChannelDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 5);
+            _channel2Ok.ChannelDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 21);
 
             _measurementOkSource = _ba_ChannelOkCombined.GetValueAddr(1);
             _measurementNotOkSource = _ba_ChannelOkCombined.GetValueAddr(2);
-            _measurementDelayedOkSource = new BlockAddress(4, 1, 6);
-            _measurementDelayedNotOkSource = new BlockAddress(4, 1, 22);
+            _measurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 6);
+            _measurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 22);
 
         }
 
