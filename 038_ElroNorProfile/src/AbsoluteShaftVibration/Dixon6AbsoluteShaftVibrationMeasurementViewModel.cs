@@ -51,28 +51,28 @@ namespace ElroNor.Profile.AbsoluteShaftVibration
         /// </summary>
         protected override void InitMeasurementSources()
         {
-            _ba_ChannelOkCh1 = new BlockAddress(4, 1, 1);
-            _ba_ChannelOkCh2 = new BlockAddress(4, 1, 2);
-            _ba_LatchableChannelOkCh1 = new BlockAddress(106, 1, 0);
-            _ba_LatchableChannelOkCh2 = new BlockAddress(106, 2, 0);
-            _ba_ChannelOkCombined = new BlockAddress(13, 1, 0);
+            _ba_ChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 1);
+            _ba_ChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 2);
+            _ba_LatchableChannelOkCh1 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 1, 0);
+            _ba_LatchableChannelOkCh2 = new BlockAddress(BlockAddress.COMPONENT_MONITORING_COK, 2, 0);
+            _ba_ChannelOkCombined = new BlockAddress(BlockAddress.COMPONENT_LOGIC, 1, 0);
 
             // Value 1 of a status block is the OK output and value 2 the not-OK output; the same
             // pattern is used for the combined block.
             _channel1Ok.ChannelOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(1);
             _channel1Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh1.GetValueAddr(2);
-            _channel1Ok.ChannelDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)4);
-            _channel1Ok.ChannelDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)20);
+            _channel1Ok.ChannelDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)4);
+            _channel1Ok.ChannelDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)20);
 
             _channel2Ok.ChannelOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(1);
             _channel2Ok.ChannelNotOkSource = _ba_LatchableChannelOkCh2.GetValueAddr(2);
-            _channel2Ok.ChannelDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)5);
-            _channel2Ok.ChannelDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)21);
+            _channel2Ok.ChannelDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)5);
+            _channel2Ok.ChannelDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)21);
 
             _measurementOkSource = _ba_ChannelOkCombined.GetValueAddr(1);
             _measurementNotOkSource = _ba_ChannelOkCombined.GetValueAddr(2);
-            _measurementDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)6);
-            _measurementDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)4, (byte)1, (short)22);
+            _measurementDelayedOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)6);
+            _measurementDelayedNotOkSource = new DravaRia.AtgCommunication.BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)22);
         }
 
         /// <summary>
