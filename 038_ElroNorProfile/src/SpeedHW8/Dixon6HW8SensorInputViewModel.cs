@@ -37,7 +37,7 @@ namespace ElroNor.Profile.SpeedHW8
 
             // The selected sensor is assumed to be a MagneticPickupSensor; any other type gives
             // null, and reading SensingCurrent then throws.
-            var sx = SelectedSensor as MagneticPickupSensor;
+            var magneticPickupSensor = SelectedSensor as MagneticPickupSensor;
 
             // The sensor type is set here instead of being chosen by the user, because this
             // hardware does not offer that filter selection.
@@ -46,7 +46,7 @@ namespace ElroNor.Profile.SpeedHW8
             // The limits are fixed for this sensor type: an amplitude check from 25 mV to 8 V with
             // 5 mV hysteresis, supplied with the sensing current.
             sensorSupplySelect = SensorSupplySelect.CURRENT;
-            sensorSupplyCurrent = sx.SensingCurrent;
+            sensorSupplyCurrent = magneticPickupSensor.SensingCurrent;
             lowerLimit = 25e-3f;
             upperLimit = 8f;
             hysteresis = 5e-3f;
