@@ -20,13 +20,13 @@ namespace ElroNor.Profile.Speed
         #region BlockAddresses
 
         // Unique iD for Resetlatchfcts (use 50+)
-        public static readonly BlockAddress _ba_ResetLatchChannelOk1Fct = new BlockAddress((byte) BlockAddress.COMPONENT_FUNCTION, (byte) 17, (short) 1);
+        public static readonly BlockAddress _ba_ResetLatchChannelOk1Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 17, 1);
         /// <summary>
         /// The two reset functions sit in consecutive MONITORINGFCTCONFIG slots, 17 and 18;
         /// changing either changes the address stored in the channel-OK blocks and read back when a
         /// configuration is checked.
         /// </summary>
-        public static readonly BlockAddress _ba_ResetLatchChannelOk2Fct = new BlockAddress((byte) BlockAddress.COMPONENT_FUNCTION, (byte) 18, (short) 1);
+        public static readonly BlockAddress _ba_ResetLatchChannelOk2Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 18, 1);
 
         #endregion
 
