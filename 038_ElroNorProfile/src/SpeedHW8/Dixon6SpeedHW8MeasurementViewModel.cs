@@ -125,11 +125,11 @@ namespace ElroNor.Profile.SpeedHW8
                 SystemStateConst ss = new SystemStateConst();
                 if (channelNo == 1)
                 {
-                    mask |= (uint)ss.COK_LATCHED_CH1;
+                    mask |= ss.COK_LATCHED_CH1;
                 }
                 else if (channelNo == 2)
                 {
-                    mask |= (uint)ss.COK_LATCHED_CH2;
+                    mask |= ss.COK_LATCHED_CH2;
                 }
             }
             return mask | base.GetExtendedChannelNOkMask(channelNo);
