@@ -89,15 +89,9 @@ namespace ElroNor.Profile.Speed
     /// </summary>
     static Dixon6SpeedDigitalInNonRedundantViewModel()
     {
-      byte instSpec1 = 19;
-      {
-        byte instance1 = 14;
-        _ba_ResetLatchChannelOk1Fct = new BlockAddress(instance1, instSpec1++, 1);
-      }
-      {
-        byte instance2 = 14;
-        _ba_ResetLatchChannelOk2Fct = new BlockAddress(instance2, instSpec1++, 1);
-      }
+      byte functionIndex = 19;
+      _ba_ResetLatchChannelOk1Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, functionIndex++, 1);
+      _ba_ResetLatchChannelOk2Fct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, functionIndex++, 1);
     }
 
     #endregion
