@@ -259,8 +259,8 @@ namespace ElroNor.Profile.TandemCone
     {
       get
       {
-        var dcm = _feeder1 as IChannelOkLatchableInput;
-        return dcm.ChannelOkLatchingEnabled;
+        var latchableInput = _feeder1 as IChannelOkLatchableInput;
+        return latchableInput.ChannelOkLatchingEnabled;
       }
     }
 
@@ -268,8 +268,8 @@ namespace ElroNor.Profile.TandemCone
     {
       get
       {
-        var dcm = _feeder2 as IChannelOkLatchableInput;
-        return dcm.ChannelOkLatchingEnabled;
+        var latchableInput = _feeder2 as IChannelOkLatchableInput;
+        return latchableInput.ChannelOkLatchingEnabled;
       }
     }
 
