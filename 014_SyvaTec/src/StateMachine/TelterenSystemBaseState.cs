@@ -211,11 +211,11 @@ namespace SyvaTec.StateMachine
             {
                 if (rs.Racktype != PelraVia.GeneratedCode.RackTypeEnum.UNKNOWN)
                 {
-                    int? nullable = rackFactories.Value.FirstOrDefault((IWendyRackFactory fac) => fac.DeviceType.DeviceTypeEqual(rack.DeviceType))?.RackType;
-                    int num = (int)rs.Racktype;
+                    int? knownRackType = rackFactories.Value.FirstOrDefault((IWendyRackFactory fac) => fac.DeviceType.DeviceTypeEqual(rack.DeviceType))?.RackType;
+                    int reportedRackType = (int)rs.Racktype;
                     // A rack type differs when no factory matches the existing rack's device type,
                     // because null never equals the reported type.
-                    changeRackType = nullable != num;
+                    changeRackType = knownRackType != reportedRackType;
                 }
                 else
                 {
