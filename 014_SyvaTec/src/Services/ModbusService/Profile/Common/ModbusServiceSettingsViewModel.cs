@@ -43,7 +43,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
     {
         private readonly List<ModbusRegOccupied> _ModbusRegisterLayout;
         private int _addModbusUserCfgGroupStart;
-        private int _addModbusUserCfGGroupEnd;
+        private int _addModbusUserCfgGroupEnd;
         private int _defaultStringSize;
         private string _addModbusUserCfgGroupTitle;
         public IModbusRegisterRanges _modbusRanges;
@@ -81,9 +81,9 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             // The register layout has one entry per register from MinRegister to MaxRegister
             // inclusive, all free at first.
             _addModbusUserCfgGroupStart = _modbusRanges.MinRegister;
-            _addModbusUserCfGGroupEnd = _modbusRanges.MaxRegister;
+            _addModbusUserCfgGroupEnd = _modbusRanges.MaxRegister;
             _ModbusRegisterLayout = new List<ModbusRegOccupied>();
-            for (int i = _addModbusUserCfgGroupStart; i <= _addModbusUserCfGGroupEnd; i++)
+            for (int i = _addModbusUserCfgGroupStart; i <= _addModbusUserCfgGroupEnd; i++)
             {
                 _ModbusRegisterLayout.Add(new ModbusRegOccupied() { RegisterNumber = i, Occupied = false });
             }
@@ -270,8 +270,8 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 }
                 if (idsOfEmptyGroups.Count > 0)
                 {
-                    var idTodelete = _groups.SingleOrDefault(g => g.Id == idsOfEmptyGroups[0]);
-                    _groups.Remove(idTodelete);
+                    var emptyGroup = _groups.SingleOrDefault(g => g.Id == idsOfEmptyGroups[0]);
+                    _groups.Remove(emptyGroup);
                 }
             } while (idsOfEmptyGroups.Count > 0);
         }
@@ -654,27 +654,27 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 // next group after the new id. The list is ordered by group id so that "following"
                 // means in group order.
                 List<AbstractModbusUserCfgElement> sortedMuces = _muces.OrderBy(g => g.GroupId).ToList();
-                int num = sortedMuces.IndexOf(_selectedMuces[0]);
+                int index = sortedMuces.IndexOf(_selectedMuces[0]);
                 IEnumerable<MuceGroup> followingGroups = _groups.Where(gi => gi.Id > mg.Id);
                 if (followingGroups.Any())
                 {
                     MuceGroup nextGroup = followingGroups.First();
-                    while (num < sortedMuces.Count)
+                    while (index < sortedMuces.Count)
                     {
-                        if (sortedMuces[num].GroupId == nextGroup.Id)
+                        if (sortedMuces[index].GroupId == nextGroup.Id)
                         {
                             break;
                         }
-                        sortedMuces[num].GroupId = mg.Id;
-                        num++;
+                        sortedMuces[index].GroupId = mg.Id;
+                        index++;
                     }
                 }
                 else
                 {
-                    while (num < sortedMuces.Count)
+                    while (index < sortedMuces.Count)
                     {
-                        sortedMuces[num].GroupId = mg.Id;
-                        num++;
+                        sortedMuces[index].GroupId = mg.Id;
+                        index++;
                     }
                 }
                 // Refreshing the first element of the group that was split lets the grid
@@ -955,19 +955,19 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             // The checksum entry holds the current local time in full date format; its text
             // depends on the culture.
             doc.SetElement("Modbus.UserConfiguration.ChkSum", DateTime.Now.ToString("f"));
-            int num = 1;
+            int entryNumber = 1;
             // Groups are saved ordered by id and numbered from 1 without gaps, which is what
             // ReadFromBsonConfig needs.
             foreach (MuceGroup group in _groups.OrderBy(g => g.Id))
             {
-                doc.SetElement(string.Format("{0}.{1}.id", "Modbus.UserConfiguration.Groups", num), group.Id);
-                doc.SetElement(string.Format("{0}.{1}.title", "Modbus.UserConfiguration.Groups", num), group.Title);
-                num++;
+                doc.SetElement(string.Format("{0}.{1}.id", "Modbus.UserConfiguration.Groups", entryNumber), group.Id);
+                doc.SetElement(string.Format("{0}.{1}.title", "Modbus.UserConfiguration.Groups", entryNumber), group.Title);
+                entryNumber++;
             }
-            num = 1;
+            entryNumber = 1;
             foreach (AbstractModbusUserCfgElement muce in _muces.OrderBy(e => e.GroupId).ThenBy(s => s.StartRegister).ThenBy(b => (b as IBitPositioning)?.BitPos))
             {
-                string nodePre = string.Format("{0}.{1}.", "Modbus.UserConfiguration.Elements", num);
+                string nodePre = string.Format("{0}.{1}.", "Modbus.UserConfiguration.Elements", entryNumber);
                 doc.SetElement(nodePre + "dataType", muce.ElementType);
                 doc.SetElement(nodePre + "addr", muce.StartRegister);
                 // Types without a bit position store 0, and types that can't be unsigned store
@@ -977,7 +977,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 doc.SetElement(nodePre + "len", muce.Size);
                 doc.SetElement(nodePre + "unsigned", muce is ICanBeUnsigned && !(muce as ICanBeUnsigned).Signed);
                 doc.SetElement(nodePre + "group", muce.GroupId);
-                num++;
+                entryNumber++;
             }
         }
 
@@ -1011,10 +1011,10 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     elements.Add(bool_Muce);
                     break;
                 case ModbusUserCfgGroupType.INT8:
-                    Type unisgnedInt8type = unsig ? typeof(byte) : typeof(sbyte);
+                    Type int8ValueType = unsig ? typeof(byte) : typeof(sbyte);
                     // The signed flag chooses the value type, e.g. unsigned INT16 uses ushort and
                     // signed uses short.
-                    INT8ModbusUserCfgElement int8_Muce = new INT8ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, unisgnedInt8type))
+                    INT8ModbusUserCfgElement int8_Muce = new INT8ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, int8ValueType))
                     {
                         Path = path,
                         IsValid = true,
@@ -1026,8 +1026,8 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     elements.Add(int8_Muce);
                     break;
                 case ModbusUserCfgGroupType.INT16:
-                    Type unisgnedInt16type = unsig ? typeof(ushort) : typeof(short);
-                    INT16ModbusUserCfgElement int16_Muce = new INT16ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, unisgnedInt16type))
+                    Type int16ValueType = unsig ? typeof(ushort) : typeof(short);
+                    INT16ModbusUserCfgElement int16_Muce = new INT16ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, int16ValueType))
                     {
                         Path = path,
                         IsValid = true,
@@ -1038,8 +1038,8 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     elements.Add(int16_Muce);
                     break;
                 case ModbusUserCfgGroupType.INT32:
-                    Type unisgnedInt32type = unsig ? typeof(uint) : typeof(int);
-                    INT32ModbusUserCfgElement int32_Muce = new INT32ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, unisgnedInt32type))
+                    Type int32ValueType = unsig ? typeof(uint) : typeof(int);
+                    INT32ModbusUserCfgElement int32_Muce = new INT32ModbusUserCfgElement(new NumericStatusValueElement(path, default(ushort?), 0d, int32ValueType))
                     {
                         Path = path,
                         IsValid = true,
@@ -1147,7 +1147,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
         {
             try
             {
-                var _tmp_muces = new ObservableCollection<AbstractModbusUserCfgElement>();
+                var loadedMuces = new ObservableCollection<AbstractModbusUserCfgElement>();
 
                 // Handlers are detached before the collections are rebuilt so that the bulk load
                 // does not trigger DeleteEmptyGroups, consistency checks, remapping or set
@@ -1170,26 +1170,26 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                     _groups.Clear();
                 }
 
-                int num = 1;
+                int entryNumber = 1;
 
                 // Group N is read only while the node "Modbus.UserConfiguration.Groups.N" has
                 // child elements, so numbering must run 1, 2, 3 without gaps; a missing index ends
                 // the loop and later groups are silently dropped. WriteToBsonConfig writes them in
                 // exactly this dense form.
-                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Groups"}.{num}")?.Elements.Count > 0)
+                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Groups"}.{entryNumber}")?.Elements.Count > 0)
                 {
                     MuceGroup group = new MuceGroup();
-                    group.Id = doc.GetElementValueOrFallback(string.Format("{0}.{1}.id", "Modbus.UserConfiguration.Groups", num), 0);
-                    group.Title = doc.GetElementValueOrFallback(string.Format("{0}.{1}.title", "Modbus.UserConfiguration.Groups", num), "no title");
+                    group.Id = doc.GetElementValueOrFallback(string.Format("{0}.{1}.id", "Modbus.UserConfiguration.Groups", entryNumber), 0);
+                    group.Title = doc.GetElementValueOrFallback(string.Format("{0}.{1}.title", "Modbus.UserConfiguration.Groups", entryNumber), "no title");
                     _groups.Add(group);
-                    num++;
+                    entryNumber++;
                 }
-                num = 1;
-                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Elements"}.{num}")?.Elements.Count > 0)
+                entryNumber = 1;
+                while (doc.GetSubDocument($"{"Modbus.UserConfiguration.Elements"}.{entryNumber}")?.Elements.Count > 0)
                 {
-                    string Prefix = $"{"Modbus.UserConfiguration.Elements"}.{num}.";
-                    AddMuce(_tmp_muces, doc, Prefix);
-                    num++;
+                    string Prefix = $"{"Modbus.UserConfiguration.Elements"}.{entryNumber}.";
+                    AddMuce(loadedMuces, doc, Prefix);
+                    entryNumber++;
 
                 }
 
@@ -1205,7 +1205,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
                 // Elements are added in the same order they are saved (group, then start register,
                 // then bit position), so grid order and register order agree before the layout
                 // manager runs.
-                foreach (var loadedMuce in _tmp_muces.OrderBy(g => g.GroupId).ThenBy(s => s.StartRegister).ThenBy(b => (b as IBitPositioning)?.BitPos))
+                foreach (var loadedMuce in loadedMuces.OrderBy(g => g.GroupId).ThenBy(s => s.StartRegister).ThenBy(b => (b as IBitPositioning)?.BitPos))
                 {
                     _muces.Add(loadedMuce);
                 }
@@ -1347,11 +1347,11 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
         {
             get
             {
-                return _addModbusUserCfGGroupEnd;
+                return _addModbusUserCfgGroupEnd;
             }
             set
             {
-                _addModbusUserCfGGroupEnd = value;
+                _addModbusUserCfgGroupEnd = value;
                 RaisePropertyChanged(nameof(AddModbusUserCfgGroupEnd));
             }
         }
