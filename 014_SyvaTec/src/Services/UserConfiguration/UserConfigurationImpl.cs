@@ -558,15 +558,15 @@ namespace SyvaTec.Services.UserConfiguration
 						case 0x18:
 							{
 								string error = globalRes["lblError"] as string;
-								string message2 = string.Format(globalRes["msgRemoveLastAdmin"] as string, loginname);
-								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
+								string errorMessage = string.Format(globalRes["msgRemoveLastAdmin"] as string, loginname);
+								MsgProvider.ShowModalMsg(error, errorMessage, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							}
 							break;
 						case 0x16:
 							{
 								string error = globalRes["lblError"] as string;
-								string message2 = string.Format(globalRes["msgUserNotFound"] as string, loginname);
-								MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
+								string errorMessage = string.Format(globalRes["msgUserNotFound"] as string, loginname);
+								MsgProvider.ShowModalMsg(error, errorMessage, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							}
 							break;
 						case 0x1A:
@@ -574,9 +574,9 @@ namespace SyvaTec.Services.UserConfiguration
 							break;
 						default:
 							log.Error(ex, ex);
-							string error2 = globalRes["lblError"] as string;
-							string message3 = (globalRes["msgFailedToDelete"] as string) + " (Error code: " + ex.ErrorCode + ")";
-							MsgProvider.ShowModalMsg(error2, message3, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
+							string errorTitle = globalRes["lblError"] as string;
+							string failureMessage = (globalRes["msgFailedToDelete"] as string) + " (Error code: " + ex.ErrorCode + ")";
+							MsgProvider.ShowModalMsg(errorTitle, failureMessage, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 							break;
 					}
 				}
@@ -584,8 +584,8 @@ namespace SyvaTec.Services.UserConfiguration
 				{
 					log.Error(ex, ex);
 					string error = globalRes["lblError"] as string;
-					string message2 = globalRes["msgFailedToDelete"] as string;
-					MsgProvider.ShowModalMsg(error, message2, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
+					string errorMessage = globalRes["msgFailedToDelete"] as string;
+					MsgProvider.ShowModalMsg(error, errorMessage, ButtonSetEnum.Ok, ErrorLevelEnum.Error, null);
 				}
 			}
 		}
