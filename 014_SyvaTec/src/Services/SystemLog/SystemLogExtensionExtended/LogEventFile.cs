@@ -70,32 +70,32 @@ public class LogEventFile
 
                 byte slot = bytes[25 + offset];
 
-                UInt16 messageLength2 = BitConverter.ToUInt16(bytes, 26 + offset);
+                UInt16 textLength = BitConverter.ToUInt16(bytes, 26 + offset);
 
                 // The outer length covers the 24 header bytes plus text; a 10-character text gives
                 // 34.
-                if (24 + messageLength2 != messageLength)
-                    throw new Exception($"Contradictory statements about the event length (Before {messageLength} and 24+MessageSize={24 + messageLength2})");
+                if (24 + textLength != messageLength)
+                    throw new Exception($"Contradictory statements about the event length (Before {messageLength} and 24+MessageSize={24 + textLength})");
 
                 byte[] messageBytes = bytes.Skip(28 + offset)
-                    .Take(messageLength2)
+                    .Take(textLength)
                     .ToArray();
 
                 var message = Encoding.ASCII.GetString(messageBytes);
 
-                int offset2 = 28 + offset + messageLength2;
+                int crcOffset = 28 + offset + textLength;
 
-                var crc16 = BitConverter.ToUInt16(bytes, offset2);
+                var crc16 = BitConverter.ToUInt16(bytes, crcOffset);
                 // CRC covers sequence number through text, skipping marker and first length.
                 byte[] crcBytes = bytes.Skip(4 + offset)
-                    .Take(24 + messageLength2)
+                    .Take(24 + textLength)
                     .ToArray();
                 if (crc16 != crcMgr.CalcCRC(crcBytes))
                     throw new Exception("CRC16 not as expected");
 
-                var messageLength3 = BitConverter.ToUInt16(bytes, offset2 + 2);
+                var trailingLength = BitConverter.ToUInt16(bytes, crcOffset + 2);
 
-                if (messageLength != messageLength3)
+                if (messageLength != trailingLength)
                     throw new Exception("Before and behind message length are not equal");
 
                 var milTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -121,7 +121,7 @@ public class LogEventFile
                 }
 
                 // Skips CRC16 and trailing length to the next marker.
-                offset = offset2 + 4;
+                offset = crcOffset + 4;
             }
             catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException)
             {
