@@ -23,16 +23,16 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
         {
             // Channels 1, 2 and 3 hold LAN1, LAN2 and RS485 in that order. Each gets its own
             // widget subtree.
-            var parentPath = $"UI.GUI.Channels.{1}.Widgets";
-            var parentPath2 = $"UI.GUI.Channels.{2}.Widgets";
-            var parentPath3 = $"UI.GUI.Channels.{3}.Widgets";
+            var lan1WidgetsPath = $"UI.GUI.Channels.{1}.Widgets";
+            var lan2WidgetsPath = $"UI.GUI.Channels.{2}.Widgets";
+            var rs485WidgetsPath = $"UI.GUI.Channels.{3}.Widgets";
             var currentPath = "";
 
             var consts = new ServiceInfoConst();
             
             //TCP ETHERNET SERVICE INFO
             bson.SetElement($"UI.GUI.Channels.{1}.Name.TT", $"lblLan1");
-            currentPath = $"{parentPath}.ModbusTCPSrv";
+            currentPath = $"{lan1WidgetsPath}.ModbusTCPSrv";
 
             var connCountDataSrc = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(
                     TelterenComCardAddress.Lan1Status,
@@ -66,7 +66,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
 
             //TCP ETHERNET SERVICE INFO
             bson.SetElement($"UI.GUI.Channels.{2}.Name.TT", $"lblLan2");
-            currentPath = $"{parentPath2}.ModbusTCPSrv";
+            currentPath = $"{lan2WidgetsPath}.ModbusTCPSrv";
 
             // The sources are reassigned only after WriteServiceInfo has received the LAN1
             // instances. Moving this reassignment above that call would give LAN1 the LAN2
@@ -101,7 +101,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
             bson.SetElement($"UI.GUI.Channels.{3}.Name.TT", $"lblRS485");
             // The serial channel uses the ModbusRTUSrv key and RTU service info. It does not use
             // the TCP fields.
-            currentPath = $"{parentPath3}.ModbusRTUSrv";
+            currentPath = $"{rs485WidgetsPath}.ModbusRTUSrv";
             
             connCountDataSrc = BlockDataSourceHelper.CreateBlockDataSource<ComCardProStatus, ushort>(
                     TelterenComCardAddress.Lan1Status,
