@@ -137,7 +137,7 @@ namespace SyvaTec.Services.AuditLogService.Profile
             SyslogSettingsSectionViewModel.PropertyChanged += HasChanges_PropertyChanged;
         }
 
-        private void HasChanges_PropertyChanged(object sendser, PropertyChangedEventArgs args)
+        private void HasChanges_PropertyChanged(object sender, PropertyChangedEventArgs args)
         {
             RaisePropertyChanged(nameof(HasChanges));
         }
@@ -283,15 +283,15 @@ namespace SyvaTec.Services.AuditLogService.Profile
             // Placeholders are the notification name and the state number; only state 1 is written
             // here.
             var prefix = "UI.GUI.Notification.Warning.{0}.State.{1}.State";
-            string notify, prefixx;
+            string notify, statePath;
             if (syslogEnabledBDS != null && syslogOkBDS != null)
             {
                 notify = "SyslogError";
-                prefixx = string.Format(prefix, notify, 1);
-                bson.SetElement(prefixx + ".DS", syslogOkBDS);
-                bson.SetElement(prefixx + ".IS1", true);
-                bson.SetElement(prefixx + ".DS2", syslogEnabledBDS);
-                bson.SetElement(prefixx + ".LF", (byte)1);
+                statePath = string.Format(prefix, notify, 1);
+                bson.SetElement(statePath + ".DS", syslogOkBDS);
+                bson.SetElement(statePath + ".IS1", true);
+                bson.SetElement(statePath + ".DS2", syslogEnabledBDS);
+                bson.SetElement(statePath + ".LF", (byte)1);
                 bson.SetElement(string.Format("UI.GUI.Notification.Warning.{0}.Text", notify) + ".TT",
                     "lblConnectionToSyslogServerError");
             }
@@ -299,11 +299,11 @@ namespace SyvaTec.Services.AuditLogService.Profile
             if (localStorageEnabledBDS != null && localStorageOkBDS != null)
             {
                 notify = "LocalStorageError";
-                prefixx = string.Format(prefix, notify, 1);
-                bson.SetElement(prefixx + ".DS", localStorageOkBDS);
-                bson.SetElement(prefixx + ".IS1", true);
-                bson.SetElement(prefixx + ".DS2", localStorageEnabledBDS);
-                bson.SetElement(prefixx + ".LF", (byte)1);
+                statePath = string.Format(prefix, notify, 1);
+                bson.SetElement(statePath + ".DS", localStorageOkBDS);
+                bson.SetElement(statePath + ".IS1", true);
+                bson.SetElement(statePath + ".DS2", localStorageEnabledBDS);
+                bson.SetElement(statePath + ".LF", (byte)1);
                 bson.SetElement(string.Format("UI.GUI.Notification.Warning.{0}.Text", notify) + ".TT",
                     "lblFlashErrorResetToFactoryDefault");
             }
