@@ -95,10 +95,10 @@ public class LoginDialogViewModel : BindableBase {
         loginAttemptRunning = true;
         ErrorMessage = string.Empty;
         try {
-            UserAuthenticationResult loginAttache = attemptAuthentication(LoginName, Password);
-            switch (loginAttache.AuthenticationAttemptResult) {
+            UserAuthenticationResult authenticationResult = attemptAuthentication(LoginName, Password);
+            switch (authenticationResult.AuthenticationAttemptResult) {
                 case AuthenticationAttemptResult.Success: {
-                    CloseDialogWithResult(loginAttache, ResultEnum.OK);
+                    CloseDialogWithResult(authenticationResult, ResultEnum.OK);
                     break;
                 }
                 case AuthenticationAttemptResult.Aborted: {
