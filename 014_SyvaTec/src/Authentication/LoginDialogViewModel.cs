@@ -67,7 +67,7 @@ public class LoginDialogViewModel : BindableBase {
     /// </summary>
     private void SetSystemUseNoticeVisibility() {
         try {
-            var profile = dataExchange.GetContainer(7);
+            var profile = dataExchange.GetContainer(GarnoTor.ComCardProContainerIDs.AdminWrite_AllRolesReadConfigContainer);
             var systemUseNoticeBlock = profile.GetBlock<SystemUseNotification>(TelterenComCardAddress.SystemUseNotification);
             SystemUseNoticeVisible = systemUseNoticeBlock.Enabled;
             SystemUseNoticeText = systemUseNoticeBlock.Message;
