@@ -223,7 +223,7 @@ namespace SyvaTec.Services.ModbusService
             {
                 // Container 1 is read, revised with this config and written back, so data from
                 // other services in the container is kept.
-                var myContainer = EnhancedDataExechange.GetContainer(1);
+                var myContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
                 var newContainer = abstractSvcconfig.CreateRevisedContainer(myContainer);
                 EnhancedDataExechange.SetContainer(newContainer);
             }
@@ -231,7 +231,7 @@ namespace SyvaTec.Services.ModbusService
 
         public override IDeviceConfig RecvConfig()
         {
-            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(1), ServiceName);
+            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer), ServiceName);
         }
 
         public override bool AcceptsConfig(IDeviceConfig config)
@@ -259,7 +259,7 @@ namespace SyvaTec.Services.ModbusService
         /// </summary>
         public override void DeleteConfiguration()
         {
-            var myContainer = EnhancedDataExechange.GetContainer(1);
+            var myContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
 
             var quitconfig = new AbstractServiceConfig(ServiceName);
             AbstractServiceConfig.EmbedServiceConfig(myContainer, quitconfig);
