@@ -44,7 +44,7 @@ namespace SyvaTec.Services.ModbusService.StateMaschine
             Service.OnlineState = OnlineStateEnum.Working;
             // The state sets itself to Working and then asks for container 1. The result comes
             // back as a receive or receive-failed event handled by this state.
-            Service.EnhancedDataExechange.GetContainerAsync(1, GetContainerCallback);
+            Service.EnhancedDataExechange.GetContainerAsync(GarnoTor.ComCardProContainerIDs.ConfigContainer, GetContainerCallback);
         }
 
         private void GetContainerCallback(Exception ex, AtgContainer result)
