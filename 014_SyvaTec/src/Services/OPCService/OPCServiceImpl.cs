@@ -122,7 +122,7 @@ namespace SyvaTec.Services.OPCService
             switch (config)
             {
                 case AbstractServiceConfig serviceConfig:
-                    var runningContainer = EnhancedDataExechange.GetContainer(0x01);
+                    var runningContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
                     var runningLan1Config = runningContainer.GetBlock<NetworkServiceCfg>(TelterenComCardAddress.OpcUaNetworkConfigLan1);
                     var runningLan2Config = runningContainer.GetBlock<NetworkServiceCfg>(TelterenComCardAddress.OpcUaNetworkConfigLan2);
                     var runningLan1CPUConfig = runningContainer.GetBlock<ComCardProOpcConfiguration>(TelterenComCardAddress.OpcUaSecurityConfigLan1);
@@ -155,7 +155,7 @@ namespace SyvaTec.Services.OPCService
             switch (config)
             {
                 case AbstractServiceConfig serviceConfig:
-                    var oldContainer = EnhancedDataExechange.GetContainer(0x01);
+                    var oldContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
                     
                     // do not overwrite CP settings with reserved
                     var revisedCPContainer = serviceConfig.CreateRevisedContainer(oldContainer);
@@ -203,7 +203,7 @@ namespace SyvaTec.Services.OPCService
             switch (config)
             {
                 case AbstractServiceConfig serviceConfig:
-                    var oldContainer = EnhancedDataExechange.GetContainer(0x01);
+                    var oldContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
                     // The container is rebuilt from its bytes, so editing this copy leaves
                     // oldContainer untouched for the revision merge.
                     var revisedContainer = AtgCommunication.AtgContainer.FromBytes(oldContainer.GetBytes()); // Realize a hard copy
@@ -219,7 +219,7 @@ namespace SyvaTec.Services.OPCService
 
         public override IDeviceConfig RecvConfig()
         {
-            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(0x01), ServiceName);
+            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer), ServiceName);
         }
 
         public override bool AcceptsConfig(IDeviceConfig config)
@@ -235,7 +235,7 @@ namespace SyvaTec.Services.OPCService
 
         public override void DeleteConfiguration()
         {
-            var container = EnhancedDataExechange.GetContainer(0x01);
+            var container = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
 
             // A new config holding only the service name is written over the card settings, and
             // then the cards are rebooted.
