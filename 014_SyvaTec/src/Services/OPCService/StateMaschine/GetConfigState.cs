@@ -96,7 +96,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
         {
             // The reply arrives through OnContainerReceived as a received or failed event; the
             // state shows Connecting until then.
-            this.Service.EnhancedDataExechange.GetContainerAsync(0x01, OnContainerReceived);
+            this.Service.EnhancedDataExechange.GetContainerAsync(GarnoTor.ComCardProContainerIDs.ConfigContainer, OnContainerReceived);
             this.Service.OnlineState = OnlineStateEnum.Connecting;
         }
 
