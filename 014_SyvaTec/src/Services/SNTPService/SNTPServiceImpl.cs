@@ -122,7 +122,7 @@ namespace SyvaTec.Services.SNTPService
             {
                 // The existing container is read first, so the revised container keeps blocks that
                 // this configuration does not change.
-                var baseContainer = EnhancedDataExechange.GetContainer(1);
+                var baseContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
                 var revisedContainer = sntpConfig.CreateRevisedContainer(baseContainer);
                 EnhancedDataExechange.SetContainer(revisedContainer);
             }
@@ -135,7 +135,7 @@ namespace SyvaTec.Services.SNTPService
         /// <returns>the retrieved configuration</returns>
         public override IDeviceConfig RecvConfig()
         {
-            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(1), ServiceName);
+            return AbstractServiceConfig.CreateServiceConfig(EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer), ServiceName);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace SyvaTec.Services.SNTPService
         
         public override void DeleteConfiguration()
         {
-            var container = EnhancedDataExechange.GetContainer(1);
+            var container = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
             // An empty configuration with only the service name is embedded over the current one,
             // which clears the SNTP settings while keeping the rest of the container.
             var blockCfg = new AbstractServiceConfig(ServiceName);
