@@ -47,7 +47,7 @@ namespace SyvaTec.Services.SNTPService.StateMaschine
         {
             // Fetches container 1 asynchronously, so the state machine thread is not blocked while
             // the device answers.
-            Service.EnhancedDataExechange.GetContainerAsync(1, OnContainerReceived);
+            Service.EnhancedDataExechange.GetContainerAsync(GarnoTor.ComCardProContainerIDs.ConfigContainer, OnContainerReceived);
             Service.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Pending;
         }
 
