@@ -105,7 +105,7 @@ namespace SyvaTec.Services.UserConfiguration.StateMaschine
         {
             // The request is asynchronous; its result comes back as a state machine event from
             // OnContainerReceived, not as a return value.
-            Service.EnhancedDataExechange.GetContainerAsync(1, OnContainerReceived);
+            Service.EnhancedDataExechange.GetContainerAsync(GarnoTor.ComCardProContainerIDs.ConfigContainer, OnContainerReceived);
             Service.State = CommonDeviceInterface.Device.StateEnum.Busy;
         }
 
