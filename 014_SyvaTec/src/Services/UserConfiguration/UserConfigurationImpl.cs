@@ -643,7 +643,7 @@ namespace SyvaTec.Services.UserConfiguration
 			AtgContainer container = null;
 			try
 			{
-				container = EnhancedDataExechange.GetContainer(7);
+				container = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.AdminWrite_AllRolesReadConfigContainer);
 			}
 			catch (Exception ex)
 			{
