@@ -22,7 +22,7 @@ namespace SyvaTec.StateMachine
         {
             SystemDevice.OnlineState = OnlineStateEnum.Connecting;
 
-            SystemDevice.EnhancedDataExechange.GetContainerAsync(2, (ex, con) => OnRackContainerReceived(ex, con));
+            SystemDevice.EnhancedDataExechange.GetContainerAsync(GarnoTor.ComCardProContainerIDs.RackStatusContainer, (ex, con) => OnRackContainerReceived(ex, con));
         }
 
         public AbstractState OnRackInfoReceivedFailed(OnRackInfoReceivedFailedEvent evt)
