@@ -39,7 +39,7 @@ namespace SyvaTec.StateMachine
                 return new OfflineState();
             }
             // Retries with the same container argument used in EnterState.
-            SystemDevice.EnhancedDataExechange.RegisterContainerUpdateAsync(2, new Action<Exception>(ContainerChangedRegistered));
+            SystemDevice.EnhancedDataExechange.RegisterContainerUpdateAsync(GarnoTor.ComCardProContainerIDs.RackStatusContainer, new Action<Exception>(ContainerChangedRegistered));
             return this;
         }
 
@@ -57,7 +57,7 @@ namespace SyvaTec.StateMachine
         public override void EnterState()
         {
             base.SystemDevice.OnlineState = CommonDeviceInterface.Device.OnlineStateEnum.Connecting;
-            SystemDevice.EnhancedDataExechange.RegisterContainerUpdateAsync(2, new Action<Exception>(ContainerChangedRegistered));
+            SystemDevice.EnhancedDataExechange.RegisterContainerUpdateAsync(GarnoTor.ComCardProContainerIDs.RackStatusContainer, new Action<Exception>(ContainerChangedRegistered));
         }
         public AbstractState OnActiveConnectionChanged(ActiveConnectionChangedEvt evt)
         {
