@@ -76,7 +76,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
                 UIMetaDataPaths.EditorNotificationText("OpcUaLan2", "Info", "Lan2Disabled") + ".TT", 
                 "lblLan2DisabledOpcUa");
 
-            var opcUaLanEnbaledSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<NetworkServiceCfg, byte>(
+            var opcUaLan2EnabledSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<NetworkServiceCfg, byte>(
                 TelterenComCardAddress.OpcUaNetworkConfigLan2,
                 x => x._Enabled,
                 (ushort)1,
@@ -86,7 +86,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
             // This indicator combines the second port's IP Enabled flag (DS) with the second OPC
             // UA port's Enabled flag (DS2).
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS", opcUaLan1EnabledSource);
-            metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS2", opcUaLanEnbaledSource);
+            metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS2", opcUaLan2EnabledSource);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".IS1", true);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".LF", (byte)1);
             metaData.SetElement(string.Format("GUI.Notification.Warning.{0}.Text", "Lan2Disabled") + ".TT", "lblLan2DisabledOpcUa");
