@@ -128,16 +128,16 @@ namespace SyvaTec.Services.SNTPService.StateMaschine
             // is never empty.
             var neededBlockAdr = groupBlockAdr.Append(serviceConfigBlockAddr);
 
-            BlockAddress tmp = null;
+            BlockAddress previousBlockAddress = null;
             _neededStatusBlocks.Clear();
             // Sorting by component shifted left 8 plus index puts equal addresses next to each
             // other, so comparing with the previous element drops duplicates. For example
             // component 3, index 5 sorts as 773.
             foreach (var neededBlockAdrElem in neededBlockAdr.OrderBy(x=> (x._Component<<8) + x._Index))
             {
-                if (!neededBlockAdrElem.Equals(tmp))
+                if (!neededBlockAdrElem.Equals(previousBlockAddress))
                 {
-                    tmp = neededBlockAdrElem;
+                    previousBlockAddress = neededBlockAdrElem;
                     _neededStatusBlocks.Add(neededBlockAdrElem);
                 }
             }
