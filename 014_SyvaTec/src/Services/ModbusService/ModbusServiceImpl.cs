@@ -261,8 +261,8 @@ namespace SyvaTec.Services.ModbusService
         {
             var myContainer = EnhancedDataExechange.GetContainer(GarnoTor.ComCardProContainerIDs.ConfigContainer);
 
-            var quitconfig = new AbstractServiceConfig(ServiceName);
-            AbstractServiceConfig.EmbedServiceConfig(myContainer, quitconfig);
+            var emptyConfig = new AbstractServiceConfig(ServiceName);
+            AbstractServiceConfig.EmbedServiceConfig(myContainer, emptyConfig);
             EnhancedDataExechange.SetContainer(myContainer);
             // Blocks the calling thread for one second after the write.
             global::System.Threading.Thread.Sleep(1000);
