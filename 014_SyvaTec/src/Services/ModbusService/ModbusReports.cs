@@ -230,7 +230,7 @@ namespace SyvaTec.Services.ModbusService {
                 // though GroupInfo shows the looked-up values.
                 if (bd != null)
                 {
-                    item.DataScr = $"Rack{rack}.Slot{slot}.{Travers(bd.StatusRoot, mapping)}";
+                    item.DataScr = $"Rack{rack}.Slot{slot}.{Traverse(bd.StatusRoot, mapping)}";
 
                     item.Rack = rack;
                     item.Slot = slot;
@@ -282,7 +282,7 @@ namespace SyvaTec.Services.ModbusService {
             WendyBaseDevice bd = devs.FirstOrDefault(x => x.RackNo == modbusRange.DefaultRackId && x.SlotNo == modbusRange.DefaultSlotId);
             string dataScr = "";
             if (bd != null)
-                dataScr = $"Rack{modbusRange.DefaultRackId}.Slot{modbusRange.DefaultSlotId}.{Travers(bd.StatusRoot, timeDataMapping)}";
+                dataScr = $"Rack{modbusRange.DefaultRackId}.Slot{modbusRange.DefaultSlotId}.{Traverse(bd.StatusRoot, timeDataMapping)}";
 
             MBTableItem timeDataFreezeItem = new MBTableItem();
             timeDataFreezeItem.registerType = "Holding Register";
@@ -310,7 +310,7 @@ namespace SyvaTec.Services.ModbusService {
         /// Depth-first search for the element with the mapping's Uid; returns the dotted name path
         /// with its current value, or null if not found.
         /// </summary>
-        static string Travers(AbstractStatusElement ele , ModbusMapping mapping)
+        static string Traverse(AbstractStatusElement ele , ModbusMapping mapping)
         {
             if (ele?.Uid == mapping.Uid)
             {
@@ -349,7 +349,7 @@ namespace SyvaTec.Services.ModbusService {
             else if (ele is StatusNodeElement)
                 foreach (AbstractStatusElement child in ((StatusNodeElement)ele).Childern)
                 {
-                    string s = Travers(child, mapping);
+                    string s = Traverse(child, mapping);
                     if (s != null)
                        return ele.Name + "." + s;
                 }
