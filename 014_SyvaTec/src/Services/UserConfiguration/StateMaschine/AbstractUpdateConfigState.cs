@@ -87,11 +87,11 @@ namespace SyvaTec.Services.UserConfiguration.StateMaschine
                     BlockDataSourceHelper.CreateBlockDataSource<UserOverallStatus, byte>(userStatHeader, x => x._Items[i]._ForcePasswordChange, 1, 1));
             }
 
-            AbstractStatusElement sroot = p.GetStatusTree("root", uiDoc.Elements);
+            AbstractStatusElement statusRoot = p.GetStatusTree("root", uiDoc.Elements);
 
             // StatusRoot is read in block-change handling inside the GUI thread, so it is also
             // assigned there.
-            UiTaskHandler.DoInGUISync(() => Service.StatusRoot = sroot);
+            UiTaskHandler.DoInGUISync(() => Service.StatusRoot = statusRoot);
 
 
             return NextStateIfSuccessful;
