@@ -242,7 +242,7 @@ namespace SyvaTec
             // CreateDirectory does nothing when the folder already exists, so repeated runs reuse
             // it.
             System.IO.Directory.CreateDirectory(dstPath);
-            double preferedCenterFrequency = 0.0;
+            double preferredCenterFrequency = 0.0;
 
             // The CRC manager is taken from the service locator at call time, so it must be
             // registered before this runs.
@@ -261,7 +261,7 @@ namespace SyvaTec
                             {
                                 // Channels are numbered from 1 in file names and the index but
                                 // passed zero-based here, so channel 2 is written as 1.
-                                SeldaRen.Services.SDCardService.SnapshotItem.WriteDemo(writer, preferedCenterFrequency, (byte)rackIndex, (byte)slotIndex, (ushort)(channelIndex - 1));
+                                SeldaRen.Services.SDCardService.SnapshotItem.WriteDemo(writer, preferredCenterFrequency, (byte)rackIndex, (byte)slotIndex, (ushort)(channelIndex - 1));
                             }
                         }
 
