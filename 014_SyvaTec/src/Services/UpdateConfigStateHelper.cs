@@ -15,7 +15,7 @@ namespace SyvaTec.Services
         /// Builds a status tree from the config's metadata header, or a header with an unconfigured
         /// notice when the config is not a configured service config.
         /// </summary>
-        public static AbstractStatusElement GenerateUpdatedStatus(string serviceName, IDeviceConfig config, Action<BsonDocument> writeAddtionalBsonElements = null, bool hasProfileModeText = false)
+        public static AbstractStatusElement GenerateUpdatedStatus(string serviceName, IDeviceConfig config, Action<BsonDocument> writeAdditionalBsonElements = null, bool hasProfileModeText = false)
         {
             // A "-" is passed when a profile mode text is wanted, and null otherwise.
             string additional = hasProfileModeText ? "-" : null;
@@ -26,8 +26,8 @@ namespace SyvaTec.Services
                 BsonDocument bsonDocument = WendyProfileModule.ProfileHelper.GetStatusMetaData(svcCfg.ConfigContainer);
                 ServiceMetadataHelper.WriteStandardServiceHeader(bsonDocument, serviceName, additional, svcCfg.LastChangeDate, svcCfg.LastChangeBy, new MyAssemblyInfo().InformationalVersion, emptyConfigState: true, prefix: "");
 
-                if (writeAddtionalBsonElements != null)
-                    writeAddtionalBsonElements.Invoke(bsonDocument);
+                if (writeAdditionalBsonElements != null)
+                    writeAdditionalBsonElements.Invoke(bsonDocument);
 
                 return parser.GetStatusTree("root", bsonDocument.Elements);
             }
@@ -40,8 +40,8 @@ namespace SyvaTec.Services
             bson.SetElement(string.Format("GUI.Notification.Config.{0}.Text", "Configuration") + ".TT", value: "msgUnconfiguredService");
 
             // Extra elements are written last, so they can override the header elements.
-            if (writeAddtionalBsonElements != null)
-                writeAddtionalBsonElements.Invoke(bson);
+            if (writeAdditionalBsonElements != null)
+                writeAdditionalBsonElements.Invoke(bson);
 
             return parser.GetStatusTree("root", bson.Elements);
         }
