@@ -35,7 +35,7 @@ namespace SyvaTec.Services.AuditLogService.Profile.Groups
         /// <summary>
         /// Defaults for a new profile; 514 is the standard syslog port.
         /// </summary>
-        private string _serverAdress = "127.0.0.2";
+        private string _serverAddress = "127.0.0.2";
         private ushort _serverPort = 514;
 
         public SyslogSettingsViewModel()
@@ -129,10 +129,10 @@ namespace SyvaTec.Services.AuditLogService.Profile.Groups
         [Order(20)]
         public string ServerAddress
         {
-            get => _serverAdress;
+            get => _serverAddress;
             set
             {
-                _serverAdress = value;
+                _serverAddress = value;
                 RaisePropertyChanged(nameof(ServerAddress));
             }
         }
