@@ -330,7 +330,7 @@ namespace SyvaTec.Services.AuditLogService
 
             var successHint = I18nResources["msgAuditLogsExportedToX"] as String;
             successHint = String.Format(successHint, filePath);
-            MsgProvider.ShowMsg((object)successHint, ErrorLevelEnum.Info, 0);
+            MsgProvider.ShowMsg(successHint, ErrorLevelEnum.Info, 0);
           }
           catch (Exception saveException) {
             ShowExportAuditLogFailed(saveException, saveException);
