@@ -555,8 +555,7 @@ namespace SyvaTec
 
         private object CreateView()
         {
-            WendySystemDeviceView view = new WendySystemDeviceView() { DataContext = this };
-            return view;
+            return new WendySystemDeviceView() { DataContext = this };
         }
 
         object _view;
