@@ -771,8 +771,8 @@ namespace SyvaTec
 
             var key = new AtgDeviceKey((byte)cardInfoBlk.Moduletype, 0, cardInfoBlk.Serialnumber);
 
-            TelterenComCardDeviceType bbccdt = new TelterenComCardDeviceType();
-            var comCards = GetAllDevice().Where(x => bbccdt.DeviceTypeEqual(x?.DeviceType)).OfType<TelterenComCardDevice>();
+            TelterenComCardDeviceType comCardDeviceType = new TelterenComCardDeviceType();
+            var comCards = GetAllDevice().Where(x => comCardDeviceType.DeviceTypeEqual(x?.DeviceType)).OfType<TelterenComCardDevice>();
             // The partner is accepted if the project has no Telteren com cards yet, so a fresh
             // system can connect to any controller. Otherwise one card must match both the
             // controller's key (module type, 0, serial number) and its interface version.
