@@ -205,12 +205,12 @@ namespace SyvaTec.Services
 
         private DelegateCommand<IWendyService> _gotoCmd;
 
-        private void Goto(IWendyService fn)
+        private void Goto(IWendyService service)
         {
             try
             {
                 // Navigation failures are logged and do not reach the command caller.
-                MainRegion.ShowView(NavigationManager.GetView(fn));
+                MainRegion.ShowView(NavigationManager.GetView(service));
             }
 
             catch (Exception e)
