@@ -42,11 +42,11 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 
             // Uses the config's own UI description when one is present; otherwise a default status
             // tree is generated.
-            var st = evt.Cfg?.ConfigBson.GetSubDocument("UI");
-            if (st != null)
+            var uiDoc = evt.Cfg?.ConfigBson.GetSubDocument("UI");
+            if (uiDoc != null)
             {
-                WriteAdditionalBsonElements(st);
-                this.Service.StatusRoot = parser.GetStatusTree("root", st.Elements);
+                WriteAdditionalBsonElements(uiDoc);
+                this.Service.StatusRoot = parser.GetStatusTree("root", uiDoc.Elements);
             }
             else
             {
