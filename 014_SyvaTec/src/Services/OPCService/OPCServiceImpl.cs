@@ -179,15 +179,15 @@ namespace SyvaTec.Services.OPCService
         protected void RebootAllComCardsInSystem()
         {
             var s = System as IDeviceContainer;
-            var l = s?.GetAllDevice()?.OfType<WendyComCardDevice>().Where(x => x.OnlineState == OnlineStateEnum.Online);
+            var onlineComCards = s?.GetAllDevice()?.OfType<WendyComCardDevice>().Where(x => x.OnlineState == OnlineStateEnum.Online);
             // If the system is not a device container, only this service's own card is rebooted.
-            if (l == null)
+            if (onlineComCards == null)
             {
                 CommandExecution.ExcuteCmd(new Reboot(), null, 0);
             }
             else
             {
-                foreach (var comCard in l)
+                foreach (var comCard in onlineComCards)
                 {
                     // Only cards that are online are rebooted, one second apart.
                     comCard.CommandExecution.ExcuteCmd(new Reboot(), null, 0);
