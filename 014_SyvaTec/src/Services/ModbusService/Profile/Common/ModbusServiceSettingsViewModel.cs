@@ -838,9 +838,9 @@ namespace SyvaTec.Services.ModbusService.Profile.Common
 
             // Only the selected group's elements are handed to a separate collection, so the
             // complete remap compacts that group without moving the others.
-            IEnumerable<AbstractModbusUserCfgElement> ns = _muces.Where(g => g.GroupId == _selectedGroupId);
+            IEnumerable<AbstractModbusUserCfgElement> selectedGroupMuces = _muces.Where(g => g.GroupId == _selectedGroupId);
             ObservableCollection<AbstractModbusUserCfgElement> groupMuces = new ObservableCollection<AbstractModbusUserCfgElement>();
-            foreach (AbstractModbusUserCfgElement muce in ns)
+            foreach (AbstractModbusUserCfgElement muce in selectedGroupMuces)
             {
                 groupMuces.Add(muce);
             }
