@@ -15,7 +15,7 @@ namespace SyvaTec.StateMachine
              base.SystemDevice.OnlineState = OnlineStateEnum.Offline;
         }
 
-        public AbstractState Ont(OnUpdateRequestedEvent s)
+        public AbstractState OnUpdateRequested(OnUpdateRequestedEvent evt)
         {
             return this;
         }
