@@ -28,10 +28,10 @@ namespace SyvaTec
         private readonly GlobalResourceDictionary grd = new GlobalResourceDictionary();
 
         [Import]
-        private CommonCalculationInterface.IWaveformLoader WL;
+        private CommonCalculationInterface.IWaveformLoader waveformLoader;
 
         [Import]
-        private CommonCalculationInterface.IWaveformSynchronizer WS;
+        private CommonCalculationInterface.IWaveformSynchronizer waveformSynchronizer;
 
         [Import]
         private CommonUIInterface.Navigation.IMoveCopyToManager _moveCopyToManager;
