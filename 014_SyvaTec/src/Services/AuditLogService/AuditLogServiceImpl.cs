@@ -356,8 +356,8 @@ namespace SyvaTec.Services.AuditLogService
     private void OnSyslogTestMessage()
     {
       try {
-        var serverAdress = CommandExecution.ExcuteCmd(new SendSyslogTestMessageCmd() as WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol.IWendyCommandWithResponseData<string>, null, 0);
-        var message = String.Format((I18nResources["lblSentFollowingSyslogX"]) as String, serverAdress);
+        var serverAddress = CommandExecution.ExcuteCmd(new SendSyslogTestMessageCmd() as WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol.IWendyCommandWithResponseData<string>, null, 0);
+        var message = String.Format((I18nResources["lblSentFollowingSyslogX"]) as String, serverAddress);
         MsgProvider.ShowMsg(DisplayName, message, ErrorLevelEnum.Info, 0);
       }
       catch (Exception ex) {
