@@ -35,12 +35,12 @@ namespace SyvaTec.Services.WebServerService.Profile
 
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            var gbConfig = config as AbstractServiceConfig;
+            var serviceConfig = config as AbstractServiceConfig;
             // Name and version must both match exactly; a missing entry falls back to an empty
             // string and is rejected, so the factory returns null.
-            if (gbConfig != null
-                && gbConfig.ConfigBson.GetElementValueOrFallback("Info.Profile.Name", "") == WebServerServiceProfile.PROFILE_NAME
-                && gbConfig.ConfigBson.GetElementValueOrFallback("Info.Profile.Version", "") == WebServerServiceProfile.PROFILE_VERSION_0_0)
+            if (serviceConfig != null
+                && serviceConfig.ConfigBson.GetElementValueOrFallback("Info.Profile.Name", "") == WebServerServiceProfile.PROFILE_NAME
+                && serviceConfig.ConfigBson.GetElementValueOrFallback("Info.Profile.Version", "") == WebServerServiceProfile.PROFILE_VERSION_0_0)
             {
                 var profile = new WebServerServiceProfile();
                 profile.ReadFromContainer(config);
