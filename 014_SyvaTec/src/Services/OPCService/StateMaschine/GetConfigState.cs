@@ -62,7 +62,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
         static void WriteAdditionalBsonElements(BsonDocument metaData)
         {
             // The data source reads the Enabled byte of the second port's IP config.
-            var opcUaLan1EnabledSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ComCardProIPConfig, byte>(
+            var lan2IpEnabledSource = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<ComCardProIPConfig, byte>(
                 TelterenComCardAddress.IpConfigLan2,
                 x => x._Enabled, 
                 (ushort)1, 
@@ -70,7 +70,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
 
             var tableNotificationUiPath =
                 UIMetaDataPaths.EditorNotificationCondition("OpcUaLan2", "Info", "Lan2Disabled", 1);
-            metaData.SetElement(tableNotificationUiPath + ".DS", opcUaLan1EnabledSource);
+            metaData.SetElement(tableNotificationUiPath + ".DS", lan2IpEnabledSource);
             metaData.SetElement(tableNotificationUiPath + ".I", true);
             metaData.SetElement(
                 UIMetaDataPaths.EditorNotificationText("OpcUaLan2", "Info", "Lan2Disabled") + ".TT", 
@@ -85,7 +85,7 @@ namespace SyvaTec.Services.OPCService.StateMaschine
             var uiDiodeDisabledIndicatorPath = OPCServiceProfile.CPLan2DisabledBsonPath;
             // This indicator combines the second port's IP Enabled flag (DS) with the second OPC
             // UA port's Enabled flag (DS2).
-            metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS", opcUaLan1EnabledSource);
+            metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS", lan2IpEnabledSource);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".DS2", opcUaLan2EnabledSource);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".IS1", true);
             metaData.SetElement(uiDiodeDisabledIndicatorPath + ".LF", (byte)1);
