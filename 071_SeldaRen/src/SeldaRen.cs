@@ -216,10 +216,10 @@ namespace SeldaRen
       stringBuilder.AppendLine("  \"ID\": 1,");
       stringBuilder.AppendLine("  \"Description\": \"DemoSnapshot\",");
       stringBuilder.AppendLine("  \"Channels\": [");
-      string text = "c:\\DemoSnapshot";
-      System.IO.Directory.CreateDirectory(text);
+      string folder = "c:\\DemoSnapshot";
+      System.IO.Directory.CreateDirectory(folder);
       // Stays at 0.0 for every file, so every channel gets the same first argument.
-      double num = 0.0;
+      double timeshift = 0.0;
       ICrcManager crcManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<ICrcManager>();
       for (int i = 1; i <= 2; i++)
       {
@@ -228,21 +228,21 @@ namespace SeldaRen
           for (int k = 1; k <= 2; k++)
           {
             // Names are zero-padded, so rack 1, slot 3, channel 2 gives R01S03Ch02.dat.
-            using (System.IO.FileStream output = new System.IO.FileStream($"{text}\\R{i:D2}S{j:D2}Ch{k:D2}.dat", System.IO.FileMode.Create))
+            using (System.IO.FileStream output = new System.IO.FileStream($"{folder}\\R{i:D2}S{j:D2}Ch{k:D2}.dat", System.IO.FileMode.Create))
             {
               using (System.IO.BinaryWriter writer = new System.IO.BinaryWriter(output))
               {
                 // Channel numbers passed to the writer are zero-based (k - 1), while the file name
                 // and index use one-based k.
-                SnapshotItem.WriteDemo(writer, num, (byte)i, (byte)j, (ushort)(k - 1));
+                SnapshotItem.WriteDemo(writer, timeshift, (byte)i, (byte)j, (ushort)(k - 1));
               }
             }
             // The checksum is taken by reopening the finished file, so the writers above must be
             // disposed first or the data may not be flushed.
-            ushort num2 = 0;
-            using (System.IO.FileStream input = new System.IO.FileStream($"{text}\\R{i:D2}S{j:D2}Ch{k:D2}.dat", System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            ushort fileChecksum = 0;
+            using (System.IO.FileStream input = new System.IO.FileStream($"{folder}\\R{i:D2}S{j:D2}Ch{k:D2}.dat", System.IO.FileMode.Open, System.IO.FileAccess.Read))
             {
-              num2 = crcManager.CalcCRC(input);
+              fileChecksum = crcManager.CalcCRC(input);
             }
             stringBuilder.AppendLine("    {");
             stringBuilder.AppendLine($"      \"Rack\": {i},");
@@ -250,7 +250,7 @@ namespace SeldaRen
             stringBuilder.AppendLine($"      \"Channel\": \"{k}\",");
             stringBuilder.AppendLine("      \"State\": \"OK\",");
             stringBuilder.AppendLine($"      \"FileName\": \"R{i:D2}S{j:D2}Ch{k:D2}.dat\",");
-            stringBuilder.AppendLine($"      \"FileChecksum\": {num2},");
+            stringBuilder.AppendLine($"      \"FileChecksum\": {fileChecksum},");
             stringBuilder.AppendLine("      \"PointId\": \"\",");
             stringBuilder.AppendLine("      \"Sensitivity\": 100.000000,");
             stringBuilder.AppendLine("      \"UnitOfSensitivity\": \"unit_gravity\",");
@@ -281,7 +281,7 @@ namespace SeldaRen
       stringBuilder.AppendLine("    }");
       stringBuilder.AppendLine("  ] ");
       stringBuilder.AppendLine("}");
-      System.IO.File.WriteAllText($"{text}\\content.txt", stringBuilder.ToString());
+      System.IO.File.WriteAllText($"{folder}\\content.txt", stringBuilder.ToString());
     }
 
     /// <summary>
