@@ -35,10 +35,10 @@ namespace SeldaRen.Services
                     foreach (var device in devices)
                     {
                         var wss = device.EnhancedDataExechange.GetBlock(4, 1) as WendyComCardStatus;
-                        ComCardStatusConst flag = new ComCardStatusConst();
+                        ComCardStatusConst comCardStatusConst = new ComCardStatusConst();
                         // Every bit of RS485SBUSACTIVE must be set, not just any one of them. A
                         // missing or differently typed status block skips the card.
-                        if (wss != null && (wss.Statusflags & flag.RS485SBUSACTIVE) == flag.RS485SBUSACTIVE)
+                        if (wss != null && (wss.Statusflags & comCardStatusConst.RS485SBUSACTIVE) == comCardStatusConst.RS485SBUSACTIVE)
                         {
                             return device;
                         }
