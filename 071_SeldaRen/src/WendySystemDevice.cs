@@ -915,13 +915,13 @@ namespace SeldaRen
                 // a single error message is shown.
                 foreach (var addr in addresses)
                 {
-                    foreach (var connectr in connectors)
+                    foreach (var connector in connectors)
                     {
-                        if (connectr.CanConnect(addr))
+                        if (connector.CanConnect(addr))
                         {
                             try
                             {
-                                connectr.ConnectTo(addr, null, false);
+                                connector.ConnectTo(addr, null, false);
                                 connected = true;
                                 break;
                             }
