@@ -799,10 +799,10 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
                 // the list ends.
                 var workElements = _muces.OrderBy(g => g.GroupId).ToList();
                 int index = workElements.IndexOf(_selectedMuces[0]);
-                var sucThis = _groups.Where(gi => gi.Id > mg.Id);
-                if (sucThis.Any())
+                var laterGroups = _groups.Where(gi => gi.Id > mg.Id);
+                if (laterGroups.Any())
                 {
-                    MuceGroup suc = sucThis.First();
+                    MuceGroup suc = laterGroups.First();
                     for (; index < workElements.Count; index++)
                     {
                         if (workElements[index].GroupId == suc.Id)
