@@ -69,8 +69,8 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                     }
                     byte[] log = bytes.Skip(28 + start).Take(logMsgSize).ToArray();
                     string logmsg = Encoding.ASCII.GetString(log);
-                    int temp_star = 28 + start + logMsgSize;
-                    UInt16 afterCrc16 = BitConverter.ToUInt16(bytes, temp_star);
+                    int crcStart = 28 + start + logMsgSize;
+                    UInt16 afterCrc16 = BitConverter.ToUInt16(bytes, crcStart);
                     // The CRC covers everything from offset 4 through the end of the message, that
                     // is 24 + size bytes.
                     byte[] len_and_entm = bytes.Skip(4 + start).Take(24 + logMsgSize).ToArray();
@@ -78,7 +78,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                     {
                         throw new Exception("CRC16 not as expected");
                     }
-                    UInt16 afterVersion = BitConverter.ToUInt16(bytes, temp_star + 2);
+                    UInt16 afterVersion = BitConverter.ToUInt16(bytes, crcStart + 2);
                     if (version != afterVersion)
                     {
                         throw new Exception("Before and behind message length are not equal");
@@ -104,7 +104,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                         Log.Error(string.Format("Could not add read log with SeqNr {0}, Time {1}, EventNr {2}, Channel {3}, rack {4}, slot {5}, MSG: {6}. Exception message {7}", seqNo, dateTime, eventNo, channel, rack, slot, logmsg, e.Message));
                     }
                     // Moves on past the CRC and the trailing length, 4 bytes.
-                    start = temp_star + 4;
+                    start = crcStart + 4;
                 }
                 catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException)
                 {
