@@ -135,12 +135,12 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
       Log.DebugFormat("found syncFail (after static mappings): {0}", SyncFail);
 
       // check free assignable Mappings
-      var MbStatusNodeElement1 = Service.MbStatusRoot as StatusNodeElement;
+      var mbStatusNode = Service.MbStatusRoot as StatusNodeElement;
       string remoteHashModbus = HASH_NOT_FOUND;
 
-      if (MbStatusNodeElement1 != null)
+      if (mbStatusNode != null)
       {
-        TextStatusValueElement remoteHashModbusTSE = MbStatusNodeElement1["DynMapHash"] as TextStatusValueElement;
+        TextStatusValueElement remoteHashModbusTSE = mbStatusNode["DynMapHash"] as TextStatusValueElement;
         if (remoteHashModbusTSE != null)
           remoteHashModbus = remoteHashModbusTSE.Value;
         else
