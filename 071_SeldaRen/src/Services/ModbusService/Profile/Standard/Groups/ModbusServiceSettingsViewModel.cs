@@ -1351,10 +1351,10 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             // Checks that no other service uses the same port. Modbus channels are excluded from
             // the comparison. Returns null when there is no device context or the service is off.
             if (this.Profile?.EditorDeviceContext != null && this.ServiceEnabled) {
-                var seenProtoollers = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange as IEnhancedDataExechange;
+                var dataExchange = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange as IEnhancedDataExechange;
                 var curProp = PropertyHelper.GetProperty<ushort>(() => this.Port);
                 System.Byte[] except2KnownProtoolTypes = new System.Byte[] { 13 };
-                var check = TcpPortServiceHelper.CheckPortUsageOfOtherServices(seenProtoollers, curProp, this.Port, i18nString, except2KnownProtoolTypes);
+                var check = TcpPortServiceHelper.CheckPortUsageOfOtherServices(dataExchange, curProp, this.Port, i18nString, except2KnownProtoolTypes);
                 return check;
             }
             return null;
