@@ -752,11 +752,11 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
             }
         }
 
-        bool WrongSdCardtype = false;
+        bool wrongSdCardType = false;
         public bool WrongSdCardType {
-            get => WrongSdCardtype;
+            get => wrongSdCardType;
             set {
-                WrongSdCardtype = value;
+                wrongSdCardType = value;
                 RaisePropertyChanged(nameof(WrongSdCardType));
                 UpdateState();
             }
