@@ -683,11 +683,11 @@ namespace SeldaRen.Services.SDCardService
                         WaveformScaling wav = new WaveformScaling(row.SelectedLine.RawWaveform);
                         if(row.SelectedLine.Sensitivity != 0)
                         {
-                            wav.Scalling = row.SelectedLine.Sensitivity;
+                            wav.Scaling = row.SelectedLine.Sensitivity;
                         }
                         else
                         {
-                            wav.Scalling = 1;
+                            wav.Scaling = 1;
                         }
                         series.WaveForm = wav;
                         if(row.SelectedLine.UnitId != null)
@@ -714,7 +714,7 @@ namespace SeldaRen.Services.SDCardService
                     sum /= series.WaveForm.NumberOfSample;
 
                     var wav = new WaveformScaling(series.WaveForm);
-                    wav.Scalling = 1;
+                    wav.Scaling = 1;
                     wav.ValueOffset = -sum;
                     series.WaveForm = wav;
                 }

@@ -383,7 +383,7 @@ namespace SeldaRen.Services.SDCardService
     }
 
     /// <summary>
-    /// Applies a linear transform y * Scalling + ValueOffset to every sample, e.g. 0.5 with scale 2
+    /// Applies a linear transform y * Scaling + ValueOffset to every sample, e.g. 0.5 with scale 2
     /// and offset 1 gives 2.
     /// </summary>
     public class WaveformScaling : IWaveform
@@ -395,19 +395,19 @@ namespace SeldaRen.Services.SDCardService
         }
 
         /// <summary>
-        /// Defaults to 0, so until Scalling is set every output sample equals ValueOffset.
+        /// Defaults to 0, so until Scaling is set every output sample equals ValueOffset.
         /// </summary>
-        double _scalling;
-        public double Scalling
+        double _scaling;
+        public double Scaling
         {
             get
             {
-                return _scalling;
+                return _scaling;
             }
 
             set
             {
-                _scalling = value;
+                _scaling = value;
             }
         }
 
@@ -467,7 +467,7 @@ namespace SeldaRen.Services.SDCardService
 
         public List<System.Windows.Point> GetReducedPointset(int count, double begin, double end)
         {
-            return inputWaveform.GetReducedPointset(count, begin, end).Select(x=> new System.Windows.Point(x.X, x.Y*Scalling+ValueOffset)).ToList();
+            return inputWaveform.GetReducedPointset(count, begin, end).Select(x=> new System.Windows.Point(x.X, x.Y*Scaling+ValueOffset)).ToList();
         }
 
         public void GetSamples(double[] buffer, int destinationIndex, int sourceIndex, int length)
@@ -475,7 +475,7 @@ namespace SeldaRen.Services.SDCardService
             inputWaveform.GetSamples(buffer, destinationIndex, sourceIndex, length);
             for (int i = 0; i < length; i++)
             {
-                buffer[destinationIndex + i] = buffer[destinationIndex + i] * Scalling+ValueOffset;
+                buffer[destinationIndex + i] = buffer[destinationIndex + i] * Scaling+ValueOffset;
             }
         }
     }
