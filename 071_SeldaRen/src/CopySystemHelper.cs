@@ -192,11 +192,11 @@ namespace SeldaRen
         /// Stamps the config with the current UTC time and the current user's names. The user
         /// service is resolved lazily on first use.
         /// </summary>
-        private static void SetLastChange(IDeviceConfig tmp)
+        private static void SetLastChange(IDeviceConfig config)
         {
             var user = _CurrentUser.Value.NamesOnly;
-            tmp.LastChangeDate = DateTime.UtcNow;
-            tmp.LastChangeBy = user;
+            config.LastChangeDate = DateTime.UtcNow;
+            config.LastChangeBy = user;
         }
 
         /// <summary>
