@@ -518,9 +518,9 @@ namespace SeldaRen.Services.SDCardService
 
             foreach (var folder in FileNodes.OfType<Folder>())
             {
-                var tmp = TraverseForParentFolder(folder, file);
-                if (tmp != null)
-                    return tmp;
+                var parent = TraverseForParentFolder(folder, file);
+                if (parent != null)
+                    return parent;
             }
 
             return null;
@@ -539,9 +539,9 @@ namespace SeldaRen.Services.SDCardService
 
             foreach (var folder in tree.FileNodes.OfType<Folder>())
             {
-                var tmp = TraverseForParentFolder(folder, file);
-                if (tmp != null)
-                    return tmp;
+                var parent = TraverseForParentFolder(folder, file);
+                if (parent != null)
+                    return parent;
             }
 
             return null;
