@@ -122,10 +122,10 @@ public class LogEventHelper
                     }
                 }
 
-                var temp = LogEventFile.ParseLogFileBytesToEntryList(logSource, allData);
+                var entries = LogEventFile.ParseLogFileBytesToEntryList(logSource, allData);
                 // Takes only as many entries as still fit under max. For example, with max 100, 80
                 // already collected and 50 parsed, just 20 are added.
-                result.AddRange(temp.Take(Math.Min(temp.Count, max - result.Count)));
+                result.AddRange(entries.Take(Math.Min(entries.Count, max - result.Count)));
                 // Stops once max is reached, so later files are never fetched. With int.MaxValue
                 // every listed file is read.
                 if (result.Count >= max)
