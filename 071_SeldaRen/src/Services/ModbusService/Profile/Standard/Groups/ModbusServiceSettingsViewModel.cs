@@ -1354,8 +1354,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
                 var dataExchange = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange as IEnhancedDataExechange;
                 var curProp = PropertyHelper.GetProperty<ushort>(() => this.Port);
                 System.Byte[] except2KnownProtoolTypes = new System.Byte[] { 13 };
-                var check = TcpPortServiceHelper.CheckPortUsageOfOtherServices(dataExchange, curProp, this.Port, i18nString, except2KnownProtoolTypes);
-                return check;
+                return TcpPortServiceHelper.CheckPortUsageOfOtherServices(dataExchange, curProp, this.Port, i18nString, except2KnownProtoolTypes);
             }
             return null;
         }
