@@ -477,8 +477,7 @@ namespace SeldaRen.Services.SNTPService.Profile.Groups
             {
                 nextDateTime = nextDateTime.AddHours(spanHours);
             }
-            var result = new Tuple<DateTime, DateTime, DateTime>(nextDateTime, nextDateTime.AddHours(spanHours), nextDateTime.AddHours(spanHours * 2));
-            return result;
+            return new Tuple<DateTime, DateTime, DateTime>(nextDateTime, nextDateTime.AddHours(spanHours), nextDateTime.AddHours(spanHours * 2));
         }
 
         /// <summary>
