@@ -123,8 +123,7 @@ namespace SeldaRen.Services.SNTPService
     public override IDeviceConfig RecvConfig()
     {
       AtgContainer container = EnhancedDataExechange.GetContainer(1);
-      IDeviceConfig cfg = AbstractServiceConfig.CreateServiceConfig(container, ServiceName);
-      return cfg;
+      return AbstractServiceConfig.CreateServiceConfig(container, ServiceName);
     }
 
     /// <summary>
