@@ -276,8 +276,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
                 // An editor context of any other type offers no channels.
                 var addedChannels =
                     profile.CollectionTasks.SelectMany(x => x.BasisSettings.ChannelList);
-                var leftOverChannels = allChannels.Except(addedChannels);
-                return leftOverChannels;
+                return allChannels.Except(addedChannels);
             }
             else
                 return new List<ChannelItem>();
