@@ -163,11 +163,9 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended
                 var time = Time;
                 if (time.Kind == DateTimeKind.Utc)
                 {
-                    var time1 = Time;
-                    time = time1.ToLocalTime();
+                    time = Time.ToLocalTime();
                 }
-                var date = time.Date;
-                return date;
+                return time.Date;
             }
         }
 
