@@ -51,7 +51,7 @@ namespace SeldaRen
     {
       // Matches by reference, so only the single description handed out by SupportedDevices
       // produces a device; an equal copy returns null.
-      if ((object)Device == (object)supportDescription)
+      if (Device == supportDescription)
       {
         return new WendySystemDevice
         {
@@ -75,7 +75,7 @@ namespace SeldaRen
     {
       // Same reference match as CreateDevice, so both methods agree on which description is
       // supported.
-      if ((object)Device == (object)supportDescription)
+      if (Device == supportDescription)
       {
         return typeof(WendySystemDevice);
       }
