@@ -249,7 +249,7 @@ namespace SeldaRen.Services.ModbusService
             // The command and button are created once and reused on later calls, so the command
             // handed to RaiseCanExecuteChanged stays the same instance the ribbon is bound to.
             if (updateModbusMappingsBtn == null) {
-                ImageSource icon = GlobalResources[(object)"ico_table_update"] as ImageSource;
+                ImageSource icon = GlobalResources["ico_table_update"] as ImageSource;
                 _updateModbusMappingsCmd = new DelegateCommand(new Action(UpdateModbusMappings), new Func<bool>(CanUpdateModbusMappings));
                 updateModbusMappingsBtn = new I18nRibbonItem("SeldaRen", "lblUpdateModbusMappings", _updateModbusMappingsCmd, icon);
             }
