@@ -122,7 +122,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
                                                                 // Sort key is component*256+index, for example
                                                                 // (10,4) gives 2564, so equal addresses end up
                                                                 // adjacent.
-                                                                return (int)((x._Component << 8) + x._Index);
+                                                                return (x._Component << 8) + x._Index;
                                                              } );
 
       BlockAddress last = null;
