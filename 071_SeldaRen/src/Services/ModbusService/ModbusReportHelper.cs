@@ -264,7 +264,7 @@ namespace SeldaRen.Services.ModbusService
             }
                
             ushort address = (ushort)doc.GetElementValue<int>($"{Prefix}addr");
-            byte destinationBit = (byte)doc.GetElementValue<byte>($"{Prefix}bitpos");
+            byte destinationBit = doc.GetElementValue<byte>($"{Prefix}bitpos");
             // Only BOOL gets a bit position in its label.
             dataTypeString = dataTypeString.Equals("BOOL")
                 ? $"{dataTypeString} at Bit {destinationBit}"
