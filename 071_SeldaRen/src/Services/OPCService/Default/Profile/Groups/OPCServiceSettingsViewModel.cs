@@ -126,7 +126,7 @@ namespace SeldaRen.Services.OPCService.Default.Profile.Groups
 
 		protected IEnumerable<ProfileConfigGroup> CreateConfigGroups()
 		{
-			return new List<ProfileConfigGroup> { new WendyDavConfigGroup(((object)this), "^ServiceSettings$", "^ServiceSettings_O$", "SeldaRen", "lblOpcUaSetting", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined, Array.Empty<ICommand>()) };
+			return new List<ProfileConfigGroup> { new WendyDavConfigGroup(this, "^ServiceSettings$", "^ServiceSettings_O$", "SeldaRen", "lblOpcUaSetting", OverviewColumn.Output, ChannelEnum.NoChannel, GroupType.Undefined, Array.Empty<ICommand>()) };
 		}
 
 		public IEnumerable<ProfileConfigGroup> ConfigGroups
