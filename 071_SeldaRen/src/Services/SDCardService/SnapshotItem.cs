@@ -199,8 +199,8 @@ namespace SeldaRen.Services.SDCardService
                     // The checksum is computed over the cached stream before the waveform is
                     // parsed; only an exact match with the value from content.txt lets the data be
                     // loaded.
-                    var crc1 = CrcMgr.CalcCRC(inStream);
-                    if (line.FileChecksum == crc1)
+                    var checksum = CrcMgr.CalcCRC(inStream);
+                    if (line.FileChecksum == checksum)
                     {
                         var wav = SdCard.WaveformLoader.
                               LoadWaveform(inStream);
