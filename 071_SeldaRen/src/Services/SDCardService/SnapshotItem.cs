@@ -692,9 +692,9 @@ namespace SeldaRen.Services.SDCardService
                         series.WaveForm = wav;
                         if(row.SelectedLine.UnitId != null)
                         {
-                            var wav2 = new WaveformSIScaling(wav, I18nManager);
-                            wav2.UnitId = row.SelectedLine.UnitId;
-                            series.WaveForm = wav2;
+                            var siWaveform = new WaveformSIScaling(wav, I18nManager);
+                            siWaveform.UnitId = row.SelectedLine.UnitId;
+                            series.WaveForm = siWaveform;
                         }
                     }
                     singleLineUnitId = row.SelectedLine.UnitId;
