@@ -89,13 +89,13 @@ namespace SeldaRen
                                 var pointid = node["PointId"] as GenericUIModule.ViewModels.TextStatusValueElement;
                                 foreach (var widget in widgets.Childern.OfType<GenericUIModule.ViewModels.StatusNodeElement>())
                                 {
-                                    var type1 = widget["UIType.Name"] as GenericUIModule.ViewModels.TextStatusValueElement;
+                                    var uiType = widget["UIType.Name"] as GenericUIModule.ViewModels.TextStatusValueElement;
                                     var priority = widget["UIPriority"] as GenericUIModule.ViewModels.NumericStatusValueElement;
 
                                     // Only linear gauges, static or not, with a UIPriority of
                                     // exactly 1 appear in the overview. Widgets with any other
                                     // type or priority, or with no priority, are left out.
-                                    if (((type1?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeWidgetPaths.UI_TYPE_NAME_FIELDS) || (type1?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeStaticWidgetPaths.UI_TYPE_NAME_FIELDS)) && priority != null && priority.Value == 1)
+                                    if (((uiType?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeWidgetPaths.UI_TYPE_NAME_FIELDS) || (uiType?.Value == GenericUIModule.WidgetDescription.UIMetaDataLinGaugeStaticWidgetPaths.UI_TYPE_NAME_FIELDS)) && priority != null && priority.Value == 1)
                                     {
                                         var overviewItem = new GenericUIModule.ViewModels.OverviewItem(widget, pointid, name);
                                         this.OverviewItems.Add(overviewItem);
