@@ -118,8 +118,8 @@ namespace SeldaRen.Services.ModbusService
                 if (newValue == predecessor.StartRegister && (muce is BoolModbusUserCfgElement) && (predecessor is BoolModbusUserCfgElement))
                 {
                   var bitmuce = muce as BoolModbusUserCfgElement;
-                  var bitmuce2 = predecessor as BoolModbusUserCfgElement;
-                  if (bitmuce.BitPos == bitmuce2.BitPos)
+                  var bitPredecessor = predecessor as BoolModbusUserCfgElement;
+                  if (bitmuce.BitPos == bitPredecessor.BitPos)
                   {
                     MoveToNewPos(viewModel, muce, newValue, dataControl);
                     e.Handled = true;
@@ -129,8 +129,8 @@ namespace SeldaRen.Services.ModbusService
                 if (newValue == predecessor.StartRegister && (muce is INT8ModbusUserCfgElement) && (predecessor is INT8ModbusUserCfgElement))
                 {
                   var bitmuce = muce as INT8ModbusUserCfgElement;
-                  var bitmuce2 = predecessor as INT8ModbusUserCfgElement;
-                  if (bitmuce.BitPos == bitmuce2.BitPos)
+                  var bitPredecessor = predecessor as INT8ModbusUserCfgElement;
+                  if (bitmuce.BitPos == bitPredecessor.BitPos)
                   {
                     MoveToNewPos(viewModel, muce, newValue, dataControl);
                     e.Handled = true;
@@ -148,9 +148,9 @@ namespace SeldaRen.Services.ModbusService
                       if ((muce is BoolModbusUserCfgElement) && (successor is BoolModbusUserCfgElement))
                       {
                         var bitmuce = muce as BoolModbusUserCfgElement;
-                        var bitmuce2 = successor as BoolModbusUserCfgElement;
-                        if (bitmuce != null && bitmuce2 != null)
-                        if (bitmuce.BitPos == bitmuce2.BitPos)
+                        var bitSuccessor = successor as BoolModbusUserCfgElement;
+                        if (bitmuce != null && bitSuccessor != null)
+                        if (bitmuce.BitPos == bitSuccessor.BitPos)
                         {
                           MoveToNewPos(viewModel, muce, newValue, dataControl);
                           e.Handled = true;
