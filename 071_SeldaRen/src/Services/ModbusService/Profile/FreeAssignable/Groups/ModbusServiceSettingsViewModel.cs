@@ -47,7 +47,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
         private List<ModbusRegOccupied> _ModbusRegisterLayout;
         private ChangeDetector<ModbusServiceSettingsViewModel> _changeDetector;
         private int _addModbusUserCfgGroupStart;
-        private int _addModbusUserCfGGroupEnd;
+        private int _addModbusUserCfgGroupEnd;
         private int _defaultStringSize;
         private string _addModbusUserCfgGroupTitle;
         private IMsgResultInterface _dlgAddModbusUserConfigGroup;
@@ -81,12 +81,12 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             Port = 502;
 
             _addModbusUserCfgGroupStart = _modbusRanges.MinRegister;
-            _addModbusUserCfGGroupEnd = _modbusRanges.MaxRegister;
+            _addModbusUserCfgGroupEnd = _modbusRanges.MaxRegister;
 
 
             _ModbusRegisterLayout = new List<ModbusRegOccupied>();
 
-            for (int i = _addModbusUserCfgGroupStart; i <= _addModbusUserCfGGroupEnd; i++)
+            for (int i = _addModbusUserCfgGroupStart; i <= _addModbusUserCfgGroupEnd; i++)
             {
                 _ModbusRegisterLayout.Add(new ModbusRegOccupied { RegisterNumber = i, Occupied = false });
             }
@@ -1739,10 +1739,10 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
 
         public int AddModbusUserCfgGroupEnd
         {
-            get => _addModbusUserCfGGroupEnd;
+            get => _addModbusUserCfgGroupEnd;
             set
             {
-                _addModbusUserCfGGroupEnd = value;
+                _addModbusUserCfgGroupEnd = value;
                 RaisePropertyChanged();
             }
         }
