@@ -415,7 +415,7 @@ namespace SeldaRen
             {
                 foreach (var comCard in comCards)
                 {
-                    var comCardStatus = comCard.EnhancedDataExechange.GetBlock((byte)4, (byte)1) as WendyComCardStatus;
+                    var comCardStatus = comCard.EnhancedDataExechange.GetBlock(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1) as WendyComCardStatus;
                     var comCardStatusConst = new ComCardStatusConst();
                     bool activeStatus = false;
                     // A card counts as active only if it returns a status block with the
@@ -781,7 +781,7 @@ namespace SeldaRen
             var socket = atgComInterface.GetCardConnection(0, 1);
             var enhancedDataExechange = CommonServiceLocator.ServiceLocator.Current.GetInstance<IEnhancedDataExechange>();
             enhancedDataExechange.Socket = socket;
-            var block = enhancedDataExechange.GetBlock((byte)20, (byte)1);
+            var block = enhancedDataExechange.GetBlock(BlockAddress.COMPONENT_INFO, (byte)1);
             enhancedDataExechange.CleanUp();
 
             Info cardInfoBlk = block as Info;
@@ -1738,8 +1738,8 @@ namespace SeldaRen
                     {
                         try
                         {
-                            info = device.EnhancedDataExechange.GetBlock((byte)20, (byte)1) as Info;
-                            global = device.EnhancedDataExechange.GetBlock((byte)15, (byte)2) as ServiceGlobal;
+                            info = device.EnhancedDataExechange.GetBlock(BlockAddress.COMPONENT_INFO, (byte)1) as Info;
+                            global = device.EnhancedDataExechange.GetBlock(BlockAddress.COMPONENT_SERVICE, (byte)2) as ServiceGlobal;
                         }
                         catch (Exception e)
                         {
