@@ -62,7 +62,7 @@ namespace SeldaRen.StateMachine
             if (dataExchangeProto?.Socket != null)
             {
                 // Retries the same card status block (4, 1) on the socket chosen in EnterState.
-                dataExchangeProto.GetBlockAsync((byte)4, 1, WendyComCardStatusRecv);
+                dataExchangeProto.GetBlockAsync(BlockAddress.COMPONENT_STATUSMANAGER, 1, WendyComCardStatusRecv);
             }
             else
             {
@@ -109,7 +109,7 @@ namespace SeldaRen.StateMachine
                 current = toCheck.Dequeue();
 
                 dataExchangeProto.Socket = SystemDevice.GetCardConnection(current.Rack, current.Slotnumber);
-                dataExchangeProto.GetBlockAsync((byte)4, 1, WendyComCardStatusRecv);
+                dataExchangeProto.GetBlockAsync(BlockAddress.COMPONENT_STATUSMANAGER, 1, WendyComCardStatusRecv);
             }
             else
             {
