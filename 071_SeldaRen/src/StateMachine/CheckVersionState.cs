@@ -42,7 +42,7 @@ namespace SeldaRen.StateMachine
             {
                 return new MaintenanceState();
             }
-            SystemDevice.EnhancedDataExechange.GetBlockAsync((byte)20, 1, InfoRecv);
+            SystemDevice.EnhancedDataExechange.GetBlockAsync(BlockAddress.COMPONENT_INFO, 1, InfoRecv);
             return this;
         }
 
@@ -92,7 +92,7 @@ namespace SeldaRen.StateMachine
         public override void EnterState()
         {
             SystemDevice.OnlineState = OnlineStateEnum.Connecting;
-            SystemDevice.EnhancedDataExechange.GetBlockAsync((byte)20, 1, InfoRecv);
+            SystemDevice.EnhancedDataExechange.GetBlockAsync(BlockAddress.COMPONENT_INFO, 1, InfoRecv);
         }
 
         private void InfoRecv(Exception ex, AbstractBlock block)
