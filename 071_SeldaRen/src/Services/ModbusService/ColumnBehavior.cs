@@ -199,7 +199,7 @@ namespace SeldaRen.Services.ModbusService
         protected override void AssociatedObject_Validate(object sender, GridCellValidationEventArgs e)
         {
             var converter = new TypeOfBOOLINT8Converter();
-            bool? isBitType = converter.Convert(((GridRowValidationEventArgs)e).Row, typeof(bool), null, null) as bool?;
+            bool? isBitType = converter.Convert(e.Row, typeof(bool), null, null) as bool?;
             // A null converter result is still validated; only an explicit false skips validation.
             if (isBitType == false)
             {
@@ -212,11 +212,11 @@ namespace SeldaRen.Services.ModbusService
                 e.IsValid = false;
                 e.ErrorType = ErrorType.Critical;
                 e.ErrorContent = null;
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 return;
             }
 
-            var ob = ((RoutedEventArgs)e).OriginalSource as FrameworkElement;
+            var ob = e.OriginalSource as FrameworkElement;
             if (ob == null)
             {
                 return;
@@ -244,7 +244,7 @@ namespace SeldaRen.Services.ModbusService
                 e.IsValid = false;
                 e.ErrorType = ErrorType.Critical;
                 e.ErrorContent = i18nString["lblValidatorBitPosRange"];
-                ((RoutedEventArgs)e).Handled = true;
+                e.Handled = true;
                 muce.ValidityState = MuceState.RegisterOutOfRange;
                 // The overall check level is recomputed after the entry is marked invalid.
                 vm.DoSetCheckLevel();
@@ -258,7 +258,7 @@ namespace SeldaRen.Services.ModbusService
                     e.IsValid = false;
                     e.ErrorType = ErrorType.Critical;
                     e.ErrorContent = i18nString["lblValidatorBitPosRange"];
-                    ((RoutedEventArgs)e).Handled = true;
+                    e.Handled = true;
                     muce.ValidityState = MuceState.RegisterOutOfRange;
                     vm.DoSetCheckLevel();
                     return;
@@ -268,7 +268,7 @@ namespace SeldaRen.Services.ModbusService
             // Accepting the value clears any earlier out-of-range state on the entry.
             muce.ValidityState = MuceState.Valid;
             e.IsValid = true;
-            ((RoutedEventArgs)e).Handled = true;
+            e.Handled = true;
 
         }
 
