@@ -216,13 +216,13 @@ namespace SeldaRen.Services.ModbusService
                 return;
             }
 
-            var ob = e.OriginalSource as FrameworkElement;
-            if (ob == null)
+            var sourceElement = e.OriginalSource as FrameworkElement;
+            if (sourceElement == null)
             {
                 return;
             }
 
-            var cellData = ob.DataContext as GridCellData;
+            var cellData = sourceElement.DataContext as GridCellData;
 
             if (cellData == null)
             {
