@@ -253,8 +253,8 @@ namespace SeldaRen.Services.ModbusService
                 _updateModbusMappingsCmd = new DelegateCommand(new Action(UpdateModbusMappings), new Func<bool>(CanUpdateModbusMappings));
                 updateModbusMappingsBtn = new I18nRibbonItem("SeldaRen", "lblUpdateModbusMappings", _updateModbusMappingsCmd, icon);
             }
-            list.Add((RibbonItem)updateModbusMappingsBtn);
-            return (IEnumerable<RibbonItem>)list;
+            list.Add(updateModbusMappingsBtn);
+            return list;
         }
 
         #endregion
