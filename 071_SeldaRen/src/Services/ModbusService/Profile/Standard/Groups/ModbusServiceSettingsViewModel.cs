@@ -1351,7 +1351,7 @@ namespace SeldaRen.Services.ModbusService.Profile.Standard.Groups {
             // Checks that no other service uses the same port. Modbus channels are excluded from
             // the comparison. Returns null when there is no device context or the service is off.
             if (this.Profile?.EditorDeviceContext != null && this.ServiceEnabled) {
-                var dataExchange = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange as IEnhancedDataExechange;
+                var dataExchange = (this.Profile?.EditorDeviceContext as ModbusServiceImpl)?.EnhancedDataExechange;
                 var curProp = PropertyHelper.GetProperty<ushort>(() => this.Port);
                 System.Byte[] except2KnownProtoolTypes = new System.Byte[] { 13 };
                 return TcpPortServiceHelper.CheckPortUsageOfOtherServices(dataExchange, curProp, this.Port, i18nString, except2KnownProtoolTypes);
