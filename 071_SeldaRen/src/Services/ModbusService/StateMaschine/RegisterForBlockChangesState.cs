@@ -50,7 +50,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         return new NormalState();
       else
       {
-        Service.EnhancedDataExechange.RegisterBlockUpdateAsync(_neededStatusBlocks[currentStep].Component, _neededStatusBlocks[currentStep].Index, (Action<Exception>)BlockChangedRegistered);
+        Service.EnhancedDataExechange.RegisterBlockUpdateAsync(_neededStatusBlocks[currentStep].Component, _neededStatusBlocks[currentStep].Index, BlockChangedRegistered);
         // Advanced before the callback arrives, so a failure must step back to retry the same
         // block.
         currentStep++;
@@ -89,7 +89,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         return new NormalState();
       else
       {
-        Service.EnhancedDataExechange.RegisterBlockUpdateAsync(_neededStatusBlocks[currentStep].Component, _neededStatusBlocks[currentStep].Index, (Action<Exception>)BlockChangedRegistered);
+        Service.EnhancedDataExechange.RegisterBlockUpdateAsync(_neededStatusBlocks[currentStep].Component, _neededStatusBlocks[currentStep].Index, BlockChangedRegistered);
         currentStep++;
 
         return this;
