@@ -286,7 +286,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
         /// </summary>
         public static bool DataTypeEqual(AbstractStatusElement abstractStatusElement, ModbusUserCfgGroupType dataType)
         {
-            switch ((ModbusUserCfgGroupType)dataType)
+            switch (dataType)
             {
                 case ModbusUserCfgGroupType.BOOL:
                     return abstractStatusElement is BoolStatusValueElement;
@@ -1015,7 +1015,7 @@ namespace SeldaRen.Services.ModbusService.StateMaschine
             {
                 //allBobBaseDevices are fetched here from system -> there is a smaller chance that switching of boards
                 //between communication / service tool startup does not lead to gui related null reference exceptions
-                var allBobBaseDevice = ((IDeviceContainer)Service.System).GetAllDevice().OfType<WendyBaseDevice>();
+                var allBobBaseDevice = Service.System.GetAllDevice().OfType<WendyBaseDevice>();
 
                 //Hashes are checked against system -> thats why this thing should be done here
                 UpdateHashMapping(allBobBaseDevice, statusBson,
