@@ -342,12 +342,12 @@ namespace SeldaRen.Services.OPCService.Default.Profile.Groups
 				// longer raises Profile changes here.
 				if (_profile != null)
 				{
-					((BindableBase)_profile).PropertyChanged -= Profile_PropertyChanged;
+					_profile.PropertyChanged -= Profile_PropertyChanged;
 				}
 				_profile = value;
 				if (_profile != null)
 				{
-					((BindableBase)_profile).PropertyChanged += Profile_PropertyChanged;
+					_profile.PropertyChanged += Profile_PropertyChanged;
 				}
 			}
 		}
