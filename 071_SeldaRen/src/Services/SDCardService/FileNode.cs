@@ -148,7 +148,7 @@ namespace SeldaRen.Services.SDCardService
         public IUserInfo CurrentUser
         {
             // Throws if the owning system does not implement ILoggedInUser.
-            get => ((ILoggedInUser)SdCard.System).CurrentUser;
+            get => SdCard.System.CurrentUser;
         }
         public virtual void OnCurrentUserRightsChanged()
         {
