@@ -73,7 +73,7 @@ namespace SeldaRen.Services.SNTPService
     {
       // The key combines the device key with the service name, so the service gets its own key on
       // the same device.
-      return new PseudoKey(((IDevice)system).Key, ServiceName);
+      return new PseudoKey(system.Key, ServiceName);
     }
 
     protected override FrameworkElement CreateView()
@@ -215,7 +215,7 @@ namespace SeldaRen.Services.SNTPService
     private bool CanForceUpdate()
     {
       //we can't send in offline mode
-      if (((IDevice)System).State == CommonDeviceInterface.Device.StateEnum.Offline)
+      if (System.State == CommonDeviceInterface.Device.StateEnum.Offline)
         return false;
 
       //no config? => cant send one...
