@@ -15,7 +15,7 @@ namespace SeldaRen.Services.SNTPService.StateMaschine
         Service.StatusRoot = wsp.GetStatusTree("root", ele.Elements);
 
       // Virtual keys have no device to connect to, so they go to the UI-only state.
-      return evt.Key.IsVirtual ? new VirtualState() : (AbstractState)new OfflineState();
+      return evt.Key.IsVirtual ? new VirtualState() : new OfflineState();
     }
 
     public override void EnterState()
