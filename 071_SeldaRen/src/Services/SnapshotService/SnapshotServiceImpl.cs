@@ -69,7 +69,7 @@ namespace SeldaRen.Services.SnapshotService
 
     protected override IDeviceKey CreateKey(IWendySystem system)
     {
-      return new PseudoKey(((IDevice)system).Key, ServiceName);
+      return new PseudoKey(system.Key, ServiceName);
     }
 
     protected override FrameworkElement CreateView()
