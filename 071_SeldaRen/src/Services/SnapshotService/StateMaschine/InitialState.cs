@@ -18,7 +18,7 @@ namespace SeldaRen.Services.SnapshotService.StateMaschine
                 Service.StatusRoot = new WendyStatusParser().GetStatusTree("root", ui.Elements);
             }
 
-            return evt.Key.IsVirtual ? new VirtualState() : (AbstractState)new OfflineState();
+            return evt.Key.IsVirtual ? new VirtualState() : new OfflineState();
         }
 
         public override void EnterState()
