@@ -20,7 +20,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
             {
                 // Virtual systems (clones) never get a log view. A parent that is not an IDevice
                 // throws InvalidCastException here.
-                if (!((IDevice)parent).Key.IsVirtual)
+                if (!parent.Key.IsVirtual)
                 {
                     if (parent.InterfaceVersion != null && parent.InterfaceVersion.Major == 1)
                     {
