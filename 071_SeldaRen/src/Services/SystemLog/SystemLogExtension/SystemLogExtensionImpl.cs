@@ -427,7 +427,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension
         {
             get
             {
-                return ((ILoggedInUser)this.System).CurrentUser;
+                return this.System.CurrentUser;
             }
         }
 
