@@ -780,7 +780,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended {
                 return !System.HasUserRight(UserRights.AdminWrite);
             }
         }
-        public IUserInfo CurrentUser => ((ILoggedInUser)System).CurrentUser;
+        public IUserInfo CurrentUser => System.CurrentUser;
 
         public virtual void OnCurrentUserRightsChanged() {
             // nothing to do here
