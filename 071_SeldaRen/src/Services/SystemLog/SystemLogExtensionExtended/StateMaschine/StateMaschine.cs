@@ -210,7 +210,7 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtensionExtended.StateMaschine
                 {
                     // Error code 0 loads the logs, 2 means the card type is wrong; 1, 3 and any
                     // unknown code count as no card.
-                    switch ((ushort)statusBlock.Sdcarderror)
+                    switch (statusBlock.Sdcarderror)
                     {
                         case SD_ERROR_OK:
                             return new LoadSdCardLogsState();
