@@ -1214,7 +1214,7 @@ namespace SeldaRen.Services.ModbusService.Profile.FreeAssignable.Groups
             var block = container.GetBlock<NetworkServiceCfg>(11,13);
 
             ServiceEnabled = block._Enabled == 1;
-            Port = (ushort)block._Port;
+            Port = block._Port;
             WhiteListActiv = (block._WhiteListActiv == 1);
             IP1 = IPHelper.ParseIpToString(block._WhiteList[0]);
             IP2 = IPHelper.ParseIpToString(block._WhiteList[1]);
