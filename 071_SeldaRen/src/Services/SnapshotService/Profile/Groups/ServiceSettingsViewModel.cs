@@ -132,10 +132,10 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
                 return;
             }
 
-            NetworkServiceCfg containerBlockService = (NetworkServiceCfg)containerBlock;
+            NetworkServiceCfg containerBlockService = containerBlock;
             // The block stores flags as bytes: 1 means on and 0 means off.
             containerBlockService._Enabled = (byte)((this.ServiceEnabled == true) ? 1 : 0);
-            containerBlockService._Port = (ushort)this.Port;
+            containerBlockService._Port = this.Port;
             containerBlockService._WhiteListActiv = (byte)((this.WhiteListActiv == true) ? 1 : 0);
             // Whitelist entries are stored as uint values parsed from the address text. Slot order
             // IP1 to IP5 maps to index 0 to 4.
@@ -160,7 +160,7 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups
                 return;
             }
 
-            NetworkServiceCfg containerBlockService = (NetworkServiceCfg)containerBlock;
+            NetworkServiceCfg containerBlockService = containerBlock;
             // Any byte other than 1 reads as off.
             this.ServiceEnabled = (containerBlockService._Enabled == 1);
             this.Port = containerBlockService._Port;
