@@ -44,12 +44,12 @@ namespace RemotingModule.ProfileWrappers
 		{
 			AddParam<bool>(prefix + ".LimitSuppressionEnabled", p => stvm.LimitSuppressionEnabled, (p, v) => stvm.LimitSuppressionEnabled = v);
 			AddParam<float>(prefix + ".Delay", p => stvm.DelayTime, (p, v) => stvm.DelayTime = v);
-			AddParam<float>(prefix + ".Hysteresis", p => stvm.Hysteresis, (p, v) => stvm.Hysteresis = (float)v);
-			AddParam<float>(prefix + ".MultiplierValue", p => stvm.MultiplierValue, (p, v) => stvm.MultiplierValue = (float)v);
+			AddParam<float>(prefix + ".Hysteresis", p => stvm.Hysteresis, (p, v) => stvm.Hysteresis = v);
+			AddParam<float>(prefix + ".MultiplierValue", p => stvm.MultiplierValue, (p, v) => stvm.MultiplierValue = v);
 			AddParam<bool>(prefix + ".EnableLatching", p => stvm.EnableLatching, (p, v) => stvm.EnableLatching = v);
-			AddParam<bool>(prefix + ".FunctionEnabled", p => stvm.FunctionEnabled, (p, v) => stvm.FunctionEnabled = (bool)v);
-			AddParam<float>(prefix + ".AlertAlarmThreshold", p => stvm.AlertAlarmThreshold, (p, v) => stvm.AlertAlarmThreshold = (float)v);
-			AddParam<float>(prefix + ".DangerAlarmThreshold", p => stvm.DangerAlarmThreshold, (p, v) => stvm.DangerAlarmThreshold = (float)v);
+			AddParam<bool>(prefix + ".FunctionEnabled", p => stvm.FunctionEnabled, (p, v) => stvm.FunctionEnabled = v);
+			AddParam<float>(prefix + ".AlertAlarmThreshold", p => stvm.AlertAlarmThreshold, (p, v) => stvm.AlertAlarmThreshold = v);
+			AddParam<float>(prefix + ".DangerAlarmThreshold", p => stvm.DangerAlarmThreshold, (p, v) => stvm.DangerAlarmThreshold = v);
 		}
 		private void InitDigitalOutput(DigitalOutputViewModel dvm, string prefix)
 		{
@@ -69,18 +69,18 @@ namespace RemotingModule.ProfileWrappers
 			// A key source is found by DisplayName, so the names must be unique or the first match
 			// wins.
 			AddSelectionParam("Measurement.SelectedKeySource", p => p.Measurement.SelectedKeySource.DisplayName, (p, v) => p.Measurement.SelectedKeySource = p.Measurement.KeySources.First(x => x.DisplayName == v), p => p.Measurement.KeySources.Select(x => x.DisplayName).ToArray());
-			AddParam<string>("Measurement.PointId", p => p.Measurement.PointId, (p, v) => p.Measurement.PointId = (string)v);
-			AddParam<double>("Measurement.MeasuringRange", p => p.Measurement.MeasuringRange, (p, v) => p.Measurement.MeasuringRange = (double)v);
-			AddParam<double>("Measurement.NominalSpeed", p => p.Measurement.NominalSpeed, (p, v) => p.Measurement.NominalSpeed = (double)v);
-			AddParam<double>("Measurement.SubSpeed", p => p.Measurement.Subspeed, (p, v) => p.Measurement.Subspeed = (double)v);
-			AddParam<double>("Measurement.OverSpeed", p => p.Measurement.OverSpeed, (p, v) => p.Measurement.OverSpeed = (double)v);
-			AddParam<double>("Measurement.SpeedTolerance", p => p.Measurement.SpeedTolerance, (p, v) => p.Measurement.SpeedTolerance = (double)v);
-			// The setter casts to short, so the incoming value has to already be a boxed short or
-			// the unboxing cast fails.
-			AddParam<short>("Measurement.RotationsPerCycleStationary", p => p.Measurement.RotationsPerCycleStationary, (p, v) => p.Measurement.RotationsPerCycleStationary = (short)v);
-			AddParam<short>("Measurement.RotationsPerCycleInstationary", p => p.Measurement.RotationsPerCycleInstationary, (p, v) => p.Measurement.RotationsPerCycleInstationary = (short)v);
-			AddParam<double>("Measurement.Sensor1Damping", p => p.Measurement.Sensor1Damping, (p, v) => p.Measurement.Sensor1Damping = (double)v);
-			AddParam<double>("Measurement.Sensor1CutoffFrequency", p => p.Measurement.Sensor1CutoffFrequency, (p, v) => p.Measurement.Sensor1CutoffFrequency = (double)v);
+			AddParam<string>("Measurement.PointId", p => p.Measurement.PointId, (p, v) => p.Measurement.PointId = v);
+			AddParam<double>("Measurement.MeasuringRange", p => p.Measurement.MeasuringRange, (p, v) => p.Measurement.MeasuringRange = v);
+			AddParam<double>("Measurement.NominalSpeed", p => p.Measurement.NominalSpeed, (p, v) => p.Measurement.NominalSpeed = v);
+			AddParam<double>("Measurement.SubSpeed", p => p.Measurement.Subspeed, (p, v) => p.Measurement.Subspeed = v);
+			AddParam<double>("Measurement.OverSpeed", p => p.Measurement.OverSpeed, (p, v) => p.Measurement.OverSpeed = v);
+			AddParam<double>("Measurement.SpeedTolerance", p => p.Measurement.SpeedTolerance, (p, v) => p.Measurement.SpeedTolerance = v);
+			// The incoming value has to be a short: SetParameter rejects any other type, an int
+			// included.
+			AddParam<short>("Measurement.RotationsPerCycleStationary", p => p.Measurement.RotationsPerCycleStationary, (p, v) => p.Measurement.RotationsPerCycleStationary = v);
+			AddParam<short>("Measurement.RotationsPerCycleInstationary", p => p.Measurement.RotationsPerCycleInstationary, (p, v) => p.Measurement.RotationsPerCycleInstationary = v);
+			AddParam<double>("Measurement.Sensor1Damping", p => p.Measurement.Sensor1Damping, (p, v) => p.Measurement.Sensor1Damping = v);
+			AddParam<double>("Measurement.Sensor1CutoffFrequency", p => p.Measurement.Sensor1CutoffFrequency, (p, v) => p.Measurement.Sensor1CutoffFrequency = v);
 		}
 		/// <summary>
 		/// Each group registers its parameters through AddParam; derived classes can override the
