@@ -340,7 +340,7 @@ namespace RemotingModule.ProfileWrappers
                 // Blank pieces are skipped, so "^()$" or "||" give an empty list rather than an
                 // exception.
                 if (!string.IsNullOrWhiteSpace(str))
-                    strList.Add(Enum.GetName(typeof(AnalysisEnum), (object)Convert.ToInt16(str)));
+                    strList.Add(Enum.GetName(typeof(AnalysisEnum), Convert.ToInt16(str)));
             }
             return strList.ToArray();
         }
@@ -396,7 +396,7 @@ namespace RemotingModule.ProfileWrappers
         /// </summary>
         private string GetLinearizationPoint(LinearizationViewModel lin, byte idx)
         {
-            return idx < lin.Points.Count ? lin.Points[(int)idx].ValuePair : "";
+            return idx < lin.Points.Count ? lin.Points[idx].ValuePair : "";
         }
 
         /// <summary>
@@ -412,13 +412,13 @@ namespace RemotingModule.ProfileWrappers
             // new one is inserted at the same place. That way the point is replaced rather than
             // shifted. An index greater than the point count makes Insert throw.
             if (idx < lin.Points.Count)
-                lin.RemovePointCmd.Execute(lin.Points[(int)idx]);
+                lin.RemovePointCmd.Execute(lin.Points[idx]);
             LinearizationPoint linearizationPoint = new LinearizationPoint();
             linearizationPoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
             linearizationPoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
             // LineNumber is one-based, so index 0 becomes line 1.
             linearizationPoint.LineNumber = idx + 1;
-            lin.Points.Insert((int)idx, linearizationPoint);
+            lin.Points.Insert(idx, linearizationPoint);
             lin.DoLineNumbering();
         }
 
