@@ -95,9 +95,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
 
 
-                    byte[] AtgContainerByteArray = serviceConfigToApply.GetBytes();
-
-                    return AtgContainerByteArray;
+                    return serviceConfigToApply.GetBytes();
                 }
 
                 return GetConfigContainerBytes(receivedConfigComplete);
@@ -118,8 +116,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
         {
             AtgContainer cont = AtgContainer.FromBytes(config);
             // Rebuilds the config for this wrapper's service name from the container.
-            IDeviceConfig d = WendyBaseInterface.Config.AbstractServiceConfig.CreateServiceConfig(cont, serviceName, null);
-            return d;
+            return WendyBaseInterface.Config.AbstractServiceConfig.CreateServiceConfig(cont, serviceName, null);
         }
 
         public override byte[] GetConfigContainerBytes(IDeviceConfig conf)
