@@ -554,8 +554,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
         {
              // Measurement sources are the multi-threshold subparts on the given channel. Null is
              // returned when none exists, and both callers treat that as false or as no-op.
-             PossiblyImpactingDataSourceObject selectedItem = dmr.PossiblyImpactingDataSourceObjects.FirstOrDefault(x => x.ChannelNumber == MeasureChannel  && x.AlarmSubpart is MultiThresholdDigitalOutputSubpartViewModel);
-             return selectedItem;
+             return dmr.PossiblyImpactingDataSourceObjects.FirstOrDefault(x => x.ChannelNumber == MeasureChannel  && x.AlarmSubpart is MultiThresholdDigitalOutputSubpartViewModel);
         }
 
         public bool GetAnalysisAffectDoSource(DigitalOutputMappingRow dmr, byte MeasureChannel)
