@@ -60,11 +60,11 @@ namespace RemotingModule.RemoteConsole
 
             try
             {
-                Type[] i = function.Item3.Method.GetParameters().Select(x => x.ParameterType).ToArray();
+                Type[] parameterTypes = function.Item3.Method.GetParameters().Select(x => x.ParameterType).ToArray();
                 // GetParameter always returns six slots, so the unused trailing nulls are dropped
                 // here. The remaining count then matches the delegate's parameter count for
                 // DynamicInvoke.
-                object[] parameterObj = GetParameter(cmdNameWithParameter_Combi, i).Where(x => x != null).ToArray();
+                object[] parameterObj = GetParameter(cmdNameWithParameter_Combi, parameterTypes).Where(x => x != null).ToArray();
 
 
                 var task = Task.Run(() => 
