@@ -70,7 +70,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                     var tempFilename = Path.GetTempPath() + System.Guid.NewGuid().ToString();
 
                     // Downloads the device's current container into the temp file.
-                    Funktions.ReceiveContainer(Funktions.ExtractDeviceConectionString(connectionString), 1, tempFilename);
+                    Funktions.ReceiveContainer(Funktions.ExtractDeviceConnectionString(connectionString), 1, tempFilename);
                     AtgContainer receivedContainer = AtgContainer.FromBytes(File.ReadAllBytes(tempFilename));
 
 

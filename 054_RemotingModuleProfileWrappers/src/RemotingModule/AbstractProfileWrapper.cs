@@ -107,7 +107,7 @@ namespace RemotingModule
             {
                 try
                 {
-                    found = Funktions.DeviceExists(Funktions.ExtractDeviceConectionString(connectionString));
+                    found = Funktions.DeviceExists(Funktions.ExtractDeviceConnectionString(connectionString));
                 }
                 catch { }
                 Thread.Sleep(1000);

@@ -31,7 +31,7 @@ namespace RemotingModule.RemoteConsole
         /// <summary>
         /// The card with its link, e.g. "atg://10.0.0.5:4838/0/1".
         /// </summary>
-        public static string ExtractDeviceConectionString(string connectionString)
+        public static string ExtractDeviceConnectionString(string connectionString)
         {
             var path = new Uri(connectionString).AbsolutePath.Trim('/');
             return ExtractAtgConnectionString(connectionString) + (string.IsNullOrEmpty(path) ? "0/1" : path);
@@ -78,7 +78,7 @@ namespace RemotingModule.RemoteConsole
         private static T WithCard<T>(string deviceConnectionString, Func<IEnhancedDataExechange, T> action)
         {
             var address = ExtractAtgConnectionString(deviceConnectionString);
-            var card = ExtractDeviceConectionString(deviceConnectionString).Substring(address.Length).Split('/');
+            var card = ExtractDeviceConnectionString(deviceConnectionString).Substring(address.Length).Split('/');
             IAtgComInterface comInterface;
             lock (connections)
             {
