@@ -307,7 +307,7 @@ namespace RemotingModule
                         if (pi[0].ParameterType == typeof(Tprofil))
                         {
                             if (pi[1].ParameterType == typeof(T))
-                                del.DynamicInvoke(wrappedProfile, (T)Value);
+                                del.DynamicInvoke(wrappedProfile, Value);
                             else
                                 throw new Exception("Parameter type mismatch: Given parameter was '" + pi[1].ParameterType.ToString() + "' but it should be '" + typeof(T).ToString() + "'.");
                         }
@@ -480,7 +480,7 @@ namespace RemotingModule
                 try
                 {
                     var conf = SetConfigContainer(config);
-                    (wrappedProfile as AbstractConfigProfile).ReadFromContainer(conf);
+                    wrappedProfile.ReadFromContainer(conf);
                 }
                 catch (Exception ex)
                 {
