@@ -210,8 +210,7 @@ namespace RemotingModule {
             Match match = regex.Match(profileName);
             String[] ret = new String[2];
             for (int i = 0; i < 2; i++) {
-                String n = match.Groups[i + 1].Value.Trim();
-                ret[i] = n;
+                ret[i] = match.Groups[i + 1].Value.Trim();
             }
             return ret;
         }
@@ -262,7 +261,7 @@ namespace RemotingModule {
             }
 
             if (dev is WendyBaseInterface.WendyBaseDevice) {
-                // Commendation cards need special handling, the 100A and 16A cards share the same device factory
+                // Com cards need special handling, the 100A and 16A cards share the same device factory
                 if (profileFactory == null && dev is IxveRa.WendyComCardDevice) {
                     deviceProfiles = CommonServiceLocator.ServiceLocator.Current.GetAllInstances<AbstractConfigProfileFactory>().Where(x => x.ProfileName4Remoting == profileName);
                     if (deviceProfiles.Count() == 0) { throw new Exception("No com card profile found with matching profile name"); }
