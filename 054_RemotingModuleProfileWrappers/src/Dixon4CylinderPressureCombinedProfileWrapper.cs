@@ -58,8 +58,8 @@ namespace RemotingModule.ProfileWrappers
         {
             // Called once for each input's measure channel, and both calls pass the same mapping
             // object.
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input1.MeasureChannel);
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input2.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input1.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input2.MeasureChannel);
             InitDigitalOutputMapping(wrappedProfile.DigitalOutputMapping);
         }
 

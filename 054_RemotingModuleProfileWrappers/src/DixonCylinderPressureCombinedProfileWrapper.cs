@@ -44,8 +44,8 @@ namespace RemotingModule.ProfileWrappers {
         void InitDigitalOutputsParameters() {
             // Both channels feed the same output mapping, so the measurement outputs of Input 1
             // and Input 2 end up in one shared mapping before the mapping parameters are added.
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input1.MeasureChannel);
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input2.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input1.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, wrappedProfile.Input2.MeasureChannel);
             InitDigitalOutputMapping(wrappedProfile.DigitalOutputMapping);
         }
 

@@ -410,19 +410,19 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                 InitAnalysisDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
             }
             InitGapDigitalOutputs(input.MeasurementViewModel, wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
         }
 
         private void InitDistDigitalOutputs(DistStatSingleChannelPart input)
         {
             InitGapDigitalOutputs(input.MeasurementViewModel, wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
         }
 
         private void InitEccDigitalOutputs(DixonProfileModule.ProfileDixon.Dual.Eccentricity.EccentricitySingleChannelPart input)
         {
             InitGapDigitalOutputs(input.MeasurementViewModel, wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
         }
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
         /// </summary>
         private void InitCylinderPressureDigitalOutputs(DixonProfileModule.ProfileDixon.Dual.CylinderPressure.CylinderPressureSingleChannelPart input)
         {
-            InitMeasuremntDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
+            InitMeasurementDigitalOutputs(wrappedProfile.DigitalOutputMapping, input.MeasurementViewModel.MeasureChannel);
         }
 
         protected virtual void InitDigitalOutputsParameters()

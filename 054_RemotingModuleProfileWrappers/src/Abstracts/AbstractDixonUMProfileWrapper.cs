@@ -600,7 +600,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             InitAnalysisDigitalOutputs(dom, ChannelEnum.Channel2);
         }
 
-        protected void InitMeasuremntDigitalOutputs(DigitalOutputMappingViewModel dom, ChannelEnum ch)
+        protected void InitMeasurementDigitalOutputs(DigitalOutputMappingViewModel dom, ChannelEnum ch)
         {
             for (byte i = 1; i < 7; i++)
             {
