@@ -309,7 +309,7 @@ namespace RemotingModule.ProfileWrappers
         /// The setters of the two selections use First, so display names that do not match throw.
         /// Mixing float and double here follows the types of the view-model properties.
         /// </summary>
-        protected void InitMeasuremnt(DistStatMeasurementViewModel mvm, string prefix)
+        protected void InitMeasurement(DistStatMeasurementViewModel mvm, string prefix)
         {
             AddSelectionParam(prefix + ".SelectedEvaluation", (p) => mvm.SelectedEvaluation.DisplayName, (p, v) => mvm.SelectedEvaluation = mvm.AvailableEvaluations.First(x => x.DisplayName == v), (p) => mvm.AvailableEvaluations.Select(x => x.DisplayName).ToArray());
             AddSelectionParam(prefix + ".SelectedKeySource", (p) => mvm.SelectedKeySource.DisplayName, (p, v) => mvm.SelectedKeySource = mvm.KeySources.First(x => x.DisplayName == v), (p) => mvm.KeySources.Select(x => x.DisplayName).ToArray());            
@@ -332,7 +332,7 @@ namespace RemotingModule.ProfileWrappers
         /// The eccentricity measuring window is exposed as Begin, End and Shift, while DistStat
         /// uses the piston and trigger angle settings.
         /// </summary>
-        private void InitMeasuremnt(EccentricityMeasurementViewModel mvm, string prefix)
+        private void InitMeasurement(EccentricityMeasurementViewModel mvm, string prefix)
         {
             AddSelectionParam(prefix + ".SelectedEvaluation", (p) => mvm.SelectedEvaluation.DisplayName, (p, v) => mvm.SelectedEvaluation = mvm.AvailableEvaluations.First(x => x.DisplayName == v), (p) => mvm.AvailableEvaluations.Select(x => x.DisplayName).ToArray());
             AddSelectionParam(prefix + ".SelectedKeySource", (p) => mvm.SelectedKeySource.DisplayName, (p, v) => mvm.SelectedKeySource = mvm.KeySources.First(x => x.DisplayName == v), (p) => mvm.KeySources.Select(x => x.DisplayName).ToArray());
@@ -353,20 +353,20 @@ namespace RemotingModule.ProfileWrappers
             base.InitMeasurementParameters();
             if (wrappedProfile.Input1 is DistStatSingleChannelPart)
             {
-                InitMeasuremnt(((DistStatSingleChannelPart) wrappedProfile.Input1).MeasurementViewModel, "Measurement 1");
+                InitMeasurement(((DistStatSingleChannelPart) wrappedProfile.Input1).MeasurementViewModel, "Measurement 1");
             }
             if (wrappedProfile.Input2 is DistStatSingleChannelPart)
             {
-                InitMeasuremnt(((DistStatSingleChannelPart)wrappedProfile.Input2).MeasurementViewModel, "Measurement 2");
+                InitMeasurement(((DistStatSingleChannelPart)wrappedProfile.Input2).MeasurementViewModel, "Measurement 2");
             }
             
             if (wrappedProfile.Input1 is EccentricitySingleChannelPart)
             {
-                InitMeasuremnt(((EccentricitySingleChannelPart) wrappedProfile.Input1).MeasurementViewModel, "Measurement 1");
+                InitMeasurement(((EccentricitySingleChannelPart) wrappedProfile.Input1).MeasurementViewModel, "Measurement 1");
             }
             if (wrappedProfile.Input2 is EccentricitySingleChannelPart)
             {
-                InitMeasuremnt(((EccentricitySingleChannelPart)wrappedProfile.Input2).MeasurementViewModel, "Measurement 2");
+                InitMeasurement(((EccentricitySingleChannelPart)wrappedProfile.Input2).MeasurementViewModel, "Measurement 2");
             }
         }
 

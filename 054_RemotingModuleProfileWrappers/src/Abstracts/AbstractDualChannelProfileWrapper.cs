@@ -580,7 +580,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 		/// </summary>
 		/// <param name="mvm">Measurement</param>
 		/// <param name="prefix">Prefix prepended to the parameter identifier.</param>
-		protected void InitMeasuremnt(AbstractVibrationMeasurementViewModel mvm, string prefix)
+		protected void InitMeasurement(AbstractVibrationMeasurementViewModel mvm, string prefix)
 		{
 			this.AddParam<Double>(prefix + ".LowerCutoffFrequency", p => mvm.LowerCutoffFrequency, (p, v) => mvm.LowerCutoffFrequency = v);
 			this.AddParam<Double>(prefix + ".MeasuringRange", p => mvm.MeasuringRange, (p, v) => mvm.MeasuringRange = v);
@@ -602,7 +602,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 		/// </summary>
 		/// <param name="mvm">Measurement.</param>
 		/// <param name="prefix">Prefix prepended to the parameter identifier.</param>
-		protected virtual void InitMeasuremnt(DistStatMeasurementViewModel mvm, string prefix)
+		protected virtual void InitMeasurement(DistStatMeasurementViewModel mvm, string prefix)
 		{
 			AddSelectionParam(prefix + ".SelectedEvaluation", p => mvm.SelectedEvaluation.DisplayName, (p, v) => mvm.SelectedEvaluation = mvm.AvailableEvaluations.First(x => x.DisplayName == v), p => mvm.AvailableEvaluations.Select(x => x.DisplayName).ToArray());
 			AddSelectionParam(prefix + ".SelectedKeySource", p => mvm.SelectedKeySource.DisplayName, (p, v) => mvm.SelectedKeySource = mvm.KeySources.First(x => x.DisplayName == v), p => mvm.KeySources.Select(x => x.DisplayName).ToArray());
@@ -625,7 +625,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 		/// </summary>
 		/// <param name="mvm">Measurement.</param>
 		/// <param name="prefix">Prefix prepended to the parameter identifier.</param>
-		protected void InitMeasuremnt(EccentricityMeasurementViewModel mvm, string prefix)
+		protected void InitMeasurement(EccentricityMeasurementViewModel mvm, string prefix)
 		{
 			AddSelectionParam(prefix + ".SelectedEvaluation", p => mvm.SelectedEvaluation.DisplayName, (p, v) => mvm.SelectedEvaluation = mvm.AvailableEvaluations.First(x => x.DisplayName == v), p => mvm.AvailableEvaluations.Select(x => x.DisplayName).ToArray());
 			AddSelectionParam(prefix + ".SelectedKeySource", p => mvm.SelectedKeySource.DisplayName, (p, v) => mvm.SelectedKeySource = mvm.KeySources.First(x => x.DisplayName == v), p => mvm.KeySources.Select(x => x.DisplayName).ToArray());
@@ -648,29 +648,29 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 		{
 			if (wrappedProfile.Input1 is AbstractVibrationSingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input1 as AbstractVibrationSingleChannelPart).MeasurementViewModel, "Measurement 1");
+				InitMeasurement((wrappedProfile.Input1 as AbstractVibrationSingleChannelPart).MeasurementViewModel, "Measurement 1");
 			}
 			if (wrappedProfile.Input2 is AbstractVibrationSingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input2 as AbstractVibrationSingleChannelPart).MeasurementViewModel, "Measurement 2");
+				InitMeasurement((wrappedProfile.Input2 as AbstractVibrationSingleChannelPart).MeasurementViewModel, "Measurement 2");
 			}
 
 			if (wrappedProfile.Input1 is DistStatSingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input1 as DistStatSingleChannelPart).MeasurementViewModel, "Measurement 1");
+				InitMeasurement((wrappedProfile.Input1 as DistStatSingleChannelPart).MeasurementViewModel, "Measurement 1");
 			}
 			if (wrappedProfile.Input2 is DistStatSingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input2 as DistStatSingleChannelPart).MeasurementViewModel, "Measurement 2");
+				InitMeasurement((wrappedProfile.Input2 as DistStatSingleChannelPart).MeasurementViewModel, "Measurement 2");
 			}
 
 			if (wrappedProfile.Input1 is EccentricitySingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input1 as EccentricitySingleChannelPart).MeasurementViewModel, "Measurement 1");
+				InitMeasurement((wrappedProfile.Input1 as EccentricitySingleChannelPart).MeasurementViewModel, "Measurement 1");
 			}
 			if (wrappedProfile.Input2 is EccentricitySingleChannelPart)
 			{
-				InitMeasuremnt((wrappedProfile.Input2 as EccentricitySingleChannelPart).MeasurementViewModel, "Measurement 2");
+				InitMeasurement((wrappedProfile.Input2 as EccentricitySingleChannelPart).MeasurementViewModel, "Measurement 2");
 			}
 		}
 
