@@ -264,13 +264,12 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
             if (showOperationMode)
             {
-                // The cast goes through object, so it compiles for any dvm type, but it throws
-                // InvalidCastException at call time if dvm is not a DigitalInViewModel. Callers
-                // pass showOperationMode only for that type.
+                // The cast throws InvalidCastException at call time if dvm is not a
+                // DigitalInViewModel. Callers pass showOperationMode only for that type.
                 AddSelectionParam("Digital Inputs.OperatingMode",
-                    (p) => { return GetOperatingModeState(((DigitalInViewModel)(object)dvm).OperationModeFct); },
-                    (p, value) => { SetOperatingModeState(((DigitalInViewModel)(object)dvm).OperationModeFct, value); },
-                    (p) => { return OperatingModeList((DigitalInViewModel)(object)dvm); });
+                    (p) => { return GetOperatingModeState(((DigitalInViewModel)dvm).OperationModeFct); },
+                    (p, value) => { SetOperatingModeState(((DigitalInViewModel)dvm).OperationModeFct, value); },
+                    (p) => { return OperatingModeList((DigitalInViewModel)dvm); });
             }
 
             // hier nun das Eventtrigger
