@@ -281,11 +281,9 @@ namespace RemotingModule.ProfileWrappers
 		/// </summary>
 		protected override void InitDigitalOutputsParameters()
 		{
-			// The cast through object is needed because the compile-time type of DigitalOut1 and
-			// DigitalOut2 is not converted directly. The cast throws if the output is not a
-			// Zalmevan2DigitalOutputViewModel.
-			InitDigitalOutput((Zalmevan2DigitalOutputViewModel)(object)wrappedProfile.DigitalOut1, "Digital Output 01");
-			InitDigitalOutput((Zalmevan2DigitalOutputViewModel)(object)wrappedProfile.DigitalOut2, "Digital Output 02");
+			// The cast throws if the output is not a Zalmevan2DigitalOutputViewModel.
+			InitDigitalOutput((Zalmevan2DigitalOutputViewModel)wrappedProfile.DigitalOut1, "Digital Output 01");
+			InitDigitalOutput((Zalmevan2DigitalOutputViewModel)wrappedProfile.DigitalOut2, "Digital Output 02");
 		}
 
 		/// <summary>
