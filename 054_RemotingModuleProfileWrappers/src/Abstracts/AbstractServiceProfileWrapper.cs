@@ -53,18 +53,18 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             {
 
                 // Starts from a default config, then applies the stored parameter values on top.
-                IDeviceConfig receivedConfigComplete = wrappedProfile.CreateNewDefaultConfig();
+                IDeviceConfig profileConfig = wrappedProfile.CreateNewDefaultConfig();
 
-                SetConfigData(receivedConfigComplete);
+                SetConfigData(profileConfig);
 
-                wrappedProfile.WriteToContainer(receivedConfigComplete);
+                wrappedProfile.WriteToContainer(profileConfig);
 
 
                 // Without a reachable device, the local config is returned on its own, with no
                 // merge.
                 if (!String.IsNullOrWhiteSpace(connectionString) && devExists(connectionString))
                 {
-                    WendyBaseInterface.Config.AbstractServiceConfig receivedConfig = receivedConfigComplete as WendyBaseInterface.Config.AbstractServiceConfig;
+                    WendyBaseInterface.Config.AbstractServiceConfig profileServiceConfig = profileConfig as WendyBaseInterface.Config.AbstractServiceConfig;
 
                     // A new GUID per call keeps concurrent fetches from sharing a temp file.
                     var tempFilename = Path.GetTempPath() + System.Guid.NewGuid().ToString();
@@ -81,7 +81,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 
 
 
-                    WendyBaseInterface.Config.AbstractServiceConfig.EmbedServiceConfig(serviceConfigToApply, receivedConfig, null);
+                    WendyBaseInterface.Config.AbstractServiceConfig.EmbedServiceConfig(serviceConfigToApply, profileServiceConfig, null);
 
 
 
@@ -98,7 +98,7 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                     return serviceConfigToApply.GetBytes();
                 }
 
-                return GetConfigContainerBytes(receivedConfigComplete);
+                return GetConfigContainerBytes(profileConfig);
 
             }
             catch (Exception ex)
