@@ -71,35 +71,35 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 			dst.Machine = src.Machine;
 			dst.Plant = src.Plant;
 			dst.SystemName = src.SystemName;
-			int num = 0;
+			int usedInputCount = 0;
 			if (scrDigIn.OperationModeFct != null)
 			{
 				if (scrDigIn.OperationModeFct.UseDin1)
 				{
-					num++;
+					usedInputCount++;
 				}
 				if (scrDigIn.OperationModeFct.UseDin2)
 				{
-					num++;
+					usedInputCount++;
 				}
 				if (scrDigIn.OperationModeFct.UseDin3)
 				{
-					num++;
+					usedInputCount++;
 				}
 				if (scrDigIn.OperationModeFct.UseDin4)
 				{
-					num++;
+					usedInputCount++;
 				}
 				if (scrDigIn.OperationModeFct.UseDin5)
 				{
-					num++;
+					usedInputCount++;
 				}
 			}
 			// Counts how many digital inputs drive the operating-mode function: one input gives
 			// two modes, two inputs give four, and zero or three to five inputs give none. For
-			// example, UseDin1 and UseDin4 set gives num = 2 and so Four. A null OperationModeFct
-			// leaves num at 0 and the amount at None.
-			switch (num)
+			// example, UseDin1 and UseDin4 set gives usedInputCount = 2 and so Four. A null OperationModeFct
+			// leaves usedInputCount at 0 and the amount at None.
+			switch (usedInputCount)
 			{
 			case 1:
 				dst.OperatingModesAmount = DixonProfileModule.DixonMonitorBasicViewModel.OpModesCountEnum.TWO;
