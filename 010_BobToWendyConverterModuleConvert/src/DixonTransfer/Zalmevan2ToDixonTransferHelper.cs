@@ -167,37 +167,37 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 		public static void TransferCommonDigitalOutputParts(Zalmevan2DigitalOutputViewModel src, DixonProfileModule.ProfileDixon.DigitalOutputViewModel dst)
 		{
 			DixonProfileModule.ProfileDixon.DigitalOutputSubparts.MultiThresholdDigitalOutputSubpartViewModel multiThresholdViewModel = dst.getMultiThresholdViewModel();
-			CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts.MultiThresholdDigitalOutputSubpartViewModel multiThresholdViewModel2 = src.getMultiThresholdViewModel();
+			CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts.MultiThresholdDigitalOutputSubpartViewModel srcMultiThresholdViewModel = src.getMultiThresholdViewModel();
 			// This block is the only one that checks the destination subpart for null. The later
 			// subparts are read without such a check.
 			if (multiThresholdViewModel != null && multiThresholdViewModel.FunctionAvailable)
 			{
-				multiThresholdViewModel.FunctionEnabled = multiThresholdViewModel2.FunctionEnabled;
+				multiThresholdViewModel.FunctionEnabled = srcMultiThresholdViewModel.FunctionEnabled;
 				// The source keeps one alert/danger pair, and its alarm mode decides whether that
 				// pair goes to the positive or the negative limits. For any other alarm mode no
 				// threshold is copied, and the destination keeps its own limits.
-				switch (multiThresholdViewModel2.SelectedSource.CurrentAlarmMode)
+				switch (srcMultiThresholdViewModel.SelectedSource.CurrentAlarmMode)
 				{
 				case NumericScalarSource.AlarmingMode.Positive:
-					multiThresholdViewModel.PosDangerAlarmThreshold = multiThresholdViewModel2.DangerAlarmThreshold;
-					multiThresholdViewModel.PosAlertAlarmThreshold = multiThresholdViewModel2.AlertAlarmThreshold;
+					multiThresholdViewModel.PosDangerAlarmThreshold = srcMultiThresholdViewModel.DangerAlarmThreshold;
+					multiThresholdViewModel.PosAlertAlarmThreshold = srcMultiThresholdViewModel.AlertAlarmThreshold;
 					break;
 				case NumericScalarSource.AlarmingMode.Negative:
-					multiThresholdViewModel.NegDangerAlarmThreshold = multiThresholdViewModel2.DangerAlarmThreshold;
-					multiThresholdViewModel.NegAlertAlarmThreshold = multiThresholdViewModel2.AlertAlarmThreshold;
+					multiThresholdViewModel.NegDangerAlarmThreshold = srcMultiThresholdViewModel.DangerAlarmThreshold;
+					multiThresholdViewModel.NegAlertAlarmThreshold = srcMultiThresholdViewModel.AlertAlarmThreshold;
 					break;
 				}
-				multiThresholdViewModel.Hysteresis = multiThresholdViewModel2.Hysteresis;
+				multiThresholdViewModel.Hysteresis = srcMultiThresholdViewModel.Hysteresis;
 				// The source has a single delay time, so it is written to both the alert and the
 				// danger delay.
-				multiThresholdViewModel.AlertDelayTime = multiThresholdViewModel2.DelayTime;
-				multiThresholdViewModel.DangerDelayTime = multiThresholdViewModel2.DelayTime;
-				multiThresholdViewModel.EnableLatching = multiThresholdViewModel2.EnableLatching;
-				multiThresholdViewModel.LimitSuppressionEnabled = multiThresholdViewModel2.LimitSuppressionEnabled;
-				multiThresholdViewModel.MultiplierValue = multiThresholdViewModel2.MultiplierValue;
+				multiThresholdViewModel.AlertDelayTime = srcMultiThresholdViewModel.DelayTime;
+				multiThresholdViewModel.DangerDelayTime = srcMultiThresholdViewModel.DelayTime;
+				multiThresholdViewModel.EnableLatching = srcMultiThresholdViewModel.EnableLatching;
+				multiThresholdViewModel.LimitSuppressionEnabled = srcMultiThresholdViewModel.LimitSuppressionEnabled;
+				multiThresholdViewModel.MultiplierValue = srcMultiThresholdViewModel.MultiplierValue;
 				// Operating modes are paired by OrderNo. Source modes with no matching destination
 				// mode are skipped, and destination modes with no source match keep their values.
-				foreach (CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts.IOperatingMode innerListOperatingMode in multiThresholdViewModel2.InnerListOperatingModes)
+				foreach (CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts.IOperatingMode innerListOperatingMode in srcMultiThresholdViewModel.InnerListOperatingModes)
 				{
 					DixonProfileModule.ProfileDixon.DigitalOutputSubparts.IOperatingMode operatingMode = multiThresholdViewModel.InnerListOperatingModes.FirstOrDefault((DixonProfileModule.ProfileDixon.DigitalOutputSubparts.IOperatingMode x) => x.OrderNo == innerListOperatingMode.OrderNo);
 					if (operatingMode != null)
@@ -210,84 +210,84 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer
 				}
 			}
 			DixonProfileModule.ProfileDixon.DigitalOutputSubparts.PeakVueLimitsDigitalOutputSubpartViewModel peakVueLimitsViewModel = dst.getPeakVueLimitsViewModel();
-			CommonProfileModule.Profile.DigitalOutputSubparts.PeakVueLimitsDigitalOutputSubpartViewModel peakVueLimitsViewModel2 = src.getPeakVueLimitsViewModel();
+			CommonProfileModule.Profile.DigitalOutputSubparts.PeakVueLimitsDigitalOutputSubpartViewModel srcPeakVueLimitsViewModel = src.getPeakVueLimitsViewModel();
 			if (peakVueLimitsViewModel.FunctionAvailable)
 			{
-				peakVueLimitsViewModel.FunctionEnabled = peakVueLimitsViewModel2.FunctionEnabled;
-				peakVueLimitsViewModel.DangerLimit = peakVueLimitsViewModel2.DangerLimit;
-				peakVueLimitsViewModel.AlertLimit = peakVueLimitsViewModel2.AlertLimit;
-				peakVueLimitsViewModel.LimitSuppressionEnabled = peakVueLimitsViewModel2.LimitSuppressionEnabled;
+				peakVueLimitsViewModel.FunctionEnabled = srcPeakVueLimitsViewModel.FunctionEnabled;
+				peakVueLimitsViewModel.DangerLimit = srcPeakVueLimitsViewModel.DangerLimit;
+				peakVueLimitsViewModel.AlertLimit = srcPeakVueLimitsViewModel.AlertLimit;
+				peakVueLimitsViewModel.LimitSuppressionEnabled = srcPeakVueLimitsViewModel.LimitSuppressionEnabled;
 			}
 			DixonProfileModule.ProfileDixon.DigitalOutputSubparts.BandLimitsDigitalOutputSubpartViewModel bandLimitsViewModel = dst.getBandLimitsViewModel();
-			CommonProfileModule.Profile.DigitalOutputSubparts.BandLimitsDigitalOutputSubpartViewModel bandLimitsViewModel2 = src.getBandLimitsViewModel();
+			CommonProfileModule.Profile.DigitalOutputSubparts.BandLimitsDigitalOutputSubpartViewModel srcBandLimitsViewModel = src.getBandLimitsViewModel();
 			if (bandLimitsViewModel.FunctionAvailable)
 			{
-				bandLimitsViewModel.FunctionEnabled = bandLimitsViewModel2.FunctionEnabled;
-				bandLimitsViewModel.LimitSuppressionEnabled = bandLimitsViewModel2.LimitSuppressionEnabled;
-				bandLimitsViewModel.Band1AlertLimit = bandLimitsViewModel2.Band1AlertLimit;
-				bandLimitsViewModel.Band1DangerLimit = bandLimitsViewModel2.Band1DangerLimit;
-				bandLimitsViewModel.Band2AlertLimit = bandLimitsViewModel2.Band2AlertLimit;
-				bandLimitsViewModel.Band2DangerLimit = bandLimitsViewModel2.Band2DangerLimit;
-				bandLimitsViewModel.Band3AlertLimit = bandLimitsViewModel2.Band3AlertLimit;
-				bandLimitsViewModel.Band3DangerLimit = bandLimitsViewModel2.Band3DangerLimit;
-				bandLimitsViewModel.Band4AlertLimit = bandLimitsViewModel2.Band4AlertLimit;
-				bandLimitsViewModel.Band4DangerLimit = bandLimitsViewModel2.Band4DangerLimit;
-				bandLimitsViewModel.Band5AlertLimit = bandLimitsViewModel2.Band5AlertLimit;
-				bandLimitsViewModel.Band5DangerLimit = bandLimitsViewModel2.Band5DangerLimit;
-				bandLimitsViewModel.Band6AlertLimit = bandLimitsViewModel2.Band6AlertLimit;
-				bandLimitsViewModel.Band6DangerLimit = bandLimitsViewModel2.Band6DangerLimit;
-				bandLimitsViewModel.Band7AlertLimit = bandLimitsViewModel2.Band7AlertLimit;
-				bandLimitsViewModel.Band7DangerLimit = bandLimitsViewModel2.Band7DangerLimit;
-				bandLimitsViewModel.Band8AlertLimit = bandLimitsViewModel2.Band8AlertLimit;
-				bandLimitsViewModel.Band8DangerLimit = bandLimitsViewModel2.Band8DangerLimit;
+				bandLimitsViewModel.FunctionEnabled = srcBandLimitsViewModel.FunctionEnabled;
+				bandLimitsViewModel.LimitSuppressionEnabled = srcBandLimitsViewModel.LimitSuppressionEnabled;
+				bandLimitsViewModel.Band1AlertLimit = srcBandLimitsViewModel.Band1AlertLimit;
+				bandLimitsViewModel.Band1DangerLimit = srcBandLimitsViewModel.Band1DangerLimit;
+				bandLimitsViewModel.Band2AlertLimit = srcBandLimitsViewModel.Band2AlertLimit;
+				bandLimitsViewModel.Band2DangerLimit = srcBandLimitsViewModel.Band2DangerLimit;
+				bandLimitsViewModel.Band3AlertLimit = srcBandLimitsViewModel.Band3AlertLimit;
+				bandLimitsViewModel.Band3DangerLimit = srcBandLimitsViewModel.Band3DangerLimit;
+				bandLimitsViewModel.Band4AlertLimit = srcBandLimitsViewModel.Band4AlertLimit;
+				bandLimitsViewModel.Band4DangerLimit = srcBandLimitsViewModel.Band4DangerLimit;
+				bandLimitsViewModel.Band5AlertLimit = srcBandLimitsViewModel.Band5AlertLimit;
+				bandLimitsViewModel.Band5DangerLimit = srcBandLimitsViewModel.Band5DangerLimit;
+				bandLimitsViewModel.Band6AlertLimit = srcBandLimitsViewModel.Band6AlertLimit;
+				bandLimitsViewModel.Band6DangerLimit = srcBandLimitsViewModel.Band6DangerLimit;
+				bandLimitsViewModel.Band7AlertLimit = srcBandLimitsViewModel.Band7AlertLimit;
+				bandLimitsViewModel.Band7DangerLimit = srcBandLimitsViewModel.Band7DangerLimit;
+				bandLimitsViewModel.Band8AlertLimit = srcBandLimitsViewModel.Band8AlertLimit;
+				bandLimitsViewModel.Band8DangerLimit = srcBandLimitsViewModel.Band8DangerLimit;
 			}
 			DixonProfileModule.ProfileDixon.DigitalOutputSubparts.EnergyInBandLimitsDigitalOutputSubpartViewModel energyInBandLimitsViewModel = dst.getEnergyInBandLimitsViewModel();
-			CommonProfileModule.Profile.DigitalOutputSubparts.EnergyInBandLimitsDigitalOutputSubpartViewModel energyInBandLimitsViewModel2 = src.getEnergyInBandLimitsViewModel();
+			CommonProfileModule.Profile.DigitalOutputSubparts.EnergyInBandLimitsDigitalOutputSubpartViewModel srcEnergyInBandLimitsViewModel = src.getEnergyInBandLimitsViewModel();
 			if (energyInBandLimitsViewModel.FunctionAvailable)
 			{
-				energyInBandLimitsViewModel.FunctionEnabled = energyInBandLimitsViewModel2.FunctionEnabled;
-				energyInBandLimitsViewModel.LimitSuppressionEnabled = energyInBandLimitsViewModel2.LimitSuppressionEnabled;
-				energyInBandLimitsViewModel.Band1AlertLimit = energyInBandLimitsViewModel2.Band1AlertLimit;
-				energyInBandLimitsViewModel.Band1DangerLimit = energyInBandLimitsViewModel2.Band1DangerLimit;
-				energyInBandLimitsViewModel.Band2AlertLimit = energyInBandLimitsViewModel2.Band2AlertLimit;
-				energyInBandLimitsViewModel.Band2DangerLimit = energyInBandLimitsViewModel2.Band2DangerLimit;
-				energyInBandLimitsViewModel.Band3AlertLimit = energyInBandLimitsViewModel2.Band3AlertLimit;
-				energyInBandLimitsViewModel.Band3DangerLimit = energyInBandLimitsViewModel2.Band3DangerLimit;
-				energyInBandLimitsViewModel.Band4AlertLimit = energyInBandLimitsViewModel2.Band4AlertLimit;
-				energyInBandLimitsViewModel.Band4DangerLimit = energyInBandLimitsViewModel2.Band4DangerLimit;
-				energyInBandLimitsViewModel.Band5AlertLimit = energyInBandLimitsViewModel2.Band5AlertLimit;
-				energyInBandLimitsViewModel.Band5DangerLimit = energyInBandLimitsViewModel2.Band5DangerLimit;
-				energyInBandLimitsViewModel.Band6AlertLimit = energyInBandLimitsViewModel2.Band6AlertLimit;
-				energyInBandLimitsViewModel.Band6DangerLimit = energyInBandLimitsViewModel2.Band6DangerLimit;
-				energyInBandLimitsViewModel.Band7AlertLimit = energyInBandLimitsViewModel2.Band7AlertLimit;
-				energyInBandLimitsViewModel.Band7DangerLimit = energyInBandLimitsViewModel2.Band7DangerLimit;
-				energyInBandLimitsViewModel.Band8AlertLimit = energyInBandLimitsViewModel2.Band8AlertLimit;
-				energyInBandLimitsViewModel.Band8DangerLimit = energyInBandLimitsViewModel2.Band8DangerLimit;
+				energyInBandLimitsViewModel.FunctionEnabled = srcEnergyInBandLimitsViewModel.FunctionEnabled;
+				energyInBandLimitsViewModel.LimitSuppressionEnabled = srcEnergyInBandLimitsViewModel.LimitSuppressionEnabled;
+				energyInBandLimitsViewModel.Band1AlertLimit = srcEnergyInBandLimitsViewModel.Band1AlertLimit;
+				energyInBandLimitsViewModel.Band1DangerLimit = srcEnergyInBandLimitsViewModel.Band1DangerLimit;
+				energyInBandLimitsViewModel.Band2AlertLimit = srcEnergyInBandLimitsViewModel.Band2AlertLimit;
+				energyInBandLimitsViewModel.Band2DangerLimit = srcEnergyInBandLimitsViewModel.Band2DangerLimit;
+				energyInBandLimitsViewModel.Band3AlertLimit = srcEnergyInBandLimitsViewModel.Band3AlertLimit;
+				energyInBandLimitsViewModel.Band3DangerLimit = srcEnergyInBandLimitsViewModel.Band3DangerLimit;
+				energyInBandLimitsViewModel.Band4AlertLimit = srcEnergyInBandLimitsViewModel.Band4AlertLimit;
+				energyInBandLimitsViewModel.Band4DangerLimit = srcEnergyInBandLimitsViewModel.Band4DangerLimit;
+				energyInBandLimitsViewModel.Band5AlertLimit = srcEnergyInBandLimitsViewModel.Band5AlertLimit;
+				energyInBandLimitsViewModel.Band5DangerLimit = srcEnergyInBandLimitsViewModel.Band5DangerLimit;
+				energyInBandLimitsViewModel.Band6AlertLimit = srcEnergyInBandLimitsViewModel.Band6AlertLimit;
+				energyInBandLimitsViewModel.Band6DangerLimit = srcEnergyInBandLimitsViewModel.Band6DangerLimit;
+				energyInBandLimitsViewModel.Band7AlertLimit = srcEnergyInBandLimitsViewModel.Band7AlertLimit;
+				energyInBandLimitsViewModel.Band7DangerLimit = srcEnergyInBandLimitsViewModel.Band7DangerLimit;
+				energyInBandLimitsViewModel.Band8AlertLimit = srcEnergyInBandLimitsViewModel.Band8AlertLimit;
+				energyInBandLimitsViewModel.Band8DangerLimit = srcEnergyInBandLimitsViewModel.Band8DangerLimit;
 			}
 			DixonProfileModule.ProfileDixon.DigitalOutputSubparts.PeakPhaseDigitalOutputSubpartViewModel peakPhaseViewModel = dst.getPeakPhaseViewModel();
-			CommonProfileModule.Profile.DigitalOutputSubparts.PeakPhaseDigitalOutputSubpartViewModel peakPhaseViewModel2 = src.getPeakPhaseViewModel();
+			CommonProfileModule.Profile.DigitalOutputSubparts.PeakPhaseDigitalOutputSubpartViewModel srcPeakPhaseViewModel = src.getPeakPhaseViewModel();
 			if (peakPhaseViewModel.FunctionAvailable)
 			{
-				peakPhaseViewModel.FunctionEnabled = peakPhaseViewModel2.FunctionEnabled;
-				peakPhaseViewModel.LimitSuppressionEnabled = peakPhaseViewModel2.LimitSuppressionEnabled;
+				peakPhaseViewModel.FunctionEnabled = srcPeakPhaseViewModel.FunctionEnabled;
+				peakPhaseViewModel.LimitSuppressionEnabled = srcPeakPhaseViewModel.LimitSuppressionEnabled;
 				// Orders are looked up in the destination's own list by Id; First throws when an
 				// Id is missing there.
-				peakPhaseViewModel.SelectedOrder1 = peakPhaseViewModel.AvailableOrders.First((DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OrderSet x) => x.Id == peakPhaseViewModel2.SelectedOrder1.Id);
-				peakPhaseViewModel.SelectedOrder2 = peakPhaseViewModel.AvailableOrders.First((DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OrderSet x) => x.Id == peakPhaseViewModel2.SelectedOrder2.Id);
-				peakPhaseViewModel.Peak1AlertThreshold = peakPhaseViewModel2.Peak1AlertThreshold;
-				peakPhaseViewModel.Peak1DangerThreshold = peakPhaseViewModel2.Peak1DangerThreshold;
-				peakPhaseViewModel.Peak1Hysteresis = peakPhaseViewModel2.Peak1Hysteresis;
-				peakPhaseViewModel.Peak2AlertThreshold = peakPhaseViewModel2.Peak2AlertThreshold;
-				peakPhaseViewModel.Peak2DangerThreshold = peakPhaseViewModel2.Peak2DangerThreshold;
-				peakPhaseViewModel.Peak2Hysteresis = peakPhaseViewModel2.Peak2Hysteresis;
-				peakPhaseViewModel.Phase1AlertThreshold = peakPhaseViewModel2.Phase1AlertThreshold;
-				peakPhaseViewModel.Phase1DangerThreshold = peakPhaseViewModel2.Phase1DangerThreshold;
-				peakPhaseViewModel.Phase1Hysteresis = peakPhaseViewModel2.Phase1Hysteresis;
-				peakPhaseViewModel.Phase1Baseline = peakPhaseViewModel2.Phase1Baseline;
-				peakPhaseViewModel.Phase2AlertThreshold = peakPhaseViewModel2.Phase2AlertThreshold;
-				peakPhaseViewModel.Phase2DangerThreshold = peakPhaseViewModel2.Phase2DangerThreshold;
-				peakPhaseViewModel.Phase2Hysteresis = peakPhaseViewModel2.Phase2Hysteresis;
-				peakPhaseViewModel.Phase2Baseline = peakPhaseViewModel2.Phase2Baseline;
+				peakPhaseViewModel.SelectedOrder1 = peakPhaseViewModel.AvailableOrders.First((DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OrderSet x) => x.Id == srcPeakPhaseViewModel.SelectedOrder1.Id);
+				peakPhaseViewModel.SelectedOrder2 = peakPhaseViewModel.AvailableOrders.First((DixonProfileModule.ProfileDixon.DigitalOutputSubparts.OrderSet x) => x.Id == srcPeakPhaseViewModel.SelectedOrder2.Id);
+				peakPhaseViewModel.Peak1AlertThreshold = srcPeakPhaseViewModel.Peak1AlertThreshold;
+				peakPhaseViewModel.Peak1DangerThreshold = srcPeakPhaseViewModel.Peak1DangerThreshold;
+				peakPhaseViewModel.Peak1Hysteresis = srcPeakPhaseViewModel.Peak1Hysteresis;
+				peakPhaseViewModel.Peak2AlertThreshold = srcPeakPhaseViewModel.Peak2AlertThreshold;
+				peakPhaseViewModel.Peak2DangerThreshold = srcPeakPhaseViewModel.Peak2DangerThreshold;
+				peakPhaseViewModel.Peak2Hysteresis = srcPeakPhaseViewModel.Peak2Hysteresis;
+				peakPhaseViewModel.Phase1AlertThreshold = srcPeakPhaseViewModel.Phase1AlertThreshold;
+				peakPhaseViewModel.Phase1DangerThreshold = srcPeakPhaseViewModel.Phase1DangerThreshold;
+				peakPhaseViewModel.Phase1Hysteresis = srcPeakPhaseViewModel.Phase1Hysteresis;
+				peakPhaseViewModel.Phase1Baseline = srcPeakPhaseViewModel.Phase1Baseline;
+				peakPhaseViewModel.Phase2AlertThreshold = srcPeakPhaseViewModel.Phase2AlertThreshold;
+				peakPhaseViewModel.Phase2DangerThreshold = srcPeakPhaseViewModel.Phase2DangerThreshold;
+				peakPhaseViewModel.Phase2Hysteresis = srcPeakPhaseViewModel.Phase2Hysteresis;
+				peakPhaseViewModel.Phase2Baseline = srcPeakPhaseViewModel.Phase2Baseline;
 			}
 		}
 
