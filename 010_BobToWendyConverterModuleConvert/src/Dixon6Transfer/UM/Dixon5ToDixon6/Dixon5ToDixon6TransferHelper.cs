@@ -38,19 +38,19 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6
         /// </summary>
         private static void SetImpact(DixonProfileModule.ProfileDixon.DigitalOutputMapping.DigitalOutputMappingRow src, DixonProfileModule.ProfileDixon.DigitalOutputMapping.DigitalOutputMappingRow dst)
         {
-            foreach (var item in src.PossiblyImpactingDataSourceObjects)
+            foreach (var srcItem in src.PossiblyImpactingDataSourceObjects)
             {
-                foreach (var item2 in dst.PossiblyImpactingDataSourceObjects)
+                foreach (var dstItem in dst.PossiblyImpactingDataSourceObjects)
                 {
                     // An entry matches when the target alarm subpart is an instance of the source
                     // subpart's type, the channel numbers are equal and the output types are
                     // equal. A target entry with no match keeps its own value, and if several
                     // source entries match, the last one wins.
-                    if (item.AlarmSubpart.GetType().IsInstanceOfType(item2.AlarmSubpart) &&
-                        item.ChannelNumber == item2.ChannelNumber &&
-                        item.DigitalOutputType == item2.DigitalOutputType)
+                    if (srcItem.AlarmSubpart.GetType().IsInstanceOfType(dstItem.AlarmSubpart) &&
+                        srcItem.ChannelNumber == dstItem.ChannelNumber &&
+                        srcItem.DigitalOutputType == dstItem.DigitalOutputType)
                     {
-                        item2.ShouldAffectDo = item.ShouldAffectDo;
+                        dstItem.ShouldAffectDo = srcItem.ShouldAffectDo;
                     }
                 }
             }
