@@ -137,21 +137,21 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8
 
             // Numerator and denominator exist only on these subtypes; if either cast fails, the
             // destination keeps its own values.
-            var src2 = scr as Zalmevan2SpeedMeasurementViewModel;
-            var dst2 = dst as DixonProfileModule.ProfileDixon.Speed.SpeedMeasurementViewModel;
-            if (dst2 != null && src2 != null)
+            var srcSpeed = scr as Zalmevan2SpeedMeasurementViewModel;
+            var dstSpeed = dst as DixonProfileModule.ProfileDixon.Speed.SpeedMeasurementViewModel;
+            if (dstSpeed != null && srcSpeed != null)
             {
-                dst2.Transmissionrationumerator = src2.Transmissionrationumerator;
-                dst2.Transmissionratiodenominator = src2.Transmissionratiodenominator;
+                dstSpeed.Transmissionrationumerator = srcSpeed.Transmissionrationumerator;
+                dstSpeed.Transmissionratiodenominator = srcSpeed.Transmissionratiodenominator;
             }
             // The HW8 measurement types carry their own numerator and denominator, so a second
             // pair of casts covers them.
-            var src3 = scr as Zalmevan2SpeedHW8MeasurementViewModel;
-            var dst3 = dst as DixonProfileModule.ProfileDixon.SpeedHW8.SpeedHW8MeasurementViewModel;
-            if (dst3 != null && src3 != null)
+            var srcHw8 = scr as Zalmevan2SpeedHW8MeasurementViewModel;
+            var dstHw8 = dst as DixonProfileModule.ProfileDixon.SpeedHW8.SpeedHW8MeasurementViewModel;
+            if (dstHw8 != null && srcHw8 != null)
             {
-                dst3.Transmissionrationumerator = src3.Transmissionrationumerator;
-                dst3.Transmissionratiodenominator = src3.Transmissionratiodenominator;
+                dstHw8.Transmissionrationumerator = srcHw8.Transmissionrationumerator;
+                dstHw8.Transmissionratiodenominator = srcHw8.Transmissionratiodenominator;
             }
         }
 
