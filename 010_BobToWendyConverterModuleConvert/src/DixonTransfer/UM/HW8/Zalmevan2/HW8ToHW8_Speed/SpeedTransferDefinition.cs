@@ -24,12 +24,12 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8
         {
             // The external blocking inputs exist only on these subtypes; if either cast fails,
             // nothing is copied.
-            var src2 = src as CommonProfileModule.ProfileZalmevan2.Speed.Zalmevan2SpeedDigitalInViewModel;
-            var dst2 = dst as DixonProfileModule.ProfileDixon.Speed.DixonSpeedDigitalInViewModel;
-            if (src2 != null && dst2 != null)
+            var srcDigitalIn = src as CommonProfileModule.ProfileZalmevan2.Speed.Zalmevan2SpeedDigitalInViewModel;
+            var dstDigitalIn = dst as DixonProfileModule.ProfileDixon.Speed.DixonSpeedDigitalInViewModel;
+            if (srcDigitalIn != null && dstDigitalIn != null)
             {
-                WendyToZalmevanTransferHelper.TransferDigitalInInternal(src2.ExternBlockingFctCh1, dst2.ExternBlockingFctCh1);
-                WendyToZalmevanTransferHelper.TransferDigitalInInternal(src2.ExternBlockingFctCh2, dst2.ExternBlockingFctCh2);
+                WendyToZalmevanTransferHelper.TransferDigitalInInternal(srcDigitalIn.ExternBlockingFctCh1, dstDigitalIn.ExternBlockingFctCh1);
+                WendyToZalmevanTransferHelper.TransferDigitalInInternal(srcDigitalIn.ExternBlockingFctCh2, dstDigitalIn.ExternBlockingFctCh2);
             }
         }
     }
