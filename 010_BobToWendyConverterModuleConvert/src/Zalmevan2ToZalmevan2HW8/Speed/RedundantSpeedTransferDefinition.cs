@@ -16,7 +16,7 @@ namespace BobToWendyConverterModule.Converter.Zalmevan2ToZalmevan2HW8.Speed
         {
             // Either profile may be missing here, and then the speed-difference settings are left
             // as they are.
-            if ((object)dst != null && (object)src != null)
+            if (dst != null && src != null)
             {
                 Zalmevan2ToZalmevan2HW8TransferHelper.TransferDeltaRPM(src.DeltaRPMRedundant, dst.DeltaRPMRedundant);
             }
