@@ -34,7 +34,7 @@ namespace BobToWendyConverterModule.Converter.Zalmevan2ToZalmevan2HW8.Speed
 
             // The target profile has either one shared external-blocking input or one per channel,
             // and the null check picks which layout to fill.
-            if ((object)dst.ExternBlocking != null)
+            if (dst.ExternBlocking != null)
             {
                 WendyToZalmevanTransferHelper.TransferDigitalInInternal(
                     src.ExternBlocking,
