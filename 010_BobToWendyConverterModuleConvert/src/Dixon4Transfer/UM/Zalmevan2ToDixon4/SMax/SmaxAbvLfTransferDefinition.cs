@@ -32,8 +32,7 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             // into a profile through the profile manager.
             var dixon2Profile = _configProfileManager.Value.CreateProfileFromConfig(transferredConfig);
             var dixon4SMaxAbvLfTransfer = new DixonToDixon4SMaxAbvLfTransferDefinition();
-            var dixon4Profile = dixon4SMaxAbvLfTransfer.Transfer(targetDevice, dixon2Profile);
-            return dixon4Profile;
+            return dixon4SMaxAbvLfTransfer.Transfer(targetDevice, dixon2Profile);
         }
     }
 }
