@@ -39,8 +39,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Wendy.Speed
 			var definition3 = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.HW8.Zalmevan2.HW8ToHW8_Speed.RedundantSpeedTransferDefinition();
 			
 			// The HW8 to HW8 speed step produces the final configuration for the HW8 device.
-			var Dixonhw8profile = definition3.Transfer(targetDevice, Zalmevan2Profile);
-			return Dixonhw8profile; 
+			return definition3.Transfer(targetDevice, Zalmevan2Profile);
 		}
 	}
 }
