@@ -5,12 +5,12 @@ namespace BobToWendyConverterModule.Converter
 {
   
     /// <summary>
-    /// Base for a transfer that writes a source profile of type TSouceProfile onto a target device
+    /// Base for a transfer that writes a source profile of type TSourceProfile onto a target device
     /// of type TtargetDev.
     /// </summary>
-    public abstract class AbstractTransferDefinition<TtargetDev, TSouceProfile> : ITransferDefinition
+    public abstract class AbstractTransferDefinition<TtargetDev, TSourceProfile> : ITransferDefinition
         where TtargetDev : class, IDevice
-        where TSouceProfile : AbstractConfigProfile
+        where TSourceProfile : AbstractConfigProfile
     {
         private readonly int _priority;
 
@@ -34,14 +34,14 @@ namespace BobToWendyConverterModule.Converter
 
         public bool SupportsSourceProfile(AbstractConfigProfile source)
         {
-            return source is TSouceProfile;
+            return source is TSourceProfile;
         }
 
         public IDeviceConfig Transfer(IDevice targetDevice, AbstractConfigProfile source)
         {
-            return TransferImpl(targetDevice as TtargetDev, source as TSouceProfile);
+            return TransferImpl(targetDevice as TtargetDev, source as TSourceProfile);
         }
 
-        protected abstract IDeviceConfig TransferImpl(TtargetDev targetDevice, TSouceProfile source);
+        protected abstract IDeviceConfig TransferImpl(TtargetDev targetDevice, TSourceProfile source);
     }
 }
