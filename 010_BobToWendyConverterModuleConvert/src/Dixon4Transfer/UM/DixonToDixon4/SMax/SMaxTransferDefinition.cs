@@ -28,9 +28,9 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SM
     /// Generic final step for all four vibration kinds. Each subclass only fixes the source and
     /// target profile types; Ttarget needs a parameterless constructor so it can be created here.
     /// </summary>
-    public class AbstractSmaxTransferDefinition<Tsouce, Ttarget> 
-        : AbstractTransferDefinition<Dixon4MonitorDevice, Tsouce>
-        where Tsouce : AbstractDixonSMaxProfile
+    public class AbstractSmaxTransferDefinition<Tsource, Ttarget> 
+        : AbstractTransferDefinition<Dixon4MonitorDevice, Tsource>
+        where Tsource : AbstractDixonSMaxProfile
         where Ttarget : AbstractDixonSMaxProfile, new()
     {
         public AbstractSmaxTransferDefinition() 
@@ -38,7 +38,7 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SM
 	    {
 
         }
-        protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, Tsouce source)
+        protected override IDeviceConfig TransferImpl(Dixon4MonitorDevice targetDevice, Tsource source)
         {
             // The target device is attached before any settings are copied, as in the tandem-cone
             // step.
