@@ -44,14 +44,14 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.S
     /// Ttarget must have a parameterless constructor so that the destination profile can be created
     /// directly. The same base key, 64, is shared by all four exports.
     /// </summary>
-    public class AbstractSmaxTransferDefinition<Tsouce, Ttarget> : AbstractTransferDefinition<Dixon5MonitorDevice, Tsouce>
-        where Tsouce : AbstractDixonSMaxProfile
+    public class AbstractSmaxTransferDefinition<Tsource, Ttarget> : AbstractTransferDefinition<Dixon5MonitorDevice, Tsource>
+        where Tsource : AbstractDixonSMaxProfile
         where Ttarget : AbstractDixonSMaxProfile, new()
     {
 
         public AbstractSmaxTransferDefinition() : base(64) { }
 
-        protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, Tsouce source)
+        protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice, Tsource source)
         {
             var destProfile = new Ttarget();
             destProfile.EditorDeviceContext = targetDevice;
