@@ -9,15 +9,15 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.S
     /// The base for SMax profile transfers. Ttarget needs a parameterless constructor so each call
     /// can create a fresh target profile.
     /// </summary>
-    public abstract class AbstractSmaxTransferDefinition<Tsouce, Ttarget> :
-        AbstractTransferDefinition<Dixon6MonitorModule.Dixon6MonitorDevice, Tsouce>
-        where Tsouce : AbstractDixonSMaxProfile where Ttarget : AbstractDixonSMaxProfile, new()
+    public abstract class AbstractSmaxTransferDefinition<Tsource, Ttarget> :
+        AbstractTransferDefinition<Dixon6MonitorModule.Dixon6MonitorDevice, Tsource>
+        where Tsource : AbstractDixonSMaxProfile where Ttarget : AbstractDixonSMaxProfile, new()
     {
         protected AbstractSmaxTransferDefinition() : base(99)
         {
             
         }
-        protected override IDeviceConfig TransferImpl(Dixon6MonitorModule.Dixon6MonitorDevice targetDevice, Tsouce source)
+        protected override IDeviceConfig TransferImpl(Dixon6MonitorModule.Dixon6MonitorDevice targetDevice, Tsource source)
         {
             // The target device is set as editor context before any section is copied into the
             // profile.
