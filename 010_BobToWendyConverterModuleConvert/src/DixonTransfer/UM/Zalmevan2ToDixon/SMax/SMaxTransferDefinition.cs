@@ -20,8 +20,8 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
     /// <summary>
     /// Shared SMax transfer; the subclasses below only bind the source and target profile pairs.
     /// </summary>
-    public class AbstractSmaxTransferDefinition<Tsouce,Ttarget> : AbstractTransferDefinition<DixonMonitorDevice, Tsouce>
-        where Tsouce : AbstractZalmevan2SMaxProfile
+    public class AbstractSmaxTransferDefinition<Tsource,Ttarget> : AbstractTransferDefinition<DixonMonitorDevice, Tsource>
+        where Tsource : AbstractZalmevan2SMaxProfile
         where Ttarget : AbstractDixonSMaxProfile, new()
     {
         public AbstractSmaxTransferDefinition() : base(DeviceType.SMax)
@@ -29,7 +29,7 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 
         }
 
-        protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, Tsouce source)
+        protected override IDeviceConfig TransferImpl(DixonMonitorDevice targetDevice, Tsource source)
         {
             var target = new Ttarget()
             {
