@@ -15,8 +15,8 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax
     /// Shared field-by-field mapping for the SMax variants. Ttarget needs a parameterless
     /// constructor because the target profile is created here.
     /// </summary>
-    public class AbstractSmaxTransferDefinition<Tsouce, Ttarget> : AbstractTransferDefinition<Zalmevan2MonitorDevice, Tsouce>
-       where Tsouce : AbstractSMaxProfile
+    public class AbstractSmaxTransferDefinition<Tsource, Ttarget> : AbstractTransferDefinition<Zalmevan2MonitorDevice, Tsource>
+       where Tsource : AbstractSMaxProfile
        where Ttarget : AbstractZalmevan2SMaxProfile, new()
     {
         public AbstractSmaxTransferDefinition() : base(13)
@@ -24,7 +24,7 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Smax
 
         }
 
-        protected override IDeviceConfig TransferImpl(Zalmevan2MonitorDevice targetDevice, Tsouce source)
+        protected override IDeviceConfig TransferImpl(Zalmevan2MonitorDevice targetDevice, Tsource source)
         {
             var target = new Ttarget();
             // The device context is assigned before any section is copied.
