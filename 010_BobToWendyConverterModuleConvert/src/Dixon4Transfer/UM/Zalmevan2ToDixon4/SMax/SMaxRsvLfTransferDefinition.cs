@@ -25,10 +25,10 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition intermediate = new DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();
             // The first step produces a config, not a profile, so it is rebuilt into a Dixon
             // profile before the second step can take it as a source.
-            var DixonConfig = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
+            var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
             Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition final = new Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();
             // The Dixon4 target device is passed to both steps.
-            return final.Transfer(targetDevice, DixonConfig);
+            return final.Transfer(targetDevice, dixonProfile);
         }
     }
 }
