@@ -24,9 +24,9 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition intermediate = new DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvTransferDefinition();
             // Converts the intermediate config back into a Dixon profile, which the second
             // transfer expects as its source.
-            var DixonConfig = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
+            var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
             Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition final = new Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
-            return final.Transfer(targetDevice, DixonConfig);
+            return final.Transfer(targetDevice, dixonProfile);
         }
     }
 }
