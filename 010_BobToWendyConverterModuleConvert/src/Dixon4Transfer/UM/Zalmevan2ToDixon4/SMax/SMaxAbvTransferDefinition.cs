@@ -25,10 +25,10 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition intermediate = new DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxAbvTransferDefinition();
             // The intermediate transfer yields a device config, which is turned back into a Dixon
             // profile because the second step takes a profile as its source.
-            var DixonConfig = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
+            var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
             Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition final = new Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxAbvTransferDefinition();
             // Both steps receive the Dixon4 target device; only the source changes between them.
-            return final.Transfer(targetDevice, DixonConfig);
+            return final.Transfer(targetDevice, dixonProfile);
         }
     }
 }
