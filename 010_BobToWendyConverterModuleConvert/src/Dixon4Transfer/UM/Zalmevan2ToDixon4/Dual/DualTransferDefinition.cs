@@ -28,9 +28,9 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             var intermediate = new DixonTransfer.UM.Zalmevan2ToDixon.Dual.DualTransferDefinition();
             // The first step returns a config, which is turned into a Dixon profile because the
             // second step needs a profile as its source.
-            var DixonConfig = configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
+            var dixonProfile = configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
             var final = new Dixon4Transfer.UM.DixonToDixon4.Dual.DualTransferDefinition();
-            return final.Transfer(targetDevice, DixonConfig);
+            return final.Transfer(targetDevice, dixonProfile);
         }
     }
 }
