@@ -26,10 +26,10 @@ namespace BobToWendyConverterModule.Converter.Dixon3Transfer.TP.WendyToDixon3
             var intermediate = new DixonTransfer.TP.WendyToDixon.TempProcTransferDefinition();
             // The intermediate result is a config and is rebuilt into a Dixon profile before the
             // second step, which takes a profile as its source.
-            var DixonConfig = configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
+            var dixonProfile = configProfileManager.Value.CreateProfileFromConfig(intermediate.Transfer(targetDevice, source));
 
             var final = new Dixon3Transfer.TP.DixonToDixon3.TempProcTransferDefinition();
-            return final.Transfer(targetDevice, DixonConfig);
+            return final.Transfer(targetDevice, dixonProfile);
         }
     }
 }
