@@ -30,9 +30,9 @@ namespace BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Zalmevan2ToDixon
             var transferredConfig = smaxAbvLfTransfer.Transfer(targetDevice, source);
             // The second transfer takes a profile as input, so the intermediate config is rebuilt
             // into a profile through the profile manager.
-            var dixon2Profile = _configProfileManager.Value.CreateProfileFromConfig(transferredConfig);
+            var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transferredConfig);
             var dixon4SMaxAbvLfTransfer = new DixonToDixon4SMaxAbvLfTransferDefinition();
-            return dixon4SMaxAbvLfTransfer.Transfer(targetDevice, dixon2Profile);
+            return dixon4SMaxAbvLfTransfer.Transfer(targetDevice, dixonProfile);
         }
     }
 }
