@@ -27,11 +27,11 @@ namespace BobToWendyConverterModule.Converter.Dixon2Transfer.UM.WendyToDixon2.Ab
             var firstTransfer = new global::BobToWendyConverterModule.Converter.WendyToZalmevan2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             // Each step's config is turned back into a profile, because the next transfer takes a
             // profile as its source, not a config.
-            var intermediteZalmevan2 = configProfileManager.Value.CreateProfileFromConfig(firstTransfer.Transfer(targetDevice, source));
+            var intermediateZalmevan2 = configProfileManager.Value.CreateProfileFromConfig(firstTransfer.Transfer(targetDevice, source));
 
             //Zalmevan2 to Dixon1
             var secondTransfer = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            var intermediateDixon1 = configProfileManager.Value.CreateProfileFromConfig(secondTransfer.Transfer(targetDevice, intermediteZalmevan2));
+            var intermediateDixon1 = configProfileManager.Value.CreateProfileFromConfig(secondTransfer.Transfer(targetDevice, intermediateZalmevan2));
 
             //Dixon1 to Dixon2
             var thirdTransfer = new global::BobToWendyConverterModule.Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
