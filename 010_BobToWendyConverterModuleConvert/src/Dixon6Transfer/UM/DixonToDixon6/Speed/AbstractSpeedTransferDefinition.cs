@@ -47,12 +47,12 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Sp
 			TransferDeltaRPM(source, destination);
 
 
-			//write transfered config
-			IDeviceConfig transferedConfig = destination.CreateNewDefaultConfig();
+			//write transferred config
+			IDeviceConfig transferredConfig = destination.CreateNewDefaultConfig();
 			// The destination writes into a fresh default config, so anything not copied keeps the
 			// target's default value.
-			destination.WriteToContainer(transferedConfig);
-			return transferedConfig;
+			destination.WriteToContainer(transferredConfig);
+			return transferredConfig;
 		}
 		protected abstract void TransferDigitalInput(SpeedDigitalInViewModel src, SpeedDigitalInViewModel dst);
 
