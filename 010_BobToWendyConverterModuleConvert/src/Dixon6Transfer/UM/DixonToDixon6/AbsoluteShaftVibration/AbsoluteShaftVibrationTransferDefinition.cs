@@ -20,16 +20,16 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Ab
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon6MonitorModule.Dixon6MonitorDevice targetDevice, AbsoluteShaftVibrationProfile source)
         {
-            var tempPro = new Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            var aaa = _configProfileManager.Value.CreateProfileFromConfig(tempPro.Transfer(targetDevice, source));
-            var t = new Dixon4Transfer.UM.Dixon2ToDixon4.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            var abc = _configProfileManager.Value.CreateProfileFromConfig(t.Transfer(targetDevice, aaa));
+            var dixon2Transfer = new Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dixon2Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon2Transfer.Transfer(targetDevice, source));
+            var dixon4Transfer = new Dixon4Transfer.UM.Dixon2ToDixon4.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dixon4Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, dixon2Profile));
 
-            var t1 = new Dixon5Transfer.UM.Dixon4ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            var rst1 = _configProfileManager.Value.CreateProfileFromConfig(t1.Transfer(targetDevice, abc));
+            var dixon5Transfer = new Dixon5Transfer.UM.Dixon4ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dixon5Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon5Transfer.Transfer(targetDevice, dixon4Profile));
 
-            var t2 = new Dixon6Transfer.UM.Dixon5ToDixon6.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            return t2.Transfer(targetDevice, rst1);
+            var dixon6Transfer = new Dixon6Transfer.UM.Dixon5ToDixon6.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            return dixon6Transfer.Transfer(targetDevice, dixon5Profile);
         }
 
         /// <summary>
