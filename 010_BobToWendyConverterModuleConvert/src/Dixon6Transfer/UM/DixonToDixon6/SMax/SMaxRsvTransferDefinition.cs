@@ -21,14 +21,14 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.SM
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon6MonitorDevice targetDevice, MonitorSMaxRsvProfile source)
         {
-            var tempPro = new Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
-            var aaa = _configProfileManager.Value.CreateProfileFromConfig(tempPro.Transfer(targetDevice, source));
+            var dixon4Transfer = new Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
+            var dixon4Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, source));
 
-            var t1 = new Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
-            var rst1 = _configProfileManager.Value.CreateProfileFromConfig(t1.Transfer(targetDevice, aaa));
+            var dixon5Transfer = new Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
+            var dixon5Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon5Transfer.Transfer(targetDevice, dixon4Profile));
 
-            var t2 = new Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxRsvTransferDefinition();
-            return t2.Transfer(targetDevice, rst1);
+            var dixon6Transfer = new Dixon6Transfer.UM.Dixon5ToDixon6.SMax.SMaxRsvTransferDefinition();
+            return dixon6Transfer.Transfer(targetDevice, dixon5Profile);
         }
         /// <summary>
         /// Resolved on first use, so the service locator only has to be ready by the first
