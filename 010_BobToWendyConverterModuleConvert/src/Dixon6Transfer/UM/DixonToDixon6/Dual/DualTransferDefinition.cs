@@ -25,11 +25,11 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Du
         /// </summary>
         protected override IDeviceConfig TransferImpl(Dixon6MonitorModule.Dixon6MonitorDevice targetDevice, DixonMonitorDualProfile source)
         {
-            var tempPro = new Dixon5Transfer.UM.DixonToDixon5.Dual.DualTransferDefinition();
-            var aaa = _configProfileManager.Value.CreateProfileFromConfig(tempPro.Transfer(targetDevice, source));
+            var dixon5Transfer = new Dixon5Transfer.UM.DixonToDixon5.Dual.DualTransferDefinition();
+            var dixon5Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon5Transfer.Transfer(targetDevice, source));
 
-            var t2 = new Dixon6Transfer.UM.Dixon5ToDixon6.Dual.DualTransferDefinition();
-            return t2.Transfer(targetDevice, aaa);
+            var dixon6Transfer = new Dixon6Transfer.UM.Dixon5ToDixon6.Dual.DualTransferDefinition();
+            return dixon6Transfer.Transfer(targetDevice, dixon5Profile);
         }
 
         /// <summary>
