@@ -25,16 +25,16 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Zalmevan2ToDixon
         protected override IDeviceConfig TransferImpl(Dixon5MonitorModule.Dixon5MonitorDevice targetDevice,
             Zalmevan2MonitorSMaxRsvLfProfile source)
         {
-            var ibd = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();
+            var dixonTransfer = new global::BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.SMax.SMaxRsvLfTransferDefinition();
             // Each intermediate config becomes a profile again before it is passed to the next
             // step.
-            var d1 = _configProfileManager.Value.CreateProfileFromConfig(ibd.Transfer(targetDevice, source));
+            var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(dixonTransfer.Transfer(targetDevice, source));
 
-            var idi = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();
-            var d2 = _configProfileManager.Value.CreateProfileFromConfig(idi.Transfer(targetDevice, d1));
+            var dixon4Transfer = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvLfTransferDefinition();
+            var dixon4Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, dixonProfile));
 
-            var did = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvLfTransferDefinition();
-            return did.Transfer(targetDevice, d2);
+            var dixon5Transfer = new global::BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvLfTransferDefinition();
+            return dixon5Transfer.Transfer(targetDevice, dixon4Profile);
         }
     }
 }
