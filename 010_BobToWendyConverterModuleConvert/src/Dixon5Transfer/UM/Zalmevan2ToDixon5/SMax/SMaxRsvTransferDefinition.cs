@@ -37,13 +37,13 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Zalmevan2ToDixon
             // import before the first transfer.
             var dixonProfile = _configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var newTransfer = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
-            var newDixonProfile = _configProfileManager.Value.CreateProfileFromConfig(newTransfer.Transfer(targetDevice, dixonProfile));
+            var dixon4Transfer = new Converter.Dixon4Transfer.UM.DixonToDixon4.SMax.SMaxRsvTransferDefinition();
+            var dixon4Profile = _configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, dixonProfile));
 
-            var newNewTransfer = new Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
+            var dixon5Transfer = new Converter.Dixon5Transfer.UM.Dixon4ToDixon5.SMax.SMaxRsvTransferDefinition();
             // The last step's config is returned as is, without a CreateProfileFromConfig round
             // trip.
-            return newNewTransfer.Transfer(targetDevice, newDixonProfile);
+            return dixon5Transfer.Transfer(targetDevice, dixon4Profile);
         }
     }
 }
