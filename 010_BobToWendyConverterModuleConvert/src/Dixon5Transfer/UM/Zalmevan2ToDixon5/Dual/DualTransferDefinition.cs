@@ -37,13 +37,13 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Zalmevan2ToDixon
             // Dixon5 target device.
             var dixonProfile = configProfileManager.Value.CreateProfileFromConfig(((AbstractTransferDefinition<DixonMonitorDevice, Zalmevan2MonitorDualProfile>)transfer).Transfer(targetDevice, source));
 
-            var newTransfer = new Converter.Dixon4Transfer.UM.DixonToDixon4.Dual.DualTransferDefinition();
+            var dixon4Transfer = new Converter.Dixon4Transfer.UM.DixonToDixon4.Dual.DualTransferDefinition();
             // Each CreateProfileFromConfig output becomes the input of the next step, so the order
             // of these steps cannot change.
-            var newDixonProfile = configProfileManager.Value.CreateProfileFromConfig(newTransfer.Transfer(targetDevice, dixonProfile));
+            var dixon4Profile = configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, dixonProfile));
 
-            var newNewTransfer = new Converter.Dixon5Transfer.UM.DixonToDixon5.Dual.DualTransferDefinition();
-            return newNewTransfer.Transfer(targetDevice, newDixonProfile);
+            var dixon5Transfer = new Converter.Dixon5Transfer.UM.DixonToDixon5.Dual.DualTransferDefinition();
+            return dixon5Transfer.Transfer(targetDevice, dixon4Profile);
         }
     }
 }
