@@ -33,12 +33,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Zalmevan2ToDixon
             var transfer = new Converter.DixonTransfer.UM.Zalmevan2ToDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             var dixonProfile = configProfileManager.Value.CreateProfileFromConfig(transfer.Transfer(targetDevice, source));
 
-            var newTransfer = new Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dixon2Transfer = new Converter.Dixon2Transfer.UM.DixonToDixon2.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             // The intermediate config must be turned back into a profile, because the
             // Dixon2-to-Dixon5 step expects a profile type.
-            var newDixonProfile = configProfileManager.Value.CreateProfileFromConfig(newTransfer.Transfer(targetDevice, dixonProfile));
-            var newNewTransfer = new Converter.Dixon5Transfer.UM.Dixon2ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            return newNewTransfer.Transfer(targetDevice, newDixonProfile);
+            var dixon2Profile = configProfileManager.Value.CreateProfileFromConfig(dixon2Transfer.Transfer(targetDevice, dixonProfile));
+            var dixon5Transfer = new Converter.Dixon5Transfer.UM.Dixon2ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            return dixon5Transfer.Transfer(targetDevice, dixon2Profile);
         }
     }
 }
