@@ -33,12 +33,12 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon2ToDixon5.A
         protected override IDeviceConfig TransferImpl(Dixon5MonitorDevice targetDevice,
             Dixon2AbsoluteShaftVibrationProfile source)
         {
-            var t1 = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Dixon2ToDixon4.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            var dixon4Transfer = new global::BobToWendyConverterModule.Converter.Dixon4Transfer.UM.Dixon2ToDixon4.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
             // The intermediate config has to be turned back into a profile, because the next step
             // takes a profile as its source and not a config.
-            var b = configProfileManager.Value.CreateProfileFromConfig(t1.Transfer(targetDevice, source));
-            var t2 = new Dixon4ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
-            return t2.Transfer(targetDevice, b);
+            var dixon4Profile = configProfileManager.Value.CreateProfileFromConfig(dixon4Transfer.Transfer(targetDevice, source));
+            var dixon5Transfer = new Dixon4ToDixon5.AbsoluteShaftVibration.AbsoluteShaftVibrationTransferDefinition();
+            return dixon5Transfer.Transfer(targetDevice, dixon4Profile);
         }
     }
 }
