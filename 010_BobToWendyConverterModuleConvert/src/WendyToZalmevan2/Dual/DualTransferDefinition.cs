@@ -24,10 +24,10 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Dual
         /// </summary>
         protected override IDeviceConfig TransferImpl(Zalmevan2MonitorDevice targetDevice, CommonProfileModule.Profile.WendyMonitorDualProfile source)
         {
-            var convertFormBob2ToWendyDefinition = new WendyToZalmevan.Dual.DualTransferDefinition();
+            var convertFromBob2ToWendyDefinition = new WendyToZalmevan.Dual.DualTransferDefinition();
 
 
-            var wendyConfig = convertFormBob2ToWendyDefinition.Transfer(targetDevice, source);
+            var wendyConfig = convertFromBob2ToWendyDefinition.Transfer(targetDevice, source);
 
 
             // The Lazy import resolves here, so the manager must be available whenever Transfer is
@@ -35,9 +35,9 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Dual
             var wendyProfile = configProfileManager.Value.CreateProfileFromConfig(wendyConfig);
 
 
-            var convertFormWendyToZalmevan2Defintion = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
+            var convertFromWendyToZalmevan2Definition = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Dual.DualTransferDefinition();
             // The result of this second stage is what gets returned.
-            var bobConfig = convertFormWendyToZalmevan2Defintion.Transfer(targetDevice, wendyProfile);
+            var bobConfig = convertFromWendyToZalmevan2Definition.Transfer(targetDevice, wendyProfile);
 
 
             return bobConfig;
