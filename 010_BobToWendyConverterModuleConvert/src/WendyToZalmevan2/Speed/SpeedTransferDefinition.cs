@@ -26,10 +26,10 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Speed
         /// </summary>
         protected override IDeviceConfig TransferImpl(Zalmevan2MonitorDevice targetDevice, WendyMonitorSpeedProfile source)
         {
-            var convertFormBob2ToWendyDefinition = new WendyToZalmevan.Speed.SpeedTransferDefinition();
+            var convertFromBob2ToWendyDefinition = new WendyToZalmevan.Speed.SpeedTransferDefinition();
 
 
-            var wendyConfig = convertFormBob2ToWendyDefinition.Transfer(targetDevice, source);
+            var wendyConfig = convertFromBob2ToWendyDefinition.Transfer(targetDevice, source);
 
 
             // The manager is resolved lazily on first use, so it has to be registered before any
@@ -37,9 +37,9 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Speed
             var wendyProfile = configProfileManager.Value.CreateProfileFromConfig(wendyConfig);
 
 
-            var convertFormWendyToZalmevan2Defintion = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
+            var convertFromWendyToZalmevan2Definition = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.SpeedTransferDefinition();
             // The output of the second stage is returned unchanged.
-            var bobConfig = convertFormWendyToZalmevan2Defintion.Transfer(targetDevice, wendyProfile);
+            var bobConfig = convertFromWendyToZalmevan2Definition.Transfer(targetDevice, wendyProfile);
 
 
             return bobConfig;
