@@ -30,12 +30,12 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Speed
         /// </summary>
         protected override IDeviceConfig TransferImpl(Zalmevan2MonitorDevice targetDevice, WendyMonitorSpeedProfileRedundant source)
         {
-            var convertFormBob2ToWendyDefinition = new WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
+            var convertFromBob2ToWendyDefinition = new WendyToZalmevan.Speed.RedundantSpeedTransferDefinition();
 
 
             // This intermediate config is not returned; it only feeds the profile built on the
             // next line.
-            var wendyConfig = convertFormBob2ToWendyDefinition.Transfer(targetDevice, source);
+            var wendyConfig = convertFromBob2ToWendyDefinition.Transfer(targetDevice, source);
 
 
             // The Lazy import is resolved here, on first use, so the manager must be registered by
@@ -43,9 +43,9 @@ namespace BobToWendyConverterModule.Converter.WendyToZalmevan2.Speed
             var wendyProfile = configProfileManager.Value.CreateProfileFromConfig(wendyConfig);
 
 
-            var convertFormWendyToZalmevan2Defintion = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
+            var convertFromWendyToZalmevan2Definition = new global::BobToWendyConverterModule.Converter.ZalmevanToZalmevan2.Speed.RedundantSpeedTransferDefinition();
             // Whatever this second stage produces is the final result handed back to the caller.
-            var bobConfig = convertFormWendyToZalmevan2Defintion.Transfer(targetDevice, wendyProfile);
+            var bobConfig = convertFromWendyToZalmevan2Definition.Transfer(targetDevice, wendyProfile);
 
 
             return bobConfig;
