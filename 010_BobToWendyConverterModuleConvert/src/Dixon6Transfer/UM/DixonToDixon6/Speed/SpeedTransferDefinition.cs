@@ -22,15 +22,15 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Sp
 
 		protected override void TransferDigitalInput(SpeedDigitalInViewModel src, SpeedDigitalInViewModel dst)
 		{
-			DixonSpeedDigitalInViewModel _src = src as DixonSpeedDigitalInViewModel;
+			DixonSpeedDigitalInViewModel srcDigitalIn = src as DixonSpeedDigitalInViewModel;
 			// The extern blocking inputs exist only on these concrete view models; if either cast
 			// fails, they are skipped without error.
-			Dixon6SpeedDigitalInNonRedundantViewModel _dst = dst as Dixon6SpeedDigitalInNonRedundantViewModel;
+			Dixon6SpeedDigitalInNonRedundantViewModel dstDigitalIn = dst as Dixon6SpeedDigitalInNonRedundantViewModel;
 
-			if (_src != null && _dst != null)
+			if (srcDigitalIn != null && dstDigitalIn != null)
 			{
-				Converter.Dixon2Transfer.DixonToDixon2TransferHelper.TransferDigitalInInternal(_src.ExternBlockingFctCh1, _dst.ExternBlockingFctCh1); ;
-				Converter.Dixon2Transfer.DixonToDixon2TransferHelper.TransferDigitalInInternal(_src.ExternBlockingFctCh2, _dst.ExternBlockingFctCh2);
+				Converter.Dixon2Transfer.DixonToDixon2TransferHelper.TransferDigitalInInternal(srcDigitalIn.ExternBlockingFctCh1, dstDigitalIn.ExternBlockingFctCh1);
+				Converter.Dixon2Transfer.DixonToDixon2TransferHelper.TransferDigitalInInternal(srcDigitalIn.ExternBlockingFctCh2, dstDigitalIn.ExternBlockingFctCh2);
 			}
 		}
 
