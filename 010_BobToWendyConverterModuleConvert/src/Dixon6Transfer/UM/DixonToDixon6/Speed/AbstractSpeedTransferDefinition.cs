@@ -120,25 +120,25 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.DixonToDixon6.Sp
 				// The transmission ratio numerator and denominator exist only on the concrete
 				// measurement types. They are copied only when both sides are the same type;
 				// otherwise they keep their default.
-				var _scr = scr as SpeedMeasurementViewModel;
-				var _dst = dst as SpeedMeasurementViewModel;
+				var srcSpeed = scr as SpeedMeasurementViewModel;
+				var dstSpeed = dst as SpeedMeasurementViewModel;
 
-				if (_dst != null && _scr != null)
+				if (dstSpeed != null && srcSpeed != null)
 				{
-					_dst.Transmissionrationumerator = _scr.Transmissionrationumerator;
-					_dst.Transmissionratiodenominator = _scr.Transmissionratiodenominator;
+					dstSpeed.Transmissionrationumerator = srcSpeed.Transmissionrationumerator;
+					dstSpeed.Transmissionratiodenominator = srcSpeed.Transmissionratiodenominator;
 				}
 			}
 
 			{
 				// Same rule for the HW8 measurement type; a mixed pair copies neither field.
-				var _scr = scr as SpeedHW8MeasurementViewModel;
-				var _dst = dst as SpeedHW8MeasurementViewModel;
+				var srcHw8 = scr as SpeedHW8MeasurementViewModel;
+				var dstHw8 = dst as SpeedHW8MeasurementViewModel;
 
-				if (_dst != null && _scr != null)
+				if (dstHw8 != null && srcHw8 != null)
 				{
-					_dst.Transmissionrationumerator = _scr.Transmissionrationumerator;
-					_dst.Transmissionratiodenominator = _scr.Transmissionratiodenominator;
+					dstHw8.Transmissionrationumerator = srcHw8.Transmissionrationumerator;
+					dstHw8.Transmissionratiodenominator = srcHw8.Transmissionratiodenominator;
 				}
 			}
 		}
