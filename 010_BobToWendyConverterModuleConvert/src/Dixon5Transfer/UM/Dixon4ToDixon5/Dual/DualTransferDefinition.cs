@@ -81,9 +81,9 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.Dixon4ToDixon5.D
 
             // The profile is written into a fresh default config, not into one taken from the
             // target device.
-            var dc = dst.CreateNewDefaultConfig();
-            dst.WriteToContainer(dc);
-            return dc;
+            var config = dst.CreateNewDefaultConfig();
+            dst.WriteToContainer(config);
+            return config;
         }
 
         /// <summary>
