@@ -31,49 +31,49 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon4ToDixon6.T
         {
             // The device context is set before the transfers, so every copy below works against a
             // profile that is already bound to the target device.
-            var out_ = new Dixon6MonitorTandemConeProfile { EditorDeviceContext = targetDevice };
+            var profile = new Dixon6MonitorTandemConeProfile { EditorDeviceContext = targetDevice };
 
             // BasicSetting
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicSetting, out_.BasicSetting);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicSetting, profile.BasicSetting);
 
             // Inputs
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input1, out_.Input1);
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input2, out_.Input2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input1, profile.Input1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Input2, profile.Input2);
 
             // Linearization1/2
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization1, out_.Linearization1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization1, profile.Linearization1);
             // Each input has its own linearization table, so both are copied alongside their
             // inputs.
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization2, out_.Linearization2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.Linearization2, profile.Linearization2);
 
             // DigitalInPins
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, out_.DigitalInPins);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, profile.DigitalInPins);
 
             // Measurement
             // Cast to concrete types for the concrete Transfer overload
             DixonToDixon4TransferHelper.Transfer(
                 source.MeasurementViewModel as DixonProfileModule.ProfileDixon.DistStatCombined.Cone.TandemConeMeasurementViewModel,
-                out_.MeasurementViewModel as Dixon4TandemConeMeasurementViewModel);
+                profile.MeasurementViewModel as Dixon4TandemConeMeasurementViewModel);
 
             // CurrentOut1/2
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, out_.CurrentOut1);
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, out_.CurrentOut2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, profile.CurrentOut1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, profile.CurrentOut2);
 
             // DigitalOut1/2
-            TransferCommonDigitalOutputParts(source.DigitalOut1, out_.DigitalOut1);
+            TransferCommonDigitalOutputParts(source.DigitalOut1, profile.DigitalOut1);
             // Only the shared digital output parts are copied. The rest stays as the new profile
             // created it.
-            TransferCommonDigitalOutputParts(source.DigitalOut2, out_.DigitalOut2);
+            TransferCommonDigitalOutputParts(source.DigitalOut2, profile.DigitalOut2);
 
             // DigitalOutputMapping
             Dixon5ToDixon6TransferHelper.TransferDoMapping(
                 source.DigitalOutputMapping,
-                out_.DigitalOutputMapping as Dixon6DigitalOutputMappingViewModel);
+                profile.DigitalOutputMapping as Dixon6DigitalOutputMappingViewModel);
 
-            IDeviceConfig config = out_.CreateNewDefaultConfig();
+            IDeviceConfig config = profile.CreateNewDefaultConfig();
             // The defaults come first and the transferred values are written over them, so
             // unmapped settings keep target defaults.
-            out_.WriteToContainer(config);
+            profile.WriteToContainer(config);
             return config;
         }
     }
