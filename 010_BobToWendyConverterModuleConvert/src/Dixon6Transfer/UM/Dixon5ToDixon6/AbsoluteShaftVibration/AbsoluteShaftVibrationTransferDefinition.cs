@@ -33,51 +33,51 @@ namespace BobToWendyConverterModule.Converter.Dixon6Transfer.UM.Dixon5ToDixon6.A
         {
             // The device context is set in the initializer, so it is already in place before any
             // of the transfers below touch the new profile.
-            var out_ = new Dixon6AbsoluteShaftVibrationProfile { EditorDeviceContext = targetDevice };
+            var profile = new Dixon6AbsoluteShaftVibrationProfile { EditorDeviceContext = targetDevice };
 
             // BasicModel
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicModel, out_.BasicModel);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.BasicModel, profile.BasicModel);
 
             // Sensor inputs
-            Dixon5ToDixon6TransferHelper.Transfer(source.Input1 as Dixon5SensorInputViewModel, out_.Input1 as Dixon6SensorInputViewModel);
+            Dixon5ToDixon6TransferHelper.Transfer(source.Input1 as Dixon5SensorInputViewModel, profile.Input1 as Dixon6SensorInputViewModel);
             // With `as`, if either input is not the concrete Dixon5 or Dixon6 sensor view model,
             // the helper receives null instead of throwing here.
-            Dixon5ToDixon6TransferHelper.Transfer(source.Input2 as Dixon5SensorInputViewModel, out_.Input2 as Dixon6SensorInputViewModel);
+            Dixon5ToDixon6TransferHelper.Transfer(source.Input2 as Dixon5SensorInputViewModel, profile.Input2 as Dixon6SensorInputViewModel);
 
             // Digital in pins
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, out_.DigitalInPins);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.DigitalInPins, profile.DigitalInPins);
 
             // Measurement — cast to the concrete view model types
             Dixon2ToDixon4TransferHelper.Transfer(
                 source.Measurement as Dixon2AbsoluteShaftVibrationMeasurementViewModel,
-                out_.Measurement   as Dixon4AbsoluteShaftVibrationMeasurementViewModel);
+                profile.Measurement   as Dixon4AbsoluteShaftVibrationMeasurementViewModel);
 
             // AnalysisViewModel1 / AnalysisViewModel2 — AbstractAnalysisViewModel
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel1, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel1, (AbstractAnalysisViewModel)profile.Measurement.AnalysisViewModel1);
             // Unlike the `as` casts above, these direct casts throw InvalidCastException if an
             // analysis view model does not derive from AbstractAnalysisViewModel.
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel2, (AbstractAnalysisViewModel)out_.Measurement.AnalysisViewModel2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer((AbstractAnalysisViewModel)source.Measurement.AnalysisViewModel2, (AbstractAnalysisViewModel)profile.Measurement.AnalysisViewModel2);
 
             // CurrentOut1/2
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, out_.CurrentOut1);
-            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, out_.CurrentOut2);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut1, profile.CurrentOut1);
+            Dixon2Transfer.DixonToDixon2TransferHelper.Transfer(source.CurrentOut2, profile.CurrentOut2);
 
             // DigitalOut1/2
-            TransferCommonDigitalOutputParts(source.DigitalOut1, out_.DigitalOut1);
+            TransferCommonDigitalOutputParts(source.DigitalOut1, profile.DigitalOut1);
             // Only the parts both device generations share are copied. Output settings beyond
             // those keep the values the new profile started with.
-            TransferCommonDigitalOutputParts(source.DigitalOut2, out_.DigitalOut2);
+            TransferCommonDigitalOutputParts(source.DigitalOut2, profile.DigitalOut2);
 
             // DigitalOutputMapping
             Dixon5ToDixon6TransferHelper.TransferDoMapping(
                 source.DigitalOutputMapping,
-                out_.DigitalOutputMapping as Dixon6DigitalOutputMappingViewModel);
+                profile.DigitalOutputMapping as Dixon6DigitalOutputMappingViewModel);
 
             // Serialise output config
-            IDeviceConfig config = out_.CreateNewDefaultConfig();
+            IDeviceConfig config = profile.CreateNewDefaultConfig();
             // The config starts from the target's defaults, and the profile's values are written
             // over it. Anything the profile does not carry keeps its default.
-            out_.WriteToContainer(config);
+            profile.WriteToContainer(config);
             return config;
         }
     }
