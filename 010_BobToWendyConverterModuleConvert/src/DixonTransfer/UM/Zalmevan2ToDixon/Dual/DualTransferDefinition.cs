@@ -87,46 +87,46 @@ namespace BobToWendyConverterModule.Converter.DixonTransfer.UM.Zalmevan2ToDixon.
 		{
 			// The event aggregator is resolved through the global service locator on every call,
 			// because it is not injected here.
-			var ea = CommonServiceLocator.ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>();
+			var eventAggregator = CommonServiceLocator.ServiceLocator.Current.GetInstance<Prism.Events.IEventAggregator>();
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.DistStat.DistStatSingleChannelPart)
 			{
-				return new DixonProfileModule.ProfileDixon.Dual.DistStat.DistStatSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.DistStat.DistStatSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is Zalmevan2AbsoluteBearingVibrationLFSingleChannelPart)
 			{
-				return new AbsoluteBearingVibrationLFSingleChannelPartFactory(ea);
+				return new AbsoluteBearingVibrationLFSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is Zalmevan2AbsoluteBearingVibrationSingleChannelPart)
 			{
-				return new AbsoluteBearingVibrationSingleChannelPartFactory(ea);
+				return new AbsoluteBearingVibrationSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is Zalmevan2RelativeShaftVibrationSingleChannelPart)
 			{
-				return new RelativeShaftVibrationSingleChannelPartFactory(ea);
+				return new RelativeShaftVibrationSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is Zalmevan2RelativeShaftVibrationLFSingleChannelPart)
 			{
-				return new RelativeShaftVibrationLFSingleChannelPartFactory(ea);
+				return new RelativeShaftVibrationLFSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity.EccentricitySingleChannelPart)
 			{
-				return new DixonProfileModule.ProfileDixon.Dual.Eccentricity.EccentricitySingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.Eccentricity.EccentricitySingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.ShaftBending.ShaftBendingSingleChannelPart)
 			{
-				return new DixonProfileModule.ProfileDixon.Dual.ShaftBending.ShaftBendingSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.ShaftBending.ShaftBendingSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure.DynamicPressureSingleChannelPart)
 			{
-				return new DixonProfileModule.ProfileDixon.Dual.DynamicPressure.DynamicPressureSingleChannelPartFactory(ea);
+				return new DixonProfileModule.ProfileDixon.Dual.DynamicPressure.DynamicPressureSingleChannelPartFactory(eventAggregator);
 			}
 
 			if (input is CommonProfileModule.Profile.Dual.NoFunction.NoFunctionSingleChannelPart)
