@@ -170,21 +170,21 @@ namespace BobToWendyConverterModule.Converter
 
             dst.BypassAffectsCok = scr.BypassAffectsCok;
 
-            var dstThreshholdPart = dst.getSimpleThresholdViewModel();
-            var scrThreshholdPart = scr.getSimpleThresholdViewModel();
+            var dstThresholdPart = dst.getSimpleThresholdViewModel();
+            var scrThresholdPart = scr.getSimpleThresholdViewModel();
 
             // Threshold limits are copied only when the target supports the function; without a
             // threshold part on the target the block is skipped.
-            if (dstThreshholdPart != null && dstThreshholdPart.FunctionAvailable == true)
+            if (dstThresholdPart != null && dstThresholdPart.FunctionAvailable == true)
             {
-                dstThreshholdPart.FunctionEnabled = scrThreshholdPart.FunctionEnabled;
-                dstThreshholdPart.DangerAlarmThreshold = scrThreshholdPart.DangerAlarmThreshold;
-                dstThreshholdPart.AlertAlarmThreshold = scrThreshholdPart.AlertAlarmThreshold;
-                dstThreshholdPart.Hysteresis = scrThreshholdPart.Hysteresis;
-                dstThreshholdPart.DelayTime = scrThreshholdPart.DelayTime;
-                dstThreshholdPart.EnableLatching = scrThreshholdPart.EnableLatching;
-                dstThreshholdPart.LimitSuppressionEnabled = scrThreshholdPart.LimitSuppressionEnabled;
-                dstThreshholdPart.MultiplierValue = scrThreshholdPart.MultiplierValue;
+                dstThresholdPart.FunctionEnabled = scrThresholdPart.FunctionEnabled;
+                dstThresholdPart.DangerAlarmThreshold = scrThresholdPart.DangerAlarmThreshold;
+                dstThresholdPart.AlertAlarmThreshold = scrThresholdPart.AlertAlarmThreshold;
+                dstThresholdPart.Hysteresis = scrThresholdPart.Hysteresis;
+                dstThresholdPart.DelayTime = scrThresholdPart.DelayTime;
+                dstThresholdPart.EnableLatching = scrThresholdPart.EnableLatching;
+                dstThresholdPart.LimitSuppressionEnabled = scrThresholdPart.LimitSuppressionEnabled;
+                dstThresholdPart.MultiplierValue = scrThresholdPart.MultiplierValue;
 
             }
 
@@ -299,18 +299,18 @@ namespace BobToWendyConverterModule.Converter
 
             dst.BypassAffectsCok = scr.BypassAffectsCok;
 
-            var dstThreshholdPart = dst.getSimpleThresholdViewModel();
-            var scrThreshholdPart = scr.getSimpleThresholdViewModel();
+            var dstThresholdPart = dst.getSimpleThresholdViewModel();
+            var scrThresholdPart = scr.getSimpleThresholdViewModel();
 
 
             // Unlike the simple output, the threshold part is not checked for null here, so the
             // target must always provide one.
-            if (dstThreshholdPart.FunctionAvailable == true)
+            if (dstThresholdPart.FunctionAvailable == true)
             {
-                dstThreshholdPart.FunctionEnabled = scrThreshholdPart.FunctionEnabled;
+                dstThresholdPart.FunctionEnabled = scrThresholdPart.FunctionEnabled;
                 // Positive and negative limits are copied with TransferGen, so each listed
                 // property must have a setter on the threshold type.
-                TransferGen(scrThreshholdPart, dstThreshholdPart,
+                TransferGen(scrThresholdPart, dstThresholdPart,
                    x => x.PosDangerAlarmThreshold,
                    x => x.PosAlertAlarmThreshold,
                    x => x.NegDangerAlarmThreshold,
