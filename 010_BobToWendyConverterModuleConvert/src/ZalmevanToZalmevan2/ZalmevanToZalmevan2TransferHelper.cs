@@ -57,22 +57,22 @@ namespace BobToWendyConverterModule.Converter.ZalmevanToZalmevan2
             dst.SelectedFeeder = dst.AvailableFeeder.First(x => x.MeasureChannel == src.SelectedFeeder.MeasureChannel);
             dst.BypassAffectsCok = src.BypassAffectsCok;
 
-            var dstTreshold = dst.getSimpleThresholdViewModel();
-            var srcTreshold = src.getSimpleThresholdViewModel();
+            var dstThreshold = dst.getSimpleThresholdViewModel();
+            var srcThreshold = src.getSimpleThresholdViewModel();
             // Thresholds are only written when the destination offers the function; otherwise the
             // source values are dropped.
-            if (dstTreshold.FunctionAvailable)
+            if (dstThreshold.FunctionAvailable)
             {
-                dstTreshold.FunctionEnabled = srcTreshold.FunctionEnabled;
-                dstTreshold.PosDangerAlarmThreshold = srcTreshold.PosDangerAlarmThreshold;
-                dstTreshold.PosAlertAlarmThreshold = srcTreshold.PosAlertAlarmThreshold;
-                dstTreshold.NegDangerAlarmThreshold = srcTreshold.NegDangerAlarmThreshold;
-                dstTreshold.NegAlertAlarmThreshold = srcTreshold.NegAlertAlarmThreshold;
-                dstTreshold.Hysteresis = srcTreshold.Hysteresis;
-                dstTreshold.DelayTime = srcTreshold.DelayTime;
-                dstTreshold.EnableLatching = srcTreshold.EnableLatching;
-                dstTreshold.LimitSuppressionEnabled = srcTreshold.LimitSuppressionEnabled;
-                dstTreshold.MultiplierValue = srcTreshold.MultiplierValue;
+                dstThreshold.FunctionEnabled = srcThreshold.FunctionEnabled;
+                dstThreshold.PosDangerAlarmThreshold = srcThreshold.PosDangerAlarmThreshold;
+                dstThreshold.PosAlertAlarmThreshold = srcThreshold.PosAlertAlarmThreshold;
+                dstThreshold.NegDangerAlarmThreshold = srcThreshold.NegDangerAlarmThreshold;
+                dstThreshold.NegAlertAlarmThreshold = srcThreshold.NegAlertAlarmThreshold;
+                dstThreshold.Hysteresis = srcThreshold.Hysteresis;
+                dstThreshold.DelayTime = srcThreshold.DelayTime;
+                dstThreshold.EnableLatching = srcThreshold.EnableLatching;
+                dstThreshold.LimitSuppressionEnabled = srcThreshold.LimitSuppressionEnabled;
+                dstThreshold.MultiplierValue = srcThreshold.MultiplierValue;
             }
         }
         public static void Transfer(CommonProfileModule.Profile.DigitalOutputViewModel scr, CommonProfileModule.ProfileZalmevan2.Zalmevan2DigitalOutputViewModel dst)
