@@ -85,23 +85,23 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.Du
         private AbstractCommonSingleChannelPartFactory GetSingleChannelPartFactory(AbstractSingleChannelPart input)
         {
             IEventAggregator eventAggregator = ServiceLocator.Current.GetInstance<IEventAggregator>();
-            Ii18nManager i18manager = ServiceLocator.Current.GetInstance<Ii18nManager>();
+            Ii18nManager i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
 
             // The LF check is made before the non-LF check, and the order of these tests matters
             // whenever one part type derives from another.
             if (input is AbsoluteBearingVibrationLFSingleChannelPart)
             {
-                return new Dixon5AbsoluteBearingVibrationLFSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5AbsoluteBearingVibrationLFSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is AbsoluteBearingVibrationSingleChannelPart)
             {
-                return new Dixon5AbsoluteBearingVibrationSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5AbsoluteBearingVibrationSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is CylinderPressureSingleChannelPart)
             {
-                return new CylinderPressureSingleChannelPartFactory(eventAggregator, i18manager);
+                return new CylinderPressureSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is DistStatSingleChannelPart)
@@ -111,7 +111,7 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.Du
 
             if (input is DynamicPressureSingleChannelPart)
             {
-                return new Dixon5DynamicPressureSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5DynamicPressureSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             // Eccentricity channels get the Dixon4 factory, which matches the
@@ -123,17 +123,17 @@ namespace BobToWendyConverterModule.Converter.Dixon5Transfer.UM.DixonToDixon5.Du
 
             if (input is RelativeShaftVibrationSingleChannelPart)
             {
-                return new Dixon5RelativeShaftVibrationSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5RelativeShaftVibrationSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is RelativeShaftVibrationLFSingleChannelPart)
             {
-                return new Dixon5RelativeShaftVibrationLFSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5RelativeShaftVibrationLFSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is ShaftBendingSingleChannelPart)
             {
-                return new Dixon5ShaftBendingSingleChannelPartFactory(eventAggregator, i18manager);
+                return new Dixon5ShaftBendingSingleChannelPartFactory(eventAggregator, i18nManager);
             }
 
             if (input is NoFunctionSingleChannelPart)
