@@ -97,8 +97,8 @@ namespace ComponentsDatabaseModule
 
             // A component whose ID is listed as obsolete in any imported set is left out of the
             // built-in list.
-            IEnumerable<BaseComponent> filteredOut = tempBaseList.Where(bc => !_allObsoletes.Any(o => o.ObsoleteObject.ObsoleteGuid == bc.ID));
-            baseList = filteredOut.ToList();
+            IEnumerable<BaseComponent> nonObsolete = tempBaseList.Where(bc => !_allObsoletes.Any(o => o.ObsoleteObject.ObsoleteGuid == bc.ID));
+            baseList = nonObsolete.ToList();
         }
 
         private void CleanXMLBaseComponents()
@@ -201,7 +201,7 @@ namespace ComponentsDatabaseModule
                     continue;
                 }
 
-                BaseComponent costumComponent = null;
+                BaseComponent customComponent = null;
                 try
                 {
                     // Only a strictly higher incoming VersionNo replaces a saved entry. For
@@ -209,7 +209,7 @@ namespace ComponentsDatabaseModule
                     // saved one.
                     if (XMLBaseComponents.ComponentsList.Exists(x => x.Equals(newComponent) && x.VersionNo < newComponent.VersionNo))
                     {
-                        costumComponent =
+                        customComponent =
                              XMLBaseComponents.ComponentsList.First(x => x.Equals(newComponent) && x.VersionNo < newComponent.VersionNo);
                     }
                 }
@@ -220,7 +220,7 @@ namespace ComponentsDatabaseModule
                     Log.Error(iop, iop);
                 }
 
-                if (null != costumComponent)
+                if (null != customComponent)
                 {
                     needToUpdate.Add(newComponent);
                 }
@@ -292,11 +292,11 @@ namespace ComponentsDatabaseModule
 
         public void WriteToBson(BsonDocument bson, string path, BaseComponent component)
         {
-            IComponentReaderWritter writter =
+            IComponentReaderWritter writer =
             _componentReaderWritterList.FirstOrDefault(x => x.CanWrite(component));
-            if (null != writter)
+            if (null != writer)
             {
-                writter.Write(bson, path, component);
+                writer.Write(bson, path, component);
             }
         }
 
