@@ -274,7 +274,7 @@ namespace ComponentsDatabaseModule
     /// </summary>
     public BaseComponent GetDefaultComponent<T>(BaseComponent component, string variant, ushort cfgVersion) where T : AbstractEZEddyCurrentSensor
     {
-      return (BaseComponent)componentDatabase.GetComponent<T>(c => c.NameId.Equals(component.NameId) && c.ValidForCfgVersion(cfgVersion))
+      return componentDatabase.GetComponent<T>(c => c.NameId.Equals(component.NameId) && c.ValidForCfgVersion(cfgVersion))
         .FirstOrDefault(c => c.Variant == variant);
     }
   }
