@@ -39,7 +39,7 @@ namespace ComponentsDatabaseModule.ViewModel
         private ComponentTypesSelect _componentTypeSelected = ComponentTypesSelect.SENSOR;
         private ObservableCollection<ComponentTypesSelect> _componentTypes = new ObservableCollection<ComponentTypesSelect>();
         private ObservableCollection<BaseComponent> _componentsDatabase = new ObservableCollection<BaseComponent>();
-        private ICommand _removeSensorComponent;
+        private ICommand _removeComponent;
         private ICommand _addComponentCommand;
 
         #endregion Fields
@@ -171,29 +171,29 @@ namespace ComponentsDatabaseModule.ViewModel
             // The same collection instance is cleared and refilled, since the property has no
             // setter and bindings stay attached to it.
             ComponentsDatabase.Clear();
-            IEnumerable<BaseComponent> CurrentBase = null;
+            IEnumerable<BaseComponent> componentsOfType = null;
             // This resets the key so types without a warning show no leftover text from the
             // previous type.
             _warningLabelKey = "";
             switch (ComponentTypeSelected)
             {
                 case ComponentTypesSelect.SENSOR:
-                    CurrentBase = database.GetComponent<BaseComponent>(x => x is SensorComponent);
+                    componentsOfType = database.GetComponent<BaseComponent>(x => x is SensorComponent);
                     _warningLabelKey = "msgOnlyForATG";
                     break;
                 case ComponentTypesSelect.CONVERTER:
-                    CurrentBase = database.GetComponent<BaseComponent>(x => x is AbstractConverterComponent);
+                    componentsOfType = database.GetComponent<BaseComponent>(x => x is AbstractConverterComponent);
                     break;
                 case ComponentTypesSelect.EXPROTECTION:
-                    CurrentBase = database.GetComponent<BaseComponent>(x => x is ExProtectionComponent);
+                    componentsOfType = database.GetComponent<BaseComponent>(x => x is ExProtectionComponent);
                     break;
                 case ComponentTypesSelect.MATERIAL:
-                    CurrentBase = database.GetComponent<BaseComponent>(x => x is MaterialComponent);
+                    componentsOfType = database.GetComponent<BaseComponent>(x => x is MaterialComponent);
                     _warningLabelKey = "msgOnlyForEZ1000";
                     break;
             }
 
-            foreach (var comp in CurrentBase)
+            foreach (var comp in componentsOfType)
             {
                 ComponentsDatabase.Add(comp);
             }
@@ -228,11 +228,11 @@ namespace ComponentsDatabaseModule.ViewModel
         {
             get
             {
-                return _removeSensorComponent;
+                return _removeComponent;
             }
             set
             {
-                _removeSensorComponent = value;
+                _removeComponent = value;
                 RaisePropertyChanged(nameof(RemoveComponent));
             }
         }
