@@ -101,8 +101,7 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
 
         protected override object CreateContent()
         {
-            var view = new FillInComponentStepView {DataContext = this};
-            return view;
+            return new FillInComponentStepView {DataContext = this};
         }
 
         public override IWizardPage NextPage()
