@@ -62,8 +62,7 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
 
         protected override object CreateContent()
         {
-            var view = new SelectComponentTypeStepView {DataContext = this};
-            return view;
+            return new SelectComponentTypeStepView {DataContext = this};
         }
 
         /// <summary>
