@@ -106,8 +106,7 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
 
         protected override object CreateContent()
         {
-            var view = new SelectSensorTypeStepView {DataContext = this};
-            return view;
+            return new SelectSensorTypeStepView {DataContext = this};
         }
 
         public override IWizardPage NextPage()
