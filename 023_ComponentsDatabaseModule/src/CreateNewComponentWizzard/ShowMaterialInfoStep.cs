@@ -20,8 +20,7 @@ namespace ComponentsDatabaseModule.CreateNewComponentWizzard
 
         protected override object CreateContent()
         {
-            var view = new ShowMaterialInfoStepView {DataContext = this};
-            return view;
+            return new ShowMaterialInfoStepView {DataContext = this};
         }
 
 
