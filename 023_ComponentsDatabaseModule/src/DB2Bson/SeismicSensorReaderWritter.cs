@@ -23,8 +23,8 @@ namespace ComponentsDatabaseModule.DB2Bson
       base.Read(bson, path, result);
       // The direction is stored as the enum member's name. A missing key or any other text leaves
       // PreferredMountingDirection at the value it had on entry.
-      var tmp = bson.GetElementValueOrFallback<string>(path + SEISMIC_PREFERREDMOUNTINGDIRECTION, null);
-      switch (tmp)
+      var storedDirection = bson.GetElementValueOrFallback<string>(path + SEISMIC_PREFERREDMOUNTINGDIRECTION, null);
+      switch (storedDirection)
       {
         case "Horizontal":
           result.PreferredMountingDirection = MountingDirection.Horizontal;
