@@ -49,8 +49,8 @@ namespace ComponentsDatabaseModule.ViewModel
                 // Each pair holds the replacement and its translated name from the shared
                 // dictionary. Every ReplacementGuid must match a component in the database,
                 // because NameId is read from FirstOrDefault() without a null check.
-                var tmpReplacements = this._obsoleteComponents.ReplacementObjects.Select(r => Tuple.Create(r, this.i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[this.database.GetComponent<BaseComponent>(c => c.ID == r.ReplacementGuid).FirstOrDefault().NameId] as string));
-                this._replacementComponents = new ObservableCollection<Tuple<ReplacementComponent, string>>(tmpReplacements);
+                var namedReplacements = this._obsoleteComponents.ReplacementObjects.Select(r => Tuple.Create(r, this.i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")[this.database.GetComponent<BaseComponent>(c => c.ID == r.ReplacementGuid).FirstOrDefault().NameId] as string));
+                this._replacementComponents = new ObservableCollection<Tuple<ReplacementComponent, string>>(namedReplacements);
 
                 // Preselects the first replacement, or null when there are none. Going through the
                 // setter also refreshes ReplacementMsg.
