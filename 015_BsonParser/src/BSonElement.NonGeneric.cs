@@ -55,11 +55,11 @@ namespace BsonParser
 				return null;
 			}
 
-			var b = buffer[pos];
+			var typeId = buffer[pos];
 			var basepos = pos;
 			pos++;
 
-			if (b == 0)
+			if (typeId == 0)
 			{
 				// end of element
 				return null;
@@ -68,8 +68,8 @@ namespace BsonParser
 			var elementName = ReadCString(buffer, ref pos);
 
 			BSonElement element = null;
-			int Alignment = 1;
-			switch ((BsonTypeIds)b)
+			int alignment = 1;
+			switch ((BsonTypeIds)typeId)
 			{
 				// (old) Int8 
 				case BsonTypeIds.Int8:
@@ -83,51 +83,51 @@ namespace BsonParser
 				// (old) Int16
 				case BsonTypeIds.Int16:
 					element = new BsonInt16Element();
-					Alignment = defaultAlignment > 2 ? 2 : defaultAlignment;
+					alignment = defaultAlignment > 2 ? 2 : defaultAlignment;
 					break;
 				// (old) UInt16
 				case BsonTypeIds.UInt16:
 					element = new BsonUInt16Element();
-					Alignment = defaultAlignment > 2 ? 2 : defaultAlignment;
+					alignment = defaultAlignment > 2 ? 2 : defaultAlignment;
 					break;
 
 				// (old) Int32
 				case BsonTypeIds.Int32:
 					element = new BsonInt32Element();
-					Alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
+					alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
 					break;
 				// (old) UInt32
 				case BsonTypeIds.UInt32:
 					element = new BsonUInt32Element();
-					Alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
+					alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
 					break;
 
 				// (old) Int64
 				case BsonTypeIds.Int64:
 					element = new BsonInt64Element();
-					Alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
+					alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
 					break;
 				// (old) UInt64
 				case BsonTypeIds.UInt64:
 					element = new BsonUInt64Element();
-					Alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
+					alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
 					break;
 
 				// (old) Float
 				case BsonTypeIds.Float:
 					element = new BsonFloatElement();
-					Alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
+					alignment = defaultAlignment > 4 ? 4 : defaultAlignment;
 					break;
 				// Double
 				case BsonTypeIds.Double:
 					element = new BsonDoubleElement();
-					Alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
+					alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
 					break;
 
 				// DateTime
 				case BsonTypeIds.DateTime:
 					element = new BsonDateTimeElement();
-					Alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
+					alignment = defaultAlignment > 8 ? 8 : defaultAlignment;
 					break;
 
 				// Bool
@@ -155,20 +155,20 @@ namespace BsonParser
 				case BsonTypeIds.DataBlockSourceRestricted:
 				case BsonTypeIds.DataSelectorBlockDataSource:
 					element = new BsonBlockDataSourceElement();
-					element.BsonTypeId = b;
+					element.BsonTypeId = typeId;
 					break;
 
 				// TimeStamp
 				case BsonTypeIds.Timestamp:
 					element = new BsonDateTimeElement();
-					element.BsonTypeId = b;
+					element.BsonTypeId = typeId;
 					break;
 
 				// invalid or empty typeId, stop processing
 				case 0:
 					return null;
 				default:
-					throw new InvalidTypeIdException(b, basepos, elementName);
+					throw new InvalidTypeIdException(typeId, basepos, elementName);
 			}
 
 			element.ElementName = elementName;
@@ -176,12 +176,12 @@ namespace BsonParser
 			// if an alignment is chosen (default is 1)
 			if (defaultAlignment != 1)
 			{
-				int posOffset = GetPosOffset(pos, Alignment);
+				int posOffset = GetPosOffset(pos, alignment);
 				pos += posOffset;
 
 				if (Log.IsDebugEnabled)
 				{
-					Log.DebugFormat("defaultAlignment: {0}, alignment: {1}, new pos: {2}", defaultAlignment, Alignment, pos);
+					Log.DebugFormat("defaultAlignment: {0}, alignment: {1}, new pos: {2}", defaultAlignment, alignment, pos);
 				}
 			}
 			element.ReadValue(buffer, ref pos, defaultAlignment);
