@@ -45,26 +45,26 @@ namespace BsonParser
         }
         protected override IEnumerable<byte> GetValueBytes(ref int pos, int Alignment = 1)
         {
-            IEnumerable<byte> b = new byte[0];
+            IEnumerable<byte> valueBytes = new byte[0];
 
-            b = b.Concat(new byte[] { Value.Component, Value.Index });
-            b = b.Concat(BitConverter.GetBytes(Value.Offset));
-            b = b.Concat(new byte[] { Value.ScrDataType });
+            valueBytes = valueBytes.Concat(new byte[] { Value.Component, Value.Index });
+            valueBytes = valueBytes.Concat(BitConverter.GetBytes(Value.Offset));
+            valueBytes = valueBytes.Concat(new byte[] { Value.ScrDataType });
 
             // Field order here must mirror ReadValue exactly, or a written element will not read
             // back the same.
             switch (BsonTypeId)
             {
                 case (byte)BsonTypeIds.DataBlockSourceRestricted: // Restricted data block source (exactly one dataset)
-                    b = b.Concat(BitConverter.GetBytes(Value.Lenght));
+                    valueBytes = valueBytes.Concat(BitConverter.GetBytes(Value.Lenght));
                     break;
                 case (byte)BsonTypeIds.DataSelectorBlockDataSource: // exactly one dataset out of a set of selectable data
-                    b = b.Concat(BitConverter.GetBytes(Value.Lenght));
-                    b = b.Concat(BitConverter.GetBytes(Value.BitMask));
+                    valueBytes = valueBytes.Concat(BitConverter.GetBytes(Value.Lenght));
+                    valueBytes = valueBytes.Concat(BitConverter.GetBytes(Value.BitMask));
                     break;
             }
 
-            return b;
+            return valueBytes;
         }
 
         public override IEnumerable<byte> GetBytes(ref int pos, int Alignment)
