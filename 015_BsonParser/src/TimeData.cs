@@ -9,13 +9,13 @@ namespace BsonParser
     /// </summary>
     public class TimeData
     {
-        public TimeData(float sampleFreq, uint currTime, uint noOfSample, float scale, uint resulution, byte[] data)
+        public TimeData(float sampleFreq, uint currTime, uint noOfSample, float scale, uint resolution, byte[] data)
         {
             SampleFreq = sampleFreq;
             CurrTime = currTime;
             NoOfSample = noOfSample;
             Scale = scale;
-            Resolution = resulution;
+            Resolution = resolution;
             Data = data;
 
             Samples = GetSample();
