@@ -148,10 +148,10 @@ namespace BsonParser
 			string[] pathSegments = path.Split('.');
 			for (int i = 0; i < pathSegments.Length - 1; i++)
 			{
-				var x = pathSegments[i];
-				if (parent.Any(x1 => x1.ElementName == x && x1 is BsonNode))
+				var segment = pathSegments[i];
+				if (parent.Any(x1 => x1.ElementName == segment && x1 is BsonNode))
 				{
-					parent = (parent.First(x1 => x1.ElementName == x && x1 is BsonNode) as BsonNode).Elements;
+					parent = (parent.First(x1 => x1.ElementName == segment && x1 is BsonNode) as BsonNode).Elements;
 				}
 				else
 				{
@@ -292,16 +292,16 @@ namespace BsonParser
 			{
 				var parts = entry.Split('.').ToList();
 				prefix = "";
-				string ParentPath = "";
+				string parentPath = "";
 				for (int i = 0; i < parts.Count() - 1; i++)
 				{
-					ParentPath += parts[i];
-					if (!lastPath.Contains(ParentPath))
+					parentPath += parts[i];
+					if (!lastPath.Contains(parentPath))
 					{
 						outdata.AppendLine(prefix + "+-- " + parts[i]);
 					}
 					prefix += "    ";
-					ParentPath += ".";
+					parentPath += ".";
 				}
 				outdata.AppendLine(prefix + "+-- " + parts.Last() + ": " + PrintElementValue(GetElement(entry)));
 
@@ -355,16 +355,16 @@ namespace BsonParser
 			string[] pathSegments = path.Split('.');
 			for (int i = 0; i < pathSegments.Length - 1; i++)
 			{
-				var x = pathSegments[i];
-				if (parent.Any(x1 => x1.ElementName == x && x1 is BsonNode))
+				var segment = pathSegments[i];
+				if (parent.Any(x1 => x1.ElementName == segment && x1 is BsonNode))
 				{
-					parent = (parent.First(x1 => x1.ElementName == x && x1 is BsonNode) as BsonNode).Elements;
+					parent = (parent.First(x1 => x1.ElementName == segment && x1 is BsonNode) as BsonNode).Elements;
 				}
 				else
 				{
-					parent.RemoveAll(x1 => (x1.ElementName == x));
+					parent.RemoveAll(x1 => (x1.ElementName == segment));
 					var bsonNode = new BsonNode();
-					bsonNode.ElementName = x;
+					bsonNode.ElementName = segment;
 					parent.Add(bsonNode);
 					parent = bsonNode.Elements;
 				}
@@ -482,10 +482,10 @@ namespace BsonParser
 			string[] pathSegments = path.Split('.');
 			for (int i = 0; i < pathSegments.Length - 1; i++)
 			{
-				var x = pathSegments[i];
-				if (parent.Any(x1 => x1.ElementName == x && x1 is BsonNode))
+				var segment = pathSegments[i];
+				if (parent.Any(x1 => x1.ElementName == segment && x1 is BsonNode))
 				{
-					parent = (parent.First(x1 => x1.ElementName == x && x1 is BsonNode) as BsonNode).Elements;
+					parent = (parent.First(x1 => x1.ElementName == segment && x1 is BsonNode) as BsonNode).Elements;
 				}
 				else
 				{
@@ -540,18 +540,18 @@ namespace BsonParser
 		{
 			try
 			{
-				var parentElement = GetElement(path);
-				var PathSplitPos = path.LastIndexOf(".");
-				if (PathSplitPos == -1)
+				var element = GetElement(path);
+				var pathSplitPos = path.LastIndexOf(".");
+				if (pathSplitPos == -1)
 				{
-					return Elements.Remove(parentElement);
+					return Elements.Remove(element);
 				}
 
-				string parentPath = path.Substring(0, PathSplitPos);
+				string parentPath = path.Substring(0, pathSplitPos);
 
-				var x = GetElement(parentPath) as BsonNode;
+				var parentNode = GetElement(parentPath) as BsonNode;
 
-				return x.Elements.Remove(parentElement);
+				return parentNode.Elements.Remove(element);
 			}
 			catch (Exception ex)
 			{
