@@ -1,4 +1,4 @@
-// Added (issue 18, helper p020): the contract of 065's AdminMetaDataHelper, absent from the source; it
+// The contract of 065's AdminMetaDataHelper, absent from the source; it
 // keeps the service data of the admin services (audit log, 014) in its own block.
 namespace WendyBaseInterface.MetaDataHelper {
    /// <summary>
