@@ -994,7 +994,7 @@ namespace WendyBaseInterface
         return null;
       };
 
-      Action<Exception, string> taskFinished = (ex, erg) =>
+      Action<Exception, string> taskFinished = (ex, result) =>
       {
         if (ex == null)
         {
@@ -1033,12 +1033,12 @@ namespace WendyBaseInterface
         ushort conId = Convert.ToUInt16(conIdStr);
         if (debugContainer.ContainsKey(conId) && debugContainer[conId] != null)
         { 
-          var SaveFileDialog1 = new Microsoft.Win32.SaveFileDialog();
-          SaveFileDialog1.Filter = "Bob Container |*.bcon";
+          var saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+          saveFileDialog.Filter = "Bob Container |*.bcon";
 
-          if (SaveFileDialog1.ShowDialog() == true)
+          if (saveFileDialog.ShowDialog() == true)
           {
-            File.WriteAllBytes(SaveFileDialog1.FileName, debugContainer[conId].GetBytes());
+            File.WriteAllBytes(saveFileDialog.FileName, debugContainer[conId].GetBytes());
           }
         }
       }
@@ -1054,14 +1054,14 @@ namespace WendyBaseInterface
       {
         ushort conId = Convert.ToUInt16(conIdStr);
 
-        var openFileDialog1 = new Microsoft.Win32.OpenFileDialog();
-        openFileDialog1.Filter = "Bob Container |*.bcon";
+        var openFileDialog = new Microsoft.Win32.OpenFileDialog();
+        openFileDialog.Filter = "Bob Container |*.bcon";
 
-        if (openFileDialog1.ShowDialog() == true)
+        if (openFileDialog.ShowDialog() == true)
         {
           // A loaded file replaces the cached container under the given id. Nothing is sent to the
           // device until SendContainer runs.
-          debugContainer[conId] = AtgContainer.FromBytes(File.ReadAllBytes(openFileDialog1.FileName));
+          debugContainer[conId] = AtgContainer.FromBytes(File.ReadAllBytes(openFileDialog.FileName));
         }
       }
       catch (Exception ex)
@@ -1090,17 +1090,17 @@ namespace WendyBaseInterface
         }
       };
 
-      Action<Exception, string> taskFinished = (ex, erg) =>
+      Action<Exception, string> taskFinished = (ex, result) =>
       {
         // Success is judged by the returned string, because the background lambda catches its own
         // exceptions.
-        if (erg == null)
+        if (result == null)
         {
           MsgProvider.ShowMsg("container " + conId + " was send", ErrorLevelEnum.Info, 5);
         }
         else
         {
-          MsgProvider.ShowMsg("Error while sending container " + conId + ": " + erg, ErrorLevelEnum.Error, 5);
+          MsgProvider.ShowMsg("Error while sending container " + conId + ": " + result, ErrorLevelEnum.Error, 5);
         }
       };
 
@@ -1383,12 +1383,12 @@ namespace WendyBaseInterface
 
         if (typeof(IConfigurableDevice).IsAssignableFrom(obj.GetType()))
         {
-          IConfigurableDevice newConfig = obj as IConfigurableDevice;
+          IConfigurableDevice device = obj as IConfigurableDevice;
           // A device never accepts its own config. The source config is cloned, so the transfer
           // cannot change the source device.
-          if (newConfig != null && !newConfig.Key.Equals(this.Key) && newConfig.RunningConfigGen != null)
+          if (device != null && !device.Key.Equals(this.Key) && device.RunningConfigGen != null)
           {
-            IDeviceConfig intermediaryConfig = newConfig.RunningConfigGen.Clone();
+            IDeviceConfig intermediaryConfig = device.RunningConfigGen.Clone();
             if (this.AcceptsConfig(intermediaryConfig))
             {
               return true;
