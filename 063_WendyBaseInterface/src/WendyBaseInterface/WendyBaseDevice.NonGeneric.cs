@@ -708,7 +708,7 @@ namespace WendyBaseInterface
           // first access.
           this._frontPanelView = new VisualBrush
           {
-            Visual = ( Visual ) this.CreateFrontPanelView()
+            Visual = this.CreateFrontPanelView()
           };
         }
         return this._frontPanelView;
@@ -729,7 +729,7 @@ namespace WendyBaseInterface
           this._previewImage = new VisualBrush
           {
             Stretch = Stretch.Uniform,
-            Visual = ( Visual ) this.CreateFrontPanelView()
+            Visual = this.CreateFrontPanelView()
           };
         }
         return this._previewImage;
@@ -1629,7 +1629,7 @@ namespace WendyBaseInterface
       get
       {
         // When the device belongs to no system, this yields null.
-        return ((ILoggedInUser)GetParentSystem())?.CurrentUser;
+        return GetParentSystem()?.CurrentUser;
       }
     }
 
@@ -1660,7 +1660,7 @@ namespace WendyBaseInterface
       // The state machine is disposed and set to null, so later events are ignored by
       // OnStateMachineEvent.
       if (stateMaschine != null)
-        ((IDisposable)stateMaschine).Dispose();
+        stateMaschine.Dispose();
 
       stateMaschine = null;
       ServiceLocator.Current.GetInstance<INavigationManager>().RemoveFromHistory(_view);
