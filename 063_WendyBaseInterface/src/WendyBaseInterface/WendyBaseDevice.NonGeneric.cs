@@ -1556,9 +1556,8 @@ namespace WendyBaseInterface
     {
       // SingleOrDefault throws when this device belongs to more than one system. It returns null
       // when the device belongs to none, and then all user rights are denied.
-      var system = ProjectMgr.CurrentProject.GetAllDevices<IWendySystem>
+      return ProjectMgr.CurrentProject.GetAllDevices<IWendySystem>
           (x => x.GetAllDevice().Contains(this)).SingleOrDefault();
-      return system;
     }
 
     public virtual bool IsUserAllowedToExecuteDynamicCommands(IEnumerable<ushort> cmdIds)
