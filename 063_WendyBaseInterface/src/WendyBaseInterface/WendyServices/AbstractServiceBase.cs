@@ -1331,17 +1331,17 @@ namespace WendyBaseInterface.WendyServices
             }
             if (typeof(IConfigurableDevice).IsAssignableFrom(dropType))
             {
-                var config = dropObjPreview as IConfigurableDevice;
-                if (config != null)
+                var device = dropObjPreview as IConfigurableDevice;
+                if (device != null)
                 {
                     // Dropping a device onto itself is refused.
-                    if (!config.Key.Equals(Key))
+                    if (!device.Key.Equals(Key))
                     {
-                        if (config.RunningConfigGen != null)
+                        if (device.RunningConfigGen != null)
                         {
                             // The drag preview's config is cloned, so AcceptsConfig and Transfer
                             // never touch the source device's running config.
-                            var copiedConfig = config.RunningConfigGen.Clone();
+                            var copiedConfig = device.RunningConfigGen.Clone();
                             if (AcceptsConfig(copiedConfig))
                             {
                                 return (effects & DragDropEffects.Link) == DragDropEffects.Link;
@@ -1362,16 +1362,16 @@ namespace WendyBaseInterface.WendyServices
         {
             // resourceDict is fetched but not used in the lines shown.
             var resourceDict = I18nMgr.GetResourceDictionary("SharedDictionaries_Gobal");
-            var config = dropObj as IConfigurableDevice;
-            if (config != null)
+            var device = dropObj as IConfigurableDevice;
+            if (device != null)
             {
-                if (!config.Key.Equals(Key))
+                if (!device.Key.Equals(Key))
                 {
-                    if (config.RunningConfigGen != null)
+                    if (device.RunningConfigGen != null)
                     {
                         // Drop repeats the AcceptsDrop checks on the real object, because the
                         // preview may differ.
-                        var copiedConfig = config.RunningConfigGen.Clone();
+                        var copiedConfig = device.RunningConfigGen.Clone();
                         if (AcceptsConfig(copiedConfig))
                         {
                             ConfigEditor.PastConfig(this, copiedConfig);
