@@ -101,8 +101,7 @@ namespace WendyBaseInterface.Config
                 XmlSerializer ser = new XmlSerializer(typeof(AbstractServiceConfig));
                 ser.Serialize(ms, this);
                 ms.Seek(0, SeekOrigin.Begin);
-                var deserialize = ser.Deserialize(ms) as IDeviceConfig;
-                return deserialize;
+                return ser.Deserialize(ms) as IDeviceConfig;
             }
         }
 
