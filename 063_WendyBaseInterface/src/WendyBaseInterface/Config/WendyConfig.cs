@@ -94,14 +94,14 @@ namespace WendyBaseInterface.Config {
 
                var dataNode = statusMetaData.GetElement("Data");
 
-               var val = "";
+               var unitPath = "";
 
                // Checks channels 1 to 4. For example, channel 2 reads
                // "Data.Channel2.Analysis.PeakVue.Value.U". A unit of 0 means unset and is ignored.
                for (int i = 1; i <= 4; i++) {
-                  val = "Data.Channel" + i.ToString() + ".Analysis.PeakVue.Value.U";
+                  unitPath = "Data.Channel" + i.ToString() + ".Analysis.PeakVue.Value.U";
 
-                  var unit = statusMetaData.GetElementValueOrFallback(val, (ushort)0);
+                  var unit = statusMetaData.GetElementValueOrFallback(unitPath, (ushort)0);
                   if (unit > 0) {
                      string key = this.i18nManager.GetUnitKey(unit);
                      if (!"unit_gravity".Equals(key) && !"unit_meter_per_second_squared".Equals(key) && !"unit_millimeter_per_second_squared".Equals(key)) {
