@@ -42,17 +42,17 @@ namespace IxveRa.Profile.WidgetData
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(UpTimeId) + ".DP", 1);
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(UpTimeId) + ".C", "unit_day");
 
-            const string WorkHoursWork = "2";
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(WorkHoursWork) + ".TT", "lblInOperationTotal");
+            const string WorkHoursId = "2";
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(WorkHoursId) + ".TT", "lblInOperationTotal");
             var workHoursLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, uint>(
                 new BlockAddress(15, serBitCount, 0),
                 s => s._WorkHours, null, null);
 
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursWork) + DS, workHoursLink);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursId) + DS, workHoursLink);
             // The work-hours value is scaled by 1/24 into days, for example 48 becomes 2.0 days.
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursWork) + ".S", 1.0f / 24);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursWork) + ".DP", 1);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(WorkHoursWork) + ".C", "unit_day");
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursId) + ".S", 1.0f / 24);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(WorkHoursId) + ".DP", 1);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(WorkHoursId) + ".C", "unit_day");
 
             // Field 3 has an empty name and acts as a spacer between the time fields and the
             // counters; field 6 does the same before the temperatures.
@@ -71,11 +71,11 @@ namespace IxveRa.Profile.WidgetData
 
             const string ConfiguredAmountId = "5";
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(ConfiguredAmountId) + ".TT", "lblConfiguredAmount");
-            var ConfiguredAmounskeLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, ushort>(
+            var configuredAmountLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, ushort>(
                 new BlockAddress(15, serBitCount, 0),
                 s => s._NofConfigUpdates, null, null);
 
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(ConfiguredAmountId) + DS, ConfiguredAmounskeLink);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(ConfiguredAmountId) + DS, configuredAmountLink);
 
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME("6") + ".C", "");
 
@@ -93,28 +93,27 @@ namespace IxveRa.Profile.WidgetData
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(CurrentTempId) + ".DP", 1);
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(CurrentTempId) + ".C", "unit_degree_celsius");
 
-            const string currtempoffsetId = "8";
-            // Despite the identifier names, this field is the minimum temperature and the next one
-            // is the maximum.
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(currtempoffsetId) + ".TT", "lblMinTemp");
-            var currtempoffsetLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, short>(
+            const string MinTempId = "8";
+            // This field is the minimum temperature and the next one is the maximum.
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(MinTempId) + ".TT", "lblMinTemp");
+            var minTempLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, short>(
                 new BlockAddress(15, serBitCount, 0),
                 s => s._MinTemperature, null, null);
 
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(currtempoffsetId) + DS, currtempoffsetLink);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(currtempoffsetId) + ".S", 0.1f);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(currtempoffsetId) + ".O", 0.0f);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(currtempoffsetId) + ".DP", 1);
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(currtempoffsetId) + ".C", "unit_degree_celsius");
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MinTempId) + DS, minTempLink);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MinTempId) + ".S", 0.1f);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MinTempId) + ".O", 0.0f);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MinTempId) + ".DP", 1);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_UNIT(MinTempId) + ".C", "unit_degree_celsius");
 
 
             const string MaxTempId = "9";
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_NAME(MaxTempId) + ".TT", "lblMaxTemp");
-            var MaxtempoffsetLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, short>(
+            var maxTempLink = PelraVia.DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<PelraVia.GeneratedCode.ServiceGlobal, short>(
                 new BlockAddress(15, serBitCount, 0),
                 s => s._MaxTemperature, null, null);
 
-            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MaxTempId) + DS, MaxtempoffsetLink);
+            bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MaxTempId) + DS, maxTempLink);
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MaxTempId) + ".S", 0.1f);
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MaxTempId) + ".O", 0.0f);
             bson.SetElement(widgetPathPrefix + WidgetDescription.UIMetaDataFieldsWidgetPaths.FIELD_VALUE(MaxTempId) + ".DP", 1);
