@@ -460,10 +460,8 @@ namespace IxveRa.Profile
 
                     var p = PropertyHelper.GetProperty(() => Port);
                     // The byte array is passed unchanged to the helper together with the port.
-                    var result = TcpPortServiceHelper.CheckPortUsageOfOtherServices(edx, p, Port, this.i18nString,
+                    return TcpPortServiceHelper.CheckPortUsageOfOtherServices(edx, p, Port, this.i18nString,
                                            new byte[] { 10, 11 });
-
-                    return result;
                 }
             }
 
