@@ -829,8 +829,7 @@ namespace IxveRa.Profile
         /// </summary>
         public override IDeviceConfig CreateNewDefaultConfig()
         {
-            var cfg = new AbstractServiceConfig(WendyComCardDevice.ServiceName);
-            return cfg;
+            return new AbstractServiceConfig(WendyComCardDevice.ServiceName);
         }
 
         public override bool HasChanges
