@@ -368,11 +368,11 @@ namespace IxveRa.Profile
         {
             var bi = new BlockAddress(4, 1);
 
-            var blackCom = new ComCardStatusConst();
+            var statusConst = new ComCardStatusConst();
             var flagsStateTemp_e = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
-                                                                        , 2, (uint)blackCom.TEMPERATURE_ERROR);
+                                                                        , 2, (uint)statusConst.TEMPERATURE_ERROR);
             var flagsStateTemp_w = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
-                                                                        , 2, (uint)blackCom.TEMPERATURE_WARN);
+                                                                        , 2, (uint)statusConst.TEMPERATURE_WARN);
 
             var prefix = "GUI.Global.CardHealth";
             bson.SetElement(prefix + ".UIType.Name.C", "FlagsExt");
@@ -408,13 +408,13 @@ namespace IxveRa.Profile
         {
             var bi = new BlockAddress(4, 1);
 
-            var blackCom = new ComCardStatusConst();
+            var statusConst = new ComCardStatusConst();
 
             var okLedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
-                                                                                                      , 2, (uint)blackCom.OKLED);
+                                                                                                      , 2, (uint)statusConst.OKLED);
 
             var busActivDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, blk => blk._StatusFlags
-                                                                                                      , 2, (uint)blackCom._RS485SBUSACTIVE);
+                                                                                                      , 2, (uint)statusConst._RS485SBUSACTIVE);
 
             bson.SetElement("GUI.Leds.1.DS", okLedDS);
             bson.SetElement("GUI.Leds.2.DS", busActivDS);
@@ -434,7 +434,7 @@ namespace IxveRa.Profile
             bson.SetElement(commonInfoPath + ".UIOrder.C", (int)GuiWidgetOrder.COMCARD_COMMON_INFO);
             bson.SetElement(commonInfoPath + ".Name.TT", "lblCommonInfo");
             var widget = "";
-            var blackCom = new ComCardStatusConst();
+            var statusConst = new ComCardStatusConst();
 
             var bi = new BlockAddress(4, 1);
             var comCpuLoadDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, float>(bi, s => s._CPULoad);
@@ -461,7 +461,7 @@ namespace IxveRa.Profile
 
             widget = "4";
             var flagsStateUsb = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
-                                                                                                      , 2, (uint)blackCom._USB_CONNECTED);
+                                                                                                      , 2, (uint)statusConst._USB_CONNECTED);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblUsb");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
                                                                                         flagsStateUsb);
@@ -473,7 +473,7 @@ namespace IxveRa.Profile
 
             widget = "5";
             var flagsStateEth = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
-                                                                         , 2, (uint)blackCom._ETHERNET_CONNECTED);
+                                                                         , 2, (uint)statusConst._ETHERNET_CONNECTED);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblEthernet");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
                                                                                         flagsStateEth);
@@ -485,7 +485,7 @@ namespace IxveRa.Profile
 
             widget = "6";
             var flagsStateRs485 = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
-                                                                        , 2, (uint)blackCom._RS485SBUSACTIVE);
+                                                                        , 2, (uint)statusConst._RS485SBUSACTIVE);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblRS485");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
                                                                                         flagsStateRs485);
@@ -497,7 +497,7 @@ namespace IxveRa.Profile
 
             widget = "7";
             var flagsState = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(bi, s => s._StatusFlags
-                                                                                                      , 2, (uint)blackCom.REDUNDANCY);
+                                                                                                      , 2, (uint)statusConst.REDUNDANCY);
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_NAME(widget) + ".TT", "lblRedundancy");
             bson.SetElement(commonInfoPath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC(widget, 1) + ".DS",
                                                                                         flagsState);
@@ -518,26 +518,26 @@ namespace IxveRa.Profile
             var statePath2 = "GUI.Channels.2.Widgets";
             var statePath3 = "GUI.Channels.3.Widgets";
             var servicePath = "";
-            var serviceBlack = new ServiceInfoConst();
-            var comBlack = new ComCardStatusConst();
+            var serviceConst = new ServiceInfoConst();
+            var statusConst = new ComCardStatusConst();
 
             bson.SetElement("GUI.Channels.1.Name.TT", "lblStates");
 
             servicePath = statePath1 + ".OpcUASrv";
             var opcuaConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._ConnectionCount);
             var opcuaActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var opcuaConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._OpcUAServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
             WriteServiceInfo(bson, servicePath, "lblOPCUAService", GuiWidgetOrder.COMCARD_OPC_UA,
                                                         opcuaConnectCountDS, opcuaActiveDS, opcuaConnectedDS);
 
             servicePath = statePath1 + ".ModbusTCPSrv";
             var mbTCPConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._ConnectionCount);
             var mbTCPActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var mbTCPConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusTCPServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
 
             WriteServiceInfo(bson, servicePath, "lblModbusTCPService", GuiWidgetOrder.COMCARD_MODBUS_TCP,
                                                 mbTCPConnectCountDS, mbTCPActiveDS, mbTCPConnectedDS);
@@ -545,9 +545,9 @@ namespace IxveRa.Profile
             servicePath = statePath1 + ".ModbusRTUSrv";
             var mbRTUConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._ConnectionCount);
             var mbRTUActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var mbRTUConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._ModbusRTUServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
 
             WriteServiceInfo(bson, servicePath, "lblModbusRTUService", GuiWidgetOrder.COMCARD_MODBUS_RTU,
                                                 mbRTUConnectCountDS, mbRTUActiveDS, mbRTUConnectedDS);
@@ -555,9 +555,9 @@ namespace IxveRa.Profile
             servicePath = statePath2 + ".MachineStudioSrv";
             var msConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._ConnectionCount);
             var msActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var msConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MaschineStudioServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
 
             WriteServiceInfo(bson, servicePath, "lblMachineStudioService", GuiWidgetOrder.COMCARD_MACHINE_STUDIO,
                                                 msConnectCountDS, msActiveDS, msConnectedDS);
@@ -565,9 +565,9 @@ namespace IxveRa.Profile
             servicePath = statePath2 + ".MobileAppSrv";
             var appConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._ConnectionCount);
             var appActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var appConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._MobileAppServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
 
             WriteServiceInfo(bson, servicePath, "lblMobileAppService", GuiWidgetOrder.COMCARD_MOBILE_APP,
                                                 appConnectCountDS, appActiveDS, appConnectedDS);
@@ -575,9 +575,9 @@ namespace IxveRa.Profile
             servicePath = statePath2 + ".ADHSrv";
             var adhConnectCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._ConnectionCount);
             var adhActiveDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             var adhConnectedDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), blk => blk._WendyServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Connected);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Connected);
 
             WriteServiceInfo(bson, servicePath, "lblAtgService", GuiWidgetOrder.COMCARD_MOBILE_APP,
                                                 adhConnectCountDS, adhActiveDS, adhConnectedDS);
@@ -586,7 +586,7 @@ namespace IxveRa.Profile
             // and SetUiWidget adds the widget header afterwards.
             servicePath = statePath3 + ".ActiveCC";
             var redundancyFlagsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
-                                                                                                                                    , 2, (uint)comBlack._REDUNDANCY);
+                                                                                                                                    , 2, (uint)statusConst._REDUNDANCY);
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("1") + ".TT", "lblEnabled");
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("1", 1) + ".DS",
                                                                                         redundancyFlagsDS);
@@ -599,7 +599,7 @@ namespace IxveRa.Profile
             UIMetaDataFieldsWidgetPaths.SetUiWidget(bson, servicePath, 1, GuiWidgetOrder.COMCARDPRO_REDUNDANCY, "lblRedundancy");
 
             var rs485FlagsDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
-                                                                                                                                    , 2, (uint)comBlack._RS485SBUSACTIVE);
+                                                                                                                                    , 2, (uint)statusConst._RS485SBUSACTIVE);
 
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_NAME("2") + ".TT", "lblActiveCard");
             bson.SetElement(servicePath + UIMetaDataFieldsWidgetPaths.FIELD_STATE_DSRC("2", 1) + ".DS",
@@ -614,13 +614,13 @@ namespace IxveRa.Profile
             // writes just field 1 for them.
             servicePath = statePath3 + ".DiscoverySrv";
             var discConnCountDS = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._DiscoveryServiceInfo._Service_Flags
-                                                                                                                                    , 2, (uint)serviceBlack.Service_Active);
+                                                                                                                                    , 2, (uint)serviceConst.Service_Active);
             WriteServiceInfo(bson, servicePath, "lblAutoDiscovery", GuiWidgetOrder.COMCARD_AUTO_DISCOVERY,
                                                                                     null, discConnCountDS, null);
 
             servicePath = statePath3 + ".PasswordSrv";
             var passwordActiv = BlockDataSourceHelper.CreateBlockDataSource<WendyComCardStatus, ushort>(new BlockAddress(4, 1), s => s._StatusFlags
-                                                                                                                                    , 2, (uint)comBlack._PASSWORD_ENABLED);
+                                                                                                                                    , 2, (uint)statusConst._PASSWORD_ENABLED);
             WriteServiceInfo(bson, servicePath, "lblPasswordProtection", GuiWidgetOrder.COMCARD_PASSWORD_PROTECTION,
                                                                                     null, passwordActiv, null);
 
