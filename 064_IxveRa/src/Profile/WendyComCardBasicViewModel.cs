@@ -34,7 +34,7 @@ namespace IxveRa.Profile
 
             // The last change time is shown in local time with milliseconds.
             LastChange = config.ConfigBson.PathExist("Info.LastChange")
-                ? DateAndTimeFormater.ToDisplayDateTime((DateTime)config.ConfigBson.GetElementValue<DateTime>("Info.LastChange"), DateTimeFormatEnum.DateAndTime)
+                ? DateAndTimeFormater.ToDisplayDateTime(config.ConfigBson.GetElementValue<DateTime>("Info.LastChange"), DateTimeFormatEnum.DateAndTime)
                 : "";
 
             ChangeDetector.SetOriginals();
