@@ -260,8 +260,7 @@ namespace WendyProfileModule.Interfaces
 
         protected virtual List<ReportItem> GetReportItems(int hierarchie)
         {
-            var liste = new List<ReportItem>();
-            return liste;
+            return new List<ReportItem>();
         }
 
         public virtual void HideLimitLevelMultiplier()
