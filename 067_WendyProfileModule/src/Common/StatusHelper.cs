@@ -162,31 +162,31 @@ namespace WendyProfileModule.Common
         4,
         bwr.SW_ERR | bwr.HW_ERR | bwr.STATUS_NOT_OPERATIONAL | bwr.TEMP_SHUTDOWN
         );
-      var readStatus = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
+      var readStatusSwError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
         _ba_systemState,
         blk => blk._SystemStatus,
         4,
         bwr.SW_ERR
         );
-      var readStatus2 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
+      var readStatusNotOperational = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
         _ba_systemState,
         blk => blk._SystemStatus,
         4,
         bwr.STATUS_NOT_OPERATIONAL
         );
-      var readStatus3 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
+      var readStatusHwError = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
         _ba_systemState,
         blk => blk._SystemStatus,
         4,
         bwr.HW_ERR
         );
-      var readStatus4 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
+      var readStatusTempShutdown = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
         _ba_systemState,
         blk => blk._SystemStatus,
         4,
         bwr.TEMP_SHUTDOWN
         );
-      var readStatus5 = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
+      var readStatusTempAlarm = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, uint>(
         _ba_systemState,
         blk => blk._SystemStatus,
         4,
@@ -204,24 +204,24 @@ namespace WendyProfileModule.Common
 
 
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_NAME("1")}.TT", "lblSoftware");
-      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 1)}.DS", readStatus);
+      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 1)}.DS", readStatusSwError);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 1)}.C", "Danger");
-      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 2)}.DS", readStatus2);
+      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 2)}.DS", readStatusNotOperational);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 2)}.C", "Warning");
       // This state stores a literal true under .C instead of a data source under .DS.
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 3)}.C", true);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 3)}.C", "Ok");
 
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_NAME("2")}.TT", "lblHardware");
-      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("2", 1)}.DS", readStatus3);
+      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("2", 1)}.DS", readStatusHwError);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("2", 1)}.C", "Danger");
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("2", 2)}.C", true);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("2", 2)}.C", "Ok");
 
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_NAME("3")}.TT", "lblTemperature");
-      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("3", 1)}.DS", readStatus4);
+      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("3", 1)}.DS", readStatusTempShutdown);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("3", 1)}.C", "Danger");
-      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("3", 2)}.DS", readStatus5);
+      bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("3", 2)}.DS", readStatusTempAlarm);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("3", 2)}.C", "Warning");
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("3", 3)}.C", true);
       bson.SetElement($"{basePath}{WidgetDescription.UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("3", 3)}.C", "Ok");
