@@ -808,10 +808,10 @@ namespace GalveTo.Profile
                 // When exactly one function uses the input, its name is shown. For zero or several
                 // functions, the count is formatted into lblDigitalInFct instead, for example 3
                 // functions gives that text with 3.
-                int num = AllAvailableFunctions.Count(f => f.UseDin1);
-                if (num == 1)
+                int functionCount = AllAvailableFunctions.Count(f => f.UseDin1);
+                if (functionCount == 1)
                     return AllAvailableFunctions.First(f => f.UseDin1).DisplayName;
-                return string.Format(i18nManager.GetResourceDictionary("GalveTo")["lblDigitalInFct"] as string, num);
+                return string.Format(i18nManager.GetResourceDictionary("GalveTo")["lblDigitalInFct"] as string, functionCount);
             }
         }
 
@@ -827,10 +827,10 @@ namespace GalveTo.Profile
         {
             get
             {
-                int num = AllAvailableFunctions.Count(f => f.UseDin2);
-                if (num == 1)
+                int functionCount = AllAvailableFunctions.Count(f => f.UseDin2);
+                if (functionCount == 1)
                     return AllAvailableFunctions.First(f => f.UseDin2).DisplayName;
-                return string.Format(i18nManager.GetResourceDictionary("GalveTo")["lblDigitalInFct"] as string, num);
+                return string.Format(i18nManager.GetResourceDictionary("GalveTo")["lblDigitalInFct"] as string, functionCount);
             }
         }
 
@@ -902,18 +902,18 @@ namespace GalveTo.Profile
             // Each used input is formatted with lblInputPin and the results are joined with ", ".
             // A function on inputs 1 and 2 gives the pin-1 text, a comma, then the pin-2 text. No
             // used input gives an empty string.
-            string str1 = i18nManager.GetResourceDictionary("GalveTo")["lblInputPin"] as string;
+            string inputPinFormat = i18nManager.GetResourceDictionary("GalveTo")["lblInputPin"] as string;
             List<string> source = new List<string>();
             if (item.UseDin1)
-                source.Add(string.Format(str1, 1));
+                source.Add(string.Format(inputPinFormat, 1));
             if (item.UseDin2)
-                source.Add(string.Format(str1, 2));
+                source.Add(string.Format(inputPinFormat, 2));
             if (item.UseDin3)
-                source.Add(string.Format(str1, 3));
+                source.Add(string.Format(inputPinFormat, 3));
             if (item.UseDin4)
-                source.Add(string.Format(str1, 4));
+                source.Add(string.Format(inputPinFormat, 4));
             if (item.UseDin5)
-                source.Add(string.Format(str1, 5));
+                source.Add(string.Format(inputPinFormat, 5));
             return string.Join(", ", source);
         }
 
