@@ -597,7 +597,7 @@ namespace GalveTo.Profile
         }
         #endregion
 
-        #region Container wirte
+        #region Container write
 
         /// <summary>
         /// Returns the input pin, which is assigned to the function. Returns 0-Block-Adress for Off.
@@ -729,7 +729,7 @@ namespace GalveTo.Profile
             bson.SetElement(path + "DigitalIn" + digitalIn.ToString() + ".EVT", EventId);
         }
 
-        #endregion Container wirte
+        #endregion Container write
 
         #region Container read
 
