@@ -253,9 +253,9 @@ namespace GalveTo.Profile
                 digitalOut.WriteToContainer(configContainer, LimitSuppressionEnabled, allAvailableFunctions);
             }
             List<byte> channelNos = new List<byte>() { 1, 2, 3, 4 };
-            IEnumerable<DigitalOutDataObject> groupedOuput = Outputs.Where(o => (o.SelectedDataSource.Item1 is TempProcInputSubCh || o.SelectedDataSource.Item1 is TempProcCompositeValueViewModel) && o.SelectedFunction.Function_Not_Off);
+            IEnumerable<DigitalOutDataObject> groupedOutput = Outputs.Where(o => (o.SelectedDataSource.Item1 is TempProcInputSubCh || o.SelectedDataSource.Item1 is TempProcCompositeValueViewModel) && o.SelectedFunction.Function_Not_Off);
             //jeder Einzelkanal erhält eine eigene OR-Kombination
-            foreach (var group in groupedOuput.GroupBy(t => t.SelectedDataSource.Item1 is TempProcInputSubCh ? ((TempProcInputSubCh)t.SelectedDataSource.Item1).ChannelNo : t.SelectedDataSource.Item1 is TempProcCompositeValueViewModel ? (byte)99 : (byte)0))
+            foreach (var group in groupedOutput.GroupBy(t => t.SelectedDataSource.Item1 is TempProcInputSubCh ? ((TempProcInputSubCh)t.SelectedDataSource.Item1).ChannelNo : t.SelectedDataSource.Item1 is TempProcCompositeValueViewModel ? (byte)99 : (byte)0))
             {
                 byte channelNo = group.Key;
                 if (channelNos.Contains(channelNo))
