@@ -124,7 +124,7 @@ namespace GalveTo.Profile
             }
 
             double limitA;
-            double limitb;
+            double limitB;
             double hys;
             float alarmDelay;
             BlockAddress result;
@@ -134,13 +134,13 @@ namespace GalveTo.Profile
                 configContainer: configContainer,
                 limitSuppression: limitSuppression,
                 innerLimitA: out limitA,
-                innerLimitB: out limitb,
+                innerLimitB: out limitB,
                 innerHysteresis: out hys,
                 innerAlarmDelay: out alarmDelay,
                 blockAddress: out result);
 
             InnerLimitA = limitA;
-            InnerLimitB = limitb;
+            InnerLimitB = limitB;
             InnerHysteresis = hys;
             SetAlarmDelay(alarmDelay);
             ResultBlock = result;
