@@ -1724,10 +1724,10 @@ namespace GalveTo.Profile
 
                 // The function reads its limits and returns the data source address it found,
                 // which CheckDigitalOut compares against the stored block.
-                ReadFunctionFromContainer(configContainer, limitSuppression, out double limitA, out double limitB, out double hysero, out float alarmtime, out BlockAddress dataSource);
+                ReadFunctionFromContainer(configContainer, limitSuppression, out double limitA, out double limitB, out double hysteresis, out float alarmtime, out BlockAddress dataSource);
                 InnerLimitA = limitA;
                 InnerLimitB = limitB;
-                InnerHysteresis = hysero;
+                InnerHysteresis = hysteresis;
                 SetAlarmDelay(alarmtime);
 
                 // Null when the stored circuit mode is not in the list, which makes the following
