@@ -1178,8 +1178,7 @@ namespace GalveTo.Profile
             /// <returns>The <see cref="double"/></returns>
             private double GetMaxRange(Tuple<IScalarMeasurement, AbstractScalarSource> t)
             {
-            var res = (t?.Item2 as NumericScalarSource)?.RangeMax ?? 0.0;
-			return res;
+                return (t?.Item2 as NumericScalarSource)?.RangeMax ?? 0.0;
             }
 
             /// <summary>
