@@ -694,15 +694,15 @@ namespace GalveTo.Profile
         {
             var compMask = (uint)0;
             var compSrc = string.Empty;
-            byte tmp;
+            byte channelNo;
             var scalarsource = _cjcViewModel.SelectedDataSource?.Item1 as TempProcInputSubCh;
             if (scalarsource != null)
             {
-                tmp = scalarsource.ChannelNo;
-                compSrc = tmp.ToString() + scalarsource.SubCh;
-                tmp = scalarsource.ChannelNo;
+                channelNo = scalarsource.ChannelNo;
+                compSrc = channelNo.ToString() + scalarsource.SubCh;
+                channelNo = scalarsource.ChannelNo;
 
-                switch (tmp)
+                switch (channelNo)
                 {
                     case 2:
                         compMask = _sensorInputModel2.GetChannelNOkMask(4);
