@@ -1486,8 +1486,8 @@ namespace GalveTo.Profile
             }
 
             SetMeasurementTCSettings(a, b);
-            SetMeasurmentRTDSettings(RTDB);
-            SetMeasurmentProcessSettings(measureProcess);
+            SetMeasurementRTDSettings(RTDB);
+            SetMeasurementProcessSettings(measureProcess);
         }
 
         private void SetMeasurementTCSettings(MeasureTempTC tca, MeasureTempTC tcb)
@@ -1525,7 +1525,7 @@ namespace GalveTo.Profile
             }
         }
 
-        private void SetMeasurmentRTDSettings(MeasureTempRTD rtdb)
+        private void SetMeasurementRTDSettings(MeasureTempRTD rtdb)
         {
             if (rtdb != null)
             {
@@ -1543,7 +1543,7 @@ namespace GalveTo.Profile
             }
         }
 
-        private void SetMeasurmentProcessSettings(MeasureProcess measureProcess)
+        private void SetMeasurementProcessSettings(MeasureProcess measureProcess)
         {
             if (measureProcess != null)
             {
@@ -1727,8 +1727,8 @@ namespace GalveTo.Profile
             }
 
             GetMeasurementTCSettings(a, b);
-            GetMeasurmentRTDSettings(rtdb);
-            GetMeasurmentProcessSettings(measureProcess);
+            GetMeasurementRTDSettings(rtdb);
+            GetMeasurementProcessSettings(measureProcess);
 
             var bInfo = configContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, (byte)1);
             var processUnitPath = String.Format("{0}{1}", PROCESS_UNIT, ChannelNo);
@@ -1853,7 +1853,7 @@ namespace GalveTo.Profile
             }
         }
 
-        private void GetMeasurmentRTDSettings(MeasureTempRTD rtdb)
+        private void GetMeasurementRTDSettings(MeasureTempRTD rtdb)
         {
             if (rtdb != null && rtdb.Datasourcetype != default(TempProcessSensorType))
             {
@@ -1905,7 +1905,7 @@ namespace GalveTo.Profile
             }
         }
 
-        private void GetMeasurmentProcessSettings(MeasureProcess measureProcess)
+        private void GetMeasurementProcessSettings(MeasureProcess measureProcess)
         {
             if (measureProcess != null)
             {
@@ -1951,7 +1951,7 @@ namespace GalveTo.Profile
                 }
                 // The two linearization entries carry the B range as voltages and the process
                 // range as displayed values. They are read back into the same properties
-                // SetMeasurmentProcessSettings wrote them from.
+                // SetMeasurementProcessSettings wrote them from.
                 MinrangeB = measureProcess.Lin.Linentry[0].Valuevoltage;
                 StartProcessValue = measureProcess.Lin.Linentry[0].Valuedisplacement;
                 MaxrangeB = measureProcess.Lin.Linentry[1].Valuevoltage;
