@@ -45,7 +45,7 @@ namespace GalveTo.Profile
 
         const float DEFAULT_DELTA_TEMP = 25.0f;
 
-        const int DEFAULT_BUNROUT_COUNTER = 5;
+        const int DEFAULT_BURNOUT_COUNTER = 5;
 
         const string SELECTED_PRESET_INPUTTYPE_NEW = "Config.TempProc.Input{0}.Type.C";
 
@@ -1503,7 +1503,7 @@ namespace GalveTo.Profile
                 tca.Temperatureoffset = TempoffsetA;
                 tca.Resetminmax = TempProcDigitalInViewModel._ba_FunctionResetMaxTemp;
                 tca.Deltatemp = DEFAULT_DELTA_TEMP;
-                tca.Burnoutcounter = DEFAULT_BUNROUT_COUNTER;
+                tca.Burnoutcounter = DEFAULT_BURNOUT_COUNTER;
                 tca.Startvaluemeasuringrange = MinrangeA;
                 tca.Endvaluemeasuringrange = MaxrangeA;
             }
@@ -1519,7 +1519,7 @@ namespace GalveTo.Profile
                 tcb.Temperatureoffset = TempoffsetB;
                 tcb.Resetminmax = TempProcDigitalInViewModel._ba_FunctionResetMaxTemp;
                 tcb.Deltatemp = DEFAULT_DELTA_TEMP;
-                tcb.Burnoutcounter = DEFAULT_BUNROUT_COUNTER;
+                tcb.Burnoutcounter = DEFAULT_BURNOUT_COUNTER;
                 tcb.Startvaluemeasuringrange = MinrangeB;
                 tcb.Endvaluemeasuringrange = MaxrangeB;
             }
@@ -1788,7 +1788,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("tca.Deltatemp");
                     }
 
-                    if (tca.Burnoutcounter != DEFAULT_BUNROUT_COUNTER)
+                    if (tca.Burnoutcounter != DEFAULT_BURNOUT_COUNTER)
                     {
                         throw new ProfileConstandException("tca.Burnoutcounter");
                     }
@@ -1842,7 +1842,7 @@ namespace GalveTo.Profile
                         throw new ProfileConstandException("tcb.Deltatemp");
                     }
 
-                    if (tcb.Burnoutcounter != DEFAULT_BUNROUT_COUNTER)
+                    if (tcb.Burnoutcounter != DEFAULT_BURNOUT_COUNTER)
                     {
                         throw new ProfileConstandException("tcb.Burnoutcounter");
                     }
