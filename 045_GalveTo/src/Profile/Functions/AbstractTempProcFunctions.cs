@@ -114,15 +114,15 @@ namespace GalveTo.Profile.Functions
             _bds_monitoring_latched = MonitoringBlockDataSourceHelper.CreateMonitoringLatchActiveBDS((int)_ba_Monitoring.Index);
 
             // DataSources for LimitB and Hysteresis value
-            BlockDataSource _bdh_threshold_UperLimitValue = null;
-            BlockDataSource _bdh_threshold_UperHysteresisLimitValue = null;
+            BlockDataSource _bdh_threshold_UpperLimitValue = null;
+            BlockDataSource _bdh_threshold_UpperHysteresisLimitValue = null;
             BlockDataSource _bdh_threshold_LowerLimitValue = null;
             BlockDataSource _bdh_threshold_LowerHysteresisLimitValue = null;
 
             if (this.LimitB_Active)
             {
-                _bdh_threshold_UperLimitValue = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(_ba_Monitoring, blk => blk._Threshold._UpperLimitValue);
-                _bdh_threshold_UperHysteresisLimitValue = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(_ba_Monitoring, blk => blk._Threshold._UpperHysteresisValue);
+                _bdh_threshold_UpperLimitValue = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(_ba_Monitoring, blk => blk._Threshold._UpperLimitValue);
+                _bdh_threshold_UpperHysteresisLimitValue = BlockDataSourceHelper.CreateBlockDataSource<Monitoring, float>(_ba_Monitoring, blk => blk._Threshold._UpperHysteresisValue);
             }
 
             if (this.LimitA_Active)
@@ -154,12 +154,12 @@ namespace GalveTo.Profile.Functions
             {
                 container.SetElement(path_w + ".PosDangerAlarm.State.DS", _bds_monitoring_nok);
                 container.SetElement(path_w + ".PosDangerAlarm.Latched.DS", _bds_monitoring_latched);
-                container.SetElement(path_w + ".PosDangerAlarm.Threshold.DS", _bdh_threshold_UperLimitValue);
+                container.SetElement(path_w + ".PosDangerAlarm.Threshold.DS", _bdh_threshold_UpperLimitValue);
                 // Threshold, hysteresis and value share the scale of the source so the widget
                 // shows them in the same units; scalarSource must be a NumericScalarSource or
                 // these casts throw.
                 container.SetElement(path_w + ".PosDangerAlarm.Threshold.S", (float)((NumericScalarSource)scalarSource).Scale);
-                container.SetElement(path_w + ".PosDangerAlarm.Hysteresis.DS", _bdh_threshold_UperHysteresisLimitValue);
+                container.SetElement(path_w + ".PosDangerAlarm.Hysteresis.DS", _bdh_threshold_UpperHysteresisLimitValue);
             }
 
             if (this.LimitA_Active)
@@ -205,14 +205,14 @@ namespace GalveTo.Profile.Functions
                 container.SetElement(path_w + "Limit1.DS", _bdh_threshold_LowerLimitValue);
             else
                 container.SetElement(path_w + "Limit1.C", 0f);
-            if (_bdh_threshold_UperLimitValue != null)
-                container.SetElement(path_w + "Limit2.DS", _bdh_threshold_UperLimitValue);
+            if (_bdh_threshold_UpperLimitValue != null)
+                container.SetElement(path_w + "Limit2.DS", _bdh_threshold_UpperLimitValue);
             else
                 container.SetElement(path_w + "Limit2.C", 0f);
             // The upper hysteresis wins when both limits are active, since the alarm section holds
             // only one hysteresis entry.
-            if (_bdh_threshold_UperHysteresisLimitValue != null)
-                container.SetElement(path_w + "Hysteresis.DS", _bdh_threshold_UperHysteresisLimitValue);
+            if (_bdh_threshold_UpperHysteresisLimitValue != null)
+                container.SetElement(path_w + "Hysteresis.DS", _bdh_threshold_UpperHysteresisLimitValue);
             else if (_bdh_threshold_LowerHysteresisLimitValue != null)
                 container.SetElement(path_w + "Hysteresis.DS", _bdh_threshold_LowerHysteresisLimitValue);
             else
