@@ -103,7 +103,7 @@ namespace GalveTo.Profile.Functions
 
             // Status manager blocks are addressed per output: number 1 gives index 11, number 2
             // gives index 12.
-            BlockAddress _ba_StatusManager = new BlockAddress(4, 1, (short)(10 + number));
+            BlockAddress _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(10 + number));
             StatusManager sm = configContainer.GetBlock<StatusManager>(_ba_StatusManager);
             // Internal state slots are zero-based and start at 9 for output 1 (10 + 1 - 1), so
             // number must be at least 1 or the index falls below the output range.
@@ -130,7 +130,7 @@ namespace GalveTo.Profile.Functions
             alarmDelay = 0;
             this.COKObject?.ReadFromContainer(configContainer);
 
-            BlockAddress _ba_StatusManager = new BlockAddress(4, 1, (short)(10 + number));
+            BlockAddress _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(10 + number));
             StatusManager sm = configContainer.GetBlock<StatusManager>(_ba_StatusManager);
 
             // Write always stores an expectation value of 0, so any other value means the
