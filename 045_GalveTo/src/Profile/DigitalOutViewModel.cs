@@ -244,7 +244,7 @@ namespace GalveTo.Profile
         {
             // Block (10, 1) is the BasisInfo block. The same key is read back in
             // ReadFromContainer.
-            configContainer.GetBlock<BasisInfo>(10, 1).SetValue(LIMIT_SUPPRESSION_ENABLED, LimitSuppressionEnabled);
+            configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1).SetValue(LIMIT_SUPPRESSION_ENABLED, LimitSuppressionEnabled);
 
             foreach (DigitalOutDataObject digitalOut in this.Outputs)
             {
@@ -272,7 +272,7 @@ namespace GalveTo.Profile
                         // block number. Channel 1 gets GetResourceTag(3) = 67 and channel 4 gets
                         // 70. ReadFromContainer finds the blocks again by this tag, so both sides
                         // must use the same offset.
-                        blocks = configContainer.AllocBlocks<LogicBlock>(13, 1, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
+                        blocks = configContainer.AllocBlocks<LogicBlock>(BlockAddress.COMPONENT_LOGIC, 1, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
                         //paar Informationen für die Prüfsumme
                         blocks[0].Type = 1;
                         // In the single-block case there is no chaining link, so the used-input
@@ -282,7 +282,7 @@ namespace GalveTo.Profile
                     }
                     else if (group.Count() <= 14)
                     {
-                        blocks = configContainer.AllocBlocks<LogicBlock>(13, 2, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
+                        blocks = configContainer.AllocBlocks<LogicBlock>(BlockAddress.COMPONENT_LOGIC, 2, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
 
                         blocks[0].Type = 1;
                         blocks[0].Nofusedinputs = 8;
@@ -297,7 +297,7 @@ namespace GalveTo.Profile
                     }
                     else if (group.Count() <= 21)
                     {
-                        blocks = configContainer.AllocBlocks<LogicBlock>(13, 3, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
+                        blocks = configContainer.AllocBlocks<LogicBlock>(BlockAddress.COMPONENT_LOGIC, 3, x => x.Tag = GetResourceTag((byte)(channelNo + 2)));
 
                         blocks[0].Type = 1;
                         blocks[0].Nofusedinputs = 8;
@@ -338,7 +338,7 @@ namespace GalveTo.Profile
                     var ledPattern = new LEDStateConst();
 
                     //Display LED auslesen, handhaben und zurückschreiben
-                    Display channelDisplay = configContainer.GetBlock<Display>(9, (byte)(channelNo + 2));
+                    Display channelDisplay = configContainer.GetBlock<Display>(BlockAddress.COMPONENT_DISPLAY, (byte)(channelNo + 2));
 
                     // Clears all three LED outputs before setting them. This keeps the channel
                     // from showing a state left over from an earlier write.
@@ -366,7 +366,7 @@ namespace GalveTo.Profile
             foreach (byte channel in channelNos)
             {
                 //kein DigitalIn --> LED-Control wird deaktiviert
-                Display channelDisplay = configContainer.GetBlock<Display>(9, (byte)(channel + 2));
+                Display channelDisplay = configContainer.GetBlock<Display>(BlockAddress.COMPONENT_DISPLAY, (byte)(channel + 2));
                 DeleteLedSettings(channelDisplay);
             }
         }
@@ -421,7 +421,7 @@ namespace GalveTo.Profile
         /// <param name="configContainer">Configurations-Container die Einstellungen</param>
         public void ReadFromContainer(AtgContainer configContainer)
         {
-            var basisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+            var basisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             if (basisInfo.PathExist(LIMIT_SUPPRESSION_ENABLED))
             {
                 // If the key is missing, the current value stays as it is. It defaults to true
@@ -455,7 +455,7 @@ namespace GalveTo.Profile
                         // Finds the OR blocks of this channel by the same tag that
                         // WriteToContainer assigned. The checks below mirror the write layout
                         // exactly, and any difference throws ProfileConstandException.
-                        var blocks = configContainer.GetAllocBlocks<LogicBlock>(13, x => x.Tag == GetResourceTag((byte)(channelNo + 2)));
+                        var blocks = configContainer.GetAllocBlocks<LogicBlock>(BlockAddress.COMPONENT_LOGIC, x => x.Tag == GetResourceTag((byte)(channelNo + 2)));
                         //Alle logischen Blöcke werden abgefragt, über \Tag (65-68) die zu überprüfenden Blöcke eingegrenzt und geprüt
                         if (blocks.Length == 0)
                         {
