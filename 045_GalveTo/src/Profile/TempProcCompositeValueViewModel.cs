@@ -90,8 +90,8 @@ namespace GalveTo.Profile
             // Block numbers 55 and 56 hold the configuration and status of one calculation. The
             // index is cast to byte, so it must lie in 0..255, and it selects which of those
             // blocks this instance uses.
-            meanDiffBlkAddr = new BlockAddress(55, (byte)index, (short)0);
-            meanDiffStatusBlkAddr = new BlockAddress(56, (byte)index, (short)0);
+            meanDiffBlkAddr = new BlockAddress(BlockAddress.COMPONENT_MEAN_DIFF, (byte)index, (short)0);
+            meanDiffStatusBlkAddr = new BlockAddress(BlockAddress.COMPONENT_MEAN_DIFF_STATUS, (byte)index, (short)0);
             _measurementNotOkBlockDataSource = BlockDataSourceHelper.
                 CreateBlockDataSource<MeanDiffStatus, ushort>(meanDiffStatusBlkAddr, x => x._ChannelOk);
             this.index = index;
@@ -681,7 +681,7 @@ namespace GalveTo.Profile
         {
             var mod = configContainer.GetBlock<MeanDiff>(meanDiffBlkAddr);
 
-            var basisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+            var basisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             basisInfo.SetValue($"Calculation.{index}.RangeMin", RangeMin);
             basisInfo.SetValue($"Calculation.{index}.RangeMax", RangeMax);
 
@@ -908,7 +908,7 @@ namespace GalveTo.Profile
         {
             MeanDiff modBlock = configContainer.GetBlock<MeanDiff>(meanDiffBlkAddr);
 
-            var basisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+            var basisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             // The fallbacks match the field defaults of 0 and 100 for a calculation never saved
             // before.
             RangeMin = basisInfo.GetValueOrFallback<double>($"Calculation.{index}.RangeMin", 0.00);
