@@ -566,11 +566,11 @@ namespace GalveTo.Profile
             /// </summary>
             private void InitBlockAddrs()
             {
-                _ba_systemState = new BlockAddress(25, 1, 0);
-                _ba_basisInfo = new BlockAddress(10, 1, 0);
+                _ba_systemState = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
+                _ba_basisInfo = new BlockAddress(BlockAddress.COMPONENT_METADATA, 1, 0);
                 // The digital out block is indexed by channel number; the other two blocks are
                 // shared by all outputs.
-                _ba_digital_out = new BlockAddress(8, ChannelNo, 0);
+                _ba_digital_out = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_OUTPUT, ChannelNo, 0);
             }
             #endregion
 
