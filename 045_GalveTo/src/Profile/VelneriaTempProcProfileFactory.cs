@@ -48,7 +48,7 @@ namespace GalveTo.Profile
             {
                 // This block holds the stored profile name and version; a config without it yields
                 // no profile.
-                BasisInfo profileInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)10, (byte)0x01);
+                BasisInfo profileInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, (byte)0x01);
                 if (profileInfo != null)
                 {
                     // Both paths are checked before reading, and the name and version must match
