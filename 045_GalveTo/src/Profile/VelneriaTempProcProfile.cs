@@ -80,7 +80,7 @@ namespace GalveTo.Profile
         /// Adress of Measured value
         /// </summary>
         private static BlockAddress BA_TemperaturAlarm = new BlockAddress(
-            (byte)4,
+            BlockAddress.COMPONENT_STATUSMANAGER,
             (byte)1, (short)32);
 
         /// <summary>
@@ -395,31 +395,31 @@ namespace GalveTo.Profile
         private void InitBlockAddresses()
         {
             _ba_BasisInfo = new BlockAddress(
-                (byte)10,
+                BlockAddress.COMPONENT_METADATA,
                 (byte)1,
                 0);
             _ba_Header = new BlockAddress(
-                (byte)17,
+                BlockAddress.COMPONENT_BLOCK_HEADER,
                 (byte)1,
                 0);
             _ba_StatusManager = new BlockAddress(
-                (byte)4,
+                BlockAddress.COMPONENT_STATUSMANAGER,
                 (byte)1,
                 0);
             _ba_StatusManager_Module_NokValue = new BlockAddress(
-                (byte)4,
+                BlockAddress.COMPONENT_STATUSMANAGER,
                 (byte)1,
                 25);
             _ba_Led1 = new BlockAddress(
-                (byte)9,
+                BlockAddress.COMPONENT_DISPLAY,
                 (byte)1,
                 0);
             _ba_DataLogReq1 = new BlockAddress(
-                (byte)70,
+                BlockAddress.COMPONENT_DATA_LOG_REQ,
                 (byte)1,
                 0);
             _ba_DataLogReq2 = new BlockAddress(
-                (byte)70,
+                BlockAddress.COMPONENT_DATA_LOG_REQ,
                 (byte)2,
                 0);
         }
@@ -793,10 +793,10 @@ namespace GalveTo.Profile
             var dataLogAlarm = configContainer.GetBlock<DataLogReq>(_ba_DataLogReq2);
 
             DataLogReqHelper.SetDataLogReq(dataLogEvent,
-                new BlockAddress((byte)3, (byte)1,
+                new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, (byte)1,
                     (short)3));
             DataLogReqHelper.SetDataLogReq(dataLogAlarm,
-                new BlockAddress((byte)3, (byte)2,
+                new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, (byte)2,
                     (short)3));
         }
 
@@ -955,10 +955,10 @@ namespace GalveTo.Profile
             var dataLogAlarm = configContainer.GetBlock<DataLogReq>(_ba_DataLogReq2);
 
             DataLogReqHelper.CheckDataLogReq(dataLogEvent,
-                new BlockAddress((byte)3, (byte)1,
+                new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, (byte)1,
                     (short)3));
             DataLogReqHelper.CheckDataLogReq(dataLogAlarm,
-                new BlockAddress((byte)3, (byte)2,
+                new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, (byte)2,
                     (short)3));
         }
 
