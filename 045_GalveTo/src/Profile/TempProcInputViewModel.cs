@@ -232,28 +232,28 @@ namespace GalveTo.Profile
 
         private void InitBlockAddress()
         {
-            _ba_basisInfo = new BlockAddress((byte)BlockAddress.COMPONENT_METADATA, (byte)1, (short)0);
-            _ba_input = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)0);
-            _ba_inputA = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)1);
-            _ba_inputB = new BlockAddress((byte)BlockAddress.COMPONENT_INPUT, ChannelNo, (short)2);
-            _ba_measurea = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, (short)1);
-            _ba_measureb = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, (short)1);
-            _ba_TemperatureValueA = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, 1);
-            _ba_TemperatureValueB = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 1);
-            _ba_ProcessValueB = new BlockAddress((byte)BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 6);
-            _ba_StatusManager = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)0);
-            SubChanA.MeasurementOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
+            _ba_basisInfo = new BlockAddress(BlockAddress.COMPONENT_METADATA, (byte)1, (short)0);
+            _ba_input = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, (short)0);
+            _ba_inputA = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, (short)1);
+            _ba_inputB = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, (short)2);
+            _ba_measurea = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, (short)1);
+            _ba_measureb = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, (short)1);
+            _ba_TemperatureValueA = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, 1);
+            _ba_TemperatureValueB = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 1);
+            _ba_ProcessValueB = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 6);
+            _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)0);
+            SubChanA.MeasurementOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
             // The not-OK status sources sit 16 entries after the OK sources in the status manager
             // block. For example, measuring channel 3 reads OK at entry 3 and not-OK at entry 19.
             // The delayed sources reuse the same two entries.
-            SubChanA.MeasurementNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
-            SubChanA.MeasurementDelayedOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
-            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
-            SubChanB.MeasurementOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
-            SubChanB.MeasurementDelayedOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress((byte)BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
-            _ba_SystemState = new BlockAddress((byte)BlockAddress.COMPONENT_SYSTEM_STATUSDATA, (byte)1, (short)0);
+            SubChanA.MeasurementNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
+            SubChanA.MeasurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoA);
+            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoA + 16));
+            SubChanB.MeasurementOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
+            SubChanB.MeasurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, (byte)1, (short)(MeasureChannelNoB + 16));
+            _ba_SystemState = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, (byte)1, (short)0);
 
         }
 
@@ -265,7 +265,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0), blk => blk._TemperatureValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0), blk => blk._TemperatureValue),
                 Id = (ushort)(1 + (ChannelNo - 1) * 3)
             };
 
@@ -275,7 +275,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._TemperatureValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._TemperatureValue),
                 Id = (ushort)(2 + (ChannelNo - 1) * 3)
             };
 
@@ -285,7 +285,7 @@ namespace GalveTo.Profile
                 RangeMin = 0.0,
                 RangeMax = Single.MaxValue,
                 UnitId = "unit_none",
-                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._ProcessValue),
+                ValueSource = DefaultDataDescriptions.BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0), blk => blk._ProcessValue),
                 Id = (ushort)(3 + (ChannelNo - 1) * 3)
             };
             SubChanB.CJCSources = new List<NumericScalarSource>() { TemperatureValueB };
@@ -702,8 +702,8 @@ namespace GalveTo.Profile
             // order is the on-screen field order.
             List<Tuple<string, BlockDataSource, string, BlockDataSource>> ListChannelStateValues = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
             List<Tuple<string, BlockDataSource, string, BlockDataSource>> ListChannelStateValues2 = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
-            var dataSourceA = new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0);
-            var dataSourceB = new BlockAddress((byte)BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0);
+            var dataSourceA = new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, (short)0);
+            var dataSourceB = new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, (short)0);
             Tuple<string, BlockDataSource, string, BlockDataSource> TempA = null;
             Tuple<string, BlockDataSource, string, BlockDataSource> TempB = null;
             Tuple<string, BlockDataSource, string, BlockDataSource> TempC = null;
@@ -1028,7 +1028,7 @@ namespace GalveTo.Profile
                 // there. An empty key writes nothing.
                 if (!string.IsNullOrEmpty(ProcValue.Item3))
                 {
-                    container.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, (byte)1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), ProcValue.Item3);
+                    container.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, (byte)1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), ProcValue.Item3);
                 }
             }
             
@@ -1730,7 +1730,7 @@ namespace GalveTo.Profile
             GetMeasurementRTDSettings(rtdb);
             GetMeasurementProcessSettings(measureProcess);
 
-            var bInfo = configContainer.GetBlock<BasisInfo>((byte)BlockAddress.COMPONENT_METADATA, (byte)1);
+            var bInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, (byte)1);
             var processUnitPath = String.Format("{0}{1}", PROCESS_UNIT, ChannelNo);
             if (bInfo.PathExist(processUnitPath))
             {
