@@ -401,11 +401,11 @@ namespace LanviVia.Profile
             int uiOrderOffset = 130;
 
             int miscCnt = 1;
-            foreach (IScalarMeasurement scalarMeaurement in _dataSources.Where(d => !(d is IScalarMeasurementOff)))
+            foreach (IScalarMeasurement scalarMeasurement in _dataSources.Where(d => !(d is IScalarMeasurementOff)))
             {
-                foreach (NumericScalarSource scalarsource in scalarMeaurement.ScalarSources.OfType<NumericScalarSource>().Where(n => !(n is OffScalarSource)))
+                foreach (NumericScalarSource scalarsource in scalarMeasurement.ScalarSources.OfType<NumericScalarSource>().Where(n => !(n is OffScalarSource)))
                 {
-                    var widgetPath = scalarMeaurement.MetaDataGuiPath + ".Widgets";
+                    var widgetPath = scalarMeasurement.MetaDataGuiPath + ".Widgets";
 
                     var miscPath = "";
                     var temp22wrk = (BsonNode)metaData.GetElement(widgetPath);
@@ -431,7 +431,7 @@ namespace LanviVia.Profile
                         metaData.SetElement(miscPath + ".Value.S", (float)scalarsource.Scale);
                         metaData.SetElement(miscPath + ".Unit.C", scalarsource.UnitId);
 
-                        metaData.SetElement(($"{miscPath}.COK.DS"), scalarMeaurement.MeasurementNotOkBlockDataSource);
+                        metaData.SetElement(($"{miscPath}.COK.DS"), scalarMeasurement.MeasurementNotOkBlockDataSource);
 
                         // The counter only advances for widgets actually written, so skipped
                         // duplicates leave no gaps in MISC numbering or UIOrder.
