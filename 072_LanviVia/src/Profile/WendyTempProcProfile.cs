@@ -408,12 +408,12 @@ namespace LanviVia.Profile
                     var widgetPath = scalarMeasurement.MetaDataGuiPath + ".Widgets";
 
                     var miscPath = "";
-                    var temp22wrk = (BsonNode)metaData.GetElement(widgetPath);
+                    var widgets = (BsonNode)metaData.GetElement(widgetPath);
                     // A source already present under the widget path, matched by the data source
                     // name taken from the widget name, is skipped. This makes repeated downloads
                     // idempotent.
-                    var dublicate = temp22wrk.Elements.Exists(e => UIMetaDataPaths.GetDataSrcNameFromWidgetName(e.ElementName) == scalarsource.Name);
-                    if (!dublicate)
+                    var duplicate = widgets.Elements.Exists(e => UIMetaDataPaths.GetDataSrcNameFromWidgetName(e.ElementName) == scalarsource.Name);
+                    if (!duplicate)
                     {
                         miscPath = widgetPath + "." + UIMetaDataPaths.GetWidgetName(scalarsource.Name, "LinGaugeStatic", "MISC" + miscCnt.ToString());
 
