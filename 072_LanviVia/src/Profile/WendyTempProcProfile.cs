@@ -334,10 +334,10 @@ namespace LanviVia.Profile
             BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
             basisInfo.SetValue(MetaDataPaths.ProfileNamePath, ProfileName);
             basisInfo.SetValue(MetaDataPaths.ProfileVersionPath, ProfileVersion);
-            CommonUIInterface.Properties.MyAssemblyInfo ass = new CommonUIInterface.Properties.MyAssemblyInfo();
+            CommonUIInterface.Properties.MyAssemblyInfo assemblyInfo = new CommonUIInterface.Properties.MyAssemblyInfo();
             // Records the version of the software that wrote the file, which is separate from the
             // profile version on the line above.
-            basisInfo.SetValue(MetaDataPaths.MachineStudioVersionPath, ass.InformationalVersion);
+            basisInfo.SetValue(MetaDataPaths.MachineStudioVersionPath, assemblyInfo.InformationalVersion);
         }
 
         private void WriteStatusToContainer(AtgContainer configContainer)
