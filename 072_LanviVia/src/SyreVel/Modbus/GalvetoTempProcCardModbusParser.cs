@@ -170,19 +170,19 @@ namespace SyreVel.Modbus
             node.MapUid($"Channel4A.{nameof(ChannelStatus.Evaluation)}", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 84), x));
             node.MapUid($"Channel4B.{nameof(ChannelStatus.Evaluation)}", x => set.BasicCardRange.AddUInt8Mapping((ushort)(offset + 84), x, 1f, 0f, 8));
 
-            ushort describtionOffset = 60;
+            ushort descriptionOffset = 60;
             // Each point id is a 30-character string inside a 35-register slot in the description
             // range. For example, Channel1A starts at 60, Channel1B at 95 and Channel4B at 60 + 7
             // * 35 = 305. This offset counts within DescriptionRange, not BasicCardRange, so it
             // does not clash with the channel block at 60.
-            node.MapUid($"Channel1A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 0 * 35), x, 30));
-            node.MapUid($"Channel1B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 1 * 35), x, 30));
-            node.MapUid($"Channel2A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 2 * 35), x, 30));
-            node.MapUid($"Channel2B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 3 * 35), x, 30));
-            node.MapUid($"Channel3A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 4 * 35), x, 30));
-            node.MapUid($"Channel3B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 5 * 35), x, 30));
-            node.MapUid($"Channel4A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 6 * 35), x, 30));
-            node.MapUid($"Channel4B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(describtionOffset + 7 * 35), x, 30));
+            node.MapUid($"Channel1A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 0 * 35), x, 30));
+            node.MapUid($"Channel1B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 1 * 35), x, 30));
+            node.MapUid($"Channel2A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 2 * 35), x, 30));
+            node.MapUid($"Channel2B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 3 * 35), x, 30));
+            node.MapUid($"Channel3A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 4 * 35), x, 30));
+            node.MapUid($"Channel3B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 5 * 35), x, 30));
+            node.MapUid($"Channel4A.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 6 * 35), x, 30));
+            node.MapUid($"Channel4B.{nameof(ChannelStatus.PointId)}", x => set.DescriptionRange.AddStringMapping((ushort)(descriptionOffset + 7 * 35), x, 30));
 
             // Alarm data
             for (int i = 0; i < 16; i++)
