@@ -56,9 +56,9 @@ namespace LanviVia.Profile.Functions
             BlockAddress MonSys = new BlockAddress(25, 1, 0);
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // Monitor index is 1-based, so Index 1 reads _MonitoringStatus[0].
-            BlockDataSource statusSupressed = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(MonSys, blk => blk._MonitoringStatus[monitor.Index - 1], (ushort)2, monStateConst._STATUS_MON_SUPPR_ACTIVE);
+            BlockDataSource statusSuppressed = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(MonSys, blk => blk._MonitoringStatus[monitor.Index - 1], (ushort)2, monStateConst._STATUS_MON_SUPPR_ACTIVE);
             // A measurement with no channel is given channel number 1.
-            LimitHelper.SetMetaDataLimitSuppression(statusMetaData, scalarMeasurement.MetaDataGuiPath, statusSupressed, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.NoChannel ? 1 : (int)scalarMeasurement.MeasureChannel);
+            LimitHelper.SetMetaDataLimitSuppression(statusMetaData, scalarMeasurement.MetaDataGuiPath, statusSuppressed, scalarMeasurement.MeasureChannel, scalarMeasurement.MeasureChannel == ChannelEnum.NoChannel ? 1 : (int)scalarMeasurement.MeasureChannel);
             ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
         }
 
