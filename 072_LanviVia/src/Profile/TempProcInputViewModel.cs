@@ -2257,8 +2257,8 @@ namespace LanviVia.Profile
             }
 
             SetMeasurementTCSettings(tca, tcb);
-            SetMeasurmentRTDSettings(rtdb);
-            SetMeasurmentProcessSettings(measureProcess);
+            SetMeasurementRTDSettings(rtdb);
+            SetMeasurementProcessSettings(measureProcess);
         }
 
         private void SetMeasurementTCSettings(MeasureTempTC tca, MeasureTempTC tcb)
@@ -2303,7 +2303,7 @@ namespace LanviVia.Profile
         /// <summary>
         /// RTD blocks get no burnout counter. Their read-back check likewise does not test one.
         /// </summary>
-        private void SetMeasurmentRTDSettings(MeasureTempRTD rtdb)
+        private void SetMeasurementRTDSettings(MeasureTempRTD rtdb)
         {
             if (rtdb != null)
             {
@@ -2321,7 +2321,7 @@ namespace LanviVia.Profile
             }
         }
 
-        private void SetMeasurmentProcessSettings(MeasureProcess measureProcess)
+        private void SetMeasurementProcessSettings(MeasureProcess measureProcess)
         {
             if (measureProcess != null)
             {
@@ -2497,8 +2497,8 @@ namespace LanviVia.Profile
             }
 
             GetMeasurementTCSettings(tca, tcb);
-            GetMeasurmentRTDSettings(rtdb);
-            GetMeasurmentProcessSettings(measureProcess);
+            GetMeasurementRTDSettings(rtdb);
+            GetMeasurementProcessSettings(measureProcess);
 
 
             BasisInfo bInfo = configContainer.GetBlock<BasisInfo>(10, 1);
@@ -2609,7 +2609,7 @@ namespace LanviVia.Profile
             }
         }
 
-        private void GetMeasurmentRTDSettings(MeasureTempRTD rtdb)
+        private void GetMeasurementRTDSettings(MeasureTempRTD rtdb)
         {
             if (rtdb != null && rtdb.Datasourcetype != TempProcessSensorType.NO_SENSOR)
             {
@@ -2654,7 +2654,7 @@ namespace LanviVia.Profile
             }
         }
 
-        private void GetMeasurmentProcessSettings(MeasureProcess measureProcess)
+        private void GetMeasurementProcessSettings(MeasureProcess measureProcess)
         {
             if (measureProcess != null)
             {
