@@ -53,7 +53,7 @@ namespace LanviVia.Profile
         private const string INPUT_GROUP_CUSTOM = "^Input_O$";
         private const string PROCESS_UNIT = "PROCESS_UNIT";
         private const float DEFAULT_DELTA_TEMP = 25f;
-        private const int DEFAULT_BUNROUT_COUNTER = 5;
+        private const int DEFAULT_BURNOUT_COUNTER = 5;
         private const string SELECTED_PRESET_INPUTTYPE_NEW = "Config.TempProc.Input{0}.Type.C";
         private const string SELECTED_SENSOR_A_NEW = "Config.TempProc.Input{0}.SensorA.Name.C";
         private const string SELECTED_SENSOR_A_GUID_NEW = "Config.TempProc.Input{0}.SensorA.GUID.C";
@@ -2275,11 +2275,11 @@ namespace LanviVia.Profile
                 // All measurement blocks point their min/max reset at the shared function address
                 // from TempProcDigitalInViewModel. The read-back check requires that same address.
                 tca.Resetminmax = TempProcDigitalInViewModel._ba_FunctionResetMaxTemp;
-                // DEFAULT_DELTA_TEMP (25) and DEFAULT_BUNROUT_COUNTER (5) are written on every
+                // DEFAULT_DELTA_TEMP (25) and DEFAULT_BURNOUT_COUNTER (5) are written on every
                 // save and required on every load. A profile holding other values fails to load
                 // unless checks are inactive.
                 tca.Deltatemp = DEFAULT_DELTA_TEMP;
-                tca.Burnoutcounter = DEFAULT_BUNROUT_COUNTER;
+                tca.Burnoutcounter = DEFAULT_BURNOUT_COUNTER;
                 tca.Startvaluemeasuringrange = MinrangeA;
                 tca.Endvaluemeasuringrange = MaxrangeA;
             }
@@ -2294,7 +2294,7 @@ namespace LanviVia.Profile
                 tcb.Temperatureoffset = TempoffsetB;
                 tcb.Resetminmax = TempProcDigitalInViewModel._ba_FunctionResetMaxTemp;
                 tcb.Deltatemp = DEFAULT_DELTA_TEMP;
-                tcb.Burnoutcounter = DEFAULT_BUNROUT_COUNTER;
+                tcb.Burnoutcounter = DEFAULT_BURNOUT_COUNTER;
                 tcb.Startvaluemeasuringrange = MinrangeB;
                 tcb.Endvaluemeasuringrange = MaxrangeB;
             }
@@ -2552,7 +2552,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("tca.Deltatemp");
 					}
-					if (tca.Burnoutcounter != DEFAULT_BUNROUT_COUNTER)
+					if (tca.Burnoutcounter != DEFAULT_BURNOUT_COUNTER)
 					{
 						throw new ProfileConstandException("tca.Burnoutcounter");
 					}
@@ -2598,7 +2598,7 @@ namespace LanviVia.Profile
 					{
 						throw new ProfileConstandException("tcb.Deltatemp");
 					}
-					if (tcb.Burnoutcounter != DEFAULT_BUNROUT_COUNTER)
+					if (tcb.Burnoutcounter != DEFAULT_BURNOUT_COUNTER)
 					{
 						throw new ProfileConstandException("tcb.Burnoutcounter");
 					}
