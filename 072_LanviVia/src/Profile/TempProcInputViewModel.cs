@@ -262,31 +262,31 @@ namespace LanviVia.Profile
 
         private void InitBlockAddress()
         {
-            _ba_basisInfo = new BlockAddress(10, 1, 0);
+            _ba_basisInfo = new BlockAddress(BlockAddress.COMPONENT_METADATA, 1, 0);
 
-            _ba_input = new BlockAddress(1, ChannelNo, 0);
-            _ba_inputA = new BlockAddress(1, ChannelNo, 1);
-            _ba_inputB = new BlockAddress(1, ChannelNo, 2);
+            _ba_input = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, 0);
+            _ba_inputA = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, 1);
+            _ba_inputB = new BlockAddress(BlockAddress.COMPONENT_INPUT, ChannelNo, 2);
 
-            _ba_measurea = new BlockAddress(3, MeasureChannelNoA, 1);
-            _ba_measureb = new BlockAddress(3, MeasureChannelNoB, 1);
+            _ba_measurea = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, 1);
+            _ba_measureb = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 1);
 
-            _ba_TemperatureValueA = new BlockAddress(3, MeasureChannelNoA, 1);
-            _ba_TemperatureValueB = new BlockAddress(3, MeasureChannelNoB, 1);
-            _ba_ProcessValueB = new BlockAddress(3, MeasureChannelNoB, 6);
+            _ba_TemperatureValueA = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoA, 1);
+            _ba_TemperatureValueB = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 1);
+            _ba_ProcessValueB = new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, MeasureChannelNoB, 6);
 
-            _ba_StatusManager = new BlockAddress(4, 1, 0);
+            _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 0);
 
-            SubChanA.MeasurementOkSource = new BlockAddress(4, 1, (short)MeasureChannelNoA);
-            SubChanA.MeasurementNotOkSource = new BlockAddress(4, 1, (short)(MeasureChannelNoA + 16));
-            SubChanA.MeasurementDelayedOkSource = new BlockAddress(4, 1, (short)MeasureChannelNoA);
-            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(MeasureChannelNoA + 16));
+            SubChanA.MeasurementOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)MeasureChannelNoA);
+            SubChanA.MeasurementNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(MeasureChannelNoA + 16));
+            SubChanA.MeasurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)MeasureChannelNoA);
+            SubChanA.MeasurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(MeasureChannelNoA + 16));
 
-            SubChanB.MeasurementOkSource = new BlockAddress(4, 1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementNotOkSource = new BlockAddress(4, 1, (short)(MeasureChannelNoB + 16));
-            SubChanB.MeasurementDelayedOkSource = new BlockAddress(4, 1, (short)MeasureChannelNoB);
-            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress(4, 1, (short)(MeasureChannelNoB + 16));
-            _ba_SystemState = new BlockAddress(25, 1, 0);
+            SubChanB.MeasurementOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(MeasureChannelNoB + 16));
+            SubChanB.MeasurementDelayedOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)MeasureChannelNoB);
+            SubChanB.MeasurementDelayedNotOkSource = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(MeasureChannelNoB + 16));
+            _ba_SystemState = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace LanviVia.Profile
                 RangeMin = 0,
                 RangeMax = float.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(36, MeasureChannelNoA, 0), blk => blk._TemperatureValue),
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, 0), blk => blk._TemperatureValue),
                 Id = (ushort)(1 + ((ChannelNo - 1) * 3))
             };
 
@@ -313,7 +313,7 @@ namespace LanviVia.Profile
                 RangeMin = 0,
                 RangeMax = float.MaxValue,
                 UnitId = "unit_degree_celsius",
-                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(36, MeasureChannelNoB, 0), blk => blk._TemperatureValue),
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, 0), blk => blk._TemperatureValue),
                 Id = (ushort)(2 + ((ChannelNo - 1) * 3))
             };
 
@@ -324,7 +324,7 @@ namespace LanviVia.Profile
                 RangeMin = 0,
                 RangeMax = float.MaxValue,
                 UnitId = "unit_none",
-                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(36, MeasureChannelNoB, 0), blk => blk._ProcessValue),
+                ValueSource = BlockDataSourceHelper.CreateBlockDataSource<StatusDataTempProc, float>(new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, 0), blk => blk._ProcessValue),
                 Id = (ushort)(3 + ((ChannelNo - 1) * 3))
             };
             // Sub-channel B starts with its own temperature as its CJC source. UpdateScalarSources
@@ -1379,8 +1379,8 @@ namespace LanviVia.Profile
             var measuredValuesA = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
             var measuredValuesB = new List<Tuple<string, BlockDataSource, string, BlockDataSource>>();
 
-            var measurementBA = new BlockAddress(36, MeasureChannelNoA, 0);
-            var measurementBB = new BlockAddress(36, MeasureChannelNoB, 0);
+            var measurementBA = new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoA, 0);
+            var measurementBB = new BlockAddress(BlockAddress.COMPONENT_TEMPPROC_STATUS, MeasureChannelNoB, 0);
 
             Tuple<string, BlockDataSource, string, BlockDataSource> valuev8 = null;
             Tuple<string, BlockDataSource, string, BlockDataSource> valuev8MinA = null;
@@ -1795,7 +1795,7 @@ namespace LanviVia.Profile
                     // The process unit is stored under PROCESS_UNIT plus the input number, for
                     // example "PROCESS_UNIT2". GetMeasureSettings reads it back from the same key.
                     // An empty unit key writes nothing.
-                    container.GetBlock<BasisInfo>(10, 1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), procval.Item3);
+                    container.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1).SetValue(String.Format("{0}{1}", PROCESS_UNIT, ChannelNo), procval.Item3);
                 }
             }
             ProfileHelper.SetStatusMetaData(container, msettings);
@@ -2501,7 +2501,7 @@ namespace LanviVia.Profile
             GetMeasurementProcessSettings(measureProcess);
 
 
-            BasisInfo bInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+            BasisInfo bInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             // The process unit is optional in the profile. When the key is missing, the current
             // ProcessUnit is kept. An unknown key gives null, which UpdateRanges turns into
             // unit_none.
