@@ -71,7 +71,7 @@ namespace LanviVia.Profile
         /// Public and static because the LED slot 0 data source points at it. Block 4 is the same
         /// block as _ba_StatusManager, with offset 32.
         /// </summary>
-        public static readonly BlockAddress BA_TemperaturAlarm = new BlockAddress(4, 1, 32);
+        public static readonly BlockAddress BA_TemperaturAlarm = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 32);
 
         private BlockAddress _ba_DataLogReq1;
         private BlockAddress _ba_DataLogReq2;
@@ -237,12 +237,12 @@ namespace LanviVia.Profile
             // Block addresses are built as (block, index, offset). Both data log requests share
             // block 70 and differ only in the index.
             _ba_BasisInfo = new BlockAddress(IDX_DOUT_COKS, 1, 0);
-            _ba_Header = new BlockAddress(17, 1, 0);
-            _ba_StatusManager = new BlockAddress(4, 1, 0);
-            _ba_StatusManager_Module_NokValue = new BlockAddress(4, 1, 25);
-            _ba_Led1 = new BlockAddress(9, 1, 0);
-            _ba_DataLogReq1 = new BlockAddress(70, 1, 0);
-            _ba_DataLogReq2 = new BlockAddress(70, 2, 0);
+            _ba_Header = new BlockAddress(BlockAddress.COMPONENT_BLOCK_HEADER, 1, 0);
+            _ba_StatusManager = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 0);
+            _ba_StatusManager_Module_NokValue = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, 25);
+            _ba_Led1 = new BlockAddress(BlockAddress.COMPONENT_DISPLAY, 1, 0);
+            _ba_DataLogReq1 = new BlockAddress(BlockAddress.COMPONENT_DATA_LOG_REQ, 1, 0);
+            _ba_DataLogReq2 = new BlockAddress(BlockAddress.COMPONENT_DATA_LOG_REQ, 2, 0);
         }
 
         #region Download
@@ -516,8 +516,8 @@ namespace LanviVia.Profile
 
             // These addresses must match the ones checked in ReadDataLogRequestFromContainer, or
             // uploads of downloaded configurations fail.
-            DataLogReqHelper.SetDataLogReq(dataLogReq1, new BlockAddress(3, 1, 3));
-            DataLogReqHelper.SetDataLogReq(dataLogReq2, new BlockAddress(3, 2, 3));
+            DataLogReqHelper.SetDataLogReq(dataLogReq1, new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, 1, 3));
+            DataLogReqHelper.SetDataLogReq(dataLogReq2, new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, 2, 3));
         }
         #endregion Download
 
@@ -639,8 +639,8 @@ namespace LanviVia.Profile
 
             // Mirrors WriteDataLogReqToContainer: request 1 must point at block 3 index 1 offset
             // 3, and request 2 at block 3 index 2 offset 3.
-            DataLogReqHelper.CheckDataLogReq(dataLogReq1, new BlockAddress(3, 1, 3));
-            DataLogReqHelper.CheckDataLogReq(dataLogReq2, new BlockAddress(3, 2, 3));
+            DataLogReqHelper.CheckDataLogReq(dataLogReq1, new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, 1, 3));
+            DataLogReqHelper.CheckDataLogReq(dataLogReq2, new BlockAddress(BlockAddress.COMPONENT_MEASUREMENT, 2, 3));
 
         }
 
