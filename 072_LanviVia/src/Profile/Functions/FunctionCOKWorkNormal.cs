@@ -35,7 +35,7 @@ namespace LanviVia.Profile.Functions
             if (COKObject != null) COKObject.WriteToContainer(configContainer);
             // Status block index is 10 + number, so number 1 uses block index 11, while the
             // internal state entry is 10 + (number - 1), which is 10 for number 1.
-            BlockAddress checkStatus = new BlockAddress(4, 1, (short)(10 + number));
+            BlockAddress checkStatus = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(10 + number));
             StatusManager TempProcCardStatusManager = configContainer.GetBlock<StatusManager>(checkStatus);
             // Expectation value 0 is the state that ReadFromContainer checks for when it reads the
             // block back.
@@ -51,7 +51,7 @@ namespace LanviVia.Profile.Functions
         {
             limitA = 0; limitB = 0; hysteresis = 0; alarmDelay = 0;
             if (COKObject != null) COKObject.ReadFromContainer(configContainer);
-            BlockAddress checkStatus = new BlockAddress(4, 1, (short)(10 + number));
+            BlockAddress checkStatus = new BlockAddress(BlockAddress.COMPONENT_STATUSMANAGER, 1, (short)(10 + number));
             StatusManager TempProcCardStatusManager = configContainer.GetBlock<StatusManager>(checkStatus);
             // A non-zero expectation value means the block was not written by this function, so
             // reading fails unless ProfileHelper.checkInactive() returns true.
