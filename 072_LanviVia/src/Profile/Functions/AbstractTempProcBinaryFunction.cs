@@ -53,7 +53,7 @@ namespace LanviVia.Profile.Functions
         public void WriteLimitSuppression(AtgContainer configContainer, IScalarMeasurement scalarMeasurement, AbstractScalarSource scalarSource, Monitoring monitor)
         {
             MonitorStateConst monStateConst = new MonitorStateConst();
-            BlockAddress MonSys = new BlockAddress(25, 1, 0);
+            BlockAddress MonSys = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // Monitor index is 1-based, so Index 1 reads _MonitoringStatus[0].
             BlockDataSource statusSuppressed = BlockDataSourceHelper.CreateBlockDataSource<SystemStatus, ushort>(MonSys, blk => blk._MonitoringStatus[monitor.Index - 1], (ushort)2, monStateConst._STATUS_MON_SUPPR_ACTIVE);
@@ -69,7 +69,7 @@ namespace LanviVia.Profile.Functions
         public override void WriteStatusMetaData(AtgContainer configContainer, IScalarMeasurement scalarMeasurement, AbstractScalarSource scalarSource, byte chNumber, byte gaugeNumber, BlockAddress _ba_Monitoring)
         {
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
-            BlockAddress MonSys = new BlockAddress(25, 1, 0);
+            BlockAddress MonSys = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
             BlockDataSource status = null;
             BlockDataSource statusLatch = null;
             MonitorStateConst monStateConst = new MonitorStateConst();
