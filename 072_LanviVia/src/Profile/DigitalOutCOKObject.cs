@@ -172,7 +172,7 @@ namespace LanviVia.Profile
         public void WriteToContainer(AtgContainer configContainer)
         {
             // mst Block is neccessary to indicate updated data
-            BasisInfo configTime = configContainer.GetBlock<BasisInfo>(10,1);
+            BasisInfo configTime = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA,1);
 
             var metaData = ProfileHelper.GetStatusMetaData(configContainer);
 
@@ -193,7 +193,7 @@ namespace LanviVia.Profile
         public void ReadFromContainer(AtgContainer configContainer)
         {
             // mst Block is neccessary to indicate updated data
-            BasisInfo configTime = configContainer.GetBlock<BasisInfo>(10, 1);
+            BasisInfo configTime = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
 
             var metaData = ProfileHelper.GetStatusMetaData(configContainer);
 
