@@ -22,7 +22,7 @@ namespace LanviVia.Profile
         public DigitalOutModbusDataObject(byte _channelNo, IScalarMeasurement[] feeder)
             : base(_channelNo, feeder)
         {
-            _ba_basisInfo = new BlockAddress(0x0A, 0x01, 0x0000);
+            _ba_basisInfo = new BlockAddress(BlockAddress.COMPONENT_METADATA, 0x01, 0x0000);
         }
 
         /// <summary>
