@@ -29,7 +29,7 @@ namespace LanviVia.Profile.Functions {
             ushort tag = GetTag(number);
             // Allocates one logic block tagged per output number, so ReadFromContainer can find
             // this same block again by matching the tag.
-            LogicBlock _logicBlock = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, 13, 1, lb => {
+            LogicBlock _logicBlock = ProfileHelper.AllocBlocks<LogicBlock>(configContainer, BlockAddress.COMPONENT_LOGIC, 1, lb => {
                 lb.Tag = tag;
             })[0];
 
@@ -45,7 +45,7 @@ namespace LanviVia.Profile.Functions {
             ushort tag = GetTag(number);
             // Looks up the block by the tag derived from the same number used when writing. If no
             // block carries that tag, indexing [0] fails.
-            var _logicBlock = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, 13, lb =>
+            var _logicBlock = ProfileHelper.GetAllocBlocks<LogicBlock>(configContainer, BlockAddress.COMPONENT_LOGIC, lb =>
                 lb.Tag == tag
             )[0];
 
