@@ -62,7 +62,7 @@ namespace LanviVia.Profile.Functions
             var tag = this.GetTag(number);
             var latchFctAddr = GetFunctionAddress(number);
 
-            var monitor = WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, 6, 1, x => { x.Tag = tag; })[0];
+            var monitor = WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, BlockAddress.COMPONENT_MONITORING, 1, x => { x.Tag = tag; })[0];
             monitor._DataSource = scalarSource.Source;
             monitor.Statussource = scalarMeasurement.MeasurementNotOkSource;
             monitor.Enablelimitsuppr = limitSuppression;
@@ -103,7 +103,7 @@ namespace LanviVia.Profile.Functions
             var latchFctAddr = GetFunctionAddress(number);
 
 
-            var monitors = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, 6, x => x.Tag == tag);
+            var monitors = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, BlockAddress.COMPONENT_MONITORING, x => x.Tag == tag);
             if (!monitors.Any())
             {
                 limitA = 0;
