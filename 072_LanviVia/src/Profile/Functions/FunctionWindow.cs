@@ -64,7 +64,7 @@ namespace LanviVia.Profile.Functions
             var tag = this.GetTag(number);
             var latchFctAddr = GetFunctionAddress(number);
 
-            var monitor = WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, 6, 1, x => { x.Tag = tag; })[0];
+            var monitor = WendyProfileModule.ProfileHelper.AllocBlocks<Monitoring>(configContainer, BlockAddress.COMPONENT_MONITORING, 1, x => { x.Tag = tag; })[0];
             monitor.Datasource = scalarSource.Source;
             monitor.Statussource = scalarMeasurement.MeasurementNotOkSource;
             monitor.Enablelimitsuppr = limitSuppression;
@@ -109,7 +109,7 @@ namespace LanviVia.Profile.Functions
             var latchFctAddr = GetFunctionAddress(number);
 
 
-            var monitor = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, 6, x => x.Tag == tag)[0];
+            var monitor = ProfileHelper.GetAllocBlocks<Monitoring>(configContainer, BlockAddress.COMPONENT_MONITORING, x => x.Tag == tag)[0];
             if (Log.IsDebugEnabled)
             {
                 Log.Debug($"read monitor: {monitor.Address}; (monitor.Statussource: {monitor.Statussource} <?> scalarMeasurement.MeasurementNotOkSource: {scalarMeasurement.MeasurementNotOkSource})");
