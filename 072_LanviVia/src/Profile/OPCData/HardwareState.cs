@@ -26,7 +26,7 @@ namespace LanviVia.Profile.OPCData
 			var i18NManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
 			// Same system status block that AddCardInfo reads; both methods must agree on this
 			// address.
-			var adr_SystemStatus = new BlockAddress(25, 1, 0);
+			var adr_SystemStatus = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
 			// Every key below is appended to this prefix, so a caller path "Cards[0]" yields keys
 			// such as "Cards[0].IO.AnalogOut1.DS".
 			path = path + ".IO.";
@@ -107,11 +107,11 @@ namespace LanviVia.Profile.OPCData
 		{
 			var i18NManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
 			var systemStateConst = new SystemStateConst();
-			var systemStatusBlockAddress = new BlockAddress(25, 1, 0);
-			var serviceBlockAddress = new BlockAddress(15, 2, 0);
-			var BlockAddress_Info = new BlockAddress(20, 1, 0);
-			var virtualCardInfoBlockAddress = new BlockAddress(20, 10, 0);
-			var lastCardUpdateTimeAddress = new BlockAddress(20, 11, 0);
+			var systemStatusBlockAddress = new BlockAddress(BlockAddress.COMPONENT_SYSTEM_STATUSDATA, 1, 0);
+			var serviceBlockAddress = new BlockAddress(BlockAddress.COMPONENT_SERVICE, 2, 0);
+			var BlockAddress_Info = new BlockAddress(BlockAddress.COMPONENT_INFO, 1, 0);
+			var virtualCardInfoBlockAddress = new BlockAddress(BlockAddress.COMPONENT_INFO, 10, 0);
+			var lastCardUpdateTimeAddress = new BlockAddress(BlockAddress.COMPONENT_INFO, 11, 0);
 
 			// Same prefix rule as AddHWStateFields, but under ".General.".
 			path += ".General.";
