@@ -38,27 +38,27 @@ namespace LanviVia.Profile
     /// Function block addresses in component 14; the middle index runs from 1 to 21 in the order
     /// the functions are added in CreateAllAvailableFunctions.
     /// </summary>
-    public static BlockAddress _ba_AuthentFct = new BlockAddress(14, 1, 1);
-    public static BlockAddress _ba_FunctionBypass = new BlockAddress(14, 2, 1);
-    public static BlockAddress _ba_FunctionResetMaxTemp = new BlockAddress(14, 3, 1);
-    public static BlockAddress _ba_FunctionResetLatch1 = new BlockAddress(14, 4, 1);
-    public static BlockAddress _ba_FunctionResetLatch2 = new BlockAddress(14, 5, 1);
-    public static BlockAddress _ba_FunctionResetLatch3 = new BlockAddress(14, 6, 1);
-    public static BlockAddress _ba_FunctionResetLatch4 = new BlockAddress(14, 7, 1);
-    public static BlockAddress _ba_FunctionResetLatch5 = new BlockAddress(14, 8, 1);
-    public static BlockAddress _ba_FunctionResetLatch6 = new BlockAddress(14, 9, 1);
-    public static BlockAddress _ba_FunctionResetLatch7 = new BlockAddress(14, 10, 1);
-    public static BlockAddress _ba_FunctionResetLatch8 = new BlockAddress(14, 11, 1);
-    public static BlockAddress _ba_FunctionResetLatch9 = new BlockAddress(14, 12, 1);
-    public static BlockAddress _ba_FunctionResetLatch10 = new BlockAddress(14, 13, 1);
-    public static BlockAddress _ba_FunctionResetLatch11 = new BlockAddress(14, 14, 1);
-    public static BlockAddress _ba_FunctionResetLatch12 = new BlockAddress(14, 15, 1);
-    public static BlockAddress _ba_FunctionResetLatch13 = new BlockAddress(14, 16, 1);
-    public static BlockAddress _ba_FunctionResetLatch14 = new BlockAddress(14, 17, 1);
-    public static BlockAddress _ba_FunctionResetLatch15 = new BlockAddress(14, 18, 1);
-    public static BlockAddress _ba_FunctionResetLatch16 = new BlockAddress(14, 19, 1);
-    public static BlockAddress _ba_FunctionResetLatchAll = new BlockAddress(14, 20, 1);
-    public static BlockAddress _ba_EvtTrigger = new BlockAddress(14, 21, 1);
+    public static BlockAddress _ba_AuthentFct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 1, 1);
+    public static BlockAddress _ba_FunctionBypass = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 2, 1);
+    public static BlockAddress _ba_FunctionResetMaxTemp = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 3, 1);
+    public static BlockAddress _ba_FunctionResetLatch1 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 4, 1);
+    public static BlockAddress _ba_FunctionResetLatch2 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 5, 1);
+    public static BlockAddress _ba_FunctionResetLatch3 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 6, 1);
+    public static BlockAddress _ba_FunctionResetLatch4 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 7, 1);
+    public static BlockAddress _ba_FunctionResetLatch5 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 8, 1);
+    public static BlockAddress _ba_FunctionResetLatch6 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 9, 1);
+    public static BlockAddress _ba_FunctionResetLatch7 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 10, 1);
+    public static BlockAddress _ba_FunctionResetLatch8 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 11, 1);
+    public static BlockAddress _ba_FunctionResetLatch9 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 12, 1);
+    public static BlockAddress _ba_FunctionResetLatch10 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 13, 1);
+    public static BlockAddress _ba_FunctionResetLatch11 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 14, 1);
+    public static BlockAddress _ba_FunctionResetLatch12 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 15, 1);
+    public static BlockAddress _ba_FunctionResetLatch13 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 16, 1);
+    public static BlockAddress _ba_FunctionResetLatch14 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 17, 1);
+    public static BlockAddress _ba_FunctionResetLatch15 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 18, 1);
+    public static BlockAddress _ba_FunctionResetLatch16 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 19, 1);
+    public static BlockAddress _ba_FunctionResetLatchAll = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 20, 1);
+    public static BlockAddress _ba_EvtTrigger = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, 21, 1);
 
     private WendyMonitorFunctionProperty _identify;
     private WendyMonitorFunctionProperty _bypass;
@@ -369,11 +369,11 @@ namespace LanviVia.Profile
       {
         if (f.UseDin1)
         {
-          return new BlockAddress(2, 1, 1);
+          return new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
         }
         if (f.UseDin2)
         {
-          return new BlockAddress(2, 2, 1);
+          return new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
         }
       }
       return new BlockAddress(0, 0, 0);
@@ -422,7 +422,7 @@ namespace LanviVia.Profile
       for (byte i = 1; i <= 2; i++)
       {
         //to write the parameters of the digital inputs
-        var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, i, 0));
+        var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, i, 0));
         digin.Pintype = PinType.INPUT;
         digin.Polarity = true;
         digin.Debouncetimems = DebounceTimeMs;
@@ -450,14 +450,14 @@ namespace LanviVia.Profile
             // checks the same two numbers, so both places must change together.
             var evtId = (byte)EventIdHelper.GetIDEventID(2817);
             AddEventTriggerToDigitalIn(bson, "Data", 1, evtId);
-            dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex(2817)] = new BlockAddress(2, 1, 1);
+            dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex(2817)] = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
           }
 
           if (fct.UseDin2)
           {
             var evtId = (byte)EventIdHelper.GetIDEventID(2818);
             AddEventTriggerToDigitalIn(bson, "Data", 2, evtId);
-            dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex(2818)] = new BlockAddress(2, 2, 1);
+            dataCapEvt.Datasource[EventIdHelper.GetIDEventIndex(2818)] = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
           }
           // The metadata is written back only after both inputs have been added, so one write
           // holds both entries.
@@ -501,7 +501,7 @@ namespace LanviVia.Profile
       for (byte i = 1; i <= 2; i++)
       {
         //to check the parameters of the digital inputs
-        var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(2, i, 0));
+        var digin = configContainer.GetBlock<DigitalIn>(new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, i, 0));
         if (digin.Pintype != PinType.INPUT)
         { throw new ProfileConstandException("DigitalIn.Pintype"); }
         if (digin.Polarity != true)
