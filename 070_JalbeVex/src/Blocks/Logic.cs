@@ -42,7 +42,7 @@ namespace JalbeVex.Blocks
         {
             // The input is taken from position 0 of "Inputs", not by name. Any further entries are
             // ignored.
-            PosGate pos = new PosGate
+            return new PosGate
             {
                 ID = (ushort)json["ID"],
                 Input =
@@ -51,7 +51,6 @@ namespace JalbeVex.Blocks
                     Child = GateFactory.ParseJson(json["Inputs"][0]["Input"])
                 }
             };
-            return pos;
         }
 
         public override string Name
@@ -272,9 +271,9 @@ namespace JalbeVex.Blocks
         {
             var result = new OutputGate();
 
-            var outputIndex = BitConverter.ToUInt16(bodyBytes, 0);
+            var loggingWord = BitConverter.ToUInt16(bodyBytes, 0);
             // Only bit 0 of the first word is checked, so any odd value turns logging on.
-            result.Logging = ((outputIndex & 0x1) == 1);
+            result.Logging = ((loggingWord & 0x1) == 1);
             result.TargetOutput = (OutputEnum)BitConverter.ToUInt16(bodyBytes, 2);
 
             // The input word comes after the flag and target words, at offset 4.
