@@ -40,10 +40,10 @@ namespace JalbeVex.Blocks
             block.ID = (UInt16)json["ID"];
             foreach (var item in json["Inputs"])
             {
-                LogicInput o = new LogicInput();
-                o.Negated = (bool)item["Neg"];
-                o.Child = GateFactory.ParseJson(item["Input"]);
-                block.LogicInputs.Add(o);
+                LogicInput input = new LogicInput();
+                input.Negated = (bool)item["Neg"];
+                input.Child = GateFactory.ParseJson(item["Input"]);
+                block.LogicInputs.Add(input);
             }
 
             return block;
@@ -68,8 +68,7 @@ namespace JalbeVex.Blocks
 
         protected override IEnumerable<AbstractGateSetting> CreateSettings()
         {
-            List<AbstractGateSetting> result = new List<AbstractGateSetting>() { };
-            return result;
+            return new List<AbstractGateSetting>() { };
         }
 
         public override string ToolTipText
