@@ -94,8 +94,7 @@ namespace JalbeVex.Blocks
         //Keine Einstellungen
         protected override IEnumerable<AbstractGateSetting> CreateSettings()
         {
-            List<AbstractGateSetting> result = new List<AbstractGateSetting>() { };
-            return result;
+            return new List<AbstractGateSetting>() { };
         }
 
         public override bool ShouldSerializeUserDefinedNames()
@@ -106,22 +105,22 @@ namespace JalbeVex.Blocks
         public override string ToJson()
         {
             StringBuilder result = new StringBuilder("{");
-            StringBuilder CustomNames = new StringBuilder("");
+            StringBuilder customNames = new StringBuilder("");
             if (UserDefinedNames != null)
             {
-                CustomNames.Append(",\"CustomNames\":[");
+                customNames.Append(",\"CustomNames\":[");
                 foreach (var item in UserDefinedNames)
                 {
                     // Names are written as escaped JSON strings.
-                    CustomNames.AppendFormat("{{\"TargetID\":{0},\"Name\":{1}}},", item.Key, JsonConvert.ToString(item.Value));
+                    customNames.AppendFormat("{{\"TargetID\":{0},\"Name\":{1}}},", item.Key, JsonConvert.ToString(item.Value));
                 }
                 // Drops the trailing comma; an empty dictionary still yields "CustomNames":[].
                 if (UserDefinedNames.Count > 0) 
-                    CustomNames.Remove(CustomNames.Length - 1, 1);
+                    customNames.Remove(customNames.Length - 1, 1);
 
-                CustomNames.Append("]");
+                customNames.Append("]");
             }
-            result.AppendFormat("\"Version\":{0}{1},\"Networks\":[", Version, CustomNames.ToString());
+            result.AppendFormat("\"Version\":{0}{1},\"Networks\":[", Version, customNames.ToString());
 
             result.Append(GateFactory.ToJson(Networks.Cast<AbstractGate>().ToList()));
             result.Append("]}");
