@@ -109,16 +109,16 @@ namespace JalbeVex.Blocks
 
         public static LogicNode ParseJson(JToken json) {
             //Find Type
-            UInt16 funktionCode = (UInt16)json["Type"];
-            if (!BlockTypes.ContainsKey(funktionCode))
+            UInt16 functionCode = (UInt16)json["Type"];
+            if (!BlockTypes.ContainsKey(functionCode))
                 throw new Exception("Unexpected FunctionCode");
-            Type type = BlockTypes[funktionCode];
+            Type type = BlockTypes[functionCode];
             //find ParseFunction
             MethodInfo parseMethod = type.GetMethod("ParseJson", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static, null, new Type[] { typeof(JToken) }, null);
             if (parseMethod == null)
                 throw new NullReferenceException("parseMethod is null!");
             //invoke
-            if (funktionCode != 0xED6)
+            if (functionCode != 0xED6)
             {
                 AbstractGate gate = (AbstractGate)parseMethod.Invoke(null, new object[] { json });
                 gate.ID = (UInt16)json["ID"];
@@ -126,9 +126,9 @@ namespace JalbeVex.Blocks
             }
             else
             {
-                LogicLeaf gateTimer = (LogicLeaf)parseMethod.Invoke(null, new object[] { json });
-                gateTimer.ID = (UInt16)json["ID"];
-                return gateTimer;
+                LogicLeaf leaf = (LogicLeaf)parseMethod.Invoke(null, new object[] { json });
+                leaf.ID = (UInt16)json["ID"];
+                return leaf;
             }
         }
 
