@@ -55,7 +55,7 @@ namespace JalbeVex.Blocks
         public static List<AbstractGate> TraversBlocks(AbstractGate node)
         {
             List<AbstractGate> result = new List<AbstractGate>();
-            foreach (var gate in node.LogicInputsNodes.Where(x => (object)x != null && x.Child is AbstractGate).Select(x => (AbstractGate)x.Child))
+            foreach (var gate in node.LogicInputsNodes.Where(x => x != null && x.Child is AbstractGate).Select(x => (AbstractGate)x.Child))
             {
                 result.AddRange(TraversBlocks(gate));
             }
