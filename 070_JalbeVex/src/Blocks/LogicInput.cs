@@ -91,11 +91,11 @@ namespace JalbeVex.Blocks
         /// </summary>
         public static LogicInput CreateInput(ushort id, string name, List<AbstractGate> list)
         {
-            var li = new LogicInput();
-            li.Name = name;
+            var input = new LogicInput();
+            input.Name = name;
             if ((id & 0x8000) > 0)
             {
-                li.Negated = true;
+                input.Negated = true;
                 // Strips the negation bit so the range checks below see the plain ID.
                 id -= 0x8000;
             }
@@ -103,7 +103,7 @@ namespace JalbeVex.Blocks
             //Alle Gatter werden in einer einzigen Liste verwaltet
             if (IdRanges.IsTimerId(id) || IdRanges.IsGateId(id))
             {
-                li.Child = list.First(x => x.ID == id);
+                input.Child = list.First(x => x.ID == id);
             }
 
             //Im Netzwerkgatter gibt es noch zusätzlich die Eingaenge, digitale Eingaenge,  Marker, digitale Ausgaenge und Sonderfunktionen.
@@ -114,11 +114,11 @@ namespace JalbeVex.Blocks
                 (IdRanges.IsDigitalOutputId(id)) ||
                 (IdRanges.IsSpecialFunctionId(id)))
             {
-                var li2 = new LogicLeaf();
-                li2.ID = id;
-                li.Child = li2;
+                var leaf = new LogicLeaf();
+                leaf.ID = id;
+                input.Child = leaf;
             }
-            return li;
+            return input;
         }
 
         /// <summary>
