@@ -47,11 +47,11 @@ namespace JalbeVex.Blocks
         /// </summary>
         public override byte[] GetBytes()
         {
-            var array = new List<byte>();
-            array.AddRange(BitConverter.GetBytes(Logging == false ? (ushort)0 : (ushort)1));
-            array.AddRange(BitConverter.GetBytes((short)TargetMarker));
-            array.AddRange(Input.GetBytes());
-            return array.ToArray();
+            var resultBytes = new List<byte>();
+            resultBytes.AddRange(BitConverter.GetBytes(Logging == false ? (ushort)0 : (ushort)1));
+            resultBytes.AddRange(BitConverter.GetBytes((short)TargetMarker));
+            resultBytes.AddRange(Input.GetBytes());
+            return resultBytes.ToArray();
         }
 
         public static MarkerGate ParseBytes(byte[] bodyBytes, List<AbstractGate> context)
