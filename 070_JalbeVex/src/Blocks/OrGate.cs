@@ -51,17 +51,17 @@ namespace JalbeVex.Blocks
 
         public override byte[] GetBytes()
         {
-            var array = new List<byte>();
+            var resultBytes = new List<byte>();
             foreach (var t in LogicInputs)
             {
                 // Throws when an input has no Child, so unconnected inputs must be removed before
                 // writing.
                 if (t.Negated)
-                    array.AddRange(BitConverter.GetBytes((ushort)(t.Child.ID | 0x8000)));
+                    resultBytes.AddRange(BitConverter.GetBytes((ushort)(t.Child.ID | 0x8000)));
                 else
-                    array.AddRange(BitConverter.GetBytes(t.Child.ID));
+                    resultBytes.AddRange(BitConverter.GetBytes(t.Child.ID));
             }
-            return array.ToArray();
+            return resultBytes.ToArray();
         }
 
         public override IEnumerable<LogicInput> LogicInputsNodes
