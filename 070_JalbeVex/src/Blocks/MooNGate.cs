@@ -110,18 +110,18 @@ namespace JalbeVex.Blocks
 
         public override byte[] GetBytes()
         {
-            var array = new List<byte>();
-            array.AddRange(BitConverter.GetBytes(M));
+            var resultBytes = new List<byte>();
+            resultBytes.AddRange(BitConverter.GetBytes(M));
             foreach (var t in LogicInputs)
             {
                 // Same encoding as LogicInput.GetBytes, except that every Child must be non-null
                 // here.
                 if (t.Negated)
-                    array.AddRange(BitConverter.GetBytes((ushort)(t.Child.ID | 0x8000)));
+                    resultBytes.AddRange(BitConverter.GetBytes((ushort)(t.Child.ID | 0x8000)));
                 else
-                    array.AddRange(BitConverter.GetBytes(t.Child.ID));
+                    resultBytes.AddRange(BitConverter.GetBytes(t.Child.ID));
             }
-            return array.ToArray();
+            return resultBytes.ToArray();
         }
 
         public override IEnumerable<LogicInput> LogicInputsNodes
