@@ -33,16 +33,16 @@ namespace JalbeVex.Blocks
 
         public static XorGate ParseJson(JToken json) 
         {
-            var and = new XorGate();
-            and.ID = (ushort)json["ID"];
-            foreach (JToken obj in json["Inputs"])
+            var gate = new XorGate();
+            gate.ID = (ushort)json["ID"];
+            foreach (JToken item in json["Inputs"])
             {
-                LogicInput b = new LogicInput();
-                b.Negated = (bool)obj["Neg"];
-                b.Child = GateFactory.ParseJson(obj["Input"]);
-                and.LogicInputs.Add(b);
+                LogicInput input = new LogicInput();
+                input.Negated = (bool)item["Neg"];
+                input.Child = GateFactory.ParseJson(item["Input"]);
+                gate.LogicInputs.Add(input);
             }
-            return and;
+            return gate;
         }
 
         public override byte[] GetBytes()
