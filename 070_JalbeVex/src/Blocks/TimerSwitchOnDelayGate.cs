@@ -76,15 +76,15 @@ namespace JalbeVex.Blocks
             // The JSON time is also in tenths and is divided by 10 here; each input named Time, T
             // or R must be present or First throws.
             ret.Time = ((double)json["Inputs"].Where(t => t["Name"].Value<JValue>().Value.Equals("Time")).First()["Input"]["Value"]) / 10;
-            JToken t_json = json["Inputs"].Where<JToken>(t => t["Name"].Value<JValue>().Value.Equals("T")).First();
-            JToken r_json = json["Inputs"].Where<JToken>(t => t["Name"].Value<JValue>().Value.Equals("R")).First();
+            JToken tInput = json["Inputs"].Where<JToken>(t => t["Name"].Value<JValue>().Value.Equals("T")).First();
+            JToken rInput = json["Inputs"].Where<JToken>(t => t["Name"].Value<JValue>().Value.Equals("R")).First();
 
             // T and R must be set by the constructor or base class, since only their fields are
             // assigned here.
-            ret.TInput.Negated = (bool)t_json["Neg"];
-            ret.TInput.Child = GateFactory.ParseJson(t_json["Input"]);
-            ret.RInput.Negated = (bool)r_json["Neg"];
-            ret.RInput.Child = GateFactory.ParseJson(r_json["Input"]);
+            ret.TInput.Negated = (bool)tInput["Neg"];
+            ret.TInput.Child = GateFactory.ParseJson(tInput["Input"]);
+            ret.RInput.Negated = (bool)rInput["Neg"];
+            ret.RInput.Child = GateFactory.ParseJson(rInput["Input"]);
 
             return ret;
         }
