@@ -198,7 +198,7 @@ namespace JalbeVex.Blocks
 
             // Entries missing from the document return null and are skipped, so existing
             // dictionary entries for them stay.
-            for (ushort i = 100; i <= 163; i++)
+            for (ushort i = IdRanges.MARKER_RANGE_MIN; i <= IdRanges.MARKER_RANGE_MAX; i++)
             {
                 string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
@@ -208,7 +208,7 @@ namespace JalbeVex.Blocks
                 }
             }
 
-            for (ushort i = 1; i <= 66; i++)
+            for (ushort i = IdRanges.DI_RANGE_MIN; i <= IdRanges.DI_RANGE_MAX; i++)
             {
                 string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
@@ -218,7 +218,7 @@ namespace JalbeVex.Blocks
                 }
             }
 
-            for (ushort i = 200; i <= 215; i++)
+            for (ushort i = IdRanges.DO_RANGE_MIN; i <= IdRanges.DO_RANGE_MAX; i++)
             {
                 string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
