@@ -180,9 +180,9 @@ namespace JalbeVex.Blocks
             var document = ProfileHelper.GetStatusMetaData(container);
             document.RemoveElement("UserDefinedNames");
 
-            foreach (UInt16 j in UserDefinedNames.Keys)
+            foreach (UInt16 id in UserDefinedNames.Keys)
             {
-                document.SetElement(string.Format(pathToUserDefinedNames, j), UserDefinedNames[j]);
+                document.SetElement(string.Format(pathToUserDefinedNames, id), UserDefinedNames[id]);
             }
 
             ProfileHelper.SetStatusMetaData16k(container, document);
@@ -200,31 +200,31 @@ namespace JalbeVex.Blocks
             // dictionary entries for them stay.
             for (ushort i = IdRanges.MARKER_RANGE_MIN; i <= IdRanges.MARKER_RANGE_MAX; i++)
             {
-                string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
+                string name = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
-                if (texts != null)
+                if (name != null)
                 {
-                    UserDefinedNames[i] = texts;
+                    UserDefinedNames[i] = name;
                 }
             }
 
             for (ushort i = IdRanges.DI_RANGE_MIN; i <= IdRanges.DI_RANGE_MAX; i++)
             {
-                string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
+                string name = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
-                if (texts != null)
+                if (name != null)
                 {
-                    UserDefinedNames[i] = texts;
+                    UserDefinedNames[i] = name;
                 }
             }
 
             for (ushort i = IdRanges.DO_RANGE_MIN; i <= IdRanges.DO_RANGE_MAX; i++)
             {
-                string texts = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
+                string name = document.GetElementValueOrFallback<string>(string.Format(pathToUserDefinedNames, i), null);
 
-                if (texts != null)
+                if (name != null)
                 {
-                    UserDefinedNames[i] = texts;
+                    UserDefinedNames[i] = name;
                 }
             }
 
