@@ -18,7 +18,7 @@ namespace JalbeVex.Profile
             bool TimerAvaible = false;
 
             // verfügbarkeit Merker
-            for (ushort i = 600; i <= 855; i++)
+            for (ushort i = IdRanges.GATE_RANGE_MIN; i <= IdRanges.GATE_RANGE_MAX; i++)
             {
                 // A single unused ID anywhere in 600 to 855 (256 addresses) is enough to set the
                 // flag. The loop does not stop at the first hit, so the result does not depend on
@@ -38,7 +38,7 @@ namespace JalbeVex.Profile
                 // AbstractTimerGate in the tree has a TargetTimer whose ushort value equals it.
                 // Example: if timers use slots 300 to 330, slot 331 is still free and the flag
                 // becomes true.
-                for (ushort i = 300; i <= 331; i++)
+                for (ushort i = IdRanges.TIMER_RANGE_MIN; i <= IdRanges.TIMER_RANGE_MAX; i++)
                 {
                     // TargetTimer is cast to ushort before the comparison, so only its numeric
                     // value is matched against the slot range.
