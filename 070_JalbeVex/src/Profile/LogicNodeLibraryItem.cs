@@ -130,7 +130,7 @@ namespace JalbeVex.Profile
             System.Collections.Generic.List<AbstractGate> allNodes = GateFactory.TraversBlocks(g);
             // Gate IDs come from 600 to 855, 256 values. The first free one wins, so with 600 and
             // 601 taken the new gate gets 602.
-            for (ushort i = 600; (i <= 855); i = (ushort)(i + 1))
+            for (ushort i = IdRanges.GATE_RANGE_MIN; (i <= IdRanges.GATE_RANGE_MAX); i = (ushort)(i + 1))
             {
                 if ((allNodes.Any((AbstractGate x) => (x.ID == i)) == false))
                 {
@@ -168,7 +168,7 @@ namespace JalbeVex.Profile
             System.Collections.Generic.IEnumerable<AbstractTimerGate> allNodes = GateFactory.TraversBlocks(g).OfType<AbstractTimerGate>();
             // Timers are numbered 300 to 331, 32 in all, and are cast directly to TimerEnum. With
             // timers 300 and 301 in use, the new gate gets 302.
-            for (ushort i = 300; (i <= 331); i = (ushort)(i + 1))
+            for (ushort i = IdRanges.TIMER_RANGE_MIN; (i <= IdRanges.TIMER_RANGE_MAX); i = (ushort)(i + 1))
             {
                 if ((allNodes.Any((AbstractTimerGate x) => ((ushort)(x.TargetTimer) == i)) == false))
                 {
