@@ -12,28 +12,28 @@ namespace JalbeVex.Profile
         {            
             // All later checks search this one traversal of the tree under g, so gates nested
             // anywhere below g count as occupying their ID or timer slot.
-            var childs = global::JalbeVex.Blocks.GateFactory.TraversBlocks(g);
+            var gates = global::JalbeVex.Blocks.GateFactory.TraversBlocks(g);
 
-            bool MarkerAvaible = false;
-            bool TimerAvaible = false;
+            bool gateIdAvailable = false;
+            bool timerAvailable = false;
 
-            // verfügbarkeit Merker
+            // verfügbarkeit Gatter-IDs
             for (ushort i = IdRanges.GATE_RANGE_MIN; i <= IdRanges.GATE_RANGE_MAX; i++)
             {
                 // A single unused ID anywhere in 600 to 855 (256 addresses) is enough to set the
                 // flag. The loop does not stop at the first hit, so the result does not depend on
                 // which address is free. If the block tree is empty, every address counts as free
                 // and gates stay enabled.
-                if (!childs.Any(x => x.ID == i))
+                if (!gates.Any(x => x.ID == i))
                 {
-                    MarkerAvaible = true;
+                    gateIdAvailable = true;
                 }
             }
 
             // verfügbarkeit Timer
-            if (MarkerAvaible)
+            if (gateIdAvailable)
             {
-                var helpVar = childs.OfType<AbstractTimerGate>();
+                var timerGates = gates.OfType<AbstractTimerGate>();
                 // There are 32 timer slots, 300 to 331 inclusive. A slot is free when no
                 // AbstractTimerGate in the tree has a TargetTimer whose ushort value equals it.
                 // Example: if timers use slots 300 to 330, slot 331 is still free and the flag
@@ -42,32 +42,32 @@ namespace JalbeVex.Profile
                 {
                     // TargetTimer is cast to ushort before the comparison, so only its numeric
                     // value is matched against the slot range.
-                    if (!helpVar.Any(x => (ushort)x.TargetTimer == i))
+                    if (!timerGates.Any(x => (ushort)x.TargetTimer == i))
                     {
-                        TimerAvaible = true;
+                        timerAvailable = true;
                     }
                 }
             }
 
             // Abhängig von der Verfügbarkeit die GUI Widgets filtern
-            foreach (var v in list)
+            foreach (var group in list)
             {
                 // NodeAvailable is assigned on the existing item objects, so the groups in list
                 // are updated in place rather than rebuilt.
-                foreach (var y in v.Items)
+                foreach (var item in group.Items)
                 {                    
-                    if (IsAssignableToGenericType(y.GetType(), typeof(AbstractGateLibraryItem<>)))
+                    if (IsAssignableToGenericType(item.GetType(), typeof(AbstractGateLibraryItem<>)))
                     {
-                        y.NodeAvailable = MarkerAvaible ;
+                        item.NodeAvailable = gateIdAvailable ;
 
                         // This check is nested inside the gate branch, so it only reaches items
                         // that also match AbstractGateLibraryItem<>. For those items it runs after
-                        // the marker assignment and overwrites it. Timer entries therefore end up
-                        // with the timer flag, and the timer flag can only be true when the marker
-                        // flag is true.
-                        if (IsAssignableToGenericType(y.GetType(), typeof(AbstractTimerGateLibraryItem<>)))
+                        // the gate ID assignment and overwrites it. Timer entries therefore end up
+                        // with the timer flag, and the timer flag can only be true when the gate
+                        // ID flag is true.
+                        if (IsAssignableToGenericType(item.GetType(), typeof(AbstractTimerGateLibraryItem<>)))
                         {
-                            y.NodeAvailable = TimerAvaible;
+                            item.NodeAvailable = timerAvailable;
                         }
                     }
                     else
@@ -75,7 +75,7 @@ namespace JalbeVex.Profile
                         // Every item that is not a gate item (inputs, markers, outputs, special
                         // functions) is re-enabled on each call. A value set elsewhere does not
                         // survive this pass.
-                        y.NodeAvailable = true;
+                        item.NodeAvailable = true;
                     }
                 }
             }
@@ -138,7 +138,7 @@ namespace JalbeVex.Profile
         private static LogicNodeLibraryGroup StdGates()
         {
             // Every gate item here is an AbstractGateLibraryItem<>, so LibraryListUpdate disables
-            // all of these entries together once no marker address in 600 to 855 is free.
+            // all of these entries together once no gate ID in 600 to 855 is free.
             List<LogicNodeLibraryItem> items = new List<LogicNodeLibraryItem>();
 
             // Gate entries are created with a null argument. Each one only stands for its gate
