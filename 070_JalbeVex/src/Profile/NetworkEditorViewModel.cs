@@ -307,35 +307,35 @@ namespace JalbeVex.Profile
             }
             if (dropTarget is LogicInput && dropData is LogicNode)
             {
-                LogicInput li = (LogicInput)dropTarget;
+                LogicInput input = (LogicInput)dropTarget;
                 LogicNode child = (LogicNode)dropData;
 
-                if (li.Child != null)
+                if (input.Child != null)
                 {
                     if (dropData != null && dropData is AbstractMultiInputBlock)
                     {
                         ((AbstractMultiInputBlock)dropData).LogicInputs.Add(new LogicInput()
                         {
-                            Child = li.Child
+                            Child = input.Child
                         });
                     }
                     else if (dropData != null && dropData is AbstractGate)
                     {
-                        ((AbstractGate)dropData).LogicInputsNodes.FirstOrDefault().Child = li.Child;
+                        ((AbstractGate)dropData).LogicInputsNodes.FirstOrDefault().Child = input.Child;
                     }
                     else if (dropData != null && dropData is LogicLeaf)
                     {
                         LogicNode gate = ((LogicLeaf)dropData).ConvertToGate(this.Config);
                         if (gate != null)
                         {
-                            ((AbstractGate)gate).LogicInputsNodes.FirstOrDefault().Child = li.Child;
+                            ((AbstractGate)gate).LogicInputsNodes.FirstOrDefault().Child = input.Child;
                             child = gate;
                         }
                     }
                 }
                 // When a leaf was converted, the new gate replaces the original leaf as the
                 // input's child.
-                li.Child = child;
+                input.Child = child;
             }
 
             if (dropTarget is AbstractMultiInputBlock && dropData is LogicNode)
@@ -369,13 +369,13 @@ namespace JalbeVex.Profile
         {
             if (dropTarget is LogicNodeLibraryItem)
             {
-                LogicNode dummy = ((LogicNodeLibraryItem)dropTarget).CreateNode(this.Config);
-                if (dummy != null)
+                LogicNode node = ((LogicNodeLibraryItem)dropTarget).CreateNode(this.Config);
+                if (node != null)
                 {
                     // A newly created node does not have the user's names yet, so they are
                     // assigned before it is shown.
-                    dummy.UserDefinedNames = this._userDefinedNamesModel.UserDefinedNames;
-                    return dummy;
+                    node.UserDefinedNames = this._userDefinedNamesModel.UserDefinedNames;
+                    return node;
                 }
             }
             return null;
@@ -389,14 +389,14 @@ namespace JalbeVex.Profile
             set
             {
                 this._selectedNode = value;
-                foreach (AbstractGate l in GateFactory.TraversBlocks(this.Network))
+                foreach (AbstractGate gate in GateFactory.TraversBlocks(this.Network))
                 {
-                    l.IsSelected = false;
-                    foreach (LogicInput r in l.LogicInputsNodes)
+                    gate.IsSelected = false;
+                    foreach (LogicInput input in gate.LogicInputsNodes)
                     {
-                        if (r.Child != null)
+                        if (input.Child != null)
                         {
-                            r.Child.IsSelected = false;
+                            input.Child.IsSelected = false;
 
                         }
                     }
