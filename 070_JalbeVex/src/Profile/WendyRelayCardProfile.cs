@@ -76,7 +76,7 @@ namespace JalbeVex.Profile
         /// </summary>
         public const string PROFILE_VERSION = "0.0";
 
-        private Uri WepPageURI;
+        private Uri WebPageUri;
 
         /// <summary>
         /// Static, so all instances share one onscreen browser, and each new profile replaces the
@@ -197,7 +197,7 @@ namespace JalbeVex.Profile
             PropertyChangedEventManager.AddHandler(this, SelectedGroup_PropertyChanged, "SelectedGroup");
             ILogicStudio studioWebContent = ServiceLocator.Current.GetInstance<ILogicStudio>();
             // The editor page is told which variant to run through the query string.
-            WepPageURI = new Uri(studioWebContent.StartUrl + "?currentVersion=wendy");
+            WebPageUri = new Uri(studioWebContent.StartUrl + "?currentVersion=wendy");
             IBaseWebBrowserFactory factory = ServiceLocator.Current.GetInstance<IBaseWebBrowserFactory>();
             // The offscreen browser loads the same editor page without showing it, so
             // CreateBitmapFromVisual can screenshot networks.
@@ -633,7 +633,7 @@ namespace JalbeVex.Profile
             // load it.
             if (OffscreenBrowser.IsMyBrowserInitialized)
             {
-                OffscreenBrowser.LoadUrl(WepPageURI.AbsoluteUri);
+                OffscreenBrowser.LoadUrl(WebPageUri.AbsoluteUri);
             }
             if (Log.IsDebugEnabled)
             {
