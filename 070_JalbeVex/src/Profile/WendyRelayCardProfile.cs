@@ -212,12 +212,12 @@ namespace JalbeVex.Profile
             WeakEventManager<IBaseWebBrowser, EventArgs>.AddHandler(OffscreenBrowser, "MyBrowserInitialized", OffscreenBrowser_BrowserInitialized);
             // The bound object must exist before the browser is created, so its Browser reference
             // is filled in afterwards.
-            RegisterObjectForJs RegisterObject = new RegisterObjectForJs(null);
+            RegisterObjectForJs registerObject = new RegisterObjectForJs(null);
             WpfBrowser = factory.CreateOnscreenBrowser(new Dictionary<string, object>()
             {
-                { "BoundObjectMain", RegisterObject },
+                { "BoundObjectMain", registerObject },
             });
-            RegisterObject.Browser = WpfBrowser;
+            registerObject.Browser = WpfBrowser;
             // All editor-to-host messages such as dirty flags, validation errors, busy state and
             // the network JSON arrive through this event.
             WeakEventManager<IBaseWebBrowser, JavaScriptEventArgs>.AddHandler(WpfBrowser, "JavaScriptCall", Browser_JavaScriptCall);
@@ -646,13 +646,13 @@ namespace JalbeVex.Profile
         /// </summary>
         private void SelectedGroup_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            FrameworkElement eds = (SelectedGroup != null) ? SelectedGroup.Ui : null;
-            if (eds != null)
+            FrameworkElement groupUi = (SelectedGroup != null) ? SelectedGroup.Ui : null;
+            if (groupUi != null)
             {
-                var edc = eds.DataContext as IBaseWebBrowser;
+                var browser = groupUi.DataContext as IBaseWebBrowser;
                 // Groups whose UI is not backed by an initialized browser, such as the basic
                 // settings, cause no script call.
-                if (edc != null && edc.IsMyBrowserInitialized)
+                if (browser != null && browser.IsMyBrowserInitialized)
                 {
                     String call = string.Format("showNetwork({0});", (SelectedGroup != null) ? (SelectedGroup.UiOrder - 1001) : 0);
                     if (Log.IsDebugEnabled)
@@ -753,14 +753,14 @@ namespace JalbeVex.Profile
             _configBlock.UserDefinedNames = _userDefinedNamesModel.UserDefinedNames;
             // The offscreen page has to get the current JSON before any screenshot is taken.
             OffscreenBrowser.PrepareScreenshots(_configBlock.ToJson());
-            int indizesCounter = 0;
+            int networkNumber = 0;
             bool isFirstGate = true;
             foreach (var network in _configBlock.Networks)
             {
                 // Counts every slot, including empty ones, so the group name number and PropsOrder
                 // match the slot position. For example, slot ID 1004 is number 5.
-                indizesCounter++;
-                var groupName = string.Format(PropertyHelper.GetLocalizedString("lblModule_P0", "JalbeVex"), indizesCounter);
+                networkNumber++;
+                var groupName = string.Format(PropertyHelper.GetLocalizedString("lblModule_P0", "JalbeVex"), networkNumber);
                 // Networks with a root gate get a screenshot in GroupOrder 200. Empty slots are
                 // listed under one "empty" group with GroupOrder 300, so they come after the used
                 // networks.
@@ -776,7 +776,7 @@ namespace JalbeVex.Profile
                         StringValue = groupName,
                         Image = networkImgSource == null ? null : new CustomImageSource() { CustomImage = networkImgSource },
                         GroupOrder = 200,
-                        PropsOrder = 200 + indizesCounter
+                        PropsOrder = 200 + networkNumber
                     });
                     // Only the first network that has a root is passed as the first gate. Empty
                     // slots before it do not count.
@@ -792,7 +792,7 @@ namespace JalbeVex.Profile
                         StringValue = groupName,
                         Image = null,
                         GroupOrder = 300,
-                        PropsOrder = 200 + indizesCounter
+                        PropsOrder = 200 + networkNumber
                     });
                 }
             }
@@ -1049,8 +1049,8 @@ namespace JalbeVex.Profile
             BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(0x0A, 0x01);
             basisInfo.SetValue("Profile.Name", this.ProfileName);
             basisInfo.SetValue("Profile.Version", this.ProfileVersion);
-            var _assemblyInfo = new MyAssemblyInfo();
-            basisInfo.SetValue("Profile.ConfigurationVersion", _assemblyInfo.InformationalVersion);
+            var assemblyInfo = new MyAssemblyInfo();
+            basisInfo.SetValue("Profile.ConfigurationVersion", assemblyInfo.InformationalVersion);
         }
 
         /// <summary>
@@ -1058,36 +1058,36 @@ namespace JalbeVex.Profile
         /// where 0 is a13, 1 is b13, 2 is c13 and 59 is c32. Inputs from 60 up map to rows from 9,
         /// where 60 is a09 and 65 is c10.
         /// </summary>
-        private string GetPinName(int InputNo)
+        private string GetPinName(int inputNo)
         {
             string pinName = "n.a.";
-            if (InputNo < 60)
+            if (inputNo < 60)
             {
-                switch (InputNo % 3)
+                switch (inputNo % 3)
                 {
                     case 0:
-                        pinName = string.Format("a{0:00}", InputNo / 3 + 13);
+                        pinName = string.Format("a{0:00}", inputNo / 3 + 13);
                         break;
                     case 1:
-                        pinName = string.Format("b{0:00}", InputNo / 3 + 13);
+                        pinName = string.Format("b{0:00}", inputNo / 3 + 13);
                         break;
                     case 2:
-                        pinName = string.Format("c{0:00}", InputNo / 3 + 13);
+                        pinName = string.Format("c{0:00}", inputNo / 3 + 13);
                         break;
                 }
             }
             else
             {
-                switch (InputNo % 3)
+                switch (inputNo % 3)
                 {
                     case 0:
-                        pinName = string.Format("a{0:00}", (InputNo - 60) / 3 + 9);
+                        pinName = string.Format("a{0:00}", (inputNo - 60) / 3 + 9);
                         break;
                     case 1:
-                        pinName = string.Format("b{0:00}", (InputNo - 60) / 3 + 9);
+                        pinName = string.Format("b{0:00}", (inputNo - 60) / 3 + 9);
                         break;
                     case 2:
-                        pinName = string.Format("c{0:00}", (InputNo - 60) / 3 + 9);
+                        pinName = string.Format("c{0:00}", (inputNo - 60) / 3 + 9);
                         break;
                 }
             }
@@ -1112,65 +1112,65 @@ namespace JalbeVex.Profile
             if (rack != null)
             {
                 var slotInfo = rack.GetSlotInfo(device.SlotNo);
-                List<Tuple<string, int, BlockDataSource, string>> pinNumber = new List<Tuple<string, int, BlockDataSource, string>>();
+                List<Tuple<string, int, BlockDataSource, string>> usedPins = new List<Tuple<string, int, BlockDataSource, string>>();
                 // Checks the 66 digital inputs. The mask selects bit i % 8 of byte i / 8 in the
                 // input state, for example input 10 is byte 1 with mask 0x04.
                 for (int i = 0; i < 66; i++)
                 {
                     var dataSrc = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(_ba_systemState, blk => blk._di_state[i / 8], 0x01, (uint)1 << (i % 8));
                     string pinName = GetPinName(i);
-                    IPinInfo pi = slotInfo == null ? null : slotInfo.FirstOrDefault(x => x.Pin == pinName);
+                    IPinInfo pinInfo = slotInfo == null ? null : slotInfo.FirstOrDefault(x => x.Pin == pinName);
                     // Only pins that the rack marks as used become flags. They are grouped by the
                     // pin's group label.
-                    if (pi != null && pi.PinState == PinStateEnum.Used)
+                    if (pinInfo != null && pinInfo.PinState == PinStateEnum.Used)
                     {
-                        pinNumber.Add(Tuple.Create(pi.GroupLabelId, i, dataSrc, pinName));
+                        usedPins.Add(Tuple.Create(pinInfo.GroupLabelId, i, dataSrc, pinName));
                     }
                 }
 
                 // Set old GUI HINT to destroy old GUI
                 bson.SetElement("GUI.Channels.1.Name.TT", "lblInputStates");
-                int cntr = 0;
+                int groupIndex = 0;
                 // Groups are sorted by label and split between channels 1 and 2. With 4 groups, 2
                 // go to each channel. With 5 groups, channel 1 gets 3 because the check uses <=.
-                var groups = pinNumber.GroupBy(x => x.Item1).OrderBy(x => x.Key).ToList();
+                var groups = usedPins.GroupBy(x => x.Item1).OrderBy(x => x.Key).ToList();
                 foreach (var g in groups)
                 {
-                    string Path = null;
+                    string groupPath = null;
                     if (groups.Count % 2 == 0)
                     {
-                        if (cntr < (groups.Count / 2))
+                        if (groupIndex < (groups.Count / 2))
                         {
-                            Path = "GUI.Channels.1.Widgets." + g.Key;
+                            groupPath = "GUI.Channels.1.Widgets." + g.Key;
                         }
                         else
                         {
-                            Path = "GUI.Channels.2.Widgets." + g.Key;
+                            groupPath = "GUI.Channels.2.Widgets." + g.Key;
                         }
                     }
                     else
                     {
-                        if (cntr <= (groups.Count / 2))
+                        if (groupIndex <= (groups.Count / 2))
                         {
-                            Path = "GUI.Channels.1.Widgets." + g.Key;
+                            groupPath = "GUI.Channels.1.Widgets." + g.Key;
                         }
                         else
                         {
-                            Path = "GUI.Channels.2.Widgets." + g.Key;
+                            groupPath = "GUI.Channels.2.Widgets." + g.Key;
                         }
                     }
 
-                    cntr++;
-                    UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, Path, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.RELAY_INPUT_FLAGS, g.Key);
+                    groupIndex++;
+                    UIMetaDataFlagsWidgetPaths.SetUiWidget(bson, groupPath, (int)GuiWidgetType.FlagsExt, GuiWidgetOrder.RELAY_INPUT_FLAGS, g.Key);
 
                     foreach (var pinItem in g)
                     {
-                        bson.SetElement(Path + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pinItem.Item4) + ".TT", "lblDigitalInput_0");
+                        bson.SetElement(groupPath + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pinItem.Item4) + ".TT", "lblDigitalInput_0");
                         // The flag label shows the input as a 1-based number.
-                        bson.SetElement(Path + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pinItem.Item4) + ".TTP0", (pinItem.Item2 + 1).ToString());
-                        bson.SetElement(Path + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(pinItem.Item4) + ".C", "Blue");
-                        bson.SetElement(Path + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(pinItem.Item4) + ".C", "Gray");
-                        bson.SetElement(Path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(pinItem.Item4) + ".DS", pinItem.Item3);
+                        bson.SetElement(groupPath + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pinItem.Item4) + ".TTP0", (pinItem.Item2 + 1).ToString());
+                        bson.SetElement(groupPath + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(pinItem.Item4) + ".C", "Blue");
+                        bson.SetElement(groupPath + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(pinItem.Item4) + ".C", "Gray");
+                        bson.SetElement(groupPath + UIMetaDataFlagsWidgetPaths.FLAG_STATE(pinItem.Item4) + ".DS", pinItem.Item3);
                     }
                 }
             }
@@ -1263,21 +1263,21 @@ namespace JalbeVex.Profile
         /// </summary>
         protected virtual void WriteCardHealthWidget(BsonDocument bson)
         {
-            uint TempBit = 0x00000040;
-            var dataSrc = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(_ba_systemState, blk => blk._sf_state[0], 0x01, TempBit);
+            uint tempBit = 0x00000040;
+            var dataSrc = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(_ba_systemState, blk => blk._sf_state[0], 0x01, tempBit);
 
-            var Path = "GUI.Global.CardHealth";
-            bson.SetElement(Path + ".UIType.Name.C", "FlagsExt");
-            bson.SetElement(Path + ".UIType.Version.C", 1);
-            bson.SetElement(Path + ".UIPriority.C", 1);
-            bson.SetElement(Path + ".UIOrder.C", 10);
-            bson.SetElement(Path + ".Name.TT", "lblCardHealth");
+            var path = "GUI.Global.CardHealth";
+            bson.SetElement(path + ".UIType.Name.C", "FlagsExt");
+            bson.SetElement(path + ".UIType.Version.C", 1);
+            bson.SetElement(path + ".UIPriority.C", 1);
+            bson.SetElement(path + ".UIOrder.C", 10);
+            bson.SetElement(path + ".Name.TT", "lblCardHealth");
 
-            bson.SetElement(Path + UIMetaDataFlagsExtWidgetPaths.FLAG_NAME("1") + ".TT", "lblTemperature");
-            bson.SetElement(Path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 1) + ".DS", dataSrc);
-            bson.SetElement(Path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 1) + ".C", "Warning");
-            bson.SetElement(Path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 2) + ".C", true);
-            bson.SetElement(Path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 2) + ".C", "Ok");
+            bson.SetElement(path + UIMetaDataFlagsExtWidgetPaths.FLAG_NAME("1") + ".TT", "lblTemperature");
+            bson.SetElement(path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 1) + ".DS", dataSrc);
+            bson.SetElement(path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 1) + ".C", "Warning");
+            bson.SetElement(path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_DSRC("1", 2) + ".C", true);
+            bson.SetElement(path + UIMetaDataFlagsExtWidgetPaths.FLAG_STATE_COLOR("1", 2) + ".C", "Ok");
         }
         /// <summary>
         /// Forwards only "HasChanges" notifications from the child models, so bindings to this
