@@ -264,8 +264,8 @@ namespace JalbeVex.Profile
         public override IDeviceConfig CreateNewDefaultConfig()
         {
             WendyRelayConfig WendyRelayCfg = new WendyRelayConfig();
-            WendyRelayCfg.ConfigContainer = new AtgContainer() { Index = 0x0001 };
-            WendyRelayCfg.MetaContainer = new AtgContainer() { Index = 0x0003 };
+            WendyRelayCfg.ConfigContainer = new AtgContainer() { Index = ConfigBsonHelper.ConfigContainerIndex };
+            WendyRelayCfg.MetaContainer = new AtgContainer() { Index = ConfigBsonHelper.MetadataContainerIndex };
             return WendyRelayCfg;
         }
 
