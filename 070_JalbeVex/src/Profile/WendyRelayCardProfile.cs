@@ -53,8 +53,8 @@ namespace JalbeVex.Profile
         private static readonly ILog Log = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Never filled by the code shown here; nevm_PropertyChanged only walks it to refresh each
-        /// editor's logic node library.
+        /// Filled by CreateConfigGroups; nevm_PropertyChanged walks it to refresh each editor's
+        /// logic node library.
         /// </summary>
         private List<NetworkEditorViewModel> NetworkEditorViewModelList = new List<NetworkEditorViewModel>();
 
@@ -65,7 +65,7 @@ namespace JalbeVex.Profile
         private static readonly ushort MAX_NETWORKS = 32;
 
         /// <summary>
-        /// The PROFIE_NAME is read from DeviceTypeManager.xml.
+        /// The PROFILE_NAME is read from DeviceTypeManager.xml.
         /// </summary>
         public const string PROFILE_NAME = "WendyRelayCardProfile";
 
@@ -368,8 +368,8 @@ namespace JalbeVex.Profile
         {
             if (Log.IsDebugEnabled)
                 Log.DebugFormat(">{0}(this.DisplayName: {1}, message: {2})", MethodInfo.GetCurrentMethod().Name, DisplayName, message);
-            // FromJson is called on the current instance but returns a new block. Only the
-            // networks of that block are used below.
+            // FromJson fills the current instance and returns it. Only the networks of that block
+            // are used below.
             ConfigBlock configBlock = _configBlock.FromJson(message);
 
             _configBlock = new ConfigBlock();
@@ -1000,7 +1000,7 @@ namespace JalbeVex.Profile
                 }
 
                 // The block is serialized to bytes. The result of parsing it back is not used
-                // further in the code shown here.
+                // further.
                 byte[] data = GateFactory.GetBlockBytes(new List<AbstractGate>() { _configBlock });
                 List<AbstractGate> gates = GateFactory.ParseBytes(data);
                 // Header and basis info must be written so that ReadFromContainer accepts this
