@@ -37,7 +37,7 @@ namespace JalbeVex.Profile
 				BasisInfo block = abstractWendyConfig.ConfigContainer.GetBlock<BasisInfo>(10, 1);
 				// PathExist checks run before GetValue so a missing entry simply declines the
 				// config.
-				if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == "WendyRelayCardProfile" && block.GetValue<string>("Profile.Version") == "0.0")
+				if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == WendyRelayCardProfile.PROFILE_NAME && block.GetValue<string>("Profile.Version") == WendyRelayCardProfile.PROFILE_VERSION)
 				{
 					wendyRelayCardProfile = new WendyRelayCardProfile();
 					wendyRelayCardProfile.ReadFromContainer(abstractWendyConfig);
