@@ -153,13 +153,13 @@ namespace JalbeVex
                 System.Threading.Thread.Sleep(1000);
                 // The metadata container goes through the same read, merge, increment and write
                 // sequence as the config container, always after it.
-                var MetaContainer = EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex);
+                var directMetaContainer = EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex);
 
                 if (log.IsDebugEnabled)
                 {
                     log.DebugFormat("Send Config to RC: Merging MetaContainer ({0})", ConfigBsonHelper.MetadataContainerIndex);
                 }
-                MetaContainer.MergeBlockRevision(wendyConfig.MetaContainer);
+                directMetaContainer.MergeBlockRevision(wendyConfig.MetaContainer);
 
                 if (log.IsDebugEnabled)
                 {
@@ -216,17 +216,17 @@ namespace JalbeVex
             System.Threading.Thread.Sleep(500);
             //Meta
 
-            var containerM = EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex);
+            var metaContainer = EnhancedDataExechange.GetContainer(ConfigBsonHelper.MetadataContainerIndex);
             System.Threading.Thread.Sleep(500);
-            containerM.IncrementAllBlockRevision();
+            metaContainer.IncrementAllBlockRevision();
 
-            var block_ = new PelraVia.GeneratedCode.MetaDataZip16k();
+            var metaBlock = new PelraVia.GeneratedCode.MetaDataZip16k();
 
             // Block address of the metadata block inside the metadata container.
-            var address_ = new BlockAddress((byte)0x0a, (byte)0x02, 0);
+            var metaAddress = new BlockAddress((byte)0x0a, (byte)0x02, 0);
 
-            containerM.SetBlock(address_, block_);
-            EnhancedDataExechange.SetContainer(containerM);
+            metaContainer.SetBlock(metaAddress, metaBlock);
+            EnhancedDataExechange.SetContainer(metaContainer);
             System.Threading.Thread.Sleep(3000);
         }
 
