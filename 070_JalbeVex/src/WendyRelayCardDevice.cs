@@ -209,7 +209,7 @@ namespace JalbeVex
             block.bsonDoc = new BsonParser.BsonDocument();
 
             // Block address of the config BasisInfo block inside the config container.
-            var address = new BlockAddress((byte)0x0a, (byte)0x01, 0);
+            var address = new BlockAddress(0x0a, 0x01, 0);
 
             container.SetBlock(address, block);
             EnhancedDataExechange.SetContainer(container);
@@ -223,7 +223,7 @@ namespace JalbeVex
             var metaBlock = new PelraVia.GeneratedCode.MetaDataZip16k();
 
             // Block address of the metadata block inside the metadata container.
-            var metaAddress = new BlockAddress((byte)0x0a, (byte)0x02, 0);
+            var metaAddress = new BlockAddress(0x0a, 0x02, 0);
 
             metaContainer.SetBlock(metaAddress, metaBlock);
             EnhancedDataExechange.SetContainer(metaContainer);
