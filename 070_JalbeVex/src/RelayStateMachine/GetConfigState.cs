@@ -73,9 +73,8 @@ namespace JalbeVex.RelayStateMachine
             {
                 Device.RunningConfig = cfg;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (log.IsErrorEnabled)
                 {
                     log.Error("Error while setting Running Cfg", ex);
@@ -107,9 +106,8 @@ namespace JalbeVex.RelayStateMachine
                     Device.StatusRoot.HandleChange(block);
                 }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (log.IsErrorEnabled)
                 {
                     log.Error("Error while Parsing meta data", ex);
