@@ -105,15 +105,15 @@ namespace JalbeVex.View
         {
             e.Handled = true;
 
-            if (p != null)
+            if (dragStartPoint != null)
             {
                 // Drag threshold of two pixels in window coordinates, e.g. a move from (10,10) to
                 // (12,12) is about 2.83 and starts the drag.
-                if ((p.Value - e.GetPosition(null)).Length > 2)
+                if ((dragStartPoint.Value - e.GetPosition(null)).Length > 2)
                 {
                     // Cleared before the drag starts so mouse moves during the modal DoDragDrop
                     // cannot start a second drag.
-                    p = null;
+                    dragStartPoint = null;
 
                     var dragObject = DragDropHandler.Drag(DragDropContext);
 
@@ -142,19 +142,19 @@ namespace JalbeVex.View
 
         private void AssociatedObject_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            p = null;
+            dragStartPoint = null;
             e.Handled = true;
         }
 
         /// <summary>
         /// Position of the last left button press; null means no drag can start.
         /// </summary>
-        private Point? p;
+        private Point? dragStartPoint;
         
 
         private void AssociatedObject_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            p = e.GetPosition(null);
+            dragStartPoint = e.GetPosition(null);
             e.Handled = true;
         }
     }
