@@ -51,9 +51,9 @@ namespace JalbeVex
                     // view of the module resolves its resources.
                     _i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
 
-                    // Field initializers run before OnInitialized, so grd already exists here; a
+                    // Field initializers run before OnInitialized, so globalResources exists here; a
                     // missing or non-Brush entry leaves the brush null.
-                    _brush_card = grd["brush_card"] as Brush;
+                    _brush_card = globalResources["brush_card"] as Brush;
 
                     // The icon handler returns the field, so every relay card device shares the
                     // one brush read at initialization.
@@ -61,6 +61,6 @@ namespace JalbeVex
                 }
         #endregion
 
-        GlobalResourceDictionary grd = new GlobalResourceDictionary();
+        GlobalResourceDictionary globalResources = new GlobalResourceDictionary();
     }
 }
