@@ -28,8 +28,8 @@ namespace JalbeVex.Profile.OPCData
                 // C# 5 and later give each foreach iteration a fresh variable, but not a for loop.
                 // iLoop is captured in the lambda, so if the expression is compiled and run after
                 // the loop, every element sees the final counter.
-                var DS = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(ioAddr, (blk) => blk._ro_state[iLoop / 8], 1, (uint?)1 << (iLoop % 8));
-                bson.SetElement(path + "DigitalOut" + (iLoop + 1) + ".DS", DS);
+                var dataSource = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(ioAddr, (blk) => blk._ro_state[iLoop / 8], 1, (uint?)1 << (iLoop % 8));
+                bson.SetElement(path + "DigitalOut" + (iLoop + 1) + ".DS", dataSource);
             }
 
             //Create DigitalIn NodeElements
@@ -38,8 +38,8 @@ namespace JalbeVex.Profile.OPCData
             for (int iLoop = 0; iLoop < digInAmount; iLoop++)
             {
                 // Same captured-counter rule as the output loop applies to iLoop here.
-                var DS = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(ioAddr, (blk) => blk._di_state[iLoop / 8], 1, (uint?)1 << (iLoop % 8));
-                bson.SetElement(path + "DigitalIn" + (iLoop + 1) + ".DS", DS);
+                var dataSource = BlockDataSourceHelper.CreateBlockDataSource<BobRelayStatusData, byte>(ioAddr, (blk) => blk._di_state[iLoop / 8], 1, (uint?)1 << (iLoop % 8));
+                bson.SetElement(path + "DigitalIn" + (iLoop + 1) + ".DS", dataSource);
             }
         }
 
