@@ -432,13 +432,13 @@ namespace JalbeVex.Profile
             JObject msg = JsonConvert.DeserializeObject(message) as JObject;
             if (msg == null)
                 return;
-            int ID = (int)msg["ID"];
-            string MessageID = (string)msg["MessageID"];
-            var Params = msg["Params"] as JArray;
+            int id = (int)msg["ID"];
+            string messageId = (string)msg["MessageID"];
+            var parameters = msg["Params"] as JArray;
 
             // A repeated MessageID keeps the parameters from its first report.
-            if (!msgKeys.ContainsKey(MessageID))
-                msgKeys.Add(MessageID, new WebStringObject() { Key = MessageID, Params = Params.ToObject<List<string>>() });
+            if (!msgKeys.ContainsKey(messageId))
+                msgKeys.Add(messageId, new WebStringObject() { Key = messageId, Params = parameters.ToObject<List<string>>() });
 
             // Messages are joined with "<br>". Every message after the first is indented by 55px,
             // so the lines sit under the first one.
@@ -813,9 +813,9 @@ namespace JalbeVex.Profile
                 Log.Debug(gate.ID);
             if (gate is AbstractGate)
             {
-                foreach (var ch in ((AbstractGate)gate).LogicInputsNodes.Select(x => x.Child))
+                foreach (var child in ((AbstractGate)gate).LogicInputsNodes.Select(x => x.Child))
                 {
-                    DeselectAllGates(ch);
+                    DeselectAllGates(child);
                 }
             }
         }
@@ -1007,18 +1007,18 @@ namespace JalbeVex.Profile
                 // configuration later.
                 WriteHeaderToContainer(configContainer);
                 WriteBasisMetaDataToContainer(configContainer);
-                BobRelayData config_data_blk = configContainer.GetBlock<BobRelayData>(_ba_configScript);
-                BobRelayBasicCfg basic_CFG_blk = configContainer.GetBlock<BobRelayBasicCfg>(_ba_basicConfig);
+                BobRelayData configDataBlock = configContainer.GetBlock<BobRelayData>(_ba_configScript);
+                BobRelayBasicCfg basicConfigBlock = configContainer.GetBlock<BobRelayBasicCfg>(_ba_basicConfig);
                 // The temperature alarm threshold is always written as 70, whatever is currently
                 // in the block.
-                basic_CFG_blk.Temp_Alarm = 70d;
+                basicConfigBlock.Temp_Alarm = 70d;
                 // The whole data block is zeroed first, so a shorter script leaves no bytes from
                 // the previous one.
-                for (int i = 0; i < config_data_blk.Data.Length; ++i)
-                    config_data_blk.Data[i] = 0;
+                for (int i = 0; i < configDataBlock.Data.Length; ++i)
+                    configDataBlock.Data[i] = 0;
 
                 // Serialized data longer than the block is cut off at the block length.
-                Array.Copy(data, config_data_blk.Data, Math.Min(data.Length, config_data_blk.Data.Length));
+                Array.Copy(data, configDataBlock.Data, Math.Min(data.Length, configDataBlock.Data.Length));
                 // The cast assumes a WendyRelayConfig. For any other AbstractWendyConfig it yields
                 // null.
                 metaContainer = (WendyCfg as WendyRelayConfig).MetaContainer;
