@@ -76,7 +76,7 @@ namespace TalraRa.Profile
 		/// </summary>
 		private const ushort MAX_NETWORKS = 32;
 		private static IOnscreenWebBrowser _wpfBrowser;
-		private readonly Uri WepPageURI;
+		private readonly Uri WebPageUri;
 		/// <summary>
 		/// Static, so it is shared by all instances. WriteToContainer resets it and waits on it,
 		/// and SetConfigBlock sets it when the editor sends its JSON back.
@@ -193,7 +193,7 @@ namespace TalraRa.Profile
 			PropertyChangedEventManager.AddHandler(this, this.SelectedGroup_PropertyChanged, "SelectedGroup");
 			ILogicStudio instance = ServiceLocator.Current.GetInstance<ILogicStudio>();
 			// The query parameter selects the relay card variant of the logic editor page.
-			this.WepPageURI = new Uri(instance.StartUrl + "?currentVersion=velneria");
+			this.WebPageUri = new Uri(instance.StartUrl + "?currentVersion=velneria");
 			OffscreenBrowser = ServiceLocator.Current.GetInstance<IBaseWebBrowserFactory>().CreateOffScreenBrowser();
 			Dictionary<string, object> registerObjects = new Dictionary<string, object> { { "BoundObjectMain", new RegisterObjectForJs(OffscreenBrowser) } };
 			OffscreenBrowser.AddRegisterObjects(registerObjects);
@@ -315,7 +315,7 @@ namespace TalraRa.Profile
 			WeakEventManager<IBaseWebBrowser, EventArgs>.AddHandler(WpfBrowser, "MyFrameLoadEnd", WpfBrowser_MyFrameLoadEnd);
 			// Handlers are registered before LoadUrl so that the initialization and frame load
 			// events of this load are received.
-			WpfBrowser.LoadUrl(WepPageURI.AbsoluteUri);
+			WpfBrowser.LoadUrl(WebPageUri.AbsoluteUri);
 			#endregion
 		}
 
@@ -650,7 +650,7 @@ namespace TalraRa.Profile
 
 			if (OffscreenBrowser.IsMyBrowserInitialized)
 			{
-				OffscreenBrowser.LoadUrl(this.WepPageURI.AbsoluteUri);
+				OffscreenBrowser.LoadUrl(this.WebPageUri.AbsoluteUri);
 			}
 
 			if (Log.IsDebugEnabled)
