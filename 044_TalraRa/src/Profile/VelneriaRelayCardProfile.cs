@@ -170,12 +170,12 @@ namespace TalraRa.Profile
 				Log.DebugFormat(">{0}(Disposed: {1})", MethodBase.GetCurrentMethod().Name, this.Disposed);
 			}
 
-			List<NetworkGate> list = new List<NetworkGate>();
+			List<NetworkGate> networks = new List<NetworkGate>();
 			// Pre-creates all 32 network gates, IDs 1000 to 1031, so that a new profile already
 			// has the full set before the editor sends anything.
-			for (int i = 0; i < 32; i++)
+			for (int i = 0; i < MAX_NETWORKS; i++)
 			{
-				list.Add(new NetworkGate
+				networks.Add(new NetworkGate
 				{
 					ID = (ushort)(1000 + i)
 				});
@@ -183,7 +183,7 @@ namespace TalraRa.Profile
 
 			this._configBlock = new ConfigBlock
 			{
-				Networks = list
+				Networks = networks
 			};
 			this._basicModel = new DixonRelayBasicViewModel(new WendyRelayCardDeviceType().DisplayName);
 			// The weak event manager keeps these subscriptions from holding the profile alive. An
@@ -191,9 +191,9 @@ namespace TalraRa.Profile
 			PropertyChangedEventManager.AddHandler(this._basicModel, this.HasChanges_PropertyChanged, string.Empty);
 			PropertyChangedEventManager.AddHandler(this._userDefinedNamesModel, this.HasChanges_PropertyChanged, string.Empty);
 			PropertyChangedEventManager.AddHandler(this, this.SelectedGroup_PropertyChanged, "SelectedGroup");
-			ILogicStudio instance = ServiceLocator.Current.GetInstance<ILogicStudio>();
+			ILogicStudio logicStudio = ServiceLocator.Current.GetInstance<ILogicStudio>();
 			// The query parameter selects the relay card variant of the logic editor page.
-			this.WebPageUri = new Uri(instance.StartUrl + "?currentVersion=velneria");
+			this.WebPageUri = new Uri(logicStudio.StartUrl + "?currentVersion=velneria");
 			OffscreenBrowser = ServiceLocator.Current.GetInstance<IBaseWebBrowserFactory>().CreateOffScreenBrowser();
 			Dictionary<string, object> registerObjects = new Dictionary<string, object> { { "BoundObjectMain", new RegisterObjectForJs(OffscreenBrowser) } };
 			OffscreenBrowser.AddRegisterObjects(registerObjects);
