@@ -214,8 +214,8 @@ namespace TalraRa.Profile
 			// WriteToContainer reads back through MetaContainer.
 			return new WendyRelayConfig
 			{
-				ConfigContainer = new AtgContainer { Index = 1 },
-				MetaContainer = new AtgContainer { Index = 3 }
+				ConfigContainer = new AtgContainer { Index = JalbeVex.ConfigBsonHelper.ConfigContainerIndex },
+				MetaContainer = new AtgContainer { Index = JalbeVex.ConfigBsonHelper.MetadataContainerIndex }
 			};
 		}
 
