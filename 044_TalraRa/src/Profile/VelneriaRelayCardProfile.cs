@@ -458,28 +458,28 @@ namespace TalraRa.Profile
 					this.msgKeys.Add(messageID, new WebStringObject { Key = messageID, Params = paramsMsg.ToObject<List<string>>() });
 				}
 
-				string statusMSG = "";
+				string statusMessage = "";
 				foreach (WebStringObject webStringObject in this.msgKeys.Values)
 				{
 					// The first message starts the line. Each later one is indented with a span.
 					// The inner quotes are escaped because the text goes into a single quoted JS
 					// string.
-					if (string.IsNullOrEmpty(statusMSG))
+					if (string.IsNullOrEmpty(statusMessage))
 					{
-						statusMSG += $"{webStringObject}<br>";
+						statusMessage += $"{webStringObject}<br>";
 					}
 					else
 					{
-						statusMSG += $"<span style=\\'padding-left:55px\\'>{webStringObject}<br>";
+						statusMessage += $"<span style=\\'padding-left:55px\\'>{webStringObject}<br>";
 					}
 				}
 
 				// Removes the trailing "<br>", which is 4 characters, from the last entry.
-				if (!string.IsNullOrEmpty(statusMSG) && statusMSG.Length > 4)
+				if (!string.IsNullOrEmpty(statusMessage) && statusMessage.Length > 4)
 				{
-					statusMSG = statusMSG.Substring(0, statusMSG.Length - 4);
+					statusMessage = statusMessage.Substring(0, statusMessage.Length - 4);
 				}
-				WpfBrowser.EvalJavaScript($"setText('{"?"}','{statusMSG}');");
+				WpfBrowser.EvalJavaScript($"setText('{"?"}','{statusMessage}');");
 			}
 			if (Log.IsDebugEnabled)
 			{
@@ -719,7 +719,7 @@ namespace TalraRa.Profile
 			// Starts from the report items of the basic settings and adds the administration,
 			// version and network entries to them.
 			List<ReportItem> reportItems = this._basicModel.ConfigGroups.First().GetReportItems(hierarchie);
-			ResourceDictionary gobal = this.i18nManager.GetResourceDictionary("SharedDictionaries_Gobal");
+			ResourceDictionary globalStrings = this.i18nManager.GetResourceDictionary("SharedDictionaries_Gobal");
 
 			if (this.EditorDeviceContext != null && this.EditorDeviceContext.Key != null && this.EditorDeviceContext.Key is AtgDeviceKey)
 			{
@@ -727,7 +727,7 @@ namespace TalraRa.Profile
 
 				reportItems.Add(new ReportItem
 				{
-					Description = gobal["lblSerialnumber"] as string,
+					Description = globalStrings["lblSerialnumber"] as string,
 					StringValue = key == null ? "" : key.SerialNumber,
 					Group = "Administration",
 					GroupKey = "aaaFirstGroup",
@@ -740,7 +740,7 @@ namespace TalraRa.Profile
 					StatusNodeElement statusRelay = (StatusNodeElement)((WendyBaseDevice)this.EditorDeviceContext).StatusRoot;
 					reportItems.Add(new ReportItem()
 					{
-						Description = gobal["lblHardware"] as string,
+						Description = globalStrings["lblHardware"] as string,
 						StringValue = base.GetVersion(statusRelay, "GUI.CardInfo.HardwareVersion"),
 						Group = "Administration",
 						GroupKey = "aaaFirstGroup",
@@ -749,7 +749,7 @@ namespace TalraRa.Profile
 					});
 					reportItems.Add(new ReportItem()
 					{
-						Description = gobal["lblFirmware"] as string,
+						Description = globalStrings["lblFirmware"] as string,
 						StringValue = base.GetVersion(statusRelay, "GUI.CardInfo.FirmwareVersion"),
 						Group = "Administration",
 						GroupKey = "aaaFirstGroup",
@@ -793,7 +793,7 @@ namespace TalraRa.Profile
 				{
 					// Empty networks are listed under their own group, ordered after the drawn
 					// networks (300 vs 200).
-					string groupKey = gobal["lblNetworkEmpty"] as string;
+					string groupKey = globalStrings["lblNetworkEmpty"] as string;
 					reportItems.Add(new ReportItem
 					{
 						Group = groupKey,
@@ -1050,36 +1050,36 @@ namespace TalraRa.Profile
 		/// gives a13, 2 gives c13, 59 gives c32. From 60 on they start at 09: 60 gives a09, 65
 		/// gives c10.
 		/// </summary>
-		private string GetPinName(int InputNo)
+		private string GetPinName(int inputNo)
 		{
 			string result = "n.a.";
-			if (InputNo < 60)
+			if (inputNo < 60)
 			{
-				switch (InputNo % 3)
+				switch (inputNo % 3)
 				{
 					case 0:
-						result = $"a{InputNo / 3 + 13:00}";
+						result = $"a{inputNo / 3 + 13:00}";
 						break;
 					case 1:
-						result = $"b{InputNo / 3 + 13:00}";
+						result = $"b{inputNo / 3 + 13:00}";
 						break;
 					case 2:
-						result = $"c{InputNo / 3 + 13:00}";
+						result = $"c{inputNo / 3 + 13:00}";
 						break;
 				}
 			}
 			else
 			{
-				switch (InputNo % 3)
+				switch (inputNo % 3)
 				{
 					case 0:
-						result = $"a{(InputNo - 60) / 3 + 9:00}";
+						result = $"a{(inputNo - 60) / 3 + 9:00}";
 						break;
 					case 1:
-						result = $"b{(InputNo - 60) / 3 + 9:00}";
+						result = $"b{(inputNo - 60) / 3 + 9:00}";
 						break;
 					case 2:
-						result = $"c{(InputNo - 60) / 3 + 9:00}";
+						result = $"c{(inputNo - 60) / 3 + 9:00}";
 						break;
 				}
 			}
