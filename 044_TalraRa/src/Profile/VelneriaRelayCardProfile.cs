@@ -1096,7 +1096,7 @@ namespace TalraRa.Profile
 			DixonRelayCardDevice velneriaRelayCardDevice = this.EditorDeviceContext as DixonRelayCardDevice;
 			ISlotInfo slotInfo = (velneriaRelayCardDevice?.Parent as AbstractBaseRack)?.GetSlotInfo(velneriaRelayCardDevice.SlotNo);
 
-			List<Tuple<string, int, BlockDataSource, string>> tmpPINs = new List<Tuple<string, int, BlockDataSource, string>>();
+			List<Tuple<string, int, BlockDataSource, string>> usedPins = new List<Tuple<string, int, BlockDataSource, string>>();
 
 			// 66 inputs, with 8 per status byte: input i reads bit i%8 of _di_state[i/8]. For
 			// example, input 10 reads byte 1, mask 0x04.
@@ -1111,7 +1111,7 @@ namespace TalraRa.Profile
 				// input widgets are created.
 				if (pinInfo != null && pinInfo.PinState == PinStateEnum.Used)
 				{
-					tmpPINs.Add(Tuple.Create(pinInfo.GroupLabelId, i, source, pinName));
+					usedPins.Add(Tuple.Create(pinInfo.GroupLabelId, i, source, pinName));
 				}
 			}
 
@@ -1119,40 +1119,40 @@ namespace TalraRa.Profile
 
 			// split in two halfes
 
-			int channel = 0;
+			int groupIndex = 0;
 
 			// Pin groups are sorted by label and split over channels 1 and 2. With 4 groups the
 			// split is 2 and 2. With 5 groups, the first 3 go to channel 1 and the last 2 to
 			// channel 2.
-			List<IGrouping<string, Tuple<string, int, BlockDataSource, string>>> grpNetworks = tmpPINs.GroupBy(x => x.Item1).OrderBy(x => x.Key).ToList();
+			List<IGrouping<string, Tuple<string, int, BlockDataSource, string>>> pinGroups = usedPins.GroupBy(x => x.Item1).OrderBy(x => x.Key).ToList();
 
-			foreach (IGrouping<string, Tuple<string, int, BlockDataSource, string>> grpNetwork in grpNetworks)
+			foreach (IGrouping<string, Tuple<string, int, BlockDataSource, string>> pinGroup in pinGroups)
 			{
 				string uiWidgetPath = null;
-				bool isEvenNumber = grpNetworks.Count % 2 == 0;
+				bool isEvenNumber = pinGroups.Count % 2 == 0;
 				if (isEvenNumber)
 				{
-					if (channel < grpNetworks.Count / 2)
+					if (groupIndex < pinGroups.Count / 2)
 					{
-						uiWidgetPath = "GUI.Channels.1.Widgets." + grpNetwork.Key;
+						uiWidgetPath = "GUI.Channels.1.Widgets." + pinGroup.Key;
 					}
 					else
 					{
-						uiWidgetPath = "GUI.Channels.2.Widgets." + grpNetwork.Key;
+						uiWidgetPath = "GUI.Channels.2.Widgets." + pinGroup.Key;
 					}
 				}
-				else if (channel <= grpNetworks.Count / 2)
+				else if (groupIndex <= pinGroups.Count / 2)
 				{
-					uiWidgetPath = "GUI.Channels.1.Widgets." + grpNetwork.Key;
+					uiWidgetPath = "GUI.Channels.1.Widgets." + pinGroup.Key;
 				}
 				else
 				{
-					uiWidgetPath = "GUI.Channels.2.Widgets." + grpNetwork.Key;
+					uiWidgetPath = "GUI.Channels.2.Widgets." + pinGroup.Key;
 				}
-				channel += 1;
+				groupIndex += 1;
 
-				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, uiWidgetPath, 1, GuiWidgetOrder.RELAY_INPUT_FLAGS, grpNetwork.Key);
-				foreach (var pin in grpNetwork)
+				UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, uiWidgetPath, 1, GuiWidgetOrder.RELAY_INPUT_FLAGS, pinGroup.Key);
+				foreach (var pin in pinGroup)
 				{
 					statusMetaData.SetElement(uiWidgetPath + UIMetaDataFlagsWidgetPaths.FLAG_NAME(pin.Item4) + ".TT", "lblDigitalInput_0");
 					// The displayed input number is one based.
@@ -1165,16 +1165,16 @@ namespace TalraRa.Profile
 
 			// 2ter Teil der Eingänge, Software Eingänge
 
-			BlockAddress blockaddress = new BlockAddress(0x43, 1, 0);
+			BlockAddress swInputBlockAddress = new BlockAddress(0x43, 1, 0);
 			string swInputPathPrefix = "GUI.Channels.2.Widgets.SoftwareInputs1";
 			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblSoftwareInputStates");
 
 			for (int iLoop = 0; iLoop < 8; iLoop++)
 			{
-				BlockAddress tmpBlock = blockaddress;
+				BlockAddress tmpBlock = swInputBlockAddress;
 				// Software inputs 1 to 8 read bits 0 to 7 of _BusInput[0], and inputs 9 to 16 read
 				// _BusInput[1].
-				BlockDataSource source2 = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
+				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
 
 				OutputEnum swInputEnum = (OutputEnum)iLoop;
 
@@ -1184,15 +1184,15 @@ namespace TalraRa.Profile
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_NAME(swInputName) + ".TTP0", (iLoop + 1).ToString());
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(swInputName) + ".C", "Blue");
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(swInputName) + ".C", "Gray");
-				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(swInputName) + ".DS", source2);
+				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(swInputName) + ".DS", swInputSource);
 			}
 			swInputPathPrefix = "GUI.Channels.2.Widgets.SoftwareInputs2";
 			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, swInputPathPrefix, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblSoftwareInputStates");
 
 			for (int iLoop = 8; iLoop < 16; iLoop++)
 			{
-				BlockAddress tmpBlock = blockaddress;
-				BlockDataSource source2 = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
+				BlockAddress tmpBlock = swInputBlockAddress;
+				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
 
 				OutputEnum swInputEnum = (OutputEnum)iLoop;
 
@@ -1202,7 +1202,7 @@ namespace TalraRa.Profile
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_NAME(swInputName) + ".TTP0", (iLoop + 1).ToString());
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_TRUE_COLOR(swInputName) + ".C", "Blue");
 				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_FALSE_COLOR(swInputName) + ".C", "Gray");
-				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(swInputName) + ".DS", source2);
+				statusMetaData.SetElement(path + UIMetaDataFlagsWidgetPaths.FLAG_STATE(swInputName) + ".DS", swInputSource);
 			}
 
 			// Ausgangsseite, erster Teil der Ausgänge
