@@ -1209,8 +1209,8 @@ namespace TalraRa.Profile
 			statusMetaData.SetElement("GUI.Channels.3.Name.TT", "lblOutputStates2");
 			string path2 = "GUI.Channels.3.Widgets.OutputFlags";
 			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
-			ushort num = 8;
-			for (int i = 0; i < num; i++)
+			ushort outputsPerChannel = 8;
+			for (int i = 0; i < outputsPerChannel; i++)
 			{
 				BlockAddress block = this._ba_systemState;
 				// Relay outputs 1 to 8 read _ro_state[0], and outputs 9 to 16 read _ro_state[1].
@@ -1229,9 +1229,9 @@ namespace TalraRa.Profile
 			// Ausgangsseite, zweiter Teil der Ausgänge
 			path2 = "GUI.Channels.4.Widgets.OutputFlags";
 			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
-			num = 8;
-			ushort num2 = 16;
-			for (int i = (int)num; i < (int)num2; i++)
+			outputsPerChannel = 8;
+			ushort outputCount = 16;
+			for (int i = (int)outputsPerChannel; i < (int)outputCount; i++)
 			{
 				BlockAddress block = this._ba_systemState;
 				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
