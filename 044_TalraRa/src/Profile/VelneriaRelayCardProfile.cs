@@ -1231,7 +1231,7 @@ namespace TalraRa.Profile
 			UIMetaDataFlagsWidgetPaths.SetUiWidget(statusMetaData, path2, 1, GuiWidgetOrder.RELAY_OUTPUT_FLAGS, "lblOutputStates");
 			outputsPerChannel = 8;
 			ushort outputCount = 16;
-			for (int i = (int)outputsPerChannel; i < (int)outputCount; i++)
+			for (int i = outputsPerChannel; i < outputCount; i++)
 			{
 				BlockAddress block = this._ba_systemState;
 				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
