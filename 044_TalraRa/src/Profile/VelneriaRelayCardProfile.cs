@@ -1283,14 +1283,14 @@ namespace TalraRa.Profile
 		{
 			// Two masks on the 2 byte card status flags: 2 feeds the Warning state and 4 feeds the
 			// Danger state.
-			ushort bit = 2;
-			ushort warningStatusBit = 4;
+			ushort warningBit = 2;
+			ushort dangerBit = 4;
 
 			BlockAddress blockAddress = new BlockAddress(4, 2, 0);
 
-			BlockDataSource warning = BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (BobRelayServiceData blk) => blk._CardStatusFlags, 2, (uint)bit);
+			BlockDataSource warning = BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (BobRelayServiceData blk) => blk._CardStatusFlags, 2, (uint)warningBit);
 
-			BlockDataSource error = BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (BobRelayServiceData blk) => blk._CardStatusFlags, 2, (uint)warningStatusBit);
+			BlockDataSource error = BlockDataSourceHelper.CreateBlockDataSource(blockAddress, (BobRelayServiceData blk) => blk._CardStatusFlags, 2, (uint)dangerBit);
 
 			string path = "GUI.Global.CardHealth";
 			bson.SetElement(path + ".UIType.Name.C", "FlagsExt");
