@@ -32,7 +32,7 @@ namespace TalraRa.Profile
                 // Both paths are checked before reading, so a config without profile metadata
                 // yields null rather than failing. Name and version must match exactly; any other
                 // version string is not rebuilt here.
-                if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == "VelneriaRelayCardProfile" && block.GetValue<string>("Profile.Version") == "0.0")
+                if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == DixonRelayCardProfile.PROFILE_NAME && block.GetValue<string>("Profile.Version") == DixonRelayCardProfile.PROFILE_VERSION)
                 {
                     DixonRelayCardProfile relayCardProfile2 = new DixonRelayCardProfile();
                     ((AbstractConfigProfile)relayCardProfile2).ReadFromContainer((IDeviceConfig)abstractWendyConfig);
