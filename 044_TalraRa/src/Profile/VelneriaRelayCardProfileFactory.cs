@@ -25,23 +25,22 @@ namespace TalraRa.Profile
 
         public override AbstractConfigProfile CreateFromConfig(IDeviceConfig config)
         {
-            DixonRelayCardProfile relayCardProfile1 = (DixonRelayCardProfile)null;
+            DixonRelayCardProfile profile = null;
             if (config is AbstractWendyConfig abstractWendyConfig)
             {
-                BasisInfo block = abstractWendyConfig.ConfigContainer.GetBlock<BasisInfo>((byte)10, (byte)1);
+                BasisInfo block = abstractWendyConfig.ConfigContainer.GetBlock<BasisInfo>(10, 1);
                 // Both paths are checked before reading, so a config without profile metadata
                 // yields null rather than failing. Name and version must match exactly; any other
                 // version string is not rebuilt here.
                 if (block != null && block.PathExist("Profile.Name") && block.PathExist("Profile.Version") && block.GetValue<string>("Profile.Name") == DixonRelayCardProfile.PROFILE_NAME && block.GetValue<string>("Profile.Version") == DixonRelayCardProfile.PROFILE_VERSION)
                 {
-                    DixonRelayCardProfile relayCardProfile2 = new DixonRelayCardProfile();
-                    ((AbstractConfigProfile)relayCardProfile2).ReadFromContainer((IDeviceConfig)abstractWendyConfig);
-                    relayCardProfile1 = relayCardProfile2;
+                    profile = new DixonRelayCardProfile();
+                    profile.ReadFromContainer(abstractWendyConfig);
                 }
             }
             // Returns null for non-Wendy configs, a missing block 10/1, or a name/version
             // mismatch, so callers must handle null.
-            return (AbstractConfigProfile)relayCardProfile1;
+            return profile;
         }
 
         /// <summary>
@@ -49,6 +48,6 @@ namespace TalraRa.Profile
         /// </summary>
         public override bool SupportsDevice(IDevice device) => ((DixonDeviceType)new DixonRelayCardDeviceType()).DeviceTypeEqual(device?.DeviceType);
 
-        public override AbstractConfigProfile CreateNew() => (AbstractConfigProfile)new DixonRelayCardProfile();
+        public override AbstractConfigProfile CreateNew() => new DixonRelayCardProfile();
     }
 }
