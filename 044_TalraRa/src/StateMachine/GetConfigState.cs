@@ -70,9 +70,8 @@ namespace TalraRa.StateMachine
             {
                 Device.RunningConfig = cfg;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (log.IsErrorEnabled)
                 {
                     log.Error("Error while setting Running Cfg", ex);
@@ -104,9 +103,8 @@ namespace TalraRa.StateMachine
                     Device.StatusRoot.HandleChange(block);
                 }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (log.IsErrorEnabled)
                 {
                     log.Error("Error while Parsing meta data", ex);
