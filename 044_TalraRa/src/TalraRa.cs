@@ -41,7 +41,7 @@ namespace TalraRa
 
 		#region View Registration	/Requirement
 		private Brush _brush_card;
-		private GlobalResourceDictionary grd = new GlobalResourceDictionary();
+		private GlobalResourceDictionary globalResources = new GlobalResourceDictionary();
 
 		[Import]
 		private Ii18nManager _i18nManager;
@@ -68,7 +68,7 @@ namespace TalraRa
 			// resources.
 			_i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
 
-			_brush_card = grd["brush_card"] as Brush;
+			_brush_card = globalResources["brush_card"] as Brush;
 
 			// Every relay card device gets the same icon brush. If the resource is missing or is
 			// not a Brush, that brush is null.
