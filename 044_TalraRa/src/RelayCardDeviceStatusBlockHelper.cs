@@ -17,9 +17,7 @@ namespace TalraRa
             var blockJson = GetBlockOutputsStateText(brsd);
             var timerJson = GetTimerInputsStateText(brsd);
 
-            var finalJson = $"{{ {blockJson}, {timerJson}}}";
-
-            return finalJson;
+            return $"{{ {blockJson}, {timerJson}}}";
         }
 
         /// <summary>
