@@ -19,7 +19,7 @@ namespace TalraRa.Profile.OPCData
             int iLoop;
             // Every IO and marker entry reads one bit from the same status block at 0x04/0x01.
             // Each mask is computed once per iteration: for example, iLoop 10 gives 1 << 2 = 4.
-            BlockAddress di_state = new BlockAddress(0x04, 0x01, 0);
+            BlockAddress statusBlockAddress = new BlockAddress(0x04, 0x01, 0);
             // Entries land under "<path>.IO.", for example "<path>.IO.DigitalOut1.DS". The names
             // count from 1 while iLoop counts from 0.
             path += ".IO.";
@@ -28,7 +28,7 @@ namespace TalraRa.Profile.OPCData
             for (iLoop = 0; iLoop < nCount; iLoop++)
             {
                 bson.SetElement(path + "DigitalOut" + (iLoop + 1) + ".DS",
-                    di_state.CreateBlockDataSource((BobRelayStatusData blk) =>
+                    statusBlockAddress.CreateBlockDataSource((BobRelayStatusData blk) =>
                         blk._ro_state[iLoop / 8], 1, (uint)(1 << (iLoop % 8))));
             }
             // 8 * 8 + 1 * 2 = 66 inputs, spread over nine bytes of _di_state. The ninth byte uses
@@ -37,7 +37,7 @@ namespace TalraRa.Profile.OPCData
             for (iLoop = 0; iLoop < nCount; iLoop++)
             {
                 bson.SetElement(path + "DigitalIn" + (iLoop + 1) + ".DS",
-                    di_state.CreateBlockDataSource((BobRelayStatusData blk) =>
+                    statusBlockAddress.CreateBlockDataSource((BobRelayStatusData blk) =>
                         blk._di_state[iLoop / 8], 1, (uint)(1 << (iLoop % 8))));
             }
             // 64 markers, eight bytes of _marker with all bits used.
@@ -45,16 +45,16 @@ namespace TalraRa.Profile.OPCData
             for (iLoop = 0; iLoop < nCount; iLoop++)
             {
                 bson.SetElement(path + "Marker" + (iLoop + 1) + ".DS",
-                    di_state.CreateBlockDataSource((BobRelayStatusData blk) =>
+                    statusBlockAddress.CreateBlockDataSource((BobRelayStatusData blk) =>
                         blk._marker[iLoop / 8], 1, (uint)(1 << (iLoop % 8))));
             }
             // Software inputs come from a separate bus-input block, not from the relay status
             // block.
-            BlockAddress lrf_bus = new BlockAddress(0x43, 0x01, 0);
+            BlockAddress busInputAddress = new BlockAddress(0x43, 0x01, 0);
             for (iLoop = 0; iLoop < 16; iLoop++)
             {
                 bson.SetElement(path + "SoftwareInput" + (iLoop + 1) + ".DS",
-                    lrf_bus.CreateBlockDataSource((BusInput blk) =>
+                    busInputAddress.CreateBlockDataSource((BusInput blk) =>
                         blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8))));
                 // Only SoftwareInput carries the ".W" flag. SoftwareInputState maps the same bit
                 // without it.
@@ -62,7 +62,7 @@ namespace TalraRa.Profile.OPCData
                 // This reads the same byte and mask as SoftwareInput, so both entries always show
                 // the same bit.
                 bson.SetElement(path + "SoftwareInputState" + (iLoop + 1) + ".DS",
-                    lrf_bus.CreateBlockDataSource((BusInput blk) =>
+                    busInputAddress.CreateBlockDataSource((BusInput blk) =>
                         blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8))));
             }
         }
