@@ -1102,8 +1102,7 @@ namespace TalraRa.Profile
 			// example, input 10 reads byte 1, mask 0x04.
 			for (int i = 0; i < 66; i++)
 			{
-				BlockAddress block = this._ba_systemState;
-				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._di_state[i / 8], 1, (uint)(1 << (i % 8)));
+				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(this._ba_systemState, (BobRelayStatusData blk) => blk._di_state[i / 8], 1, (uint)(1 << (i % 8)));
 
 				string pinName = this.GetPinName(i);
 				IPinInfo pinInfo = slotInfo?.FirstOrDefault(x => x.Pin == pinName);
@@ -1171,10 +1170,9 @@ namespace TalraRa.Profile
 
 			for (int iLoop = 0; iLoop < 8; iLoop++)
 			{
-				BlockAddress tmpBlock = swInputBlockAddress;
 				// Software inputs 1 to 8 read bits 0 to 7 of _BusInput[0], and inputs 9 to 16 read
 				// _BusInput[1].
-				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
+				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(swInputBlockAddress, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
 
 				OutputEnum swInputEnum = (OutputEnum)iLoop;
 
@@ -1191,8 +1189,7 @@ namespace TalraRa.Profile
 
 			for (int iLoop = 8; iLoop < 16; iLoop++)
 			{
-				BlockAddress tmpBlock = swInputBlockAddress;
-				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(tmpBlock, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
+				BlockDataSource swInputSource = BlockDataSourceHelper.CreateBlockDataSource(swInputBlockAddress, (BusInput blk) => blk._BusInput[iLoop / 8], 1, (uint)(1 << (iLoop % 8)));
 
 				OutputEnum swInputEnum = (OutputEnum)iLoop;
 
@@ -1212,9 +1209,8 @@ namespace TalraRa.Profile
 			ushort outputsPerChannel = 8;
 			for (int i = 0; i < outputsPerChannel; i++)
 			{
-				BlockAddress block = this._ba_systemState;
 				// Relay outputs 1 to 8 read _ro_state[0], and outputs 9 to 16 read _ro_state[1].
-				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
+				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(this._ba_systemState, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
 
 				OutputEnum key = (OutputEnum)i;
 				path2 = string.Format(path2, key.ToString());
@@ -1233,8 +1229,7 @@ namespace TalraRa.Profile
 			ushort outputCount = 16;
 			for (int i = outputsPerChannel; i < outputCount; i++)
 			{
-				BlockAddress block = this._ba_systemState;
-				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
+				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(this._ba_systemState, (BobRelayStatusData blk) => blk._ro_state[i / 8], 1, (uint)(1 << (i % 8)));
 
 				OutputEnum key = (OutputEnum)i;
 				path2 = string.Format(path2, key.ToString());
@@ -1256,8 +1251,7 @@ namespace TalraRa.Profile
 			// (n-2)%8 of _ro_state[(n-2)/8].
 			for (int n = 2; n <= 17; n++)
 			{
-				BlockAddress block = this._ba_systemState;
-				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(block, (BobRelayStatusData blk) => blk._ro_state[(n - 2) / 8], 1, (uint)(1 << ((n - 2) % 8)));
+				BlockDataSource source = BlockDataSourceHelper.CreateBlockDataSource(this._ba_systemState, (BobRelayStatusData blk) => blk._ro_state[(n - 2) / 8], 1, (uint)(1 << ((n - 2) % 8)));
 
 				statusMetaData.SetElement($"GUI.Leds.{n}.DS", source);
 			}
