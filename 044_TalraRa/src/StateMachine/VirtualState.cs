@@ -48,8 +48,8 @@ namespace TalraRa.StateMachine
                 PelraVia.DefaultDataDescriptions.VersionInfo.AddVersionInfo(doc);
                 doc.SetElement("GUI.Online.C", false);
                 doc.SetElement("GUI.ConfigState.C", (int)Device.ConfigState);
-                string s = "GUI.Notification.Config."+ "Configuration" + ".State." + (int)0x01 + ".State"; //0x01 = Unconfigured
-                doc.SetElement(s + ".C", true);
+                string prefix = "GUI.Notification.Config."+ "Configuration" + ".State." + 0x01 + ".State"; //0x01 = Unconfigured
+                doc.SetElement(prefix + ".C", true);
                 doc.SetElement("GUI.Notification.Config."+ "Configuration" + ".Text" + ".TT", "lblUnconfiguredMessageRC");
                 Device.StatusRoot = statusParser.GetStatusTree("root", doc.Elements);
             }
