@@ -73,61 +73,61 @@ public class NotificationAggregation : FrameworkElement
     {
         foreach (var statusNodeElement in node.Childern.OfType<StatusNodeElement>())
         {
-            var boolStatusValueElement1 = statusNodeElement["State.1.State"] as BoolStatusValueElement;
-            var boolStatusValueElement2 = statusNodeElement["State.2.State"] as BoolStatusValueElement;
-            var boolStatusValueElement3 = statusNodeElement["State.3.State"] as BoolStatusValueElement;
-            var boolStatusValueElement4 = statusNodeElement["State.4.State"] as BoolStatusValueElement;
-            var boolStatusValueElement5 = statusNodeElement["State.5.State"] as BoolStatusValueElement;
-            var boolStatusValueElement6 = statusNodeElement["State.6.State"] as BoolStatusValueElement;
-            var boolStatusValueElement7 = statusNodeElement["State.7.State"] as BoolStatusValueElement;
-            var boolStatusValueElement8 = statusNodeElement["State.8.State"] as BoolStatusValueElement;
+            var stateSlot1 = statusNodeElement["State.1.State"] as BoolStatusValueElement;
+            var stateSlot2 = statusNodeElement["State.2.State"] as BoolStatusValueElement;
+            var stateSlot3 = statusNodeElement["State.3.State"] as BoolStatusValueElement;
+            var stateSlot4 = statusNodeElement["State.4.State"] as BoolStatusValueElement;
+            var stateSlot5 = statusNodeElement["State.5.State"] as BoolStatusValueElement;
+            var stateSlot6 = statusNodeElement["State.6.State"] as BoolStatusValueElement;
+            var stateSlot7 = statusNodeElement["State.7.State"] as BoolStatusValueElement;
+            var stateSlot8 = statusNodeElement["State.8.State"] as BoolStatusValueElement;
 
-            if (boolStatusValueElement1 != null)
+            if (stateSlot1 != null)
             {
-                watchList.Add(boolStatusValueElement1);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement1, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot1);
+                PropertyChangedEventManager.AddHandler(stateSlot1, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement2 != null)
+            if (stateSlot2 != null)
             {
-                watchList.Add(boolStatusValueElement2);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement2, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot2);
+                PropertyChangedEventManager.AddHandler(stateSlot2, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement3 != null)
+            if (stateSlot3 != null)
             {
-                watchList.Add(boolStatusValueElement3);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement3, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot3);
+                PropertyChangedEventManager.AddHandler(stateSlot3, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement4 != null)
+            if (stateSlot4 != null)
             {
-                watchList.Add(boolStatusValueElement4);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement4, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot4);
+                PropertyChangedEventManager.AddHandler(stateSlot4, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement5 != null)
+            if (stateSlot5 != null)
             {
-                watchList.Add(boolStatusValueElement5);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement5, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot5);
+                PropertyChangedEventManager.AddHandler(stateSlot5, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement6 != null)
+            if (stateSlot6 != null)
             {
-                watchList.Add(boolStatusValueElement6);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement6, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot6);
+                PropertyChangedEventManager.AddHandler(stateSlot6, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement7 != null)
+            if (stateSlot7 != null)
             {
-                watchList.Add(boolStatusValueElement7);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement7, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot7);
+                PropertyChangedEventManager.AddHandler(stateSlot7, Widget_PropertyChanged, "Value");
             }
 
-            if (boolStatusValueElement8 != null)
+            if (stateSlot8 != null)
             {
-                watchList.Add(boolStatusValueElement8);
-                PropertyChangedEventManager.AddHandler(boolStatusValueElement8, Widget_PropertyChanged, "Value");
+                watchList.Add(stateSlot8);
+                PropertyChangedEventManager.AddHandler(stateSlot8, Widget_PropertyChanged, "Value");
             }
         }
     }
