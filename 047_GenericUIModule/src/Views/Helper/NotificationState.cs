@@ -24,62 +24,62 @@ public class NotificationState : AbstractWidgetState
     public NotificationState(StatusNodeElement node, Device.StateEnum defaultTargetState)
     {
         this.defaultTargetState = defaultTargetState;
-        var boolStatusValueElement1 = node["State.1.State"] as BoolStatusValueElement;
-        var boolStatusValueElement2 = node["State.2.State"] as BoolStatusValueElement;
-        var boolStatusValueElement3 = node["State.3.State"] as BoolStatusValueElement;
-        var boolStatusValueElement4 = node["State.4.State"] as BoolStatusValueElement;
-        var boolStatusValueElement5 = node["State.5.State"] as BoolStatusValueElement;
-        var boolStatusValueElement6 = node["State.6.State"] as BoolStatusValueElement;
-        var boolStatusValueElement7 = node["State.7.State"] as BoolStatusValueElement;
-        var boolStatusValueElement8 = node["State.8.State"] as BoolStatusValueElement;
+        var stateSlot1 = node["State.1.State"] as BoolStatusValueElement;
+        var stateSlot2 = node["State.2.State"] as BoolStatusValueElement;
+        var stateSlot3 = node["State.3.State"] as BoolStatusValueElement;
+        var stateSlot4 = node["State.4.State"] as BoolStatusValueElement;
+        var stateSlot5 = node["State.5.State"] as BoolStatusValueElement;
+        var stateSlot6 = node["State.6.State"] as BoolStatusValueElement;
+        var stateSlot7 = node["State.7.State"] as BoolStatusValueElement;
+        var stateSlot8 = node["State.8.State"] as BoolStatusValueElement;
         level = node["State.Level"] as TextStatusValueElement;
 
-        if (boolStatusValueElement1 != null)
+        if (stateSlot1 != null)
         {
-            watchList.Add(boolStatusValueElement1);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement1, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot1);
+            PropertyChangedEventManager.AddHandler(stateSlot1, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement2 != null)
+        if (stateSlot2 != null)
         {
-            watchList.Add(boolStatusValueElement2);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement2, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot2);
+            PropertyChangedEventManager.AddHandler(stateSlot2, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement3 != null)
+        if (stateSlot3 != null)
         {
-            watchList.Add(boolStatusValueElement3);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement3, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot3);
+            PropertyChangedEventManager.AddHandler(stateSlot3, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement4 != null)
+        if (stateSlot4 != null)
         {
-            watchList.Add(boolStatusValueElement4);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement4, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot4);
+            PropertyChangedEventManager.AddHandler(stateSlot4, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement5 != null)
+        if (stateSlot5 != null)
         {
-            watchList.Add(boolStatusValueElement5);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement5, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot5);
+            PropertyChangedEventManager.AddHandler(stateSlot5, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement6 != null)
+        if (stateSlot6 != null)
         {
-            watchList.Add(boolStatusValueElement6);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement6, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot6);
+            PropertyChangedEventManager.AddHandler(stateSlot6, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement7 != null)
+        if (stateSlot7 != null)
         {
-            watchList.Add(boolStatusValueElement7);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement7, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot7);
+            PropertyChangedEventManager.AddHandler(stateSlot7, Node_PropertyChanged, "Value");
         }
 
-        if (boolStatusValueElement8 != null)
+        if (stateSlot8 != null)
         {
-            watchList.Add(boolStatusValueElement8);
-            PropertyChangedEventManager.AddHandler(boolStatusValueElement8, Node_PropertyChanged, "Value");
+            watchList.Add(stateSlot8);
+            PropertyChangedEventManager.AddHandler(stateSlot8, Node_PropertyChanged, "Value");
         }
 
         // Sets the initial State from the current values.
