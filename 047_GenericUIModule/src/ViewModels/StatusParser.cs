@@ -60,7 +60,7 @@ namespace GenericUIModule.ViewModels
             }
             else if (bsonList.Any(x => x.ElementName == "CID"))
             {
-                return this.CreateCommadStatusElement(name, uid, bsonList);
+                return this.CreateCommandStatusElement(name, uid, bsonList);
             }
             else if (bsonList.Any(x => x.ElementName == "C"))
             {
@@ -412,7 +412,7 @@ namespace GenericUIModule.ViewModels
             return null;
         }
 
-        protected virtual AbstractStatusElement CreateCommadStatusElement(string name, ushort? uid, IEnumerable<BSonElement> bsonList)
+        protected virtual AbstractStatusElement CreateCommandStatusElement(string name, ushort? uid, IEnumerable<BSonElement> bsonList)
         {
             // Guards direct calls from derived classes; when reached from GetStatusTree the key is
             // always present.
