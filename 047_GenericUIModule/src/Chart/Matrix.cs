@@ -306,7 +306,7 @@ public class Matrix
     /// Get a matrix the will project points orthogonally on the line in direction of the input vector 
     /// through the coordiante origin
     /// </summary>
-    public static Matrix CreateOrthogonalprojektion(double x, double y)
+    public static Matrix CreateOrthogonalProjection(double x, double y)
     {
         // A zero vector gives l = 0 and NaN entries.
         double l = Math.Sqrt(x * x + y * y);
