@@ -10,7 +10,7 @@ namespace GenericUIModule.WidgetDescription
 
         public const string NAME = ".N";
         public const string START_ADDRESS = ".SA";
-        public const string LENGHT = ".L";
+        public const string LENGTH = ".L";
         public const string REGISTER_TYPE = ".T";
 
         /// <summary>
@@ -59,10 +59,10 @@ namespace GenericUIModule.WidgetDescription
         public const byte TARGET_TYPE_FLOAT64 = 1;
         public const byte TARGET_TYPE_STRING = 2;
         public const byte TARGET_TYPE_BOOL = 8;
-        public const byte TARGET_TYPE_BYTE_ARRARY = 5;
+        public const byte TARGET_TYPE_BYTE_ARRAY = 5;
         public const byte TARGET_TYPE_TIME_DATA = 139;
 
-        public const string SCALLING = ".S";
+        public const string SCALING = ".S";
         public const string OFFSET = ".O";
         public const string DESTINATION_BIT = ".DB";
         public const string SOURCE_BIT = ".SB";
