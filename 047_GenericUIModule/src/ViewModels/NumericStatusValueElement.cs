@@ -43,13 +43,13 @@ namespace GenericUIModule.ViewModels
         /// <summary>
         /// Scaling and offset default to null, which leaves values unscaled.
         /// </summary>
-        public NumericStatusValueElement(string name, ushort? uid, INummericDataSource dataSource, double? scalling = null, double? offset = null, bool onlyIfActive = false, double? trendingDuration = null, uint decimalPlaces = 3, uint minDecimalPlaces = 0, bool? importantValue = null)
+        public NumericStatusValueElement(string name, ushort? uid, INummericDataSource dataSource, double? scaling = null, double? offset = null, bool onlyIfActive = false, double? trendingDuration = null, uint decimalPlaces = 3, uint minDecimalPlaces = 0, bool? importantValue = null)
             : base(name, uid, onlyIfActive, trendingDuration, importantValue)
         {
             this.dataSource = dataSource;
             this.decimalPlaces = decimalPlaces;
             this.minimalDecimalPlaces = minDecimalPlaces;
-            Scaling = scalling;
+            Scaling = scaling;
             Offset = offset;
 
             if (dataSource != null) _NumDataType = dataSource.NumericDataType;
