@@ -16,7 +16,7 @@ namespace GenericUIModule.ViewModels
     public class TextStatusValueElement : AbstractStatusValueElement<string>
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private object[] paramter = null;
+        private object[] parameters = null;
         private string _formatString = null;
         private ITextDataSource dataSource = null;
         private static Ii18nManager i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
@@ -32,18 +32,18 @@ namespace GenericUIModule.ViewModels
             {
                 // Until the localized format string arrives and parameters are set, Value is left
                 // unchanged.
-                if (FormatString != null && paramter != null)
+                if (FormatString != null && parameters != null)
                 {
                     ResourceDictionary dict = i18nManager.GetResourceDictionary("GenericUIModule");
-                    object[] res = new object[paramter.Length];
+                    object[] res = new object[parameters.Length];
                     // The loop stops at the first null parameter, so later slots stay null even if
                     // non-null ones follow.
-                    for (int i = 0; i < paramter.Length && paramter[i] != null; i++)
+                    for (int i = 0; i < parameters.Length && parameters[i] != null; i++)
                     {
                         // Each parameter that is a key in the module's resource dictionary is
                         // replaced by its localized string; otherwise the parameter itself is
                         // used.
-                        res[i] = dict[paramter[i]] as string ?? paramter[i];
+                        res[i] = dict[parameters[i]] as string ?? parameters[i];
                     }
 
                     Value = string.Format(FormatString, res);
@@ -74,10 +74,10 @@ namespace GenericUIModule.ViewModels
         {
         }
 
-        public TextStatusValueElement(string name, ushort? uid, string moduleId, string stringId, object[] paramter)
+        public TextStatusValueElement(string name, ushort? uid, string moduleId, string stringId, object[] parameters)
             : base(name, uid, stringId)
         {
-            this.paramter = paramter;
+            this.parameters = parameters;
             // The i18n manager writes FormatString now and on each language change, and each write
             // reformats Value.
             ServiceLocator.Current.GetInstance<Ii18nManager>().RegisterPropertyUpdate<TextStatusValueElement>(this, moduleId, stringId, x => x.FormatString);
