@@ -350,9 +350,9 @@ namespace GenericUIModule.Views.Converter
             var tData = value as TimeData;
             if (tData != null)
             {
-                var periodeTime = 1.0 / tData.SampleFreq;
+                var samplePeriod = 1.0 / tData.SampleFreq;
                 // X is index * 1000 / SampleFreq; at 1000 samples per second, sample 5 plots at 5.
-                return tData.Samples.Select((x, i) => Tuple.Create(i * periodeTime*1000, x));
+                return tData.Samples.Select((x, i) => Tuple.Create(i * samplePeriod*1000, x));
             }
 
             return null;
