@@ -86,7 +86,7 @@ public class WaveformArray : IWaveform
         // count must be positive; fractional steps are rounded per bucket so buckets cover the
         // range without gaps.
         double step = (double)length / (double)count;
-        ReducedPoint[] erg = new ReducedPoint[count];
+        ReducedPoint[] reducedPoints = new ReducedPoint[count];
 
         Parallel.For(0, count, (pos) =>
         {
@@ -96,13 +96,13 @@ public class WaveformArray : IWaveform
             // Buckets reaching outside the array are marked with NaN time and dropped below.
             if (beg < 0 || beg >= _values.Length || end < 0 || end > _values.Length)
             {
-                erg[pos].time = Double.NaN;
+                reducedPoints[pos].time = Double.NaN;
             }
             else
             {
                 double y = _values[beg];
-                erg[pos].Entry = y;
-                erg[pos].time = ((double)beg / SampleFrequency) + TimeOffset;
+                reducedPoints[pos].Entry = y;
+                reducedPoints[pos].time = ((double)beg / SampleFrequency) + TimeOffset;
 
                 double min = y;
                 double max = y;
@@ -122,14 +122,14 @@ public class WaveformArray : IWaveform
                     }
                 }
 
-                erg[pos].Min = min;
-                erg[pos].Max = max;
-                erg[pos].Exit = y;
+                reducedPoints[pos].Min = min;
+                reducedPoints[pos].Max = max;
+                reducedPoints[pos].Exit = y;
             }
         });
 
         List<Point> list = new List<Point>();
-        foreach (var p in erg)
+        foreach (var p in reducedPoints)
         {
             if (!Double.IsNaN(p.time))
             {
