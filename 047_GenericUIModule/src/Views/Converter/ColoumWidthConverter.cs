@@ -14,39 +14,39 @@ namespace GenericUIModule.Views.Converter
         /// <summary>
         /// Defines a specifig margin to observer values
         /// </summary>
-        public double ColoumMargin
+        public double ColumnMargin
         {
-            get { return _coloumMargin; }
-            set { _coloumMargin = value; }
+            get { return _columnMargin; }
+            set { _columnMargin = value; }
         }
 
-        private double _coloumMargin;
+        private double _columnMargin;
 
-        public double ColoumWidth
+        public double ColumnWidth
         {
-            get { return _coloumWidth; }
-            set { _coloumWidth = value; }
+            get { return _columnWidth; }
+            set { _columnWidth = value; }
         }
 
-        private double _coloumWidth;
+        private double _columnWidth;
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             double size = System.Convert.ToDouble(value);
-            double coloumSize = ColoumWidth;
+            double columnSize = ColumnWidth;
 
-            // The width grows in steps of ColoumWidth + ColoumMargin until it covers the value;
+            // The width grows in steps of ColumnWidth + ColumnMargin until it covers the value;
             // width 100, margin 10 and value 250 give 100, 210, 320. The guard also keeps the loop
-            // finite. When it fails, ColoumWidth is returned as is.
-            if (_coloumWidth > 5 && ColoumMargin > 1)
+            // finite. When it fails, ColumnWidth is returned as is.
+            if (_columnWidth > 5 && ColumnMargin > 1)
             {
-                while (size > coloumSize)
+                while (size > columnSize)
                 {
-                    coloumSize = coloumSize + ColoumWidth + ColoumMargin;
+                    columnSize = columnSize + ColumnWidth + ColumnMargin;
                 }
             }
 
-            return coloumSize;
+            return columnSize;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
