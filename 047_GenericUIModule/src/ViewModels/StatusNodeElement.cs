@@ -65,9 +65,9 @@ namespace GenericUIModule.ViewModels
         /// </summary>
         private bool ItsMe(string pattern)
         {
-            var spattern = pattern.Split(',');
+            var fragments = pattern.Split(',');
 
-            foreach (var s in spattern)
+            foreach (var s in fragments)
             {
                 if (!Name.ToLower().Contains(s)) return false;
             }
