@@ -285,13 +285,13 @@ namespace GenericUIModule
                         AddWidgetWatch(new NotificationState(nNotification, Device.StateEnum.Error));
                 }
                 #endregion NOTIFICATION.ERROR
-                #region GUI.NOTIFICATION.WARINING
+                #region GUI.NOTIFICATION.WARNING
                 if (aNode["GUI.Notification.Warning"] is StatusNodeElement nNoteWarnings)
                 {
                     foreach (var nNoteWarning in nNoteWarnings.Childern.OfType<StatusNodeElement>())
                         AddWidgetWatch(new NotificationState(nNoteWarning, Device.StateEnum.Warning));
                 }
-                #endregion GUI.NOTIFICATION.WARINING
+                #endregion GUI.NOTIFICATION.WARNING
             }
             // Computes the first State straight away instead of waiting for a widget to change.
             // With nothing watched this gives Unknown.
