@@ -356,7 +356,7 @@ namespace GenericUIModule.ViewModels
                 return ab.Value;
             }
             // Missing or non-byte LF falls back to logic function 0.
-            return 0; // OR
+            return BoolStatusValueElement.LOGIC_OR;
         }
 
         protected bool GetOnlyIfActive(IEnumerable<BSonElement> bsonList)
