@@ -24,9 +24,9 @@ namespace GenericUIModule.Views.Widgets.ExtentedFlagsWidget
         {
             var fcn = node["Flags"];
 
-            if (fcn is StatusNodeElement ggin)
+            if (fcn is StatusNodeElement flagsNode)
             {
-                var flags = ggin.Childern.OfType<StatusNodeElement>();
+                var flags = flagsNode.Childern.OfType<StatusNodeElement>();
                 foreach (var f in flags)
                 {
                     // Unlike the fields widget, every child is added here. The "Icon" lookup is
