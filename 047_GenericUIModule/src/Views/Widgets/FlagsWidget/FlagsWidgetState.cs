@@ -25,9 +25,9 @@ namespace GenericUIModule.Views.Widgets.FlagsWidget
             // not treated as an error.
             var fcn = node["Flags"];
 
-            if(fcn is StatusNodeElement ggin)
+            if(fcn is StatusNodeElement flagsNode)
             {
-                var flags = ggin.Childern.OfType<StatusNodeElement>();
+                var flags = flagsNode.Childern.OfType<StatusNodeElement>();
                 foreach(var f in flags)
                 {
                     var fs = new FlagState(f);
