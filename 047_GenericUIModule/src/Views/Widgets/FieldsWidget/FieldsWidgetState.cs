@@ -31,9 +31,9 @@ namespace GenericUIModule.Views.Widgets.FieldsWidget
                 {
                     // Children without a node named "Icon" are skipped rather than counted as
                     // Invalid.
-                    if(f["Icon"] is StatusNodeElement ggin)
+                    if(f["Icon"] is StatusNodeElement iconNode)
                     {
-                        var ns = new FieldState(ggin);
+                        var ns = new FieldState(iconNode);
                         fieldStates.Add(ns);
                         // The weak listener keeps the field states from holding this widget state
                         // alive.
