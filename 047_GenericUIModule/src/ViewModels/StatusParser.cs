@@ -37,7 +37,7 @@ namespace GenericUIModule.ViewModels
             if (bsonList.Any(x => x is BsonNode))
             {
                 // group element mit evtl. UID
-                var sve = new StatusNodeElement(name, uid);
+                var groupElement = new StatusNodeElement(name, uid);
 
                 foreach (var m in bsonList)
                 {
@@ -50,13 +50,13 @@ namespace GenericUIModule.ViewModels
                         // unknown entries never break the tree.
                         if (res is not null)
                         {
-                            sve.Childern.Add(res);
+                            groupElement.Childern.Add(res);
                         }
 
                     }
                 }
 
-                return sve;
+                return groupElement;
             }
             else if (bsonList.Any(x => x.ElementName == "CID"))
             {
