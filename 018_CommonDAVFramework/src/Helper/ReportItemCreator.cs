@@ -35,11 +35,11 @@ namespace CommonDAVFramework.Helper
             // 100, 101, 102 and so on.
             var propCnt = propsOrder;
 
-            foreach (var blist in relElements)
+            foreach (var element in relElements)
             {
                 var repItem = new ReportItem();
-                repItem.Description = blist.DisplayName;
-                repItem.Unit = blist.Unit;
+                repItem.Description = element.DisplayName;
+                repItem.Unit = element.Unit;
                 repItem.Group = groupName;
                 // The key "lblBasic" is replaced by "aaaFirstGroup", which sorts before other keys
                 // alphabetically; without an id the group name is used.
@@ -47,18 +47,18 @@ namespace CommonDAVFramework.Helper
                 repItem.GroupOrder = groupOrder;
                 repItem.PropsOrder = propCnt++;
 
-                if (blist.Value == null)
+                if (element.Value == null)
                 {
                     // Rows without a value getter print "-".
                     repItem.StringValue = "-";
                 }
-                else if (blist.Value is AbstractBooleanValueGetterSetter)
+                else if (element.Value is AbstractBooleanValueGetterSetter)
                 {
-                    repItem.StringValue = (((AbstractBooleanValueGetterSetter)blist.Value).Value ? i18n["lblYes"] : i18n["lblNo"]) as string;
+                    repItem.StringValue = (((AbstractBooleanValueGetterSetter)element.Value).Value ? i18n["lblYes"] : i18n["lblNo"]) as string;
                 }
-                else if (blist.Value is AbstractEnumValueGetterSetter)
+                else if (element.Value is AbstractEnumValueGetterSetter)
                 {
-                    var enumItem = ((AbstractEnumValueGetterSetter)blist.Value).Value;
+                    var enumItem = ((AbstractEnumValueGetterSetter)element.Value).Value;
 
                     if (enumItem != null)
                     {
@@ -74,20 +74,20 @@ namespace CommonDAVFramework.Helper
                         repItem.LedColor = LedColorEnum.GRAY.ToString();
 
                 }
-                else if (blist.Value is AbstractSelectionValueGetterSetter)
+                else if (element.Value is AbstractSelectionValueGetterSetter)
                 {
-                    repItem.StringValue = ((AbstractSelectionValueGetterSetter)blist.Value).Value.SelectionDisplayName;
+                    repItem.StringValue = ((AbstractSelectionValueGetterSetter)element.Value).Value.SelectionDisplayName;
                 }
-                else if (blist.Value is AbstractNumericValueGetterSetter)
+                else if (element.Value is AbstractNumericValueGetterSetter)
                 {
-                    var numitem = (AbstractNumericValueGetterSetter)blist.Value;
+                    var numitem = (AbstractNumericValueGetterSetter)element.Value;
                     // Numeric rows carry only the raw value rounded to three places, with no
                     // string value.
                     repItem.NumericValue = Math.Round(numitem.HiddenValue, 3);
                 }
-                else if (blist.Value is AbstractStringValueGetterSetter)
+                else if (element.Value is AbstractStringValueGetterSetter)
                 {
-                    repItem.StringValue = ((AbstractStringValueGetterSetter)blist.Value).Value;
+                    repItem.StringValue = ((AbstractStringValueGetterSetter)element.Value).Value;
                     // Empty strings print "-" so the cell is never blank.
                     repItem.StringValue = string.IsNullOrEmpty(repItem.StringValue) ? "-" : repItem.StringValue;
                 }
