@@ -15,9 +15,9 @@ namespace CommonDAVFramework.Attributes
             set { _decimalplaces = value; }
         }
 
-		public DecimalPlacesAttribute(string depla = "3")
+		public DecimalPlacesAttribute(string decimalPlaces = "3")
 		{
-			_decimalplaces = depla;
+			_decimalplaces = decimalPlaces;
 		}
 	}
 }
