@@ -24,12 +24,12 @@ namespace CommonDAVFramework.Attributes
         }
 
         /// <summary>
-        /// pb defaults to null when no current password field is named.
+        /// currentPassword defaults to null when no current password field is named.
         /// </summary>
-        public ConfirmPasswordAttribute(bool val, string pb = null)
+        public ConfirmPasswordAttribute(bool val, string currentPassword = null)
         {
             _isPassword = val;
-            _currentPassword = pb;
+            _currentPassword = currentPassword;
         }
     }
 }
