@@ -41,7 +41,7 @@ namespace CommonDAVFramework.View
 
         public object Model
         {
-            get { return (object)GetValue(ModelProperty); }
+            get { return GetValue(ModelProperty); }
             set { SetValue(ModelProperty, value); }
         }
 
