@@ -241,12 +241,12 @@ namespace CommonDAVFramework.View
             {
                 // Built again on every change. An invalid pattern throws ArgumentException here.
                 Regex myRegex = new Regex(this.Groupfilter);
-                var CheckFailed = new ObservableCollection<CheckResult>(from cr in this.viewModel.CheckResults where cr.PropertyInfos.Any(
+                var checkFailed = new ObservableCollection<CheckResult>(from cr in this.viewModel.CheckResults where cr.PropertyInfos.Any(
                     pi => myRegex.IsMatch(pi.GetAttributeValue<Attributes.GroupAttribute, string>(ga => ga.Group, ""))) select cr).Count() > 0;
                 // Only writes on a real change.
-                if (CheckFailed != this.CheckFailed)
+                if (checkFailed != this.CheckFailed)
                 {
-                    this.CheckFailed = CheckFailed;
+                    this.CheckFailed = checkFailed;
                 }
             }
         }
