@@ -175,43 +175,43 @@ namespace CommonDAVFramework.Helper
         /// Setting a different value first forces change notification even when the target already
         /// holds valueToSet. At the type's maximum, +1 wraps around for the integer overloads.
         /// </summary>
-        public static void ForcePropertyChange(Action<double> scrProp, double valueToSet)
+        public static void ForcePropertyChange(Action<double> setter, double valueToSet)
         {
-            scrProp(valueToSet + 1);
-            scrProp(valueToSet);
+            setter(valueToSet + 1);
+            setter(valueToSet);
         }
-        public static void ForcePropertyChange(Action<float> scrProp, float valueToSet)
+        public static void ForcePropertyChange(Action<float> setter, float valueToSet)
         {
-            scrProp(valueToSet + 1);
-            scrProp(valueToSet);
+            setter(valueToSet + 1);
+            setter(valueToSet);
         }
-        public static void ForcePropertyChange(Action<int> scrProp, int valueToSet)
+        public static void ForcePropertyChange(Action<int> setter, int valueToSet)
         {
-            scrProp(valueToSet + 1);
-            scrProp(valueToSet);
+            setter(valueToSet + 1);
+            setter(valueToSet);
         }
-        public static void ForcePropertyChange(Action<short> scrProp, short valueToSet)
+        public static void ForcePropertyChange(Action<short> setter, short valueToSet)
         {
-            scrProp((short)(valueToSet + 1));
-            scrProp(valueToSet);
+            setter((short)(valueToSet + 1));
+            setter(valueToSet);
         }
         /// <summary>
         /// The same with the value type named by the caller (ForcePropertyChange<int>(...)).
         /// </summary>
-        public static void ForcePropertyChange<T>(Action<T> scrProp, T valueToSet)
+        public static void ForcePropertyChange<T>(Action<T> setter, T valueToSet)
         {
-            scrProp((T)Convert.ChangeType(Convert.ToDouble(valueToSet) + 1, typeof(T)));
-            scrProp(valueToSet);
+            setter((T)Convert.ChangeType(Convert.ToDouble(valueToSet) + 1, typeof(T)));
+            setter(valueToSet);
         }
-        public static void ForcePropertyChange(Action<uint> scrProp, uint valueToSet)
+        public static void ForcePropertyChange(Action<uint> setter, uint valueToSet)
         {
-            scrProp(valueToSet + 1);
-            scrProp(valueToSet);
+            setter(valueToSet + 1);
+            setter(valueToSet);
         }
-        public static void ForcePropertyChange(Action<ushort> scrProp, ushort valueToSet)
+        public static void ForcePropertyChange(Action<ushort> setter, ushort valueToSet)
         {
-            scrProp((ushort)(valueToSet + 1));
-            scrProp(valueToSet);
+            setter((ushort)(valueToSet + 1));
+            setter(valueToSet);
         }
     }
 
