@@ -110,8 +110,8 @@ namespace CommonUIInterface.DateAndTime
 
                 // An unknown or null id throws, which falls through to the catch and yields
                 // unconverted current-culture text.
-                TimeZoneInfo tst = TimeZoneInfo.FindSystemTimeZoneById(timeZoneId);
-                var convertedDate = TimeZoneInfo.ConvertTime(dateTimeUTC, tst);
+                TimeZoneInfo timeZone = TimeZoneInfo.FindSystemTimeZoneById(timeZoneId);
+                var convertedDate = TimeZoneInfo.ConvertTime(dateTimeUTC, timeZone);
                 var dateTimeFormat = GetFormatString(format);
 
                 if (I18nManager != null)
