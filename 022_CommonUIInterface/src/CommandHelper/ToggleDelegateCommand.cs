@@ -11,7 +11,7 @@ namespace CommonUIInterface.CommandHelper
         /// <summary>
         /// Constructor.
         /// </summary>
-        public ToggleDelegateCommand(Action executeMethode, Func<bool> canExecuteMethod) : base(executeMethode, canExecuteMethod)
+        public ToggleDelegateCommand(Action executeMethod, Func<bool> canExecuteMethod) : base(executeMethod, canExecuteMethod)
         {
         }
 
