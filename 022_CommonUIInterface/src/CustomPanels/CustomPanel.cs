@@ -52,7 +52,7 @@ namespace CommonUIInterface.CustomPanels
 
         public object LayoutParam
         {
-            get { return (object)GetValue(LayoutParamProperty); }
+            get { return GetValue(LayoutParamProperty); }
             set { SetValue(LayoutParamProperty, value); }
         }
 
