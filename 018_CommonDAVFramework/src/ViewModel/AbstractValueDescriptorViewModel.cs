@@ -51,7 +51,7 @@ namespace CommonDAVFramework.ViewModel
 
         #endregion Action
 
-        #region Visibilty
+        #region Visibility
 
         /// <summary>
         /// Implementations receive the shared result list to add their findings to.
@@ -64,7 +64,7 @@ namespace CommonDAVFramework.ViewModel
         /// </summary>
         public abstract string GroupName { get; set; }
 
-        #endregion Visibilty
+        #endregion Visibility
 
         /// <summary>
         /// Only implementations replace this collection.
