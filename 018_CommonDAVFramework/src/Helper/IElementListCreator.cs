@@ -21,6 +21,6 @@ namespace CommonDAVFramework.Helper
         /// value instead of a whole list.
         /// </summary>
         AbstractNumericValueGetterSetter CreateSingleNumericValueGetterSetter<Tin>(Tin model,
-                                                                                     Expression<Func<Tin, object>> selectedPropertie);
+                                                                                     Expression<Func<Tin, object>> selectedProperty);
     }
 }
