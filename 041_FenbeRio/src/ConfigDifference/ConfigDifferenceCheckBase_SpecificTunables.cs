@@ -33,17 +33,17 @@ namespace FenbeRio.ConfigDifference
                 return TunableCheckResult.DeviceConfigChanges;
             }
 
-            var b1 = con1.GetBlockBytes();
-            var b2 = con2.GetBlockBytes();
+            var bytes1 = con1.GetBlockBytes();
+            var bytes2 = con2.GetBlockBytes();
 
-            if (b1.Length != b2.Length)
+            if (bytes1.Length != bytes2.Length)
             {
                 return TunableCheckResult.DeviceConfigChanges;
             }
 
-            for (int i = 0; i < b1.Length; i++)
+            for (int i = 0; i < bytes1.Length; i++)
             {
-                if (b1[i] != b2[i])
+                if (bytes1[i] != bytes2[i])
                 {
                     return TunableCheckResult.DeviceConfigChanges;
                 }
@@ -63,18 +63,18 @@ namespace FenbeRio.ConfigDifference
 
         public TunableCheckResult CheckTunableChanges(AbstractBlock con1, AbstractBlock con2)
         {
-            var b1 = con1.GetBlockBytes();
-            var b2 = con2.GetBlockBytes();
+            var bytes1 = con1.GetBlockBytes();
+            var bytes2 = con2.GetBlockBytes();
 
             // A length difference counts as a device change even for a whitelisted block.
-            if (b1.Length != b2.Length)
+            if (bytes1.Length != bytes2.Length)
             {
                 return TunableCheckResult.DeviceConfigChanges;
             }
 
-            for (int i = 0; i < b1.Length; i++)
+            for (int i = 0; i < bytes1.Length; i++)
             {
-                if (b1[i] != b2[i])
+                if (bytes1[i] != bytes2[i])
                 {
                     // Any differing byte in a whitelisted block counts as a tunable change, and
                     // the first one decides the result.
@@ -136,18 +136,18 @@ namespace FenbeRio.ConfigDifference
             // Stays NoChange only if every byte matches.
             var retVal = TunableCheckResult.NoChange;
 
-            var b1 = oldBlock.GetBlockBytes();
-            var b2 = newBlock.GetBlockBytes();
+            var oldBytes = oldBlock.GetBlockBytes();
+            var newBytes = newBlock.GetBlockBytes();
 
             
-            if (b1.Length != b2.Length)
+            if (oldBytes.Length != newBytes.Length)
             {
                 return TunableCheckResult.DeviceConfigChanges;
             }
 
-            for (int i = 0; i < b1.Length; i++)
+            for (int i = 0; i < oldBytes.Length; i++)
             {
-                if (b1[i] != b2[i])
+                if (oldBytes[i] != newBytes[i])
                 {
                     // Offsets from GetPositionInfo exclude the block header, so headerLen is
                     // added. Example: header length 8, offset 4, length 2 allows changes only at
