@@ -77,9 +77,9 @@ namespace FenbeRio.Simulation
         public void UpdateValueSettings(StatusNodeElement statusNodeElement)
         {
             _device.UpdateCommonSimulationItems();
-            UpdateDigitialInputSimulationItems(statusNodeElement);
+            UpdateDigitalInputSimulationItems(statusNodeElement);
         }
-        private void UpdateDigitialInputSimulationItems(StatusNodeElement statusNodeElement)
+        private void UpdateDigitalInputSimulationItems(StatusNodeElement statusNodeElement)
         {
             // Every level can be missing; in that case nothing is updated and no error is raised.
             if (statusNodeElement != null)
@@ -149,7 +149,7 @@ namespace FenbeRio.Simulation
                                 }
                                 return;
                             }
-                            if (node is StatusNodeElement miniStauts && miniStauts.Childern != null)
+                            if (node is StatusNodeElement miniStatus && miniStatus.Childern != null)
                             {
                                 int index = 0;
                                 String eval = "";
@@ -166,7 +166,7 @@ namespace FenbeRio.Simulation
                                 String opModeName2 = "";
                                 String opModeName3 = "";
                                 String opModeName4 = "";
-                                miniStauts.Childern.ForEach((item) =>
+                                miniStatus.Childern.ForEach((item) =>
                                 {
                                     if (item is TextStatusValueElement miniValue)
                                     {
@@ -204,14 +204,14 @@ namespace FenbeRio.Simulation
                                             }
                                         }
                                     }
-                                    if (item is NumericStatusValueElement num)
+                                    if (item is NumericStatusValueElement numValue)
                                     {
-                                        switch (num.Name)
+                                        switch (numValue.Name)
                                         {
-                                            case "RangeMin": minRange = num.Value; break;
-                                            case "RangeMax": maxRange = num.Value; break;
-                                            case "OpModes_Count": opModeCount = num.Value; break;
-                                            case "Type": typeId = (int)num.Value; break;
+                                            case "RangeMin": minRange = numValue.Value; break;
+                                            case "RangeMax": maxRange = numValue.Value; break;
+                                            case "OpModes_Count": opModeCount = numValue.Value; break;
+                                            case "Type": typeId = (int)numValue.Value; break;
                                         }
                                     }
                                 });
@@ -220,7 +220,7 @@ namespace FenbeRio.Simulation
                                 // a single bool item.
                                 if (index < 19)
                                 {
-                                    NumSimItem num = new NumSimItem(_i18nManager)
+                                    NumSimItem numItem = new NumSimItem(_i18nManager)
                                     {
                                         Index = (byte)index,
                                         Channel = channel,
@@ -230,7 +230,7 @@ namespace FenbeRio.Simulation
                                         RangeMax = maxRange,
                                         Unit = unit
                                     };
-                                    tempSimItems.Add(num);
+                                    tempSimItems.Add(numItem);
                                 }
                                 else if (index == 31)
                                 {
@@ -337,7 +337,7 @@ namespace FenbeRio.Simulation
                                 }
                                 else
                                 {
-                                    BoolSimItem num = new BoolSimItem(_i18nManager)
+                                    BoolSimItem boolItem = new BoolSimItem(_i18nManager)
                                     {
                                         Index = (byte)index,
                                         Channel = channel,
@@ -347,7 +347,7 @@ namespace FenbeRio.Simulation
                                         InputChannelName = inputNames[0],
                                         FunctionTypeId = SimItem.InputToInputTypeDi(typeId)
                                     };
-                                    tempSimItems.Add(num);
+                                    tempSimItems.Add(boolItem);
                                 }
                             }
                         });
