@@ -245,7 +245,7 @@ namespace FenbeRio.Simulation
                                         // Auto and Modbus inputs give one multi-mode item, while
                                         // inputs on DI channels 1 to 5 give up to two bool items,
                                         // one for each non-empty input name.
-                                        if ((SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Auto || (SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Modbus)
+                                        if (SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Auto || SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Modbus)
                                         {
                                             OpSimItem op = new OpSimItem(_i18nManager)
                                             {
@@ -263,11 +263,11 @@ namespace FenbeRio.Simulation
                                             };
                                             tempSimItems.Add(op);
                                         }
-                                        else if ((SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_1 ||
-                                                (SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_2 ||
-                                                (SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_3 ||
-                                                (SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_4 ||
-                                                (SimInputChannelType)SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_5)
+                                        else if (SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_1 ||
+                                                SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_2 ||
+                                                SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_3 ||
+                                                SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_4 ||
+                                                SimItem.InputToInputTypeDi(inputId) == SimInputChannelType.Di_Ch_5)
                                         {//IF some TC settings are specified Digital inputs, we create  a bool element for each 1 and two
                                             if (inputNames[0] != "")
                                             {
