@@ -47,7 +47,7 @@ namespace FenbeRio.Simulation
         /// Starts at MaxSimulationTime_Sec as it was when the object was made; changing the static
         /// later does not touch existing instances.
         /// </summary>
-        public uint PreferedSimTimeout { get; internal set; } = MaxSimulationTime_Sec;
+        public uint PreferredSimTimeout { get; internal set; } = MaxSimulationTime_Sec;
 
         private Ii18nManager _i18nManager;
 

@@ -95,7 +95,7 @@ namespace FenbeRio.Simulation
 
             // Restores the duration the model last held; a stored timeout that matches none of the
             // four entries falls back to one hour.
-            var foundSimTimeFromModel = SimulationTimes.FirstOrDefault(x => x.Value == this._simModel.PreferedSimTimeout);
+            var foundSimTimeFromModel = SimulationTimes.FirstOrDefault(x => x.Value == this._simModel.PreferredSimTimeout);
 
             this.SelectedSimulationTime = foundSimTimeFromModel == null ? def : foundSimTimeFromModel;
         }
@@ -186,7 +186,7 @@ namespace FenbeRio.Simulation
                 RaisePropertyChanged();
                 LastChange = DateTime.Now;
                 // Stored in the model so the next dialog opens with the same duration.
-                _simModel.PreferedSimTimeout = _selectedSimulationTime.Value;
+                _simModel.PreferredSimTimeout = _selectedSimulationTime.Value;
             }
         }
 
