@@ -257,8 +257,7 @@ namespace FenbeRio.Simulation
                 // one second. Example: 600 s chosen, 125.4 s elapsed gives 473.6 s, shown as
                 // 07:53. The mm format drops hours, so a full hour shows as 59:59.
                 var endSim = TimeSpan.FromSeconds(this.SelectedSimulationTime.Value - DateTime.Now.Subtract(this.LastChange).TotalSeconds - 1.0);
-                string SimOffTimeStr = endSim.ToString("mm\\:ss");
-                return SimOffTimeStr;
+                return endSim.ToString("mm\\:ss");
             }
         }
 
@@ -334,17 +333,17 @@ namespace FenbeRio.Simulation
             // Authentication is ensured before any dialog or view model is created.
             AuthenticationHelper.EnsureAuthentication(device);
 
-            var factoryData = new UserControlSimulationItem();
+            var simulationControl = new UserControlSimulationItem();
 
-            factoryData.DataContext = new SimulationActivateViewModel(device, simModel);
+            simulationControl.DataContext = new SimulationActivateViewModel(device, simModel);
             // Marks the model while the non-modal message window is shown; DialogActive on the
             // view model passes later changes on.
             simModel.DialogActive = true;
-            var systemObject = getSystemName(device.View);
+            var systemName = getSystemName(device.View);
             string displayName;
             if (device.Parent != null)
             {
-                displayName = $"{systemObject} - {device.DisplayName}";
+                displayName = $"{systemName} - {device.DisplayName}";
             }
             else
             {
@@ -352,7 +351,7 @@ namespace FenbeRio.Simulation
             }
             var title = string.Format(_i18nManager.GetResourceDictionary("SharedDictionaries_Gobal")["lblSimulation{0}"] as string, displayName);
             ServiceLocator.Current.GetInstance<CommonUIInterfaces.UiMessages.IMsgProvider>().ShowNonModalMsg(title,
-                factoryData,
+                simulationControl,
                 CommonUIInterfaces.UiMessages.ButtonSetEnum.OkCancel, CommonUIInterfaces.UiMessages.ErrorLevelEnum.None, null);
 
         }
