@@ -18,7 +18,7 @@ namespace FenbeRio.Simulation
         public UserControlSimulationItem()
         {
             InitializeComponent();
-            this.Loaded += UserControl1_Loaded;
+            this.Loaded += UserControlSimulationItem_Loaded;
 
             // Ticks on a thread-pool thread every SimulationCheckTime_mSec and keeps running until
             // StopTimer is called, which happens when the window is closing.
@@ -60,12 +60,12 @@ namespace FenbeRio.Simulation
             }));
         }
 
-        private void UserControl1_Loaded(object sender, RoutedEventArgs e)
+        private void UserControlSimulationItem_Loaded(object sender, RoutedEventArgs e)
         {
             // The window only exists after loading, so the Closing hook is attached here and
             // Loaded is unhooked to keep it from being attached twice.
             Window.GetWindow(this).Closing += Window_Closing;
-            Loaded -= UserControl1_Loaded;
+            Loaded -= UserControlSimulationItem_Loaded;
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
