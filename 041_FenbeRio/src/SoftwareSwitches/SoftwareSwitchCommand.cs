@@ -92,7 +92,7 @@ namespace FenbeRio.SoftwareSwitches
         /// Creates the DelegateCommand and ribbon item; until this runs, SwitchModeCmd and Command
         /// are null. The item starts collapsed and UpdateConfiguration decides when it shows.
         /// </summary>
-        public virtual RibbonItem getCommmand()
+        public virtual RibbonItem GetCommand()
         {
             _switchModeCmd = new DelegateCommand(ActivateSoftwareSwitches, CanActivateSoftwareSwitches);
 

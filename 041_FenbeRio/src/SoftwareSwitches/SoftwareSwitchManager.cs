@@ -177,7 +177,7 @@ namespace FenbeRio.SoftwareSwitches
                 // The manager's PropertyChanged is relayed through each group to its toggle
                 // commands, so SwitchStatusChanged reaches every ribbon button.
                 PropertyChanged += command.SoftwareSwitchMultiCommand_PropertyChanged;
-                ribbons.Add(command.getCommmand());
+                ribbons.Add(command.GetCommand());
             }
         }
 

@@ -35,14 +35,14 @@ namespace FenbeRio.SoftwareSwitches
                 case "CurrentUser":
                     var multiRibbonItem = _command as RibbonMultiItem;
                     // Enabled only for users with the Service right and when the first toggle
-                    // (automatic) can execute. This handler throws if it runs before getCommmand
+                    // (automatic) can execute. This handler throws if it runs before GetCommand
                     // has created the multi item.
                     multiRibbonItem.IsEnabled = _device.CurrentUser?.HasRightTo(UserRights.AdminWrite_KeySwitch) == true && _myCommands.FirstOrDefault()?.SwitchModeCmd?.CanExecute() == true;
                     break;
             }
         }
 
-        public override RibbonItem getCommmand()
+        public override RibbonItem GetCommand()
         {
 
 
@@ -68,9 +68,9 @@ namespace FenbeRio.SoftwareSwitches
             _myCommands.Add(commandOff);
             _myCommands.Add(commandOn);
 
-            ((RibbonMultiItem)_command).RibbonItems.Add(commandAutoAsConfigured.getCommmand());
-            ((RibbonMultiItem)_command).RibbonItems.Add(commandOff.getCommmand());
-            ((RibbonMultiItem)_command).RibbonItems.Add(commandOn.getCommmand());
+            ((RibbonMultiItem)_command).RibbonItems.Add(commandAutoAsConfigured.GetCommand());
+            ((RibbonMultiItem)_command).RibbonItems.Add(commandOff.GetCommand());
+            ((RibbonMultiItem)_command).RibbonItems.Add(commandOn.GetCommand());
 
 
             return _command;
