@@ -64,10 +64,10 @@ namespace FenbeRio.SoftwareSwitches
         /// Only the four channel types in the switch get an icon; any other channel leaves
         /// CommandIcon null.
         /// </summary>
-        public SoftwareSwitchCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager simModel)
+        public SoftwareSwitchCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager switchModel)
         {
             _device = device;
-            _switchModel = simModel;
+            _switchModel = switchModel;
 
             CommandText = lblCommandText;
             CommandId = commandId;

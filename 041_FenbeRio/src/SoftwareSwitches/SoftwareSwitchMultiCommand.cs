@@ -20,8 +20,8 @@ namespace FenbeRio.SoftwareSwitches
     {
         List<SoftwareSwitchCommand> _myCommands = new List<SoftwareSwitchCommand>();
 
-        public SoftwareSwitchMultiCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager simModel)
-            : base(lblCommandText, commandId, device, simModel)
+        public SoftwareSwitchMultiCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager switchModel)
+            : base(lblCommandText, commandId, device, switchModel)
         {
             // Subscribed for the whole life of the device; no unsubscribe is shown.
             device.PropertyChanged += Device_PropertyChanged;

@@ -14,8 +14,8 @@ namespace FenbeRio.SoftwareSwitches
     {
         public ImageSource CommandSelectedIcon { get; set; }
 
-        public SoftwareSwitchToggleCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager simModel)
-            : base(lblCommandText, commandId, device, simModel)
+        public SoftwareSwitchToggleCommand(string lblCommandText, SimInputChannelType commandId, DixonMonitorDevice device, SoftwareSwitchManager switchModel)
+            : base(lblCommandText, commandId, device, switchModel)
         {
             // The base icon is cleared so only the active setting shows an image.
             CommandIcon = null;
