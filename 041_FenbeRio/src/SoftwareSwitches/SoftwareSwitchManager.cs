@@ -108,38 +108,38 @@ namespace FenbeRio.SoftwareSwitches
             if (_device.OnlineState == OnlineStateEnum.Online || _device.OnlineState == OnlineStateEnum.Initializing)
             {
                 CreateNewActivationModel();
-                foreach (SoftwareSwitchCommand soft in switchCommands)
+                foreach (SoftwareSwitchCommand switchCommand in switchCommands)
                 {
                     // A command is matched to its item by FunctionTypeId; the bool item takes
                     // precedence over a numeric item with the same id.
-                    var item = SwitchItems.OfType<BoolSimItem>().FirstOrDefault(x => x.FunctionTypeId == soft.CommandId);
-                    var numItem = SwitchItems.OfType<NumSimItem>().FirstOrDefault(x => x.FunctionTypeId == soft.CommandId);
+                    var item = SwitchItems.OfType<BoolSimItem>().FirstOrDefault(x => x.FunctionTypeId == switchCommand.CommandId);
+                    var numItem = SwitchItems.OfType<NumSimItem>().FirstOrDefault(x => x.FunctionTypeId == switchCommand.CommandId);
 
                     if (item != null)
                     {
 
-                        var updatableRibbonItem = soft.Command as II18NUpdatableRibbonItem;
+                        var updatableRibbonItem = switchCommand.Command as II18NUpdatableRibbonItem;
                         if(updatableRibbonItem != null)
                             updatableRibbonItem.UpdateStringId(item.Evaluation);
 
 
                         // The ribbon label is replaced by the item's Evaluation text, and the
                         // command shows only while service mode is active.
-                        soft.CommandVisibility = _serviceModeManager.ServiceModeActive ? Visibility.Visible : Visibility.Collapsed;
+                        switchCommand.CommandVisibility = _serviceModeManager.ServiceModeActive ? Visibility.Visible : Visibility.Collapsed;
                     }
                     else if (numItem != null)
                     {
-                        var updatableRibbonItem = soft.Command as II18NUpdatableRibbonItem;
+                        var updatableRibbonItem = switchCommand.Command as II18NUpdatableRibbonItem;
                         if (updatableRibbonItem != null)
                             updatableRibbonItem.UpdateStringId(numItem.Evaluation);
 
-                        soft.CommandVisibility = _serviceModeManager.ServiceModeActive ? Visibility.Visible : Visibility.Collapsed;
+                        switchCommand.CommandVisibility = _serviceModeManager.ServiceModeActive ? Visibility.Visible : Visibility.Collapsed;
                     }
                     else
                     {
                         // A channel the device did not report is always hidden, even in service
                         // mode.
-                        soft.CommandVisibility = Visibility.Collapsed;
+                        switchCommand.CommandVisibility = Visibility.Collapsed;
                     }
 
                 }
@@ -339,14 +339,14 @@ namespace FenbeRio.SoftwareSwitches
                     tempSimItems = new List<SimItem>();
                     // If "GUI.Simulation" is missing or has no children, SwitchItems is still
                     // replaced with an empty list, which hides every command.
-                    var TempData = statusNodeElement["GUI.Simulation"] as StatusNodeElement;
+                    var simNode = statusNodeElement["GUI.Simulation"] as StatusNodeElement;
 
-                    if (TempData != null)
+                    if (simNode != null)
                     {
-                        if (TempData.Childern != null)
+                        if (simNode.Childern != null)
                         {
                             Active = true;
-                            TempData.Childern.ForEach(delegate (AbstractStatusElement node)
+                            simNode.Childern.ForEach(delegate (AbstractStatusElement node)
                             {
                                 if (!(node is TextStatusValueElement))
                                 {
@@ -355,15 +355,15 @@ namespace FenbeRio.SoftwareSwitches
                                     // the whole rebuild.
                                     if ((node as StatusNodeElement).Childern != null)
                                     {
-                                        int indexA = 0;
+                                        int index = 0;
                                         int type = 0;
                                         string evaluation = "";
                                         string profile = "";
                                         string channel = "";
                                         string unit = "";
 
-                                        double MinRange = 0;
-                                        double MaxRange = 0;
+                                        double minRange = 0;
+                                        double maxRange = 0;
 
                                         string inputName = "";
                                         int inputId = 0;
@@ -374,7 +374,7 @@ namespace FenbeRio.SoftwareSwitches
                                             {
 
                                                 if ((item as TextStatusValueElement).Name == "Index")
-                                                    indexA = int.Parse((item as TextStatusValueElement).Value);
+                                                    index = int.Parse((item as TextStatusValueElement).Value);
                                                 if ((item as TextStatusValueElement).Name == "Type")
                                                     type = int.Parse((item as TextStatusValueElement).Value);
                                                 if ((item as TextStatusValueElement).Name == "Evaluation")
@@ -397,26 +397,26 @@ namespace FenbeRio.SoftwareSwitches
                                                 // the item.
                                                 if ((item as NumericStatusValueElement).Name == "RangeMin")
                                                 {
-                                                    MinRange = (item as NumericStatusValueElement).Value;
+                                                    minRange = (item as NumericStatusValueElement).Value;
                                                 }
                                                 if ((item as NumericStatusValueElement).Name == "RangeMax")
                                                 {
-                                                    MaxRange = (item as NumericStatusValueElement).Value;
+                                                    maxRange = (item as NumericStatusValueElement).Value;
                                                 }
 
                                             }
                                         });
 
-                                        var CurrentChannelType = SwitchItem.channelToChannelType(indexA);
+                                        var currentChannelType = SwitchItem.channelToChannelType(index);
 
                                         // The operation mode channel becomes a numeric item with
                                         // values 0..3; every other known channel becomes an on/off
                                         // item.
-                                        if (CurrentChannelType == SwitchChannelType.Di_Fct_Operation_Mode)
+                                        if (currentChannelType == SwitchChannelType.Di_Fct_Operation_Mode)
                                         {
                                             NumSwitchItem tempItem = new NumSwitchItem(_i18nManager)
                                             {
-                                                Index = (byte)indexA,
+                                                Index = (byte)index,
                                                 Channel = channel,
                                                 Profile = profile,
                                                 Evaluation = evaluation,
@@ -428,11 +428,11 @@ namespace FenbeRio.SoftwareSwitches
                                             tempSimItems.Add(tempItem);
 
                                         }
-                                        else if (CurrentChannelType != SwitchChannelType.NA)
+                                        else if (currentChannelType != SwitchChannelType.NA)
                                         {
                                             SwitchItem tempItem = new SwitchItem(_i18nManager)
                                             {
-                                                Index = (byte)indexA,
+                                                Index = (byte)index,
                                                 Channel = channel,
                                                 Profile = profile,
                                                 Evaluation = evaluation,
