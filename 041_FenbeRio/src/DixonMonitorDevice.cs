@@ -198,10 +198,10 @@ namespace FenbeRio
         {
             List<RibbonItem> ui_Collection = new List<RibbonItem>();
             // Reuses the set-time icon for the simulation button.
-            ImageSource imagSetSpecialModeCommand = GlobalResources["ico_set_time"] as ImageSource;
+            ImageSource simulationIcon = GlobalResources["ico_set_time"] as ImageSource;
 
             simulationModeCmd = new DelegateCommand(ActivateSimulationMode, CanActivateSimulationMode);
-            _simulationRibbon = new I18nRibbonItem(moduleName: "FenbeRio", subkey: "lblSimulation", executeCmd: simulationModeCmd, imageSource: imagSetSpecialModeCommand);
+            _simulationRibbon = new I18nRibbonItem(moduleName: "FenbeRio", subkey: "lblSimulation", executeCmd: simulationModeCmd, imageSource: simulationIcon);
             // Starts collapsed; ShowSimulationButton makes it visible once simulation is active
             // and service mode is on.
             _simulationRibbon.Visibility = System.Windows.Visibility.Collapsed;
