@@ -432,7 +432,7 @@ namespace FenbeRio
                 sa.Value[boolSimItem.Index - 1] = value;
 
                 sa.Isactive[opMask] = (byte)(boolSimItem.Simulate ? 1 : 0);
-                sa.Value[opMask] = (uint)((boolSimItem.Simulate) ? valueMask : 0);
+                sa.Value[opMask] = boolSimItem.Simulate ? valueMask : 0;
             }
             else if (simBoolItems.Count == 2)
             {
@@ -455,7 +455,7 @@ namespace FenbeRio
                 sa.Value[boolSimItem_1.Index - 1] = value1;
 
                 sa.Isactive[opMask] = (byte)(simulate ? 1 : 0);
-                sa.Value[opMask] = (uint)((simulate) ? valueMask : 0);
+                sa.Value[opMask] = simulate ? valueMask : 0;
             }
 
             sa.Mode = 1; //onetime
