@@ -122,18 +122,18 @@ namespace FenbeRio.StateMachine
             IEnumerable<BlockAddress> neededBlocks = neededBlocksInactive.Concat(
             new List<BlockAddress>() { ProfileHelper.StatusMetaDataBlockAddress
                 , new BlockAddress(0x36, 0x01, 0x0)});
-            BlockAddress lst = null;
+            BlockAddress previous = null;
             _neededStatusBlocks.Clear();
             // Sorting by component * 0x100 + index puts equal addresses next to each other, so
             // comparing with the previous entry alone removes duplicates. Example: component 0x36,
             // index 0x01 gives key 0x3601. The key is unique only while the index stays below
             // 0x100.
-            foreach (var add in neededBlocks.OrderBy(x => x._Component * 0x100 + x._Index))
+            foreach (var address in neededBlocks.OrderBy(x => x._Component * 0x100 + x._Index))
             {
-                if (!add.Equals(lst))
+                if (!address.Equals(previous))
                 {
-                    lst = add;
-                    _neededStatusBlocks.Add(add);
+                    previous = address;
+                    _neededStatusBlocks.Add(address);
                 }
             }
             currentStep = 0;
@@ -238,14 +238,14 @@ namespace FenbeRio.StateMachine
                 }
             else
                 neededBlocks = new List<BlockAddress>();
-            BlockAddress lst = null;
+            BlockAddress previous = null;
             _neededStatusBlocks.Clear();
-            foreach (var add in neededBlocks.OrderBy(x=>x._Component * 0x100 + x._Index))
+            foreach (var address in neededBlocks.OrderBy(x=>x._Component * 0x100 + x._Index))
             {
-                if( ! add.Equals(lst))
+                if( ! address.Equals(previous))
                 {
-                    lst = add;
-                    _neededStatusBlocks.Add(add);
+                    previous = address;
+                    _neededStatusBlocks.Add(address);
                 }
             }
             currentStep = 0;
@@ -342,14 +342,14 @@ namespace FenbeRio.StateMachine
             }
             else
                 neededBlocks = new List<BlockAddress>();
-            BlockAddress lst = null;
+            BlockAddress previous = null;
             _neededStatusBlocks.Clear();
-            foreach (var add in neededBlocks.OrderBy(x => x._Component * 0x100 + x._Index))
+            foreach (var address in neededBlocks.OrderBy(x => x._Component * 0x100 + x._Index))
             {
-                if (!add.Equals(lst))
+                if (!address.Equals(previous))
                 {
-                    lst = add;
-                    _neededStatusBlocks.Add(add);
+                    previous = address;
+                    _neededStatusBlocks.Add(address);
                 }
             }
             currentStep = 0;
@@ -488,10 +488,10 @@ namespace FenbeRio.StateMachine
             {
                 // StatusRoot is captured now, so a later swap of Device.StatusRoot does not change
                 // which tree the queued GUI task updates.
-                var StatusRoot = Device.StatusRoot;
+                var statusRoot = Device.StatusRoot;
                 // The tree is bound to WPF, so the change is applied on the GUI thread
                 // asynchronously, and this handler does not wait for it.
-                UiTaskHandler.DoInGUIASync(() => { StatusRoot.HandleChange(blk); });
+                UiTaskHandler.DoInGUIASync(() => { statusRoot.HandleChange(blk); });
             }
             else
                 Log.Warn("Device.StatusRoot is null");
