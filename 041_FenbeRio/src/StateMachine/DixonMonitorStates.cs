@@ -366,7 +366,7 @@ namespace FenbeRio.StateMachine
 
         public AbstractState OnRunningConfigChanged(OnRunningConfigChangedEvent evt)
         {
-            var statusRoot = new WendyStatusParser();
+            var statusParser = new WendyStatusParser();
             // With a Wendy configuration, the status tree is built from the configuration's
             // metadata. Every configured block is then replayed as a block change so the tree
             // shows the configured values.
@@ -378,7 +378,7 @@ namespace FenbeRio.StateMachine
                 // The simulated device is always reported offline in the GUI status.
                 bsDoc.SetElement("GUI.Online.C", false);
                 bsDoc.SetElement("GUI.ConfigState.C", (int)Device.ConfigState);
-                Device.StatusRoot = statusRoot.GetStatusTree("root", bsDoc.Elements);
+                Device.StatusRoot = statusParser.GetStatusTree("root", bsDoc.Elements);
                 var cfgEvents = (evt.Cfg as AbstractWendyConfig).ConfigContainer.AllBlocks.Select(x => x.Item2);
                 foreach (var blk in cfgEvents)
                     Context.OnStateMachineEvent(new OnBlockChangedEvent(blk));
@@ -394,7 +394,7 @@ namespace FenbeRio.StateMachine
                 // unconfigured message text key.
                 bsDoc.SetElement($"GUI.Notification.Config.{"Configuration"}.State.{1}.State" + ".C", true);
                 bsDoc.SetElement($"GUI.Notification.Config.{"Configuration"}.Text" + ".TT", "lblUnconfiguredMessage");
-                Device.StatusRoot = statusRoot.GetStatusTree("root", bsDoc.Elements);
+                Device.StatusRoot = statusParser.GetStatusTree("root", bsDoc.Elements);
             }
             return this;
         }
