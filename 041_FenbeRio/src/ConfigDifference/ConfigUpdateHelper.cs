@@ -112,13 +112,13 @@ namespace FenbeRio.ConfigDifference
             if (blocksToIncrement == null)
                 return;
 
-            foreach (var items in ((WendyConfig)config).ConfigContainer.AllBlocks)
+            foreach (var configBlock in ((WendyConfig)config).ConfigContainer.AllBlocks)
             {
                 // Increments the block held in blocksToIncrement, not the config's own block, once
                 // for each config key that matches.
-                var oldBlock = blocksToIncrement.FirstOrDefault(x => x.Item1 == items.Item1);
-                if (oldBlock != null)
-                    oldBlock.Item2.Revision++;
+                var blockToIncrement = blocksToIncrement.FirstOrDefault(x => x.Item1 == configBlock.Item1);
+                if (blockToIncrement != null)
+                    blockToIncrement.Item2.Revision++;
             }
         }
     }
