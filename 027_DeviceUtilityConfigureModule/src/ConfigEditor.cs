@@ -50,18 +50,18 @@ namespace DeviceUtilityConfigureModule
 		{
 			// The view is created and filled before it is shown; the reset runs after context,
 			// config and type are set so it works on those values.
-			var v = new EditorView();
-			v.ViewModel.DeviceContext = deviceContext;
-			v.ViewModel.CurrentConfig = config;
-			v.ViewModel.ConfigType = configType;
-			v.ViewModel.ResetChangesCmd.Execute(null);
-			secondMainViewManager.ShowView(v);
+			var editorView = new EditorView();
+			editorView.ViewModel.DeviceContext = deviceContext;
+			editorView.ViewModel.CurrentConfig = config;
+			editorView.ViewModel.ConfigType = configType;
+			editorView.ViewModel.ResetChangesCmd.Execute(null);
+			secondMainViewManager.ShowView(editorView);
 
 			// With no profile after the reset, the editor starts the new-config flow instead of
 			// showing an empty view.
-			if (v.ViewModel.Profile == null)
+			if (editorView.ViewModel.Profile == null)
 			{
-				v.ViewModel.NewCmd.Execute(null);
+				editorView.ViewModel.NewCmd.Execute(null);
 			}
 		}
 
@@ -129,29 +129,29 @@ namespace DeviceUtilityConfigureModule
 		{
 			var state = ConfigStateEnum.Idle;
 
-			var d = projectMgr.CurrentProject;
+			var project = projectMgr.CurrentProject;
 
-			var r = targetDevice.RunningConfigGen;
+			var runningConfig = targetDevice.RunningConfigGen;
 
-			if (r != null && !r.IsUnconfigured)
+			if (runningConfig != null && !runningConfig.IsUnconfigured)
 			{
 				state = ConfigStateEnum.RuningConfig;
 
-				if (r.NeedsMaintenance)
+				if (runningConfig.NeedsMaintenance)
 					state = ConfigStateEnum.NeedsMaintenance;
 			}
 
-			var l = d.GetConfigNames(targetDevice.Key);
+			var configNames = project.GetConfigNames(targetDevice.Key);
 
-			foreach (var name in l)
+			foreach (var name in configNames)
 			{
 				try
 				{
-					var c = d.GetNamedConfig(targetDevice.Key, name);
+					var namedConfig = project.GetNamedConfig(targetDevice.Key, name);
 
 					// Dates are compared as set here in UTC, so a draft saved after the running
 					// config counts as newer.
-					if (r == null || r.IsUnconfigured || r.LastChangeDate < c.LastChangeDate)
+					if (runningConfig == null || runningConfig.IsUnconfigured || runningConfig.LastChangeDate < namedConfig.LastChangeDate)
 					{
 						state = ConfigStateEnum.DraftConfig;
 
@@ -167,21 +167,21 @@ namespace DeviceUtilityConfigureModule
 			return state;
 		}
 
-		public void SetLastChange(IDeviceConfig tmp)
+		public void SetLastChange(IDeviceConfig config)
 		{
 			var user = _CurrentUser.NamesOnly;
 
-			tmp.LastChangeDate = DateTime.UtcNow;
-			tmp.LastChangeBy = user;
+			config.LastChangeDate = DateTime.UtcNow;
+			config.LastChangeBy = user;
 		}
 
 		public void ReloadConfig()
 		{
 			// Only acts when the current second view is an editor; otherwise nothing happens.
-			var ev = secondMainViewManager.CurrentView as EditorView;
-			if (ev != null && ev.ViewModel != null)
+			var editorView = secondMainViewManager.CurrentView as EditorView;
+			if (editorView != null && editorView.ViewModel != null)
 			{
-				ev.ViewModel.ReloadCmd.Execute(null);
+				editorView.ViewModel.ReloadCmd.Execute(null);
 			}
 		}
 	}
