@@ -543,12 +543,12 @@ namespace DeviceUtilityConfigureModule
                 {
                     foreach (var g in Profile.ConfigGroups)
                     {
-                        foreach (var i in g.NotificationItems)
+                        foreach (var notificationItem in g.NotificationItems)
                         {
                             // Items are deduplicated with Contains, so EditorViewNotificationItem
                             // equality decides what counts as a duplicate. The whole list is
                             // rebuilt on every change to any group.
-                            var item = new EditorViewNotificationItem(i);
+                            var item = new EditorViewNotificationItem(notificationItem);
 
                             if (!NotificationList.Contains(item))
                             {
@@ -1173,12 +1173,12 @@ namespace DeviceUtilityConfigureModule
         {
             var report = ServiceLocator.Current.GetAllInstances<IReport>().FirstOrDefault(r => r is AbstractReport<ConfigDiffReportSource>);
 
-            var i = DeviceContext as IReportable;
-            var g = new ConfigDiffReportable(new List<object> { i, Profile.GetReportItems(0) });
+            var reportableDevice = DeviceContext as IReportable;
+            var diffReportable = new ConfigDiffReportable(new List<object> { reportableDevice, Profile.GetReportItems(0) });
 
             if (report != null)
             {
-                report.ShowReport(g);
+                report.ShowReport(diffReportable);
             }
         }
 
