@@ -206,14 +206,14 @@ namespace DeviceUtilityConfigureModule.DialogViews
         public FromProjectProfileSubViewModel(OpenProfileViewModel parent)
         {
             _parent = parent;
-            var nMgr = ServiceLocator.Current.GetInstance<INavigationManager>();
-            var pMgr = ServiceLocator.Current.GetInstance<IConfigProfileManager>();
+            var navigationManager = ServiceLocator.Current.GetInstance<INavigationManager>();
+            var configProfileManager = ServiceLocator.Current.GetInstance<IConfigProfileManager>();
             _busyIndicator = ServiceLocator.Current.GetInstance<IBusyIndicator>();
 
             var i18N = ServiceLocator.Current.GetInstance<Ii18nManager>();
             i18N.RegisterPropertyUpdate<FromProjectProfileSubViewModel>(this, "DeviceUtilityConfigureModule", "lblCurrentProject", x => x.Name);
 
-            Root = new ProjectTreeItem(nMgr.TopLevelElement, nMgr, parent, _busyIndicator, pMgr);
+            Root = new ProjectTreeItem(navigationManager.TopLevelElement, navigationManager, parent, _busyIndicator, configProfileManager);
 
             _msgProvider = ServiceLocator.Current.GetInstance<IMsgProvider>();
             _i18nResources = new I18NResourceDictionary() { ModuleId = "DeviceUtilityConfigureModule" };
