@@ -126,7 +126,7 @@ namespace DeviceUtilityConfigureModule.Ribbon
             catch(EnhancedCommandErrorException ecee)
             {
                 // A locked program state gets its own modal message in addition to the log entry.
-                if(26u == ecee.ErrorCode)
+                if(DravaRia.AtgCommunication.EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE == ecee.ErrorCode)
                     CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
                 Log.Error("Error while reset device to factory default", ecee);
             }
