@@ -469,7 +469,7 @@ namespace FenbeRio
         {
             base.Notification_BlockChanged(sender, e);
             // Keeps only the block at component 54, index 1, which is the simulation status block.
-            if (e.ComponentAddr == 54 &&
+            if (e.ComponentAddr == BlockAddress.COMPONENT_SIMULATION_STATUS &&
                 e.Index == 1 /* Idx simulationstatusblock */)
                 _latestSimulationStatus = e;
         }
