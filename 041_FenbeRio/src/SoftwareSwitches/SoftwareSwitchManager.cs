@@ -63,7 +63,7 @@ namespace FenbeRio.SoftwareSwitches
         /// <summary>
         /// Address of the simulation activate block that ExecuteCommand sends.
         /// </summary>
-        private readonly BlockAddress _ba_SimulationActivate = new BlockAddress(53, 2, 0);
+        private readonly BlockAddress _ba_SimulationActivate = new BlockAddress(BlockAddress.COMPONENT_SIMULATION_ACTIVE, 2, 0);
 
         private SubscriptionToken updateConfigurationSubscription;
 
