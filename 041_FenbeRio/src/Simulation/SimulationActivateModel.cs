@@ -51,7 +51,7 @@ namespace FenbeRio.Simulation
 
         private Ii18nManager _i18nManager;
 
-        public readonly BlockAddress _ba_SimulationActivate = new BlockAddress(0x35, 0x01, 0x00);
+        public readonly BlockAddress _ba_SimulationActivate = new BlockAddress(BlockAddress.COMPONENT_SIMULATION_ACTIVE, 0x01, 0x00);
 
         private DixonMonitorDevice _device;
         public bool _isCardSimulated;
