@@ -121,7 +121,7 @@ namespace FenbeRio.StateMachine
             var neededBlocksInactive = (Device.StatusRoot == null || Device.AtgSocket?.ConnectionQuality != ConnectionQualityEnum.FullConnectivity) ? new List<BlockAddress>() : NeededBlockHelper.GetNeededBlocksInactive(Device.StatusRoot);
             IEnumerable<BlockAddress> neededBlocks = neededBlocksInactive.Concat(
             new List<BlockAddress>() { ProfileHelper.StatusMetaDataBlockAddress
-                , new BlockAddress(0x36, 0x01, 0x0)});
+                , new BlockAddress(BlockAddress.COMPONENT_SIMULATION_STATUS, 0x01, 0x0)});
             BlockAddress previous = null;
             _neededStatusBlocks.Clear();
             // Sorting by component * 0x100 + index puts equal addresses next to each other, so
