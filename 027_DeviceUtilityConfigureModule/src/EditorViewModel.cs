@@ -759,7 +759,7 @@ namespace DeviceUtilityConfigureModule
         {
             if (CanReceiveFromDevice)
             {
-                Func<ITaskInfo, IDeviceConfig> bw = ti =>
+                Func<ITaskInfo, IDeviceConfig> receiveTask = ti =>
                     {
                         return DeviceContext.RecvConfig();
                     };
@@ -768,7 +768,7 @@ namespace DeviceUtilityConfigureModule
                 // receive then fails.
                 DeleteLatestDraft();
 
-                Action<Exception, IDeviceConfig> cb = (ex, erg) =>
+                Action<Exception, IDeviceConfig> receiveCallback = (ex, receivedConfig) =>
                     {
                         // The profile is rebuilt from the received config before it is marked
                         // Running and saved. Setting Profile can set IsSaved to false and
@@ -776,7 +776,7 @@ namespace DeviceUtilityConfigureModule
                         if (ex == null)
                         {
                             DeviceContext.CheckConfigState();
-                            CurrentConfig = erg;
+                            CurrentConfig = receivedConfig;
                             Profile = _configProfileManager.CreateProfileFromConfig(CurrentConfig);
                             ConfigType = ConfigTypeEnum.Running;
                             IsSaved = true;
@@ -794,7 +794,7 @@ namespace DeviceUtilityConfigureModule
                         }
                     };
 
-                _busyIndicator.QueueBusyTask(bw, cb, _i18nResources["lblReceivingConfiguration"], false, false);
+                _busyIndicator.QueueBusyTask(receiveTask, receiveCallback, _i18nResources["lblReceivingConfiguration"], false, false);
             }
         }
 
