@@ -960,11 +960,11 @@ namespace DeviceUtilityConfigureModule
                         {
                             foreach (var group in latestDraftOfBrowserProfile.NotOkGroupItems)
                             {
-                                var awesomeGroup = latestDraftOfBrowserProfile.Profile.ConfigGroups.FirstOrDefault(x => x.UiOrder == group.UiOrder);
+                                var draftGroup = latestDraftOfBrowserProfile.Profile.ConfigGroups.FirstOrDefault(x => x.UiOrder == group.UiOrder);
 
-                                if (awesomeGroup != null)
+                                if (draftGroup != null)
                                 {
-                                    awesomeGroup.CheckLevel = group.CheckLevel;
+                                    draftGroup.CheckLevel = group.CheckLevel;
                                 }
                             }
 
