@@ -41,11 +41,11 @@ public static class TextGenerator
         return ExpressionType(ExpType.StaticInt).Concat(Int(input));
     }
 
-    public static IEnumerable<byte> FormatString(this string format, params IEnumerable<byte>[] paramter)
+    public static IEnumerable<byte> FormatString(this string format, params IEnumerable<byte>[] parameters)
     {
         // Parameters follow the format text and a 0 byte ends the list; each parameter must start
         // with a non-zero type byte.
-        return ExpressionType(ExpType.FormatString).Concat(CString(format)).Concat(paramter.SelectMany(x => x)).Append((byte)0);
+        return ExpressionType(ExpType.FormatString).Concat(CString(format)).Concat(parameters.SelectMany(x => x)).Append((byte)0);
     }
 
     public static IEnumerable<byte> ToString(IEnumerable<byte> exp)
@@ -58,11 +58,11 @@ public static class TextGenerator
         return ExpressionType(ExpType.ToInt).Concat(exp);
     }
 
-    public static IEnumerable<byte> Lookup(this IEnumerable<byte> intExt, Dictionary<int, IEnumerable<byte>> lookup)
+    public static IEnumerable<byte> Lookup(this IEnumerable<byte> intExp, Dictionary<int, IEnumerable<byte>> lookup)
     {
         // Each entry is written as its value expression then its 4-byte key, the reverse of the
         // key-first order of the dictionary.
-        return ExpressionType(ExpType.Lookup).Concat(intExt).Concat(lookup.SelectMany(x => x.Value.Concat(Int(x.Key)))).Append((byte)0);
+        return ExpressionType(ExpType.Lookup).Concat(intExp).Concat(lookup.SelectMany(x => x.Value.Concat(Int(x.Key)))).Append((byte)0);
     }
 
     public static IEnumerable<byte> GlobalParam(byte gpId)
