@@ -33,8 +33,7 @@ public class TextParser
 
     public static void CheckType(Tokenizer token, ExpType type)
     {
-        byte b;
-        if ((b = token.Read()) != (byte)type)
+        if (token.Read() != (byte)type)
             throw new Exception("Wrong type");
     }
 
@@ -63,17 +62,17 @@ public class TextParser
     {
 
         // Text longer than 999 bytes plus terminator overflows this buffer.
-        byte[] str = new byte[1000];
+        byte[] buffer = new byte[1000];
         int i = 0;
-        byte s;
+        byte current;
         do
         {
-            s = token.Read();
-            str[i++] = s;
-        } while (s != 0);
+            current = token.Read();
+            buffer[i++] = current;
+        } while (current != 0);
 
         // Trimming drops the terminator and unused buffer bytes.
-        return Encoding.UTF8.GetString(str).TrimEnd('\0');
+        return Encoding.UTF8.GetString(buffer).TrimEnd('\0');
     }
 
     public static int ParseInt(Tokenizer token)
