@@ -100,16 +100,16 @@ namespace DravaRia
             // attribute makes byte.Parse throw.
             reader.MoveToContent();
 
-            var sn = reader.GetAttribute(nameof(SerialNumber));
-            var st = reader.GetAttribute(nameof(Subtype));
-            var mt = reader.GetAttribute(nameof(Modultype));
+            var serialNumber = reader.GetAttribute(nameof(SerialNumber));
+            var subtype = reader.GetAttribute(nameof(Subtype));
+            var moduleType = reader.GetAttribute(nameof(Modultype));
             reader.Skip();
 
-            this.SerialNumber = sn;
+            this.SerialNumber = serialNumber;
             // Invariant culture matches WriteXml, so files round-trip regardless of the user's
             // locale.
-            this.Modultype = byte.Parse(mt, CultureInfo.InvariantCulture);
-            this.Subtype = byte.Parse(st, CultureInfo.InvariantCulture);
+            this.Modultype = byte.Parse(moduleType, CultureInfo.InvariantCulture);
+            this.Subtype = byte.Parse(subtype, CultureInfo.InvariantCulture);
         }
 
         public void WriteXml(XmlWriter writer)
@@ -140,8 +140,8 @@ namespace DravaRia
 
         public bool Equals(IDeviceKey key)
         {
-            AtgDeviceKey wdk_key = key as AtgDeviceKey;
-            return wdk_key != null && wdk_key._serialNumber == _serialNumber && wdk_key._modultype == _modultype && wdk_key._subtype == _subtype;
+            AtgDeviceKey other = key as AtgDeviceKey;
+            return other != null && other._serialNumber == _serialNumber && other._modultype == _modultype && other._subtype == _subtype;
         }
 
         #endregion
@@ -156,8 +156,8 @@ namespace DravaRia
         /// </summary>
         public override bool Equals(object obj)
         {
-            IDeviceKey wdk_key = obj as IDeviceKey;
-            return Equals(wdk_key);
+            IDeviceKey other = obj as IDeviceKey;
+            return Equals(other);
         }
 
         public override int GetHashCode()
