@@ -126,15 +126,15 @@ namespace DravaRia.AtgCommunication
     /// </summary>
     public byte[] GetBytes()
     {
-      MemoryStream aux = new MemoryStream();
+      MemoryStream stream = new MemoryStream();
       
       foreach (var kvPair in _blocks)
       {
         byte[] currBytes = kvPair.Value.GetBlockBytes();
-        aux.Write(currBytes, 0, currBytes.Length);
+        stream.Write(currBytes, 0, currBytes.Length);
       }
 
-      var bytes = aux.ToArray();
+      var bytes = stream.ToArray();
       header.Length = bytes.Length;
 
       return ByteSerializer.ByteSerializer.ToByte(header).Concat(bytes).ToArray();
@@ -148,10 +148,10 @@ namespace DravaRia.AtgCommunication
 
     public void IncrementAllBlockRevision()
     {
-      foreach (var cont in AllBlocks)
+      foreach (var entry in AllBlocks)
       {
         // Revision is a ushort and wraps from 65535 to 0.
-        cont.Item2.Revision++;
+        entry.Item2.Revision++;
       }
     }
 
@@ -161,13 +161,13 @@ namespace DravaRia.AtgCommunication
     /// </summary>
     public void MergeBlockRevision(AtgContainer container)
     {
-      foreach (var cont in container.AllBlocks)
+      foreach (var entry in container.AllBlocks)
       {
-        var addr = cont.Item1;
+        var addr = entry.Item1;
         if (_blocks.ContainsKey(addr))
         {
           // Blocks in the argument with no match here keep their revision.
-          cont.Item2.Revision = _blocks[addr].Revision;
+          entry.Item2.Revision = _blocks[addr].Revision;
         }
       }
     }
