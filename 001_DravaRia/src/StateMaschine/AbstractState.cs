@@ -31,12 +31,12 @@ namespace DravaRia.StateMaschine
             {
                 if (method.ReturnType == typeof(AbstractState))
                 {
-                    var pis = method.GetParameters();
-                    if (pis.Length == 1 && typeof(IStateMachineEvent).IsAssignableFrom(pis[0].ParameterType))
+                    var parameters = method.GetParameters();
+                    if (parameters.Length == 1 && typeof(IStateMachineEvent).IsAssignableFrom(parameters[0].ParameterType))
                     {
                         // Keyed by the exact parameter type, so an event is dispatched only to a
                         // handler declared for its exact runtime type, not for a base type.
-                        handlerDictionary[pis[0].ParameterType] = method.CreateDelegate(typeof(Func<,>).MakeGenericType(pis[0].ParameterType, typeof(AbstractState)), this);
+                        handlerDictionary[parameters[0].ParameterType] = method.CreateDelegate(typeof(Func<,>).MakeGenericType(parameters[0].ParameterType, typeof(AbstractState)), this);
                     }
                 }
             }
