@@ -19,12 +19,12 @@ namespace DravaRia.AtgCommunication
         }
 
         public AtgConnectionResult() : this(ConnectionResults.UNKNOWN, null) { }
-        public AtgConnectionResult(ConnectionResults _conRes)
+        public AtgConnectionResult(ConnectionResults connectionResult)
         {
-            this.ConnectionResult = _conRes;
+            this.ConnectionResult = connectionResult;
             this.Exception = null;
         }
-        public AtgConnectionResult(ConnectionResults _conRes, AtgConnectionException e) : this(_conRes)
+        public AtgConnectionResult(ConnectionResults connectionResult, AtgConnectionException e) : this(connectionResult)
         {
             this.Exception = e;
         }
