@@ -161,7 +161,7 @@ namespace AtgCommonModule.AtgComInterface
             try
             {
                 var lastPhysicalConnectionTry = DateTime.UtcNow.Subtract(new TimeSpan(0, 0, 5));
-                var hndl = obj as WaitforResultHandle;
+                var handle = obj as WaitforResultHandle;
 
                 while (ConnectionState != ConnectionStateEnum.DISCONNECT_REQUESTED)
                 {
@@ -196,19 +196,19 @@ namespace AtgCommonModule.AtgComInterface
                     catch (System.Security.Authentication.AuthenticationException ex)
                     {
                         KillConnection(ex);
-                        hndl?.Fail(ex);
+                        handle?.Fail(ex);
                         continue;
                     }
                     catch (AtgPhysicalLayerConnectionException ex)
                     {
                         KillConnection(ex);
-                        hndl?.Fail(ex);
+                        handle?.Fail(ex);
                         continue;
                     }
                     catch (AtgTooManyConnectionsException ex)
                     {
                         KillConnection(ex);
-                        hndl?.Fail(ex);
+                        handle?.Fail(ex);
                         break;
                     }
 
@@ -224,8 +224,8 @@ namespace AtgCommonModule.AtgComInterface
                     rxThread.Start();
                     txThread.Start();
 
-                    AtgSocket theSocket = GetCardConnection(0, 1) as AtgSocket;
-                    if (theSocket == null)
+                    AtgSocket initialSocket = GetCardConnection(0, 1) as AtgSocket;
+                    if (initialSocket == null)
                     {
                         RebootConnection(new AtgConnectionOtherException("No initial socket found"));
                     }
@@ -240,37 +240,37 @@ namespace AtgCommonModule.AtgComInterface
                                 if (verify(this) != true)
                                 {
                                     KillConnection(new AtgWrongDeviceException());
-                                    hndl?.Fail(new AtgWrongDeviceException());
-                                    hndl = null;
+                                    handle?.Fail(new AtgWrongDeviceException());
+                                    handle = null;
                                 }
                             }
                             catch
                             {
                                 RebootConnection(new AtgWrongDeviceException());
-                                hndl?.Fail(new AtgWrongDeviceException());
-                                hndl = null;
+                                handle?.Fail(new AtgWrongDeviceException());
+                                handle = null;
                             }
                         }
 
                         ManualResetEvent pingResponse = new ManualResetEvent(false);
                         pingResponse.Reset();
                         // Do this before we set up connection to ensure there are no handlers registered at this point.
-                        theSocket.PingResponse += HandlePingResponse;
-                        theSocket.PingResponse += (s, e) =>
+                        initialSocket.PingResponse += HandlePingResponse;
+                        initialSocket.PingResponse += (s, e) =>
                         {
                             pingResponse.Set();
                         };
-                        theSocket.Ping();
+                        initialSocket.Ping();
                         if (!pingResponse.WaitOne(1000))
                         {
                             RebootConnection(new AtgConnectionOtherException("Initial Ping Time out"));
-                            hndl?.Fail(new AtgConnectionOtherException("Initial Ping Time out"));
-                            hndl = null;
+                            handle?.Fail(new AtgConnectionOtherException("Initial Ping Time out"));
+                            handle = null;
                         }
                         else
                         {
-                            hndl?.Success();
-                            hndl = null;
+                            handle?.Success();
+                            handle = null;
 
                             ConnectionState = ConnectionStateEnum.UP_AND_RUNNING;
                             AuthenticateStrategy.Init(this);
@@ -292,7 +292,7 @@ namespace AtgCommonModule.AtgComInterface
                             double mslastTx = (DateTime.UtcNow.Subtract(lastTxActivity)).TotalSeconds;
                             if (mslastRx > 2.0 || mslastTx > 4.0) // This is enough for a working connection
                             {
-                                theSocket.Ping();
+                                initialSocket.Ping();
                             }
 
                             if (mspingResp > 5.0 && mslastRx > 5.0)
@@ -303,17 +303,17 @@ namespace AtgCommonModule.AtgComInterface
                             Thread.Sleep(200);
                         }
 
-                        theSocket.PingResponse -= HandlePingResponse;
+                        initialSocket.PingResponse -= HandlePingResponse;
                     }
                     #endregion Threadsetup
                     // Quit Connection
                     DateTime start = DateTime.UtcNow;
-                    int timeoutthreadsInMs = 1000;
-                    int remainingMs = (int)(timeoutthreadsInMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
+                    int threadsTimeoutMs = 1000;
+                    int remainingMs = (int)(threadsTimeoutMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
                     rxDispatcherThread.Join(remainingMs > 0 ? remainingMs : 10);
-                    remainingMs = (int)(timeoutthreadsInMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
+                    remainingMs = (int)(threadsTimeoutMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
                     rxThread.Join(remainingMs > 0 ? remainingMs : 10);
-                    remainingMs = (int)(timeoutthreadsInMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
+                    remainingMs = (int)(threadsTimeoutMs - DateTime.UtcNow.Subtract(start).TotalMilliseconds);
                     txThread.Join(remainingMs > 0 ? remainingMs : 10);
 
                     PhysicalLayer.Disconnect();
@@ -570,11 +570,11 @@ namespace AtgCommonModule.AtgComInterface
                     AtgSocket socket = null;
                     foreach (WeakReference<AtgSocket> w in sockets.ToList())
                     {
-                        if (w.TryGetTarget(out AtgSocket socketDummy))
+                        if (w.TryGetTarget(out AtgSocket candidate))
                         {
-                            if (socketDummy.DestinationAddr == addr)
+                            if (candidate.DestinationAddr == addr)
                             {
-                                socket = socketDummy;
+                                socket = candidate;
                             }
                         }
                     }
@@ -664,32 +664,32 @@ namespace AtgCommonModule.AtgComInterface
 
         public void Connect()
         {
-            WaitforResultHandle hndl = null;
+            WaitforResultHandle handle = null;
             lock (connectionStateMutex)
             {
                 if (ConnectionState == ConnectionStateEnum.DISCONNECTED)
                 {
                     ConnectionState = ConnectionStateEnum.CONNECTING_PHYSICAL;
                     connectionThread = new Thread(DoConnection) { Name = $"AtgComIf-Connection@{PhysicalLayer.ConnectionName}" };
-                    hndl = new WaitforResultHandle();
-                    connectionThread.Start(hndl);
+                    handle = new WaitforResultHandle();
+                    connectionThread.Start(handle);
                 }
             }
-            if (hndl != null)
+            if (handle != null)
             {
-                lock (hndl)
+                lock (handle)
                 {
-                    while (!hndl.ready)
+                    while (!handle.ready)
                     {
-                        Monitor.Wait(hndl, 100);
+                        Monitor.Wait(handle, 100);
                     }
                 }
-                if (hndl.ex != null)
+                if (handle.ex != null)
                 {
                     var physical = PhysicalLayer as TcpPhysicalLayer;
 
                     // check if we should ask the user if this connection should be ignored
-                    if (physical != null && hndl.ex is System.Security.Authentication.AuthenticationException)
+                    if (physical != null && handle.ex is System.Security.Authentication.AuthenticationException)
                     {
                         UiTaskHandler.DoInGUISync(() =>
                         {
@@ -707,7 +707,7 @@ namespace AtgCommonModule.AtgComInterface
                     }
                     else
                     {
-                        throw hndl.ex;
+                        throw handle.ex;
                     }
                 }
             }
