@@ -18,7 +18,7 @@ namespace AtgCommonModule.FirmwarePackage
         #region fields
 
         [Import]
-        private IEnumerable<IBootLoaderFactory> _bootLoaderFactoris;
+        private IEnumerable<IBootLoaderFactory> _bootLoaderFactories;
 
         #endregion fields
 
@@ -33,7 +33,7 @@ namespace AtgCommonModule.FirmwarePackage
         public CommonDeviceInterface.BootLoader.IBootLoader CreateBootLoader(IDevice dev)
         {
             // factory to use is determined by DI
-            var factory = _bootLoaderFactoris.FirstOrDefault(x => x.CanCreateBootLoader(dev) && !x.CanCreateDowngradeBootLoader(dev));
+            var factory = _bootLoaderFactories.FirstOrDefault(x => x.CanCreateBootLoader(dev) && !x.CanCreateDowngradeBootLoader(dev));
             return factory?.CreateBootLoader(dev);          // if no factory is able to create a boot loader NULL will be returned
         }
 
@@ -41,7 +41,7 @@ namespace AtgCommonModule.FirmwarePackage
         {
             // A null return means no factory matched, or the matching factory's loader does not
             // implement IDowngradeBootloader.
-            var factory = _bootLoaderFactoris.FirstOrDefault(x => x.CanCreateDowngradeBootLoader(dev));
+            var factory = _bootLoaderFactories.FirstOrDefault(x => x.CanCreateDowngradeBootLoader(dev));
             return factory?.CreateBootLoader(dev) as IDowngradeBootloader;          // if no factory is able to create a downgrade boot loader NULL will be returned
         }
 
@@ -51,7 +51,7 @@ namespace AtgCommonModule.FirmwarePackage
         /// </summary>
         public bool CanCreateBootLoader(IDevice dev)
         {
-            return _bootLoaderFactoris.Any(x => x.CanCreateBootLoader(dev));
+            return _bootLoaderFactories.Any(x => x.CanCreateBootLoader(dev));
         }
 
         //-------------------------------------------------------------------------
