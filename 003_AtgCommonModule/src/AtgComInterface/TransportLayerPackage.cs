@@ -12,7 +12,7 @@ namespace AtgCommonModule.AtgComInterface
         ushort _protocolId;
         byte[] _payload;
 
-        public void Send(IPhysicalLayer t)
+        public void Send(IPhysicalLayer physicalLayer)
         {
             var buff = new byte[Payload.Length + 12];
 
@@ -24,12 +24,12 @@ namespace AtgCommonModule.AtgComInterface
             Array.Copy(BitConverter.GetBytes(buff.Length), 0, buff, 8, 4);
             Array.Copy(Payload, 0, buff, 12, Payload.Length);
 
-            t.Write(buff);
+            physicalLayer.Write(buff);
         }
 
-        public static TransportLayerPackage Recv(IPhysicalLayer t)
+        public static TransportLayerPackage Recv(IPhysicalLayer physicalLayer)
         {
-            var buff = t.Read(12);
+            var buff = physicalLayer.Read(12);
 
             TransportLayerPackage datagram = new TransportLayerPackage();
             datagram._version = buff[0];
@@ -42,7 +42,7 @@ namespace AtgCommonModule.AtgComInterface
             {
                 throw new Exception("Invalid TransportLayerPackage: Wrong len");;
             }
-            datagram.Payload = t.Read(len-12);
+            datagram.Payload = physicalLayer.Read(len-12);
 
             return datagram;
         }
