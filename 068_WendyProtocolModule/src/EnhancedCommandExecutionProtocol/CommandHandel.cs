@@ -19,9 +19,9 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
 
     #region Constructor
 
-    public CommandHandel(IWendyCommand commad, UInt16 seqNo)
+    public CommandHandel(IWendyCommand command, UInt16 seqNo)
     {
-      _cmdId = commad.GetCmdId();
+      _cmdId = command.GetCmdId();
       _seqNo = seqNo;
     }
     #endregion
