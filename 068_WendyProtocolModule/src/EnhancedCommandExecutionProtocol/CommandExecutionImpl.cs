@@ -132,15 +132,15 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
 
         Log.Warn(e);
 
-        foreach (CommandHandel ch in pendingCmd)
+        foreach (CommandHandel cmdHandle in pendingCmd)
         {
-          ch.ErrCode = 0xFFFF;
-          ch.Done = true;
+          cmdHandle.ErrCode = 0xFFFF;
+          cmdHandle.Done = true;
           // the probability, that this different thread is from active, is very high => wake her up
-          lock (ch)
+          lock (cmdHandle)
           {
             // The waiter only wakes early if it is pulsed under the handle's own lock.
-            Monitor.PulseAll(ch);
+            Monitor.PulseAll(cmdHandle);
           }
         }
       }
@@ -295,7 +295,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
 
       // The wait is counted in 250 ms slices: the default 5000 ms gives 20 slices, and a timeout
       // under 250 ms gives 0, so there is no wait at all.
-      Int32 timecnt = ((Int32)(timeout == 0 ? COMMAND_EXECUTION_TIMEOUT : timeout)) / (Int32)250;
+      Int32 timecnt = ((Int32)(timeout == 0 ? COMMAND_EXECUTION_TIMEOUT : timeout)) / 250;
       if (Log.IsDebugEnabled)
       {
         Log.DebugFormat("timecnt: {0}", timecnt);
@@ -412,7 +412,7 @@ namespace WendyProtocolModule.EnhancedCommandExecutionProtocol
       }
 
 
-      Int32 timecnt = ((Int32)(timeout != 0 ? timeout : COMMAND_EXECUTION_TIMEOUT)) / (Int32)250;
+      Int32 timecnt = ((Int32)(timeout != 0 ? timeout : COMMAND_EXECUTION_TIMEOUT)) / 250;
       if (Log.IsDebugEnabled)
       {
         Log.DebugFormat("timecnt: {0}", timecnt);
