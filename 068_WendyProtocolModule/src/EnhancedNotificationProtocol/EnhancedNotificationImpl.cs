@@ -216,23 +216,23 @@ namespace WendyProtocolModule.EnhancedNotificationProtocol
                         var length = BitConverter.ToUInt16(data, 22);
                         var message = Encoding.ASCII.GetString(data.Skip(24).Take(length).ToArray());
 
-                        var origo = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                        var timestamp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                         try
                         {
                             if (milliseconds >= 253402300800000UL)
                             {
-                                origo = DateTime.MaxValue;
+                                timestamp = DateTime.MaxValue;
                             }
                             else
                             {
-                                origo = origo.AddMilliseconds(milliseconds);
+                                timestamp = timestamp.AddMilliseconds(milliseconds);
                             }
 
-                            this.RaiseOnExtendedLogEvent(seqNr, origo, eventNr, logLevel, channel, extendedId, rack, slot, message);
+                            this.RaiseOnExtendedLogEvent(seqNr, timestamp, eventNr, logLevel, channel, extendedId, rack, slot, message);
                         }
                         catch (Exception ex)
                         {
-                            Log.Error($"Could not add live log with SeqNr {seqNr}, Time {origo}, EventNr {eventNr}, Channel {channel}, rack {rack}, slot {slot}, MSG: {message}", ex);
+                            Log.Error($"Could not add live log with SeqNr {seqNr}, Time {timestamp}, EventNr {eventNr}, Channel {channel}, rack {rack}, slot {slot}, MSG: {message}", ex);
                         }
 
                         break;
