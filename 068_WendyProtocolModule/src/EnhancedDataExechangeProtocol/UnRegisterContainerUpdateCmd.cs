@@ -23,10 +23,10 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 
     public override byte [] GetCommandPayload()
     {
-      // Payload is 8 bytes: the value 6 in bytes 0-1, the container id in bytes 4-5, bytes 2-3 and
-      // 6-7 stay zero.
+      // Payload is 8 bytes: the event type ContainerChange in bytes 0-1, the container id in bytes
+      // 4-5, bytes 2-3 and 6-7 stay zero.
       byte[] a = new byte[8];
-      Array.Copy(BitConverter.GetBytes((UInt16)6), 0, a, 0, 2);
+      Array.Copy(BitConverter.GetBytes((UInt16)EventTypes.ContainerChange), 0, a, 0, 2);
       Array.Copy(BitConverter.GetBytes(containerId), 0, a, 4, 2);
       return a;
     }
