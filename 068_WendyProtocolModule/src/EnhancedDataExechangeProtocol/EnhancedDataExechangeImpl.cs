@@ -363,7 +363,7 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 					return;
 				}
 				else if (cmd.ErrorCode != (UInt32)ExchangeErrCode.Ok)
-					throw new EnhancedDataExchangeException((UInt32)cmd.ErrorCode, "", cmd.ErrorException);
+					throw new EnhancedDataExchangeException(cmd.ErrorCode, "", cmd.ErrorException);
 			}
 			else
 			{
@@ -387,7 +387,7 @@ namespace WendyProtocolModule.EnhancedDataExechangeProtocol
 					return SendAndProcessResponse(cmd);
 				}
 				else if (cmd.ErrorCode != (UInt32)ExchangeErrCode.Ok)
-					throw new EnhancedDataExchangeException((UInt32)cmd.ErrorCode, "", cmd.ErrorException);
+					throw new EnhancedDataExchangeException(cmd.ErrorCode, "", cmd.ErrorException);
 				else
 					return cmd.Result;
 			}
