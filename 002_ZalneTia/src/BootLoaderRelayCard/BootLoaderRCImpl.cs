@@ -200,7 +200,7 @@ namespace ZalneTia.BootLoaderRelayCard
             catch (EnhancedCommandErrorException ex)
             {
                 Log.Error(ex, ex);
-                if (ex.ErrorCode == 26)
+                if (ex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                 {
                     ReportState(stateCallback, device.DisplayName + ": Exiting bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                     Thread.Sleep(3000);
@@ -227,7 +227,7 @@ namespace ZalneTia.BootLoaderRelayCard
             catch (EnhancedCommandErrorException ex)
             {
                 Log.Error(ex, ex);
-                if (ex.ErrorCode == 26)
+                if (ex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                 {
                     ReportState(stateCallback, device.DisplayName + ": Entering bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                     Thread.Sleep(3000);
@@ -290,7 +290,7 @@ namespace ZalneTia.BootLoaderRelayCard
                 catch (Exception e)
                 {
                     var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == 26)
+                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, device.DisplayName + ": Entering bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -344,7 +344,7 @@ namespace ZalneTia.BootLoaderRelayCard
                 catch (Exception e)
                 {
                     var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == 26)
+                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, device.DisplayName + ": Clear Flash... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -400,7 +400,7 @@ namespace ZalneTia.BootLoaderRelayCard
                     catch (Exception e)
                     {
                         var enConex = e as EnhancedCommandErrorException;
-                        if (enConex != null && enConex.ErrorCode == 26)
+                        if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, "Sending firmware... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);
@@ -474,7 +474,7 @@ namespace ZalneTia.BootLoaderRelayCard
                 catch (Exception e)
                 {
                     var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == 26)
+                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, "Clear Flash... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -520,7 +520,7 @@ namespace ZalneTia.BootLoaderRelayCard
                     catch (Exception e)
                     {
                         var enConex = e as EnhancedCommandErrorException;
-                        if (enConex != null && enConex.ErrorCode == 26)
+                        if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, "Sending bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);

@@ -189,7 +189,7 @@ namespace ZalneTia.BootLoaderUMTP
                         // Error code 26 aborts at once with InvalidSysProgStateException, and
                         // callers treat it as a reason not to attempt an exit. Other errors are
                         // logged and the attempt is retried.
-                        if (certainException.ErrorCode == 26)
+                        if (certainException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, $"{device.DisplayName}: Entering bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);
@@ -259,7 +259,7 @@ namespace ZalneTia.BootLoaderUMTP
                     catch (EnhancedCommandErrorException certainException)
                     {
                         Log.Error(certainException, certainException);
-                        if (certainException.ErrorCode == 26)
+                        if (certainException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, $"{device.DisplayName}: Exiting bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);
@@ -391,7 +391,7 @@ namespace ZalneTia.BootLoaderUMTP
             }
             catch (EnhancedCommandErrorException certainException)
             {
-                if (certainException.ErrorCode == 26)
+                if (certainException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
                 Log.Error(certainException, certainException);
             }
@@ -608,7 +608,7 @@ namespace ZalneTia.BootLoaderUMTP
                 catch (Exception e)
                 {
                     var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == 26)
+                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Sending {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Sending {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
@@ -648,7 +648,7 @@ namespace ZalneTia.BootLoaderUMTP
                 catch (Exception e)
                 {
                     var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == 26)
+                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Writing {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Writing {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
@@ -709,7 +709,7 @@ namespace ZalneTia.BootLoaderUMTP
                 catch (Exception e)
                 {
                     var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == 26)
+                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Verifying {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Verifying {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
