@@ -18,8 +18,8 @@ namespace ZalneTia.BootLoaderComCard
     {
         public bool CanCreateBootLoader(IDevice dev)
         {
-            WendyBaseDevice d = dev as WendyBaseDevice;
-            if (d == null)
+            WendyBaseDevice device = dev as WendyBaseDevice;
+            if (device == null)
             {
                 return false;
             }
@@ -27,21 +27,21 @@ namespace ZalneTia.BootLoaderComCard
             // Only Wendy, Zalmevan and Dixon communication card types support this update; other
             // devices are rejected.
             return
-                new WendyComCardDeviceType().DeviceTypeEqual(d.DeviceType) ||
-                new ZalmevanBaseInterface.ZalmevanComCardDeviceType().DeviceTypeEqual(d.DeviceType) ||
-                new DixonComCardDeviceType().DeviceTypeEqual(d.DeviceType);
+                new WendyComCardDeviceType().DeviceTypeEqual(device.DeviceType) ||
+                new ZalmevanBaseInterface.ZalmevanComCardDeviceType().DeviceTypeEqual(device.DeviceType) ||
+                new DixonComCardDeviceType().DeviceTypeEqual(device.DeviceType);
             
         }
 
         public IBootLoader CreateBootLoader(IDevice dev)
         {
-            WendyBaseDevice d = dev as WendyBaseDevice;
-            if (d == null)
+            WendyBaseDevice device = dev as WendyBaseDevice;
+            if (device == null)
             {
                 // Returns null rather than throwing for devices that are not Wendy based.
                 return null;
             }
-            return new BootLoaderCCImpl(d.CommandExecution, d.EnhancedDataExechange);
+            return new BootLoaderCCImpl(device.CommandExecution, device.EnhancedDataExechange);
         }
 
         /// <summary>
