@@ -289,8 +289,8 @@ namespace ZalneTia.BootLoaderRelayCard
                 }
                 catch (Exception e)
                 {
-                    var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, device.DisplayName + ": Entering bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -343,8 +343,8 @@ namespace ZalneTia.BootLoaderRelayCard
                 }
                 catch (Exception e)
                 {
-                    var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, device.DisplayName + ": Clear Flash... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -399,8 +399,8 @@ namespace ZalneTia.BootLoaderRelayCard
                     }
                     catch (Exception e)
                     {
-                        var enConex = e as EnhancedCommandErrorException;
-                        if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                        var commandException = e as EnhancedCommandErrorException;
+                        if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, "Sending firmware... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);
@@ -473,8 +473,8 @@ namespace ZalneTia.BootLoaderRelayCard
                 }
                 catch (Exception e)
                 {
-                    var enConex = e as EnhancedCommandErrorException;
-                    if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, "Clear Flash... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Thread.Sleep(3000);
@@ -519,8 +519,8 @@ namespace ZalneTia.BootLoaderRelayCard
                     }
                     catch (Exception e)
                     {
-                        var enConex = e as EnhancedCommandErrorException;
-                        if (enConex != null && enConex.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                        var commandException = e as EnhancedCommandErrorException;
+                        if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                         {
                             ReportState(stateCallback, "Sending bootloader... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                             Thread.Sleep(3000);

@@ -607,8 +607,8 @@ namespace ZalneTia.BootLoaderUMTP
                 }
                 catch (Exception e)
                 {
-                    var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Sending {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Sending {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
@@ -647,8 +647,8 @@ namespace ZalneTia.BootLoaderUMTP
                 }
                 catch (Exception e)
                 {
-                    var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Writing {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Writing {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
@@ -708,8 +708,8 @@ namespace ZalneTia.BootLoaderUMTP
                 }
                 catch (Exception e)
                 {
-                    var ece = e as EnhancedCommandErrorException;
-                    if (ece != null && ece.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
+                    var commandException = e as EnhancedCommandErrorException;
+                    if (commandException != null && commandException.ErrorCode == EnhancedCommandExecutionErrorCodes.INVALID_SYSTEM_PROGRAM_STATE)
                     {
                         ReportState(stateCallback, $"Verifying {updateType} ... Failed (INVALID_SYSTEM_PROGRAM_STATE)", 0);
                         Log.ErrorFormat("Verifying {0} failed: INVALID_SYSTEM_PROGRAM_STATE", updateType);
