@@ -69,8 +69,8 @@ namespace WendyRackModule.Racks.BaseRack
         {
             get
             {
-                if (_deviceInSlot != null && _deviceInSlot is IDragable cdev)
-                    return cdev.DragSupport;
+                if (_deviceInSlot != null && _deviceInSlot is IDragable draggable)
+                    return draggable.DragSupport;
                 return DragDropEffects.None;
 
             }
@@ -80,8 +80,8 @@ namespace WendyRackModule.Racks.BaseRack
         {
             get
             {
-                if (_deviceInSlot != null && _deviceInSlot is IDragable cdev)
-                    return cdev.DragType;
+                if (_deviceInSlot != null && _deviceInSlot is IDragable draggable)
+                    return draggable.DragType;
                 return null;
 
             }
@@ -89,15 +89,15 @@ namespace WendyRackModule.Racks.BaseRack
 
         public object GetDragObject(DragDropEffects effects)
         {
-            if (_deviceInSlot != null && _deviceInSlot is IDragable cdev)
-                return cdev.GetDragObject(effects);
+            if (_deviceInSlot != null && _deviceInSlot is IDragable draggable)
+                return draggable.GetDragObject(effects);
             return null;
         }
 
         public object GetDragObjectPreview(DragDropEffects effects)
         {
-            if (_deviceInSlot != null && _deviceInSlot is IDragable cdev)
-                return cdev.GetDragObjectPreview(effects);
+            if (_deviceInSlot != null && _deviceInSlot is IDragable draggable)
+                return draggable.GetDragObjectPreview(effects);
             return null;
         }
 
@@ -110,23 +110,23 @@ namespace WendyRackModule.Racks.BaseRack
 
             // An occupied slot hands the decision to its device when that device accepts drops
             // itself.
-            if (_deviceInSlot != null && _deviceInSlot is IDropable drb)
-                return drb.AcceptsDrop(dropObjPreview, dropType, effects);
+            if (_deviceInSlot != null && _deviceInSlot is IDropable droppable)
+                return droppable.AcceptsDrop(dropObjPreview, dropType, effects);
 
             else if (effects == DragDropEffects.Copy || effects == DragDropEffects.Move)
             {
                 // A drop is only accepted when the preview is a rack-mounted device of exactly
                 // this slot's width, the rack is virtual, the dragged type is rack-mounted and the
                 // slot is empty.
-                bool validWithd = dropObjPreview != null && dropObjPreview is IRackMountedDevice roce ? roce.Width == Width : false;
+                bool hasValidWidth = dropObjPreview != null && dropObjPreview is IRackMountedDevice rackDevice ? rackDevice.Width == Width : false;
 
-                bool isVirt = Parent.Key.IsVirtual;
+                bool isVirtual = Parent.Key.IsVirtual;
 
-                bool supTyp = typeof(IRackMountedDevice).IsAssignableFrom(dropType);
+                bool isSupportedType = typeof(IRackMountedDevice).IsAssignableFrom(dropType);
 
                 bool emptySlot = DeviceInSlot == null;
 
-                return validWithd && isVirt && supTyp && emptySlot;
+                return hasValidWidth && isVirtual && isSupportedType && emptySlot;
             }
             // Any effect other than Copy or Move is refused on an empty slot.
             return false;
@@ -134,19 +134,18 @@ namespace WendyRackModule.Racks.BaseRack
 
         public void Drop(object dropObj)
         {
-            if (_deviceInSlot != null && _deviceInSlot is IDropable drb)
-                drb.Drop(dropObj);
+            if (_deviceInSlot != null && _deviceInSlot is IDropable droppable)
+                droppable.Drop(dropObj);
             else
             {
-                if (dropObj is IRackMountedDevice roce)
+                if (dropObj is IRackMountedDevice rackDevice)
                 {
-                    IRackMountedDevice rackRoce = dropObj as IRackMountedDevice;
                     // The slot id is narrowed to a byte, so ids above 255 wrap around.
-                    rackRoce.SlotNo = (byte)SlotId;
-                    rackRoce.RackNo = Parent.RackId;
-                    rackRoce.PositionQuality = PositionQualityEnum.UserDefined;
+                    rackDevice.SlotNo = (byte)SlotId;
+                    rackDevice.RackNo = Parent.RackId;
+                    rackDevice.PositionQuality = PositionQualityEnum.UserDefined;
                     // The dropped object itself is placed in the rack, not a copy of it.
-                    Parent.AddDevice(rackRoce);
+                    Parent.AddDevice(rackDevice);
                 }
             }
         }
@@ -158,13 +157,13 @@ namespace WendyRackModule.Racks.BaseRack
         /// </summary>
         public bool AcceptsObject(object obj)
         {
-            bool validWithd = obj != null && obj is IRackMountedDevice roce ? roce.Width == Width : false;
+            bool hasValidWidth = obj != null && obj is IRackMountedDevice rackDevice ? rackDevice.Width == Width : false;
 
-            bool isVirt = Parent.Key.IsVirtual;
+            bool isVirtual = Parent.Key.IsVirtual;
 
             bool emptySlot = DeviceInSlot == null;
 
-            return validWithd && isVirt && emptySlot;
+            return hasValidWidth && isVirtual && emptySlot;
         }
 
         public void Paste(object obj)
