@@ -418,8 +418,8 @@ namespace WendyRackModule.Racks.BaseRack
 
             Slot s = null;
 
-            // Enforced claims the slot numbered SlotNo even when it is occupied. Preferred uses
-            // that slot only if it exists and is empty.
+            // AutoDetected claims the slot numbered SlotNo even when it is occupied. UserDefined
+            // uses that slot only if it exists and is empty.
             if (dev.PositionQuality == PositionQualityEnum.AutoDetected)
             {
                 s = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
@@ -434,7 +434,7 @@ namespace WendyRackModule.Racks.BaseRack
             }
 
             // The fallback takes the first empty slot of the same width. SlotNo is rewritten to
-            // that slot and the quality becomes Preferred, so a later save records where the card
+            // that slot and the quality becomes UserDefined, so a later save records where the card
             // actually sits.
             if (s == null)
             {
@@ -446,8 +446,8 @@ namespace WendyRackModule.Racks.BaseRack
                 } 
             }
 
-            // Only an Enforced placement can reach here with an occupied slot, because a Preferred
-            // slot that is taken is dropped above and the fallback search picks only empty slots.
+            // Only an AutoDetected placement can reach here with an occupied slot, because a
+            // UserDefined slot that is taken is dropped above and the fallback search picks only empty slots.
             // The previous occupant is offered to the nearest ancestor whose CanHold accepts it.
             // If no ancestor accepts it, it is removed from this rack's device list.
             if (s != null)
@@ -526,7 +526,7 @@ namespace WendyRackModule.Racks.BaseRack
                 }
                 else if (dev.PositionQuality == PositionQualityEnum.AutoDetected)
                 {
-                    // Enforced devices are accepted without checking for a free slot, because
+                    // AutoDetected devices are accepted without checking for a free slot, because
                     // AddDevice will displace the current occupant.
                     return true;
                 }
@@ -896,7 +896,7 @@ namespace WendyRackModule.Racks.BaseRack
 
         public void Drop(object dropObj)
         {
-            // The dropped object itself gets this rack's id and a Preferred position before
+            // The dropped object itself gets this rack's id and a UserDefined position before
             // cloning. Only the clone is added to the rack.
             if (Key.IsVirtual && dropObj is IRackMountedDevice && SlotList.Any(s => s.DeviceInSlot == null && s.Width == (dropObj as IRackMountedDevice).Width))
             {
