@@ -416,32 +416,32 @@ namespace WendyRackModule.Racks.BaseRack
                 return;
             }
 
-            Slot s = null;
+            Slot slot = null;
 
             // AutoDetected claims the slot numbered SlotNo even when it is occupied. UserDefined
             // uses that slot only if it exists and is empty.
             if (dev.PositionQuality == PositionQualityEnum.AutoDetected)
             {
-                s = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
+                slot = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
             }
             else if (dev.PositionQuality == PositionQualityEnum.UserDefined)
             {
-                s = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
-                if (s == null || s.DeviceInSlot != null)
+                slot = SlotList.FirstOrDefault(x => x.SlotId == dev.SlotNo);
+                if (slot == null || slot.DeviceInSlot != null)
                 {
-                    s = null;
+                    slot = null;
                 }
             }
 
             // The fallback takes the first empty slot of the same width. SlotNo is rewritten to
             // that slot and the quality becomes UserDefined, so a later save records where the card
             // actually sits.
-            if (s == null)
+            if (slot == null)
             {
-                s = SlotList.FirstOrDefault(x => x.DeviceInSlot == null && x.Width == dev.Width);
-                if (s != null)
+                slot = SlotList.FirstOrDefault(x => x.DeviceInSlot == null && x.Width == dev.Width);
+                if (slot != null)
                 {
-                    dev.SlotNo = (byte)s.SlotId;
+                    dev.SlotNo = (byte)slot.SlotId;
                     dev.PositionQuality = PositionQualityEnum.UserDefined;
                 } 
             }
@@ -450,27 +450,27 @@ namespace WendyRackModule.Racks.BaseRack
             // UserDefined slot that is taken is dropped above and the fallback search picks only empty slots.
             // The previous occupant is offered to the nearest ancestor whose CanHold accepts it.
             // If no ancestor accepts it, it is removed from this rack's device list.
-            if (s != null)
+            if (slot != null)
             {
-                if (s.DeviceInSlot != null)
+                if (slot.DeviceInSlot != null)
                 {
                     var prj = _projectMgr.CurrentProject;
                     var parent = prj.GetParent(this);
-                    while (parent != null && !parent.CanHold(s.DeviceInSlot))
+                    while (parent != null && !parent.CanHold(slot.DeviceInSlot))
                     {
                         parent = prj.GetParent(parent as IDevice);
 
                     }
                     if (parent != null)
                     {
-                        prj.MoveDevice(s.DeviceInSlot, parent);
+                        prj.MoveDevice(slot.DeviceInSlot, parent);
                     }
                     else
                     {
-                        _devices.Remove(s.DeviceInSlot);
+                        _devices.Remove(slot.DeviceInSlot);
                     }
                 }
-                s.DeviceInSlot = dev;
+                slot.DeviceInSlot = dev;
                 // InsertSorted keeps Devices in the order DeviceList defines, not in insertion
                 // order.
                 _devices.InsertSorted(dev);
