@@ -83,14 +83,13 @@ namespace WendyMonitorModule.StateMachine
             {
                 Device.RunningConfig = evt.Cfg;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (GetConfigState.log.IsErrorEnabled)
                 {
-                    GetConfigState.log.Error((object)"Error while setting Running Cfg", ex);
+                    GetConfigState.log.Error("Error while setting Running Cfg", ex);
                 }
-                UiTaskHandler.DoInGUISync((Action)(() => this.Device.MsgProvider.ShowMsg(this.Device.DisplayName, ex.GetType().Name + ": " + ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Error, new double?())), false, new TimeSpan?());
+                UiTaskHandler.DoInGUISync(() => this.Device.MsgProvider.ShowMsg(this.Device.DisplayName, ex.GetType().Name + ": " + ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Error, new double?()), false, new TimeSpan?());
             }
 
             try
@@ -109,25 +108,24 @@ namespace WendyMonitorModule.StateMachine
                 // unconfigured message.
                 if (this.Device.ConfigState == ConfigStateEnum.Unconfigured)
                 {
-                    string prefix = string.Format("GUI.Notification.Config.{0}.State.{1}.State", (object)"Configuration", (object)1);
+                    string prefix = string.Format("GUI.Notification.Config.{0}.State.{1}.State", "Configuration", 1);
                     bsonDocument.SetElement(prefix + ".C", true);
-                    bsonDocument.SetElement(string.Format("GUI.Notification.Config.{0}.Text", (object)"Configuration") + ".TT", "lblUnconfiguredMessage");
+                    bsonDocument.SetElement(string.Format("GUI.Notification.Config.{0}.Text", "Configuration") + ".TT", "lblUnconfiguredMessage");
                 }
-                GenericUIModule.ViewModels.StatusParser statusParser = (GenericUIModule.ViewModels.StatusParser)new WendyStatusParser();
-                this.Device.StatusRoot = statusParser.GetStatusTree("root", (System.Collections.Generic.IEnumerable<BSonElement>)bsonDocument.Elements);
+                GenericUIModule.ViewModels.StatusParser statusParser = new WendyStatusParser();
+                this.Device.StatusRoot = statusParser.GetStatusTree("root", bsonDocument.Elements);
                 // Every block in the configuration is pushed through the new tree once so it
                 // starts with the received values and not defaults.
-                foreach (AbstractBlock block in evt.Cfg.ConfigContainer.AllBlocks.Select<Tuple<short, AbstractBlock>, AbstractBlock>((Func<Tuple<short, AbstractBlock>, AbstractBlock>)(x => x.Item2)))
-                    this.Device.StatusRoot.HandleChange((object)block);
+                foreach (AbstractBlock block in evt.Cfg.ConfigContainer.AllBlocks.Select(x => x.Item2))
+                    this.Device.StatusRoot.HandleChange(block);
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                var ex = e;
                 if (GetConfigState.log.IsErrorEnabled)
                 {
-                    GetConfigState.log.Error((object)"Error while Parsing meta data", ex);
+                    GetConfigState.log.Error("Error while Parsing meta data", ex);
                 }
-                UiTaskHandler.DoInGUISync((Action)(() => this.Device.MsgProvider.ShowMsg(this.Device.DisplayName, ex.GetType().Name + ": " + ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Error, new double?())), false, new TimeSpan?());
+                UiTaskHandler.DoInGUISync(() => this.Device.MsgProvider.ShowMsg(this.Device.DisplayName, ex.GetType().Name + ": " + ex.Message, CommonUIInterfaces.UiMessages.ErrorLevelEnum.Error, new double?()), false, new TimeSpan?());
             }
 
             // Reached even when parsing failed, so StatusRoot may still hold the previous tree.
