@@ -21,7 +21,7 @@ namespace MelbeNia.DeviceGroups
     {
         private string _displayName;
         private readonly GlobalResourceDictionary grd = new GlobalResourceDictionary();
-        private readonly List<IDeviceTypeGroup> _emtpyList = new List<IDeviceTypeGroup>();
+        private readonly List<IDeviceTypeGroup> _emptyList = new List<IDeviceTypeGroup>();
 
         [ImportingConstructor]
         public WendyCardGroup(Ii18nManager i18nManager, IDeviceManager deviceManager)
@@ -30,10 +30,10 @@ namespace MelbeNia.DeviceGroups
 
             // Grouping by type then taking the highest Version leaves exactly one entry per device
             // type.
-            var suportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
+            var supportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
             // Cards are sorted by UIOrder, highest first; unlike the other groups this fixes their
             // display order.
-            DeviceSuportDescriptions = suportedDevices
+            DeviceSuportDescriptions = supportedDevices
                 .Where(x => x.DeviceGroup == WendyGroups.CardGroup)
                 .OrderByDescending(x => x.DeviceType.UIOrder)
                 .ToList();
@@ -67,7 +67,7 @@ namespace MelbeNia.DeviceGroups
         {
             get
             {
-                return _emtpyList;
+                return _emptyList;
             }
         }
 

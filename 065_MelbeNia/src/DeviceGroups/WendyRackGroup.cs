@@ -21,7 +21,7 @@ namespace MelbeNia.DeviceGroups
         private IEnumerable<DeviceSuportDescription> deviceSuportDescriptions;
         private string _displayName;
         private GlobalResourceDictionary grd = new GlobalResourceDictionary();
-        private List<IDeviceTypeGroup> _emtpyList = new List<IDeviceTypeGroup>();
+        private List<IDeviceTypeGroup> _emptyList = new List<IDeviceTypeGroup>();
 
         [ImportingConstructor]
         public WendyRackGroup(Ii18nManager i18nManager, IDeviceManager deviceManager)
@@ -29,10 +29,10 @@ namespace MelbeNia.DeviceGroups
             i18nManager.RegisterPropertyUpdate(this, "MelbeNia", "lblRack", x => x.DisplayName);
             // Versions are reduced per type before filtering by group, so only the newest version
             // of each type can appear.
-            var suportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
+            var supportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
             // Taken once at construction; the list does not track later changes to the supported
             // devices.
-            deviceSuportDescriptions = suportedDevices.Where(x => x.DeviceGroup == WendyGroups.RackGroup).ToList();
+            deviceSuportDescriptions = supportedDevices.Where(x => x.DeviceGroup == WendyGroups.RackGroup).ToList();
         }
 
         public IEnumerable<DeviceSuportDescription> DeviceSuportDescriptions
@@ -68,7 +68,7 @@ namespace MelbeNia.DeviceGroups
         {
             get
             {
-                return _emtpyList;
+                return _emptyList;
             }
         }
 

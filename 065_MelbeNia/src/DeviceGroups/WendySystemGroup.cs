@@ -22,7 +22,7 @@ namespace MelbeNia.DeviceGroups
         private readonly IEnumerable<DeviceSuportDescription> deviceSuportDescriptions;
         private string _displayName;
         private readonly GlobalResourceDictionary grd = new GlobalResourceDictionary();
-        private readonly List<IDeviceTypeGroup> _emtpyList = new List<IDeviceTypeGroup>();
+        private readonly List<IDeviceTypeGroup> _emptyList = new List<IDeviceTypeGroup>();
 
         [ImportingConstructor]
         public WendySystemGroup(Ii18nManager i18nManager, IDeviceManager deviceManager)
@@ -32,9 +32,9 @@ namespace MelbeNia.DeviceGroups
             i18nManager.RegisterPropertyUpdate(this, "MelbeNia", "lblSystem", x => x.DisplayName);
             // Keeps only the highest version of each device type before filtering, e.g. versions
             // 1, 3 and 2 of one type leave only version 3.
-            var suportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
+            var supportedDevices = deviceManager.SuportDevices.GroupBy(x => x.DeviceType).Select(x => x.OrderByDescending(y => y.Version).First());
             // Materialized once, so devices registered after construction do not show up here.
-            deviceSuportDescriptions = suportedDevices.Where(x => x.DeviceGroup == WendyGroups.System).ToList();
+            deviceSuportDescriptions = supportedDevices.Where(x => x.DeviceGroup == WendyGroups.System).ToList();
         }
 
         public IEnumerable<DeviceSuportDescription> DeviceSuportDescriptions
@@ -71,7 +71,7 @@ namespace MelbeNia.DeviceGroups
         {
             get
             {
-                return _emtpyList;
+                return _emptyList;
             }
         }
 
