@@ -24,10 +24,10 @@ namespace MelbeNia.Ribbon
             // never null.
             if (DeviceContext != null && !DeviceContext.Key.IsVirtual)
             {
-                StatusNodeElement severContext = DeviceContext.StatusRoot as StatusNodeElement;
-                if (severContext != null)
+                StatusNodeElement statusRoot = DeviceContext.StatusRoot as StatusNodeElement;
+                if (statusRoot != null)
                 {
-                    StatusNodeElement rootMenu = severContext["GUI.EnhancedCardCommmands"] as StatusNodeElement;
+                    StatusNodeElement rootMenu = statusRoot["GUI.EnhancedCardCommmands"] as StatusNodeElement;
                     if (rootMenu != null)
                     {
                         // Children that are not nodes, or that lack a text Name, are dropped
