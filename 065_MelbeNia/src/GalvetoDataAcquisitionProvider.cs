@@ -26,12 +26,12 @@ namespace MelbeNia
     {
       // The list is taken once so both passes see the same snapshot; the predicate keeps every
       // device.
-      var bodDevices = _projectManager.CurrentProject.GetAllDevices<IDevice>(x => true).ToList();
+      var allDevices = _projectManager.CurrentProject.GetAllDevices<IDevice>(x => true).ToList();
 
       // Systems are all refreshed before any device starts, since each ForEach blocks until done;
       // each call takes its own UtcNow.
-      Parallel.ForEach(bodDevices.OfType<IWendySystem>(), x => x.UpdateData(DateTime.UtcNow));
-      Parallel.ForEach(bodDevices.OfType<IWendyDevice>(), x => x.UpdateData(DateTime.UtcNow));
+      Parallel.ForEach(allDevices.OfType<IWendySystem>(), x => x.UpdateData(DateTime.UtcNow));
+      Parallel.ForEach(allDevices.OfType<IWendyDevice>(), x => x.UpdateData(DateTime.UtcNow));
     }
 
     #endregion Public Methods
