@@ -96,80 +96,80 @@ namespace MelbeNia.WendyMetaDataHelper
 
         public BsonDocument GetBSonDocumentFromBlock(AbstractBlock blk)
         {
-            byte[] unzipedData = null;
-            byte[] zipedData = null;
-            uint lenZipedData = 0;
+            byte[] unzippedData = null;
+            byte[] zippedData = null;
+            uint zippedLength = 0;
             if (blk != null)
             {
                 if (blk is MetaData2k)
                 {
-                    unzipedData = ((MetaData2k)blk).Bsonbytes2k;
+                    unzippedData = ((MetaData2k)blk).Bsonbytes2k;
                 }
                 else if (blk is MetaData4k)
                 {
-                    unzipedData = ((MetaData4k) blk).Bsonbytes4k;
+                    unzippedData = ((MetaData4k) blk).Bsonbytes4k;
                 }
                 else if (blk is MetaData8k)
                 {
-                    unzipedData = ((MetaData8k) blk).Bsonbytes8k;
+                    unzippedData = ((MetaData8k) blk).Bsonbytes8k;
                 }
                 else if (blk is MetaData12k)
                 {
-                    unzipedData = ((MetaData12k)blk).Bsonbytes12k;
+                    unzippedData = ((MetaData12k)blk).Bsonbytes12k;
                 }
                 else if (blk is MetaData16k)
                 {
-                    unzipedData = ((MetaData16k)blk).Bsonbytes16k;
+                    unzippedData = ((MetaData16k)blk).Bsonbytes16k;
                 }
                 else if (blk is MetaDataZip2k)
                 {
-                    zipedData = ((MetaDataZip2k)blk).Bsonbyteszip2k;
-                    lenZipedData = ((MetaDataZip2k) blk).Ziplen;
+                    zippedData = ((MetaDataZip2k)blk).Bsonbyteszip2k;
+                    zippedLength = ((MetaDataZip2k) blk).Ziplen;
                 }
                 else if (blk is MetaDataZip4k)
                 {
-                    zipedData = ((MetaDataZip4k) blk).Bsonbyteszip4k;
-                    lenZipedData = ((MetaDataZip4k)blk).Ziplen;
+                    zippedData = ((MetaDataZip4k) blk).Bsonbyteszip4k;
+                    zippedLength = ((MetaDataZip4k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip8k)
                 {
-                    zipedData = ((MetaDataZip8k) blk).Bsonbyteszip8k;
-                    lenZipedData = ((MetaDataZip8k)blk).Ziplen;
+                    zippedData = ((MetaDataZip8k) blk).Bsonbyteszip8k;
+                    zippedLength = ((MetaDataZip8k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip12k)
                 {
-                    zipedData = ((MetaDataZip12k) blk).Bsonbyteszip12k;
-                    lenZipedData = ((MetaDataZip12k)blk).Ziplen;
+                    zippedData = ((MetaDataZip12k) blk).Bsonbyteszip12k;
+                    zippedLength = ((MetaDataZip12k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip16k)
                 {
-                    zipedData = ((MetaDataZip16k) blk).Bsonbyteszip16k;
-                    lenZipedData = ((MetaDataZip16k)blk).Ziplen;
+                    zippedData = ((MetaDataZip16k) blk).Bsonbyteszip16k;
+                    zippedLength = ((MetaDataZip16k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip20k)
                 {
-                    zipedData = ((MetaDataZip20k) blk).Bsonbyteszip20k;
-                    lenZipedData = ((MetaDataZip20k)blk).Ziplen;
+                    zippedData = ((MetaDataZip20k) blk).Bsonbyteszip20k;
+                    zippedLength = ((MetaDataZip20k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip24k)
                 {
-                    zipedData = ((MetaDataZip24k) blk).Bsonbyteszip24k;
-                    lenZipedData = ((MetaDataZip24k)blk).Ziplen;
+                    zippedData = ((MetaDataZip24k) blk).Bsonbyteszip24k;
+                    zippedLength = ((MetaDataZip24k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip28k)
                 {
-                    zipedData = ((MetaDataZip28k) blk).Bsonbyteszip28k;
-                    lenZipedData = ((MetaDataZip28k)blk).Ziplen;
+                    zippedData = ((MetaDataZip28k) blk).Bsonbyteszip28k;
+                    zippedLength = ((MetaDataZip28k)blk).Ziplen;
                 }
                 else if (blk is MetaDataZip32k)
                 {
-                    zipedData = ((MetaDataZip32k) blk).Bsonbyteszip32k;
-                    lenZipedData = ((MetaDataZip32k)blk).Ziplen;
+                    zippedData = ((MetaDataZip32k) blk).Bsonbyteszip32k;
+                    zippedLength = ((MetaDataZip32k)blk).Ziplen;
                 }
             }
-            if (zipedData != null)
+            if (zippedData != null)
             {
-                Stream mstream = new DeflateStream(new MemoryStream(zipedData, 0, (int) lenZipedData), CompressionMode.Decompress);
+                Stream mstream = new DeflateStream(new MemoryStream(zippedData, 0, (int) zippedLength), CompressionMode.Decompress);
                 byte[] buffer = new byte[4096];
                 using (var outStream = new MemoryStream())
                 {
@@ -182,16 +182,16 @@ namespace MelbeNia.WendyMetaDataHelper
                             outStream.Write(buffer, 0, output);
                         }
                     } while (output > 0);
-                    unzipedData = outStream.ToArray();
+                    unzippedData = outStream.ToArray();
                 }
             }
             var doc = new BsonDocument();
-            if (unzipedData != null)
+            if (unzippedData != null)
             {
                 try
                 {
-                    PrintBytesasHex(unzipedData);
-                    doc.Read(unzipedData, 1);
+                    PrintBytesasHex(unzippedData);
+                    doc.Read(unzippedData, 1);
                 }
                 catch (InvalidTypeIdException te)
                 {
