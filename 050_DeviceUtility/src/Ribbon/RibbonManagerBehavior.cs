@@ -266,21 +266,21 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
                 var backstageTabItem = new BackstageTabItem();
                 backstageTabItem.RibbonStyle = RibbonStyle.Office2010;
 
-                var b1 = new Binding(nameof(RibbonApplicationMenuItem.Name))
+                var nameBinding = new Binding(nameof(RibbonApplicationMenuItem.Name))
                 {
                     Source = item
                 };
-                backstageTabItem.SetBinding(BackstageItem.ContentProperty, b1);
+                backstageTabItem.SetBinding(BackstageItem.ContentProperty, nameBinding);
 
                 var sv = new ScrollViewer();
 
-                var b2 = new Binding(nameof(I18nRibbonApplicationMenuItem.Content))
+                var contentBinding = new Binding(nameof(I18nRibbonApplicationMenuItem.Content))
                 {
                     Source = item
                 };
                 // The tab shows the item's Content through bindings, so later Content changes
                 // appear without a rebuild.
-                sv.SetBinding(ContentPresenter.ContentProperty, b2);
+                sv.SetBinding(ContentPresenter.ContentProperty, contentBinding);
 
                 backstageTabItem.ControlPane = sv;
 
@@ -296,34 +296,34 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
                 var backstageTabItem = new BackstageButtonItem();
                 backstageTabItem.RibbonStyle = RibbonStyle.Office2010;
 
-                var b1 = new Binding(nameof(RibbonApplicationMenuItem.Name))
+                var nameBinding = new Binding(nameof(RibbonApplicationMenuItem.Name))
                 {
                     Source = item
                 };
-                backstageTabItem.SetBinding(BackstageItem.ContentProperty, b1);
+                backstageTabItem.SetBinding(BackstageItem.ContentProperty, nameBinding);
 
-                var b2 = new Binding(nameof(RibbonApplicationMenuItem.Command))
+                var commandBinding = new Binding(nameof(RibbonApplicationMenuItem.Command))
                 {
                     Source = item
                 };
 
-                backstageTabItem.SetBinding(BackstageButtonItem.CommandProperty, b2);
+                backstageTabItem.SetBinding(BackstageButtonItem.CommandProperty, commandBinding);
 
-                var b3 = new Binding(nameof(RibbonApplicationMenuItem.Visible))
+                var visibleBinding = new Binding(nameof(RibbonApplicationMenuItem.Visible))
                 {
                     Source = item
                 };
 
                 // The item's Visible value is bound directly to Visibility, so it must be a
                 // Visibility value or convertible to one.
-                backstageTabItem.SetBinding(UIElement.VisibilityProperty, b3);
+                backstageTabItem.SetBinding(UIElement.VisibilityProperty, visibleBinding);
 
-                var b4 = new Binding(nameof(RibbonApplicationMenuItem.Icon))
+                var iconBinding = new Binding(nameof(RibbonApplicationMenuItem.Icon))
                 {
                     Source = item
                 };
 
-                backstageTabItem.SetBinding(BackstageItemWithImage.GlyphProperty, b4);
+                backstageTabItem.SetBinding(BackstageItemWithImage.GlyphProperty, iconBinding);
 
                 bvc.Items.Add(backstageTabItem);
             }
