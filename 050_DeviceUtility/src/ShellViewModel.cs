@@ -34,7 +34,7 @@ namespace DeviceUtility
         readonly Lazy<IFactoryModeManager> _factoryModeManager = new Lazy<IFactoryModeManager>(() => ServiceLocator.Current.GetInstance<IFactoryModeManager>());
 
         readonly Brush _devModeActiveBackgroundColor = new SolidColorBrush(_devModeColor);
-        readonly Brush _devAndfactoryActiveBackgroundColor = new LinearGradientBrush(_devModeColor, _factoryModeColor, 45);
+        readonly Brush _devAndFactoryActiveBackgroundColor = new LinearGradientBrush(_devModeColor, _factoryModeColor, 45);
         readonly Brush _factoryModeActiveBackgroundColor = new SolidColorBrush(_factoryModeColor);
         readonly ICommand _toggleDeveloperModeCmd;
         readonly IDeveloperModeManager _developerModeManager;
@@ -128,7 +128,7 @@ namespace DeviceUtility
         /// </summary>
         void UpdateRibbonBackgroundColor()
         {
-            if (_developerModeManager.DeveloperModeActive && _factoryModeManager.Value.FactoryModeActive) RibbonControlBackground = _devAndfactoryActiveBackgroundColor;
+            if (_developerModeManager.DeveloperModeActive && _factoryModeManager.Value.FactoryModeActive) RibbonControlBackground = _devAndFactoryActiveBackgroundColor;
             else if (_developerModeManager.DeveloperModeActive) RibbonControlBackground = _devModeActiveBackgroundColor;
             else if (_factoryModeManager.Value.FactoryModeActive) RibbonControlBackground = _factoryModeActiveBackgroundColor;
             else RibbonControlBackground = null;
