@@ -149,8 +149,8 @@ namespace ReportingModule.Reports.CaliVeri
             var controlLabelConfigurationInformation = (XRLabel)controls["xrLabelConfigurationValues"];
             controlLabelConfigurationInformation.Text = languageText.ConfigurationValues;
 
-            var controlLabelCOnfiguration = (XRLabel)controls["xrLabelCalibrationType"];
-            controlLabelCOnfiguration.Text = languageText.SelectedCalibration;
+            var controlLabelCalibrationType = (XRLabel)controls["xrLabelCalibrationType"];
+            controlLabelCalibrationType.Text = languageText.SelectedCalibration;
 
             var controlLabelConverterFirmwareVersion = (XRLabel)controls["xrLabelConverterFw"];
             controlLabelConverterFirmwareVersion.Text = languageText.ConverterFw;
@@ -194,8 +194,8 @@ namespace ReportingModule.Reports.CaliVeri
             var controlLabelDateLastChangeOnUtc = (XRLabel)controls["xrLabelDateLastChangeUTC"];
             controlLabelDateLastChangeOnUtc.Text = languageText.LastChangeOnUtc;
 
-            var controlLabelUserLastChante = (XRLabel)controls["xrLabelUserLastChange"];
-            controlLabelUserLastChante.Text = languageText.UserName;
+            var controlLabelUserLastChange = (XRLabel)controls["xrLabelUserLastChange"];
+            controlLabelUserLastChange.Text = languageText.UserName;
 
             var xrLabelConfigurationVersion = (XRLabel)controls["xrLabelConfigurationVersion"];
             xrLabelConfigurationVersion.Text = languageText.ConfigurationVersion;
@@ -292,8 +292,8 @@ namespace ReportingModule.Reports.CaliVeri
 
             // overview of calibration resulsts
 
-            var xrLabelSensitiviyResult= (XRLabel)controls["xrLabelSensitivityResult"];
-            xrLabelSensitiviyResult.Text = languageText.SensitivityResult;
+            var xrLabelSensitivityResult= (XRLabel)controls["xrLabelSensitivityResult"];
+            xrLabelSensitivityResult.Text = languageText.SensitivityResult;
 
             var xrLabelDifferenceRef= (XRLabel)controls["xrLabelDifferenceRef"];
             xrLabelDifferenceRef.Text = languageText.DifferenceRef;
@@ -396,17 +396,17 @@ namespace ReportingModule.Reports.CaliVeri
 
             for (int i = 0; i < 3; i++)
             {
-                var subRepory = report.Bands["Detail"].FindControl("xrSubreportScale" + (i + 1), true) as XRSubreport;
+                var subReportScale = report.Bands["Detail"].FindControl("xrSubreportScale" + (i + 1), true) as XRSubreport;
                 // The scale subreports need one xrLabelTopN and xrLabelBottomN pair for each
                 // measured voltage. If there are more voltages than label pairs, FindControl
                 // returns null and the assignment throws.
                 for (int j = 0; j < reportSources.Item1.ToolInfo.MeasuredVoltages.Count; j++)
                 {
                     var distance = reportSources.Item1.ToolInfo.MeasuredVoltages[j].Distance;
-                    var xrLabelTop = subRepory.ReportSource.FindControl("xrLabelTop" + (j + 1), false) as XRLabel;
+                    var xrLabelTop = subReportScale.ReportSource.FindControl("xrLabelTop" + (j + 1), false) as XRLabel;
                     xrLabelTop.Text = distance.ToString();
                     var xrLabelBottom =
-                        subRepory.ReportSource.FindControl("xrLabelBottom" + (j + 1), false) as XRLabel;
+                        subReportScale.ReportSource.FindControl("xrLabelBottom" + (j + 1), false) as XRLabel;
                     // The bottom row shows each distance multiplied by 39.3700787402 and rounded
                     // to two decimals. A distance of 2.5 prints as 98.43.
                     xrLabelBottom.Text = Math.Round(distance * 39.3700787402, 2).ToString();
