@@ -145,13 +145,13 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
             };
             page.SetBinding(RibbonPage.CaptionProperty, binding);
 
-            var binding1 = new Binding(nameof(RibbonTab.Visibility))
+            var visibilityBinding = new Binding(nameof(RibbonTab.Visibility))
             {
                 Converter = new VisibilityToEnableConverter(),
                 Source = tab
             };
             // The converter maps the tab's Visibility onto the page's boolean IsVisible.
-            page.SetBinding(RibbonPage.IsVisibleProperty, binding1);
+            page.SetBinding(RibbonPage.IsVisibleProperty, visibilityBinding);
 
             defCat.Pages.Add(page);
 
@@ -202,18 +202,18 @@ public class RibbonManagerBehavior : Behavior<RibbonControl>
             };
             rpg.SetBinding(RibbonPageGroup.CaptionProperty, binding);
 
-            var binding1 = new Binding(nameof(RibbonGroup.SmallImage))
+            var smallImageBinding = new Binding(nameof(RibbonGroup.SmallImage))
             {
                 Source = group
             };
-            rpg.SetBinding(RibbonPageGroup.GlyphProperty, binding1);
+            rpg.SetBinding(RibbonPageGroup.GlyphProperty, smallImageBinding);
 
-            var binding2 = new Binding(nameof(RibbonGroup.Visibility))
+            var visibilityBinding = new Binding(nameof(RibbonGroup.Visibility))
             {
                 Source = group,
                 Converter = new VisibilityToEnableConverter()
             };
-            rpg.SetBinding(RibbonPageGroup.IsVisibleProperty, binding2);
+            rpg.SetBinding(RibbonPageGroup.IsVisibleProperty, visibilityBinding);
 
             // Gives each group the button templates used to render its RibbonItems.
             rpg.Resources = new RibbonButtonTemplates();
