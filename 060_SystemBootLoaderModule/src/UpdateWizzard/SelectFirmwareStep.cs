@@ -70,7 +70,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
             this.device = _dev;
 			this.preSelectedDevices = preSelect;
 
-            this.SelectFirmwareCmd = new DelegateCommand(this.SelectFimrwarePackage, () =>
+            this.SelectFirmwareCmd = new DelegateCommand(this.SelectFirmwarePackage, () =>
             {
                 return true;
             });
@@ -298,7 +298,7 @@ namespace SystemBootLoaderModule.UpdateWizzard
             }
         }
 
-        private void SelectFimrwarePackage()
+        private void SelectFirmwarePackage()
         {
             var fileD = new Microsoft.Win32.OpenFileDialog()
             {
