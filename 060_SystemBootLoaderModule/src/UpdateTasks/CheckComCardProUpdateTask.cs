@@ -39,12 +39,12 @@ namespace SystemBootLoaderModule.UpdateTasks
             // device.
             if (ParameterParser.FlagEnabled("DummyUpload"))
             {
-                ReportProgess(UpdateTaskState.DoneOK, "lblUpdateDone", 100);
+                ReportProgress(UpdateTaskState.DoneOK, "lblUpdateDone", 100);
                 return;
             }
 
             Log.DebugFormat(">{0}(Name: {1}, UpdateParts: {2})", MethodBase.GetCurrentMethod().Name, Name, UpdateParts);
-            ReportProgess(UpdateTaskState.Running, "Checking card versions", 1);
+            ReportProgress(UpdateTaskState.Running, "Checking card versions", 1);
 
             var bootLoader = bootLoaderManager.CreateBootLoader(dev);
 
@@ -54,7 +54,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                 throw new UpdateTaskException(new Exception(i18nString["msgNoBootloaderFound"] as string), this, TaskExceptionSeverity.INFO, true);
             }
 
-            ReportProgess(UpdateTaskState.Running, "Preparing card " + dev.DisplayName, 25);
+            ReportProgress(UpdateTaskState.Running, "Preparing card " + dev.DisplayName, 25);
 
             // Only packages whose target part is "Firmware" and that the bootloader accepts are
             // considered; the first match supplies the expected versions.
@@ -72,11 +72,11 @@ namespace SystemBootLoaderModule.UpdateTasks
             if (expectedVersions == null || !expectedVersions.Any())
             {
                 Log.WarnFormat("Version check skipped for device {0}. No component versions found.", dev.DisplayName);
-                ReportProgess(UpdateTaskState.DoneOK, $"Version check skipped for device {dev.DisplayName}. No component versions found.", 100);
+                ReportProgress(UpdateTaskState.DoneOK, $"Version check skipped for device {dev.DisplayName}. No component versions found.", 100);
             }
             else
             {
-                ReportProgess(UpdateTaskState.Running, "Preparing expected versions for device " + dev.DisplayName, 55);
+                ReportProgress(UpdateTaskState.Running, "Preparing expected versions for device " + dev.DisplayName, 55);
 
                 var infoBlock = GetInfoBlock(dev as WendyBaseDevice);
 
@@ -87,7 +87,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                 }
 
                 Log.InfoFormat("Running card versions loaded for device {0}", dev.DisplayName);
-                ReportProgess(UpdateTaskState.Running, "Running card version loaded for device " + dev.DisplayName, 90);
+                ReportProgress(UpdateTaskState.Running, "Running card version loaded for device " + dev.DisplayName, 90);
 
                 if (!(infoBlock is InfoComCardPro runningInfoBlock))
                 {
@@ -112,7 +112,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                 }
 
                 Log.InfoFormat("A6500-CP component versions checked successfully for device {0}", dev.DisplayName);
-                ReportProgess(UpdateTaskState.DoneOK, $"Validation successfull for all devices", 100);
+                ReportProgress(UpdateTaskState.DoneOK, $"Validation successfull for all devices", 100);
             }
         }
 

@@ -30,7 +30,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             IsSystemUpOrDowngrade = baseUpdateTask.IsSystemUpOrDowngrade;
         }
 
-        protected override void ReportProgess(UpdateTaskState state, string msg, double percent)
+        protected override void ReportProgress(UpdateTaskState state, string msg, double percent)
         {
             if (ParentMonitorTask != null)
             {
@@ -46,11 +46,11 @@ namespace SystemBootLoaderModule.UpdateTasks
                         (ParentMonitorTask.State == UpdateTaskState.DoneOK && state == UpdateTaskState.Ignore) ||
                         (state == UpdateTaskState.DoneOK && (ParentMonitorTask.State == UpdateTaskState.DoneError || ParentMonitorTask.State == UpdateTaskState.Ignore)))
                     {
-                        base.ReportProgess(UpdateTaskState.DoneError, s, percent);
+                        base.ReportProgress(UpdateTaskState.DoneError, s, percent);
                     }
                     else
                     {
-                        base.ReportProgess(state, msg, percent);
+                        base.ReportProgress(state, msg, percent);
                     }
                 }
                 else
@@ -59,17 +59,17 @@ namespace SystemBootLoaderModule.UpdateTasks
                     // DoneError.
                     if (ParentMonitorTask.State == UpdateTaskState.DoneError || state == UpdateTaskState.DoneError)
                     {
-                        base.ReportProgess(UpdateTaskState.DoneError, s, percent);
+                        base.ReportProgress(UpdateTaskState.DoneError, s, percent);
                     }
                     else
                     {
-                        base.ReportProgess(state, msg, percent);
+                        base.ReportProgress(state, msg, percent);
                     }
                 }
             }
             else
             {
-                base.ReportProgess(state, msg, percent);
+                base.ReportProgress(state, msg, percent);
             }
         }
     }

@@ -74,7 +74,7 @@ public class LoadConfigTask : AbstractConfigTask
                 Log.DebugFormat("<{0}; (should do nothing!)", MethodBase.GetCurrentMethod().Name);
             }
 
-            ReportProgess(UpdateTaskState.Disabled, i18nString["lbDisabled"] as string);
+            ReportProgress(UpdateTaskState.Disabled, i18nString["lbDisabled"] as string);
 
             return;
         }
@@ -128,7 +128,7 @@ public class LoadConfigTask : AbstractConfigTask
                 }
 
                 progress += step;
-                ReportProgess(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress);
+                ReportProgress(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress);
 
                 Thread.Sleep(2000);
                 // The device object is fetched again each round, because the card may reconnect as
@@ -144,7 +144,7 @@ public class LoadConfigTask : AbstractConfigTask
             }
 
             progress += step;
-            ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblReadingConfigOf_X_from_Y"], dev.DisplayName, configFilePath), progress);
+            ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblReadingConfigOf_X_from_Y"], dev.DisplayName, configFilePath), progress);
 
             if (Log.IsDebugEnabled)
             {
@@ -185,7 +185,7 @@ public class LoadConfigTask : AbstractConfigTask
                 }
 
                 progress += step;
-                ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblTransferConfigTo_X"], dev.DisplayName), progress);
+                ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblTransferConfigTo_X"], dev.DisplayName), progress);
 
                 var manager = ServiceLocator.Current.GetInstance<IConfigProfileManager>();
                 try
@@ -234,7 +234,7 @@ public class LoadConfigTask : AbstractConfigTask
             }
 
             progress += step;
-            ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblSendingConfigTo_X"], dev.DisplayName), progress);
+            ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblSendingConfigTo_X"], dev.DisplayName), progress);
 
             _try = 0;
             // The card may have gone offline during the conversion. This wait does not refresh
@@ -254,7 +254,7 @@ public class LoadConfigTask : AbstractConfigTask
                 }
 
                 // Progress must be reported again so the UI shows the task is still running.
-                ReportProgess(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress); //Progress muss aktualisiert werden!
+                ReportProgress(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress); //Progress muss aktualisiert werden!
                 Thread.Sleep(100);
             }
 
@@ -309,13 +309,13 @@ public class LoadConfigTask : AbstractConfigTask
                         break;
                     }
 
-                    ReportProgess(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress); //Progress muss aktualisiert werden!
+                    ReportProgress(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, progress); //Progress muss aktualisiert werden!
                     Thread.Sleep(500);
                 }
             }
 
             progress += step;
-            ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblFinishedSendingConfigurationTo_X"], dev.DisplayName), progress);
+            ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblFinishedSendingConfigurationTo_X"], dev.DisplayName), progress);
         }
         // ReSharper disable once BaseThrowIsNotLastStatementInCatchBlock
         catch (Exception ex)
@@ -331,6 +331,6 @@ public class LoadConfigTask : AbstractConfigTask
             }
         }
 
-        ReportProgess(UpdateTaskState.DoneOK, i18nString["lblSavedConfig"] as string);
+        ReportProgress(UpdateTaskState.DoneOK, i18nString["lblSavedConfig"] as string);
     }
 }

@@ -65,7 +65,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                         throw new UpdateTaskException(new Exception(string.Format(this.i18nString["lblCard_X_IsNotOnline"] as string, dev.DisplayName)), this, TaskExceptionSeverity.WARN, false);
 
                     percent += devWaitPercentPart;
-                    ReportProgess(UpdateTaskState.Running, this.i18nString["lblWaitingForCard"] as string, percent);
+                    ReportProgress(UpdateTaskState.Running, this.i18nString["lblWaitingForCard"] as string, percent);
                     Thread.Sleep(2000);
 
                     dev = GetDevice(dev);
@@ -110,7 +110,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
 
                 percent += devWaitPercentPart;
-                ReportProgess(UpdateTaskState.Running, string.Format(this.i18nString["lblFinishedResettingConfigurationOf_X"] as string, dev.DisplayName), percent);
+                ReportProgress(UpdateTaskState.Running, string.Format(this.i18nString["lblFinishedResettingConfigurationOf_X"] as string, dev.DisplayName), percent);
             }
             catch (EnhancedCommandErrorException ex)
             {
@@ -137,7 +137,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                     Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
             }
 
-            ReportProgess(UpdateTaskState.DoneOK, this.i18nString["lblResetConfigFinished"] as string, 100);
+            ReportProgress(UpdateTaskState.DoneOK, this.i18nString["lblResetConfigFinished"] as string, 100);
         }
     }
 }

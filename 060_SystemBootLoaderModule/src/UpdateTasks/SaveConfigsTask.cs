@@ -51,7 +51,7 @@ public class SaveConfigsTask : AbstractConfigTask
                 Log.DebugFormat("<{0}; (should do nothing!)", MethodBase.GetCurrentMethod().Name);
             }
 
-            ReportProgess(UpdateTaskState.Disabled, i18nString["lbDisabled"] as string);
+            ReportProgress(UpdateTaskState.Disabled, i18nString["lbDisabled"] as string);
 
             return;
         }
@@ -96,7 +96,7 @@ public class SaveConfigsTask : AbstractConfigTask
             while (cfg is null && number_of_tries < 3)
             {
                 progress += step;
-                ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblReceivingConfiguration"]), progress);
+                ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblReceivingConfiguration"]), progress);
 
                 // ReSharper disable once PossibleNullReferenceException
                 cfg = (dev as IConfigurableDevice).RecvConfig();
@@ -119,7 +119,7 @@ public class SaveConfigsTask : AbstractConfigTask
 
             progress += step;
 
-            ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblSaveConfig_X"], dev.DisplayName), progress);
+            ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblSaveConfig_X"], dev.DisplayName), progress);
 
             // The file name is the device name followed by the key, with the extension mcfg, in
             // ConfigFolder.
@@ -135,7 +135,7 @@ public class SaveConfigsTask : AbstractConfigTask
             _projectManager.WriteConfigToFile(configFilePath, cfg);
 
             progress += step;
-            ReportProgess(UpdateTaskState.Running, string.Format((string)i18nString["lblSavedConfigOf_X_To_Y"], dev.DisplayName, ConfigFolder), progress);
+            ReportProgress(UpdateTaskState.Running, string.Format((string)i18nString["lblSavedConfigOf_X_To_Y"], dev.DisplayName, ConfigFolder), progress);
         }
         // ReSharper disable once RedundantCatchClause
         catch (Exception)
@@ -150,6 +150,6 @@ public class SaveConfigsTask : AbstractConfigTask
             }
         }
 
-        ReportProgess(UpdateTaskState.DoneOK, string.Format((string)i18nString["lblSavedConfig"]));
+        ReportProgress(UpdateTaskState.DoneOK, string.Format((string)i18nString["lblSavedConfig"]));
     }
 }

@@ -36,7 +36,7 @@ public class UpdateComCardTask : UpdateTask
     {
         if (ParameterParser.FlagEnabled("DummyUpload"))
         {
-            ReportProgess(UpdateTaskState.DoneOK, "", 100);
+            ReportProgress(UpdateTaskState.DoneOK, "", 100);
             return;
         }
 
@@ -47,7 +47,7 @@ public class UpdateComCardTask : UpdateTask
 
         if (UpdateParts == UpdatePartsEnum.NONE)
         {
-            ReportProgess(UpdateTaskState.DoneOK, "", 100);
+            ReportProgress(UpdateTaskState.DoneOK, "", 100);
             if (Log.IsDebugEnabled)
             {
                 Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
@@ -111,7 +111,7 @@ public class UpdateComCardTask : UpdateTask
                 finishedUpdateParts = UpdatePartsEnum.FIRMWARE_AND_BOOTLOADER;
                 // The combined upload returns a single result, so firmware success is set to the
                 // same value.
-                bootloaderSuccessful = bootLoader.UploadBootloaderImageAndImage((i, s) => { ReportProgess(UpdateTaskState.Running, s, i); },
+                bootloaderSuccessful = bootLoader.UploadBootloaderImageAndImage((i, s) => { ReportProgress(UpdateTaskState.Running, s, i); },
                     blPacks.Image, fwPacks.Image, blPacks.ContentDescription.TargetDevice);
                 firmwareSuccessful = bootloaderSuccessful;
             }
@@ -121,7 +121,7 @@ public class UpdateComCardTask : UpdateTask
             {
                 finishedUpdateParts = UpdatePartsEnum.FIRMWARE;
                 firmwareSuccessful =
-                    bootLoader.UploadImage((i, s) => { ReportProgess(UpdateTaskState.Running, s, i); },
+                    bootLoader.UploadImage((i, s) => { ReportProgress(UpdateTaskState.Running, s, i); },
                         fwPacks.Image, fwPacks.ContentDescription.TargetDevice);
             }
             else if (blPacks != null &&
@@ -129,7 +129,7 @@ public class UpdateComCardTask : UpdateTask
                       UpdateParts == UpdatePartsEnum.BOOTLOADER))
             {
                 finishedUpdateParts = UpdatePartsEnum.BOOTLOADER;
-                bootloaderSuccessful = bootLoader.UploadBootloaderImage((i, s) => { ReportProgess(UpdateTaskState.Running, s, i); },
+                bootloaderSuccessful = bootLoader.UploadBootloaderImage((i, s) => { ReportProgress(UpdateTaskState.Running, s, i); },
                     blPacks.Image, blPacks.ContentDescription.TargetDevice);
             }
             else if (IsSystemUpOrDowngrade)
@@ -139,7 +139,7 @@ public class UpdateComCardTask : UpdateTask
             }
             else
             {
-                ReportProgess(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
+                ReportProgress(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
                 return;
             }
 

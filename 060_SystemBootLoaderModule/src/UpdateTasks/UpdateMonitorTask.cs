@@ -27,7 +27,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         {
             if (CommonUIInterface.Parameter.ParameterParser.FlagEnabled("DummyUpload"))
             {
-                ReportProgess(UpdateTaskState.DoneOK, "", 100);
+                ReportProgress(UpdateTaskState.DoneOK, "", 100);
                 return;
             }
 
@@ -35,7 +35,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
             if (UpdateParts == UpdatePartsEnum.NONE)
             {
-                ReportProgess(UpdateTaskState.DoneOK, "", 100);
+                ReportProgress(UpdateTaskState.DoneOK, "", 100);
                 if (Log.IsDebugEnabled) Log.Debug("<" + MethodBase.GetCurrentMethod().Name);
                 return;
             }
@@ -70,7 +70,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                         }
 
                         percent += percentFraction;
-                        ReportProgess(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, percent);
+                        ReportProgress(UpdateTaskState.Running, i18nString["lblWaitingForCard"] as string, percent);
                         Thread.Sleep(2 * 1000);
                     }
 
@@ -98,20 +98,20 @@ namespace SystemBootLoaderModule.UpdateTasks
                         if (firmwarePackage != null && bootloaderPackage != null && UpdateParts == UpdatePartsEnum.FIRMWARE_AND_BOOTLOADER)
                         {
                             FinishedUpdateParts = UpdatePartsEnum.FIRMWARE_AND_BOOTLOADER;
-                            bootloaderSuccessful = bootLoader.UploadBootloaderImageAndImage((i, s) => ReportProgess(UpdateTaskState.Running, s, i),
+                            bootloaderSuccessful = bootLoader.UploadBootloaderImageAndImage((i, s) => ReportProgress(UpdateTaskState.Running, s, i),
                              bootloaderPackage.Image, firmwarePackage.Image, bootloaderPackage.ContentDescription.TargetDevice);
                             firmwareSuccessful = bootloaderSuccessful;//ist bei Single-Uploads gleich
                         }
                         else if (firmwarePackage != null && (UpdateParts == UpdatePartsEnum.FIRMWARE_AND_BOOTLOADER || UpdateParts == UpdatePartsEnum.FIRMWARE))
                         {
                             FinishedUpdateParts = UpdatePartsEnum.FIRMWARE;
-                            firmwareSuccessful = bootLoader.UploadImage((i, s) => ReportProgess(UpdateTaskState.Running, s, i),
+                            firmwareSuccessful = bootLoader.UploadImage((i, s) => ReportProgress(UpdateTaskState.Running, s, i),
                                 firmwarePackage.Image, firmwarePackage.ContentDescription.TargetDevice);
                         }
                         else if (bootloaderPackage != null && (UpdateParts == UpdatePartsEnum.FIRMWARE_AND_BOOTLOADER || UpdateParts == UpdatePartsEnum.BOOTLOADER))
                         {
                             FinishedUpdateParts = UpdatePartsEnum.BOOTLOADER;
-                            bootloaderSuccessful = bootLoader.UploadBootloaderImage((i, s) => ReportProgess(UpdateTaskState.Running, s, i),
+                            bootloaderSuccessful = bootLoader.UploadBootloaderImage((i, s) => ReportProgress(UpdateTaskState.Running, s, i),
                                 bootloaderPackage.Image, bootloaderPackage.ContentDescription.TargetDevice);
                         }
                         else if (IsSystemUpOrDowngrade)
@@ -120,7 +120,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                         }
                         else
                         {
-                            ReportProgess(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
+                            ReportProgress(UpdateTaskState.DoneOK, "Cannot update, no corresponding package in file!", 100);
                             return;
                         }
                     }

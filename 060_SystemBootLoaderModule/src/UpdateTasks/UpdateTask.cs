@@ -83,11 +83,11 @@ namespace SystemBootLoaderModule.UpdateTasks
             var rnd = new Random(DateTime.Now.Millisecond);
             for (int i = 0; i < 100; i++)
             {
-                ReportProgess(UpdateTaskState.Running, string.Format("Test Running: {0}", i), i++);
+                ReportProgress(UpdateTaskState.Running, string.Format("Test Running: {0}", i), i++);
                 Thread.Sleep(rnd.Next(0, 100));
             }
 
-            ReportProgess(UpdateTaskState.DoneOK, "Test Finished", 100);
+            ReportProgress(UpdateTaskState.DoneOK, "Test Finished", 100);
         }
 
         private void RegisterTasksDone()
@@ -233,7 +233,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             StillActive?.Invoke(this, new UpdateEventArgs() { State = state, UpdateMessage = msg, Percent = percent });
         }
 
-        protected virtual void ReportProgess(UpdateTaskState state, string msg, double percent = 100)
+        protected virtual void ReportProgress(UpdateTaskState state, string msg, double percent = 100)
         {
             UiTaskHandler.DoInGUISync(() =>
                 {
@@ -259,7 +259,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
             try
             {
-                ReportProgess(UpdateTaskState.Waiting, this.i18nString[@"lblWaiting"] as string, 0);
+                ReportProgress(UpdateTaskState.Waiting, this.i18nString[@"lblWaiting"] as string, 0);
 
                 while(!UnblockNextTask.WaitOne(1000)) // Unblock next "Task"
                 {
@@ -290,31 +290,31 @@ namespace SystemBootLoaderModule.UpdateTasks
 
                     if (State == UpdateTaskState.Disabled)
                     {
-                        ReportProgess(UpdateTaskState.Disabled, this.i18nString[@"lblDisabled"] as string, 100);
+                        ReportProgress(UpdateTaskState.Disabled, this.i18nString[@"lblDisabled"] as string, 100);
                         updateMessage = this.i18nString[@"lblDisabled"] as string;
                     }
                     else
                     {
-                        ReportProgess(UpdateTaskState.DoneOK, this.i18nString[@"lblDone"] as string, 100);
+                        ReportProgress(UpdateTaskState.DoneOK, this.i18nString[@"lblDone"] as string, 100);
                         updateMessage = string.Format(this.i18nString[@"lblTask_X_Finished"] as string, this.Name);
                     }
                 }
                 else
                 {
-                    ReportProgess(UpdateTaskState.Ignore, this.i18nString[@"lblDisabled"] as string, 100);
+                    ReportProgress(UpdateTaskState.Ignore, this.i18nString[@"lblDisabled"] as string, 100);
                     updateMessage = string.Format(this.i18nString[@"lblTask_X_ShouldntDoAnything"] as string, this.Name);
                 }
             }
             catch (UpdateTaskException ex)
             {
-                ReportProgess(UpdateTaskState.DoneError, ex.BaseException.Message, 100);
+                ReportProgress(UpdateTaskState.DoneError, ex.BaseException.Message, 100);
                 updateTaskException = ex;
                 UpdateLogger.Error(updateTaskException);
                 Log.Error(updateTaskException, updateTaskException);
             }
             catch (System.Exception ex)
             {
-                ReportProgess(UpdateTaskState.DoneError, ex.Message, 100);
+                ReportProgress(UpdateTaskState.DoneError, ex.Message, 100);
                 updateTaskException = new UpdateTaskException(ex, this, TaskExceptionSeverity.DEBUG);
                 UpdateLogger.Error(updateTaskException, updateTaskException);
                 Log.Error(ex, ex);

@@ -61,10 +61,10 @@ namespace SystemBootLoaderModule.UpdateTasks
             UpdateTask failedMonitorTask = _internalTasks.FirstOrDefault(x => x.State == UpdateTaskState.DoneError);
             if (failedMonitorTask != null)
             {
-                ReportProgess(UpdateTaskState.DoneError, failedMonitorTask.Msg, 100);
+                ReportProgress(UpdateTaskState.DoneError, failedMonitorTask.Msg, 100);
                 throw new UpdateTaskException(new Exception(failedMonitorTask.Msg), this, TaskExceptionSeverity.INFO, _cancelFollowingTasks);
             }
-            ReportProgess(UpdateTaskState.DoneOK, "", 100);
+            ReportProgress(UpdateTaskState.DoneOK, "", 100);
         }
 
         private void Task_TaskDone(object sender, UpdateEventArgs e)
@@ -91,7 +91,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         {
             if (e is UpdateEventArgs args)
             {
-                ReportProgess(UpdateTaskState.Running, args.UpdateMessage, args.Percent);
+                ReportProgress(UpdateTaskState.Running, args.UpdateMessage, args.Percent);
             }
         }
     }

@@ -47,7 +47,7 @@ namespace SystemBootLoaderModule.UpdateTasks
       // at once.
       if (ParameterParser.FlagEnabled("DummyUpload"))
       {
-        ReportProgess(UpdateTaskState.DoneOK, "ComCard is online again", 100);
+        ReportProgress(UpdateTaskState.DoneOK, "ComCard is online again", 100);
         return;
       }
       try
@@ -108,7 +108,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             // 50.
             progress = (int)((double)sec / maxSec * 100);
 
-            ReportProgess(UpdateTaskState.Running, i18nString["lblWaitingForComCard"] as string, progress);
+            ReportProgress(UpdateTaskState.Running, i18nString["lblWaitingForComCard"] as string, progress);
 
             // Each attempt can block for up to 10 s inside ConnectAddress, on top of the 1 s pause
             // there.
@@ -150,7 +150,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
           DeleteOldSystem(oldSystem);
 
-          ReportProgess(UpdateTaskState.DoneOK, "ComCard is online again", 100);
+          ReportProgress(UpdateTaskState.DoneOK, "ComCard is online again", 100);
           Thread.Sleep(2000);  //So the last %-progress text will be visible
         }
         else

@@ -31,7 +31,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         {
             if (ParameterParser.FlagEnabled("DummyUpload"))
             {
-                ReportProgess(UpdateTaskState.DoneOK, i18nString[@"lblLoginSucessful"] as string, 100);
+                ReportProgress(UpdateTaskState.DoneOK, i18nString[@"lblLoginSucessful"] as string, 100);
                 return;
             }
 
@@ -68,7 +68,7 @@ namespace SystemBootLoaderModule.UpdateTasks
 
             if (sys.OnlineState == OnlineStateEnum.Online || sys.OnlineState == OnlineStateEnum.Setup)
             {
-                ReportProgess(UpdateTaskState.DoneOK, (this.i18nString[@"lblUserAuthorizatedSucessfully"] as string), 100);
+                ReportProgress(UpdateTaskState.DoneOK, (this.i18nString[@"lblUserAuthorizatedSucessfully"] as string), 100);
             }
             else
             {
@@ -92,11 +92,11 @@ namespace SystemBootLoaderModule.UpdateTasks
                 {
                     lock (ProgressLockObject)
                     {
-                        ReportProgess(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 0);
+                        ReportProgress(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 0);
 
                         while (!Monitor.Wait(ProgressLockObject, maxWaitTimeinMs))
                         {
-                            ReportProgess(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 25);
+                            ReportProgress(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 25);
                         }
                     }
                 });

@@ -32,7 +32,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         {
             if (ParameterParser.FlagEnabled("DummyUpload"))
             {
-                ReportProgess(UpdateTaskState.DoneOK, i18nString[@"lblConfigurationBackupSuccessful"] as string, 100);
+                ReportProgress(UpdateTaskState.DoneOK, i18nString[@"lblConfigurationBackupSuccessful"] as string, 100);
                 return;
             }
 
@@ -73,7 +73,7 @@ namespace SystemBootLoaderModule.UpdateTasks
                 }
 
                 if (result == ResultEnum.OK)
-                    ReportProgess(UpdateTaskState.DoneOK, i18nString[@"lblContinueAnyway"] as string, 100);
+                    ReportProgress(UpdateTaskState.DoneOK, i18nString[@"lblContinueAnyway"] as string, 100);
                 else
                 {
                     if (Log.IsDebugEnabled)
@@ -84,7 +84,7 @@ namespace SystemBootLoaderModule.UpdateTasks
             }
             else
             {
-                ReportProgess(UpdateTaskState.DoneOK, i18nString[@"lblConfigurationBackupSuccessful"] as string, 100);
+                ReportProgress(UpdateTaskState.DoneOK, i18nString[@"lblConfigurationBackupSuccessful"] as string, 100);
             }
 
             if (Log.IsDebugEnabled)
@@ -101,15 +101,15 @@ namespace SystemBootLoaderModule.UpdateTasks
                 {
                     lock (ProgressLockObject)
                     {
-                        ReportProgess(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 0);
+                        ReportProgress(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 0);
 
                         while (!Monitor.Wait(ProgressLockObject, maxWaitTimeinMs))
                         {
-                            ReportProgess(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 25);
+                            ReportProgress(UpdateTaskState.Running, this.i18nString[@"lblWaitingForUser"] as string, 25);
                         }
                     }
 
-                    ReportProgess(UpdateTaskState.Running, this.i18nString[@"lblUserHasDecided"] as string, 50);
+                    ReportProgress(UpdateTaskState.Running, this.i18nString[@"lblUserHasDecided"] as string, 50);
                 });
 
             this.progressThread.Start();
