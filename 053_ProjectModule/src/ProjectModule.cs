@@ -54,7 +54,7 @@ namespace ProjectModule
 		private I18nRibbonApplicationMenuItem _newProjectMI;
 		private I18nRibbonApplicationMenuItem _openProjectMI;
 		private I18nRibbonApplicationMenuItem _openReportMI;
-		private I18nRibbonApplicationMenuItem _recentsProjectsMI;
+		private I18nRibbonApplicationMenuItem _recentProjectsMI;
 		private I18nRibbonApplicationMenuItem _saveProjectMI;
 		private I18nRibbonApplicationMenuItem _saveProjectAsMI;
 		private ResourceDictionary stringsRD;
@@ -119,8 +119,8 @@ namespace ProjectModule
 		{ 
 			_newProjectMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblNewProject"){ Command = _projectManager.CreateNewCmd, Order = 10};
 			_openProjectMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblOpenProject"){ Command = _projectManager.LoadCmd, Order = 20};
-			_recentsProjectsMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblRecentProjects") { Order = 30};
-			_recentsProjectsMI.Content = new RecentProjectListView();
+			_recentProjectsMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblRecentProjects") { Order = 30};
+			_recentProjectsMI.Content = new RecentProjectListView();
 
 			_saveProjectMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblSaveProject"){Command = _projectManager.SaveCmd, Order = 40};
 			_saveProjectAsMI = new I18nRibbonApplicationMenuItem("ProjectModule", "lblSaveProjectAs"){ Command = _projectManager.SaveAsCmd, Order = 50};
@@ -129,7 +129,7 @@ namespace ProjectModule
 
 			_ribbonManager.AddRibbonApplicationMenuItem(_newProjectMI);
 			_ribbonManager.AddRibbonApplicationMenuItem(_openProjectMI);
-			_ribbonManager.AddRibbonApplicationMenuItem(_recentsProjectsMI);
+			_ribbonManager.AddRibbonApplicationMenuItem(_recentProjectsMI);
 			_ribbonManager.AddRibbonApplicationMenuItem(_saveProjectMI);
 			_ribbonManager.AddRibbonApplicationMenuItem(_saveProjectAsMI);
 			_ribbonManager.AddRibbonApplicationMenuItem(_openReportMI);
