@@ -96,21 +96,21 @@ namespace ProjectModule
         /// <summary>
         /// Depth-first search that returns the first selected node in tree order.
         /// </summary>
-        private IDevice GetSelect(DeviceTreeViewItemViewModel dtvivm)
+        private IDevice GetSelect(DeviceTreeViewItemViewModel node)
 
         {
 
-            if (dtvivm.IsSelected)
+            if (node.IsSelected)
 
             {
 
-                return dtvivm.Model as IDevice;
+                return node.Model as IDevice;
 
             }
 
 
 
-            foreach (var child in dtvivm.Childern)
+            foreach (var child in node.Childern)
 
             {
 
