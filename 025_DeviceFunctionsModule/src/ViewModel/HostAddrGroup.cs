@@ -142,14 +142,14 @@ namespace DeviceFunctionsModule.ViewModel
             _settingManager = ServiceLocator.Current.GetInstance<ISettingsManager>();
 
             Icon = grd["ico_recent_host"] as ImageSource;
-            UpateList();
+            UpdateList();
         }
 
         /// <summary>
         /// Rebuilds from the "RecentHostIp" settings on each call. DisplayText is only the host
         /// part of the Uri, so a scheme, port or path is not shown.
         /// </summary>
-        private void UpateList()
+        private void UpdateList()
         {
             RecentHostIpSettings recentIps = _settingManager.GetSettings<RecentHostIpSettings>("RecentHostIp");
 
@@ -182,7 +182,7 @@ namespace DeviceFunctionsModule.ViewModel
             recentIps.RemoveFromList(entry.Url);
             _settingManager.SaveSettings("RecentHostIp", recentIps);
 
-            UpateList();
+            UpdateList();
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace DeviceFunctionsModule.ViewModel
             recentIps.AddToList(url);
             _settingManager.SaveSettings("RecentHostIp", recentIps);
 
-            UpateList();
+            UpdateList();
         }
     }
 
