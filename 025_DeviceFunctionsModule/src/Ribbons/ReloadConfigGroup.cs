@@ -29,12 +29,12 @@ namespace DeviceFunctionsModule.Ribbons
             Visibility = Visibility.Collapsed;
             // The parent name is matched exactly, including its spelling. Items are added in
             // ascending Order.
-            var realoadItems =
+            var reloadItems =
                 items
                     .Where(x => x.Item2.ParentName == "RibbonRealoadGroup")
                     .OrderBy(x => x.Item2.Order)
                     .Select(x => x.Item1);
-            foreach (var button in realoadItems)
+            foreach (var button in reloadItems)
             {
                 this.RibbonItems.Add(button);
             }
