@@ -158,8 +158,8 @@ namespace DeviceFunctionsModule.Ribbons
                     var sys = this.GetSystemDevice<IWendySystem>(dev);
                     if (sys != null)
                     {
-                        var sloader = GetSystemBootloader<IWendySystem>(sys); //if this resolves one ist OK
-                        return sloader != null;
+                        var systemLoader = GetSystemBootloader<IWendySystem>(sys); //if this resolves one ist OK
+                        return systemLoader != null;
                     }	 
 	            }
          
