@@ -169,7 +169,7 @@ namespace SystemBootLoaderModule.UpdateTasks
         {
             WaitForUserTask task = new WaitForUserTask(null, firmwarePackage, blockingTasks);
             var tasks = new List<UpdateTask>();
-            tasks.Add((UpdateTask)task);
+            tasks.Add(task);
             return tasks;
         }
 
