@@ -371,13 +371,13 @@ namespace ProjectModule
 
             {
 
-                LibraryConfigItem foundConfigItem = this.ConfigList.FirstOrDefault(x => x.Key == ((IDevice)device).Key.ToString());
+                LibraryConfigItem foundConfigItem = this.ConfigList.FirstOrDefault(x => x.Key == device.Key.ToString());
 
                 if (foundConfigItem == null)
 
                 {
 
-                    foundConfigItem = new() { Key = ((IDevice)device).Key.ToString() };
+                    foundConfigItem = new() { Key = device.Key.ToString() };
 
                     ConfigList.Add(foundConfigItem);
 
@@ -417,7 +417,7 @@ namespace ProjectModule
 
             var libraryDevices = this.Traverse(this.DeviceList).Where(dev => dev.Key != null).OfType<IConfigurableDevice>().ToList();
 
-            ConfigList.RemoveAll(x => !libraryDevices.Any(y => ((IDevice)y).Key.ToString() == x.Key));
+            ConfigList.RemoveAll(x => !libraryDevices.Any(y => y.Key.ToString() == x.Key));
 
 
 
