@@ -86,7 +86,7 @@ namespace DeviceUtility
             catch (Exception exception)
             {
                 logger.Error("Error while enumerating module files from " + moduleDirectory, exception);
-                // [BUG 29748] This should have been the app crash point, no further steps
+                // This should have been the app crash point, no further steps
                 // can be accepted. exit(-1) is called to force stop app execution 
                 System.Environment.Exit(-1);
             }
