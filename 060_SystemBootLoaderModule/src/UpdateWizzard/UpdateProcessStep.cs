@@ -364,7 +364,6 @@ namespace SystemBootLoaderModule.UpdateWizzard
 
             if (ParameterParser.FlagEnabled("MultiCardUpdate"))
             {
-                // Ticket #47680
                 // The op states: "Eigentlich mag er keine Fortschrittsbalken.
                 // Wenn über den Fortschrittsbalken die einzelnen Module angezeigt werden, wäre es in Ordnung, wenn man nicht sehen würde,
                 // wie lange es noch dauert, bis das Update abgeschlossen ist,
