@@ -218,26 +218,26 @@ namespace DeviceFunctionsModule.Ribbons
 
                     cf.SendConfig(newCfg);
 
-                    IDeviceConfig newCfg2 = null;
+                    IDeviceConfig readBackCfg = null;
                     // Waits 2 s, then polls up to 27 times at 750 ms intervals, about 22 s in
                     // total. It reads the config back only while the card is AlwaysOnline.
                     Thread.Sleep(2000);
 
                     for (int i = 0; i <= 26; i++)
                     {
-                        if (newCfg2 != null) break;
+                        if (readBackCfg != null) break;
                         Thread.Sleep(250 * 3);
                         try
                         {
                             if (cf.OnlineState == OnlineStateEnum.Online)
                             {
-                                newCfg2 = cf.RecvConfig();
+                                readBackCfg = cf.RecvConfig();
                             }
                         }
                         catch (Exception e)
                         {
                             if (Log.IsErrorEnabled) Log.Error("Error while sending configuration (read back)", e);
-                            newCfg2 = null;
+                            readBackCfg = null;
                         }
 
 
@@ -246,7 +246,7 @@ namespace DeviceFunctionsModule.Ribbons
 
                     // Reports a send error when the read-back config differs from the sent one, or
                     // when no config could be read back.
-                    if (!newCfg.ContentEquals(newCfg2))
+                    if (!newCfg.ContentEquals(readBackCfg))
                     {
                         _errorMessage.Add(
                             string.Format(
