@@ -523,10 +523,10 @@ namespace SystemBootLoaderModule.UpdateTasks
       }
 
       // All three reads use a zero timeout and none of them resets a handle.
-      var NewWendyIsOnline = NewWendyDeviceIsOnline.WaitOne(0);
-      var WendyIsOnline = WendyDeviceIsOnline.WaitOne(0);
-      var DevIsOnline = DeviceIsOnline.WaitOne(0);
-      if (NewWendyIsOnline || WendyIsOnline)
+      var newWendyIsOnline = NewWendyDeviceIsOnline.WaitOne(0);
+      var wendyIsOnline = WendyDeviceIsOnline.WaitOne(0);
+      var devIsOnline = DeviceIsOnline.WaitOne(0);
+      if (newWendyIsOnline || wendyIsOnline)
       {
         if (Log.IsDebugEnabled) Log.Debug("Seem to be a wendy device online...");
         // Gives the project one second before querying its device list.
