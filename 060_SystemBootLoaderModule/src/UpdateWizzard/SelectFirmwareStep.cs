@@ -351,8 +351,8 @@ namespace SystemBootLoaderModule.UpdateWizzard
 
             this.NextIsActive = false;
 			
-            var _sysUpdaterFactory = new AbstractSystemUpdaterFactory();
-            var sysUpdater = _sysUpdaterFactory.GetSystemUpdater(this.device) as AbstractSystemUpdater;
+            var sysUpdaterFactory = new AbstractSystemUpdaterFactory();
+            var sysUpdater = sysUpdaterFactory.GetSystemUpdater(this.device) as AbstractSystemUpdater;
             if (sysUpdater == null)
             {
                 this.CompatibilityError = CheckResultEnum.Failed;
