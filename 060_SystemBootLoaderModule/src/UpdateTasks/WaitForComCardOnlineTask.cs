@@ -507,18 +507,13 @@ namespace SystemBootLoaderModule.UpdateTasks
           if (Log.IsDebugEnabled) Log.DebugFormat("<{0}(return null; !DeviceIsOnline.WaitOne(10000))", MethodBase.GetCurrentMethod().Name);
           // The state filter lists Offline, Unknown and Online. A card with no addresses at all
           // also matches any address.
-          IDevice retValue = _projectManager.CurrentProject.GetAllDevices<IxveRa.WendyComCardDevice>(w =>
+          return _projectManager.CurrentProject.GetAllDevices<IxveRa.WendyComCardDevice>(w =>
                                                                                                                  (w.OnlineState == OnlineStateEnum.Offline ||
                                                                                                                   w.OnlineState == OnlineStateEnum.Unknown ||
                                                                                                                   w.OnlineState == OnlineStateEnum.Online
                                                                                                                  ) &&
                                                                                                                  (w.Addresses.Count() == 0 || w.Addresses.Contains(address))
           ).FirstOrDefault();
-          if (retValue != null)
-          {
-            return retValue;
-          }
-          return null;
         }
       }
 
