@@ -187,9 +187,9 @@ namespace DeviceFunctionsModule.Ribbons
         /// Reads the card's config and builds a profile from it. It then writes it into a fresh
         /// default config with RepairAllProperties, sends it, and reads it back to verify.
         /// </summary>
-        private void SendToDevice(object ObjCard)
+        private void SendToDevice(object cardObject)
         {
-            var cf = ObjCard as IConfigurableDevice;
+            var cf = cardObject as IConfigurableDevice;
             try
             {
                 var config = cf.RecvConfig();
