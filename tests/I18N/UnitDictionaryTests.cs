@@ -10,7 +10,7 @@ namespace DeviceUtility.Tests.I18N
 {
     /// <summary>
     /// The unit dictionary that I18nManagerImpl registers at its start
-    /// ("/DeviceUtility;component/048_I18NModule/src/Units.xaml"). The manager loads it through
+    /// ("/DeviceUtility;component/src/I18NModule/Units.xaml"). The manager loads it through
     /// WPF's ResourceDictionary, which does not load here, so the test reads the file as XAML data:
     /// GetUnitId gives the Id of the Unit under the key (0 when none), GetUnitKey the key of the
     /// first Unit with that Id. Its conversions (ConvertValue, ConvertValueBack) take WPF's
@@ -51,18 +51,16 @@ namespace DeviceUtility.Tests.I18N
 
         private static XDocument Dictionary()
         {
-            return XDocument.Load(Path.Combine(RepositoryRoot(), "048_I18NModule", "src", "Units.xaml"));
+            return XDocument.Load(Path.Combine(RepositoryRoot(), "src", "I18NModule", "Units.xaml"));
         }
 
         /// <summary>
-        /// Every "unit_..." literal in the parts' sources, the constants of CommonUIInterface.I18n.Units
-        /// among them; parts not yet in the build count too.
+        /// Every "unit_..." literal in the program's sources, the constants of CommonUIInterface.I18n.Units
+        /// among them; files out of the build count too.
         /// </summary>
         private static IEnumerable<string> UnitKeysOfTheCode()
         {
-            var keys = Directory.EnumerateDirectories(RepositoryRoot())
-                .Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_") && Directory.Exists(Path.Combine(d, "src")))
-                .SelectMany(d => Directory.EnumerateFiles(Path.Combine(d, "src"), "*.cs", SearchOption.AllDirectories))
+            var keys = Directory.EnumerateFiles(Path.Combine(RepositoryRoot(), "src"), "*.cs", SearchOption.AllDirectories)
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f), "\"(unit_\\w+)\"").Select(m => m.Groups[1].Value))
                 .Distinct().ToList();
             Assert.IsTrue(keys.Count > 80, "sources not found");
