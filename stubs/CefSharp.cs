@@ -1,5 +1,5 @@
 // Stand-in for CefSharp (CefSharp.Common, CefSharp.Wpf, CefSharp.OffScreen: the Chromium browser engine,
-// not served here): the members the web browser module (062) calls. No engine runs: a browser loads
+// not served here): the members the web browser module (WebBrowserModule) calls. No engine runs: a browser loads
 // nothing (an address gives an empty page at once), runs no script and answers every script with an
 // empty result, and the page never calls the objects bound for it.
 using System;

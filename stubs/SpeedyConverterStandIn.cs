@@ -1,5 +1,5 @@
 // Stand-in for the Speedy converter, a device behind an FTDI USB adapter: a plain
-// converter that answers the telegram protocol of 059 SpeedyConverterModule at byte level. It is
+// converter that answers the telegram protocol of SpeedyConverterModule at byte level. It is
 // present only when a test attaches it (FTDI.Attach) or the environment variable
 // FTD2XX_STANDIN_CONVERTER names its serial number. It measures nothing: its status is a fixed
 // BSON document, its configuration is the bytes the program last wrote.
@@ -15,12 +15,12 @@
 // 5 StartCalibration, 6 RegisterData, 7 UnregisterData, 8 Heartbeat, 9 PreReset (not answered),
 // 12 SetAutoConfig, 13 ResetToFactoryDefault.
 // A PreReset with system reset (parameter bit 0x20) restarts it into its bootloader, which speaks the
-// STM32 USART bootloader protocol as 059's FlashFirmwareTask sends it: INIT (0x7F), then commands as
+// STM32 USART bootloader protocol as SpeedyConverterModule's FlashFirmwareTask sends it: INIT (0x7F), then commands as
 // the byte and its complement, their data followed by the XOR of its bytes, each answered ACK (0x79)
 // or NACK (0x1F): extended erase (0x44; mass erase 0xFFFF only), write (0x31; address, then up to
 // 256 bytes) into a flash from 0x08000000 that it keeps (Firmware), go (0x21; address), after which
 // it answers as the converter again.
-// Configuration and status are BSON documents in 015's layout with 4-byte
+// Configuration and status are BSON documents in BsonParser's layout with 4-byte
 // alignment (each value starts at a multiple of its size, up to 4, from the document start).
 using System;
 using System.Collections.Generic;
@@ -402,7 +402,7 @@ namespace FTD2XX_NET
             }
         }
 
-        /// <summary>Writes a BSON document in 015's layout with 4-byte alignment.</summary>
+        /// <summary>Writes a BSON document in BsonParser's layout with 4-byte alignment.</summary>
         private class BsonWriter
         {
             private readonly MemoryStream stream = new MemoryStream();

@@ -1,5 +1,5 @@
 // Stand-in for .NET Remoting (System.Runtime.Remoting of the .NET Framework; not part of .NET 10, and no
-// served package does its work): the calls the remoting module (054) makes. No transport runs: a second
+// served package does its work): the calls the remoting module (RemotingModule) makes. No transport runs: a second
 // server channel is refused, and a registered well-known service type is kept under its URI. Leases are
 // plain values.
 using System;

@@ -11,7 +11,7 @@ using System.Windows.Media;
 namespace DAVFrameworkImplModule
 {
     /// <summary>
-    /// Exported as ILedColorConverter for 018's LedColorConverter: an enum value becomes the brush
+    /// Exported as ILedColorConverter for CommonDAVFramework's LedColorConverter: an enum value becomes the brush
     /// its field's LedColorAttribute names, either a resource key of the global dictionary or a
     /// LedColorEnum colour; null when the field has none. Other values pass through unchanged.
     /// </summary>

@@ -42,7 +42,7 @@ namespace Dixon2MonitorModule
             // Relies on the MEF imports being filled before Prism calls this method; if either is
             // missing, this line or the icon registration below throws.
             _i18nManager.AddSharedDictionary(ModuleKey, "SharedDictionaries_Gobal");
-            // The Dixon monitor device (041, namespace FenbeRio) reads its ribbon and simulation
+            // The Dixon monitor device (namespace FenbeRio) reads its ribbon and simulation
             // texts under the module id "FenbeRio".
             _i18nManager.AddSharedDictionary("FenbeRio", "SharedDictionaries_Gobal");
             // Becomes null if the resource is missing or is not a Brush, and the icon handler then

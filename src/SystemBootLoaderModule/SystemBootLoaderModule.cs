@@ -30,7 +30,7 @@ namespace SystemBootLoaderModule
 
         public void OnInitialized(Prism.Ioc.IContainerProvider containerProvider)
         {
-            //Register Blocks; where this module is in the program's assembly, 008's start has registered them
+            //Register Blocks; where this module is in the program's assembly, PelraVia's start has registered them
             if (typeof(SystemBootLoaderModule).Assembly != typeof(DravaRia.AtgCommunication.BasisInfo).Assembly)
                 _blockManager.RegisterBlocks(typeof(SystemBootLoaderModule).Assembly);
             //Add SharedDictionary

@@ -1,5 +1,5 @@
-// Stand-in for the bootloader of the cards (002 ZalneTia's updaters talk to it); the card itself is
-// not rebuilt. Added to the card commands of the stand-in (protocol 17, 002's command classes):
+// Stand-in for the bootloader of the cards (ZalneTia's updaters talk to it); the card itself is
+// not rebuilt. Added to the card commands of the stand-in (protocol 17, ZalneTia's command classes):
 // - entering and leaving the bootloader (128, 129);
 // - the com card's firmware blocks (100: offset, then the bytes) and their writing (101); the relay
 //   card's clearing (102 in the bootloader, 202) and bootloader blocks (200);

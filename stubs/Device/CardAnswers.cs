@@ -1,19 +1,19 @@
 // Stand-in for what the cards tell of themselves and of their changes; the card itself is not
 // rebuilt. Added to the stand-in's answers (StandInDevice.cs):
-// - card info (068's data exchange command 5): the card's CardBaseInfo (063): its numbers of
+// - card info (WendyProtocolModule's data exchange command 5): the card's CardBaseInfo (WendyBaseInterface): its numbers of
 //   containers, of blocks in its largest container and of blocks, and its flags: "in application"
 //   unless the card runs its bootloader (entered and left in BootloaderAnswers.cs);
 // - registrations for the changes of a block or a container (command 9, released by 10), kept per
 //   link: when a block or container of the card is written, by any link, every link registered for
-//   it gets the notification that 068's decoder reads (protocol 19: event type 2 and the block, or 6
+//   it gets the notification that WendyProtocolModule's decoder reads (protocol 19: event type 2 and the block, or 6
 //   and the container); a registration that names no block or container is for every block or
 //   container of the card; a registration for block removals (type 7) is kept, and no removal is
 //   notified;
 // - set time (command 102): the time is kept in the card's current-time status block (CurrentTime,
-//   4/5, where 012 and 064 read it), when the card holds one;
-// - reboot (064's command 50), entering and leaving the bootloader: the card restarts: its answer
+//   4/5, where RalveZo and IxveRa read it), when the card holds one;
+// - reboot (IxveRa's command 50), entering and leaving the bootloader: the card restarts: its answer
 //   goes out, then the link that asked is closed (the program connects again);
-// - reset to factory defaults (063's command 130): the card gets back the containers it held when
+// - reset to factory defaults (WendyBaseInterface's command 130): the card gets back the containers it held when
 //   the stand-in started.
 using System;
 using System.Collections.Generic;
@@ -37,7 +37,7 @@ namespace DeviceStandIn
         private const uint BlockChange = (uint)EventTypes.BlockChange;
         private const uint ContainerChange = (uint)EventTypes.ContainerChange;
         private const uint BlockRemove = (uint)EventTypes.BlockRemove;
-        // the program's address on the link (003's sockets send from 0)
+        // the program's address on the link (AtgCommonModule's sockets send from 0)
         private const ushort ProgramAddress = 0;
 
         // the link whose packet is answered on this thread (null for packets a test hands in), and

@@ -1,4 +1,4 @@
-// Stand-in for the login of the classic com card (071 SeldaRen's ComCardAuthenticateStrategy talks
+// Stand-in for the login of the classic com card (SeldaRen's ComCardAuthenticateStrategy talks
 // to it); the card itself is not rebuilt. Added to the card protocols of the stand-in:
 // - the login on the command message protocol (5, type 4): the challenge (code 0) is answered with a
 //   random number (code 1); the response (code 2: 108 bytes of client type, user level and user

@@ -2,7 +2,7 @@
 // A plain program that lets the program's link code run here, on 127.0.0.1 only:
 // - it announces itself to the program's discovery (AtgIpAutoDiscoverService) by the UDP packet that
 //   the service reads, every second;
-// - it speaks the link as 003 (AtgCommonModule.AtgComInterface) speaks it, with the program's own
+// - it speaks the link as AtgCommonModule (AtgCommonModule.AtgComInterface) speaks it, with the program's own
 //   framing (TransportLayerPackage): plain TCP, the echo command (ping, ProtocolIds.CmdProtocolPing)
 //   and packets to the card addresses (rack << 8 | slot; the com card itself is 0-1);
 // - it holds the cards it is given at its start with their containers, and keeps what the program
@@ -13,15 +13,15 @@
 //   any container of the card), the card info, registrations kept per link and the changes they ask
 //   for notified (CardAnswers.cs); a status block (component 4) is the card's own: a write of one is
 //   refused with 1, the code of a block the card does not take;
-// - the Dixon cards' multi-block write (043's command 20 of protocol 18: block count, then the
+// - the Dixon cards' multi-block write (DixonProtocolModule's command 20 of protocol 18: block count, then the
 //   blocks): all blocks written, or none when one is not held or is a status block; a test
 //   switches the card's refusal (MultiBlocksRefusal: 7 authorisation required, 22 system program
 //   locked, 23 validation failed);
-// - card commands (protocol 17, 064's command classes): set password (the new password with the
+// - card commands (protocol 17, IxveRa's command classes): set password (the new password with the
 //   hash of new and current password; the card keeps it, a wrong current password is refused with
 //   5, invalid parameter), enable telnet, the developer console's text, whose reply is the text
 //   back, and set time, reboot and reset to factory defaults (CardAnswers.cs);
-// - when started as a legacy card (Legacy), only 009's data exchange (protocol 2, get block) instead
+// - when started as a legacy card (Legacy), only BobComCardModule's data exchange (protocol 2, get block) instead
 //   of protocol 18;
 // - the ComCard Pro system card's logins, user commands, licence refusal and files (SystemAnswers.cs);
 // - the classic com card's login, and the refusals while a card has a password and the link has not
@@ -98,7 +98,7 @@ namespace DeviceStandIn
         private readonly List<TcpClient> _clients = new List<TcpClient>();
         private volatile bool _running;
 
-        // answers of the card protocols: error codes as 068 reads them
+        // answers of the card protocols: error codes as WendyProtocolModule reads them
         private const uint Ok = 0;
         private const uint InvalidBlock = 1;
         private const uint InvalidContainer = 2;
@@ -129,7 +129,7 @@ namespace DeviceStandIn
         /// <summary>The cards answer as legacy com cards: 009's protocol only.</summary>
         public bool Legacy { get; set; }
 
-        // protocol ids of the card commands (068 CommandExecutionImpl) and of 009's data exchange
+        // protocol ids of the card commands (WendyProtocolModule CommandExecutionImpl) and of BobComCardModule's data exchange
         private const ushort CommandProtocol = 17;
         private const ushort LegacyProtocol = 2;
 
@@ -250,7 +250,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// 068's data exchange: request cmd id, sequence number, payload; answer cmd id, sequence
+        /// WendyProtocolModule's data exchange: request cmd id, sequence number, payload; answer cmd id, sequence
         /// number, 32-bit error code, payload.
         /// </summary>
         private IEnumerable<(ushort, byte[])> DataExchange(Card card, byte[] packet)
@@ -315,7 +315,7 @@ namespace DeviceStandIn
                         }
                         break;
                     case (ExchangeCmd)20:
-                        // 043's multi-block write: block count (32 bits), then the blocks
+                        // DixonProtocolModule's multi-block write: block count (32 bits), then the blocks
                         List<AbstractBlock> blocks = AbstractBlock.GetBlockFrom(payload.Skip(4).ToArray()).ToList();
                         List<AtgContainer> holders = blocks.Select(b => card.Containers.Values.FirstOrDefault(c => c.AllBlocks.Any(x => x.Item2.Address == b.Address))).ToList();
                         if (card.MultiBlocksRefusal != Ok)
@@ -351,7 +351,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// The card commands (068's command execution, 064's commands), answered as the data
+        /// The card commands (WendyProtocolModule's command execution, IxveRa's commands), answered as the data
         /// exchange is.
         /// </summary>
         private IEnumerable<(ushort, byte[])> Command(Card card, byte[] packet)
@@ -406,7 +406,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// 009's data exchange of a legacy com card: get block only; the error code has 16 bits.
+        /// BobComCardModule's data exchange of a legacy com card: get block only; the error code has 16 bits.
         /// </summary>
         private IEnumerable<(ushort, byte[])> LegacyDataExchange(Card card, byte[] packet)
         {

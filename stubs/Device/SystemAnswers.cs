@@ -1,11 +1,11 @@
-// Stand-in for the system card of the ComCard Pro rack (014 SyvaTec's system device and its
+// Stand-in for the system card of the ComCard Pro rack (SyvaTec's system device and its
 // services talk to it); the card itself is not rebuilt. Added to the card protocols of the stand-in:
-// - card commands (protocol 17, 014's command classes and ids): login with user and password (error
+// - card commands (protocol 17, SyvaTec's command classes and ids): login with user and password (error
 //   5 for a wrong password, a locked or disabled account or an unknown user; 25 when the user must
 //   change the password first), the connection info of the logged-in user, the user commands (add,
 //   modify, delete, get, lock, change own and another user's password), and the licence, which the
 //   stand-in always refuses (error 5): it makes no licence valid;
-// - data exchange (protocol 18, 068's commands): file listing by page and file data of the card's
+// - data exchange (protocol 18, WendyProtocolModule's commands): file listing by page and file data of the card's
 //   SD card, a folder that a test or the command line gives it, under the program's paths ("\"
 //   separated from the card's root); its files and folders carry their own size and time (their
 //   last write, UTC); a file that is not there is answered with 1 (NoSuchFile).
@@ -53,7 +53,7 @@ namespace DeviceStandIn
 
     public partial class StandInDevice
     {
-        // the system card's answers (001 EnhancedCommandExecutionErrorCodes)
+        // the system card's answers (DravaRia EnhancedCommandExecutionErrorCodes)
         private const uint InvalidParam = EnhancedCommandExecutionErrorCodes.INVALID_PARAM;
         private const uint InvalidLoginName = EnhancedCommandExecutionErrorCodes.INVALID_LOGIN_NAME;
         private const uint UserListFull = EnhancedCommandExecutionErrorCodes.USER_LIST_ALREADY_FULL;
@@ -63,7 +63,7 @@ namespace DeviceStandIn
         private const int FilesPerPage = 50;
         private const int FileInfoLength = 272;
         private const ushort DirectoryAttribute = 0x10;
-        // the card's "no such file" (068's GetFileDataCmd hands it on as FileNotFoundException)
+        // the card's "no such file" (WendyProtocolModule's GetFileDataCmd hands it on as FileNotFoundException)
         private const uint NoSuchFile = 1;
 
         private void UseSystemAnswers()

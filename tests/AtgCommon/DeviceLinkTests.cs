@@ -12,7 +12,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.AtgCommon
 {
     /// <summary>
-    /// 003's link against the device stand-in (stubs/Device) on 127.0.0.1: the TCP link with its
+    /// AtgCommonModule's link against the device stand-in (stubs/Device) on 127.0.0.1: the TCP link with its
     /// ping and a card's packages, and a refused port (discovery by its UDP announcement: in
     /// tests/DeviceFunctions).
     /// </summary>

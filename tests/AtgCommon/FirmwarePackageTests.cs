@@ -12,7 +12,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.AtgCommon
 {
     /// <summary>
-    /// Firmware packages (OPC zip files) read by 003's BootLoaderManager from the App container, and
+    /// Firmware packages (OPC zip files) read by AtgCommonModule's BootLoaderManager from the App container, and
     /// the hardware check of a package's description.
     /// </summary>
     [TestClass]

@@ -6,7 +6,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.Bson
 {
     /// <summary>
-    /// The project's BSON-like document of 015: parse, serialize, elements by path and hashes.
+    /// The project's BSON-like document of BsonParser: parse, serialize, elements by path and hashes.
     /// </summary>
     [TestClass]
     public class BsonDocumentTests

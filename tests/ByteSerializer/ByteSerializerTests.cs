@@ -14,8 +14,8 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.Serialization
 {
     /// <summary>
-    /// Byte layout of the blocks of 008, written and read through ByteSerializer (the container of
-    /// 001 in tests/DravaRia).
+    /// Byte layout of the blocks of PelraVia, written and read through ByteSerializer (the container of
+    /// DravaRia in tests/DravaRia).
     /// </summary>
     [TestClass]
     public class ByteSerializerTests

@@ -29,7 +29,7 @@ using WendyProtocolModule.EnhancedDataExechangeProtocol;
 namespace DeviceUtility.Tests.ComCard
 {
     /// <summary>
-    /// The com card's states (064) run by the device's own state machine (003's factory from the
+    /// The com card's states (IxveRa) run by the device's own state machine (AtgCommonModule's factory from the
     /// App container), on com card 0-1 of the device stand-in through the program's Wendy
     /// protocols (068; the data exchange and the command execution left unconstructed, as their
     /// constructors hold WPF) on a link of its TCP layer (StandInSocket): on connection the card's

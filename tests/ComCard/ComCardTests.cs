@@ -33,11 +33,11 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.ComCard
 {
     /// <summary>
-    /// The com cards (064, 006, 040, 009) and racks (069) against the device stand-in. The com-card
+    /// The com cards (IxveRa, ZalmevanComCardModule, ValdeVia, BobComCardModule) and racks (WendyRackModule) against the device stand-in. The com-card
     /// profile and most of its view models, the com-card devices and the protocol implementations
-    /// (068) hold WPF resource dictionaries and cannot be created here; the jobs run below them: the
+    /// (WendyProtocolModule) hold WPF resource dictionaries and cannot be created here; the jobs run below them: the
     /// auto-discovery part of a configuration, the command bytes, the data exchange commands of 068
-    /// on a card link of 003's framing, 009's connector and 069's racks with the program's factories.
+    /// on a card link of AtgCommonModule's framing, BobComCardModule's connector and WendyRackModule's racks with the program's factories.
     /// </summary>
     [TestClass]
     public class ComCardTests
@@ -64,7 +64,7 @@ namespace DeviceUtility.Tests.ComCard
 
         /// <summary>
         /// The connection to one card of the stand-in as the program's socket hands it on: packets of
-        /// 003's framing over its TCP layer, received ones to the handlers of their protocol id.
+        /// AtgCommonModule's framing over its TCP layer, received ones to the handlers of their protocol id.
         /// </summary>
         private class CardLink : IAtgSocket, IDisposable
         {
@@ -140,7 +140,7 @@ namespace DeviceUtility.Tests.ComCard
             }
 
             /// <summary>
-            /// One data exchange command of 068 as its EnhancedDataExechangeImpl sends it: command
+            /// One data exchange command of WendyProtocolModule as its EnhancedDataExechangeImpl sends it: command
             /// id, sequence number and payload; the answer with its error code goes to the command.
             /// </summary>
             public void Exchange(AbstractDataExchangeCmd cmd)
@@ -224,7 +224,7 @@ namespace DeviceUtility.Tests.ComCard
         }
 
         /// <summary>
-        /// The rack container (2) of the com card read from the stand-in with 068's command: the rack
+        /// The rack container (2) of the com card read from the stand-in with WendyProtocolModule's command: the rack
         /// made by the rack manager for the type its status reports, with that type's slots (a card
         /// device, which shows a WPF brush, cannot be placed in them here).
         /// </summary>
@@ -263,7 +263,7 @@ namespace DeviceUtility.Tests.ComCard
         }
 
         /// <summary>
-        /// 009's connector on a legacy com card (interface 0.0, its own data exchange) refuses it as
+        /// BobComCardModule's connector on a legacy com card (interface 0.0, its own data exchange) refuses it as
         /// deprecated; a card of another interface is left to the other connectors.
         /// </summary>
         [TestMethod]

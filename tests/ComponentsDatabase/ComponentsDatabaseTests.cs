@@ -21,9 +21,9 @@ using SettingsModule;
 namespace DeviceUtility.Tests.ComponentsDatabase
 {
     /// <summary>
-    /// The components database of 023 below its dialogs (DatabaseImpl builds a WPF dictionary on
+    /// The components database of ComponentsDatabaseModule below its dialogs (DatabaseImpl builds a WPF dictionary on
     /// creation): the user's components kept as XML through the settings manager, the built-in
-    /// catalogue with its defaults, a component in a device's BSON, and 024's value editors.
+    /// catalogue with its defaults, a component in a device's BSON, and DAVFrameworkImplModule's value editors.
     /// </summary>
     [TestClass]
     public class ComponentsDatabaseTests
@@ -57,7 +57,7 @@ namespace DeviceUtility.Tests.ComponentsDatabase
 
         /// <summary>
         /// The user's components as DatabaseImpl.saveUserSettings and Refresh keep them: in the
-        /// global settings of 057's settings manager (under DatabaseImpl's type name there; the
+        /// global settings of SettingsModule's settings manager (under DatabaseImpl's type name there; the
         /// global folder is the machine's, so the test keeps them under its own key).
         /// </summary>
         [TestMethod]

@@ -23,7 +23,7 @@ using TestDevice = DeviceUtility.Tests.Project.ProjectTests.TestDevice;
 namespace DeviceUtility.Tests.ConfigEditor
 {
     /// <summary>
-    /// The device catalogue of 026 (DeviceManager) and the config profile manager of 027, resolved
+    /// The device catalogue of DeviceManagerModule (DeviceManager) and the config profile manager of DeviceUtilityConfigureModule, resolved
     /// from the App container as the program joins them. The program's device and profile
     /// factories need WPF at construction here, so the tests register their own in the container
     /// the way exports arrive (the project stores the test config of ProjectTests); the program's

@@ -23,8 +23,8 @@ using TestConfig = DeviceUtility.Tests.Project.ProjectTests.TestConfig;
 namespace DeviceUtility.Tests.Converter
 {
     /// <summary>
-    /// 010's transfer definitions as the program joins them: every ITransferDefinition export of the
-    /// program, imported by 027's ConfigProfileManager, which opens a stored config as its profile
+    /// BobToWendyConverterModule's transfer definitions as the program joins them: every ITransferDefinition export of the
+    /// program, imported by DeviceUtilityConfigureModule's ConfigProfileManager, which opens a stored config as its profile
     /// and hands it to the definition of highest priority that takes the profile and the target
     /// card. The profiles, their view models and the devices need WPF at construction here (the
     /// i18n manager, PropertyChangedEventManager), so a real transfer stops where its first step

@@ -11,7 +11,7 @@ namespace DeviceUtility.Tests.DeviceFunctions
 {
     /// <summary>
     /// The discovered hosts that AutoDiscoveredHostAddrGroup lists: the discovery manager as the
-    /// App container joins it with 003's discovery service, fed by the device stand-in's UDP
+    /// App container joins it with AtgCommonModule's discovery service, fed by the device stand-in's UDP
     /// announcements (one a second) on 127.0.0.1.
     /// </summary>
     [TestClass]

@@ -15,13 +15,13 @@ using SpeedyConverterModule;
 namespace DeviceUtility.Tests.DeviceFunctions
 {
     /// <summary>
-    /// The copy-to and move-to buttons' commands (025) below their dialog: the dialog's view model
-    /// builds the target tree from 052's move/copy manager (as the App container resolves it), the
+    /// The copy-to and move-to buttons' commands (DeviceFunctionsModule) below their dialog: the dialog's view model
+    /// builds the target tree from NavigationModule's move/copy manager (as the App container resolves it), the
     /// chosen node is asked again and then copies, as CopyToDeviceRibbonBtn and MoveDeviceRibbonBtn
     /// do with the dialog's result. The handlers are those NavigationModule registers, on the models
-    /// of its device lists (the lists themselves are WPF view models): a project (053) folder takes
+    /// of its device lists (the lists themselves are WPF view models): a project (ProjectModule) folder takes
     /// a virtual clone on copy. The project gets its services as in tests/Project; the device is the
-    /// converter (059), whose virtual clone carries its configuration.
+    /// converter (SpeedyConverterModule), whose virtual clone carries its configuration.
     /// </summary>
     [TestClass]
     public class MoveCopyTests

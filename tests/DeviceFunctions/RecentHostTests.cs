@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.DeviceFunctions
 {
     /// <summary>
-    /// The recent host addresses as RecentHostAddrGroup keeps them: under "RecentHostIp" of 057's
+    /// The recent host addresses as RecentHostAddrGroup keeps them: under "RecentHostIp" of SettingsModule's
     /// settings manager as the App container resolves it; each new container stands for a new start
     /// of the program, its user folder set by -settings_path. The group itself (icons, i18n) is WPF;
     /// its removal is the same three calls on the settings manager.

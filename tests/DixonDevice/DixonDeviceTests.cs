@@ -15,9 +15,9 @@ using WendyProtocolModule.EnhancedDataExechangeProtocol;
 namespace DeviceUtility.Tests.DixonDevice
 {
     /// <summary>
-    /// The Dixon monitor card (041, 043, 029). The device and the data exchange (068's base of 043's)
+    /// The Dixon monitor card (FenbeRio, DixonProtocolModule, Dixon2MonitorModule). The device and the data exchange (WendyProtocolModule's base of DixonProtocolModule's)
     /// hold WPF types and cannot be created here; the job runs below them: 043's multi-block command
-    /// (which sends the tuned blocks, see tests/TempProc) on a card link of 003's framing to the
+    /// (which sends the tuned blocks, see tests/TempProc) on a card link of AtgCommonModule's framing to the
     /// device stand-in. The Dixon2 factories are asked in tests/DixonVariants.
     /// </summary>
     [TestClass]
@@ -51,8 +51,8 @@ namespace DeviceUtility.Tests.DixonDevice
         }
 
         /// <summary>
-        /// One data exchange command as 068's EnhancedDataExechangeImpl sends it on a card link of
-        /// 003's framing (protocol 18: command id, sequence number, payload); the answer's error code
+        /// One data exchange command as WendyProtocolModule's EnhancedDataExechangeImpl sends it on a card link of
+        /// AtgCommonModule's framing (protocol 18: command id, sequence number, payload); the answer's error code
         /// and payload go to the command. An exception of its answer handling is returned, as the
         /// exchange catches it.
         /// </summary>

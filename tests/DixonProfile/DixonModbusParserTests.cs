@@ -11,7 +11,7 @@ using WendyBaseInterface.StatusParser;
 namespace DeviceUtility.Tests.DixonProfile
 {
     /// <summary>
-    /// The Modbus register maps of the Dixon profile library (042): the cylinder-pressure profile
+    /// The Modbus register maps of the Dixon profile library (DixonProfileModule): the cylinder-pressure profile
     /// parser (profile type 4) and the energy-in-band-by-orders analysis parsers (types 17 and
     /// the combined one), as the App container exports them, run on a status tree that the
     /// program's WendyStatusParser makes from status metadata.

@@ -19,8 +19,8 @@ using WendyBaseInterface;
 namespace DeviceUtility.Tests.DixonVariants
 {
     /// <summary>
-    /// The device side of the Dixon4, Dixon5 and Dixon6 monitor cards (Dixon4MonitorModule, 034,
-    /// 037) and of the Dixon2 card (029). Devices and factories hold WPF types in their
+    /// The device side of the Dixon4, Dixon5 and Dixon6 monitor cards (Dixon4MonitorModule, Dixon5MonitorModule,
+    /// Dixon6MonitorModule) and of the Dixon2 card (Dixon2MonitorModule). Devices and factories hold WPF types in their
     /// constructors (ribbon, i18n dictionaries), so they are made here without them; the jobs run
     /// below: the card check the device factory manager asks of each factory, and the blocks that
     /// Dixon6 writes to and reads from the card for simulation and software switches.

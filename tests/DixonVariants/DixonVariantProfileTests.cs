@@ -24,7 +24,7 @@ using WendyBaseInterface.WendyProfile;
 namespace DeviceUtility.Tests.DixonVariants
 {
     /// <summary>
-    /// The profile plug-ins of the Dixon2, Dixon4, Dixon5 and Dixon6 cards (030, 033, 035, 038).
+    /// The profile plug-ins of the Dixon2, Dixon4, Dixon5 and Dixon6 cards (BrinoLia, GalriLio, JalteRo, ElroNor).
     /// Their profiles, part factories and profile factories cannot be made here: each constructor
     /// registers its texts with the i18n manager, which loads WPF (and the dual factories need the
     /// device classes of 034/037). So the default-configuration round trips (CreateNew, write the

@@ -15,7 +15,7 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.Communication
 {
     /// <summary>
-    /// The wire model of 001: the container and its blocks, the BasisInfo block, the device key
+    /// The wire model of DravaRia: the container and its blocks, the BasisInfo block, the device key
     /// and the state dispatch.
     /// </summary>
     [TestClass]

@@ -34,9 +34,9 @@ using ZalneTia.BootLoaderCommands;
 namespace DeviceUtility.Tests.Firmware
 {
     /// <summary>
-    /// 002's bootloaders and 060's downgrade page on card 0-1 of the device stand-in. Devices,
+    /// ZalneTia's bootloaders and SystemBootLoaderModule's downgrade page on card 0-1 of the device stand-in. Devices,
     /// protocols and the i18n manager are WPF when constructed: left unconstructed. Device types
-    /// (so 003's manager's factories) and preconditions need the i18n manager, and the system
+    /// (so AtgCommonModule's manager's factories) and preconditions need the i18n manager, and the system
     /// updater and its tasks WPF dictionaries: read, not run.
     /// </summary>
     [TestClass]

@@ -15,7 +15,7 @@ namespace DeviceUtility.Tests.GenericUI
 {
     /// <summary>
     /// The status tree of GenericUIModule.ViewModels.StatusParser, built by its subclass
-    /// WendyStatusParser (063) from status metadata with block data sources (made by PelraVia's
+    /// WendyStatusParser (WendyBaseInterface) from status metadata with block data sources (made by PelraVia's
     /// BlockDataSourceHelper) and fed with the device's blocks.
     /// </summary>
     [TestClass]

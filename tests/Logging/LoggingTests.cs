@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.Logging
 {
     /// <summary>
-    /// The program's log file appender (022), set up as 050's log4net.config sets it: rolled by
+    /// The program's log file appender (CommonUIInterface), set up as DeviceUtility's log4net.config sets it: rolled by
     /// size, with backups.
     /// </summary>
     [TestClass]

@@ -19,7 +19,7 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.Blocks
 {
     /// <summary>
-    /// The device data model of 008: the block types registered at start, raw frames parsed into
+    /// The device data model of PelraVia: the block types registered at start, raw frames parsed into
     /// typed blocks, and the status descriptors that point into the blocks.
     /// </summary>
     [TestClass]

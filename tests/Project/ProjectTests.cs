@@ -23,7 +23,7 @@ using ProjectModule;
 namespace DeviceUtility.Tests.Project
 {
     /// <summary>
-    /// 053's project file, configs and library below the ProjectManager. ProjectManager itself and
+    /// ProjectModule's project file, configs and library below the ProjectManager. ProjectManager itself and
     /// the App container's INavigationManager and Ii18nManager cannot be created here: their
     /// contracts carry WPF types (ResourceDictionary, Brush). Project resolves its services in one
     /// try block, so the locator is a mock that hands it the event aggregator and the real library

@@ -12,7 +12,7 @@ namespace DeviceUtility.Tests.RelayCard
 {
     /// <summary>
     /// The Modbus register map of the relay card: the status metadata that the relay card profile
-    /// writes for the card's inputs and outputs (070 HardwareState under "Data", with the data uids
+    /// writes for the card's inputs and outputs (JalbeVex HardwareState under "Data", with the data uids
     /// given as the profile gives them, in the metadata container that goes to the card), read
     /// back into the card's status tree, mapped by the program's Modbus parser with the relay
     /// card's parser from the App container.

@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 namespace DeviceUtility.Tests.RelayCard
 {
     /// <summary>
-    /// The logic networks of the relay cards (070's gate model, which 044 uses too): a
+    /// The logic networks of the relay cards (JalbeVex's gate model, which TalraRa uses too): a
     /// configuration made here turned into the block bytes the card keeps and parsed back by
     /// GateFactory, turned into the editor's JSON and back, and the nesting and gate limits of a
     /// network. The gates listen to their inputs through WPF's PropertyChangedEventManager

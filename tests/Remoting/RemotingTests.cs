@@ -20,7 +20,7 @@ using ValdeVia.Profile;
 namespace DeviceUtility.Tests.Remoting
 {
     /// <summary>
-    /// The remote automation interface (054) started with -Remoting: the profile service that a
+    /// The remote automation interface (RemotingModule) started with -Remoting: the profile service that a
     /// client reaches at tcp://host:9988/ProfileService and the text console on port 9989. The
     /// module's start, GetAtgProfile and every call of a profile wrapper pass through WPF
     /// (Application, MessageBox, the dispatcher) and the devices and profiles need WPF at

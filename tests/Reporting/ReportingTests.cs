@@ -13,7 +13,7 @@ using ReportingModule.Reports.Modbus;
 namespace DeviceUtility.Tests.Reporting
 {
     /// <summary>
-    /// 055's report designs, filled from 017's report sources as the report classes fill them, and
+    /// ReportingModule's report designs, filled from CommonAdministrativeInterface's report sources as the report classes fill them, and
     /// their document built by the report window's view model. The report classes themselves
     /// (ConfigReport.InnerShowReport ...) cannot run here: their resource dictionaries, language
     /// captions (LanguageReportSource), logos and ReportWindow are WPF types.

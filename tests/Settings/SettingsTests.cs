@@ -11,7 +11,7 @@ using SettingsModule;
 namespace DeviceUtility.Tests.Settings
 {
     /// <summary>
-    /// 057's settings manager, app folder and file cache as the App container resolves them; each
+    /// SettingsModule's settings manager, app folder and file cache as the App container resolves them; each
     /// new container stands for a new start of the program, its user folder set by -settings_path.
     /// </summary>
     [TestClass]

@@ -23,8 +23,8 @@ using SpeedyConverterModule.Protocol.Telegrams;
 namespace DeviceUtility.Tests.SpeedyConverter
 {
     /// <summary>
-    /// 059's converter on the USB link, against the stand-in converter that the FTDI stand-in hands
-    /// out (stubs/SpeedyConverterStandIn), and 059's configuration database.
+    /// SpeedyConverterModule's converter on the USB link, against the stand-in converter that the FTDI stand-in hands
+    /// out (stubs/SpeedyConverterStandIn), and SpeedyConverterModule's configuration database.
     /// </summary>
     [TestClass]
     public class SpeedyConverterTests

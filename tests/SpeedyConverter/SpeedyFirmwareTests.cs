@@ -30,7 +30,7 @@ using SpeedyConverterModule.Protocol.Tasks;
 namespace DeviceUtility.Tests.SpeedyConverter
 {
     /// <summary>
-    /// The converter stand-in plugged in over USB: found by 046's detector, flashed through 059's
+    /// The converter stand-in plugged in over USB: found by FTDIDetectorModule's detector, flashed through SpeedyConverterModule's
     /// bootloader, configured.
     /// </summary>
     [TestClass]

@@ -17,7 +17,7 @@ using Prism.Regions;
 namespace DeviceUtility.Tests.Start
 {
     /// <summary>
-    /// The start of the program below its windows: the services of 050 as the App container
+    /// The start of the program below its windows: the services of DeviceUtility as the App container
     /// resolves them, the developer-mode switch and the module gate.
     /// </summary>
     [TestClass]

@@ -26,8 +26,8 @@ using WendyProtocolModule.EnhancedDataExechangeProtocol;
 namespace DeviceUtility.Tests.SystemModule
 {
     /// <summary>
-    /// The classic com card (071) on the device stand-in over 003's link: its login, its password,
-    /// its status and its SD card. 068's protocols and 071's login strategy hold WPF types when
+    /// The classic com card (SeldaRen) on the device stand-in over AtgCommonModule's link: its login, its password,
+    /// its status and its SD card. WendyProtocolModule's protocols and SeldaRen's login strategy hold WPF types when
     /// constructed: they are left unconstructed, with their socket to the card set.
     /// </summary>
     [TestClass]

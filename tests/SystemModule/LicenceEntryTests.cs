@@ -7,7 +7,7 @@ using WendyBaseInterface;
 namespace DeviceUtility.Tests.SystemModule
 {
     /// <summary>
-    /// Licence entry of the system (071 WendySystemDevice.SetLicense with the dialog of 014): the
+    /// Licence entry of the system (SeldaRen WendySystemDevice.SetLicense with the dialog of SyvaTec): the
     /// dialog hands a key on, and so lets the SetLicense command be sent, only when its checksum
     /// fits the chosen com card; the card then checks the licence itself.
     /// </summary>

@@ -8,7 +8,7 @@ using WendyBaseInterface.Modbus;
 namespace DeviceUtility.Tests.SystemModule
 {
     /// <summary>
-    /// The Modbus register report of the system's Modbus service (071 ModbusReportHelper.GetMbTable):
+    /// The Modbus register report of the system's Modbus service (SeldaRen ModbusReportHelper.GetMbTable):
     /// the free-assignable mapping from a user configuration that the test writes as the Modbus
     /// settings store it, and the static mapping from the register ranges of a card.
     /// </summary>
@@ -72,7 +72,7 @@ namespace DeviceUtility.Tests.SystemModule
             var received = new BsonDocument();
             received.Read(doc.GetBytes());
 
-            // The system's Modbus service (071) and the ComCard Pro's (014) read it alike.
+            // The system's Modbus service (SeldaRen) and the ComCard Pro's (SyvaTec) read it alike.
             var rows = ModbusReportHelper.GetMbTable(Enumerable.Empty<WendyBaseDevice>(), received)
                 .Select(x => $"{x.addr}|{x.DataScr}").ToArray();
             var proRows = SyvaTec.Services.ModbusService.ModbusReportHelper.GetMbTable(Enumerable.Empty<WendyBaseDevice>(), received)

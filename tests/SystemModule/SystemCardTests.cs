@@ -25,8 +25,8 @@ using WebServer = SyvaTec.Services.WebServerService.WebServerServiceImpl;
 namespace DeviceUtility.Tests.SystemModule
 {
     /// <summary>
-    /// The ComCard Pro system card (014) on the device stand-in. 068's command execution and data
-    /// exchange hold WPF types; their frames are sent here as they send them, over 003's link.
+    /// The ComCard Pro system card (SyvaTec) on the device stand-in. WendyProtocolModule's command execution and data
+    /// exchange hold WPF types; their frames are sent here as they send them, over AtgCommonModule's link.
     /// </summary>
     [TestClass]
     public class SystemCardTests

@@ -4,7 +4,7 @@ using SeldaRen.Services.SystemLog.SystemLogExtension.StateMaschine;
 namespace DeviceUtility.Tests.SystemModule
 {
     /// <summary>
-    /// The text of a com card's system log entry, as its states (071 AbstractSystemLogBaseState)
+    /// The text of a com card's system log entry, as its states (SeldaRen AbstractSystemLogBaseState)
     /// get it: the message manager from the App container, which imports every message table with
     /// [Import(typeof(ILogMessageTable))] IEnumerable&lt;ILogMessageTable&gt;.
     /// </summary>

@@ -12,7 +12,7 @@ namespace DeviceUtility.Tests.TempProc
 {
     /// <summary>
     /// The part of the temperature/process configuration round trip that runs here: the limit
-    /// functions of the digital outputs (045), which write one Monitoring block per output into the
+    /// functions of the digital outputs (GalveTo), which write one Monitoring block per output into the
     /// card's container and read their limits back from it. The profile around them
     /// (DixonTempProcProfile and its input, CJC, composite, digital in/out and analog out view
     /// models) is built with WPF's PropertyChangedEventManager and takes its texts and units from

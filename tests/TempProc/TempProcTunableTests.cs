@@ -17,11 +17,11 @@ using WendyBaseInterface.Config;
 namespace DeviceUtility.Tests.TempProc
 {
     /// <summary>
-    /// The tunable update of the Dixon temperature/process card (045): the device compares the
-    /// running configuration with a new one through 041's ConfigUpdateHelper and its own whitelist
+    /// The tunable update of the Dixon temperature/process card (GalveTo): the device compares the
+    /// running configuration with a new one through FenbeRio's ConfigUpdateHelper and its own whitelist
     /// (limits, hysteresis, delay, latching and suppression of the Monitoring blocks, the whole
     /// BasisInfo, the metadata) and sends the tunable blocks through its data exchange (a mock here;
-    /// 043's multi-block command on the stand-in is in tests/DixonDevice). The device's constructor
+    /// DixonProtocolModule's multi-block command on the stand-in is in tests/DixonDevice). The device's constructor
     /// builds its WPF state aggregator, so the device is left unconstructed; neither step uses it.
     /// </summary>
     [TestClass]

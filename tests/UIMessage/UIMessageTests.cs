@@ -12,8 +12,8 @@ using Prism.Regions;
 namespace DeviceUtility.Tests.UIMessage
 {
     /// <summary>
-    /// 061's services below their windows, resolved from the App container with the regions the
-    /// shell names. The ribbon manager is a fake that keeps the context: the real one (056) holds
+    /// UIMessageModule's services below their windows, resolved from the App container with the regions the
+    /// shell names. The ribbon manager is a fake that keeps the context: the real one (RibbonModule) holds
     /// WPF ribbon types and cannot be created here.
     /// </summary>
     [TestClass]

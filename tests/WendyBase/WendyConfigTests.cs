@@ -14,7 +14,7 @@ using WendyBaseInterface.MetaDataHelper;
 namespace DeviceUtility.Tests.WendyBase
 {
     /// <summary>
-    /// WendyConfig of 063: a card configuration (one container) written to XML as the project
+    /// WendyConfig of WendyBaseInterface: a card configuration (one container) written to XML as the project
     /// stores it (base64 container, "Date" attribute) and read back; a service config embedded in
     /// a card's container.
     /// </summary>

@@ -12,7 +12,7 @@ using WendyBaseInterface.StatusParser;
 namespace DeviceUtility.Tests.WendyBase
 {
     /// <summary>
-    /// The Modbus register map of a Wendy card (063 WendyModbusParser into a WendyModbusMappingSet)
+    /// The Modbus register map of a Wendy card (WendyBaseInterface WendyModbusParser into a WendyModbusMappingSet)
     /// made from a status tree that the test builds from status metadata with the program's
     /// WendyStatusParser; the card-specific parsers come from the App container.
     /// </summary>

@@ -37,7 +37,7 @@ using Serializer = ByteSerializer.ByteSerializer;
 namespace DeviceUtility.Tests.WendyMonitor
 {
     /// <summary>
-    /// The monitor card's states (066) run by the device's own state machine (003's factory,
+    /// The monitor card's states (WendyMonitorModule) run by the device's own state machine (AtgCommonModule's factory,
     /// resolved from the App container as the device resolves it), on card 0-3 of the device
     /// stand-in through the program's Wendy protocols (068; the data exchange and the command
     /// execution left unconstructed, as their constructors hold WPF) on a link of its TCP layer
@@ -45,7 +45,7 @@ namespace DeviceUtility.Tests.WendyMonitor
     /// be created here: its constructor sets its device type, whose names come from the i18n
     /// manager, a contract with WPF ResourceDictionaries. So the test device runs the base
     /// constructor only (services, protocol interfaces, state machine, subscriptions), leaves out
-    /// the service lookups that are WPF (as 021's monitor-device mocks do) and keeps the running
+    /// the service lookups that are WPF (as CommonTest's monitor-device mocks do) and keeps the running
     /// configuration itself instead of in a project.
     /// </summary>
     [TestClass]

@@ -15,7 +15,7 @@ using WendyProfileModule.Common;
 namespace DeviceUtility.Tests.WendyProfile
 {
     /// <summary>
-    /// ProfileHelper of 067 on the program's own blocks: status metadata in a configuration
+    /// ProfileHelper of WendyProfileModule on the program's own blocks: status metadata in a configuration
     /// container as a card gets and returns it (container bytes, blocks made by the App
     /// container's block manager), the blocks a profile allocates by tag, and the data UIDs.
     /// </summary>

@@ -23,7 +23,7 @@ using ZalneTia.BootLoaderCommands;
 namespace DeviceUtility.Tests.WendyProtocol
 {
     /// <summary>
-    /// A card's connection as 003's AtgSocket gives it, over a link of the program's TCP layer to the
+    /// A card's connection as AtgCommonModule's AtgSocket gives it, over a link of the program's TCP layer to the
     /// device stand-in (AtgComInterface, which shares the link among the cards in the program, holds
     /// a WPF dictionary and cannot be created here): it pings the com card as the com interface does,
     /// hands the packets of its card to the handlers of their protocol id, keeps what it sent and
@@ -64,7 +64,7 @@ namespace DeviceUtility.Tests.WendyProtocol
 
         public event EventHandler CurrentUserChanged { add { } remove { } }
 
-        /// <summary>A protocol of 068 on a socket: its constructor holds WPF, so its fields are set here.</summary>
+        /// <summary>A protocol of WendyProtocolModule on a socket: its constructor holds WPF, so its fields are set here.</summary>
         public static T Protocol<T>(IAtgSocket socket = null) where T : class
         {
             var protocol = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
@@ -186,8 +186,8 @@ namespace DeviceUtility.Tests.WendyProtocol
         }
 
         /// <summary>
-        /// As 002's bootloaders enter and leave a measurement card's bootloader: the card restarts
-        /// (the link closes), and its card info, read as the card's bootloader check (066) reads it
+        /// As ZalneTia's bootloaders enter and leave a measurement card's bootloader: the card restarts
+        /// (the link closes), and its card info, read as the card's bootloader check (WendyMonitorModule) reads it
         /// on the next link, shows the bootloader, then the application. The states that then show
         /// the bootloader to the updaters build their status trees with the i18n manager, which is
         /// WPF: read, not run.

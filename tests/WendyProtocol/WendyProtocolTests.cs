@@ -17,7 +17,7 @@ using WendyProtocolModule.EnhancedDataExechangeProtocol;
 namespace DeviceUtility.Tests.WendyProtocol
 {
     /// <summary>
-    /// The Wendy card protocol of 068. The data exchange and the command execution (068, 013) hold a
+    /// The Wendy card protocol of WendyProtocolModule. The data exchange and the command execution (WendyProtocolModule, CydaNo) hold a
     /// WPF ResourceDictionary field and cannot be created here, so the data exchange is tested on its
     /// commands, the bytes that go to the card and come back; the notifications run as the program
     /// joins them, over a socket that the test feeds with the packets a card sends.

@@ -58,7 +58,7 @@ namespace CommonDeviceInterface.Device
 
         /// <summary>
         /// States of the Wendy cards (waiting for the card to drop the link) and of their com-card
-        /// services (063 AbstractServiceBase).
+        /// services (WendyBaseInterface AbstractServiceBase).
         /// </summary>
         WaitDisconnect = 0x0A,
 
@@ -91,7 +91,7 @@ namespace CommonDeviceInterface.Device
         PremitedOffline = OnlineNeedsMaintenance,
 
         /// <summary>
-        /// Names under which the Wendy monitor card states (066) set the states above: the key is
+        /// Names under which the Wendy monitor card states (WendyMonitorModule) set the states above: the key is
         /// known but not yet the card (KeyRead), the configuration is being read (Initializing),
         /// the card needs maintenance (Maintenance) or runs its bootloader (Bootloader).
         /// </summary>
@@ -107,7 +107,7 @@ namespace CommonDeviceInterface.Device
         Bootloader = OnlineBootloader,
 
         /// <summary>
-        /// States of the Speedy converter (059 SpeedyDevice): connected with its configuration not
+        /// States of the Speedy converter (SpeedyConverterModule SpeedyDevice): connected with its configuration not
         /// yet read (NotVerified), without a configuration (CfgNo), online with a valid configuration
         /// (OnlineValid, the name under which the converter is Online; OnlineDateValid), measuring a
         /// linearization line or point of a calibration (MeasureLine, TakeMeasure), in its
@@ -138,7 +138,7 @@ namespace CommonDeviceInterface.Device
         ForceFirmware = 0x17,
 
         /// <summary>
-        /// Names under which the firmware updaters (002) and the system update (060) read the states
+        /// Names under which the firmware updaters (ZalneTia) and the system update (SystemBootLoaderModule) read the states
         /// above: a card running its application (ONLINE, OnlineNormal, Main) or its bootloader
         /// (ONLINE_BOOTLOADER, OnlineBootLoader, cBootloader, OnlineInBootloader, BootloaderActive,
         /// InBootloader).
@@ -168,7 +168,7 @@ namespace CommonDeviceInterface.Device
         InBootloader = OnlineBootloader,
 
         /// <summary>
-        /// States of a card or system that the updaters (002, 060) wait for or name, and that no
+        /// States of a card or system that the updaters (ZalneTia, SystemBootLoaderModule) wait for or name, and that no
         /// device of this build sets: started in safe mode after a reset (ONLINE_RESET_SAFE_MODE),
         /// online with its system program locked (IllegalSysProgState), a system in setup (Setup),
         /// a card being updated (InUpdate), starting (Starter), loading its firmware
@@ -199,7 +199,7 @@ namespace CommonDeviceInterface.Device
         NoResponse = 0x21,
 
         /// <summary>
-        /// A ComCard Pro service that is online and busy (014's Modbus service while it builds and
+        /// A ComCard Pro service that is online and busy (SyvaTec's Modbus service while it builds and
         /// sends the mapping); its next state sets it back.
         /// </summary>
         [LedColor("icoOnline")]

@@ -102,7 +102,7 @@ namespace CommonDeviceInterface.Device
         Idle = 0x18,
 
         /// <summary>
-        /// States of the com-card services (063 AbstractServiceBase).
+        /// States of the com-card services (WendyBaseInterface AbstractServiceBase).
         /// </summary>
         DeviceKnown = 0x19,
 

@@ -51,7 +51,7 @@ namespace CommonDeviceInterface.Profile
         Undefined,
 
         /// <summary>
-        /// Groups of the Speedy converter's overview (059 SpeedyGroupSummary); Custom is the
+        /// Groups of the Speedy converter's overview (SpeedyConverterModule SpeedyGroupSummary); Custom is the
         /// default of a group that names none.
         /// </summary>
         DeviceRecord,

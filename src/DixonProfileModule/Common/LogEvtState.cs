@@ -11,7 +11,7 @@ namespace DixonProfileModule.Common
         TRIGGERED = 3,
 
         /// <summary>
-        /// Names under which the relay card's events (044 LogEvtHelperRc) give the states above: an
+        /// Names under which the relay card's events (TalraRa LogEvtHelperRc) give the states above: an
         /// event raised (Set), cleared again (Cleared) or a one-shot event (Event).
         /// </summary>
         Set = ENTERED,

@@ -16,7 +16,7 @@ namespace DravaRia.AtgCommunication
     LimitedConnectivity,
 
     /// <summary>
-    /// Names under which the Wendy monitor card states (066) read the qualities above.
+    /// Names under which the Wendy monitor card states (WendyMonitorModule) read the qualities above.
     /// </summary>
     OK = FullConnectivity,
 

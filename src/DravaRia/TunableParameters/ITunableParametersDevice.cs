@@ -31,7 +31,7 @@ namespace DravaRia.TunableParameters
     EqualButStillTuneBlock, //For a special case where every tune block has identical content, because the content is written in another block
 
     /// <summary>
-    /// Names under which the tunable check of the Dixon cards (041 ConfigUpdateHelper and its
+    /// Names under which the tunable check of the Dixon cards (FenbeRio ConfigUpdateHelper and its
     /// whitelist entries) reads the results above.
     /// </summary>
     NoChange = Equal,

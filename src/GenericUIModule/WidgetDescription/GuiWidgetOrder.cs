@@ -98,7 +98,7 @@ namespace GenericUIModule.WidgetDescription
         COMCARDPRO_SYSLOG_STATES = 5100,
 
         /// <summary>
-        /// Snapshot service (071): its collection task widgets follow Top in the order of their
+        /// Snapshot service (SeldaRen): its collection task widgets follow Top in the order of their
         /// ids (Top + 50 + id), the any-channel grab is ordered as task 1, the history after them.
         /// </summary>
         Top = 0,

@@ -1,5 +1,5 @@
-// The contract of 065's AdminMetaDataHelper, absent from the source; it
-// keeps the service data of the admin services (audit log, 014) in its own block.
+// The contract of MelbeNia's AdminMetaDataHelper, absent from the source; it
+// keeps the service data of the admin services (audit log, SyvaTec) in its own block.
 namespace WendyBaseInterface.MetaDataHelper {
    /// <summary>
    /// A metadata helper whose service data lives in the admin service-data block.

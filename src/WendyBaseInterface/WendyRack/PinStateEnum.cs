@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace WendyBaseInterface.WendyRack {
    /// <summary>
-   /// Pin direction. Other covers pins that are neither input nor output. The racks (069) mark
+   /// Pin direction. Other covers pins that are neither input nor output. The racks (WendyRackModule) mark
    /// their pins with the members after Other.
    /// </summary>
    public enum PinStateEnum {

@@ -18,7 +18,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Standard
     /// <summary>
     /// Standard Modbus profile of the Telteren Modbus service (stored name
     /// "TelterenModbusServiceProfile", which ModbusServiceImpl's report reads): the sub-view-models
-    /// of the free-assignable profile, with the standard register range. 010's Modbus transfer
+    /// of the free-assignable profile, with the standard register range. BobToWendyConverterModule's Modbus transfer
     /// writes a Wendy standard Modbus profile into it.
     /// </summary>
     public class ModbusServiceProfile : AbstractConfigProfile
@@ -164,7 +164,7 @@ namespace SyvaTec.Services.ModbusService.Profile.Standard
     }
 
     /// <summary>
-    /// Opens a stored standard Telteren Modbus config (such as one that 010's transfer wrote) as
+    /// Opens a stored standard Telteren Modbus config (such as one that BobToWendyConverterModule's transfer wrote) as
     /// its profile; other configs give null.
     /// </summary>
     [Export(typeof(AbstractConfigProfileFactory))]
