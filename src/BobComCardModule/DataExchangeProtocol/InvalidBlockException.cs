@@ -13,14 +13,14 @@ namespace BobComCardModule.DataExchangeProtocol
         /// The message embeds both values, e.g. component 20 and index 1 give "Block (c:20 i:1) is
         /// invalid".
         /// </summary>
-        public InvalidBlockException(byte coponentId, byte index, Exception innerException = null) : base(string.Format(ErrorFormat, coponentId, index), innerException)
+        public InvalidBlockException(byte componentId, byte index, Exception innerException = null) : base(string.Format(ErrorFormat, componentId, index), innerException)
         {
-            _coponentId = coponentId;
+            _componentId = componentId;
             _index = index;
         }
 
-        private byte _coponentId;
-        public byte CoponentId { get { return _coponentId; } }
+        private byte _componentId;
+        public byte ComponentId { get { return _componentId; } }
 
         private byte _index;
         public byte Index { get { return _index; } }
