@@ -36,7 +36,7 @@ namespace ValdeVia.Commands
             return ByteSerializer.ByteSerializer.ToByteArray(_text, PayloadLen, Encoding.ASCII, true);
         }
 
-        public void Deserialize(byte[] intput, IncludeInStreamAttribute info)
+        public void Deserialize(byte[] input, IncludeInStreamAttribute info)
         {
             throw new System.NotSupportedException();
         }
