@@ -25,7 +25,7 @@ namespace BobComCardModule.DataExchangeProtocol
             try
             {
                 // Only the first block parsed from the payload is kept.
-                if (errorCode == 0)
+                if (errorCode == DataExchangeErrorCodes.OK)
                     Result = AbstractBlock.GetBlockFrom (responsePayload).First();
 
                 ErrorCode = errorCode;
@@ -42,12 +42,12 @@ namespace BobComCardModule.DataExchangeProtocol
                 throw;
             }
 
-            if (errorCode == 0)
+            if (errorCode == DataExchangeErrorCodes.OK)
             {
                 if (Callback != null)
                     Callback(null, Result);
             }
-            else if (errorCode == 1)
+            else if (errorCode == DataExchangeErrorCodes.INVALID_BLOCK)
             {
                 ErrorException = new InvalidBlockException(componentId, index);
                 if (Callback != null)
