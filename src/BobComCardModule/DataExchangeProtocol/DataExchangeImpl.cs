@@ -276,7 +276,7 @@ namespace BobComCardModule.DataExchangeProtocol
             {
                 // A reply with a non-zero error code still sets Done, so it is raised here rather
                 // than as a timeout.
-                if (cmd.ErrorCode != 0)
+                if (cmd.ErrorCode != DataExchangeErrorCodes.OK)
                     throw new EnhancedDataExchangeException(cmd.ErrorCode, "", cmd.ErrorException);
 
                 return cmd.Result;
