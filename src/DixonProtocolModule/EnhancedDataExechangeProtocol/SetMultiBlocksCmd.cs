@@ -22,28 +22,28 @@ namespace DixonProtocolModule.EnhancedDataExechangeProtocol {
             long totalbytes = 0;
 
             //First Calculate total overall length
-            foreach (var t in _blks)
-                totalbytes += t.GetBlockBytes().Length;
+            foreach (var block in _blks)
+                totalbytes += block.GetBlockBytes().Length;
 
             // Four extra bytes hold the block count ahead of the data, e.g. three 10-byte blocks
             // give a 34-byte payload.
-            var pl = new byte[totalbytes + 4];
+            var payload = new byte[totalbytes + 4];
 
             // Insert The block cnt
 
-            Buffer.BlockCopy(BitConverter.GetBytes(_blks.Length), 0, pl, 0, 4);
-            int cur = 4;
+            Buffer.BlockCopy(BitConverter.GetBytes(_blks.Length), 0, payload, 0, 4);
+            int offset = 4;
 
             //Then serialise these into it.
-            foreach (var t in _blks) {
+            foreach (var block in _blks) {
                 // GetBlockBytes is called again here, so it must return the same length as in the
                 // sizing loop or the copy overruns or leaves a gap.
-                var bytes = t.GetBlockBytes();
-                Buffer.BlockCopy(bytes, 0, pl, cur, bytes.Length);
-                cur += bytes.Length;
+                var bytes = block.GetBlockBytes();
+                Buffer.BlockCopy(bytes, 0, payload, offset, bytes.Length);
+                offset += bytes.Length;
             }
 
-            return pl;
+            return payload;
         }
 
         /// <summary>
