@@ -9,9 +9,9 @@ namespace DixonBaseInterface.StateMachine.StateMachineEvents
     /// </summary>
     public class OnDixonLogEventEvent : IStateMachineEvent
     {
-        public OnDixonLogEventEvent(DixonLogEvent _event)
+        public OnDixonLogEventEvent(DixonLogEvent logEvent)
         {
-            Event = _event;            
+            Event = logEvent;            
         }
 
         public DixonLogEvent Event { get; private set; }
