@@ -78,8 +78,8 @@ namespace FenbeRio
         /// </summary>
         public bool CanCreateDevice(IAtgSocket bobSocket, byte rack, byte slot, IDeviceKey key, DravaRia.AtgCommunication.AbstractBlock abstractInfo)
         {
-            var tkey = key as DravaRia.AtgDeviceKey;
-            if (tkey != null && tkey.Modultype == moduleTypes.Wendymonitorcard && tkey.Subtype == 0)
+            var deviceKey = key as DravaRia.AtgDeviceKey;
+            if (deviceKey != null && deviceKey.Modultype == moduleTypes.Wendymonitorcard && deviceKey.Subtype == 0)
             {
                 // Any block that is not an Info, including null, is rejected.
                 var info = abstractInfo as Info;
