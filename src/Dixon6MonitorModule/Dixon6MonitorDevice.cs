@@ -110,15 +110,15 @@ namespace Dixon6MonitorModule
             // while values stay single-digit. The loop uses the length of Value for both arrays.
             if (Log.IsDebugEnabled)
             {
-                var sb1 = new StringBuilder();
-                var sb2 = new StringBuilder();
+                var isActiveDigits = new StringBuilder();
+                var valueDigits = new StringBuilder();
                 for (int i = 0; i < softwareSwitchActivate.Value.Length; i++)
                 {
-                    sb1.Append(softwareSwitchActivate.Isactive[i]);
-                    sb2.Append(softwareSwitchActivate.Value[i]);
+                    isActiveDigits.Append(softwareSwitchActivate.Isactive[i]);
+                    valueDigits.Append(softwareSwitchActivate.Value[i]);
                 }
 
-                Log.DebugFormat("Write to Card:  Simulate: {0} - Value: {1}", sb1, sb2);
+                Log.DebugFormat("Write to Card:  Simulate: {0} - Value: {1}", isActiveDigits, valueDigits);
             }
 
             return softwareSwitchActivate;
