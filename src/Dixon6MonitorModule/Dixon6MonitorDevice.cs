@@ -181,10 +181,10 @@ namespace Dixon6MonitorModule
 
             // One or two OpBoolSimItems also drive slot 30 with a combined code. If there are
             // three or more, none of them is written.
-            var two = simItems.OfType<OpBoolSimItem>().ToList();
-            if (two.Count == 1)
+            var opBoolItems = simItems.OfType<OpBoolSimItem>().ToList();
+            if (opBoolItems.Count == 1)
             {
-                var item = two[0];
+                var item = opBoolItems[0];
                 var itemSimulate = item.Simulate;
                 // With a single item the code is state + 1, so false gives 1 and true gives 2.
                 // Slot 30 receives the code only while the item is simulated, and 0 otherwise.
@@ -201,10 +201,10 @@ namespace Dixon6MonitorModule
                 simulationActivate.Isactive[key] = (byte)(itemSimulate ? 1 : 0);
                 simulationActivate.Value[key] = (uint)(itemSimulate ? value : 0);
             }
-            else if (two.Count == 2)
+            else if (opBoolItems.Count == 2)
             {
-                var item0 = two[0];
-                var item1 = two[1];
+                var item0 = opBoolItems[0];
+                var item1 = opBoolItems[1];
                 var anySimulate = item0.Simulate || item1.Simulate;
                 uint state0 = (uint)(item0.Value ? 1 : 0);
                 uint state1 = (uint)(item1.Value ? 1 : 0);
