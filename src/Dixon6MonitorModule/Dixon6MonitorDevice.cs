@@ -199,7 +199,7 @@ namespace Dixon6MonitorModule
 
                 uint key = 30;
                 simulationActivate.Isactive[key] = (byte)(itemSimulate ? 1 : 0);
-                simulationActivate.Value[key] = (uint)(itemSimulate ? value : 0);
+                simulationActivate.Value[key] = itemSimulate ? value : 0;
             }
             else if (opBoolItems.Count == 2)
             {
@@ -224,7 +224,7 @@ namespace Dixon6MonitorModule
                 // Slot 30 is active when either item is simulated, and the code uses both values
                 // even if only one item is simulated.
                 simulationActivate.Isactive[key] = (byte)(anySimulate ? 1 : 0);
-                simulationActivate.Value[key] = (uint)(anySimulate ? value : 0);
+                simulationActivate.Value[key] = anySimulate ? value : 0;
             }
 
             simulationActivate.Mode = 1;
