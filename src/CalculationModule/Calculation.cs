@@ -18,45 +18,45 @@ namespace CalculationModule
 
         public CommonCalculationInterface.SpectrumStruct CalcFrequencySpectrum(CommonCalculationInterface.SampleStruct time)
         {
-            var tt = time;
+            var signal = time;
 
             // Longer signals are first cut down to 4096 points by linear interpolation, so the FFT
             // never runs on more than 4096 points.
-            if (tt.Count > 4096) tt = Resample(tt, 4096);
-            if (!IsPowerOf2(tt.Count))
+            if (signal.Count > 4096) signal = Resample(signal, 4096);
+            if (!IsPowerOf2(signal.Count))
             {
-                int po = 1;
+                int paddedCount = 1;
 
                 // Rounds up to the next power of two, since the radix-2 FFT needs that length; for
                 // example 3000 samples become 4096.
-                while (po < tt.Count)
+                while (paddedCount < signal.Count)
                 {
-                    po = po * 2;
+                    paddedCount = paddedCount * 2;
                 }
 
-                tt = Resample(tt, po);
+                signal = Resample(signal, paddedCount);
             }
 
-            CommonCalculationInterface.SpectrumStruct erg = new CommonCalculationInterface.SpectrumStruct();
+            CommonCalculationInterface.SpectrumStruct result = new CommonCalculationInterface.SpectrumStruct();
 
-            if (tt.Count != 0)
+            if (signal.Count != 0)
             {
 
                 // Bin width equals the sampling rate divided by the point count; for example 4096
                 // Hz over 4096 points gives 1 Hz per bin.
-                erg.frequencyStep = tt.samplingRate / tt.Count;
-                var cmplxbuff = tt.samples.Select(x => new Complex(x, 0.0)).ToArray();
+                result.frequencyStep = signal.samplingRate / signal.Count;
+                var cmplxbuff = signal.samples.Select(x => new Complex(x, 0.0)).ToArray();
 
                 Fourier.FFT(cmplxbuff, cmplxbuff.Length, FourierDirection.Forward);
                 // Only the lower half of the bins is kept, because a real input gives a mirrored
                 // upper half. Each modulus is divided by N/2 so that a sine of amplitude A shows a
                 // peak near A.
-                erg.samples = cmplxbuff.Take(cmplxbuff.Length / 2).Select(x => x.GetModulus() / (cmplxbuff.Length / 2)).ToArray();
+                result.samples = cmplxbuff.Take(cmplxbuff.Length / 2).Select(x => x.GetModulus() / (cmplxbuff.Length / 2)).ToArray();
             }
             else
-                erg.samples = new double[1];
+                result.samples = new double[1];
 
-            return erg;
+            return result;
         }
 
         public CommonCalculationInterface.SampleStruct Resample(CommonCalculationInterface.SampleStruct Input, int targetSampleCnt)
@@ -65,7 +65,7 @@ namespace CalculationModule
             // the same span keeps its duration. For example 1000 Hz over 8000 samples, resampled
             // to 4096 points, gives 512 Hz.
             double duration = (Input.samplingRate / Input.Count) * targetSampleCnt;
-            CommonCalculationInterface.SampleStruct erg = new CommonCalculationInterface.SampleStruct(duration, new double[targetSampleCnt]);
+            CommonCalculationInterface.SampleStruct result = new CommonCalculationInterface.SampleStruct(duration, new double[targetSampleCnt]);
             for (int i = 0; i < targetSampleCnt; i++)
             {
                 double sourceIndex = (double)i / (double)targetSampleCnt * Input.Count;
@@ -74,13 +74,13 @@ namespace CalculationModule
 
                 // The last source sample has no right neighbour, so it is copied as it is instead
                 // of being interpolated.
-                erg.samples[i] = Input.samples[intIndex];
+                result.samples[i] = Input.samples[intIndex];
                 if (intIndex + 1 < Input.Count)
                 {
-                    erg.samples[i] = Input.samples[intIndex] * (1.0 - frac) + Input.samples[intIndex + 1] * frac;
+                    result.samples[i] = Input.samples[intIndex] * (1.0 - frac) + Input.samples[intIndex + 1] * frac;
                 }
             }
-            return erg;
+            return result;
         }
 
         public Tuple<double, string>  GetFittingSIPrefix(double value)
@@ -123,36 +123,36 @@ namespace CalculationModule
 
         public CommonCalculationInterface.PhaseStruct CalcPhase(CommonCalculationInterface.SampleStruct time)
         {
-            var tt = time;
+            var signal = time;
 
-            if (tt.Count > 4096) tt = Resample(tt, 4096);
-                if (!IsPowerOf2(tt.Count))
+            if (signal.Count > 4096) signal = Resample(signal, 4096);
+                if (!IsPowerOf2(signal.Count))
             {
-                int po = 1;
+                int paddedCount = 1;
 
-                while (po < tt.Count)
+                while (paddedCount < signal.Count)
                 {
-                    po = po * 2;
+                    paddedCount = paddedCount * 2;
                 }
 
-                tt = Resample(tt, po);
+                signal = Resample(signal, paddedCount);
             }
 
-            CommonCalculationInterface.PhaseStruct erg = new CommonCalculationInterface.PhaseStruct();
+            CommonCalculationInterface.PhaseStruct result = new CommonCalculationInterface.PhaseStruct();
 
-            if (tt.Count != 0)
+            if (signal.Count != 0)
             {
-                erg.frequencyStep = tt.samplingRate / tt.Count;
-                var cmplxbuff = tt.samples.Select(x => new Complex(x, 0.0)).ToArray();
+                result.frequencyStep = signal.samplingRate / signal.Count;
+                var cmplxbuff = signal.samples.Select(x => new Complex(x, 0.0)).ToArray();
 
                 Fourier.FFT(cmplxbuff, cmplxbuff.Length, FourierDirection.Forward);
                 // Each phase is converted from radians to degrees, in the range -180 to 180.
-                erg.samples = cmplxbuff.Take(cmplxbuff.Length / 2).Select(x => x.GetArgument() * 360.0 / (2.0 * Math.PI)).ToArray();
+                result.samples = cmplxbuff.Take(cmplxbuff.Length / 2).Select(x => x.GetArgument() * 360.0 / (2.0 * Math.PI)).ToArray();
             }
             else
-                erg.samples = new double[1];
+                result.samples = new double[1];
 
-            return erg;
+            return result;
         }
     }
 }
