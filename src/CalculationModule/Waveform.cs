@@ -154,11 +154,11 @@ namespace CalculationModule
 
             double step = (double)length / count;
 
-            ReducedPoint[] erg = new ReducedPoint[count];
+            ReducedPoint[] buckets = new ReducedPoint[count];
 
             // The whole waveform is read each call, whatever range is requested.
-            double[] _values = new double[this.NumberOfSample];
-            this.GetSamples(_values, 0, 0, this.NumberOfSample);
+            double[] values = new double[this.NumberOfSample];
+            this.GetSamples(values, 0, 0, this.NumberOfSample);
 
 
             Parallel.For(0, count, pos =>
@@ -168,16 +168,16 @@ namespace CalculationModule
 
                 // Buckets that fall outside the sample data get a NaN time and are left out of the
                 // result.
-                if (index0 < 0 || index0 >= _values.Length || index1 < 0 || index1 > _values.Length)
+                if (index0 < 0 || index0 >= values.Length || index1 < 0 || index1 > values.Length)
                 {
-                    erg[pos].time = double.NaN;
+                    buckets[pos].time = double.NaN;
                     return;
                 }
 
 
-                double val = _values[index0];
-                erg[pos].Entry = val;
-                erg[pos].time = index0 / sampleFrequency - TimeOffset;
+                double val = values[index0];
+                buckets[pos].Entry = val;
+                buckets[pos].time = index0 / sampleFrequency - TimeOffset;
 
                 double max, min;
                 min = val;
@@ -185,7 +185,7 @@ namespace CalculationModule
 
                 for (int i = index0; i < index1; i++)
                 {
-                    val = _values[i];
+                    val = values[i];
 
                     if (min > val)
                         min = val;
@@ -193,39 +193,39 @@ namespace CalculationModule
                         max = val;
                 }
 
-                erg[pos].Min = min;
-                erg[pos].Max = max;
+                buckets[pos].Min = min;
+                buckets[pos].Max = max;
 
-                erg[pos].Exit = val;
+                buckets[pos].Exit = val;
             });
 
 
-            List<Point> cal = new List<Point>();
+            List<Point> points = new List<Point>();
 
-            foreach (var item in erg)
+            foreach (var item in buckets)
             {
                 if (!double.IsNaN(item.time))
                 {
-                    cal.Add(new Point(item.time, item.Entry));
+                    points.Add(new Point(item.time, item.Entry));
                     if (item.Entry != item.Min && item.Exit != item.Min)
                     {
 
-                        cal.Add(new Point(item.time, item.Min));
+                        points.Add(new Point(item.time, item.Min));
                     }
 
                     if (item.Entry != item.Max && item.Exit != item.Max)
                     {
-                        cal.Add(new Point(item.time, item.Max));
+                        points.Add(new Point(item.time, item.Max));
                     }
 
                     if (item.Entry != item.Exit)
                     {
-                        cal.Add(new Point(item.time, item.Exit));
+                        points.Add(new Point(item.time, item.Exit));
                     }
                 }
             }
 
-            return cal;
+            return points;
         }
     }
 }
