@@ -14,15 +14,15 @@ namespace CalculationModule
         /// </summary>
         public void Synchronize(CommonCalculationInterface.IWaveformWithSync master, params CommonCalculationInterface.IWaveformWithSync[] waveforms)
         {
-            double[] masterarr = new double[master.NumberOfSync];
-            master.GetSycnTimes(masterarr, 0, 0, master.NumberOfSync);
+            double[] masterSyncTimes = new double[master.NumberOfSync];
+            master.GetSycnTimes(masterSyncTimes, 0, 0, master.NumberOfSync);
 
             foreach (var waveform in waveforms)
             {
-                double[] key = new double[waveform.NumberOfSync];
-                waveform.GetSycnTimes(key, 0, 0, waveform.NumberOfSync);
+                double[] syncTimes = new double[waveform.NumberOfSync];
+                waveform.GetSycnTimes(syncTimes, 0, 0, waveform.NumberOfSync);
 
-                ((CommonCalculationInterface.IWaveform)waveform).TimeOffset = CalcOffset(masterarr, key);
+                ((CommonCalculationInterface.IWaveform)waveform).TimeOffset = CalcOffset(masterSyncTimes, syncTimes);
             }
         }
 
