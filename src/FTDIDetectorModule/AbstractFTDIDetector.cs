@@ -139,8 +139,8 @@ namespace FTDIDetectorModule
 						{
 							if ( ftdiFactory.IsSupportedDeviceDescription( deviceInfo.Description ) )
 							{
-								var ftdiDetecotor = ftdiFactory.CreateFTDIDetector();
-								ftdiDetecotor.ConnectDevice( deviceInfo );
+								var ftdiDetector = ftdiFactory.CreateFTDIDetector();
+								ftdiDetector.ConnectDevice( deviceInfo );
 							}
 						}
 					}
