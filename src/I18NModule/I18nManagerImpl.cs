@@ -402,7 +402,7 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
         {
             string unit = param == DependencyProperty.UnsetValue || param == null ? "" : param.ToString();
             // A string value is parsed with the current thread culture.
-            double retunValue = Convert.ToDouble(value);
+            double returnValue = Convert.ToDouble(value);
 
             if (unit != null && _unitDictionary.Contains(unit))
             {
@@ -411,12 +411,12 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
                     var alterUnit = u.AlternativeUnits.First(x => x.SystemOfMeasurement == CurrentUnit);
                     // Example with Factor 2, Offset 10: 30 becomes (30 - 10) / 2 = 10, and
                     // ConvertValueBack turns 10 into 10 * 2 + 10 = 30.
-                    retunValue = (retunValue - alterUnit.Offset) / alterUnit.Factor;
+                    returnValue = (returnValue - alterUnit.Offset) / alterUnit.Factor;
                 }
             }
             // The result is converted back to the input type. For an int input, 7 with Factor 2
             // gives 3.5, returned rounded to even as 4.
-            return Convert.ChangeType(retunValue, value.GetType());
+            return Convert.ChangeType(returnValue, value.GetType());
         }
         return value;
     }
@@ -478,7 +478,7 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
         if (value != null && value != DependencyProperty.UnsetValue)
         {
             string unit = param == DependencyProperty.UnsetValue ? "" : (string)param;
-            double retunValue = Convert.ToDouble(value);
+            double returnValue = Convert.ToDouble(value);
 
             if (unit != null && _unitDictionary.Contains(unit))
             {
@@ -487,10 +487,10 @@ public class I18nManagerImpl : CommonUIInterfaces.I18n.Ii18nManager
                     var alterUnit = u.AlternativeUnits.First(x => x.SystemOfMeasurement == CurrentUnit);
                     // Relative variants omit Offset, as for differences. With Factor 2, Offset 10,
                     // 30 becomes 15.
-                    retunValue /= alterUnit.Factor;
+                    returnValue /= alterUnit.Factor;
                 }
             }
-            return Convert.ChangeType(retunValue, value.GetType());
+            return Convert.ChangeType(returnValue, value.GetType());
         }
         return value;
     }
