@@ -31,7 +31,7 @@ namespace RibbonModule
         ReadOnlyObservableCollection<RibbonTab> _tabs;
         ObservableCollection<RibbonTab> _tabsInner = new ObservableCollection<RibbonTab>();
        
-        private string _currrentRibbonContext = "RibbonDefaultContext";
+        private string _currentRibbonContext = "RibbonDefaultContext";
 
         public RibbonManager()
         {
@@ -61,13 +61,13 @@ namespace RibbonModule
         {
             get
             {
-                return _currrentRibbonContext;
+                return _currentRibbonContext;
 
             } 
             // Every assignment rebuilds the ribbon, even when the value is unchanged.
             set
             {
-                _currrentRibbonContext = value;
+                _currentRibbonContext = value;
                 OnRibbonContextChanged();
             }
         }
