@@ -58,11 +58,11 @@ namespace DeviceManagerModule.Ribbon
 		/// </summary>
 		private void ActiveViews_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			var obj = _mainRegionWrapper.ActiveViews?.FirstOrDefault();
+			var activeView = _mainRegionWrapper.ActiveViews?.FirstOrDefault();
 
-			if(obj is FrameworkElement p)
+			if(activeView is FrameworkElement view)
 			{
-				devCon = p.DataContext as IDeviceContainer;
+				devCon = view.DataContext as IDeviceContainer;
 			}
 		}
 
@@ -122,29 +122,29 @@ namespace DeviceManagerModule.Ribbon
 
 			private void AddDevice()
 			{
-				IDevice p = _parent.deviceManager.CreateDevice(_dev);
+				IDevice device = _parent.deviceManager.CreateDevice(_dev);
 
 				// Evaluated at click time, so the container that was last active is used.
-				if(_parent.devCon != null && _parent.devCon.CanHold(p))
+				if(_parent.devCon != null && _parent.devCon.CanHold(device))
 				{
-					if(p is IRackMounted t)
+					if(device is IRackMounted rackMounted)
 					{
 						// Rack-mounted devices receive the rack number before being added, so that
 						// it is set once the container holds them.
-						if(_parent.devCon is IWendyRack u)
+						if(_parent.devCon is IWendyRack rack)
 						{
-							t.RackNo = u.RackId;
+							rackMounted.RackNo = rack.RackId;
 						}
 					}
 
-					_parent.devCon.AddDevice(p);
+					_parent.devCon.AddDevice(device);
 				}
 				else
 				{
 					// Fallback when there is no container or it cannot hold the device: add it to
 					// the workspace and show its view.
-					_parent._projectMgr.CurrentProject.WorkspaceDevices.AddDevice(p);
-					_parent._mainRegionWrapper.Region.ShowView(p.View);
+					_parent._projectMgr.CurrentProject.WorkspaceDevices.AddDevice(device);
+					_parent._mainRegionWrapper.Region.ShowView(device.View);
 				}
 			}
 		}
