@@ -65,13 +65,13 @@ namespace DeviceManagerModule.Ribbon
 
 			#region seht, ob rack schon offen auf dem Hauptbildschirm offen ist
 			IRackDevice devCon = null;
-			FrameworkElement p = mainRegionWrapper.ActiveViews?.FirstOrDefault() as FrameworkElement;
+			FrameworkElement activeView = mainRegionWrapper.ActiveViews?.FirstOrDefault() as FrameworkElement;
 
-			if(p != null)
+			if(activeView != null)
 			{
 				// Only the first active view is checked; devCon stays null when its DataContext is
 				// not a rack.
-				devCon = p.DataContext as IRackDevice;
+				devCon = activeView.DataContext as IRackDevice;
 			}
 			#endregion
 
@@ -84,8 +84,8 @@ namespace DeviceManagerModule.Ribbon
 				// unknown description yields a null type and is skipped.
 				if(typeof(IRackMountedDevice).IsAssignableFrom(deviceManager.GetDeviceType(dev)))
 				{
-					var c = new CardRibbonItem(dev, deviceManager, devCon, _projectMgr, mainRegionWrapper.Region);
-					RibbonItems.Add(c);
+					var cardItem = new CardRibbonItem(dev, deviceManager, devCon, _projectMgr, mainRegionWrapper.Region);
+					RibbonItems.Add(cardItem);
 				}
 			}
 			#endregion
@@ -117,18 +117,18 @@ namespace DeviceManagerModule.Ribbon
 
 			private void AddDevice()
 			{
-				IDevice p = deviceManager.CreateDevice(dev);
+				IDevice device = deviceManager.CreateDevice(dev);
 
 				// Goes into the open rack only when it is virtual and can hold the card; otherwise
 				// the card is added to the workspace and its view shown.
-				if(devCon != null && devCon.CanHold(p) && devCon.Key.IsVirtual)
+				if(devCon != null && devCon.CanHold(device) && devCon.Key.IsVirtual)
 				{
-					devCon.AddDevice(p);
+					devCon.AddDevice(device);
 				}
 				else
 				{
-					_projectMgr.CurrentProject.WorkspaceDevices.AddDevice(p);
-					mainRegion.ShowView(p.View);
+					_projectMgr.CurrentProject.WorkspaceDevices.AddDevice(device);
+					mainRegion.ShowView(device.View);
 				}
 			}
 		}
