@@ -60,7 +60,7 @@ namespace Zalmevan2MonitorModule
                 // do not reach this device.
                 virtualClone.RunningConfigGen = this.RunningConfigGen.Clone();
             }
-            return (IDevice)virtualClone;
+            return virtualClone;
         }
 
         /// <summary>
