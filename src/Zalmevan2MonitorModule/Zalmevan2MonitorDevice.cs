@@ -59,7 +59,7 @@ namespace Zalmevan2MonitorModule
                 // device.
                 virtualClone.RunningConfigGen = this.RunningConfigGen.Clone();
             }
-            return (IDevice)virtualClone;
+            return virtualClone;
         }
 
         /// <summary>
