@@ -38,7 +38,7 @@ namespace ZalmevanMonitorModule
         public override IDevice CreateVirtualClone()
         {
             {
-                var r =
+                var clone =
                     new ZalmevanMonitorDevice
                     {
                         Key = new AtgDeviceKey(XmlKey.Modultype, XmlKey.Subtype)
@@ -48,11 +48,11 @@ namespace ZalmevanMonitorModule
                 // yields a clone without one rather than a shared reference.
                 if (RunningConfigGen != null)
                 {
-                    r.RunningConfigGen = RunningConfigGen.Clone();
+                    clone.RunningConfigGen = RunningConfigGen.Clone();
                 }
 
 
-                return r;
+                return clone;
             }
         }
 
