@@ -16,7 +16,7 @@ namespace BraroTo
 		public Dixon2MonitorCardDeviceType() :
 			base( "A6500-UM-D2", "lblATG_UM_VELNERIA2", "lblUniversalMeasurementCard_A6500_UM_D" )
 			{
-			TypeNo = 114;
+			TypeNo = DixonDeviceTypes.MonitorCard;
 			SubTypeNo = 0;
 			}
 
