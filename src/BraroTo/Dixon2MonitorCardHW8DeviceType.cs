@@ -17,7 +17,7 @@ namespace BraroTo
 		public Dixon2MonitorCardHW8DeviceType() :
 			base( "A6500-UM-D2-HW8", "lblATG_UM_VELNERIA2_HW8", "lblUniversalMeasurementCard_A6500_UM_D" )
 			{
-			TypeNo = 114;
+			TypeNo = DixonDeviceTypes.MonitorCard;
 			SubTypeNo = 0;
 			}
 
