@@ -12,7 +12,7 @@ namespace Dixon4BaseInterface
         public Dixon4MonitorCardDeviceType()
             : base("A6500-UM-D4","lblATG_UM_DIXON4","lblUniversalMeasurementCard_A6500_UM_D4")
         {
-            TypeNo = (short)114;
+            TypeNo = DixonDeviceTypes.MonitorCard;
             SubTypeNo = 0;
         }
 
@@ -29,7 +29,7 @@ namespace Dixon4BaseInterface
         public Dixon4MonitorCardHW8DeviceType()
             : base("A6500-UM-D4-HW8", "lblATG_UM_DIXON4_HW8", "lblUniversalMeasurementCard_A6500_UM_D4")
         {
-            TypeNo = (short)114;
+            TypeNo = DixonDeviceTypes.MonitorCard;
             SubTypeNo = 0;
         }
 
