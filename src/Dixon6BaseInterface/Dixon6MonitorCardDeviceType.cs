@@ -11,7 +11,7 @@ namespace Dixon6BaseInterface
         /// </summary>
         public Dixon6MonitorCardDeviceType() : base("A6500-UM-D6", "lblATG_UM_DIXON6", "lblUniversalMeasurementCard_A6500_UM_D6")
         {
-            TypeNo = 114;
+            TypeNo = DixonDeviceTypes.MonitorCard;
             SubTypeNo = 0;
         }
 
