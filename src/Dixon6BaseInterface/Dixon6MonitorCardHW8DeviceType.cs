@@ -10,7 +10,7 @@ namespace Dixon6BaseInterface
         /// </summary>
         public Dixon6MonitorCardHW8DeviceType() : base("A6500-UM-D6-HW8", "lblATG_UM_DIXON6_HW8", "lblUniversalMeasurementCard_A6500_UM_D6")
         {
-            TypeNo = 114;
+            TypeNo = DixonDeviceTypes.MonitorCard;
             SubTypeNo = 0;
         }
 
