@@ -24,7 +24,7 @@ namespace BraroTo
 		public override decimal UIOrder
 			{
 			// Sorts directly before the HW8 variant, which uses 1200004.
-			get { return (decimal) 1200003; }
+			get { return 1200003; }
 			}
 
 		public override CommonDeviceInterface.Device.BaseDeviceTypeEnum BaseType
