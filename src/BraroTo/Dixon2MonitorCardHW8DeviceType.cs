@@ -25,7 +25,7 @@ namespace BraroTo
 		public override decimal UIOrder
 			{
 			// One above the plain D2 card, so this variant is listed right after it.
-			get { return (decimal) 1200004; }
+			get { return 1200004; }
 			}
 
 
