@@ -11,7 +11,7 @@ namespace ZalmevanBaseInterface
         public Zalmevan2HW8MonitorDeviceType()
             : base("A6500-UM_B2_HW8", "lblATG_UM_B2_HW8", "lblUniversalMeasurementCard_A6500_UM_B2_HW8")
         {
-            this.TypeNo = 98;
+            this.TypeNo = ZalmevanDeviceTypes.MonitorCard;
             this.SubTypeNo = 0;
         }
 
