@@ -10,7 +10,7 @@ namespace ZalmevanBaseInterface
         public Zalmevan2MonitorDeviceType()
             : base("A6500-UM_B2", "lblATG_UM_B2", "lblUniversalMeasurementCard_A6500_UM_B2")
         {
-            this.TypeNo = 98;
+            this.TypeNo = ZalmevanDeviceTypes.MonitorCard;
             this.SubTypeNo = 0;
         }
 
