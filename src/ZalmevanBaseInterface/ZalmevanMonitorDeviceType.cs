@@ -10,7 +10,7 @@ namespace ZalmevanBaseInterface
         public ZalmevanMonitorDeviceType()
             : base("A6500-UM", "lblATG_UM_B", "lblUniversalMeasurementCard_A6500_UM_B")
         {
-            this.TypeNo = 98;
+            this.TypeNo = ZalmevanDeviceTypes.MonitorCard;
             this.SubTypeNo = 0;
         }
 
