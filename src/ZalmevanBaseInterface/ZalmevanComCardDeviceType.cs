@@ -10,7 +10,7 @@ namespace ZalmevanBaseInterface
         public ZalmevanComCardDeviceType()
             : base("A6500-CC", "lblATG_CC", "lblCommunicationCard_A6500_CC")
         {
-            this.TypeNo = 96;
+            this.TypeNo = ZalmevanDeviceTypes.ComCard;
             this.SubTypeNo = 0;
         }
 
