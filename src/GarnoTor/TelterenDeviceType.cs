@@ -17,12 +17,12 @@ namespace GarnoTor
 
             // The i18n manager is fetched from the service locator, so constructing any device
             // type fails unless the container is set up first.
-            var _i18n = CommonServiceLocator.ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>();
+            var i18nManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<CommonUIInterfaces.I18n.Ii18nManager>();
             // Both display names are pushed in by the i18n manager and refreshed when the language
             // changes; the private setters raise change notifications for bound views.
-            _i18n.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", displayNameId,
+            i18nManager.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", displayNameId,
                 x => x.DisplayName);
-            _i18n.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", longDisplayNameId,
+            i18nManager.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", longDisplayNameId,
                 x => x.LongDisplayName);
         }
 
