@@ -19,11 +19,11 @@ namespace DixonBaseInterface
         public DixonDeviceType(string typeName, string displayNameId, string longDisplayNameId)
         {
             this.typeName = typeName;
-            var im = ServiceLocator.Current.GetInstance<Ii18nManager>();
+            var i18nManager = ServiceLocator.Current.GetInstance<Ii18nManager>();
             // The property expressions pick which private setter receives each localized text, so
             // renaming DisplayName or LongDisplayName means updating these expressions too.
-            im.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", displayNameId, (DixonDeviceType x) => x.DisplayName);
-            im.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", longDisplayNameId, (DixonDeviceType x) => x.LongDisplayName);
+            i18nManager.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", displayNameId, (DixonDeviceType x) => x.DisplayName);
+            i18nManager.RegisterPropertyUpdate(this, "SharedDictionaries_Gobal", longDisplayNameId, (DixonDeviceType x) => x.LongDisplayName);
         }
 
         private string typeName;
