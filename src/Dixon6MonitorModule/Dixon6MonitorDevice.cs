@@ -197,9 +197,9 @@ namespace Dixon6MonitorModule
                 // Simulate.
                 simulationActivate.Value[item.Index - 1] = state;
 
-                uint key = 30;
-                simulationActivate.Isactive[key] = (byte)(itemSimulate ? 1 : 0);
-                simulationActivate.Value[key] = itemSimulate ? value : 0;
+                uint codeSlot = 30;
+                simulationActivate.Isactive[codeSlot] = (byte)(itemSimulate ? 1 : 0);
+                simulationActivate.Value[codeSlot] = itemSimulate ? value : 0;
             }
             else if (opBoolItems.Count == 2)
             {
@@ -220,11 +220,11 @@ namespace Dixon6MonitorModule
                 simulationActivate.Isactive[item1.Index - 1] = (byte)(item1.Simulate ? 1 : 0);
                 simulationActivate.Value[item1.Index - 1] = state1;
 
-                uint key = 30;
+                uint codeSlot = 30;
                 // Slot 30 is active when either item is simulated, and the code uses both values
                 // even if only one item is simulated.
-                simulationActivate.Isactive[key] = (byte)(anySimulate ? 1 : 0);
-                simulationActivate.Value[key] = anySimulate ? value : 0;
+                simulationActivate.Isactive[codeSlot] = (byte)(anySimulate ? 1 : 0);
+                simulationActivate.Value[codeSlot] = anySimulate ? value : 0;
             }
 
             simulationActivate.Mode = 1;
