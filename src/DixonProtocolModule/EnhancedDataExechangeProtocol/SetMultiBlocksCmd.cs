@@ -8,11 +8,11 @@ namespace DixonProtocolModule.EnhancedDataExechangeProtocol {
     ///     Used to bulk set configuration blocks in a single command
     /// </summary>
     public class SetMultiBlocksCmd : AbstractDataExchangeCmd {
-        private readonly AbstractBlock[] _blks;
+        private readonly AbstractBlock[] _blocks;
 
-        public SetMultiBlocksCmd(AbstractBlock[] blks, ushort seqNo)
+        public SetMultiBlocksCmd(AbstractBlock[] blocks, ushort seqNo)
           : base(seqNo, 20) {
-            _blks = blks;
+            _blocks = blocks;
         }
 
         public Action<Exception> Callback { get; set; }
@@ -22,7 +22,7 @@ namespace DixonProtocolModule.EnhancedDataExechangeProtocol {
             long totalbytes = 0;
 
             //First Calculate total overall length
-            foreach (var block in _blks)
+            foreach (var block in _blocks)
                 totalbytes += block.GetBlockBytes().Length;
 
             // Four extra bytes hold the block count ahead of the data, e.g. three 10-byte blocks
@@ -31,11 +31,11 @@ namespace DixonProtocolModule.EnhancedDataExechangeProtocol {
 
             // Insert The block cnt
 
-            Buffer.BlockCopy(BitConverter.GetBytes(_blks.Length), 0, payload, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(_blocks.Length), 0, payload, 0, 4);
             int offset = 4;
 
             //Then serialise these into it.
-            foreach (var block in _blks) {
+            foreach (var block in _blocks) {
                 // GetBlockBytes is called again here, so it must return the same length as in the
                 // sizing loop or the copy overruns or leaves a gap.
                 var bytes = block.GetBlockBytes();
