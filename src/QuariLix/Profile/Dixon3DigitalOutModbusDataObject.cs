@@ -64,20 +64,20 @@ namespace QuariLix.Profile
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // Key for channel 7 is "Config.TempProc.DO7.DScr.C"; ReadFromContainer looks up the
             // same key, so both formats must stay identical.
-            statusMetaData.SetElement(string.Format("Config.TempProc.DO{0}.DScr.C", (object)base.ChannelNo), (uint)base.SelectedDataSource.Item2.Source.ToUInt());
-            statusMetaData.SetElement(string.Format("Config.TempProc.DO{0}.Fct.C", (object)base.ChannelNo), base.SelectedFunction.FuncId);
+            statusMetaData.SetElement(string.Format("Config.TempProc.DO{0}.DScr.C", base.ChannelNo), (uint)base.SelectedDataSource.Item2.Source.ToUInt());
+            statusMetaData.SetElement(string.Format("Config.TempProc.DO{0}.Fct.C", base.ChannelNo), base.SelectedFunction.FuncId);
             // The metadata document is written back before the function block is written, so it is
             // already stored when WriteFunctionToContainer and AddLogEvents run.
             ProfileHelper.SetStatusMetaData(configContainer, statusMetaData);
             if (Log.IsDebugEnabled)
             {
-                Log.Debug((object)string.Format("write: SelectedDataSource: Item1 (ScalarMeasurement): {0}, Item2 (ScalarSource): {1}, {2}", (object)((IMeasurement)base.SelectedDataSource.Item1).DisplayName, (object)base.SelectedDataSource.Item2.DisplayName, (object)base.SelectedDataSource.Item2.Source));
+                Log.Debug(string.Format("write: SelectedDataSource: Item1 (ScalarMeasurement): {0}, Item2 (ScalarSource): {1}, {2}", ((IMeasurement)base.SelectedDataSource.Item1).DisplayName, base.SelectedDataSource.Item2.DisplayName, base.SelectedDataSource.Item2.Source));
             }
             var block = WriteFunctionToContainer(configContainer, limitSuppression);
             AddLogEvents(configContainer, block);
             if (Log.IsDebugEnabled)
             {
-                Log.Debug((object)$"result after Write: : {block}");
+                Log.Debug($"result after Write: : {block}");
             }
             ResultBlock = block;
             // Runs last so an override sees the finished block; here it does nothing.
@@ -93,46 +93,46 @@ namespace QuariLix.Profile
             BsonDocument statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
             // A missing key falls back to 0, which only matches a source whose Source value
             // converts to 0.
-            uint itemValueOrFallback = statusMetaData.GetElementValueOrFallback(string.Format("Config.TempProc.DO{0}.DScr.C", (object)base.ChannelNo), (uint)0);
-            var tuple = base.AvailableDataSources.FirstOrDefault(delegate (Tuple<IScalarMeasurement, AbstractScalarSource> x) {
-                return ((AbstractScalarSource) x.Item2).Source.ToUInt() == itemValueOrFallback;
+            uint storedSource = statusMetaData.GetElementValueOrFallback(string.Format("Config.TempProc.DO{0}.DScr.C", base.ChannelNo), (uint)0);
+            var dataSource = base.AvailableDataSources.FirstOrDefault(delegate (Tuple<IScalarMeasurement, AbstractScalarSource> x) {
+                return x.Item2.Source.ToUInt() == storedSource;
             });
             // An unknown source value is an error unless ProfileHelper.checkInactive() is true; in
             // that case the first available source is used, so AvailableDataSources must not be
             // empty.
-            if (tuple == null)
+            if (dataSource == null)
             {
                 if (!ProfileHelper.checkInactive())
                 {
-                    throw new ProfileConstandException(string.Format("Config.TempProc.DO{0}.DScr.C", (object)base.ChannelNo));
+                    throw new ProfileConstandException(string.Format("Config.TempProc.DO{0}.DScr.C", base.ChannelNo));
                 }
                 base.SelectedDataSource = base.AvailableDataSources.First();
             }
             else
             {
-                base.SelectedDataSource = tuple;
+                base.SelectedDataSource = dataSource;
             }
             if (Log.IsDebugEnabled)
             {
-                Log.Debug((object)string.Format("read: SelectedDataSource: Item1 (ScalarMeasurement): {0}, Item2 (ScalarSource): {1}, {2}", (object)((IMeasurement) base.SelectedDataSource.Item1).DisplayName, (object) base.SelectedDataSource.Item2.DisplayName, (object) base.SelectedDataSource.Item2.Source));
+                Log.Debug(string.Format("read: SelectedDataSource: Item1 (ScalarMeasurement): {0}, Item2 (ScalarSource): {1}, {2}", ((IMeasurement) base.SelectedDataSource.Item1).DisplayName, base.SelectedDataSource.Item2.DisplayName, base.SelectedDataSource.Item2.Source));
             }
-            ushort elementValueOrFallback = statusMetaData.GetElementValueOrFallback<ushort>(string.Format("Config.TempProc.DO{0}.Fct.C", (object)base.ChannelNo), (ushort)0);
-            var abstractFunction = base.AvailableFunctions.FirstOrDefault(delegate (AbstractFunction x) {
-                return x.FuncId == elementValueOrFallback;
+            ushort storedFunctionId = statusMetaData.GetElementValueOrFallback<ushort>(string.Format("Config.TempProc.DO{0}.Fct.C", base.ChannelNo), (ushort)0);
+            var function = base.AvailableFunctions.FirstOrDefault(delegate (AbstractFunction x) {
+                return x.FuncId == storedFunctionId;
             });
-            if (abstractFunction == null)
+            if (function == null)
             {
                 // Same rule as for the data source: throw, or fall back to the first available
                 // function.
                 if (!ProfileHelper.checkInactive())
                 {
-                    throw new ProfileConstandException(string.Format("Config.TempProc.DO{0}.Fct.C", (object)base.ChannelNo));
+                    throw new ProfileConstandException(string.Format("Config.TempProc.DO{0}.Fct.C", base.ChannelNo));
                 }
                 base.SelectedFunction = base.AvailableFunctions.First();
             }
             else
             {
-                base.SelectedFunction = abstractFunction;
+                base.SelectedFunction = function;
             }
             double innerLimitA;
             double innerLimitB;
