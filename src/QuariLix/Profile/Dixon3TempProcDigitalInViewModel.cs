@@ -45,31 +45,31 @@ namespace QuariLix.Profile
         {
             //0,bloock 1,Block wert 2
             byte indexNoBl = 1;
-            _ba_AuthentFct = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionBypass = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetMaxTemp = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch1 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch2 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch3 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch4 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch5 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch6 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch7 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch8 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch9 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch10 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch11 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch12 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch13 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch14 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch15 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatch16 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionResetLatchAll = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_EvtTrigger = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionBypassCh1 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionBypassCh2 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionBypassCh3 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
-            _ba_FunctionBypassCh4 = new BlockAddress(14, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_AuthentFct = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionBypass = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetMaxTemp = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch1 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch2 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch3 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch4 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch5 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch6 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch7 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch8 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch9 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch10 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch11 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch12 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch13 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch14 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch15 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatch16 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionResetLatchAll = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_EvtTrigger = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionBypassCh1 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionBypassCh2 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionBypassCh3 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
+            _ba_FunctionBypassCh4 = new BlockAddress(BlockAddress.COMPONENT_FUNCTION, indexNoBl++, (short)GenericBlockAddress.Value);
             // Block 0, index 0, value 0 is the address used for "no input".
             _ba_FunctionOff = new BlockAddress(0, 0, 0);
         }
@@ -341,15 +341,15 @@ namespace QuariLix.Profile
 
             // Only Dixon functions get the Modbus and event-trigger handling here. Every other
             // function goes straight to the base writer.
-            var fct2 = fct as DixonMonitorFunctionProperty;
-            if (fct2 is null)
+            var dixonFct = fct as DixonMonitorFunctionProperty;
+            if (dixonFct is null)
             {
                 base.WriteFunctionToContainer(fct, configContainer);
                 return;
             }
             // Modbus is supported only for the four bypass channels. Any other Modbus function
             // returns here without reaching the base writer, so nothing is written for it.
-            if (fct2.UseModbus)
+            if (dixonFct.UseModbus)
             {
                 byte index;
                 switch (fct.FunctionId)
@@ -373,20 +373,20 @@ namespace QuariLix.Profile
                 // Each bypass channel has its own software input block, with the channel number as
                 // its index (BypassCh3 is index 3). The block is set up as a 0 to 1 range, which
                 // is a single on/off value.
-                var par_soft1 = configContainer.GetBlock<SoftwareInput>((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, index);
-                par_soft1.Identifier = index;
-                par_soft1.Rangemin = 0;
-                par_soft1.Rangemax = 1;
+                var softwareInput = configContainer.GetBlock<SoftwareInput>(BlockAddress.COMPONENT_SOFTWARE_INPUT, index);
+                softwareInput.Identifier = index;
+                softwareInput.Rangemin = 0;
+                softwareInput.Rangemax = 1;
 
-                var source = new BlockAddress(60, 1, 0);
+                var source = new BlockAddress(BlockAddress.COMPONENT_SOFTWARE_INPUT_ACTIVATE, 1, 0);
                 // The command value for channel n is element n-1 of the activate block at (60, 1,
                 // 0). For example, BypassCh2 reads _Values[1]. The entry is written into the
                 // status metadata row "Data.Command.BypassChN" and marked writable.
-                BlockDataSource maxpos_x = BlockDataSourceHelper.CreateBlockDataSource<SoftwareInputActivate, int>(source, x => x._Values[index - 1], (ushort)4, 1u);
+                BlockDataSource commandSource = BlockDataSourceHelper.CreateBlockDataSource<SoftwareInputActivate, int>(source, x => x._Values[index - 1], (ushort)4, 1u);
 
                 var containerMeta = ProfileHelper.GetStatusMetaData(configContainer);
                 var row = "Data.Command.BypassCh" + index;
-                containerMeta.SetElement(row + ".DS", maxpos_x);
+                containerMeta.SetElement(row + ".DS", commandSource);
                 containerMeta.SetElement(row + ".W", true);
 
                 ProfileHelper.SetStatusMetaData(configContainer, containerMeta);
@@ -397,17 +397,17 @@ namespace QuariLix.Profile
             {
                 var containerMeta = ProfileHelper.GetStatusMetaData(configContainer);
 
-                var dataCaptureEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
+                var dataCaptureEvt = configContainer.GetBlock<DataCaptureEvt>(BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
                 if (fct.UseDin1)
                 {
                     AddEventTriggerToDigitalIn(containerMeta, "Data", 1, EventIdHelper.GetIDEventID((int)EvtTrigger_Evts.Digital1));
-                    dataCaptureEvt.Datasource[EventIdHelper.GetIDEventIndex((int)EvtTrigger_Evts.Digital1)] = new BlockAddress(2, 1, 1);
+                    dataCaptureEvt.Datasource[EventIdHelper.GetIDEventIndex((int)EvtTrigger_Evts.Digital1)] = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 1, 1);
                 }
 
                 if (fct.UseDin2)
                 {
                     AddEventTriggerToDigitalIn(containerMeta, "Data", 2, EventIdHelper.GetIDEventID((int)EvtTrigger_Evts.Digital2));
-                    dataCaptureEvt.Datasource[EventIdHelper.GetIDEventIndex((int)EvtTrigger_Evts.Digital2)] = new BlockAddress(2, 2, 1);
+                    dataCaptureEvt.Datasource[EventIdHelper.GetIDEventIndex((int)EvtTrigger_Evts.Digital2)] = new BlockAddress(BlockAddress.COMPONENT_DIGITAL_INPUT, 2, 1);
                 }
                 ProfileHelper.SetStatusMetaData(configContainer, containerMeta);
             }
@@ -443,19 +443,19 @@ namespace QuariLix.Profile
                     }
                 }
 
-                var event2 = fct as FunctionPropertyTrigger;
-                if (event2 != null)
+                var trigger = fct as FunctionPropertyTrigger;
+                if (trigger != null)
                 {
                     // The trigger's pins are read from the capture-event block, not from the
                     // function block. Off is derived: it is true only when neither pin is set, and
                     // in that case Off is also disabled, matching the UI rule.
-                    var blockEvt = configContainer.GetBlock<DataCaptureEvt>((byte)BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
-                    event2.UseDin1 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital1);
-                    event2.UseDin2 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital2);
-                    event2.UseOff = !event2.UseDin1 && !event2.UseDin2 ;
-                    if (event2.UseOff)
+                    var blockEvt = configContainer.GetBlock<DataCaptureEvt>(BlockAddress.COMPONENT_EVENT_MGR, 1/*!*/);
+                    trigger.UseDin1 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital1);
+                    trigger.UseDin2 = CheckBlockAddress(blockEvt, (int)EvtTrigger_Evts.Digital2);
+                    trigger.UseOff = !trigger.UseDin1 && !trigger.UseDin2 ;
+                    if (trigger.UseOff)
                     {
-                        event2.OffEnabled = false;
+                        trigger.OffEnabled = false;
                     }
                 }
             }
@@ -474,11 +474,11 @@ namespace QuariLix.Profile
                     }
                 }
 
-                var fct2 = fct as DixonMonitorFunctionProperty;
+                var dixonFct = fct as DixonMonitorFunctionProperty;
  
                 // The input choice for a Dixon function is rebuilt from the data source address
                 // stored in its function block.
-                SetInputAddrForFct(fct2, function.Datasource);
+                SetInputAddrForFct(dixonFct, function.Datasource);
             
             }
             else
@@ -488,21 +488,21 @@ namespace QuariLix.Profile
         }
         protected override BlockAddress GetInputAddrForFct(WendyMonitorFunctionProperty fct)
         {
-            var fct2 = fct as DixonMonitorFunctionProperty;
+            var dixonFct = fct as DixonMonitorFunctionProperty;
             // A Modbus bypass points at its own software input block, channel n at index n. Modbus
             // on any other function gives the empty address (0, 0, 0).
-            if (fct2?.UseModbus == true)
+            if (dixonFct?.UseModbus == true)
             {
-                switch (fct2.FunctionId)
+                switch (dixonFct.FunctionId)
                 {
                     case FunctionId.BYPASS_CH1:
-                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)1, (byte)GenericBlockAddress.Value);
+                        return new BlockAddress(BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)1, (byte)GenericBlockAddress.Value);
                     case FunctionId.BYPASS_CH2:
-                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)2, (byte)GenericBlockAddress.Value);
+                        return new BlockAddress(BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)2, (byte)GenericBlockAddress.Value);
                     case FunctionId.BYPASS_CH3:
-                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)3, (byte)GenericBlockAddress.Value);
+                        return new BlockAddress(BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)3, (byte)GenericBlockAddress.Value);
                     case FunctionId.BYPASS_CH4:
-                        return new BlockAddress((byte)BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)4, (byte)GenericBlockAddress.Value);
+                        return new BlockAddress(BlockAddress.COMPONENT_SOFTWARE_INPUT, (byte)4, (byte)GenericBlockAddress.Value);
                     default:
                         return new BlockAddress(0, 0, 0);
                 }
@@ -513,13 +513,13 @@ namespace QuariLix.Profile
         }
         protected override void SetInputAddrForFct(WendyMonitorFunctionProperty fct , BlockAddress addr)
         {
-           var fct2 = fct as DixonMonitorFunctionProperty;
-            if (fct2 != null)
+           var dixonFct = fct as DixonMonitorFunctionProperty;
+            if (dixonFct != null)
             {
                 // All input flags are cleared first, so only the one derived from addr stays set.
                 fct.UseDin1 = false;
                 fct.UseDin2 = false;
-                ((DixonMonitorFunctionProperty)fct).UseModbus = false;
+                dixonFct.UseModbus = false;
                 fct.UseOff = false;
                 // On the digital-in connector, index 1 selects DIN1 and index 2 selects DIN2. Any
                 // other index, or any other component, is shown as Off.
@@ -545,16 +545,16 @@ namespace QuariLix.Profile
                     switch (fct.FunctionId)
                     {
                         case FunctionId.BYPASS_CH1:
-                            ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 1;
+                            dixonFct.UseModbus = addr.Index == 1;
                             break;
                         case FunctionId.BYPASS_CH2:
-                            ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 2;
+                            dixonFct.UseModbus = addr.Index == 2;
                             break;
                         case FunctionId.BYPASS_CH3:
-                            ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 3;
+                            dixonFct.UseModbus = addr.Index == 3;
                             break;
                         case FunctionId.BYPASS_CH4:
-                            ((DixonMonitorFunctionProperty)fct).UseModbus = addr.Index == 4;
+                            dixonFct.UseModbus = addr.Index == 4;
                             break;
                     }
                 }
@@ -629,12 +629,10 @@ namespace QuariLix.Profile
         /// </summary>
         protected override FrameworkElement CreateView()
         {
-            var x2 = new DixonProfileModule.Interfaces.DixonMonitorDigitalInputView
+            return new DixonProfileModule.Interfaces.DixonMonitorDigitalInputView
             {
                 DataContext = this,
             };
-
-            return x2;
         }
 
 
