@@ -62,7 +62,7 @@ namespace QuariLix.Profile
                 return null;
 
             // The profile identity is stored in the basis block at 10/1.
-            var configBasis = aconfig.ConfigContainer.GetBlock<BasisInfo>((byte)10, (byte)1);
+            var configBasis = aconfig.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             if (configBasis == null || !configBasis.PathExist("Profile.Name") || !configBasis.PathExist("Profile.Version"))
                 return null;
 
