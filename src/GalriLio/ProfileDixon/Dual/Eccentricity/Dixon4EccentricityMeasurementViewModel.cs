@@ -83,7 +83,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             if (SelectedOutOfSpeedRangeSuppressionType == OutOfSpeedRangeSuppressionType.EvaluationAndCurrentOut)
             {
                 // result for simulation has to be 1 for analog out
-                ValueSwitch simResult = configContainer.GetBlock<ValueSwitch>(100, (byte)ChannelNumber);
+                ValueSwitch simResult = configContainer.GetBlock<ValueSwitch>(BlockAddress.COMPONENT_VALUE_SWITCH, (byte)ChannelNumber);
                 simResult.Datasource = _ba_MeasureDistStat.GetValueAddr(simModeItem.Valueid);
                 simResult.Switchsource = AdditionalMeasurementOkSource;
                 simResult.Switchvalue = (float)MeasuringBegin;
@@ -156,7 +156,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             LogChannelType channel = _channelNumber == 1 ? LogChannelType.Channel1 : LogChannelType.Channel2;
             
             // Allocates one logic block of type 13 and tags it for this channel.
-            var lb = ProfileHelper.AllocBlocks<LogicBlock>(container, 13, 1, x => { x.Tag = tag; })[0];
+            var lb = ProfileHelper.AllocBlocks<LogicBlock>(container, BlockAddress.COMPONENT_LOGIC, 1, x => { x.Tag = tag; })[0];
             // The first input is inverted, so the output is the AND of "additional measurement not
             // OK" and the device status.
             LogicBlockHelper.SetAnd(lb, LogicBlockHelper.InversionEnum.Input1, new BlockAddress[] { AdditionalMeasurementOkSource, _ba_deviceStatus });
