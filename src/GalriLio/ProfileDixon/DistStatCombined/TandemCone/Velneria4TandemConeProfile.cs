@@ -49,7 +49,7 @@ namespace GalriLio.ProfileDixon.DistStatCombined.TandemCone
 
     protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
     {
-      BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(10, 1);
+      BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
       // The inactive check comes after the block is fetched but before any metadata value is read,
       // so an inactive profile loads without name or version checks.
       if (ProfileHelper.checkInactive())
