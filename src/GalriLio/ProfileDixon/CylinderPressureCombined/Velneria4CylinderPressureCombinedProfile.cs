@@ -60,7 +60,7 @@ namespace GalriLio.ProfileDixon.CylinderPressureCombined
 
     protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
     {
-      BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(10, 1);
+      BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
       // When the helper reports inactive, the metadata checks below are skipped entirely, so
       // mismatched name or version data is not rejected here.
       if (ProfileHelper.checkInactive())
@@ -166,7 +166,7 @@ namespace GalriLio.ProfileDixon.CylinderPressureCombined
       AbstractWendyConfig wc = config as AbstractWendyConfig;
       if (wc != null)
       {
-        BasisInfo profileMetaData = wc.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+        BasisInfo profileMetaData = wc.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
 
         // Both paths are checked with PathExist before GetValue, so a block without them is
         // skipped instead of failing on read.
