@@ -119,7 +119,7 @@ namespace GalriLio.ProfileDixon.AbsoluteShaftVibration
         /// </summary>
         protected override void ReadMetaDataFromContainer(AtgContainer configContainer)
         {
-            BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(10, 1);
+            BasisInfo profileMetaData = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             // A name or version mismatch throws ProfileConstandException carrying the offending
             // metadata path.
             if (profileMetaData.GetValue<string>("Profile.Name") != ProfileName)
@@ -175,7 +175,7 @@ namespace GalriLio.ProfileDixon.AbsoluteShaftVibration
             AbstractWendyConfig wc = config as AbstractWendyConfig;
             if (wc != null)
             {
-                BasisInfo profileMetaData = wc.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+                BasisInfo profileMetaData = wc.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
 
                 if (profileMetaData != null &&
                   profileMetaData.PathExist("Profile.Name") && profileMetaData.PathExist("Profile.Version"))
