@@ -44,7 +44,7 @@ namespace GalriLio.ProfileDixon.DistStatCombined.TandemCone
             AbstractWendyConfig wendyConfig = config as AbstractWendyConfig;
             if (wendyConfig != null)
             {
-                var basisInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+                var basisInfo = wendyConfig.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
                 if (basisInfo != null &&
                     basisInfo.PathExist("Profile.Name") &&
                     basisInfo.PathExist("Profile.Version") &&
