@@ -62,7 +62,7 @@ namespace GalriLio.ProfileDixon.Dual.Eccentricity
             string versionPath = WendyBaseInterface.WendyProfil.AbstractSingleChannelPartFactory.GetProfilePartVersionPath(channelNo);
             string namePath = WendyBaseInterface.WendyProfil.AbstractSingleChannelPartFactory.GetProfilePartNamePath(channelNo);
 
-            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+            BasisInfo basisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             if (basisInfo != null &&
                 Dixon4EccentricitySingleChannelPart.IsValidProfileVersion(basisInfo.GetValue<string>(versionPath)) &&
                 basisInfo.GetValue<string>(namePath) == Dixon4EccentricitySingleChannelPart.PROFILE_PART_NAME)
