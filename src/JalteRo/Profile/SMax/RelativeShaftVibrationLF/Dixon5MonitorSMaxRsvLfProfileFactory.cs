@@ -38,7 +38,7 @@ namespace JalteRo.Profile.SMax.RelativeShaftVibrationLF
             {
                 // Block 10, sub 1 holds the profile name and version; a missing block leaves the
                 // result null.
-                BasisInfo bi = wc.ConfigContainer.GetBlock<BasisInfo>(10, 1);
+                BasisInfo bi = wc.ConfigContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
 
                 if (bi != null && bi.PathExist("Profile.Name") && bi.PathExist("Profile.Version"))
                 {
