@@ -59,7 +59,7 @@ namespace JalteRo.Profile.Dual.AbsoluteBearingVibration {
     /// <returns></returns>
     public override bool FitsToConfig(byte channelNo, AtgContainer configContainer) {
       // No basis info block means no match for this channel.
-      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
       if (docBasisInfo != null) {
         string profVersion = docBasisInfo.GetValue<string>(AbstractSingleChannelPartFactory.GetProfilePartVersionPath(channelNo));
         // A match requires both the stored part name and the version "0.0".
