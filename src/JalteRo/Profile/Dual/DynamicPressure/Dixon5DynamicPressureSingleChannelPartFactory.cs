@@ -83,7 +83,7 @@ namespace JalteRo.Profile.Dual.DynamicPressure
     /// <returns></returns>
     public override bool FitsToConfig(byte channelNo, AtgContainer configContainer) {
       // A missing basis info block means the part is not configured, so the method returns false.
-      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
       if (docBasisInfo != null) {
         string profVersion = docBasisInfo.GetValue<string>(AbstractSingleChannelPartFactory.GetProfilePartVersionPath(channelNo));
         // Both the name and the exact version "0.0" must match for this channel.
