@@ -48,7 +48,7 @@ namespace JalteRo.Profile.Dual.RelativeShaftVibrationLF {
     public override bool FitsToConfig(byte channelNo, AtgContainer configContainer) {
       // Without the basis info block the channel cannot be matched, so the method falls through to
       // false.
-      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(10, 1);
+      BasisInfo docBasisInfo = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
       if (docBasisInfo != null) {
         string profVersion = docBasisInfo.GetValue<string>(AbstractSingleChannelPartFactory.GetProfilePartVersionPath(channelNo));
         // Both the stored name and the stored version for this channel must match; a matching name
