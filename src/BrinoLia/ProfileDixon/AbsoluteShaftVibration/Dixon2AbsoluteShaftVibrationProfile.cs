@@ -59,7 +59,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
         {
             // Block 10, index 1 of the container is where this method expects the name and
             // version.
-            BasisInfo info = configContainer.GetBlock<BasisInfo>(10, 1);
+            BasisInfo info = configContainer.GetBlock<BasisInfo>(BlockAddress.COMPONENT_METADATA, 1);
             // The name must equal this class's ProfileName exactly, so a container saved by
             // another profile type is rejected.
             if (info.GetValue<string>("Profile.Name") != ProfileName)
