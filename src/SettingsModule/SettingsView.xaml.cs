@@ -310,8 +310,7 @@ namespace SettingsModule
                     r = new System.IO.StreamReader(path);
                     System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(T));
 
-                    var result = (T)serializer.Deserialize(r);
-                    return result;
+                    return (T)serializer.Deserialize(r);
                 }
                 else
                 {
