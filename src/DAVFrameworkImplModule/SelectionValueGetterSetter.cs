@@ -144,10 +144,10 @@ namespace DAVFrameworkImplModule
 				// property is missing, the item itself is used.
 				if (x.DisplayMember != null)
 				{
-					var bla = x.SelectionValue.GetType().GetProperty(x.DisplayMember);
-					if (bla != null)
+					var displayProperty = x.SelectionValue.GetType().GetProperty(x.DisplayMember);
+					if (displayProperty != null)
 					{
-						item = bla.GetValue(x.SelectionValue);
+						item = displayProperty.GetValue(x.SelectionValue);
 					}
 				}
 
