@@ -92,10 +92,10 @@ namespace JalteRo.Profile.Dual.ShaftBending
         protected override void WritePartMetaDataToContainer(DravaRia.AtgCommunication.AtgContainer configContainer)
         {
             var basicInfo = configContainer.GetBlock<BasisInfo>(_ba_BasisInfo);
-            String path = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
-            String path2 = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
-            basicInfo.SetValue(path, ProfilePartName);
-            basicInfo.SetValue(path2, ProfilePartVersion);
+            String namePath = AbstractSingleChannelPartFactory.GetProfilePartNamePath(ChannelNo);
+            String versionPath = AbstractSingleChannelPartFactory.GetProfilePartVersionPath(ChannelNo);
+            basicInfo.SetValue(namePath, ProfilePartName);
+            basicInfo.SetValue(versionPath, ProfilePartVersion);
 
             var statusMetaData = ProfileHelper.GetStatusMetaData(configContainer);
 
