@@ -60,9 +60,9 @@ namespace NavigationModule
             // When the main region has no active view left, CurrentMainRegionViewModel keeps the
             // last one.
             if (_main.ActiveViews.FirstOrDefault() is FrameworkElement fe
-                && fe.DataContext != null && fe.DataContext is IMainRegionViewModel vm2)
+                && fe.DataContext != null && fe.DataContext is IMainRegionViewModel activeViewModel)
             {
-                CurrentMainRegionViewModel = vm2;
+                CurrentMainRegionViewModel = activeViewModel;
             }
         }
 
@@ -74,17 +74,17 @@ namespace NavigationModule
             }
             set
             {
-                if (_currentMainRegionViewModel != null && _currentMainRegionViewModel is INotifyPropertyChanged notify)
+                if (_currentMainRegionViewModel != null && _currentMainRegionViewModel is INotifyPropertyChanged oldNotifier)
                 {
-                    PropertyChangedEventManager.RemoveHandler(notify, HeadlineViewModel_PropertyChanged, "Headline1");
+                    PropertyChangedEventManager.RemoveHandler(oldNotifier, HeadlineViewModel_PropertyChanged, "Headline1");
                 }
                 _currentMainRegionViewModel = value;
                 // Called between removing and adding the handler so Headline is refreshed, or set
                 // to empty for a null model, even when the new model has no change notification.
                 HeadlineViewModel_PropertyChanged(null, null);
-                if (_currentMainRegionViewModel != null && _currentMainRegionViewModel is INotifyPropertyChanged notify2)
+                if (_currentMainRegionViewModel != null && _currentMainRegionViewModel is INotifyPropertyChanged newNotifier)
                 {
-                    PropertyChangedEventManager.AddHandler(notify2, HeadlineViewModel_PropertyChanged, "Headline1");
+                    PropertyChangedEventManager.AddHandler(newNotifier, HeadlineViewModel_PropertyChanged, "Headline1");
                 }
             }
         }
