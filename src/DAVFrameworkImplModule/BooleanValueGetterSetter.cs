@@ -81,7 +81,7 @@ namespace DAVFrameworkImplModule
 
         #region protected methods
 
-        protected virtual void UpdateModelDenpendingValue()
+        protected virtual void UpdateModelDependingValue()
         {
         }
 
@@ -134,7 +134,7 @@ namespace DAVFrameworkImplModule
                     PropertyChangedEventManager.AddHandler(model as INotifyPropertyChanged, ModelPropertyChanged, string.Empty);
                 }
 
-                UpdateModelDenpendingValue();
+                UpdateModelDependingValue();
 
                 RaisePropertyChanged("Model");
 

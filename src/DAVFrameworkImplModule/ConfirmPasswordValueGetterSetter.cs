@@ -100,7 +100,7 @@ namespace DAVFrameworkImplModule
 
         #region protected methods
 
-        protected virtual void UpdateModelDenpendingValue()
+        protected virtual void UpdateModelDependingValue()
         {
         }
 
@@ -158,7 +158,7 @@ namespace DAVFrameworkImplModule
 
                 // Dependent data is rebuilt before Model and Value are announced, so bindings read
                 // the new state.
-                UpdateModelDenpendingValue();
+                UpdateModelDependingValue();
 
                 RaisePropertyChanged("Model");
 

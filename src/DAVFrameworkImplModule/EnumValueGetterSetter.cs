@@ -132,13 +132,13 @@ namespace DAVFrameworkImplModule
 
             // Any model change rebuilds the list, since the filter rule may depend on other model
             // properties.
-            UpdateModelDenpendingValue();
+            UpdateModelDependingValue();
         }
         #endregion
 
         #region protected methods
 
-        protected virtual void UpdateModelDenpendingValue()
+        protected virtual void UpdateModelDependingValue()
         {
             try
             {
@@ -236,7 +236,7 @@ namespace DAVFrameworkImplModule
                     PropertyChangedEventManager.AddHandler(model as INotifyPropertyChanged, ModelPropertyChanged, string.Empty);
                 }
 
-                UpdateModelDenpendingValue();
+                UpdateModelDependingValue();
 
                 RaisePropertyChanged("Model");
             }

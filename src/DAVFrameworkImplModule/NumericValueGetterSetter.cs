@@ -107,7 +107,7 @@ namespace DAVFrameworkImplModule
 
         #region protected methods
 
-        protected virtual void UpdateModelDenpendingValue()
+        protected virtual void UpdateModelDependingValue()
         {
         }
 
@@ -216,7 +216,7 @@ namespace DAVFrameworkImplModule
                     AttachModel(model as INotifyPropertyChanged);
                 }
 
-                UpdateModelDenpendingValue();
+                UpdateModelDependingValue();
 
                 RaisePropertyChanged("Model");
 

@@ -88,7 +88,7 @@ namespace DAVFrameworkImplModule
 			LocalizeMetadata();
 		}
 
-		protected virtual void UpdateModelDenpendingValue()
+		protected virtual void UpdateModelDependingValue()
 		{
 		}
 
@@ -128,7 +128,7 @@ namespace DAVFrameworkImplModule
 				{
 					PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)model, ModelPropertyChanged, string.Empty);
 				}
-				UpdateModelDenpendingValue();
+				UpdateModelDependingValue();
 				RaisePropertyChanged(nameof(Model));
 				RaisePropertyChanged(nameof(Value));
 			}

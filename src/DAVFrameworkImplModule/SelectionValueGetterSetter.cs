@@ -88,7 +88,7 @@ namespace DAVFrameworkImplModule
 			LocalizeMetadata();
 		}
 
-		protected virtual void UpdateModelDenpendingValue()
+		protected virtual void UpdateModelDependingValue()
 		{
 
 			selectionSrcName = pInfo.GetAttributeValue((SelectionAttribute x) => x.SelectionScr, null);
@@ -188,7 +188,7 @@ namespace DAVFrameworkImplModule
 				{
 					PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)model, ModelPropertyChanged, string.Empty);
 				}
-				UpdateModelDenpendingValue();
+				UpdateModelDependingValue();
 				RaisePropertyChanged(nameof(Model));
 				RaisePropertyChanged(nameof(Value));
 			}

@@ -428,11 +428,11 @@ namespace DAVFrameworkImplModule
                     Value.Model = Model;
                 }
 
-                UpdateModelDenpendingValue();
+                UpdateModelDependingValue();
             }
         }
 
-        protected virtual void UpdateModelDenpendingValue()
+        protected virtual void UpdateModelDependingValue()
         {
             LocalizeMetadata();
         }
