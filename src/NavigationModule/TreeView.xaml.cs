@@ -41,7 +41,7 @@ namespace NavigationModule
 
         /// <summary>
         /// Marking Handled stops Selected from bubbling to ancestor containers, which would
-        /// otherwise overwrite SeletedItem with a parent item.
+        /// otherwise overwrite SelectedItem with a parent item.
         /// </summary>
         private void TreeViewSelectedItemChanged(object sender, RoutedEventArgs e)
         {
@@ -50,7 +50,7 @@ namespace NavigationModule
             {
                 if (Model != null)
                 {
-                    Model.SeletedItem = tvi.DataContext as TreeViewItemViewModell;
+                    Model.SelectedItem = tvi.DataContext as TreeViewItemViewModell;
                 }
                 tvi.BringIntoView();
                 e.Handled = true;

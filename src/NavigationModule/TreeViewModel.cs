@@ -29,7 +29,7 @@ namespace NavigationModule
         private INavigationManager _navigationManager;
         private IEventAggregator _eventAggregator;
 
-        private TreeViewItemViewModell _seletedItem;
+        private TreeViewItemViewModell _selectedItem;
 
         #endregion
 
@@ -79,24 +79,24 @@ namespace NavigationModule
             }
         }
 
-        public TreeViewItemViewModell SeletedItem
+        public TreeViewItemViewModell SelectedItem
         {
-            get { return _seletedItem; }
+            get { return _selectedItem; }
             set {
-                _seletedItem = value; 
-                // SelectedObject is derived from SeletedItem, so both notifications are needed for
+                _selectedItem = value; 
+                // SelectedObject is derived from SelectedItem, so both notifications are needed for
                 // bindings to refresh.
                 RaisePropertyChanged("SelectedObject");
-                RaisePropertyChanged("SeletedItem");
+                RaisePropertyChanged("SelectedItem");
             }
         }
         public object SelectedObject
         {
             get
             {
-                if (SeletedItem == null)
+                if (SelectedItem == null)
                     return null;
-                return SeletedItem.Model;
+                return SelectedItem.Model;
             }
         }
         #endregion
