@@ -62,7 +62,7 @@ namespace NavigationModule.AbstractDeviceList
         {
             InitDependencies();
             InitCommands();
-            InitInterfaceImplementaions();
+            InitInterfaceImplementations();
         }
         #endregion
 
@@ -101,7 +101,7 @@ namespace NavigationModule.AbstractDeviceList
         #endregion
 
         #region Interface Implemenations
-        private void InitInterfaceImplementaions()
+        private void InitInterfaceImplementations()
         {
             InitIMainRegionViewModel();
             InitIDeleteItem();
@@ -160,7 +160,7 @@ namespace NavigationModule.AbstractDeviceList
                 RaisePropertyChanged("SelectedDevice");
                 RaisePropertyChanged("SelectedObject");
                 // The delete command must exist before this setter runs. Init builds it in
-                // InitInterfaceImplementaions, so the selection must not be set before Init has
+                // InitInterfaceImplementations, so the selection must not be set before Init has
                 // finished.
                 _deleteItemCmd.RaiseCanExecuteChanged();
 
