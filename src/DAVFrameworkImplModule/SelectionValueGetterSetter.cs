@@ -125,7 +125,7 @@ namespace DAVFrameworkImplModule
 								DisplayMember = displayMember,
 
 								//while loading displayname object hasn't fired I18n who triggers Translation.
-								//translation will be done later at "protected virtual void LocalizeMetadat()".
+								//translation will be done later at "protected virtual void LocalizeMetadata()".
 								SelectionDisplayName = item.ToString()
 							});
 						}
