@@ -36,9 +36,9 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             UIElementCollection _items = internalChildren;
             // first use the viewsizelimits constraint as the basis
             var width = constraint.Width;
-            var weigths = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
+            var totalWeight = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
 
-            var columnCnt = GetColumnCount(constraint, weigths);
+            var columnCnt = GetColumnCount(constraint, totalWeight);
 
             columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
             Size childConstrains = new Size();
@@ -76,20 +76,20 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
         {
             // need more colums than we have 
             if (weights.Max() > colCnt) return int.MaxValue;
-            int Qual = 0;
+            int quality = 0;
             int curColCnt = 0;
             foreach (var w in weights)
             {
                 if (curColCnt + w > colCnt)
                 {
                     // need a new row
-                    Qual += (int)((colCnt - curColCnt) * 2);
+                    quality += (colCnt - curColCnt) * 2;
                     curColCnt = 0;
                 }
                 curColCnt += w;
             }
-            Qual += (int)((colCnt - curColCnt) * 2);
-            return Qual;
+            quality += (colCnt - curColCnt) * 2;
+            return quality;
         }
 
         private int CalcOptColCnt(IEnumerable<int> weights, int maxColCnt)
@@ -107,8 +107,8 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             var width = constraint.Width;
 
 
-            var weigths = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
-            var columnCnt = GetColumnCount(constraint, weigths);
+            var totalWeight = _items.Cast<UIElement>().Sum(x => CustomPanel.GetColumnWeight(x));
+            var columnCnt = GetColumnCount(constraint, totalWeight);
             columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
 
             // Measure and arrange use different widths: arrange subtracts 0.1 and ignores
