@@ -15,7 +15,7 @@ namespace WebBrowserModule
 {
     /// <summary>
     /// Base for the on-screen and off-screen browsers. Subclasses create or find the Chromium
-    /// control in InitBrowser and must store it in m.
+    /// control in InitBrowser and must store it in _browser.
     /// </summary>
     public abstract class CefSharpAbstractBrowser : BindableBase, IBaseWebBrowser
     {
@@ -125,19 +125,19 @@ namespace WebBrowserModule
         {
             get
             {
-                // The browser is created lazily on first access. InitBrowser must assign m, or
+                // The browser is created lazily on first access. InitBrowser must assign _browser, or
                 // every read of WebBrowser calls InitBrowser again.
-                if (m == null)
+                if (_browser == null)
                 {
                     InitBrowser();
                     RaisePropertyChanged("WebBrowser");
                 }
-                return m;
+                return _browser;
             }
 
         }
 
-        protected IWebBrowser m;
+        protected IWebBrowser _browser;
 
         /// <summary>
         /// The base implementations return null and run nothing. The browsers override

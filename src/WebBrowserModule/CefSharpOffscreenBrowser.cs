@@ -50,8 +50,8 @@ namespace WebBrowserModule
 
         private ChromiumWebBrowser _webBrowser
         {
-            get { return (ChromiumWebBrowser)m; }
-            set { m = value; }
+            get { return (ChromiumWebBrowser)_browser; }
+            set { _browser = value; }
         }
 
         private void CleanBrowser()

@@ -31,8 +31,8 @@ namespace WebBrowserModule
         private DelegateCommand _startNewDevToolCmd;
         private ChromiumWebBrowser _webBrowser
         {
-            get { return (ChromiumWebBrowser)m; }
-            set { m = value; }
+            get { return (ChromiumWebBrowser)_browser; }
+            set { _browser = value; }
         }
 
 
