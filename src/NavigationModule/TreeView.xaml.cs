@@ -22,13 +22,13 @@ namespace NavigationModule
         const double ScrollMargin = 40;
         const double ScrollSpeed = 5.0;
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private static int i;
-        private Timer t = new Timer(Model =>
+        private static int _hoverTicks;
+        private Timer _hoverTimer = new Timer(state =>
                                         {
-                                            i++;
+                                            _hoverTicks++;
                                         }, null, 0, 10);
 
-        private Point? p;
+        private Point? _dragStart;
         private TreeViewItem _tvi;
 
         public TreeView()
@@ -61,14 +61,14 @@ namespace NavigationModule
         {
             // Remembers where the press happened and on which container, so MouseMove can tell a
             // drag from a click.
-            p = e.GetPosition(null);
+            _dragStart = e.GetPosition(null);
             _tvi = sender as TreeViewItem;
         }
 
         private void TreeViewItem_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // Clears the pending drag so moving with the button released starts nothing.
-            p = null;
+            _dragStart = null;
             _tvi = null;
         }
 
@@ -77,14 +77,14 @@ namespace NavigationModule
             // Handled keeps the same MouseMove from reaching ancestor containers, so only the
             // innermost item considers starting a drag.
             e.Handled = true;
-            if (p.HasValue)
+            if (_dragStart.HasValue)
             {
                 // A drag starts only after the pointer moves more than 5 device-independent units
                 // from the press point.
-                if ((p.Value - e.GetPosition(null)).Length > 5)
+                if ((_dragStart.Value - e.GetPosition(null)).Length > 5)
                 {
                     // Cleared before DoDragDrop so one press starts at most one drag operation.
-                    p = null;
+                    _dragStart = null;
                     TreeViewItemViewModell tvivm = _tvi?.DataContext as TreeViewItemViewModell;
                     if (tvivm != null)
                     {
@@ -130,7 +130,7 @@ namespace NavigationModule
         private void TreeViewItem_DragEnter(object sender, DragEventArgs e)
         {
             // Restarts the hover counter that the timer increments every 10 ms.
-            i = 0;
+            _hoverTicks = 0;
         }
 
         private void TreeViewItem_DragOver(object sender, DragEventArgs e)
@@ -140,7 +140,7 @@ namespace NavigationModule
             AutoScrollWithDraggedItem(e);
             // Effects are only worked out once the pointer has stayed over an item for about 25
             // ticks (about 250 ms). Scrolling above still runs on every call.
-            if (i < 25) return;
+            if (_hoverTicks < 25) return;
             TreeViewItem tvi = sender as TreeViewItem;
             if (tvi != null)
             {
