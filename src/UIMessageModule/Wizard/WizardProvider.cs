@@ -46,7 +46,7 @@ namespace UIMessageModule.Wizard
             // overrides that handler's e.Cancel.
             if (confirmCloseAction != null)
             {
-                v.Closing += D_Closing;
+                v.Closing += Dialog_Closing;
                 this.ConfirmCloseAction = confirmCloseAction;
             }
 
@@ -74,7 +74,7 @@ namespace UIMessageModule.Wizard
             return vm.Result;
         }
 
-        private void D_Closing(object sender, CancelEventArgs e)
+        private void Dialog_Closing(object sender, CancelEventArgs e)
         {
             e.Cancel = !ConfirmCloseAction();
         }
