@@ -195,16 +195,16 @@ namespace DAVFrameworkImplModule
 
 			// Argument 1 of the attribute constructor holds the pattern; a null pattern means no
 			// check.
-			var declaredAttrUpdateDataSoucre = pInfo.CustomAttributes.First(x => x.AttributeType.Name == "IsPasswordAttribute");
+			var passwordAttribute = pInfo.CustomAttributes.First(x => x.AttributeType.Name == "IsPasswordAttribute");
 
-			if (declaredAttrUpdateDataSoucre.ConstructorArguments[1].Value is not null)
+			if (passwordAttribute.ConstructorArguments[1].Value is not null)
 			{
 				try
 				{
 					// The 5-second timeout caps matching time for costly patterns; a timeout is
 					// logged and reported as its own failure.
 					var match = Regex.IsMatch(Value,
-										  declaredAttrUpdateDataSoucre.ConstructorArguments[1].Value.ToString(),
+										  passwordAttribute.ConstructorArguments[1].Value.ToString(),
 										  RegexOptions.None,
 										  TimeSpan.FromMilliseconds(5000));
 
