@@ -64,8 +64,8 @@ namespace DAVFrameworkImplModule
 			if (decimalPlaces != 0)
 			{
 				// The separator is escaped because "." would otherwise match any character.
-				var decSeperator = Regex.Escape(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-				result = @"^((-?)([0-9]*" + decSeperator + @"[0-9]";
+				var decimalSeparator = Regex.Escape(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+				result = @"^((-?)([0-9]*" + decimalSeparator + @"[0-9]";
 
 				if (decimalPlaces > 1)
 				{
@@ -100,11 +100,11 @@ namespace DAVFrameworkImplModule
 			var result = input;
 			if (!string.IsNullOrEmpty(input))
 			{
-				var decSeperator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+				var decimalSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 				// Both '.' and ',' are replaced (the '|' inside the class is matched literally
 				// too); thousands separators are also replaced, so "1.000,5" would end up with two
 				// separators.
-				result = Regex.Replace(input, @"[\.|,]", decSeperator);
+				result = Regex.Replace(input, @"[\.|,]", decimalSeparator);
 			}
 			return result;
 		}
