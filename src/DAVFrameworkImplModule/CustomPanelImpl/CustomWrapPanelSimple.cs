@@ -41,11 +41,11 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             var columnCnt = GetColumnCount(constraint, totalWeight);
 
             columnCnt = CalcOptColCnt(_items.Cast<UIElement>().Select(x => CustomPanel.GetColumnWeight(x)), columnCnt);
-            Size childConstrains = new Size();
+            Size childConstraints = new Size();
             // Each child gets its weight times one column's width, which is reduced by 0.5 so that
             // rounding cannot push a full row past the panel width.
-            childConstrains.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
-            childConstrains.Height = constraint.Height;
+            childConstraints.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
+            childConstraints.Height = constraint.Height;
             double x = 0;
             double accY = 0;
             int rowWidth = 0;
@@ -53,7 +53,7 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             for (int i = 0; i < _items.Count; i++)
             {
                 var child = _items[i];
-                child.Measure(new Size(childConstrains.Width * CustomPanel.GetColumnWeight(child), childConstrains.Height));
+                child.Measure(new Size(childConstraints.Width * CustomPanel.GetColumnWeight(child), childConstraints.Height));
                 // multiple items can occopy the same row, so we calculate the positions to determin the maxWidth
                 if (rowWidth + CustomPanel.GetColumnWeight(child) > columnCnt)
                 {
@@ -115,9 +115,9 @@ namespace DAVFrameworkImplModule.CustomPanelImpl
             // MinChildWidth, while measure subtracts 0.5.
             double baseColumnWidth = constraint.Width / columnCnt - 0.1;
 
-            Size childConstrains = new Size();
-            childConstrains.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
-            childConstrains.Height = constraint.Height;
+            Size childConstraints = new Size();
+            childConstraints.Width = Math.Max(constraint.Width, MinChildWidth) / columnCnt - 0.5;
+            childConstraints.Height = constraint.Height;
             double x = 0;
             double y = 0;
             int rowWidth = 0;
