@@ -350,7 +350,7 @@ namespace JalteRo.Profile
                             }
                             break;
                         case CoarseVoltageRangeEnum._minus15To15Volt:
-                            switch ((SupplyType)comp.SupplyType)
+                            switch (comp.SupplyType)
                             {
                                 case SupplyType.Disabled_Supply:
                                     sensor.Type = SensorType.PLUS_MINUS_15V;
@@ -372,7 +372,7 @@ namespace JalteRo.Profile
                             }
                             break;
                         case CoarseVoltageRangeEnum._minus30To0Volt:
-                            switch ((SupplyType)comp.SupplyType)
+                            switch (comp.SupplyType)
                             {
                                 case SupplyType.Disabled_Supply:
                                     sensor.Type = SensorType.EDDYCURRENT;
@@ -744,7 +744,7 @@ namespace JalteRo.Profile
                         }
                         break;
                     case CoarseVoltageRangeEnum._minus15To15Volt:
-                        switch ((SupplyType)comp.SupplyType)
+                        switch (comp.SupplyType)
                         {
                             case SupplyType.Disabled_Supply:
                                 sensor.Type = SensorType.PLUS_MINUS_15V;
@@ -766,7 +766,7 @@ namespace JalteRo.Profile
                         }
                         break;
                     case CoarseVoltageRangeEnum._minus30To0Volt:
-                        switch ((SupplyType)comp.SupplyType)
+                        switch (comp.SupplyType)
                         {
                             case SupplyType.Disabled_Supply:
                                 sensor.Type = SensorType.EDDYCURRENT;
