@@ -126,7 +126,7 @@ namespace DeviceStandIn
         public string Name { get; }
         public IDictionary<ushort, Card> Cards { get; }
 
-        /// <summary>The cards answer as legacy com cards: 009's protocol only.</summary>
+        /// <summary>The cards answer as legacy com cards: BobComCardModule's protocol only.</summary>
         public bool Legacy { get; set; }
 
         // protocol ids of the card commands (WendyProtocolModule CommandExecutionImpl) and of BobComCardModule's data exchange

@@ -29,7 +29,7 @@ using WendyProfileModule.Interfaces;
 namespace DeviceUtility.Tests.CommonProfile
 {
     /// <summary>
-    /// The monitor cards of the first family: 065's device creation for a scanned slot with its
+    /// The monitor cards of the first family: MelbeNia's device creation for a scanned slot with its
     /// fallback, and the checks by which CommonProfileModule's profiles refuse a container that is not theirs.
     /// The profiles and their view models cannot be made here: their constructors register their
     /// names with the i18n manager (a contract with WPF ResourceDictionaries), their sub view

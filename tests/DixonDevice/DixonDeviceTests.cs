@@ -16,7 +16,7 @@ namespace DeviceUtility.Tests.DixonDevice
 {
     /// <summary>
     /// The Dixon monitor card (FenbeRio, DixonProtocolModule, Dixon2MonitorModule). The device and the data exchange (WendyProtocolModule's base of DixonProtocolModule's)
-    /// hold WPF types and cannot be created here; the job runs below them: 043's multi-block command
+    /// hold WPF types and cannot be created here; the job runs below them: DixonProtocolModule's multi-block command
     /// (which sends the tuned blocks, see tests/TempProc) on a card link of AtgCommonModule's framing to the
     /// device stand-in. The Dixon2 factories are asked in tests/DixonVariants.
     /// </summary>
