@@ -2350,7 +2350,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             CheckResult cr = null;
 
             //Check max speed more than 20kHz (above this we have no warranty)
-            double c1 = calc1();
+            double c1 = calcToothFrequency();
             if (c1 > 20000)
             {
                 cr = new CheckResult();
@@ -2362,7 +2362,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             }
 
             //Check symmetry for min sample frequency of 10kHz
-            double c2 = calc2(c1);
+            double c2 = calcShortPulseFrequency(c1);
             // Static input allows an effective frequency up to 20000. Dynamic input allows up to
             // 40000.
             if (Inputmode == InputModeSelect.STATIC && c2 > 20000)
@@ -2472,7 +2472,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         /// Pulse frequency in Hz = rpm / 60 * teeth. Example: 20000 rpm with 60 teeth gives 20000
         /// Hz, exactly at the limit. Zero teeth gives 0.
         /// </summary>
-        private double calc1()
+        private double calcToothFrequency()
         {
             if (Numberofteeth != 0)
             {
@@ -2488,7 +2488,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
         /// Frequency scaled to the shortest pulse half at this symmetry, in percent. Example: 20000
         /// Hz at 25 % gives 40000. Zero symmetry gives 0.
         /// </summary>
-        private double calc2(double c1)
+        private double calcShortPulseFrequency(double c1)
         {
             if (Symmetry != 0)
             {
