@@ -861,7 +861,7 @@ namespace IxveRa.Profile
         /// node "A" with child "B" (uid 7, numeric value 1.23456) gives "A.B = 1.235" for uid 7.
         /// The first match in child order wins when uids repeat.
         /// </summary>
-        private string Travers(AbstractStatusElement ele, ushort uid)
+        private string Traverse(AbstractStatusElement ele, ushort uid)
         {
             if (ele.Uid == uid)
             {
@@ -893,7 +893,7 @@ namespace IxveRa.Profile
             {
                 foreach (var child in statusnode.Childern)
                 {
-                    string path = Travers(child, uid);
+                    string path = Traverse(child, uid);
                     if (path != null)
                     {
                         return ele.Name + "." + path;
