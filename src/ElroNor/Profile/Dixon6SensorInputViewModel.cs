@@ -10,7 +10,6 @@ using DixonProfileModule.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Windows;
 using JalteRo.Profile;
 using WendyBaseInterface.WendyProfile;
