@@ -223,8 +223,8 @@ namespace FenbeRio
                 // Does nothing unless the card is running, matching CanActivateSimulationMode.
                 if (OnlineState == OnlineStateEnum.Online)
                 {
-                    // Both the warning and the locked-program check sit inside this branch, so
-                    // once the warning is suppressed the locked check is skipped too.
+                    // Only the warning is skipped once suppressed; the locked-program check
+                    // below runs every time.
                     if (AvoidFurtherDialogsSimulationWarning == false)
                     {
                         Tuple<ResultEnum, bool> result = MsgProvider.ShowModalMsg<bool>(I18nResources["lblWarning"] as string,
@@ -243,13 +243,13 @@ namespace FenbeRio
                         {
                             return;
                         }
+                    }
 
-                        bool isSimSysProgramLocked = GetParentSystem()?.CurrentSystemProgramState == SystemProgramState.Locked;
-                        if (isSimSysProgramLocked)
-                        {
-                            CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
-                            return;
-                        }
+                    bool isSimSysProgramLocked = GetParentSystem()?.CurrentSystemProgramState == SystemProgramState.Locked;
+                    if (isSimSysProgramLocked)
+                    {
+                        CommonErrorMessageHelper.ShowModalRightsOkSystemProgramStateLocked();
+                        return;
                     }
 
                     // The simulation items are rebuilt right before the dialog opens, so it shows
