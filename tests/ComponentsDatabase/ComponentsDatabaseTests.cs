@@ -152,6 +152,21 @@ namespace DeviceUtility.Tests.ComponentsDatabase
         }
 
         [TestMethod]
+        public void MagneticPickup_WrittenByItsReaderWriter_KeepsItsSensitivity()
+        {
+            var readerWriters = AppContainer.Create().ResolveMany(typeof(IComponentReaderWritter)).Cast<IComponentReaderWritter>().ToList();
+            var pickup = new MagneticPickupSensor { ID = Guid.NewGuid(), NameNew = "MPU", Sensitivity = 12.5f, Impedance = 950f, CurrentBoost = true };
+            var bson = new BsonDocument();
+
+            readerWriters.First(rw => rw.CanWrite(pickup)).Write(bson, "Ch1.Sensor", pickup);
+            var read = (MagneticPickupSensor)readerWriters.Single(rw => rw.CanRead(bson, "Ch1.Sensor")).Read(bson, "Ch1.Sensor");
+
+            Assert.AreEqual(12.5f, read.Sensitivity);
+            Assert.AreEqual(950f, read.Impedance);
+            Assert.IsTrue(read.CurrentBoost);
+        }
+
+        [TestMethod]
         public void NumericEditor_RejectsValueOutOfRangeAndNoNumber()
         {
             var model = new Limits();

@@ -22,12 +22,14 @@ namespace ComponentsDatabaseModule.DB2Bson
     /// </summary>
     protected override void Read(BsonDocument bson, string path, MagneticPickupSensor result)
     {
+      base.Read(bson, path, result);
       result.Impedance = bson.GetElementValueOrFallback(path + IMPEDANCE, 0f);
       result.CurrentBoost = bson.GetElementValueOrFallback(path + CURRENT_BOOST, false);
     }
 
     protected override void Write(BsonDocument bson, string path, MagneticPickupSensor component)
     {
+      base.Write(bson, path, component);
       bson.SetElement(path + IMPEDANCE, component.Impedance);
       bson.SetElement(path + CURRENT_BOOST, component.CurrentBoost);
     }
