@@ -81,7 +81,7 @@ namespace DeviceUtility
             {
                 // Only files directly in the plugins folder are considered. On failure the process
                 // exits with -1 and no modules are loaded.
-                moduleFileNames = Directory.EnumerateFiles(moduleDirectory, "./*Module.dll", SearchOption.TopDirectoryOnly).Select(x => Path.GetFullPath(x));
+                moduleFileNames = Directory.EnumerateFiles(moduleDirectory, "./*Module.dll", SearchOption.TopDirectoryOnly).Select(x => Path.GetFullPath(x)).ToList();
             }
             catch (Exception exception)
             {
