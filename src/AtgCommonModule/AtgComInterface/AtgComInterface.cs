@@ -737,7 +737,7 @@ namespace AtgCommonModule.AtgComInterface
             }
             else
             {
-                return ResultEnum.Ok;
+                return ResultEnum.Cancel;
             }
 
         }
