@@ -135,6 +135,16 @@ namespace DeviceUtility.Tests.Blocks
         }
 
         [TestMethod]
+        public void NewCurrentOutBlock_HasAMeasuringRangeOfNonZeroSpan()
+        {
+            // The container creates the block that a profile fills; an output without a source
+            // keeps this range.
+            var block = new AtgContainer().GetBlock<CurrentOut>((byte)7, (byte)1);
+
+            Assert.IsTrue(block.Measrangemin < block.Measrangemax, $"{block.Measrangemin}..{block.Measrangemax}");
+        }
+
+        [TestMethod]
         public void StatusDescriptor_PointsAtItsField()
         {
             var doc = new BsonDocument();

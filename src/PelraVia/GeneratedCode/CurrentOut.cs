@@ -47,7 +47,7 @@ namespace PelraVia.GeneratedCode
 		{
 			// A calibration factor of 1 and a shift of 0 leave the output current unchanged. Mode
 			// starts at 0–20 mA.
-			_DataSource = new BlockAddress(); _StatusSource = new BlockAddress(); _SuppressionEnabled = 0; _DelayTime = 0; _Mode = CurrentOutMode.MODE_0_20MA; _BreakPoint = new BreakPoint(); _MeasRangeMin = 100; _MeasRangeMax = 100; _OutputCalibration = 1; _OutputShift = 0;
+			_DataSource = new BlockAddress(); _StatusSource = new BlockAddress(); _SuppressionEnabled = 0; _DelayTime = 0; _Mode = CurrentOutMode.MODE_0_20MA; _BreakPoint = new BreakPoint(); _MeasRangeMin = 0; _MeasRangeMax = 100; _OutputCalibration = 1; _OutputShift = 0;
 		}
 
 		protected void CheckMarks() {}
