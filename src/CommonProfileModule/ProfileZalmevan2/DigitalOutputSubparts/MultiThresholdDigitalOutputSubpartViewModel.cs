@@ -903,7 +903,7 @@ namespace CommonProfileModule.ProfileZalmevan2.DigitalOutputSubparts
                 }
             }
 
-            var DIs = this._digitalInputFeeder.GetEnabledDin(this._digitalInputFeeder.OperationModeFct);
+            var DIs = this._digitalInputFeeder?.GetEnabledDin(this._digitalInputFeeder.OperationModeFct);
             var bdiState = new DigitalInStateConst();
             if (this.OperationModesUsed)
             {
