@@ -291,10 +291,9 @@ namespace CommonProfileModule.ProfileZalmevan.Speed
                             break;
                         }
                 }
-                // Runs before Pulseoutinvers is loaded from the block, so it tests the value still
-                // held from before this read, not the one just read. Moving the assignment below
-                // it would change which channels lose advanced synchronization.
-                if (Pulseoutinvers == WorkmodeSelect.INVERSE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
+                // Neither an inverted pulse output, as just read from the block, nor once per
+                // rotation on more than one tooth can be synchronized.
+                if (ms.Pulseoutinvers == WorkmodeSelect.INVERSE || (Numberofteeth > 1 && Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     ActivateAdvancedSynchronization = false;
                 }
