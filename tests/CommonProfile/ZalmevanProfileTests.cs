@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using CommonProfileModule.Profile.Speed;
 using CommonProfileModule.ProfileZalmevan.Speed;
+using CommonProfileModule.ProfileZalmevan2.Speed;
 using DravaRia.AtgCommunication;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
@@ -76,6 +77,12 @@ namespace DeviceUtility.Tests.CommonProfile
         public void ZalmevanSpeedRead_AdvancedSynchronizationFollowsTheInversionJustRead()
         {
             AdvancedSynchronization_FollowsTheInversionOfTheReadConfiguration<ZalmevanSpeedMeasurementViewModel>();
+        }
+
+        [TestMethod]
+        public void Zalmevan2SpeedRead_AdvancedSynchronizationFollowsTheInversionJustRead()
+        {
+            AdvancedSynchronization_FollowsTheInversionOfTheReadConfiguration<Zalmevan2SpeedMeasurementViewModel>();
         }
     }
 }

@@ -335,10 +335,9 @@ namespace CommonProfileModule.ProfileZalmevan2.Speed
                     default:
                         break;
                 }
-                // This test runs on Pulseoutinvers before it is read from the block, so the
-                // current inversion setting decides it. Advanced synchronization is also forced
-                // off for STATE output on wheels with more than one tooth.
-                if ((Pulseoutinvers == WorkmodeSelect.INVERSE) || ((Numberofteeth > 1) && (Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)))
+                // Advanced synchronization is forced off for an inverted pulse output, as read
+                // from the block, and for STATE output on wheels with more than one tooth.
+                if ((msx.Pulseoutinvers == WorkmodeSelect.INVERSE) || ((Numberofteeth > 1) && (Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION)))
                 {
                     ActivateAdvancedSynchronization = false;
                 }
