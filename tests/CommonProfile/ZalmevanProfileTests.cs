@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using CommonDeviceInterface.ComponentsDatabase;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using CommonProfileModule.Profile;
+using CommonProfileModule.Profile.Dual;
 using CommonProfileModule.Profile.Speed;
 using CommonProfileModule.ProfileZalmevan.Speed;
 using CommonProfileModule.ProfileZalmevan2.Speed;
@@ -11,6 +15,8 @@ using Moq;
 using PelraVia.GeneratedCode;
 using WendyBaseInterface.WendyProfile;
 using WendyProfileModule.Interfaces;
+using ZalmevanDynamicPressure = CommonProfileModule.ProfileZalmevan.Dual.DynamicPressure;
+using Zalmevan2DynamicPressure = CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure;
 
 namespace DeviceUtility.Tests.CommonProfile
 {
@@ -83,6 +89,63 @@ namespace DeviceUtility.Tests.CommonProfile
         public void Zalmevan2SpeedRead_AdvancedSynchronizationFollowsTheInversionJustRead()
         {
             AdvancedSynchronization_FollowsTheInversionOfTheReadConfiguration<Zalmevan2SpeedMeasurementViewModel>();
+        }
+
+        /// <summary>
+        /// The sensors that the setup page of a dynamic pressure channel offers: the filter it hands
+        /// the selection dialog when the user opens it.
+        /// </summary>
+        private static Func<SensorComponent, bool> OfferedSensors<TSetup, TPart>()
+        {
+            var part = RuntimeHelpers.GetUninitializedObject(typeof(TPart));
+            GC.SuppressFinalize(part);
+            var sensorInput = RuntimeHelpers.GetUninitializedObject(typeof(SensorInputViewModel));
+            GC.SuppressFinalize(sensorInput);
+            Set(part, typeof(AbstractVibrationSingleChannelPart), "_sensorInputViewModel", sensorInput);
+            var setup = (AbstractVibrationSingleChannelSetupViewModel)RuntimeHelpers.GetUninitializedObject(typeof(TSetup));
+            GC.SuppressFinalize(setup);
+            Set(setup, typeof(AbstractVibrationSingleChannelSetupViewModel), "profile", part);
+            Func<SensorComponent, bool> offered = null;
+            var selection = new Mock<IComponentSelectionService>();
+            selection.Setup(x => x.ShowSelectionDialog(It.IsAny<SensorComponent>(), It.IsAny<Func<SensorComponent, bool>>()))
+                .Callback((SensorComponent _, Func<SensorComponent, bool> filter) => offered = filter)
+                .Returns((SensorComponent)null);
+            Set(setup, typeof(AbstractVibrationSingleChannelSetupViewModel), "_componentSelectionService", selection.Object);
+
+            setup.SelectSensor();
+            return offered;
+        }
+
+        private static void DynamicPressureSetup_OffersVoltageInputsOfPressureOnly<TSetup, TPart>()
+        {
+            // The measure units a voltage input offers need the unit dictionary (WPF): here it
+            // offers none, so its sensitivity unit decides.
+            var units = typeof(VoltageInputComponent).GetField("_availableMeasureUnits", BindingFlags.NonPublic | BindingFlags.Static);
+            units.SetValue(null, new List<CommonUIInterface.I18n.UnitMapper>());
+            try
+            {
+                var offered = OfferedSensors<TSetup, TPart>();
+                Assert.IsTrue(offered(new PiezoElectricICPSensor()));
+                Assert.IsTrue(offered(new StaticPressureSensor()));
+                Assert.IsTrue(offered(new VoltageInputComponent { UnitId = "unit_mBar" }));
+                Assert.IsFalse(offered(new VoltageInputComponent { UnitId = "unit_mV_per_g" }), "a voltage input of acceleration");
+            }
+            finally
+            {
+                units.SetValue(null, null);
+            }
+        }
+
+        [TestMethod]
+        public void ZalmevanDynamicPressureSetup_OffersVoltageInputsOfPressureOnly()
+        {
+            DynamicPressureSetup_OffersVoltageInputsOfPressureOnly<ZalmevanDynamicPressure.DynamicPressureSingleChannelSetupViewModel, ZalmevanDynamicPressure.DynamicPressureSingleChannelPart>();
+        }
+
+        [TestMethod]
+        public void Zalmevan2DynamicPressureSetup_OffersVoltageInputsOfPressureOnly()
+        {
+            DynamicPressureSetup_OffersVoltageInputsOfPressureOnly<Zalmevan2DynamicPressure.DynamicPressureSingleChannelSetupViewModel, Zalmevan2DynamicPressure.DynamicPressureSingleChannelPart>();
         }
     }
 }

@@ -25,9 +25,9 @@ namespace CommonProfileModule.ProfileZalmevan.Dual.DynamicPressure
         {
             get
             {
-                // Voltage inputs pass this filter without the mbar-unit check that the part's
-                // sensor input applies.
-                return x => x is PiezoElectricICPSensor || x is VoltageInputComponent || x is StaticPressureSensor;
+                // Voltage inputs pass this filter only where either unit is mbar, as in the
+                // part's sensor input.
+                return x => x is PiezoElectricICPSensor || (x is VoltageInputComponent && (x.UnitId == "unit_mBar" || x.MeasuringUnitId == "unit_mBar")) || x is StaticPressureSensor;
             }
         }
     }

@@ -14,11 +14,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DynamicPressure
 
         protected override void SetPreselection()
         {
-            // Unlike the part's own filter, this filter accepts any voltage input, with no mbar
-            // check.
+            // Like the part's own filter, the filter below accepts voltage inputs only where
+            // either unit is mbar.
             SelectedSensor = _componentDatabase.DefaultComponent.DefaultPiezoElectricPressureSensor;
         }
 
-        protected override Func<SensorComponent, bool> SensorFilter => x => x is PiezoElectricICPSensor || x is VoltageInputComponent || x is StaticPressureSensor;
+        protected override Func<SensorComponent, bool> SensorFilter => x => x is PiezoElectricICPSensor || (x is VoltageInputComponent && (x.UnitId == "unit_mBar" || x.MeasuringUnitId == "unit_mBar")) || x is StaticPressureSensor;
     }
 }
