@@ -103,6 +103,7 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
         public DistStatDigitalOutputViewModel(int digitalOutNumber, BlockAddress globalCardWarning, AbstractDigitalInViewModel _feederDi, params IMeasurement[] availableFeeder)
         {
             feederDi = _feederDi;
+            _digitalOutNumber = digitalOutNumber;
             // The constructor dereferences _feederDi and availableFeeder.FirstOrDefault() without
             // checks, so both must be non-null and availableFeeder must not be empty. The
             // parameterless constructor passes null and therefore throws.
@@ -113,7 +114,6 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             ba_globalCardWarning = globalCardWarning;
             _availableFeeder = availableFeeder;
             _selectedFeeder = availableFeeder.FirstOrDefault();
-            _digitalOutNumber = digitalOutNumber;
             _measureChannel = availableFeeder.FirstOrDefault().MeasureChannel;
             _digitalOutputSubpartsDictionary.Clear();
 
