@@ -432,11 +432,9 @@ namespace DixonProfileModule.ProfileDixon.Speed
                         break;
                 }
 
-                // Checks the view model's Pulseoutinvers and Numberofteeth before Pulseoutinvers
-                // is assigned, so the result depends on the order in which Numberofteeth and
-                // Pulseoutinvers were read. Moving the assignment above this check changes when
-                // ActivateAdvancedSynchronization is cleared.
-                if (viewModel.Pulseoutinvers == WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
+                // Neither an inverted pulse output, as just read from the block, nor once per
+                // rotation on more than one tooth can be synchronized.
+                if (ms.Pulseoutinvers == WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     viewModel.ActivateAdvancedSynchronization = false;
                 }
