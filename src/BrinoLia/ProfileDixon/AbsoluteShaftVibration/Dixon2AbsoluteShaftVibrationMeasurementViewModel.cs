@@ -276,7 +276,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
         /// <summary>
         /// The device range is stored as a peak-to-peak value. For P-P it is used as is; for RMS it
         /// is divided by 2·√2 for a sine, e.g. 1000 µm P-P gives about 353.6 µm RMS. 0-P falls
-        /// through and returns the same unscaled value.
+        /// through and gets half of it, e.g. 500 µm.
         /// </summary>
         public override double MRangeMax
         {
@@ -292,7 +292,7 @@ namespace BrinoLia.ProfileDixon.AbsoluteShaftVibration
                 {
                     return mRange / (2 * System.Math.Sqrt(2));
                 }
-                return mRange;
+                return mRange / 2;
             }
         }
     }
