@@ -474,6 +474,7 @@ namespace ElroNor.Profile
         if (SelectedSensor is KistlerVoltageInputComponent)
         {
           basisInfo.SetValue("ConverterID" + ChannelNumber.ToString(), SelectedConverter.ID.ToString());
+          AddUsedComponent(container, SelectedConverter);
           sensorBlock.Type = SensorType.ICP_INT_SUPPLY;
           sensorSupplySelect = SensorSupplySelect.DISABLED;
           supplyVoltage = 0.0f;
