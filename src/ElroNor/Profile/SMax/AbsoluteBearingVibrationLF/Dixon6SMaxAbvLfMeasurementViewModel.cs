@@ -320,8 +320,8 @@ namespace ElroNor.Profile.SMax.AbsoluteBearingVibrationLF
         /// <inheritdoc />
         protected override double GetVolt2SiFactorByChannel(ChannelEnum channel)
         {
-            // Aux1 takes its conversion factor from the first input, and every other channel from
-            // the second.
+            // Channel 1 takes its conversion factor from the first input, and every other channel
+            // from the second.
             if (channel == ChannelEnum.Channel1)
             {
                 return _feeder1.Volt2SIFactor;
