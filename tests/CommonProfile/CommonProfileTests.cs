@@ -8,6 +8,7 @@ using CommonDeviceInterfaces.Device;
 using CommonProfileModule.Profile.AbsoluteShaftVibration;
 using CommonProfileModule.Profile.SMax.AbsoluteBearingVibration;
 using CommonProfileModule.Profile.Speed;
+using CommonProfileModule.Profile.Speed.Functions;
 using CommonProfileModule.ProfileZalmevan2.SMax.RelativShaftVibration;
 using CommonProjectInterface.Project;
 using CommonUIInterfaces.I18n;
@@ -24,6 +25,7 @@ using WendyBaseInterface;
 using WendyBaseInterface.Config;
 using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
+using WendyProfileModule;
 using WendyProfileModule.Interfaces;
 
 namespace DeviceUtility.Tests.CommonProfile
@@ -228,6 +230,43 @@ namespace DeviceUtility.Tests.CommonProfile
             StringAssert.Contains(Rejected(smax, Config("WendyAbsoluteBearingVibrationSmax", "0.0", applicationType: 2)), "\"Header.Applicationtype\"");
             StringAssert.Contains(Rejected(zalmevan2Smax, Config("Zalmevan2RelativeShaftVibrationSmax", "0.0", outputValidTime: 10)), "\"Header.Outputvalidtime_Sec\"");
             StringAssert.Contains(Rejected(shaft, Config("WendyAbsoluteShaftVibration", "0.0", applicationType: 0)), "\"Header.Applicationtype\"");
+        }
+
+        /// <summary>
+        /// Speed output 1's monitor (6, n; tag 49) as the limit functions write it for a speed source
+        /// whose raw values carry an offset: each limit and hysteresis stored as value / scale +
+        /// offset, the unused side pinned out of reach. (Their write also looks the unit's id up in
+        /// the i18n manager's WPF ResourceDictionary, so it cannot run here; the functions are left
+        /// unconstructed, as their constructors only register texts with that manager.)
+        /// </summary>
+        private static double[] ReadSpeedLimits<T>(int lowerLimit, int lowerHysteresis, int upperLimit, int upperHysteresis) where T : AbstractFunction
+        {
+            var speed = new NumericScalarSource("Speed") { Source = new BlockAddress(31, 1, 1), Scale = 0.5, Offset = 100 };
+            var measurement = new Mock<IScalarMeasurement>();
+            measurement.Setup(x => x.MeasurementNotOkSource).Returns(new BlockAddress(4, 1, 17));
+            var container = new AtgContainer { Index = 1 };
+            var monitor = ProfileHelper.AllocBlocks<MonitoringInteger>(container, 6, 1, x => x.Tag = 49)[0];
+            monitor.Datasource = speed.Source;
+            monitor.Statussource = measurement.Object.MeasurementNotOkSource;
+            monitor.Enablelimitsuppr = false;
+            monitor.Threshold.Lowerlimitvalue = lowerLimit;
+            monitor.Threshold.Lowerhysteresisvalue = lowerHysteresis;
+            monitor.Threshold.Upperlimitvalue = upperLimit;
+            monitor.Threshold.Upperhysteresisvalue = upperHysteresis;
+            monitor.Threshold._ProcessValueMax = int.MaxValue;
+            monitor.Resetlatchfct = new BlockAddress(0, 0, 0);
+
+            ((T)RuntimeHelpers.GetUninitializedObject(typeof(T))).ReadFromContainer(AtgContainer.FromBytes(container.GetBytes()), 1, measurement.Object, speed, false,
+                out var limitA, out var limitB, out var hysteresis, out _, out _);
+            return new[] { limitA, limitB, hysteresis };
+        }
+
+        [TestMethod]
+        public void SpeedLimits_ReadBackAsWritten_OnASourceWithAnOffset()
+        {
+            static int Raw(double value) => (int)(value / 0.5 + 100);
+
+            CollectionAssert.AreEqual(new double[] { 0, 1500, 20 }, ReadSpeedLimits<FunctionLessThan>(Raw(1500), Raw(20), int.MaxValue, 0));
         }
     }
 }

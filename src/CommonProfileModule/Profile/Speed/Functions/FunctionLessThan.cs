@@ -147,9 +147,8 @@ namespace CommonProfileModule.Profile.Speed.Functions
             monitor.Statussource = scalarMeasurement.MeasurementNotOkSource;
             monitor.Enablelimitsuppr = limitSuppression;
             // Limit and hysteresis are converted from engineering units to raw integers with the
-            // inverse of the source scale and the source offset. ReadFromContainer multiplies by
-            // Scale only and does not apply the offset, so values round-trip exactly only when the
-            // offset is zero.
+            // inverse of the source scale and the source offset. ReadFromContainer removes the
+            // offset and multiplies by Scale again.
             monitor.Threshold.Lowerlimitvalue = ConvertToInt(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             monitor.Threshold.Lowerhysteresisvalue = ConvertToInt(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             // The upper side is disabled by setting its limit to Int32.MaxValue with zero
@@ -337,11 +336,11 @@ namespace CommonProfileModule.Profile.Speed.Functions
 
             }
 
-            // Scale turns raw integers back into engineering units. For example, a raw value of
-            // 1500 with Scale 0.1 gives 150.0.
-            limitB = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            // Removing the offset and applying Scale turn raw integers back into engineering units.
+            // For example, a raw value of 1500 with offset 0 and Scale 0.1 gives 150.0.
+            limitB = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             limitA = 0;
-            hysteresis = monitor.Threshold.Lowerhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Lowerhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             alarmDelay = 0;
             result = monitor.Address.GetValueAddr(1);
         }
