@@ -267,6 +267,8 @@ namespace DeviceUtility.Tests.CommonProfile
             static int Raw(double value) => (int)(value / 0.5 + 100);
 
             CollectionAssert.AreEqual(new double[] { 0, 1500, 20 }, ReadSpeedLimits<FunctionLessThan>(Raw(1500), Raw(20), int.MaxValue, 0));
+            CollectionAssert.AreEqual(new double[] { 0, 3600, 30 }, ReadSpeedLimits<FunctionGreaterThan>(int.MinValue, 0, Raw(3600), Raw(30)));
+            CollectionAssert.AreEqual(new double[] { 400, 3000, 10 }, ReadSpeedLimits<FunctionWindowInside>(Raw(400), Raw(10), Raw(3000), Raw(10)));
         }
     }
 }

@@ -81,8 +81,8 @@ namespace CommonProfileModule.Profile.Speed.Functions
             monitor.Threshold.Lowerlimitvalue = int.MinValue;
             monitor.Threshold.Lowerhysteresisvalue = 0;
             // Limit and hysteresis are stored as raw integers using the inverse of the source
-            // scale; ReadFromContainer multiplies by Scale to recover them, so the two conversions
-            // must stay inverse.
+            // scale and the source offset; ReadFromContainer removes the offset and multiplies by
+            // Scale to recover them, so the two conversions must stay inverse.
             monitor.Threshold.Upperlimitvalue = ConvertToInt(limitB, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             monitor.Threshold.Upperhysteresisvalue = ConvertToInt(hysteresis, 1.0 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             monitor.Threshold._ProcessValueMax = int.MaxValue;
@@ -231,10 +231,10 @@ namespace CommonProfileModule.Profile.Speed.Functions
             }
 
             // read values
-            limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // This function has no lower limit or alarm delay, so fixed values are returned.
             limitA = 0.0;
-            hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             alarmDelay = 0;
             result = monitor.Address.GetValueAddr(1);
 

@@ -234,13 +234,13 @@ namespace CommonProfileModule.Profile.Speed.Functions
                 }
             }
 
-            // Limits are read back as raw value times scale, with no offset applied, so a round
-            // trip returns the input only when the source offset is zero.
-            limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
-            limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            // Limits are read back as raw value less the source offset, times scale, the inverse
+            // of the write.
+            limitA = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
+            limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // Only the upper hysteresis is read back; the write stored the same value for both
             // lower and upper.
-            hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // Alarm delay is not stored, so it always reads back as 0.
             alarmDelay = 0;
             result = monitor.Address.GetValueAddr(1);
