@@ -212,9 +212,9 @@ namespace CommonProfileModule.Profile
     /// <summary>
     /// Half of the absolute AC voltage span converted to SI units, which gives a zero-to-peak
     /// limit. For example, a span of -10..10 V with factor 0.1 gives 20 * 0.1 / 2 = 1. Abs keeps
-    /// the limit positive if the min and max are stored in reverse order.
+    /// the limit positive if the min and max are stored in reverse order. Without a feeder it is 0.
     /// </summary>
-    public double PeakVueMeasuringRangeMax => Math.Abs(_feeder.ValidACRangeMax - _feeder.ValidACRangeMin) * _feeder.Volt2SIFactor / 2;
+    public double PeakVueMeasuringRangeMax => _feeder == null ? 0 : Math.Abs(_feeder.ValidACRangeMax - _feeder.ValidACRangeMin) * _feeder.Volt2SIFactor / 2;
     public bool PeakVueActiv => SelectedAnalysis == AnalysisEnum.PeakVueAnalysis;
 
     /// <summary>

@@ -84,8 +84,7 @@ namespace CommonProfileModule.Profile
         private AnalysisEnum[] _validAnalysisTypes = new AnalysisEnum[0];
 
         /// <summary>
-        /// Passes a null feeder, and the chained constructor subscribes to it, so this overload
-        /// throws as written.
+        /// Passes no feeder: nothing is subscribed, and the PeakVue maximum reads 0.
         /// </summary>
         public AbstractAnalysisViewModel() : this(1, null) { }
 
@@ -98,7 +97,10 @@ namespace CommonProfileModule.Profile
             _feeder = feeder;
             // The feeder keeps this view model alive through the event subscription; nothing here
             // unsubscribes.
-            _feeder.RangesAndCoChanged += _feeder_RangesAndCoChanged;
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += _feeder_RangesAndCoChanged;
+            }
 
             // Init must run before InitChangeDetector so the defaults (orders, peak vue range) are
             // taken as the original values, and only later user edits set HasChanges.
