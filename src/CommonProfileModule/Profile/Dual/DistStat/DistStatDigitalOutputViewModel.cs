@@ -77,15 +77,20 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       params IMeasurement[] availableFeeder)
     {
       this.feederDi = _feederDi;
-      this.feederDi.OnExternalBlockingChanged += new EventHandler(this.FeederDi_OnExternalBlockingChanged);
-      // Called once by hand so BypassAffectsCokAvailable is correct before the first
-      // blocking-change event arrives.
-      this.FeederDi_OnExternalBlockingChanged();
+      if (this.feederDi != null)
+      {
+        this.feederDi.OnExternalBlockingChanged += new EventHandler(this.FeederDi_OnExternalBlockingChanged);
+        // Called once by hand so BypassAffectsCokAvailable is correct before the first
+        // blocking-change event arrives.
+        this.FeederDi_OnExternalBlockingChanged();
+      }
       this.ba_globalCardWarning = globalCardWarning;
       this._availableFeeder = availableFeeder;
       this._selectedFeeder = ((IEnumerable<IMeasurement>) availableFeeder).FirstOrDefault<IMeasurement>();
       this._digitalOutNumber = digitalOutNumber;
-      this._measureChannel = ((IEnumerable<IMeasurement>) availableFeeder).FirstOrDefault<IMeasurement>().MeasureChannel;
+      // The channel is read from the first feeder; without feeders it keeps its default.
+      if (this._selectedFeeder != null)
+        this._measureChannel = ((IEnumerable<IMeasurement>) availableFeeder).FirstOrDefault<IMeasurement>().MeasureChannel;
       this._digitalOutputSubpartsDictionary.Clear();
       // The channel-ok sources sit at fixed offsets in block (4,1). For output 1 they are 1, 17
       // and 20; for output 2 they are 2, 18 and 21. ReadCOKFromContainer compares against these
