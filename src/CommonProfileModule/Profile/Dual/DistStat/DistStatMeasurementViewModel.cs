@@ -130,7 +130,10 @@ namespace CommonProfileModule.Profile.Dual.DistStat
 
             _linViewModel = linViewModel;
             // A change of the linearization limits changes the measuring range.
-            PropertyChangedEventManager.AddHandler(_linViewModel, _linViewModel_PropertyChanged, "");
+            if (_linViewModel != null)
+            {
+                PropertyChangedEventManager.AddHandler(_linViewModel, _linViewModel_PropertyChanged, "");
+            }
 
             _channelNumber = channelNumber;
 			_measureChannel = (ChannelEnum)channelNumber;
@@ -143,14 +146,21 @@ namespace CommonProfileModule.Profile.Dual.DistStat
                 _i18nManager.RegisterPropertyUpdate(this, @"CommonProfileModule", _measurementKey, (x) => x.MeasurementDisplayName);
             }
 
-            _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            }
             _analysisViewModel = new WendyAnalysisViewModel(channelNumber, _feeder);
             _runUpDownViewModel = new RunUpDownViewModel((byte)channelNumber, MeasureChannel);
             _runUpDownViewModel.PropertyChanged += _runUpDownViewModel_PropertyChanged;
 
 			Init();
 
-            SensorInputViewModel_RangesAndCoChanged();
+            // Without a feeder no evaluation is offered, so none is selected.
+            if (_feeder != null)
+            {
+                SensorInputViewModel_RangesAndCoChanged();
+            }
             ResetSpeedCustomSetting();
 
             InitChangeDetector();
