@@ -96,16 +96,22 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
             }
 
             // Subscribes before Init, so later changes in range or conversion factor also refresh
-            // evaluations and linearization. A null feeder throws here, so the parameterless
-            // constructor only works if this line is never reached with null.
-            _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            // evaluations and linearization. The parameterless constructor passes no feeder.
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            }
 
             _analysisViewModel = new WendyAnalysisViewModel(channelNumber, _feeder);
 
             Init();
             // Called once by hand so the first evaluation, linearization and ranges exist before
-            // the speed defaults and the change baseline are set.
-            SensorInputViewModel_RangesAndCoChanged();
+            // the speed defaults and the change baseline are set. Without a feeder no evaluation
+            // is offered.
+            if (_feeder != null)
+            {
+                SensorInputViewModel_RangesAndCoChanged();
+            }
 
             ResetSpeedCustomSetting();
 
@@ -1700,6 +1706,11 @@ namespace CommonProfileModule.Profile.Dual.Eccentricity
         }
         private void UpdateLinearization()
         {
+            // Without a linearization (parameterless constructor) there is nothing to adjust.
+            if (_linViewModel == null)
+            {
+                return;
+            }
             double volt2SIFactor = _feeder.Volt2SIFactor;
             double volMin = _feeder.ValidDCRangeMin;
             double volMax = _feeder.ValidDCRangeMax;
