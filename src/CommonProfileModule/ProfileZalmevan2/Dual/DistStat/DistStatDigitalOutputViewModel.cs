@@ -104,17 +104,22 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
         {
             feederDi = _feederDi;
             _digitalOutNumber = digitalOutNumber;
-            // The constructor dereferences _feederDi and availableFeeder.FirstOrDefault() without
-            // checks, so both must be non-null and availableFeeder must not be empty. The
-            // parameterless constructor passes null and therefore throws.
-            feederDi.OnExternalBlockingChanged += FeederDi_OnExternalBlockingChanged;
-            // Called once here so BypassAffectsCokAvailable starts from the current blocking
-            // selection and does not wait for the first event.
-            FeederDi_OnExternalBlockingChanged();
+            // The parameterless constructor passes no digital input and no feeders: nothing is
+            // subscribed and the channel keeps its default.
+            if (feederDi != null)
+            {
+                feederDi.OnExternalBlockingChanged += FeederDi_OnExternalBlockingChanged;
+                // Called once here so BypassAffectsCokAvailable starts from the current blocking
+                // selection and does not wait for the first event.
+                FeederDi_OnExternalBlockingChanged();
+            }
             ba_globalCardWarning = globalCardWarning;
             _availableFeeder = availableFeeder;
             _selectedFeeder = availableFeeder.FirstOrDefault();
-            _measureChannel = availableFeeder.FirstOrDefault().MeasureChannel;
+            if (_selectedFeeder != null)
+            {
+                _measureChannel = availableFeeder.FirstOrDefault().MeasureChannel;
+            }
             _digitalOutputSubpartsDictionary.Clear();
 
             ba_channelOkSource = new DravaRia.AtgCommunication.BlockAddress((byte)(4), 1, (short)_digitalOutNumber);
