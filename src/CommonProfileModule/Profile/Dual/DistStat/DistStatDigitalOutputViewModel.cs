@@ -77,6 +77,7 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       params IMeasurement[] availableFeeder)
     {
       this.feederDi = _feederDi;
+      this._digitalOutNumber = digitalOutNumber;
       if (this.feederDi != null)
       {
         this.feederDi.OnExternalBlockingChanged += new EventHandler(this.FeederDi_OnExternalBlockingChanged);
@@ -87,7 +88,6 @@ namespace CommonProfileModule.Profile.Dual.DistStat
       this.ba_globalCardWarning = globalCardWarning;
       this._availableFeeder = availableFeeder;
       this._selectedFeeder = ((IEnumerable<IMeasurement>) availableFeeder).FirstOrDefault<IMeasurement>();
-      this._digitalOutNumber = digitalOutNumber;
       // The channel is read from the first feeder; without feeders it keeps its default.
       if (this._selectedFeeder != null)
         this._measureChannel = ((IEnumerable<IMeasurement>) availableFeeder).FirstOrDefault<IMeasurement>().MeasureChannel;
