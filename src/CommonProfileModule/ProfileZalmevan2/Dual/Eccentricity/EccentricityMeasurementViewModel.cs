@@ -91,10 +91,18 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
                 _i18nManager.RegisterPropertyUpdate(this, "CommonProfileModule", _measurementKey, x => x.MeasurementDisplayName);
             }
 
-            _feeder.RangesAndCoChanged += new Action(SensorInputViewModel_RangesAndCoChanged);
+            // The parameterless constructor passes no feeder: nothing is subscribed and no
+            // evaluation is offered.
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += new Action(SensorInputViewModel_RangesAndCoChanged);
+            }
             _analysisViewModel = new WendyAnalysisViewModel(channelNumber, _feeder, new AnalysisEnum[] { });
             Init();
-            SensorInputViewModel_RangesAndCoChanged();
+            if (_feeder != null)
+            {
+                SensorInputViewModel_RangesAndCoChanged();
+            }
             ResetSpeedCustomSetting();
 
             InitChangeDetector();
@@ -1698,6 +1706,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.Eccentricity
 
         private void UpdateLinearization()
         {
+            // Without a linearization (parameterless constructor) there is nothing to adjust.
+            if (_linViewModel == null)
+            {
+                return;
+            }
             // for PP always two linPoints.
 
             double di = _feeder.Volt2SIFactor;
