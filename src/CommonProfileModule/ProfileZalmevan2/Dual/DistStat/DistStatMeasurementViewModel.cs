@@ -82,8 +82,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             _feeder = feeder;
             _linViewModel = linViewModel;
             // A weak event subscription is used. Changes to the linearization limits refresh the
-            // measuring range.
-            PropertyChangedEventManager.AddHandler(_linViewModel, _linViewModel_PropertyChanged, "");
+            // measuring range. The parameterless constructor passes no linearization.
+            if (_linViewModel != null)
+            {
+                PropertyChangedEventManager.AddHandler(_linViewModel, _linViewModel_PropertyChanged, "");
+            }
             _channelNumber = channelNumber;
             _measureChannel = (ChannelEnum)(ushort)channelNumber;
             // The display name is registered for translation only when the parent provides a
@@ -93,7 +96,10 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 _measurementKey = parent.MeasurementKey;
                 _i18nManager.RegisterPropertyUpdate<DistStatMeasurementViewModel>(this, "CommonProfileModule", _measurementKey, x=> x.MeasurementDisplayName);
             }
-            _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+            }
 
             _analysisViewModel = new ZalmevanAnalysisViewModel(channelNumber, _feeder);
             _runUpDownViewModel = new RunUpDownViewModel((byte)channelNumber, MeasureChannel);
@@ -102,7 +108,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             // Init must run first because it creates the block addresses, evaluations, key sources
             // and scalar sources that the range update and speed reset below rely on.
             Init();
-            SensorInputViewModel_RangesAndCoChanged();
+            // Without a feeder no evaluation is offered, so none is selected.
+            if (_feeder != null)
+            {
+                SensorInputViewModel_RangesAndCoChanged();
+            }
             // The speed presets are applied before the change detector takes its originals, so the
             // defaults are not flagged as changes.
             ResetSpeedCustomSetting();
@@ -461,7 +471,8 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
             _keySources.Add(new KeySource("lblKey2", _ba_Tach2));
             _keySources.Add(new KeySource("lblTime", _ba_NoTach));
 
-            // Key 1 is preselected. Selecting it also refreshes the available evaluations.
+            // Key 1 is preselected. Selecting it also refreshes the available evaluations, if
+            // there is a feeder.
             SelectedKeySource = KeySources.FirstOrDefault();
         }
         #endregion
@@ -1688,7 +1699,11 @@ namespace CommonProfileModule.ProfileZalmevan2.Dual.DistStat
                 RunUpDown.KeyAvailable = UseSpeed;
 
                 // Changing the key can add or remove triggered rod drop from the evaluation list.
-                UpdateAvailableEvaluations(_feeder.UnitId);
+                // Without a feeder (parameterless constructor) no evaluation is offered.
+                if (_feeder != null)
+                {
+                    UpdateAvailableEvaluations(_feeder.UnitId);
+                }
             }
         }
         #endregion
