@@ -27,6 +27,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
+using LanviViaFunctions = LanviVia.Profile.Functions;
 
 namespace DeviceUtility.Tests.CommonProfile
 {
@@ -269,6 +270,33 @@ namespace DeviceUtility.Tests.CommonProfile
             CollectionAssert.AreEqual(new double[] { 0, 1500, 20 }, ReadSpeedLimits<FunctionLessThan>(Raw(1500), Raw(20), int.MaxValue, 0));
             CollectionAssert.AreEqual(new double[] { 0, 3600, 30 }, ReadSpeedLimits<FunctionGreaterThan>(int.MinValue, 0, Raw(3600), Raw(30)));
             CollectionAssert.AreEqual(new double[] { 400, 3000, 10 }, ReadSpeedLimits<FunctionWindowInside>(Raw(400), Raw(10), Raw(3000), Raw(10)));
+        }
+
+        /// <summary>
+        /// A temperature/process output's limit function writes output 1's monitor for a source whose
+        /// raw values carry an offset, and reads it back from the card's bytes. (These writes look
+        /// no unit up, so they run here; the functions are left unconstructed as above.)
+        /// </summary>
+        private static double[] RoundTripTempProcLimits<T>(double limitA, double limitB, double hysteresis) where T : AbstractFunction
+        {
+            var temperature = new NumericScalarSource("TemperatureValueA") { Source = new BlockAddress(3, 3, 1), Scale = 0.5, Offset = 100 };
+            var measurement = new Mock<IScalarMeasurement>();
+            measurement.Setup(x => x.MeasurementNotOkSource).Returns(new BlockAddress(4, 1, 19));
+            var container = new AtgContainer { Index = 1 };
+            var function = (T)RuntimeHelpers.GetUninitializedObject(typeof(T));
+
+            function.WriteToContainer(container, 1, 1, measurement.Object, temperature, false, limitA, limitB, hysteresis, 0, out _);
+            function.ReadFromContainer(AtgContainer.FromBytes(container.GetBytes()), 1, measurement.Object, temperature, false,
+                out limitA, out limitB, out hysteresis, out _, out _);
+            return new[] { limitA, limitB, hysteresis };
+        }
+
+        [TestMethod]
+        public void TempProcLimits_ReadBackAsWritten_OnASourceWithAnOffset()
+        {
+            CollectionAssert.AreEqual(new double[] { 0, 350, 5 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionGreaterThan>(0, 350, 5));
+            CollectionAssert.AreEqual(new double[] { 50, 0, 5 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionLessThan>(50, 0, 5));
+            CollectionAssert.AreEqual(new double[] { 100, 300, 4 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionWindow>(100, 300, 4));
         }
     }
 }

@@ -167,8 +167,8 @@ namespace LanviVia.Profile.Functions
                 // restore profile data:
                 // monitor.Threshold.Lowerlimitvalue -- don't care
                 limitA = 0;
-                limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
-                hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+                limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
+                hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
                 alarmDelay = 0; // don't care
 
 
