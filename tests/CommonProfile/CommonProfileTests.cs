@@ -27,6 +27,7 @@ using WendyBaseInterface.WendyProfile;
 using WendyBaseInterface.WendyProtocol.EnhancedDataExechangeProtocol;
 using WendyProfileModule;
 using WendyProfileModule.Interfaces;
+using GalveToFunctions = GalveTo.Profile.Functions;
 using LanviViaFunctions = LanviVia.Profile.Functions;
 
 namespace DeviceUtility.Tests.CommonProfile
@@ -297,6 +298,9 @@ namespace DeviceUtility.Tests.CommonProfile
             CollectionAssert.AreEqual(new double[] { 0, 350, 5 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionGreaterThan>(0, 350, 5));
             CollectionAssert.AreEqual(new double[] { 50, 0, 5 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionLessThan>(50, 0, 5));
             CollectionAssert.AreEqual(new double[] { 100, 300, 4 }, RoundTripTempProcLimits<LanviViaFunctions.FunctionWindow>(100, 300, 4));
+            CollectionAssert.AreEqual(new double[] { 0, 350, 5 }, RoundTripTempProcLimits<GalveToFunctions.FunctionGreaterThan>(0, 350, 5));
+            CollectionAssert.AreEqual(new double[] { 50, 0, 5 }, RoundTripTempProcLimits<GalveToFunctions.FunctionLessThan>(50, 0, 5));
+            CollectionAssert.AreEqual(new double[] { 100, 300, 4 }, RoundTripTempProcLimits<GalveToFunctions.FunctionWindow>(100, 300, 4));
         }
     }
 }

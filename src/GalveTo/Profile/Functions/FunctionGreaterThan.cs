@@ -87,8 +87,8 @@ namespace GalveTo.Profile.Functions {
 			// other value here.
 			monitor.Threshold.Lowerlimitvalue = -0x7FFFFFFF; // int.MinValue | set via Compiler TypeCast
 			monitor.Threshold.Lowerhysteresisvalue = 0;
-			// Limits are passed with 1 / Scale so the stored value is in raw source units; reading
-			// multiplies by Scale to get back.
+			// Limits are passed with 1 / Scale and the source offset so the stored value is in raw
+			// source units; reading removes the offset and multiplies by Scale to get back.
 			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Upperhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Processvaluemax = int.MaxValue;
@@ -159,9 +159,9 @@ namespace GalveTo.Profile.Functions {
 
 				// This function has no lower limit, so limitA is always reported as 0.
 				limitA = 0.0;
-				// Scale only, no offset, is applied when converting back to user units.
-				limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
-				hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+				// The offset is removed and Scale applied when converting back to user units.
+				limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
+				hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 				alarmDelay = monitor.Delaytimems / 1000f;
 
 				result = monitor.Address.GetValueAddr(1);

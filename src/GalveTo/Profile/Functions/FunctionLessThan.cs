@@ -70,7 +70,8 @@ namespace GalveTo.Profile.Functions {
 			monitor.Enablelimitsuppr = limitSuppression;
 			monitor.Delaytimems = Convert.ToInt32(alarmDelay * 1000f);
 
-			// Stored in raw source units via 1 / Scale; ReadFromContainer multiplies by Scale.
+			// Stored in raw source units via 1 / Scale and the offset; ReadFromContainer removes the
+			// offset and multiplies by Scale.
 			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			// Upper side is disabled by pinning it at 0x7FFFFFFF; the reader rejects any other
@@ -140,10 +141,10 @@ namespace GalveTo.Profile.Functions {
 					throw new ProfileConstandException("monitor.Resetlatchfct");
 			}
 
-			// Only Scale is applied on the way back, no offset.
-			limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+			// The offset is removed and Scale applied on the way back.
+			limitA = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			limitB = 0.0;
-			hysteresis = monitor.Threshold.Lowerhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+			hysteresis = (monitor.Threshold.Lowerhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			// Milliseconds to seconds, e.g. 2500 gives 2.5.
 			alarmDelay = monitor.Delaytimems / 1000f;
 

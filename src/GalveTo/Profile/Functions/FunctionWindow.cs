@@ -72,7 +72,8 @@ namespace GalveTo.Profile.Functions {
 			if (Log.IsDebugEnabled)
 				Log.Debug($"write monitor: {monitor.Address}; (monitor.Statussource: {monitor.Statussource} = scalarMeasurement.MeasurementNotOkSource: {scalarMeasurement.MeasurementNotOkSource})");
 
-			// All limits go to raw source units via 1 / Scale; reading multiplies by Scale.
+			// All limits go to raw source units via 1 / Scale and the offset; reading removes the
+			// offset and multiplies by Scale.
 			monitor.Threshold.Lowerlimitvalue = ConvertToFloat(limitA, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Lowerhysteresisvalue = ConvertToFloat(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
 			monitor.Threshold.Upperlimitvalue = ConvertToFloat(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
@@ -131,11 +132,11 @@ namespace GalveTo.Profile.Functions {
 					throw new ProfileConstandException("monitor.Resetlatchfct");
 			}
 
-			limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
-			limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+			limitA = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
+			limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			// Upper hysteresis is taken as the single value, matching the writer storing the same
 			// value on both sides.
-			hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+			hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			alarmDelay = monitor.Delaytimems / 1000f;
 
 			result = monitor.Address.GetValueAddr(1);
