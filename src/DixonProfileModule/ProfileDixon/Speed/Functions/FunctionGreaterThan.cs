@@ -281,13 +281,12 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
 			}
             
 
-			// This conversion multiplies by Scale only and does not subtract Offset. The value
-			// round-trips exactly only when Offset is zero.
-			limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+			// This conversion subtracts Offset and multiplies by Scale, the inverse of the write.
+			limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			// limitA and alarmDelay are not stored for this function, so they always read back as
 			// zero.
 			limitA = 0.0d;
-			hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+			hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
 			alarmDelay = 0.0f;
 			result = monitor.Address.GetValueAddr(1);
 

@@ -120,8 +120,8 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             monitor.Enablelimitsuppr = limitSuppression;
 
             // Limits go into the device in raw integer units, converted with the inverse of the
-            // source scale and its offset. ReadFromContainer multiplies by Scale alone, so the
-            // offset does not round-trip.
+            // source scale and its offset. ReadFromContainer removes the offset and multiplies by
+            // Scale again.
             monitor.Threshold.Lowerlimitvalue = AbstractFunction.ConvertToInt(limitB, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             monitor.Threshold.Lowerhysteresisvalue = AbstractFunction.ConvertToInt(hysteresis, 1 / ((NumericScalarSource)scalarSource).Scale, ((NumericScalarSource)scalarSource).Offset);
             // Upper limit at int.MaxValue with zero hysteresis keeps the upper side from ever
@@ -256,10 +256,10 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
             }
            
             // Converts raw device integers back to engineering units. For example, raw 150 with
-            // Scale 0.1 gives 15.0.
-            limitB = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            // offset 0 and Scale 0.1 gives 15.0.
+            limitB = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             limitA = 0;
-            hysteresis = monitor.Threshold.Lowerhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Lowerhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             alarmDelay = 0;
 
             result = monitor.Address.GetValueAddr(1);

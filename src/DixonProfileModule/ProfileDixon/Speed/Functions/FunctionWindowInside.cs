@@ -237,13 +237,12 @@ namespace DixonProfileModule.ProfileDixon.Speed.Functions
                     throw new ProfileConstandException("monitor.Resetlatchfct");
             }
 
-            // The read side multiplies by Scale only and does not add back the Offset used when
-            // writing.
-            limitA = monitor.Threshold.Lowerlimitvalue * ((NumericScalarSource)scalarSource).Scale;
-            limitB = monitor.Threshold.Upperlimitvalue * ((NumericScalarSource)scalarSource).Scale;
+            // The read side removes the Offset used when writing and multiplies by Scale.
+            limitA = (monitor.Threshold.Lowerlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
+            limitB = (monitor.Threshold.Upperlimitvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // Only the upper hysteresis is read back, which relies on the write storing the same
             // value in both.
-            hysteresis = monitor.Threshold.Upperhysteresisvalue * ((NumericScalarSource)scalarSource).Scale;
+            hysteresis = (monitor.Threshold.Upperhysteresisvalue - ((NumericScalarSource)scalarSource).Offset) * ((NumericScalarSource)scalarSource).Scale;
             // This function has no alarm delay, so zero is always returned.
             alarmDelay = 0;
 
