@@ -341,9 +341,9 @@ namespace DixonProfileModule.ProfileDixon
 		public double PeakVueMeasuringRangeMin => 0.0;
 		/// <summary>
 		/// Half of the absolute AC voltage span, converted to SI units. Example: a -10..10 V range
-		/// with a factor of 0.1 gives 20 * 0.1 / 2 = 1.0.
+		/// with a factor of 0.1 gives 20 * 0.1 / 2 = 1.0. Without a feeder it is 0.
 		/// </summary>
-		public double PeakVueMeasuringRangeMax => Math.Abs(_feeder.ValidACRangeMax - _feeder.ValidACRangeMin) * _feeder.Volt2SIFactor / 2.0;
+		public double PeakVueMeasuringRangeMax => _feeder == null ? 0 : Math.Abs(_feeder.ValidACRangeMax - _feeder.ValidACRangeMin) * _feeder.Volt2SIFactor / 2.0;
 		public bool PeakVueActiv => SelectedAnalysis == AnalysisEnum.PeakVueAnalysis;
 
 		[DisplayName(nameof(Errors.lblSelectedPeakVueFilter))]

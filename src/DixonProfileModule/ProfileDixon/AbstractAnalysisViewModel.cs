@@ -55,8 +55,11 @@ namespace DixonProfileModule.ProfileDixon
             _feeder = feeder;
             // Changes of range are forwarded so the PeakVue maximum and the derived flags are
             // reevaluated.
-            _feeder.RangesAndCoChanged += Feeder_RangesAndCoChanged;
-            _feeder.PropertyChanged += Feeder_PropertyChanged;
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += Feeder_RangesAndCoChanged;
+                _feeder.PropertyChanged += Feeder_PropertyChanged;
+            }
             _feederMeasurement = feederMeasurement;
             _feederMeasurement.PropertyChanged += FeederMeasurement_PropertyChanged;
             Init();
