@@ -226,9 +226,12 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 
             _feeder = feeder;
             // This must follow the assignment of _feeder, because it reads the selected sensor
-            // type.
-            UpdateGapVoltageActive();
-            _feeder.RangesAndCoChanged += UpdateGapVoltageActive;
+            // type. The parameterless constructor passes no feeder.
+            if (_feeder != null)
+            {
+                UpdateGapVoltageActive();
+                _feeder.RangesAndCoChanged += UpdateGapVoltageActive;
+            }
             _linViewModel = linViewModel;
 
             _channelNumber = channelNumber;
@@ -243,8 +246,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
                 _i18nManager.RegisterPropertyUpdate<EccentricityMeasurementViewModel>(this, Resources.ResourceKeys.Dll.Name, _measurementKey, vm => vm.MeasurementDisplayName);
             }
 
-            _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
-            _feeder.PropertyChanged += Feeder_PropertyChanged;
+            if (_feeder != null)
+            {
+                _feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+                _feeder.PropertyChanged += Feeder_PropertyChanged;
+            }
 
             #region Acquisition ViewModel
 
@@ -257,8 +263,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
             Init();
 
             // The first run fills the available evaluations, selects the default one and sets the
-            // linearization and ranges from the feeder.
-            SensorInputViewModel_RangesAndCoChanged();
+            // linearization and ranges from the feeder. Without a feeder no evaluation is offered.
+            if (_feeder != null)
+            {
+                SensorInputViewModel_RangesAndCoChanged();
+            }
 
             // Necessary initialization, so speed fields can be entered.
             ResetSpeedCustomSetting();
@@ -667,11 +676,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 
             // The bypass bits are only included when the feeder says that bypass affects the
             // channel OK state.
-            if (_feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
+            if (_feeder != null && _feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
             {
                 mask |= ssconst.BYPASS_CH1;
             }
-            if (_feeder.BypassAffectsCokViewModel.Bypass4and5AffectsCok)
+            if (_feeder != null && _feeder.BypassAffectsCokViewModel.Bypass4and5AffectsCok)
             {
                 mask |= ssconst.BYPASS_CH2;
             }
@@ -2158,6 +2167,11 @@ namespace DixonProfileModule.ProfileDixon.Dual.Eccentricity
 
         private void UpdateLinearization()
         {
+            // Without a linearization (parameterless constructor) there is nothing to adjust.
+            if (_linViewModel == null)
+            {
+                return;
+            }
             Double slope = _feeder.Volt2SIFactor;
             Double validDCRangeMin = _feeder.ValidDCRangeMin;
             Double validDCRangeMax = _feeder.ValidDCRangeMax;
