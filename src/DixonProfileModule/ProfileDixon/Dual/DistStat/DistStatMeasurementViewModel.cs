@@ -135,12 +135,16 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_i18nManager = CommonServiceLocator.ServiceLocator.Current.GetInstance<Ii18nManager>();
 			_feeder = feeder;
 			// This is evaluated once before subscribing, so GapVoltageActive is correct even if no
-			// ranges change event ever fires.
-			UpdateGapVoltageActive();
-			_feeder.RangesAndCoChanged += UpdateGapVoltageActive;
+			// ranges change event ever fires. The parameterless constructor passes no feeder.
+			if (_feeder != null)
+			{
+				UpdateGapVoltageActive();
+				_feeder.RangesAndCoChanged += UpdateGapVoltageActive;
+			}
 			_linViewModel = linViewModel;
 			simManager = new SimulationModeManager(true);
-			PropertyChangedEventManager.AddHandler(_linViewModel, LinViewModel_PropertyChanged, "");
+			if (_linViewModel != null)
+				PropertyChangedEventManager.AddHandler(_linViewModel, LinViewModel_PropertyChanged, "");
 			_channelNumber = channelNumber;
 			// The channel number is cast straight to ChannelEnum, so channel 1 maps to the enum
 			// member whose value is 1.
@@ -154,13 +158,18 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				_i18nManager.RegisterPropertyUpdate<DistStatMeasurementViewModel>(this, "DixonProfileModule", _measurementKey, x => x.MeasurementDisplayName);
 			}
 	
-			_feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
-			_feeder.PropertyChanged += Feeder_PropertyChanged;
+			if (_feeder != null)
+			{
+				_feeder.RangesAndCoChanged += SensorInputViewModel_RangesAndCoChanged;
+				_feeder.PropertyChanged += Feeder_PropertyChanged;
+			}
 			_analysisViewModel = new DixonAnalysisViewModel(channelNumber, _feeder, false, this);
 			_runUpDownViewModel = new RunUpDownViewModel((byte)channelNumber, MeasureChannel);
 			_runUpDownViewModel.PropertyChanged += RunUpDownViewModel_PropertyChanged;
 			Init();
-			SensorInputViewModel_RangesAndCoChanged();
+			// Without a feeder no evaluation is offered, so none is selected.
+			if (_feeder != null)
+				SensorInputViewModel_RangesAndCoChanged();
 			ResetSpeedCustomSetting();
 			InitChangeDetector();
 			// This replaces the command created in Init with one that has a CanExecute predicate.
@@ -334,7 +343,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_displacementRodDrop = new Evaluation("DixonProfileModule", "lblRoddrop", "unit_millimeter", (byte)EvaluationIDs.RODDROP);
 			_displacementRodGap = new Evaluation("DixonProfileModule", "lblRodgap", "unit_millimeter", (byte)EvaluationIDs.RODGAP);
 			_displacementRodDropTriggerMode = new Evaluation("DixonProfileModule", "lblRoddropTriggerMode", "unit_millimeter", (byte)EvaluationIDs.RODDROP_TRIGGERED);
-			_voltageInputValue = new Evaluation("DixonProfileModule", "lblValue", _feeder.UnitId, (byte)EvaluationIDs.EVID_SPEED);
+			_voltageInputValue = new Evaluation("DixonProfileModule", "lblValue", _feeder?.UnitId, (byte)EvaluationIDs.EVID_SPEED);
 		}
 	
 		protected virtual void UpdateAvailableEvaluations(string sensorUnit)
@@ -625,10 +634,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			mask |= sysStateConst.TEMP_SHUTDOWN;
 			mask |= sysStateConst.ERR_DELAYED;
 	
-			if (_feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
+			if (_feeder != null && _feeder.BypassAffectsCokViewModel.Bypass1and2AffectsCok)
 				mask |= sysStateConst.BYPASS_CH1;
 	
-			if (_feeder.BypassAffectsCokViewModel.Bypass4and5AffectsCok)
+			if (_feeder != null && _feeder.BypassAffectsCokViewModel.Bypass4and5AffectsCok)
 				mask |= sysStateConst.BYPASS_CH2;
 	
 			if (channelNo == 1)
@@ -1495,7 +1504,9 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 				this.RunUpDown.KeyAvailable = UseSpeed;
 	
 				// Changing the key can add or remove triggered rod drop from the evaluations.
-				UpdateAvailableEvaluations(_feeder.UnitId);
+				// Without a feeder no evaluation is offered.
+				if (_feeder != null)
+					UpdateAvailableEvaluations(_feeder.UnitId);
 			}
 		}
 	
@@ -2073,10 +2084,10 @@ namespace DixonProfileModule.ProfileDixon.Dual.DistStat
 			_scalarValueRodDropTriggerMode.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
 			_scalarValueRodDropTriggerMode.CurrentAlarmMode = NumericScalarSource.AlarmingMode.Positive;
 
-			var siVoltageInput = simManager.createNewItem(channelType, "lblValue", _feeder.UnitId, new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
+			var siVoltageInput = simManager.createNewItem(channelType, "lblValue", _feeder?.UnitId, new DravaRia.AtgCommunication.BlockAddress(3, (byte)ChannelNumber, 12));
 			_scalarVoltageInput = new NumericScalarSource("ValueStaticVoltageInput", "DixonProfileModule", "lblValue");
 			_scalarVoltageInput.ValueSource = GetSimulationModeValueSource(siVoltageInput);
-			_scalarVoltageInput.UnitId = _feeder.UnitId;
+			_scalarVoltageInput.UnitId = _feeder?.UnitId;
 			_scalarVoltageInput.RangeMin = -500;
 			_scalarVoltageInput.Source = siVoltageInput.getBlock();
 			_scalarVoltageInput.CurrentLinGaugeWidgetMode = NumericScalarSource.LinGaugeWidgetMode.Unknown;
