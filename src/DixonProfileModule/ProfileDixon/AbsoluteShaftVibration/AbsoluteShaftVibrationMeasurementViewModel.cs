@@ -1394,7 +1394,8 @@ namespace DixonProfileModule.ProfileDixon.AbsoluteShaftVibration
         {
             get
             {
-                return GetValuePeakPeak();
+                // The only evaluation is 0-P, which spans half the peak-to-peak range.
+                return GetValuePeakPeak() / 2;
             }
         }
 

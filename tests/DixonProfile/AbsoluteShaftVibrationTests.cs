@@ -1,0 +1,50 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using CommonDeviceInterfaces.ComponentsDatabase;
+using DixonProfileModule.Interfaces;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using DixonMeasurement = DixonProfileModule.ProfileDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationMeasurementViewModel;
+using DixonSensorInput = DixonProfileModule.ProfileDixon.SensorInputViewModel;
+
+namespace DeviceUtility.Tests.DixonProfile
+{
+    /// <summary>
+    /// The upper limit of the measuring range of the absolute shaft vibration, whose only evaluation
+    /// is displacement 0-P. The view models and their sensor inputs listen through WPF's
+    /// PropertyChangedEventManager in their constructors, so they are left unconstructed; the input
+    /// works out its ranges from the selected sensor as the program does.
+    /// </summary>
+    [TestClass]
+    public class AbsoluteShaftVibrationTests
+    {
+        // 0.125 V per mm/s: the seismic input's AC range of ±4 V spans 64 mm/s peak to peak.
+        private static readonly SeismicSensor Sensor = new SeismicSensor { Sensitivity = 0.125f };
+
+        // Set without reflection, which would run the Dixon view model's type initializer (its
+        // default time window registers a text with the i18n manager, which needs WPF).
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_feeder1")]
+        private static extern ref ISensorInputExt Feeder1(DixonMeasurement measurement);
+
+        private static T Input<T>(string updateRanges)
+        {
+            var input = RuntimeHelpers.GetUninitializedObject(typeof(T));
+            typeof(T).GetField("_selectSensor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(input, Sensor);
+            typeof(T).GetMethod(updateRanges, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(input, null);
+            return (T)input;
+        }
+
+        /// <summary>
+        /// The Dixon card offers half the peak-to-peak span as its 0-P limit, as Dixon2 does for its
+        /// 0-P (it offered the whole span, so a range transferred to Dixon2 lay above Dixon2's limit).
+        /// </summary>
+        [TestMethod]
+        public void DixonRangeMax_IsHalfThePeakToPeakSpan()
+        {
+            var measurement = (DixonMeasurement)RuntimeHelpers.GetUninitializedObject(typeof(DixonMeasurement));
+            Feeder1(measurement) = Input<DixonSensorInput>("UpdateRangesAndCo");
+
+            Assert.AreEqual(64.0, measurement.GetValuePeakPeak(false, 1));
+            Assert.AreEqual(32.0, measurement.MRangeMax);
+        }
+    }
+}
