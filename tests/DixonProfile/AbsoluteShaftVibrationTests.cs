@@ -3,6 +3,9 @@ using System.Runtime.CompilerServices;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using DixonProfileModule.Interfaces;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using WendyBaseInterface.WendyProfile;
+using CommonMeasurement = CommonProfileModule.Profile.AbsoluteShaftVibration.AbsoluteShaftVibrationMeasurementViewModel;
+using CommonSensorInput = CommonProfileModule.Profile.SensorInputViewModel;
 using DixonMeasurement = DixonProfileModule.ProfileDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationMeasurementViewModel;
 using DixonSensorInput = DixonProfileModule.ProfileDixon.SensorInputViewModel;
 
@@ -25,6 +28,9 @@ namespace DeviceUtility.Tests.DixonProfile
         [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_feeder1")]
         private static extern ref ISensorInputExt Feeder1(DixonMeasurement measurement);
 
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_feeder1")]
+        private static extern ref ISensorInput Feeder1(CommonMeasurement measurement);
+
         private static T Input<T>(string updateRanges)
         {
             var input = RuntimeHelpers.GetUninitializedObject(typeof(T));
@@ -44,6 +50,20 @@ namespace DeviceUtility.Tests.DixonProfile
             Feeder1(measurement) = Input<DixonSensorInput>("UpdateRangesAndCo");
 
             Assert.AreEqual(64.0, measurement.GetValuePeakPeak(false, 1));
+            Assert.AreEqual(32.0, measurement.MRangeMax);
+        }
+
+        /// <summary>
+        /// The cards of the first family (Wendy, Zalmevan2) offer half the peak-to-peak span as the
+        /// 0-P limit too, so their ranges carry over to the Dixon cards unchanged (they offered the
+        /// whole span).
+        /// </summary>
+        [TestMethod]
+        public void CommonRangeMax_IsHalfThePeakToPeakSpan()
+        {
+            var measurement = (CommonMeasurement)RuntimeHelpers.GetUninitializedObject(typeof(CommonMeasurement));
+            Feeder1(measurement) = Input<CommonSensorInput>("UpdataRangesAndCo");
+
             Assert.AreEqual(32.0, measurement.MRangeMax);
         }
     }

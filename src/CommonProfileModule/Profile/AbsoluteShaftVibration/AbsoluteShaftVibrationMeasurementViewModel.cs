@@ -1265,10 +1265,10 @@ namespace CommonProfileModule.Profile.AbsoluteShaftVibration
         {
             get
             {
-                // The upper limit of the measuring range is the width of sensor 1's valid AC range
-                // times its volt-to-SI factor. For example, an AC range from 0 to 20 V with 8 µm/V
-                // gives 160.
-                return Math.Abs(_feeder1.ValidACRangeMax - _feeder1.ValidACRangeMin) * _feeder1.Volt2SIFactor;
+                // The upper limit of the measuring range is half the width of sensor 1's valid AC
+                // range times its volt-to-SI factor, as the only evaluation is 0-P. For example, an
+                // AC range from 0 to 20 V with 8 µm/V gives 80.
+                return Math.Abs(_feeder1.ValidACRangeMax - _feeder1.ValidACRangeMin) * _feeder1.Volt2SIFactor / 2;
             }
         }
 
