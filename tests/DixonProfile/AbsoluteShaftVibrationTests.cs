@@ -6,6 +6,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using WendyBaseInterface.WendyProfile;
 using CommonMeasurement = CommonProfileModule.Profile.AbsoluteShaftVibration.AbsoluteShaftVibrationMeasurementViewModel;
 using CommonSensorInput = CommonProfileModule.Profile.SensorInputViewModel;
+using Dixon2Measurement = BrinoLia.ProfileDixon.AbsoluteShaftVibration.Dixon2AbsoluteShaftVibrationMeasurementViewModel;
 using DixonMeasurement = DixonProfileModule.ProfileDixon.AbsoluteShaftVibration.AbsoluteShaftVibrationMeasurementViewModel;
 using DixonSensorInput = DixonProfileModule.ProfileDixon.SensorInputViewModel;
 
@@ -31,6 +32,18 @@ namespace DeviceUtility.Tests.DixonProfile
         [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_feeder1")]
         private static extern ref ISensorInput Feeder1(CommonMeasurement measurement);
 
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_displacement0P")]
+        private static extern ref Evaluation Displacement0P(Dixon2Measurement measurement);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_displacementPP")]
+        private static extern ref Evaluation DisplacementPP(Dixon2Measurement measurement);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_displacementRMS")]
+        private static extern ref Evaluation DisplacementRMS(Dixon2Measurement measurement);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_selectedEvaluation")]
+        private static extern ref Evaluation SelectedEvaluation(Dixon2Measurement measurement);
+
         private static T Input<T>(string updateRanges)
         {
             var input = RuntimeHelpers.GetUninitializedObject(typeof(T));
@@ -51,6 +64,24 @@ namespace DeviceUtility.Tests.DixonProfile
 
             Assert.AreEqual(64.0, measurement.GetValuePeakPeak(false, 1));
             Assert.AreEqual(32.0, measurement.MRangeMax);
+        }
+
+        /// <summary>
+        /// Dixon2's default 0-P evaluation offers half the peak-to-peak span, P-P the whole span.
+        /// </summary>
+        [TestMethod]
+        public void Dixon2RangeMax_ForItsDefault0P_IsHalfThePeakToPeakSpan()
+        {
+            var measurement = (Dixon2Measurement)RuntimeHelpers.GetUninitializedObject(typeof(Dixon2Measurement));
+            Feeder1(measurement) = Input<DixonSensorInput>("UpdateRangesAndCo");
+            Displacement0P(measurement) = (Evaluation)RuntimeHelpers.GetUninitializedObject(typeof(Evaluation));
+            DisplacementPP(measurement) = (Evaluation)RuntimeHelpers.GetUninitializedObject(typeof(Evaluation));
+            DisplacementRMS(measurement) = (Evaluation)RuntimeHelpers.GetUninitializedObject(typeof(Evaluation));
+
+            SelectedEvaluation(measurement) = Displacement0P(measurement);
+            Assert.AreEqual(32.0, measurement.MRangeMax);
+            SelectedEvaluation(measurement) = DisplacementPP(measurement);
+            Assert.AreEqual(64.0, measurement.MRangeMax);
         }
 
         /// <summary>
