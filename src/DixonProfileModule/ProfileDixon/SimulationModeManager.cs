@@ -161,13 +161,14 @@ namespace DixonProfileModule.ProfileDixon
         public void WriteMetaDataToContainer(BsonDocument bson, string MeasurementKey, double rangeMin, double rangeMax, Func<int, BlockDataSource> getActiveMaskSimModeByIndex)
         {
             string ns = "GUI.Simulation";
-            // These counters are shared across the loop, so each further non-zero-index item of
+            // These counters are shared across the loop, so each further non-zero index of
             // channel 1 or 2 takes the next data name for that channel.
             int nameIndexCh_1 = 0;
             int nameIndexCh_2 = 0;
             // Ordering by Index fixes which channel-1 or channel-2 item gets "SimulationCH1" and
-            // which gets "SimulationCH1Value2".
-            foreach (var itemObj in SimItems.Where(x => x.SelectedSrc).OrderBy(x => x.Index))
+            // which gets "SimulationCH1Value2". Items of one index share one simulation block, so
+            // only the last of them is written, as it is the one that sets the block's source.
+            foreach (var itemObj in SimItems.Where(x => x.SelectedSrc).OrderBy(x => x.Index).GroupBy(x => x.Index).Select(x => x.Last()))
             {
                 var item = (SimulationModeItem)itemObj;
 
