@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using BsonParser;
 using CommonDeviceInterface.ComponentsDatabase;
 using CommonDeviceInterfaces.ComponentsDatabase;
 using ComponentsDatabaseModule;
+using DixonProfileModule.Common;
 using DixonProfileModule.Interfaces;
 using DixonProfileModule.ProfileDixon;
 using DravaRia.AtgCommunication;
@@ -64,6 +66,30 @@ namespace DeviceUtility.Tests.DixonProfile
             Assert.IsNotNull(read);
             Assert.AreEqual(0.5f, read.LowerVoltageLimit);
             Assert.AreEqual(9.5f, read.UpperVoltageLimit);
+        }
+        /// <summary>
+        /// An SMax channel 1 whose current outputs were set, over several writes, to the 0-P of
+        /// displacement and velocity (both simulation slot 1) and to their peak-to-peak (both slot
+        /// 1b): each slot keeps its own data name, slot 1 "SimulationCH1" and slot 1b
+        /// "SimulationCH1Value2" (the second item of slot 1 took "SimulationCH1Value2", slot 1b
+        /// then fell back to "SimulationCH1", and the fourth item threw IndexOutOfRange).
+        /// </summary>
+        [TestMethod]
+        public void SimulationMetaData_TwoItemsPerChannel1Slot_EachSlotKeepsItsOwnDataName()
+        {
+            var simManager = new SimulationModeManager(true);
+            simManager.createNewItem(SimChannelType.Me_Ch_1, "lblDisplacement0PCh1", "unit_micrometer", new BlockAddress(19, 2, 2)).SelectedSrc = true;
+            simManager.createNewItem(SimChannelType.Me_Ch_1b, "lblDisplacementPPCh1", "unit_micrometer", new BlockAddress(19, 2, 3)).SelectedSrc = true;
+            simManager.createNewItem(SimChannelType.Me_Ch_1, "lblVelocity0PCh1", "unit_mm_per_s", new BlockAddress(19, 2, 5)).SelectedSrc = true;
+            simManager.createNewItem(SimChannelType.Me_Ch_1b, "lblVelocityPPCh1", "unit_mm_per_s", new BlockAddress(19, 2, 6)).SelectedSrc = true;
+
+            var metaData = new BsonDocument();
+            simManager.WriteMetaDataToContainer(metaData, "lblSMax", 0, 100, StatusHelper.GetActiveMaskSimModeByIndex);
+
+            Assert.IsTrue(StatusHelper.GetActiveMaskSimModeByIndex(0).Equals(metaData.GetElementValue<BlockDataSource>("Data.IO.SimulationCH1.DS")));
+            Assert.IsTrue(StatusHelper.GetActiveMaskSimModeByIndex(2).Equals(metaData.GetElementValue<BlockDataSource>("Data.IO.SimulationCH1Value2.DS")));
+            Assert.AreEqual("lblVelocity0PCh1", metaData.GetElementValue<string>("GUI.Simulation.1.Evaluation.C"));
+            Assert.AreEqual("lblVelocityPPCh1", metaData.GetElementValue<string>("GUI.Simulation.3.Evaluation.C"));
         }
     }
 }
