@@ -35,9 +35,10 @@ namespace FenbeRio.SoftwareSwitches
                 case "CurrentUser":
                     var multiRibbonItem = _command as RibbonMultiItem;
                     // Enabled only for users with the Service right and when the first toggle
-                    // (automatic) can execute. This handler throws if it runs before GetCommand
-                    // has created the multi item.
-                    multiRibbonItem.IsEnabled = _device.CurrentUser?.HasRightTo(UserRights.AdminWrite_KeySwitch) == true && _myCommands.FirstOrDefault()?.SwitchModeCmd?.CanExecute() == true;
+                    // (automatic) can execute. Before GetCommand has created the multi item there
+                    // is nothing to enable.
+                    if (multiRibbonItem != null)
+                        multiRibbonItem.IsEnabled = _device.CurrentUser?.HasRightTo(UserRights.AdminWrite_KeySwitch) == true && _myCommands.FirstOrDefault()?.SwitchModeCmd?.CanExecute() == true;
                     break;
             }
         }
