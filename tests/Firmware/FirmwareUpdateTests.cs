@@ -24,6 +24,7 @@ using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Moq;
 using PelraVia.GeneratedCode;
 using SystemBootLoaderModule.DowngradeWizzard;
+using SystemBootLoaderModule.UpdateTasks;
 using WendyBaseInterface;
 using WendyBaseInterface.WendyProtocol.EnhancedCommandExecutionProtocol;
 using WendyProtocolModule.EnhancedCommandExecutionProtocol;
@@ -187,6 +188,31 @@ namespace DeviceUtility.Tests.Firmware
 
             Assert.IsTrue(finished.DowngradeSuccessful);
             CollectionAssert.AreEqual(new byte[] { 9 }, _card.WrittenImage);
+        }
+
+        /// <summary>
+        /// A sequence of two monitor updates: the first fails asking to cancel the update, the second
+        /// finishes later without error; the sequence keeps the cancel request that its failure passes
+        /// on. Its Update attaches through WPF's WeakEventManager: the two tasks' done events are
+        /// handed to it directly, and the flag that Update gives its exception is read.
+        /// </summary>
+        [TestMethod]
+        public void UpdateTaskSequence_EarlierTaskAsksToCancel_LaterTaskFinishesLast_CancelKept()
+        {
+            var sequenceType = typeof(UpdateTask).Assembly.GetType("SystemBootLoaderModule.UpdateTasks.UpdateTaskSequence");
+            object sequence = RuntimeHelpers.GetUninitializedObject(sequenceType);
+            var failing = Unconstructed<UpdateMonitorTask>(("_executeTask", true), ("_state", UpdateTaskState.DoneError));
+            var last = Unconstructed<UpdateMonitorTask>(("_executeTask", true), ("_state", UpdateTaskState.Running));
+            sequenceType.GetField("_internalTasks", Private).SetValue(sequence, new UpdateTask[] { failing, last });
+            sequenceType.GetField("AllInternalTasksDone", Private).SetValue(sequence, new ManualResetEvent(false));
+            var taskDone = sequenceType.GetMethod("Task_TaskDone", Private);
+
+            taskDone.Invoke(sequence, new object[] { failing, new UpdateEventArgs(new UpdateTaskException(new Exception("failed"), failing, TaskExceptionSeverity.INFO, true)) });
+            typeof(UpdateTask).GetField("_state", Private).SetValue(last, UpdateTaskState.DoneOK);
+            taskDone.Invoke(sequence, new object[] { last, new UpdateEventArgs() });
+
+            Assert.IsTrue(((ManualResetEvent)sequenceType.GetField("AllInternalTasksDone", Private).GetValue(sequence)).WaitOne(0));
+            Assert.IsTrue((bool)sequenceType.GetField("_cancelFollowingTasks", Private).GetValue(sequence));
         }
 
         /// <summary>An image chunk: its offset and bytes; the erase: offset and length.</summary>

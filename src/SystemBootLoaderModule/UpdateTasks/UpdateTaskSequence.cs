@@ -69,15 +69,15 @@ namespace SystemBootLoaderModule.UpdateTasks
 
         private void Task_TaskDone(object sender, UpdateEventArgs e)
         {
+            UpdateTaskException ex = e?.UpdateException as UpdateTaskException;
+            if (ex != null && ex.CancelUpdate)
+            {
+                _cancelFollowingTasks = true;
+            }
             if (_internalTasks.Any(t => t.State == UpdateTaskState.Pending ||
                                         t.State == UpdateTaskState.Running ||
                                         t.State == UpdateTaskState.Ready) == false)
             {
-                UpdateTaskException ex = e?.UpdateException as UpdateTaskException;
-                if (ex != null && ex.CancelUpdate)
-                {
-                    _cancelFollowingTasks = true;
-                }
                 if (Log.IsDebugEnabled) Log.DebugFormat("MonitorTaskDone: Setting UnblockNextTask for {0}", Name);
                 AllInternalTasksDone.Set();
             }
