@@ -223,6 +223,34 @@ namespace DeviceUtility.Tests.SpeedyConverter
         }
 
         /// <summary>
+        /// An XML export of an array of arrays (numerically named elements inside numerically named
+        /// elements) is imported with every value at its dotted path.
+        /// </summary>
+        [TestMethod]
+        public void XmlImport_ArrayOfArrays_GivesEveryValueAtItsPath()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                System.IO.File.WriteAllText(file, "<Config>\n\t<Settings>\n\t\t<AG>\n"
+                    + "\t\t\t<0><0 type=\"BsonInt32Element\">1</0><1 type=\"BsonInt32Element\">2</1></0>\n"
+                    + "\t\t\t<1><0 type=\"BsonInt32Element\">3</0><1 type=\"BsonInt32Element\">4</1></1>\n"
+                    + "\t\t</AG>\n\t</Settings>\n</Config>");
+
+                BsonDocument bson = SpeedyConverterModule.Helper.ImportXmlConfigHelper.GetBsonConfigByXmlFile(file);
+
+                Assert.AreEqual(1, bson.GetElementValue<int>("Settings.AG.0.0"));
+                Assert.AreEqual(2, bson.GetElementValue<int>("Settings.AG.0.1"));
+                Assert.AreEqual(3, bson.GetElementValue<int>("Settings.AG.1.0"));
+                Assert.AreEqual(4, bson.GetElementValue<int>("Settings.AG.1.1"));
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// The calibration verification of a sensor that lies on its nominal line (8 V/mm: -2 V at
         /// the initial air gap of 0.5 mm, -2 V per eighth of the 2 mm range): its calibration point,
         /// measured at 1.45 mm with -9.6 V, gives the centre where -10 V lies, 1.5 mm, which the

@@ -37,13 +37,13 @@ namespace SpeedyConverterModule.Helper
         }
         /// <summary>
         /// Rewrites &lt;0 ...&gt;x&lt;/0&gt; to &lt;__escaped_name__0
-        /// ...&gt;x&lt;/__escaped_name__0&gt;. The lazy body and the \1 backreference pair each
-        /// element with its own closing tag; elements whose inner text contains another such
-        /// element are matched from the outer tag.
+        /// ...&gt;x&lt;/__escaped_name__0&gt;. The \1 backreference and the "open" balancing group,
+        /// which counts nested elements of the same name, pair each element with its own closing
+        /// tag; the inner text is rewritten the same way, so nested elements are escaped too.
         /// </summary>
         private static string ConvertInvalidElementNames(string xml)
         {
-            string pattern = @"<([\d-]+)([^>]*)>(.*?)<\/\1>";
+            string pattern = @"<([\d-]+)([^>]*)>((?:<\1[\s>](?<open>)|<\/\1>(?<-open>)|(?!<\/?\1[\s>]).)*?(?(open)(?!)))<\/\1>";
             return Regex.Replace(xml, pattern, match =>
             {
                 string elementName = match.Groups[1].Value;
@@ -57,7 +57,7 @@ namespace SpeedyConverterModule.Helper
                 stringBuilder.Append(newElementName);
                 stringBuilder.Append(attributes);
                 stringBuilder.Append(">");
-                stringBuilder.Append(text);
+                stringBuilder.Append(ConvertInvalidElementNames(text));
                 stringBuilder.Append("</");
                 stringBuilder.Append(newElementName);
                 stringBuilder.Append(">");
