@@ -327,10 +327,9 @@ namespace DixonProfileModule.ProfileDixon.SpeedHW8
                         viewModel.ActivateAdvancedSynchronization = false;
                         break;
                 }
-                // This check reads Pulseoutinvers before it is loaded from the block below, so it
-                // sees the value the view model already held, not the stored one. Moving the
-                // assignment above it changes which setting can turn advanced synchronization off.
-                if (viewModel.Pulseoutinvers == PelraVia.GeneratedCode.WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION))
+                // Neither an inverted pulse output, as just read from the block, nor once per
+                // rotation on more than one tooth can be synchronized.
+                if (ms.Pulseoutinvers == PelraVia.GeneratedCode.WorkmodeSelect.INVERSE || (viewModel.Numberofteeth > 1 && viewModel.Pulseoutfunction == PelraVia.GeneratedCode.ImpulseOutputSelect.ONCE_PER_ROTATION))
                 {
                     viewModel.ActivateAdvancedSynchronization = false;
                 }
