@@ -788,18 +788,18 @@ namespace RemotingModule.ProfileWrappers
         {
             if (value.Contains(";"))
             {
-                // Any existing point at this slot is removed first, so writing a point replaces it
+                LinearizationPoint p = new LinearizationPoint();
+                // Convert.ToSingle parses with the current culture, so the decimal separator has
+                // to match that culture. Text that is not a number throws before the table is
+                // touched.
+                p.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                p.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
+                // Any existing point at this slot is removed, so writing a point replaces it
                 // instead of shifting the later points down by one.
                 if (idx < lin.Points.Count)
                 {
                     lin.RemovePointCmd.Execute(lin.Points[idx]);
                 }
-                LinearizationPoint p = new LinearizationPoint();
-                // Convert.ToSingle parses with the current culture, so the decimal separator has
-                // to match that culture. Text that is not a number throws before the table is
-                // touched by the insert.
-                p.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                p.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // LineNumber is 1-based, while idx is 0-based. Point_01 is idx 0 and becomes
                 // LineNumber 1.
                 p.LineNumber = (byte)(idx + 1);
