@@ -482,6 +482,11 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 			// gives Voltage 2.5 and PositionInMm 1.2.
 			if (value.Contains(";"))
 			{
+				LinearizationPoint newPoint = new LinearizationPoint();
+				// Both numbers are parsed before the old point is removed. If Convert.ToSingle
+				// throws, the list stays as it is.
+				newPoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+				newPoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
 				// When the index is beyond the end, nothing is removed and Insert below throws if
 				// idx is greater than Count. A point can only be appended at index Count.
 				if (idx < points.Count)
@@ -496,11 +501,6 @@ namespace RemotingModule.ProfileWrappers.Abstracts
 						i++;
 					}
 				}
-				LinearizationPoint newPoint = new LinearizationPoint();
-				// The point is removed before both numbers are parsed. If Convert.ToSingle throws,
-				// the old point is already gone and the remaining points have been renumbered.
-				newPoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-				newPoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
 				newPoint.LineNumber = (byte)(idx + 1);
 				points.Insert(idx ,newPoint);
 			}
