@@ -863,6 +863,12 @@ namespace RemotingModule.ProfileWrappers.Abstracts
             // PositionInMm 1.0.
             if(value.Contains(";"))
             {
+                var point = new DixonProfileModule.ProfileDixon.Linearization.LinearizationPoint();
+                // Convert.ToSingle uses the current culture, so the decimal separator in the value
+                // has to match the machine's locale. Both are parsed before the old point is
+                // removed, so a value that does not parse leaves the list as it is.
+                point.Voltage = System.Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                point.PositionInMm = System.Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // When the index already exists, the old point is removed and the remaining points
                 // are renumbered from 1, leaving a gap at idx. The new point is then inserted at the
                 // same index, so the sequence ends up contiguous again.
@@ -880,11 +886,6 @@ namespace RemotingModule.ProfileWrappers.Abstracts
                 // When idx is beyond Count, Insert throws, so points can only be appended one past
                 // the current end. For example, with 3 points, Point_04 (idx 3) works but Point_06
                 // does not.
-                var point = new DixonProfileModule.ProfileDixon.Linearization.LinearizationPoint();
-                // Convert.ToSingle uses the current culture, so the decimal separator in the value
-                // has to match the machine's locale.
-                point.Voltage = System.Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                point.PositionInMm = System.Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // LineNumber is 1-based while idx is 0-based. Point_01 stores LineNumber 1.
                 point.LineNumber = idx + 1;
                 points.Insert(idx, point);
