@@ -692,6 +692,9 @@ namespace RemotingModule.ProfileWrappers
         {
             if (value.Contains(";"))
             {
+                LinearizationPoint newpoint = new LinearizationPoint();
+                newpoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                newpoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // An existing point at idx is removed through the view model's command before the
                 // new one goes in at the same index. The write therefore replaces the point rather
                 // than shifting later ones.
@@ -699,9 +702,6 @@ namespace RemotingModule.ProfileWrappers
                 {
                     lin.RemovePointCmd.Execute(lin.Points[idx]);
                 }
-                LinearizationPoint newpoint = new LinearizationPoint();
-                newpoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                newpoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // LineNumber is 1-based while idx is 0-based, so idx 0 becomes line 1.
                 newpoint.LineNumber = idx + 1;
                 lin.Points.Insert(idx, newpoint);
