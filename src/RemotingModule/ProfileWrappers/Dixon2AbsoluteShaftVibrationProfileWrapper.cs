@@ -408,14 +408,14 @@ namespace RemotingModule.ProfileWrappers
         {
             if (!value.Contains(";"))
                 return;
+            LinearizationPoint linearizationPoint = new LinearizationPoint();
+            linearizationPoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+            linearizationPoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
             // An existing point at this index is removed through the view model command before the
             // new one is inserted at the same place. That way the point is replaced rather than
             // shifted. An index greater than the point count makes Insert throw.
             if (idx < lin.Points.Count)
                 lin.RemovePointCmd.Execute(lin.Points[idx]);
-            LinearizationPoint linearizationPoint = new LinearizationPoint();
-            linearizationPoint.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-            linearizationPoint.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
             // LineNumber is one-based, so index 0 becomes line 1.
             linearizationPoint.LineNumber = idx + 1;
             lin.Points.Insert(idx, linearizationPoint);
