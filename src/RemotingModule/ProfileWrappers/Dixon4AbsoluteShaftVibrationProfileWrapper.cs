@@ -915,6 +915,12 @@ namespace RemotingModule.ProfileWrappers
     {
       if (value.Contains(";"))
       {
+        LinearizationPoint lp = new LinearizationPoint();
+        // Both halves are converted with Convert.ToSingle under the current culture, so the
+        // decimal separator must match the machine's locale. Only the first ';' splits the value,
+        // and any extra ';' stays in the position text and makes the conversion fail.
+        lp.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+        lp.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
         // Removes any existing point at idx through the view model command and then inserts the
         // new point at the same index, so the point is replaced rather than shifted. If idx is
         // past the end, nothing is removed, and Insert throws when idx is greater than Count.
@@ -922,13 +928,6 @@ namespace RemotingModule.ProfileWrappers
         {
           lin.RemovePointCmd.Execute(lin.Points[idx]);
         }
-
-        LinearizationPoint lp = new LinearizationPoint();
-        // Both halves are converted with Convert.ToSingle under the current culture, so the
-        // decimal separator must match the machine's locale. Only the first ';' splits the value,
-        // and any extra ';' stays in the position text and makes the conversion fail.
-        lp.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-        lp.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
         lp.LineNumber = (byte)(idx + 1);
         lin.Points.Insert(idx, lp);
       }
