@@ -135,13 +135,13 @@ namespace RemotingModule.ProfileWrappers
             // and PositionInMm 10; a value without a semicolon leaves the points untouched.
             if (value.Contains(";"))
             {
+                var point = new LinearizationPoint();
+                point.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                point.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // The point at idx is removed before the new one goes in at the same index, so the
                 // entry is replaced and the count stays the same.
                 if (idx < lin.Points.Count)
                     lin.RemovePointCmd.Execute(lin.Points[idx]);
-                var point = new LinearizationPoint();
-                point.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                point.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // LineNumber is 1-based while idx is 0-based, so index 0 becomes line 1.
                 point.LineNumber = (byte) (idx + 1);
                 lin.Points.Insert(idx, point);
