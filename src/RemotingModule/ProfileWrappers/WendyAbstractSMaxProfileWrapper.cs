@@ -265,18 +265,18 @@ namespace RemotingModule.ProfileWrappers
             // A value without ';' is ignored and leaves the points unchanged.
             if (value.Contains(";"))
             {
-                // An existing point at this index is removed first, so the new point replaces it
+                LinearizationPoint point = new LinearizationPoint();
+                // The value is split at the first ';' only. For example, "2.5;10" gives Voltage
+                // 2.5 and PositionInMm 10, parsed with the current culture. A non-numeric part
+                // throws FormatException before the old point is removed.
+                point.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                point.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
+                // An existing point at this index is removed, so the new point replaces it
                 // instead of shifting it back.
                 if (idx < lin.Points.Count)
                 {
                     lin.RemovePointCmd.Execute(lin.Points[idx]);
                 }
-                LinearizationPoint point = new LinearizationPoint();
-                // The value is split at the first ';' only. For example, "2.5;10" gives Voltage
-                // 2.5 and PositionInMm 10, parsed with the current culture. A non-numeric part
-                // throws FormatException after the old point has already been removed.
-                point.Voltage = Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                point.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";") + 1).Trim());
                 // LineNumber is one-based, so idx 0 gives line 1.
                 point.LineNumber = idx + 1;
                 // Insert accepts idx up to Count; a larger idx throws ArgumentOutOfRangeException.
