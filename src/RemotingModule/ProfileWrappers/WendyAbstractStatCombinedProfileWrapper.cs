@@ -793,20 +793,19 @@ namespace RemotingModule.ProfileWrappers
         {
             if(value.Contains(";"))
             {
+                LinearizationPoint line = new LinearizationPoint();
+                // The split is at the first ';' only, and each side is trimmed before conversion.
+                // Convert.ToSingle uses the current culture, so the decimal separator the client
+                // sends must match the culture of this process. A part that cannot be parsed
+                // throws a FormatException, before the old row is removed.
+                line.Voltage =Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
+                line.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";")+1).Trim());
                 // The old row goes through RemovePointCmd rather than Points.RemoveAt so the view
                 // model's own remove handling runs. The new row then takes the same slot.
                 if(idx < lin.Points.Count)
                 {
                     lin.RemovePointCmd.Execute(lin.Points[idx]);
                 }
-                LinearizationPoint line = new LinearizationPoint();
-                // The split is at the first ';' only, and each side is trimmed before conversion.
-                // Convert.ToSingle uses the current culture, so the decimal separator the client
-                // sends must match the culture of this process. A part that cannot be parsed
-                // throws a FormatException. If the voltage part fails, the old row has already
-                // been removed by then.
-                line.Voltage =Convert.ToSingle(value.Substring(0, value.IndexOf(";")).Trim());
-                line.PositionInMm = Convert.ToSingle(value.Substring(value.IndexOf(";")+1).Trim());
                 // LineNumber is 1-based while idx is 0-based, matching the "Point_NN" names: index
                 // 0 is line 1 and index 31 is line 32.
                 line.LineNumber =(byte) (idx+1);
