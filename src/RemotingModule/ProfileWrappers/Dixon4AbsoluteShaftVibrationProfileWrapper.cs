@@ -930,6 +930,7 @@ namespace RemotingModule.ProfileWrappers
         }
         lp.LineNumber = (byte)(idx + 1);
         lin.Points.Insert(idx, lp);
+        lin.DoLineNumbering();
       }
     }
 
