@@ -145,6 +145,7 @@ namespace RemotingModule.ProfileWrappers
                 // LineNumber is 1-based while idx is 0-based, so index 0 becomes line 1.
                 point.LineNumber = (byte) (idx + 1);
                 lin.Points.Insert(idx, point);
+                lin.DoLineNumbering();
             }
         }
 
