@@ -807,6 +807,7 @@ namespace RemotingModule.ProfileWrappers
                 // List.Insert needs idx to be no greater than Points.Count. Points must therefore
                 // be written in ascending order without gaps.
                 lin.Points.Insert(idx, p);
+                lin.DoLineNumbering();
             }
         }
 
