@@ -810,6 +810,7 @@ namespace RemotingModule.ProfileWrappers
                 // 0 is line 1 and index 31 is line 32.
                 line.LineNumber =(byte) (idx+1);
                 lin.Points.Insert(idx,line);
+                lin.DoLineNumbering();
 
             }
         }
