@@ -1,8 +1,13 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using System.Text;
+using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.Parameter;
@@ -14,6 +19,7 @@ using Moq;
 using Prism.Events;
 using RemotingInterface;
 using RemotingModule;
+using RemotingModule.ProfileWrappers;
 using RemotingModule.RemoteConsole;
 using ValdeVia.Profile;
 
@@ -128,6 +134,114 @@ namespace DeviceUtility.Tests.Remoting
             read.ReadFromContainer(AtgContainer.FromBytes(config.GetBytes()));
             Assert.IsTrue(read.AllowReboot);
             Assert.IsFalse(read.HasChanges);
+        }
+
+        /// <summary>
+        /// The wrappers whose Point_01 to Point_32 parameters write a linearization table: into the
+        /// list of points or through the channel's LinearizationViewModel.
+        /// </summary>
+        private static readonly Type[] LinearizationWrappers =
+        {
+            typeof(WendyDualChannelProfileWrapper), typeof(DixonDualChannelProfileWrapper),
+            typeof(DixonAbsoluteShaftVibrationProfileWrapper), typeof(Dixon2AbsoluteShaftVibrationProfileWrapper),
+            typeof(Dixon4AbsoluteShaftVibrationProfileWrapper), typeof(Zalmevan2AbsoluteShaftVibrationProfileWrapper),
+            typeof(DixonAbstractStatCombinedProfileWrapper), typeof(WendyAbstractStatCombinedProfileWrapper),
+            typeof(WendyAbstractSMaxProfileWrapper),
+        };
+
+        /// <summary>
+        /// What a point asks of the service locator: editors of its two numbers, which its checks
+        /// ask (the program's editors listen through WPF's weak events), and no i18n manager (whose
+        /// interface names WPF types): its texts are not read.
+        /// </summary>
+        private static void LinearizationServices()
+        {
+            var editors = new Mock<IElementListCreator> { DefaultValue = DefaultValue.Mock };
+            var locator = new Mock<CommonServiceLocator.IServiceLocator>();
+            locator.Setup(l => l.GetInstance<IElementListCreator>()).Returns(editors.Object);
+            CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => locator.Object);
+        }
+
+        /// <summary>
+        /// A table of three points (1 V / 10, 2 V / 20, 3 V / 30, lines 1 to 3) as the wrapper's
+        /// setter takes it, and that setter. The wrapper's profile and the view model's constructor
+        /// need WPF (a DispatcherTimer), so both are made without their constructors, the view
+        /// model with its points, commands and (where it has them) voltage limits as its field
+        /// initializers set them.
+        /// </summary>
+        private static (Action<byte, string> set, IList points) LinearizationTable(Type wrapper)
+        {
+            MethodInfo setter = null;
+            for (var t = wrapper; setter == null; t = t.BaseType)
+                setter = t.GetMethod("SetLinearizationPoint", BindingFlags.Instance | BindingFlags.NonPublic);
+            var table = setter.GetParameters()[0].ParameterType;
+            var viewModel = table.IsGenericType ? null : RuntimeHelpers.GetUninitializedObject(table);
+            var pointsType = viewModel == null ? table : table.GetProperty("Points").PropertyType;
+            var points = (IList)Activator.CreateInstance(pointsType);
+            if (viewModel != null)
+            {
+                table.GetField("_points", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(viewModel, points);
+                table.GetMethod("InitCommands", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(viewModel, null);
+                table.GetField("VoltageLimitLow")?.SetValue(viewModel, -25f);
+                table.GetField("VoltageLimitHigh")?.SetValue(viewModel, 25f);
+            }
+            var pointType = pointsType.GetGenericArguments()[0];
+            for (int i = 1; i <= 3; i++)
+            {
+                dynamic point = Activator.CreateInstance(pointType);
+                point.Voltage = i;
+                point.PositionInMm = 10 * i;
+                point.LineNumber = i;
+                points.Add(point);
+            }
+            var target = RuntimeHelpers.GetUninitializedObject(wrapper);
+            return ((idx, value) =>
+            {
+                try
+                {
+                    setter.Invoke(target, new object[] { viewModel ?? points, idx, value });
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Throw(e.InnerException);
+                }
+            }, points);
+        }
+
+        /// <summary>
+        /// A client writes Point_02 of a table of three: the point is replaced and the lines stay
+        /// numbered 1 to 3 by position.
+        /// </summary>
+        [TestMethod]
+        public void LinearizationPoint_WrittenOverAPointInTheMiddle_LinesStayNumberedByPosition()
+        {
+            LinearizationServices();
+            foreach (var wrapper in LinearizationWrappers)
+            {
+                var (set, points) = LinearizationTable(wrapper);
+                set(1, "2;25");
+                Assert.AreEqual(3, points.Count, wrapper.Name);
+                Assert.AreEqual(25f, ((dynamic)points[1]).PositionInMm, wrapper.Name);
+                CollectionAssert.AreEqual(new[] { 1, 2, 3 }, points.Cast<dynamic>().Select(p => (int)p.LineNumber).ToArray(), wrapper.Name);
+            }
+        }
+
+        /// <summary>
+        /// A client writes Point_02 with a number that does not parse: the write fails with the
+        /// parse error and the point it was to replace stays, numbered as before.
+        /// </summary>
+        [TestMethod]
+        public void LinearizationPoint_AValueThatDoesNotParse_KeepsThePointItWasToReplace()
+        {
+            LinearizationServices();
+            foreach (var wrapper in LinearizationWrappers)
+            {
+                var (set, points) = LinearizationTable(wrapper);
+                Assert.ThrowsExactly<FormatException>(() => set(1, "2;twenty"), wrapper.Name);
+                Assert.AreEqual(3, points.Count, wrapper.Name);
+                Assert.AreEqual(2f, ((dynamic)points[1]).Voltage, wrapper.Name);
+                CollectionAssert.AreEqual(new[] { 1, 2, 3 }, points.Cast<dynamic>().Select(p => (int)p.LineNumber).ToArray(), wrapper.Name);
+            }
         }
 
         /// <summary>
