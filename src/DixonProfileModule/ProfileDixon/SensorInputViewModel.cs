@@ -961,7 +961,7 @@ namespace DixonProfileModule.ProfileDixon
                 Guid converterId = Guid.Parse(basisInfo.GetValueOrFallback($"ConverterID{ChannelNumber}", Guid.Empty.ToString()));
                 SelectedConverter = GetUsedComponent<CommonDeviceInterface.ComponentsDatabase.AbstractConverterComponent>(container, converterId);
                 supplyMode = SensorSupplySelect.DISABLED;
-                supplyValue = (SensorSupplyBoost ? (-26f) : SelectedConverter.SupplyVoltage);
+                supplyValue = SelectedConverter.SupplyVoltage;
                 inputRangeMin = SelectedConverter.LowerVoltageLimit - 0.5f;
                 inputRangeMax = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hysteresis = 0.5f;
