@@ -647,9 +647,7 @@ namespace ElroNor.Profile
       {
         SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, Guid.Parse(basisInfo.GetValueOrFallback<string>("ConverterID" + ChannelNumber.ToString(), Guid.Empty.ToString())));
         sensorSupplySelect = SensorSupplySelect.DISABLED;
-        // This reuses the SensorSupplyBoost value already on the view model; it is not read from
-        // the container for this sensor.
-        supplyVoltage = SensorSupplyBoost ? -26f : SelectedConverter.SupplyVoltage;
+        supplyVoltage = SelectedConverter.SupplyVoltage;
         limitLower = SelectedConverter.LowerVoltageLimit - 0.5f;
         limitUpper = SelectedConverter.UpperVoltageLimit + 0.5f;
         hysteresis = 0.5f;
