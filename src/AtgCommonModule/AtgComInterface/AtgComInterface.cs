@@ -158,10 +158,10 @@ namespace AtgCommonModule.AtgComInterface
         }
         private void DoConnection(object obj)
         {
+            var handle = obj as WaitforResultHandle;
             try
             {
                 var lastPhysicalConnectionTry = DateTime.UtcNow.Subtract(new TimeSpan(0, 0, 5));
-                var handle = obj as WaitforResultHandle;
 
                 while (ConnectionState != ConnectionStateEnum.DISCONNECT_REQUESTED)
                 {
@@ -328,9 +328,9 @@ namespace AtgCommonModule.AtgComInterface
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                handle?.Fail(ex);
             }
             finally
             {
