@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using AtgCommonModule.AtgComInterface;
 using DeviceStandIn;
@@ -112,6 +113,43 @@ namespace DeviceUtility.Tests.AtgCommon
 
             Assert.IsFalse(layer.Connect());
             Assert.IsFalse(layer.Connected);
+        }
+
+        // AtgComInterface's constructor creates its WPF resource dictionary (the certificate dialog's
+        // texts); the fields that Connect uses on this path are set without it.
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_physicalLayer")]
+        private static extern ref IPhysicalLayer PhysicalLayerField(AtgComInterface comInterface);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "connectionStateMutex")]
+        private static extern ref object ConnectionStateMutex(AtgComInterface comInterface);
+
+        /// <summary>
+        /// The link fails with an I/O error while it connects: Connect hands that error to its caller
+        /// (it waited for ever).
+        /// </summary>
+        [TestMethod]
+        public void ComInterfaceConnect_LinkFailsWithIOError_ThrowsIt()
+        {
+            var comInterface = (AtgComInterface)RuntimeHelpers.GetUninitializedObject(typeof(AtgComInterface));
+            PhysicalLayerField(comInterface) = new FailingLink();
+            ConnectionStateMutex(comInterface) = new object();
+
+            Task connect = Task.Run(() => Assert.ThrowsExactly<IOException>(() => comInterface.Connect()));
+
+            Assert.IsTrue(connect.Wait(10000), "Connect did not return");
+        }
+
+        /// <summary>A USB or TCP link whose connect fails with an I/O error.</summary>
+        private class FailingLink : IPhysicalLayer
+        {
+            public bool Connect() => throw new IOException("device not reachable");
+            public bool Disconnect() => true;
+            public bool Reconnect() => false;
+            public void Write(byte[] buffer) => throw new IOException("not connected");
+            public byte[] Read(int len) => throw new IOException("not connected");
+            public bool Connected => false;
+            public string ConnectionName => "failing link";
+            public ConnectionQualityEnum ConnectionQuality => ConnectionQualityEnum.FullConnectivity;
         }
     }
 }
