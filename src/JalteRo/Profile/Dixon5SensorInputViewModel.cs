@@ -528,7 +528,7 @@ namespace JalteRo.Profile
                 SelectedConverter = GetUsedComponent<AbstractConverterComponent>(container, convUid);
 
                 supSel = SensorSupplySelect.DISABLED;
-                supVal = SensorSupplyBoost ? -26 : SelectedConverter.SupplyVoltage;
+                supVal = SelectedConverter.SupplyVoltage;
                 min = SelectedConverter.LowerVoltageLimit - 0.5f;
                 max = SelectedConverter.UpperVoltageLimit + 0.5f;
                 hys = 0.5f;
