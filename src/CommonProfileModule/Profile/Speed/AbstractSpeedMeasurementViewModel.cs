@@ -392,7 +392,7 @@ namespace CommonProfileModule.Profile.Speed
             // The auto-threshold command is only enabled in static input mode, with the device
             // online and permitted, and for non-Hall sensors. This command must be registered
             // before CfgGroup is first built, because the group receives cmd.
-            cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () => Inputmode == InputModeSelect.STATIC && ((IDevice)this.parent.EditorDeviceContext).OnlineState == OnlineStateEnum.Online && !isHallSensor()));
+            cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () => Inputmode == InputModeSelect.STATIC && this.parent.EditorDeviceContext != null && ((IDevice)this.parent.EditorDeviceContext).OnlineState == OnlineStateEnum.Online && !isHallSensor()));
 
             // Order matters: the scalar sources take _ba_* addresses from InitBlockAddresses.
             // InitSettings runs the feeder defaults, which need _feeder, and the change detector
