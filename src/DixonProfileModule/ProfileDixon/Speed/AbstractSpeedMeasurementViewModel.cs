@@ -229,7 +229,7 @@ namespace DixonProfileModule.ProfileDixon.Speed
             // static input mode, only while the device is online, and never for a Hall sensor.
             cmd.AddCmd(new DelegateCommand(SetThresholdsFunctionImpl, () =>
             {
-                return Inputmode == InputModeSelect.STATIC && parent.EditorDeviceContext.OnlineState == OnlineStateEnum.Online && !isHallSensor();
+                return Inputmode == InputModeSelect.STATIC && parent.EditorDeviceContext != null && parent.EditorDeviceContext.OnlineState == OnlineStateEnum.Online && !isHallSensor();
             }));
 
             // InitScalarSources reads the _ba_ addresses, so InitBlockAddresses must run first.
