@@ -1396,6 +1396,7 @@ namespace DixonProfileModule.ProfileDixon.CylinderPressureCombined
             doc.SetElement($"{channel}.ChannelOK.IV", true);
 
             doc.SetElement($"{channel}.Speed.DS", speedValue);
+            doc.SetElement($"{channel}.Speed.S", 60f);
             doc.SetElement($"{channel}.Speed.U", _i18nMgr.GetUnitId("unit_rotations_per_minute"));
 
             doc.SetElement($"{channel}.PeakRodCompression.DS", MaxRodLoad);
