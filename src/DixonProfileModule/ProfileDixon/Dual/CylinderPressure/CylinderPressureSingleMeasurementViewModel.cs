@@ -1877,6 +1877,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.CylinderPressure
 
             metaData.SetElement(MetaDataDataPath + ".PointId.C", feeder.PointId);
             metaData.SetElement(MetaDataDataPath + ".Speed.DS", speedDataSource);
+            metaData.SetElement(MetaDataDataPath + ".Speed.S", 60f);
             metaData.SetElement(MetaDataDataPath + ".Speed.U", i18n.GetUnitId("unit_rotations_per_minute"));
 
             metaData.SetElement(MetaDataDataPath + ".SuctionPressure.DS", suctionPressureDataSource);
