@@ -27,11 +27,11 @@ namespace RemotingModule.RemoteConsole
         private const int DEFAULT_TIMEOUT = 30;
         private readonly Type[] allowedTypes = {typeof(sbyte), typeof(byte), typeof(short), typeof(ushort), typeof(uint), typeof(int), typeof(long), typeof(ulong), typeof(float), typeof(double), typeof(void), typeof(string), typeof(object)};
         /// <summary>
-        /// Expects "!Name;" or "!Name:p1,...,p6;". For example "!Echo:hello;" gives CmdName "Echo"
-        /// and P1 "hello". Parameters cannot contain commas, and a seventh parameter makes the
+        /// Expects "!Name;" or "!Name:p1,...,p10;". For example "!Echo:hello;" gives CmdName "Echo"
+        /// and P1 "hello". Parameters cannot contain commas, and an eleventh parameter makes the
         /// pattern fail to match up to its ';'.
         /// </summary>
-        private readonly Regex regEx =new Regex("!(?<CmdName>[^:]*)(:(?<P1>[^,]*)(,(?<P2>[^,]*))?(,(?<P3>[^,]*))?(,(?<P4>[^,]*))?(,(?<P5>[^,]*))?(,(?<P6>[^,]*))?)?;", RegexOptions.Compiled);
+        private readonly Regex regEx =new Regex("!(?<CmdName>[^:]*)(:(?<P1>[^,]*)(,(?<P2>[^,]*))?(,(?<P3>[^,]*))?(,(?<P4>[^,]*))?(,(?<P5>[^,]*))?(,(?<P6>[^,]*))?(,(?<P7>[^,]*))?(,(?<P8>[^,]*))?(,(?<P9>[^,]*))?(,(?<P10>[^,]*))?)?;", RegexOptions.Compiled);
         private readonly List<Tuple<string, int, Delegate>> functionList = new List<Tuple<string, int, Delegate>>();
 
         public ConsoleInterpreter()
@@ -61,7 +61,7 @@ namespace RemotingModule.RemoteConsole
             try
             {
                 Type[] parameterTypes = function.Item3.Method.GetParameters().Select(x => x.ParameterType).ToArray();
-                // GetParameter always returns six slots, so the unused trailing nulls are dropped
+                // GetParameter always returns ten slots, so the unused trailing nulls are dropped
                 // here. The remaining count then matches the delegate's parameter count for
                 // DynamicInvoke.
                 object[] parameterObj = GetParameter(cmdNameWithParameter_Combi, parameterTypes).Where(x => x != null).ToArray();
@@ -89,7 +89,7 @@ namespace RemotingModule.RemoteConsole
         private object[] GetParameter(string cmdNameWithParameter_Combi, Type[] types)
         {
             var match = regEx.Match(cmdNameWithParameter_Combi);         
-            string[] parameter = new string[6];
+            string[] parameter = new string[10];
 
             if (match.Success)
             {
@@ -99,6 +99,10 @@ namespace RemotingModule.RemoteConsole
                 parameter[3] = match.Groups["P4"].Success ? match.Groups["P4"].Value : null;
                 parameter[4] = match.Groups["P5"].Success ? match.Groups["P5"].Value : null;
                 parameter[5] = match.Groups["P6"].Success ? match.Groups["P6"].Value : null;
+                parameter[6] = match.Groups["P7"].Success ? match.Groups["P7"].Value : null;
+                parameter[7] = match.Groups["P8"].Success ? match.Groups["P8"].Value : null;
+                parameter[8] = match.Groups["P9"].Success ? match.Groups["P9"].Value : null;
+                parameter[9] = match.Groups["P10"].Success ? match.Groups["P10"].Value : null;
             }
             else
             { return null;}
