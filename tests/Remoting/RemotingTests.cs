@@ -11,6 +11,7 @@ using CommonDAVFramework.Helper;
 using CommonDeviceInterface.Profile;
 using CommonUIInterface.AppHandling;
 using CommonUIInterface.Parameter;
+using CommonUIInterface.Remote;
 using CommonUIInterface.UiTaskHandler;
 using DravaRia.AtgCommunication;
 using DryIoc;
@@ -246,7 +247,8 @@ namespace DeviceUtility.Tests.Remoting
 
         /// <summary>
         /// A client of the text console: each line a command and one line back; the wait cursor
-        /// that the interpreter sets around a command is the window's.
+        /// that the interpreter sets around a command is the window's. A command that a module
+        /// registers with eight parameters runs with them.
         /// </summary>
         [TestMethod]
         public void RemoteConsole_AnswersEachCommandOfAClient_AndQuitEndsTheSession()
@@ -276,6 +278,11 @@ namespace DeviceUtility.Tests.Remoting
 
                     Assert.AreEqual("hello", exec("!Echo: \"hello\";"));
                     Assert.AreEqual("ListAllCmds,Echo,Help,Quit,CloseMachineStudio", exec("!ListAllCmds;"));
+                    string moved = null;
+                    container.Resolve<IConsoleInterpreter>().AddFunktion<int, int, int, int, int, int, int, string>("Move",
+                        (a, b, c, d, e, f, g, unit) => moved = string.Join(",", a, b, c, d, e, f, g, unit));
+                    Assert.AreEqual("", exec("!Move:1,2,3,4,5,6,7,mm;"));
+                    Assert.AreEqual("1,2,3,4,5,6,7,mm", moved);
                     Assert.AreEqual("Function unknown", exec("!Reboot;"));
                     Assert.AreEqual("Message: wrong amount of parameters", exec("!Echo:a,b;"));
                     // Not a command: nothing to run, an empty answer.
