@@ -40,10 +40,10 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
         public AddChannelsDialog(IEnumerable<ChannelItem> availableChannels)
         {
             InitializeComponent();
-            this.DataContext = this;
-            // Replaces the field after InitializeComponent and after DataContext is set, and no
-            // change notification is raised for AvailableChannels.
+            // Replaces the field before DataContext is set, since no change notification is
+            // raised for AvailableChannels and the bindings read it when DataContext is set.
             _availableChannels = new ObservableCollection<ChannelItem>(availableChannels);
+            this.DataContext = this;
         }
 
         public event EventHandler<bool> OnResultReadyChanged;
