@@ -25,9 +25,9 @@ namespace SeldaRen.Services.SnapshotService.Profile.Groups.TriggerSettings
         public SelectEventsDialog(IEnumerable<EventItem> availableEventItems)
         {
             InitializeComponent();
+            AvailableEventItems = availableEventItems;
             this.DataContext = this;
 
-            AvailableEventItems = availableEventItems;
             // This must run after InitializeComponent, because devExGrid is only assigned there.
             devExGrid.AllowColumnMRUFilterList = false;
         }
