@@ -1,6 +1,7 @@
 using WendyBaseInterface.LogMessages;
 using WendyBaseInterface.StateMachine.StateMachineEvents;
 using DravaRia.StateMaschine;
+using CommonDeviceInterface.Device;
 
 namespace SeldaRen.Services.SystemLog.SystemLogExtension.StateMaschine
 {
@@ -24,6 +25,9 @@ namespace SeldaRen.Services.SystemLog.SystemLogExtension.StateMaschine
 
         public override void EnterState()
         {
+            // Clears a maintenance state left from an error: working, the extension reports the
+            // state it starts with.
+            Service.State = StateEnum.NA;
         }
     }
 }
