@@ -81,7 +81,7 @@ namespace SeldaRen.Services.ModbusService
         }
 
         /// <summary>
-        /// Reports Real32 as its group type even though it holds an integer.
+        /// Reports INT32 as its group type, for the 32-bit integer it holds.
         /// </summary>
         public override string ElementType { get => ModbusUserCfgGroupType.INT32.ToString(); }
 
