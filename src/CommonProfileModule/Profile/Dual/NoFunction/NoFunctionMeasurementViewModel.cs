@@ -60,6 +60,7 @@ namespace CommonProfileModule.Profile.Dual.NoFunction
             _channelNumber = channelNumber;
             _measureChannel = ChannelEnum.ChannelComb;
             Init();
+            InitScalarSources();
         }
 
         /// <summary>
