@@ -994,11 +994,23 @@ namespace CommonProfileModule.Profile.Linearization
         /// </summary>
         public void InitTimer()
         {
-            // The timer is not stored and never stopped. It keeps ticking every 500 ms on the
-            // dispatcher for as long as it is alive.
+            // The timer is not stored. It holds this view model only weakly, so a discarded view
+            // model is not kept alive by the dispatcher, and the first tick after it is collected
+            // stops the timer.
             DispatcherTimer timer = new DispatcherTimer();
+            WeakReference<LinearizationViewModel> owner = new WeakReference<LinearizationViewModel>(this);
 
-            timer.Tick += CurrentVoltageDc_Tick;
+            timer.Tick += (sender, e) =>
+            {
+                if (owner.TryGetTarget(out LinearizationViewModel viewModel))
+                {
+                    viewModel.CurrentVoltageDc_Tick(sender, e);
+                }
+                else
+                {
+                    timer.Stop();
+                }
+            };
             timer.Interval = new TimeSpan(0, 0, 0, 0, 500);
             timer.Start();
         }
