@@ -979,12 +979,25 @@ namespace CommonProfileModule.ProfileZalmevan2.Linearization
         }
 
         /// <summary>
-        /// Polls the live voltage every 500 ms on the UI thread. The timer is not kept in a field.
+        /// Polls the live voltage every 500 ms on the UI thread. The timer is not kept in a field;
+        /// it holds this view model only weakly, so a discarded view model is not kept alive by the
+        /// dispatcher, and the first tick after it is collected stops the timer.
         /// </summary>
         public void InitTimer()
         {
             DispatcherTimer OriginalMsgTimer = new DispatcherTimer();
-            OriginalMsgTimer.Tick += CurrentVoltageDc_Tick;
+            WeakReference<LinearizationViewModel> owner = new WeakReference<LinearizationViewModel>(this);
+            OriginalMsgTimer.Tick += (sender, e) =>
+            {
+                if (owner.TryGetTarget(out LinearizationViewModel viewModel))
+                {
+                    viewModel.CurrentVoltageDc_Tick(sender, e);
+                }
+                else
+                {
+                    OriginalMsgTimer.Stop();
+                }
+            };
             OriginalMsgTimer.Interval = new TimeSpan(0, 0, 0, 0, 500); // 500 MS
             OriginalMsgTimer.Start();
         }
