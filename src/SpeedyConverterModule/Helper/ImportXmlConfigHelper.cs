@@ -1,6 +1,7 @@
 using BsonParser;
 
 using System;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
@@ -91,8 +92,9 @@ namespace SpeedyConverterModule.Helper
 
                 if (type == typeof(BsonInt8Element).Name)
                 {
-                    // Parse calls use the current culture and throw on malformed or out-of-range
-                    // text, which aborts the whole import.
+                    // Parse calls throw on malformed or out-of-range text, which aborts the whole
+                    // import; float and double take a decimal point and no group separators, whatever
+                    // the current culture.
                     bson.SetElement(path, sbyte.Parse(node.InnerText));
                 }
                 else if (type == typeof(BsonUInt8Element).Name)
@@ -125,11 +127,11 @@ namespace SpeedyConverterModule.Helper
                 }
                 else if (type == typeof(BsonFloatElement).Name)
                 {
-                    bson.SetElement(path, Single.Parse(node.InnerText));
+                    bson.SetElement(path, Single.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
                 }
                 else if (type == typeof(BsonDoubleElement).Name)
                 {
-                    bson.SetElement(path, Double.Parse(node.InnerText));
+                    bson.SetElement(path, Double.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
                 }
                 else if (type == typeof(BsonStringElement).Name)
                 {
