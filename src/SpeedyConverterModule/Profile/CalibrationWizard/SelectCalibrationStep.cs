@@ -357,13 +357,14 @@ namespace SpeedyConverterModule.Profile.CalibrationWizard
 
         private void CalMethod_PropertyChanged()
         {
-            // Takes the first checked method whether or not it is enabled. When none is checked,
-            // Next is deactivated, and nothing here turns it back on.
+            // Takes the first checked method whether or not it is enabled. Next is active while a
+            // method is checked and deactivated when none is.
             AbstractCalibrationMethod checkedCalMethod = AvailableCalibrationMethods.Find(m => m.IsChecked);
             if (checkedCalMethod != null)
             {
                 if (checkedCalMethod != SelectedCalibrationMethod)
                     SelectedCalibrationMethod = checkedCalMethod;
+                NextIsActive = true;
             }
             else
             {
