@@ -58,7 +58,16 @@ namespace SpeedyConverterModule.CaliVeriWizard
             updateVoltageTimer = new Timer();
             updateVoltageTimer.Interval = 400;
             updateVoltageTimer.Tick += UpdateVoltageTimer_Tick;
-            updateVoltageTimer.Start();
+            // Measures only while the page is shown: the page is built before the preparation page
+            // and is entered again when the user comes back to it.
+            OnPageEnter += (s, e) => updateVoltageTimer.Start();
+            OnPageLeave += (s, e) => updateVoltageTimer.Stop();
+            OnPageBack += (s, e) => updateVoltageTimer.Stop();
+        }
+
+        public override void Canceled()
+        {
+            updateVoltageTimer.Dispose();
         }
 
         private void UpdateVoltageTimer_Tick(object sender, EventArgs e)
