@@ -17,6 +17,8 @@ using Moq;
 using SpeedyBaseInterface.Linearization;
 using SpeedyConverterModule;
 using SpeedyConverterModule.CaliVeriWizard;
+using SpeedyConverterModule.Profile.CalibrationMethods;
+using SpeedyConverterModule.Profile.CalibrationWizard;
 using SpeedyConverterModule.Protocol;
 using SpeedyConverterModule.Protocol.Telegrams;
 
@@ -248,6 +250,64 @@ namespace DeviceUtility.Tests.SpeedyConverter
             {
                 System.IO.File.Delete(file);
             }
+        }
+
+        /// <summary>
+        /// An XML export with dot-decimal float and double values is imported with those values on
+        /// a machine whose culture writes a decimal comma.
+        /// </summary>
+        [TestMethod]
+        public void XmlImport_DotDecimalValuesUnderACommaCulture_KeepTheirValues()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            try
+            {
+                System.IO.File.WriteAllText(file, "<Config>\n\t<Settings>\n"
+                    + "\t\t<Gain type=\"BsonFloatElement\">1.5</Gain>\n"
+                    + "\t\t<Offset type=\"BsonDoubleElement\">-0.25</Offset>\n"
+                    + "\t</Settings>\n</Config>");
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+
+                BsonDocument bson = SpeedyConverterModule.Helper.ImportXmlConfigHelper.GetBsonConfigByXmlFile(file);
+
+                Assert.AreEqual(1.5f, bson.GetElementValue<float>("Settings.Gain"));
+                Assert.AreEqual(-0.25, bson.GetElementValue<double>("Settings.Offset"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_availableCalibrationMethods")]
+        private static extern ref List<AbstractCalibrationMethod> AvailableCalibrationMethods(SelectCalibrationStep step);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Field, Name = "_selectedCalibrationMethod")]
+        private static extern ref AbstractCalibrationMethod SelectedCalibrationMethod(SelectCalibrationStep step);
+
+        [UnsafeAccessor(UnsafeAccessorKind.Method, Name = "CalMethod_PropertyChanged")]
+        private static extern void CheckedChanged(SelectCalibrationStep step);
+
+        /// <summary>
+        /// On the calibration choice, unchecking the only checked method deactivates Next; checking
+        /// it again activates Next again.
+        /// </summary>
+        [TestMethod]
+        public void CalibrationChoice_MethodUncheckedAndCheckedAgain_ActivatesNextAgain()
+        {
+            var step = (SelectCalibrationStep)RuntimeHelpers.GetUninitializedObject(typeof(SelectCalibrationStep));
+            var automatic = new AutomaticCalibrationMethod { IsEnabled = true };
+            AvailableCalibrationMethods(step) = new List<AbstractCalibrationMethod> { automatic, new AutomaticCalibrationMethod { IsEnabled = true } };
+            SelectedCalibrationMethod(step) = automatic;
+
+            CheckedChanged(step);
+            Assert.IsFalse(step.NextIsActive);
+
+            automatic.IsChecked = true;
+            CheckedChanged(step);
+            Assert.IsTrue(step.NextIsActive);
         }
 
         /// <summary>
