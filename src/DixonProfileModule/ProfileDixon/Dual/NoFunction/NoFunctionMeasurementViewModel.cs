@@ -47,6 +47,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
             // Undefined channel, so the config group is not tied to a real input.
             _measureChannel = ChannelEnum.NoChannel;
             Init();
+            InitScalarSources();
         }
         
 
@@ -238,8 +239,7 @@ namespace DixonProfileModule.ProfileDixon.Dual.NoFunction
         }
 
         /// <summary>
-        /// Not called in the shown code, so ScalarSources stays empty unless something else calls
-        /// it.
+        /// Called by the constructor; ScalarSources holds the one NoFunction source.
         /// </summary>
         private void InitScalarSources()
         {
