@@ -896,9 +896,22 @@ namespace DixonProfileModule.ProfileDixon.Linearization
         public void InitTimer()
         {
             DispatcherTimer dispatcherTimer = new DispatcherTimer();
-            dispatcherTimer.Tick += CurrentVoltageDc_Tick;
+            WeakReference<LinearizationViewModel> owner = new WeakReference<LinearizationViewModel>(this);
+            dispatcherTimer.Tick += (sender, e) =>
+            {
+                if (owner.TryGetTarget(out LinearizationViewModel viewModel))
+                {
+                    viewModel.CurrentVoltageDc_Tick(sender, e);
+                }
+                else
+                {
+                    dispatcherTimer.Stop();
+                }
+            };
             // Polls the live DC voltage every 500 ms. The value is only replaced when it moves by
-            // more than 0.001 V. Any exception while reading it yields NaN.
+            // more than 0.001 V. Any exception while reading it yields NaN. The timer holds this
+            // view model only weakly, so a discarded view model is not kept alive by the
+            // dispatcher, and the first tick after it is collected stops the timer.
             dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
             dispatcherTimer.Start();
         }
