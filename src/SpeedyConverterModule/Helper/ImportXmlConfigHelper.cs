@@ -93,8 +93,8 @@ namespace SpeedyConverterModule.Helper
                 if (type == typeof(BsonInt8Element).Name)
                 {
                     // Parse calls throw on malformed or out-of-range text, which aborts the whole
-                    // import; float and double take a decimal point and no group separators, whatever
-                    // the current culture.
+                    // import. Float and double take no group separators: they are read as the export
+                    // writes them, in the current culture, or else with a decimal point.
                     bson.SetElement(path, sbyte.Parse(node.InnerText));
                 }
                 else if (type == typeof(BsonUInt8Element).Name)
@@ -127,11 +127,11 @@ namespace SpeedyConverterModule.Helper
                 }
                 else if (type == typeof(BsonFloatElement).Name)
                 {
-                    bson.SetElement(path, Single.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
+                    bson.SetElement(path, Single.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out float value) ? value : Single.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
                 }
                 else if (type == typeof(BsonDoubleElement).Name)
                 {
-                    bson.SetElement(path, Double.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
+                    bson.SetElement(path, Double.TryParse(node.InnerText, NumberStyles.Float, CultureInfo.CurrentCulture, out double value) ? value : Double.Parse(node.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture));
                 }
                 else if (type == typeof(BsonStringElement).Name)
                 {
