@@ -254,7 +254,7 @@ namespace DeviceUtility.Tests.SpeedyConverter
 
         /// <summary>
         /// An XML export with dot-decimal float and double values is imported with those values on
-        /// a machine whose culture writes a decimal comma.
+        /// a machine whose culture writes a decimal comma, and so is that machine's own export.
         /// </summary>
         [TestMethod]
         public void XmlImport_DotDecimalValuesUnderACommaCulture_KeepTheirValues()
@@ -271,6 +271,12 @@ namespace DeviceUtility.Tests.SpeedyConverter
 
                 BsonDocument bson = SpeedyConverterModule.Helper.ImportXmlConfigHelper.GetBsonConfigByXmlFile(file);
 
+                Assert.AreEqual(1.5f, bson.GetElementValue<float>("Settings.Gain"));
+                Assert.AreEqual(-0.25, bson.GetElementValue<double>("Settings.Offset"));
+
+                // What the program's own export writes on this machine ("1,5") reads back too.
+                System.IO.File.WriteAllText(file, bson.GetContentAsXml());
+                bson = SpeedyConverterModule.Helper.ImportXmlConfigHelper.GetBsonConfigByXmlFile(file);
                 Assert.AreEqual(1.5f, bson.GetElementValue<float>("Settings.Gain"));
                 Assert.AreEqual(-0.25, bson.GetElementValue<double>("Settings.Offset"));
             }
