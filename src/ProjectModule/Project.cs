@@ -143,14 +143,16 @@ namespace ProjectModule
                 Serialize(new Uri("/WorkspaceDevices.xml", UriKind.Relative), _workspaceDevicesList);
                 CleanConfigs();
 
+                // FileMode.Create truncates an existing file, so a shorter package leaves no old
+                // bytes behind; it is opened before the package is closed, so a path that cannot
+                // be opened leaves the package open.
+                FileStream projectFile = new FileStream(_projectPath, FileMode.Create);
+
                 _package.Flush();
                 // Closing the package writes its central directory into the stream; without it the
                 // copied bytes would not be a complete zip.
                 _package.Close();
 
-                // FileMode.Create truncates an existing file, so a shorter package leaves no old
-                // bytes behind.
-                FileStream projectFile = new FileStream(_projectPath, FileMode.Create);
                 _stream.Position = 0;
 
                 CopyStream(_stream, projectFile);

@@ -107,6 +107,19 @@ namespace DeviceUtility.Tests.Project
         }
 
         [TestMethod]
+        public void SaveWithNoPath_Fails_AndLeavesTheProjectOpenForSaveAs()
+        {
+            var project = new ProjectModule.Project();
+            project.SaveSettings("Layout", new TestConfig { Value = "one" });
+            Assert.ThrowsExactly<ArgumentNullException>(() => project.Save());
+
+            Assert.AreEqual("one", project.LoadSettings<TestConfig>("Layout").Value);
+            var path = Path.Combine(_dir, "p.mprj");
+            project.SaveAs(path);
+            Assert.AreEqual("one", Open(path).LoadSettings<TestConfig>("Layout").Value);
+        }
+
+        [TestMethod]
         public void RunningAndNamedConfigs_AreKeptPerDeviceKey_AndChangesArePublished()
         {
             var project = new ProjectModule.Project();
