@@ -140,6 +140,24 @@ namespace DeviceUtility.Tests.CommonProfile
             _data.Verify(x => x.CleanUp(), Times.Once());
         }
 
+        [TestMethod]
+        public void OfflineDevice_WhoseSocketComesBack_ShowsTheReasonItsRescanFinds()
+        {
+            var manager = Manager(new Mock<IWendyDeviceFactory>().Object);
+            var device = (UnsupportedWendyDevice)manager.CreateDevice(null, 1, 4, new AtgDeviceKey(7, 0));
+            var raised = new List<string>();
+            device.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+
+            // The system hands the slot's socket back; the next update rescans after the boot wait.
+            device.AtgSocket = new Mock<IAtgSocket>().Object;
+            device.UpdateData(DateTime.UtcNow);
+            for (int i = 0; i < 150 && device.UDState == UnsupportedDeviceState.NoSocket; i++)
+                System.Threading.Thread.Sleep(100);
+
+            Assert.AreEqual(UnsupportedDeviceState.UnknownDeviceType, device.UDState);
+            CollectionAssert.Contains(raised, "DisplayName", "the name shown still says offline");
+        }
+
         /// <summary>
         /// A speed channel's test value wrapper as its measurement makes it (the constructor needs
         /// WPF's weak event manager, so the inner source is set as the constructor sets it).

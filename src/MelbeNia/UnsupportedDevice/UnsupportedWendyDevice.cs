@@ -97,6 +97,8 @@ namespace MelbeNia.UnsupportedDevice
             {
                 _udstate = value;
                 RaisePropertyChanged("UDState");
+                RaisePropertyChanged("DisplayName");
+                RaisePropertyChanged("Headline1");
             }
         }
         
