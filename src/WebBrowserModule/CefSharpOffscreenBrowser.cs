@@ -42,9 +42,9 @@ namespace WebBrowserModule
 
         private readonly ManualResetEvent ScreenshotReadyEvent = new ManualResetEvent(false);
         /// <summary>
-        /// Static, so every instance shares the last JSON passed to LoadNetwork.
+        /// Per instance, so each browser sends its page the last JSON passed to its own LoadNetwork.
         /// </summary>
-        private static string NetworkJson;
+        private string NetworkJson;
         private string _address;
         private string _base64Png;
 
