@@ -160,9 +160,21 @@ namespace GenericUIModule.Views
         public void InitTimer()
         {
             voltageLinealTimer = new DispatcherTimer();
-            voltageLinealTimer.Tick += CurrentVoltageDc_Tick;
-            // The subclass tick handler polls every 500 ms. StopTimer removes the handler so the
-            // timer no longer keeps this instance alive.
+            WeakReference<AbstractLinearizationViewModel> owner = new WeakReference<AbstractLinearizationViewModel>(this);
+            // The subclass tick handler polls every 500 ms. The timer holds this instance only
+            // weakly, so a discarded view model is not kept alive by the dispatcher, and the first
+            // tick after it is collected stops the timer.
+            voltageLinealTimer.Tick += (sender, e) =>
+            {
+                if (owner.TryGetTarget(out AbstractLinearizationViewModel viewModel))
+                {
+                    viewModel.CurrentVoltageDc_Tick(sender, e);
+                }
+                else
+                {
+                    ((DispatcherTimer)sender).Stop();
+                }
+            };
             voltageLinealTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
             voltageLinealTimer.Start();
         }
